@@ -1,0 +1,16 @@
+using System;
+using System.Linq;
+
+namespace IxriNo.Core.Models
+{
+    public static class Extensions
+    {
+        /// <summary>
+        /// Uses default equality; an empty args list always yields false.
+        /// </summary>
+        public static bool In<T>(this T obj, params T[] args)
+        {
+            return args.Contains(obj);
+        }
+    }
+}

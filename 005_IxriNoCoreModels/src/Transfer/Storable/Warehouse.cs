@@ -1,0 +1,51 @@
+using System;
+
+using IxriNo.Core.Storing.Attributes;
+using NJsonSchema.Annotations;
+
+namespace IxriNo.Core.Models.Transfer.Storable
+{
+    /// <summary>
+    /// The flags name the DateCreated, DateChanged and Deleted columns. The hiding properties below
+    /// map the base values onto them.
+    /// </summary>
+    [StorableClass(TableName = "warehouse", CreatedDateFlag = "DateCreated", ChangedDateFlag = "DateChanged", DeletedFlag = "Deleted")]
+    [JsonSchemaFlatten]
+    public class Warehouse : TransferStorableBase
+    {
+        /// <summary>
+        /// Auto-properties skip SetPropertyField, so changing them marks nothing dirty and records
+        /// no old value.
+        /// </summary>
+        [StorableProperty]
+        public string Name { get; set; }
+
+        [StorableProperty]
+        public string Street { get; set; }
+
+        [StorableProperty]
+        public string City { get; set; }
+
+        [StorableProperty]
+        public string Zipcode { get; set; }
+
+        [StorableProperty]
+        public DateTime DateChanged { get; set; }
+
+        [StorableProperty]
+        public DateTime DateCreated { get; set; }
+
+
+        [StorableProperty(ColumnOverrideName = "DateCreated")]
+        public new DateTime Created { get => base.Created; set => base.Created = value; }
+
+        [StorableProperty(ColumnOverrideName = "DateChanged")]
+        public new DateTime Changed { get => base.Changed; set => base.Changed = value; }
+
+
+        [StorableProperty(ColumnOverrideName = "Deleted")]
+        public new bool IsDeleted { get => base.IsDeleted; set => base.IsDeleted = value; }
+
+
+    }
+}

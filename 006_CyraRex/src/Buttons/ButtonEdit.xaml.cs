@@ -1,0 +1,53 @@
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
+using IxriNo.Visuals.Buttons;
+
+namespace CyraRex.Buttons
+{
+    public partial class ButtonEdit : UserControl, IButton
+    {
+        /// <summary>
+        /// Exposes the edit button through IButton; every property forwards to the named inner
+        /// Button or TextBlock.
+        /// </summary>
+        public ButtonEdit()
+        {
+            InitializeComponent();
+        }
+
+        public string Text
+        {
+            get => TextBlock.Text;
+            set => TextBlock.Text = value;
+        }
+
+        /// <summary>
+        /// The tooltip must be a string or null, or reading it throws.
+        /// </summary>
+        public string ToolTip
+        {
+            get => (string)Button.ToolTip;
+            set => Button.ToolTip = value;
+        }
+        public ICommand Command
+        {
+            get => Button.Command;
+            set => Button.Command = value;
+        }
+
+        /// <summary>
+        /// Sets IsEnabled on the UserControl, disabling the inner Button too.
+        /// </summary>
+        bool IButton.IsEnabled
+        {
+            set => this.IsEnabled = value;
+        }
+
+        double IButton.Opacity
+        {
+            get => Opacity;
+            set => Opacity = value;
+        }
+    }
+}

@@ -1,0 +1,289 @@
+#pragma warning disable CS1591
+#pragma warning disable IDE0014
+#pragma warning disable IDE0045
+#pragma warning disable IDE0090
+#pragma warning disable IDE0057
+#pragma warning disable IDE0028
+#pragma warning disable IDE0008
+#pragma warning disable IDE0004
+#pragma warning disable IDE0047
+#pragma warning disable IDE1006
+
+using System;
+using System.Windows;
+
+using IxriNo.Visuals.Buttons;
+using IxriNo.Visuals.Converters;
+using IxriNo.Visuals.Controls;
+using IxriNo.Visuals.Controller;
+using IxriNo.Visuals.Helper;
+using IxriNo.Visuals.Models;
+using IxriNo.Visuals.Panes;
+using IxriNo.Visuals.Pdf;
+using IxriNo.Visuals.Preview;
+using IxriNo.Visuals.Selection;
+using IxriNo.Visuals.Windows;
+using IxriNo.Visuals.Windows.ChangeLog;
+using IxriNo.Visuals.Windows.Documents;
+using IxriNo.Visuals.Windows.Interfaces;
+using IxriNo.Visuals.Windows.Measurement;
+using IxriNo.Visuals.Windows.SelectView;
+using IxriNo.Visuals.Windows.ServiceInstallController;
+
+using IxriNo.DataWarehouse.Models.Enum;
+using IxriNo.DataWarehouse.Models;
+using IxriNo.Core.Storing.Models.Configuration;
+using IxriNo.DataWarehouse;
+using IxriNo.DataWarehouse.ExportImportCSV;
+using IxriNo.DataWarehouse.ExportImportVp;
+using IxriNo.DataWarehouse.ExportImportVp.Verifications;
+using IxriNo.DataWarehouse.Helpers;
+using IxriNo.DataWarehouse.LogService;
+using IxriNo.DataWarehouse.Messaging;
+using IxriNo.DataWarehouse.Process;
+using IxriNo.DataWarehouse.Reports;
+using IxriNo.DataWarehouse.ServiceBus;
+using IxriNo.DataWarehouse.SqlScripts;
+using IxriNo.DataWarehouse.UpdateAndMaintenance.Crawlers;
+using IxriNo.DataWarehouse.UpdateAndMaintenance.Crawlers.MaintenanceCrawler06;
+using IxriNo.DataWarehouse.UpdateAndMaintenance.ScriptCrawler;
+using IxriNo.DataWarehouse.UpdateAndMaintenance;
+using IxriNo.DataWarehouse.UpdateAndMaintenance.Crawlers.StartupCrawler;
+using IxriNo.DataWarehouse.UpdateAndMaintenance.Data.MaintenanceCrawler06;
+using IxriNo.DataWarehouse.Webservice;
+using IxriNo.Visuals;
+using IxriNo.Visuals.ExportService;
+
+namespace CyraRex.Buttons
+{
+    public class DropDownButtonThinExportPdfProcess : System.Windows.Controls.UserControl, IxriNo.Visuals.Buttons.IButton, System.Windows.Markup.IComponentConnector
+    {
+        public IxriNo.DataWarehouse.Models.Enum.ExportType ExportType { get; private set; }
+        internal Xceed.Wpf.Toolkit.DropDownButton Button;
+
+        internal CyraRex.Buttons.ButtonExportPdfSmall ExportPdfProcessButton;
+
+        internal CyraRex.Buttons.ButtonExportPdfSmall ExportPdfProcessWithoutAttachmentsButton;
+
+        internal CyraRex.Buttons.ButtonExportPdfSmall ExportPdfNonGroupedPackingListButton;
+
+        internal CyraRex.Buttons.ButtonExportPdfSmall ExportPdfPackingListButton;
+
+        internal CyraRex.Buttons.ButtonExportPdfSmall ExportPdfSummarizedPackingListButton;
+
+        internal CyraRex.Buttons.ButtonExportPdfSmall ExportPdfGroupedBySubGroupAndTradePackingListButton;
+
+        internal CyraRex.Buttons.ButtonExportPdfSmall ExportPdfGroupedByTradePackingListButton;
+
+        internal CyraRex.Buttons.ButtonExportPdfSmall ExportPdfRapportButton;
+
+        internal CyraRex.Buttons.ButtonExportPdfSmall ExportPdfDeviceChecksButton;
+
+        private bool _contentLoaded;
+
+        public DropDownButtonThinExportPdfProcess()
+        {
+            this.InitializeComponent();
+        }
+
+        public void Initialize(IxriNo.DataWarehouse.Models.Enum.ExportType exportType)
+        {
+            this.ExportType = exportType;
+            this.Render(exportType);
+            this.Translate(exportType);
+        }
+
+        private void Render(IxriNo.DataWarehouse.Models.Enum.ExportType exportType)
+        {
+            if (exportType == IxriNo.DataWarehouse.Models.Enum.ExportType.ProcessPDFMapiAddition
+                || exportType == IxriNo.DataWarehouse.Models.Enum.ExportType.ProcessPDFDirectMailAddition)
+            {
+                ((System.Windows.Controls.Image)((System.Windows.Controls.Grid)Button.Content)
+                .Children[0]).Visibility = System.Windows.Visibility.Collapsed;
+                ((System.Windows.Controls.Image)((System.Windows.Controls.Grid)Button.Content)
+                .Children[1]).Visibility = System.Windows.Visibility.Visible;
+                ExportPdfDeviceChecksButton.Visibility = System.Windows.Visibility.Collapsed;
+            }
+        }
+
+        private void Translate(IxriNo.DataWarehouse.Models.Enum.ExportType exportType)
+        {
+            var translator = ControlTranslator.Instance(IxriNo.DataWarehouse.DataCollection.CurrentInstance);
+
+            string addition = "";
+            if (exportType == IxriNo.DataWarehouse.Models.Enum.ExportType.ProcessPDFDirectMailAddition)
+            {
+                addition = translator.TranslateCode("ContextMenuDirectMailAddition");
+            }
+            else if (exportType == IxriNo.DataWarehouse.Models.Enum.ExportType.ProcessPDFMapiAddition)
+            {
+                addition = translator.TranslateCode("ContextMenuMapiAddition");
+            }
+
+            //Process
+            ExportPdfProcessButton.Text = translator.TranslateCode("RibbonLargeProcessObject");
+            translator.TranslateToolTipOfButton(ExportPdfProcessButton, "ToolTipProcessPDFProcessButton");
+            ExportPdfProcessButton.ToolTip += addition;
+
+            ExportPdfProcessWithoutAttachmentsButton.Text = translator.TranslateCode("RibbonProcessPDFWithoutAttachments");
+            translator.TranslateToolTipOfButton(ExportPdfProcessWithoutAttachmentsButton, "ToolTipProcessPDFProcessWithoutAttachmentsButton");
+            ExportPdfProcessWithoutAttachmentsButton.ToolTip += addition;
+
+            ExportPdfNonGroupedPackingListButton.Text = translator.TranslateCode("RibbonLargePackingList");
+            translator.TranslateToolTipOfButton(ExportPdfNonGroupedPackingListButton, "ToolTipProcessPDFNonGroupedPackingListButton");
+            ExportPdfNonGroupedPackingListButton.ToolTip += addition;
+
+            ExportPdfPackingListButton.Text = translator.TranslateCode("RibbonLargeGroupedPackingList");
+            translator.TranslateToolTipOfButton(ExportPdfPackingListButton, "ToolTipProcessPDFPackingListButton");
+            ExportPdfPackingListButton.ToolTip += addition;
+
+            ExportPdfSummarizedPackingListButton.Text = translator.TranslateCode("RibbonLargeSummarizedPackingList");
+            translator.TranslateToolTipOfButton(ExportPdfSummarizedPackingListButton, "ToolTipProcessPDFPackingListButton");
+            ExportPdfSummarizedPackingListButton.ToolTip += addition;
+
+            //Packing lists
+            ExportPdfGroupedBySubGroupAndTradePackingListButton.Text = translator.TranslateCode("RibbonLargeGroupedBySubGroupAndTradePackingList");
+            ExportPdfGroupedByTradePackingListButton.Text = translator.TranslateCode("RibbonLargeGroupedByTradePackingList");
+            translator.TranslateToolTipOfButton(ExportPdfGroupedByTradePackingListButton, "ToolTipProcessPDFPackingListButton");
+            ExportPdfGroupedByTradePackingListButton.ToolTip += addition;
+
+            //Rapport
+            ExportPdfRapportButton.Text = translator.TranslateCode("RibbonLargeRapport");
+            translator.TranslateToolTipOfButton(ExportPdfRapportButton, "ToolTipProcessPDFRapportButton");
+            ExportPdfRapportButton.ToolTip += addition;
+
+            //Device checks
+            ExportPdfDeviceChecksButton.Text = translator.TranslateCode("RibbonLargeDeviceChecks");
+            translator.TranslateToolTipOfButton(ExportPdfDeviceChecksButton, "ToolTipProcessPrintDeviceChecksButton");
+            ExportPdfDeviceChecksButton.ToolTip += addition;
+        }
+
+
+        public string Text
+        { 
+            get 
+            {
+                return ((System.Windows.Controls.TextBlock)((System.Windows.Controls.Grid)Button.Content).Children[2]).Text;
+            } 
+            set 
+            {
+                ((System.Windows.Controls.TextBlock)((System.Windows.Controls.Grid)Button.Content).Children[2]).Text = value;
+            } 
+        }
+        public System.Windows.Input.ICommand Command
+        {
+            get
+            {
+                return this.Button.Command;
+            }
+            set
+            {
+                this.Button.Command = value;
+            }
+        }
+        public string ToolTip
+        {
+            get
+            {
+                return (string)this.Button.ToolTip;
+            }
+            set
+            {
+                this.Button.ToolTip = value;
+            }
+        }
+
+        [System.Diagnostics.DebuggerNonUserCode()]
+        [System.CodeDom.Compiler.GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
+        public void InitializeComponent()
+        {
+            if (this._contentLoaded)
+            {
+                return;
+            }
+            this._contentLoaded = true;
+            System.Uri resourceLocater = new System.Uri("/Ixrino;component/buttons/dropdownbuttonthinexportpdfprocess.xaml", System.UriKind.Relative);
+
+            #line 1 "..\..\..\Languages\Buttons\DropDownButtonThinExportPdfProcess.xaml"
+            System.Windows.Application.LoadComponent(this, resourceLocater);
+
+            #line default
+            #line hidden
+        }
+
+        [System.Diagnostics.DebuggerNonUserCode()]
+        [System.CodeDom.Compiler.GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
+        internal System.Delegate _CreateDelegate(System.Type delegateType, string handler)
+        {
+            return System.Delegate.CreateDelegate(delegateType, this, handler);
+        }
+
+        [System.Diagnostics.DebuggerNonUserCode()]
+        [System.CodeDom.Compiler.GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
+        [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Never)]
+        void System.Windows.Markup.IComponentConnector.Connect(int connectionId, object target)
+        {
+            switch (connectionId)
+            {
+                case 1:
+                    this.Button = ((Xceed.Wpf.Toolkit.DropDownButton)(target));
+                    return;
+
+
+                case 2:
+                    this.ExportPdfProcessButton = ((CyraRex.Buttons.ButtonExportPdfSmall)(target));
+                    return;
+
+
+                case 3:
+                    this.ExportPdfProcessWithoutAttachmentsButton = ((CyraRex.Buttons.ButtonExportPdfSmall)(target));
+                    return;
+
+
+                case 4:
+                    this.ExportPdfNonGroupedPackingListButton = ((CyraRex.Buttons.ButtonExportPdfSmall)(target));
+                    return;
+
+
+                case 5:
+                    this.ExportPdfPackingListButton = ((CyraRex.Buttons.ButtonExportPdfSmall)(target));
+                    return;
+
+
+                case 6:
+                    this.ExportPdfSummarizedPackingListButton = ((CyraRex.Buttons.ButtonExportPdfSmall)(target));
+                    return;
+
+
+                case 7:
+                    this.ExportPdfGroupedBySubGroupAndTradePackingListButton = ((CyraRex.Buttons.ButtonExportPdfSmall)(target));
+                    return;
+
+
+                case 8:
+                    this.ExportPdfGroupedByTradePackingListButton = ((CyraRex.Buttons.ButtonExportPdfSmall)(target));
+                    return;
+
+
+                case 9:
+                    this.ExportPdfRapportButton = ((CyraRex.Buttons.ButtonExportPdfSmall)(target));
+                    return;
+
+
+                case 10:
+                    this.ExportPdfDeviceChecksButton = ((CyraRex.Buttons.ButtonExportPdfSmall)(target));
+                    return;
+            }
+            this._contentLoaded = true;
+        }
+        bool IxriNo.Visuals.Buttons.IButton.IsEnabled
+        {
+            set
+            {
+                this.IsEnabled = value;
+            }
+        }
+        double IxriNo.Visuals.Buttons.IButton.Opacity
+        { get { return this.Opacity; } set { this.Opacity = value; } }
+    }
+}

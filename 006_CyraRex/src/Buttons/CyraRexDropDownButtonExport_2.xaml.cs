@@ -1,0 +1,216 @@
+#pragma warning disable CS1591
+#pragma warning disable IDE0014
+#pragma warning disable IDE0045
+#pragma warning disable IDE0090
+#pragma warning disable IDE0057
+#pragma warning disable IDE0028
+#pragma warning disable IDE0008
+#pragma warning disable IDE0004
+#pragma warning disable IDE0047
+#pragma warning disable IDE1006
+
+using System;
+using System.Windows;
+
+using IxriNo.Visuals.Buttons;
+using IxriNo.Visuals.Converters;
+using IxriNo.Visuals.Controls;
+using IxriNo.Visuals.Controller;
+using IxriNo.Visuals.Helper;
+using IxriNo.Visuals.Models;
+using IxriNo.Visuals.Panes;
+using IxriNo.Visuals.Pdf;
+using IxriNo.Visuals.Preview;
+using IxriNo.Visuals.Selection;
+using IxriNo.Visuals.Windows;
+using IxriNo.Visuals.Windows.ChangeLog;
+using IxriNo.Visuals.Windows.Documents;
+using IxriNo.Visuals.Windows.Interfaces;
+using IxriNo.Visuals.Windows.Measurement;
+using IxriNo.Visuals.Windows.SelectView;
+using IxriNo.Visuals.Windows.ServiceInstallController;
+
+using IxriNo.DataWarehouse.Models.Enum;
+using IxriNo.DataWarehouse.Models;
+using IxriNo.Core.Storing.Models.Configuration;
+using IxriNo.DataWarehouse;
+using IxriNo.DataWarehouse.ExportImportCSV;
+using IxriNo.DataWarehouse.ExportImportVp;
+using IxriNo.DataWarehouse.ExportImportVp.Verifications;
+using IxriNo.DataWarehouse.Helpers;
+using IxriNo.DataWarehouse.LogService;
+using IxriNo.DataWarehouse.Messaging;
+using IxriNo.DataWarehouse.Process;
+using IxriNo.DataWarehouse.Reports;
+using IxriNo.DataWarehouse.ServiceBus;
+using IxriNo.DataWarehouse.SqlScripts;
+using IxriNo.DataWarehouse.UpdateAndMaintenance.Crawlers;
+using IxriNo.DataWarehouse.UpdateAndMaintenance.Crawlers.MaintenanceCrawler06;
+using IxriNo.DataWarehouse.UpdateAndMaintenance.ScriptCrawler;
+using IxriNo.DataWarehouse.UpdateAndMaintenance;
+using IxriNo.DataWarehouse.UpdateAndMaintenance.Crawlers.StartupCrawler;
+using IxriNo.DataWarehouse.UpdateAndMaintenance.Data.MaintenanceCrawler06;
+using IxriNo.DataWarehouse.Webservice;
+using IxriNo.Visuals;
+using IxriNo.Visuals.ExportService;
+
+namespace CyraRex.Buttons
+{
+    public class DropDownButtonThinExportPrintProcess : System.Windows.Controls.UserControl, IxriNo.Visuals.Buttons.IButton, System.Windows.Markup.IComponentConnector
+    {
+        internal Xceed.Wpf.Toolkit.DropDownButton Button;
+
+        internal CyraRex.Buttons.ButtonExportPrintSmall ExportPrintProcessButton;
+
+        internal CyraRex.Buttons.ButtonExportPrintSmall ExportPrintProcessWithoutAttachmentsButton;
+
+        internal CyraRex.Buttons.ButtonExportPrintSmall ExportPrintNonGroupedPackingListButton;
+
+        internal CyraRex.Buttons.ButtonExportPrintSmall ExportPrintPackingListButton;
+
+        internal CyraRex.Buttons.ButtonExportPrintSmall ExportPrintSummarizedPackingListButton;
+
+        internal CyraRex.Buttons.ButtonExportPrintSmall ExportPrintGroupedBySubGroupAndTradePackingListButton;
+
+        internal CyraRex.Buttons.ButtonExportPrintSmall ExportPrintGroupedByTradePackingListButton;
+
+        internal CyraRex.Buttons.ButtonExportPrintSmall ExportPrintRapportButton;
+
+        internal CyraRex.Buttons.ButtonExportPrintSmall ExportPrintDeviceChecksButton;
+
+        private bool _contentLoaded;
+        public DropDownButtonThinExportPrintProcess()
+        {
+            this.InitializeComponent();
+        }
+
+        public string Text
+        {
+            get
+            {
+                return ((System.Windows.Controls.TextBlock)((System.Windows.Controls.Grid)Button.Content)
+                    .Children[1]).Text;
+            }
+            set
+            {
+                ((System.Windows.Controls.TextBlock)((System.Windows.Controls.Grid)Button.Content)
+                    .Children[1]).Text = value;
+            }
+        }
+        public System.Windows.Input.ICommand Command
+        {
+            get
+            {
+                return this.Button.Command;
+            }
+            set
+            {
+                this.Button.Command = value;
+            }
+        }
+        public string ToolTip
+        {
+            get
+            {
+                return (string)this.Button.ToolTip;
+            }
+            set
+            {
+                this.Button.ToolTip = value;
+            }
+        }
+
+        [System.Diagnostics.DebuggerNonUserCode()]
+        [System.CodeDom.Compiler.GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
+        public void InitializeComponent()
+        {
+            if (this._contentLoaded)
+            {
+                return;
+            }
+            this._contentLoaded = true;
+            System.Uri resourceLocater = new System.Uri("/Ixrino;component/buttons/dropdownbuttonthinexportprintprocess.xaml", System.UriKind.Relative);
+
+            #line 1 "..\..\..\Languages\Buttons\DropDownButtonThinExportPrintProcess.xaml"
+            System.Windows.Application.LoadComponent(this, resourceLocater);
+
+            #line default
+            #line hidden
+        }
+
+        [System.Diagnostics.DebuggerNonUserCode()]
+        [System.CodeDom.Compiler.GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
+        internal System.Delegate _CreateDelegate(System.Type delegateType, string handler)
+        {
+            return System.Delegate.CreateDelegate(delegateType, this, handler);
+        }
+
+        [System.Diagnostics.DebuggerNonUserCode()]
+        [System.CodeDom.Compiler.GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
+        [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Never)]
+        void System.Windows.Markup.IComponentConnector.Connect(int connectionId, object target)
+        {
+            switch (connectionId)
+            {
+                case 1:
+                    this.Button = ((Xceed.Wpf.Toolkit.DropDownButton)(target));
+                    return;
+
+
+                case 2:
+                    this.ExportPrintProcessButton = ((CyraRex.Buttons.ButtonExportPrintSmall)(target));
+                    return;
+
+
+                case 3:
+                    this.ExportPrintProcessWithoutAttachmentsButton = ((CyraRex.Buttons.ButtonExportPrintSmall)(target));
+                    return;
+
+
+                case 4:
+                    this.ExportPrintNonGroupedPackingListButton = ((CyraRex.Buttons.ButtonExportPrintSmall)(target));
+                    return;
+
+
+                case 5:
+                    this.ExportPrintPackingListButton = ((CyraRex.Buttons.ButtonExportPrintSmall)(target));
+                    return;
+
+
+                case 6:
+                    this.ExportPrintSummarizedPackingListButton = ((CyraRex.Buttons.ButtonExportPrintSmall)(target));
+                    return;
+
+
+                case 7:
+                    this.ExportPrintGroupedBySubGroupAndTradePackingListButton = ((CyraRex.Buttons.ButtonExportPrintSmall)(target));
+                    return;
+
+
+                case 8:
+                    this.ExportPrintGroupedByTradePackingListButton = ((CyraRex.Buttons.ButtonExportPrintSmall)(target));
+                    return;
+
+
+                case 9:
+                    this.ExportPrintRapportButton = ((CyraRex.Buttons.ButtonExportPrintSmall)(target));
+                    return;
+
+
+                case 10:
+                    this.ExportPrintDeviceChecksButton = ((CyraRex.Buttons.ButtonExportPrintSmall)(target));
+                    return;
+            }
+            this._contentLoaded = true;
+        }
+        bool IxriNo.Visuals.Buttons.IButton.IsEnabled
+        {
+            set
+            {
+                this.IsEnabled = value;
+            }
+        }
+        double IxriNo.Visuals.Buttons.IButton.Opacity
+        { get { return this.Opacity; } set { this.Opacity = value; } }
+    }
+}

@@ -1,0 +1,168 @@
+#pragma warning disable CS1591
+#pragma warning disable IDE0014
+#pragma warning disable IDE0045
+#pragma warning disable IDE0090
+#pragma warning disable IDE0057
+#pragma warning disable IDE0028
+#pragma warning disable IDE0008
+#pragma warning disable IDE0004
+#pragma warning disable IDE0047
+#pragma warning disable IDE1006
+
+using System;
+using System.Windows;
+
+using IxriNo.Visuals.Buttons;
+using IxriNo.Visuals.Converters;
+using IxriNo.Visuals.Controls;
+using IxriNo.Visuals.Controller;
+using IxriNo.Visuals.Helper;
+using IxriNo.Visuals.Models;
+using IxriNo.Visuals.Panes;
+using IxriNo.Visuals.Pdf;
+using IxriNo.Visuals.Preview;
+using IxriNo.Visuals.Selection;
+using IxriNo.Visuals.Windows;
+using IxriNo.Visuals.Windows.ChangeLog;
+using IxriNo.Visuals.Windows.Documents;
+using IxriNo.Visuals.Windows.Interfaces;
+using IxriNo.Visuals.Windows.Measurement;
+using IxriNo.Visuals.Windows.SelectView;
+using IxriNo.Visuals.Windows.ServiceInstallController;
+
+using IxriNo.DataWarehouse.Models.Enum;
+using IxriNo.DataWarehouse.Models;
+using IxriNo.Core.Storing.Models.Configuration;
+using IxriNo.DataWarehouse;
+using IxriNo.DataWarehouse.ExportImportCSV;
+using IxriNo.DataWarehouse.ExportImportVp;
+using IxriNo.DataWarehouse.ExportImportVp.Verifications;
+using IxriNo.DataWarehouse.Helpers;
+using IxriNo.DataWarehouse.LogService;
+using IxriNo.DataWarehouse.Messaging;
+using IxriNo.DataWarehouse.Process;
+using IxriNo.DataWarehouse.Reports;
+using IxriNo.DataWarehouse.ServiceBus;
+using IxriNo.DataWarehouse.SqlScripts;
+using IxriNo.DataWarehouse.UpdateAndMaintenance.Crawlers;
+using IxriNo.DataWarehouse.UpdateAndMaintenance.Crawlers.MaintenanceCrawler06;
+using IxriNo.DataWarehouse.UpdateAndMaintenance.ScriptCrawler;
+using IxriNo.DataWarehouse.UpdateAndMaintenance;
+using IxriNo.DataWarehouse.UpdateAndMaintenance.Crawlers.StartupCrawler;
+using IxriNo.DataWarehouse.UpdateAndMaintenance.Data.MaintenanceCrawler06;
+using IxriNo.DataWarehouse.Webservice;
+using IxriNo.Visuals;
+using IxriNo.Visuals.ExportService;
+
+namespace CyraRex.Buttons
+{
+    public class ButtonPythaSmall : System.Windows.Controls.UserControl, IxriNo.Visuals.Buttons.IButton, System.Windows.Markup.IComponentConnector
+    {
+
+        internal System.Windows.Controls.Button Button;
+
+        internal System.Windows.Controls.Image Image;
+
+        internal System.Windows.Controls.TextBlock TextBlock;
+
+        private bool _contentLoaded;
+
+        public ButtonPythaSmall()
+        {
+            this.InitializeComponent();
+        }
+        public string Text
+        {
+            get
+            {
+                return this.TextBlock.Text;
+            }
+            set
+            {
+                this.TextBlock.Text = value;
+            }
+        }
+        public string ToolTip
+        {
+            get
+            {
+                return (string)this.Button.ToolTip;
+            }
+            set
+            {
+                this.Button.ToolTip = value;
+            }
+        }
+
+        public System.Windows.Input.ICommand Command
+        {
+            get
+            {
+                return this.Button.Command;
+            }
+            set
+            {
+                this.Button.Command = value;
+            }
+        }
+
+        public System.Windows.RoutedEventHandler Click
+        {
+            set
+            {
+                this.Button.Click += value;
+            }
+        }
+
+        [System.Diagnostics.DebuggerNonUserCode()]
+        [System.CodeDom.Compiler.GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
+        public void InitializeComponent()
+        {
+            if (this._contentLoaded)
+            {
+                return;
+            }
+            this._contentLoaded = true;
+            System.Uri resourceLocater = new System.Uri("/Ixrino;component/buttons/buttonpythasmall.xaml", System.UriKind.Relative);
+
+            #line 1 "..\..\..\Languages\Buttons\ButtonPythaSmall.xaml"
+            System.Windows.Application.LoadComponent(this, resourceLocater);
+
+            #line default
+            #line hidden
+        }
+
+        [System.Diagnostics.DebuggerNonUserCode()]
+        [System.CodeDom.Compiler.GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
+        [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Never)]
+        void System.Windows.Markup.IComponentConnector.Connect(int connectionId, object target)
+        {
+            switch (connectionId)
+            {
+                case 1:
+                    this.Button = ((System.Windows.Controls.Button)(target));
+                    return;
+
+
+                case 2:
+                    this.Image = ((System.Windows.Controls.Image)(target));
+                    return;
+
+
+                case 3:
+                    this.TextBlock = ((System.Windows.Controls.TextBlock)(target));
+                    return;
+            }
+            this._contentLoaded = true;
+        }
+        bool IxriNo.Visuals.Buttons.IButton.IsEnabled
+        {
+            set
+            {
+                this.IsEnabled = value;
+            }
+        }
+        double IxriNo.Visuals.Buttons.IButton.Opacity
+        { get { return this.Opacity; } set { this.Opacity = value; } }
+    }
+}

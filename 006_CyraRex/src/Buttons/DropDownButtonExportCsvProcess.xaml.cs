@@ -1,0 +1,41 @@
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
+using Ixrino.Resources.Localization;
+using IxriNo.Visuals.Buttons;
+
+namespace CyraRex.Buttons
+{
+    /// <summary>
+    /// Interaction logic for DropDownButtonExportCsvProcess.xaml
+    /// </summary>
+    public partial class DropDownButtonExportCsvProcess : IButton
+    {
+        public DropDownButtonExportCsvProcess()
+        {
+            InitializeComponent();
+        }
+
+        public string Text
+        {
+            // This relies on Content being the Grid from the XAML with the TextBlock as
+            // Children[1]; changing that order breaks the cast.
+            get => ((TextBlock)((Grid)Button.Content).Children[1]).Text;
+            set => ((TextBlock)((Grid)Button.Content).Children[1]).Text = value;
+        }
+
+
+        public ICommand Command
+        {
+            // The header's command, kept apart from the commands of the drop-down items.
+            get => Button.Command;
+            set => Button.Command = value;
+        }
+
+        public string ToolTip
+        {
+            get => (string)Button.ToolTip;
+            set => Button.ToolTip = value;
+        }
+    }
+}

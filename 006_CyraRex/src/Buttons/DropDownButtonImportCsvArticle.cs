@@ -1,0 +1,59 @@
+using IxriNo.DataWarehouse.Windows.Commands;
+using IxriNo.Visuals;
+using IxriNo.Visuals.Buttons;
+using System;
+using CyraRex.WindowElements;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
+using Xceed.Wpf.Toolkit;
+
+namespace CyraRex.Buttons
+{
+    /// <summary>
+    /// Interaction logic for DropDownButtonImportCsvArticle.xaml
+    /// </summary>
+    public partial class DropDownButtonImportCsvArticle : IButton
+    {
+        public DropDownButtonImportCsvArticle()
+        {
+            InitializeComponent();
+        }
+
+        /// <summary>
+        /// Assumes the content is a Grid whose second child is the label TextBlock; other content
+        /// makes the chained casts yield null and throw.
+        /// </summary>
+        public new String Text
+        {
+            get => ((((Button as DropDownButton).Content as Grid).Children[1] as TextBlock).Text);
+            set => ((((Button as DropDownButton).Content as Grid).Children[1] as TextBlock).Text) = value;
+        }
+
+        /// <summary>
+        /// Goes to the outer drop-down button; the four import items in the list are not affected.
+        /// </summary>
+        public ICommand Command
+        {
+            get { return (Button as DropDownButton).Command; }
+            set { (Button as DropDownButton).Command = value; }
+        }
+
+        /// <summary>
+        /// Yields null when the tooltip is not a string.
+        /// </summary>
+        public String ToolTip
+        {
+            get { return (Button as DropDownButton).ToolTip as String; }
+            set { (Button as DropDownButton).ToolTip = value; }
+        }
+
+        /// <summary>
+        /// Setting false through the interface greys out the button and its drop-down items
+        /// together.
+        /// </summary>
+        bool IButton.IsEnabled { set => IsEnabled = value; }
+        double IButton.Opacity { get => this.Opacity; set => this.Opacity = value; }
+
+    }
+}

@@ -1,0 +1,62 @@
+using IxriNo.DataWarehouse.Models.Storable;
+using System;
+using System.Drawing;
+using ZXing;
+using ZXing.Rendering;
+using ZXing.Common;
+
+namespace IxriNo.DataWarehouse.Controller
+{
+    /// <summary>
+    /// Static helpers that render barcode text with ZXing.Net and wrap the result as a stored
+    /// image.
+    /// </summary>
+    public class BarcodeController
+    {
+        /// <summary>
+        /// Uses Color.White for the foreground and Color.Black for the background, so the colours
+        /// passed to the renderer are in that order.
+        /// </summary>
+        public static Bitmap GetBarcodeAsImage(string barcode, BarcodeFormat format, int width = 100, int height = 1000, int margin = 0, bool pureBarcode = true)
+        {
+            return GetBarcodeAsImage(barcode, format, Color.White, Color.Black, width, height, margin, pureBarcode);
+        }
+
+        public static Bitmap GetBarcodeAsImage(string barcode, BarcodeFormat format, Color foregroundColor, Color backgroundColor, int width = 100, int height = 1000, int margin = 0, bool pureBarcode = true)
+        {
+            var writer = new BarcodeWriter
+            {
+                Format = format,
+                Options = new EncodingOptions
+                {
+                    PureBarcode = pureBarcode,
+                    Width = width,
+                    Height = height,
+                    Margin = margin
+                },
+                Renderer = new BitmapRenderer
+                {
+                    Foreground = foregroundColor,
+                    Background = backgroundColor
+                }
+            };
+            // Returns a new Bitmap that the caller owns and must dispose.
+            return writer.Write(barcode);
+        }
+
+        public static Models.Storable.Image GetBarcodeAsJtImg(string barcode, BarcodeFormat format, Color foreground, Color background, int width, int height, int margin = 0)
+        {
+            // Null or empty barcode text yields null and no image is created.
+            if (!string.IsNullOrEmpty(barcode))
+            {
+                Bitmap bmpBarcode = GetBarcodeAsImage(barcode, format, foreground, background, width, height, margin);
+                Models.Storable.Image img = FileController.CreateImage(DataCollection.CurrentInstance.Configuration, DataCollection.CurrentInstance.Client, bmpBarcode);
+                // The stored image is flagged as temporary and owned by an article instance.
+                img.IsTempImage = true;
+                img.OwnerType = Models.Enum.OwnerType.ArticleInstance;
+                return img;
+            }
+            return null;
+        }
+    }
+}

@@ -1,0 +1,59 @@
+using IxriNo.DataWarehouse.Models.Storable;
+using System.Collections.Generic;
+
+namespace IxriNo.DataWarehouse.Controller.Filter
+{
+    /// <summary>
+    /// Keeps an in-memory list of depreciations narrowed by a case-insensitive name search.
+    /// </summary>
+    public class DepreciationFilter
+    {
+        DataCollection _dataCollection;
+
+        List<Depreciation> _filteredByText;
+        public DepreciationFilter(DataCollection dataCollection)
+        {
+            _dataCollection = dataCollection;
+            _filteredByText = new List<Depreciation>();
+            // Starts with every depreciation so the list is filled before any filtering.
+            Reset();
+        }
+
+        public void Reset()
+        {
+            _filteredByText.Clear();
+            _filteredByText.AddRange(_dataCollection.Depreciations);
+        }
+
+        public void FilterByText(string filterText)
+        {
+            _filteredByText.Clear();
+            // Empty text restores the full list instead of matching nothing.
+            if (!string.IsNullOrEmpty(filterText))
+            {
+                foreach (Depreciation p in _dataCollection.Depreciations)
+                {
+                    // Names that are null never match.
+                    if (p.Name != null && p.Name.ToLower().Contains(filterText.ToLower()))
+                    {
+                        if (!_filteredByText.Contains(p))
+                        {
+                            _filteredByText.Add(p);
+                        }
+                    }
+                }
+            }
+            else
+            {
+                _filteredByText.AddRange(_dataCollection.Depreciations);
+            }
+        }
+
+        public List<Depreciation> FinalFilteredList()
+        {
+            // The internal list itself is returned, so a later filter call changes what the caller
+            // holds.
+            return _filteredByText;
+        }
+    }
+}

@@ -1,0 +1,57 @@
+using IxriNo.Core.Storing.Controller;
+using IxriNo.DataWarehouse.Models.Enum;
+using IxriNo.DataWarehouse.Models.Storable;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using System.Text;
+
+namespace IxriNo.DataWarehouse.Controller.Filter
+{
+    /// <summary>
+    /// Finds driving licences whose name contains the given text, returning the loaded objects.
+    /// </summary>
+    public class DriverLicenceSqlFilter
+    {
+        public static List<DriverLicence> Filter(DataCollection dataCollection, string text)
+        {
+            // Null or empty text skips the query and returns every licence in memory.
+            if (string.IsNullOrEmpty(text))
+            {
+                return dataCollection.DriverLicenceCollection.ToList();
+            }
+
+            List<string> hashcodesResult = new List<string>();
+
+            // The query runs inside the queued command callback; hashcodesResult is filled there
+            // and read after the call returns.
+            dataCollection.Client.QueueDbCommand(string.Empty, (command) => {
+                StringBuilder query = new StringBuilder();
+                query.AppendLine("SELECT Hashcode");
+                query.AppendLine("FROM driverlicences");
+                query.AppendLine("WHERE Deleted = 0");
+
+                //NAMEN
+                if (!string.IsNullOrEmpty(text))
+                {
+                    query.Append(" AND Name LIKE @name");
+                    // Wrapping in % turns LIKE into a contains-match, e.g. "C1" becomes "%C1%".
+                    command.Parameters.Add(dataCollection.Client.CreateParameter("@name", "%" + text + "%"));
+                }
+
+                command.CommandText = query.ToString();
+
+                using (IDataReader reader = command.ExecuteReader())
+                {
+                    while (reader.Read())
+                    {
+                        hashcodesResult.Add(ReaderConversion.ToString(reader, "Hashcode"));
+                    }
+                }
+            });
+
+            // Only the selected hashcodes are mapped back onto the loaded collection.
+            return dataCollection.DriverLicenceCollection[hashcodesResult];
+        }
+    }
+}

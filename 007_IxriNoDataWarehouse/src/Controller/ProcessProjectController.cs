@@ -1,0 +1,9 @@
+namespace IxriNo.DataWarehouse.Controller
+{
+	/// <summary>
+	/// Has no members.
+	/// </summary>
+	public class ProcessProjectController
+	{
+	}
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace IxriNo.DataWarehouse.Controller
+{
+ public class TAPIEventArgs : EventArgs
+ {
+  public string IncomingPhoneNumber { get; set; }
+ }
+}

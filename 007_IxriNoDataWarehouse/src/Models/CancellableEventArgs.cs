@@ -1,0 +1,7 @@
+namespace IxriNo.DataWarehouse.Models
+{
+    public class CancellableEventArgs : System.EventArgs
+    {
+        public bool Cancelled { get; set; }
+    }
+}

@@ -1,0 +1,19 @@
+namespace IxriNo.DataWarehouse.Models.Enum {
+    
+    
+    public enum TimeRequestMode {
+        
+        
+        /// <summary>
+        /// CREW is zero, so an unset mode means crew.
+        /// </summary>
+        CREW = 0,
+        
+        
+        TRANSPORT = 1,
+        
+        
+    }
+    
+    
+}

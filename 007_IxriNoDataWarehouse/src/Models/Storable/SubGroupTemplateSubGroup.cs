@@ -1,0 +1,68 @@
+using IxriNo.DataWarehouse.Interfaces;
+using IxriNo.DataWarehouse.Models.Storable.Generator;
+using IxriNo.DataWarehouse.Models.Storable.Visitors;
+using IxriNo.Core.Storing.Attributes;
+
+namespace IxriNo.DataWarehouse.Models.Storable
+{
+    /// <summary>
+    /// A subgroup inside a subgroup template, linked to its template through
+    /// SubGroupTemplateHashcode.
+    /// </summary>
+    [StorableClass(TableName = "subgrouptemplatesubgroups")]
+    public class SubGroupTemplateSubGroup : TypedSubGroupBase<SubGroupTemplateSubGroup>
+    {
+        string _subGroupTemplateHashcode;
+
+        [StorableProperty]
+        public string SubGroupTemplateHashcode
+        {
+            get
+            {
+                return _subGroupTemplateHashcode;
+            }
+
+            set
+            {
+                SetPropertyField(ref _subGroupTemplateHashcode, value, "SubGroupTemplateHashcode");
+            }
+        }
+
+        /// <summary>
+        /// Copies the display and visibility settings and the parent link onto another template
+        /// subgroup. SubGroupTemplateHashcode is not copied.
+        /// </summary>
+        public void Clone(SubGroupTemplateSubGroup clonedPositionSubGroup)
+        {
+            clonedPositionSubGroup.Name = Name;
+            clonedPositionSubGroup.ShortDescription = ShortDescription;
+            clonedPositionSubGroup.Order = Order;
+            clonedPositionSubGroup.IsHidden = IsHidden;
+            clonedPositionSubGroup.HideInTimeTracking = HideInTimeTracking;
+            clonedPositionSubGroup.HideInEmploymentOverview = HideInEmploymentOverview;
+            clonedPositionSubGroup.SummarizeInDeploymentCustomerExport = SummarizeInDeploymentCustomerExport;
+
+            clonedPositionSubGroup.ParentPositionSubGroupHashcode = this.ParentPositionSubGroupHashcode;
+            // The parent reference is assigned after the hashcode, so the setter re-derives the
+            // hashcode. A null parent object clears the hashcode copied just above.
+            clonedPositionSubGroup.ParentPositionSubGroup = this.ParentPositionSubGroup;
+        }
+
+        /// <summary>
+        /// Copies this template subgroup onto a real PositionSubGroup. Only the parent hashcode is
+        /// copied, so it still points to the template's parent until it is remapped.
+        /// </summary>
+        public void Clone(PositionSubGroup clonedPositionSubGroup)
+        {
+            clonedPositionSubGroup.Name = Name;
+            clonedPositionSubGroup.ShortDescription = ShortDescription;
+            clonedPositionSubGroup.Order = Order;
+            clonedPositionSubGroup.IsHidden = IsHidden;
+            clonedPositionSubGroup.HideInTimeTracking = HideInTimeTracking;
+            clonedPositionSubGroup.HideInEmploymentOverview = HideInEmploymentOverview;
+            clonedPositionSubGroup.SummarizeInDeploymentCustomerExport = SummarizeInDeploymentCustomerExport;
+
+            clonedPositionSubGroup.ParentPositionSubGroupHashcode = this.ParentPositionSubGroupHashcode;
+        }
+    }
+}

@@ -1,0 +1,65 @@
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
+
+namespace IxriNo.Visuals.Buttons
+{
+    /// <summary>
+	/// Interaktionslogik für ButtonArticle.xaml
+	/// </summary>
+	public partial class ButtonArticle : UserControl, IButton
+    {
+        /// <summary>
+        /// Article button; it exposes no Click hook, so callers act through Command only.
+        /// </summary>
+        public ButtonArticle()
+        {
+            this.InitializeComponent();
+        }
+
+        
+        public string Text
+        {
+            set
+            {
+                // Text lives on the TextBlock, so the getter reflects whatever was last set there.
+                TextBlock.Text = value;
+            }
+            get
+            {
+                return TextBlock.Text;
+            }
+        }
+
+        public string ToolTip
+        {
+            get
+            {
+                // Direct cast throws if the tooltip was set to a non-string object elsewhere.
+                return (string)Button.ToolTip;
+            }
+            set
+            {
+                Button.ToolTip = value;
+            }
+        }
+
+        public ICommand Command
+        {
+            get
+            {
+                return Button.Command;
+            }
+            set
+            {
+                Button.Command = value;
+            }
+        }
+
+        /// <summary>
+        /// IsEnabled is write-only through the interface and applies to the whole control.
+        /// </summary>
+        bool IButton.IsEnabled { set => this.IsEnabled = value; }
+        double IButton.Opacity { get => this.Opacity; set => this.Opacity = value; }
+    }
+}

@@ -1,0 +1,40 @@
+using System.Windows.Controls;
+using System.Windows.Input;
+
+namespace IxriNo.Visuals.Buttons {
+    
+    
+    /// <summary>
+    /// ButtonEdit
+    /// </summary>
+    public partial class ButtonEdit : UserControl, IButton
+    {
+        public ButtonEdit()
+        {
+            InitializeComponent();
+        }
+
+        /// <summary>
+        /// The caption is held by the inner TextBlock, not by this control.
+        /// </summary>
+        public string Text
+        {
+            get { return TextBlock.Text; }
+            set { TextBlock.Text = value; }
+        }
+
+        public string ToolTip
+        {
+            // The cast throws if a non-string tooltip was set on the inner button.
+            get { return (string)Button.ToolTip; }
+            set { Button.ToolTip = value; }
+        }
+
+        public ICommand Command
+        {
+            get { return Button.Command; }
+            // Forwards to the inner button, which runs the command on click.
+            set { Button.Command = value; }
+        }
+    }
+}

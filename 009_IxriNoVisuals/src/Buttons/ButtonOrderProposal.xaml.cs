@@ -1,0 +1,38 @@
+using System.Windows.Controls;
+using IxriNo.Visuals.Models.Enums;
+
+namespace IxriNo.Visuals.Buttons
+{
+    /// <summary>
+    /// Interaction logic for ButtonOrderProposal.xaml
+    /// </summary>
+    public partial class ButtonOrderProposal : UserControl, IButton
+    {
+        /// <summary>
+        /// Thin wrapper exposing caption, tooltip and command of the inner Button through IButton.
+        /// </summary>
+        public ButtonOrderProposal()
+        {
+            InitializeComponent();
+        }
+
+        public string Text 
+        {
+            get { return TextBlock.Text; }
+            set { TextBlock.Text = value; }
+        }
+
+        public string ToolTip
+        {
+            // Direct cast, so a non-string tooltip on the inner Button makes this getter throw.
+            get { return (string)Button.ToolTip; }
+            set { Button.ToolTip = value; }
+        }
+
+        public System.Windows.Input.ICommand Command
+        {
+            get => Button.Command;
+            set => Button.Command = value;
+        }
+    }
+}

@@ -1,0 +1,50 @@
+using System.Windows;
+using System.Windows.Input;
+
+namespace IxriNo.Visuals.Buttons
+{
+    /// <summary>
+    /// Interaction logic for ButtonYesSmall.xaml
+    /// </summary>
+    public partial class ButtonYesSmall : IButton
+    {
+        /// <summary>
+        /// The caption lives in the inner TextBlock, so setting it changes what the button shows.
+        /// </summary>
+        public string Text
+        {
+            get => this.TextBlock.Text;
+            set => this.TextBlock.Text = value;
+        }
+
+        public void SetFocus()
+        {
+            this.Button.Focus();
+        }
+
+        public string ToolTip
+        {
+            // The cast throws if the tooltip was set to non-string content elsewhere.
+            get => (string)this.Button.ToolTip;
+            set => this.Button.ToolTip = value;
+        }
+
+        public ICommand Command
+        {
+            get => this.Button.Command;
+            set => this.Button.Command = value;
+        }
+
+        public RoutedEventHandler Click
+        {
+            // Each assignment adds another handler and none can be removed; assigning twice runs
+            // both.
+            set => this.Button.Click += value;
+        }
+
+        public ButtonYesSmall()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,12 @@
+namespace IxriNo.Visuals.Models
+{
+    /// <summary>
+    /// Restores and stores the window size.
+    /// </summary>
+    public interface IResizableWindow
+    {
+        void LoadWindowSize();
+
+        void SaveWindowSize();
+    }
+}

@@ -1,0 +1,210 @@
+using IxriNo.DataWarehouse;
+using IxriNo.DataWarehouse.Controller.Reporting;
+using IxriNo.DataWarehouse.Models.Reporting;
+using IxriNo.DataWarehouse.Logging;
+
+namespace IxriNo.Visuals.Resources.Reporting
+{
+    public partial class BaseQueries
+    {
+        /// <summary>
+        /// Builds one row per ProcessType, limited to ProcessVariation 10, where deleted or
+        /// cancelled processes and deleted positions are excluded. The deleted and cancelled checks
+        /// on pr appear in both the join condition and the WHERE clause, so removing either copy
+        /// leaves the result unchanged.
+        /// </summary>
+        public static ReportQuery PrepareOrderRevenueGroupedRawQuery()
+        {
+
+            // Every amount is converted from gross to net by dividing by (1 + tax percent / 100),
+            // so a gross 119.00 with a tax value of 19 gives 100.00. Rows with ProcessVariation 7
+            // are negated, so they reduce the totals instead of adding to them. If ptcopy.Value is
+            // stored as an integer type, Value / 100 is integer division and yields 0 for any rate
+            // below 100, so the amount stays gross; that is why the column type of
+            // position_taxcopies.Value matters here.
+            var query = new ReportQuery
+            {
+                TranslationCode = "ReportQueryNameOrderRevenueGroupedRaw",
+                Query = @"
+            {2}
+            SELECT 
+                pr.ProcessType,
+                SUM(CASE WHEN pr.ProcessVariation = 7 THEN p.TotalPrecalculated*-1 / (1 + ptcopy.Value / 100) ELSE p.TotalPrecalculated / (1 + ptcopy.Value / 100) END) AS TotalNetPrecalculated,
+                SUM(CASE MONTH(Date)
+                    WHEN 1 THEN CASE WHEN pr.ProcessVariation = 7 THEN p.TotalPrecalculated*-1 / (1 + ptcopy.Value / 100) ELSE p.TotalPrecalculated / (1 + ptcopy.Value / 100) END
+                    ELSE 0
+                END) AS JanuaryTotalPrecalculated,
+                SUM(CASE MONTH(Date)
+                    WHEN 2 THEN CASE WHEN pr.ProcessVariation = 7 THEN p.TotalPrecalculated*-1 / (1 + ptcopy.Value / 100) ELSE p.TotalPrecalculated / (1 + ptcopy.Value / 100) END
+                    ELSE 0
+                END) AS FebruaryTotalPrecalculated,
+                SUM(CASE MONTH(Date)
+                    WHEN 3 THEN CASE WHEN pr.ProcessVariation = 7 THEN p.TotalPrecalculated*-1 / (1 + ptcopy.Value / 100) ELSE p.TotalPrecalculated / (1 + ptcopy.Value / 100) END
+                    ELSE 0
+                END) AS MarchTotalPrecalculated,
+                SUM(CASE MONTH(Date)
+                    WHEN 4 THEN CASE WHEN pr.ProcessVariation = 7 THEN p.TotalPrecalculated*-1 / (1 + ptcopy.Value / 100) ELSE p.TotalPrecalculated / (1 + ptcopy.Value / 100) END
+                    ELSE 0
+                END) AS AprilTotalPrecalculated,
+                SUM(CASE MONTH(Date)
+                    WHEN 5 THEN CASE WHEN pr.ProcessVariation = 7 THEN p.TotalPrecalculated*-1 / (1 + ptcopy.Value / 100) ELSE p.TotalPrecalculated / (1 + ptcopy.Value / 100) END
+                    ELSE 0
+                END) AS MayTotalPrecalculated,
+                SUM(CASE MONTH(Date)
+                    WHEN 6 THEN CASE WHEN pr.ProcessVariation = 7 THEN p.TotalPrecalculated*-1 / (1 + ptcopy.Value / 100) ELSE p.TotalPrecalculated / (1 + ptcopy.Value / 100) END
+                    ELSE 0
+                END) AS JuneTotalPrecalculated,
+                SUM(CASE MONTH(Date)
+                    WHEN 7 THEN CASE WHEN pr.ProcessVariation = 7 THEN p.TotalPrecalculated*-1 / (1 + ptcopy.Value / 100) ELSE p.TotalPrecalculated / (1 + ptcopy.Value / 100) END
+                    ELSE 0
+                END) AS JulyTotalPrecalculated,
+                SUM(CASE MONTH(Date)
+                    WHEN 8 THEN CASE WHEN pr.ProcessVariation = 7 THEN p.TotalPrecalculated*-1 / (1 + ptcopy.Value / 100) ELSE p.TotalPrecalculated / (1 + ptcopy.Value / 100) END
+                    ELSE 0
+                END) AS AugustTotalPrecalculated,
+                SUM(CASE MONTH(Date)
+                    WHEN 9 THEN CASE WHEN pr.ProcessVariation = 7 THEN p.TotalPrecalculated*-1 / (1 + ptcopy.Value / 100) ELSE p.TotalPrecalculated / (1 + ptcopy.Value / 100) END
+                    ELSE 0
+                END) AS SeptemberTotalPrecalculated,
+                SUM(CASE MONTH(Date)
+                    WHEN 10 THEN CASE WHEN pr.ProcessVariation = 7 THEN p.TotalPrecalculated*-1 / (1 + ptcopy.Value / 100) ELSE p.TotalPrecalculated / (1 + ptcopy.Value / 100) END
+                    ELSE 0
+                END) AS OctoberTotalPrecalculated,
+                SUM(CASE MONTH(Date)
+                    WHEN 11 THEN CASE WHEN pr.ProcessVariation = 7 THEN p.TotalPrecalculated*-1 / (1 + ptcopy.Value / 100) ELSE p.TotalPrecalculated / (1 + ptcopy.Value / 100) END
+                    ELSE 0
+                END) AS NovemberTotalPrecalculated,
+                SUM(CASE MONTH(Date)
+                    WHEN 12 THEN CASE WHEN pr.ProcessVariation = 7 THEN p.TotalPrecalculated*-1 / (1 + ptcopy.Value / 100) ELSE p.TotalPrecalculated / (1 + ptcopy.Value / 100) END
+                    ELSE 0
+                END) AS DecemberTotalPrecalculated
+                FROM
+                positions p
+                    INNER JOIN
+                    processes pr ON (p.ProcessHashcode = pr.Hashcode
+                        AND p.Deleted = 0
+                        AND pr.Deleted = 0
+                        AND pr.IsCancelled = 0)
+                    LEFT JOIN position_taxcopies ptcopy ON p.TaxCopyHashcode = ptcopy.Hashcode
+                WHERE (pr.ProcessVariation = 10 )
+                AND pr.Deleted = 0 AND pr.IsCancelled = 0 {1}
+                GROUP BY pr.ProcessType",
+                ShowRawData = true,
+                IsSqLiteCompatible = false
+            };
+
+            //grid columns
+            query.ReportFields.Add(new ReportField()
+            {
+                TranslationCode = "GridProcessType",
+                ComposeMethod = ReportField.ComposeTakeFirst,
+                ResultConverter = new ProcessTypeResultConverter(DataCollection),
+                IsNumeric = true,
+            });
+            query.ReportFields.Add(new ReportField()
+            {
+                TranslationCode = "GridTotalNet",
+                ComposeMethod = ReportField.ComposeSum,
+                Format = "N2",
+            });
+            query.ReportFields.Add(new ReportField()
+            {
+                TranslationCode = "GridTotalNetPrecalculatedJanuary",
+                ComposeMethod = ReportField.ComposeSum,
+                Format = "N2",
+            });
+            query.ReportFields.Add(new ReportField()
+            {
+                TranslationCode = "GridTotalNetPrecalculatedFebruary",
+                ComposeMethod = ReportField.ComposeSum,
+                Format = "N2",
+            });
+            query.ReportFields.Add(new ReportField()
+            {
+                TranslationCode = "GridTotalNetPrecalculatedMarch",
+                ComposeMethod = ReportField.ComposeSum,
+                Format = "N2",
+            }); 
+            query.ReportFields.Add(new ReportField()
+            {
+                TranslationCode = "GridTotalNetPrecalculatedApril",
+                ComposeMethod = ReportField.ComposeSum,
+                Format = "N2",
+            });
+            query.ReportFields.Add(new ReportField()
+            {
+                TranslationCode = "GridTotalNetPrecalculatedMay",
+                ComposeMethod = ReportField.ComposeSum,
+                Format = "N2",
+            });
+            query.ReportFields.Add(new ReportField()
+            {
+                TranslationCode = "GridTotalNetPrecalculatedJune",
+                ComposeMethod = ReportField.ComposeSum,
+                Format = "N2",
+            });
+            query.ReportFields.Add(new ReportField()
+            {
+                TranslationCode = "GridTotalNetPrecalculatedJuly",
+                ComposeMethod = ReportField.ComposeSum,
+                Format = "N2",
+            });
+            query.ReportFields.Add(new ReportField()
+            {
+                TranslationCode = "GridTotalNetPrecalculatedAugust",
+                ComposeMethod = ReportField.ComposeSum,
+                Format = "N2",
+            });
+            query.ReportFields.Add(new ReportField()
+            {
+                TranslationCode = "GridTotalNetPrecalculatedSeptember",
+                ComposeMethod = ReportField.ComposeSum,
+                Format = "N2",
+            });
+            query.ReportFields.Add(new ReportField()
+            {
+                TranslationCode = "GridTotalNetPrecalculatedOctober",
+                ComposeMethod = ReportField.ComposeSum,
+                Format = "N2",
+            });
+            query.ReportFields.Add(new ReportField()
+            {
+                TranslationCode = "GridTotalNetPrecalculatedNovember",
+                ComposeMethod = ReportField.ComposeSum,
+                Format = "N2",
+            });
+            query.ReportFields.Add(new ReportField()
+            {
+                TranslationCode = "GridTotalNetPrecalculatedDecember",
+                ComposeMethod = ReportField.ComposeSum,
+                Format = "N2",
+            });
+
+
+            //filters
+            query.ReportFilter.Add(new ReportFilter()
+            {
+                TranslationCode = "ReportFilterNameYear",
+                Query = "( pr.Date >= '{0}-01-01 00:00:00' AND pr.Date < '{1}-01-01 00:00:00' )",
+                IsEnabled = true,
+                UserEditable = true,
+                Modifier = new ReportYearFilterUserControl(DataCollection),
+            });
+            // The supplier filter compares against pr.CustomerHashcode, and the selected value is
+            // inserted directly into the quoted literal.
+            query.ReportFilter.Add(new ReportFilter()
+            {
+                TranslationCode = "ReportFilterNameSupplier",
+                Query = "( pr.CustomerHashcode='{0}' )",
+                IsEnabled = true,
+                UserEditable = true,
+                Modifier = new ReportSupplierFilterUserControl(DataCollection),
+            });
+
+
+            return query;
+        }
+
+
+    }
+}

@@ -1,0 +1,340 @@
+using IxriNo.DataWarehouse;
+using IxriNo.DataWarehouse.Models.Reporting;
+using IxriNo.DataWarehouse.Controller;
+using IxriNo.DataWarehouse.Controller.Reporting;
+using IxriNo.DataWarehouse.Controller.Reporting.QueryObjects;
+using IxriNo.DataWarehouse.Models;
+using IxriNo.Visuals.Resources.Reporting;
+using IxriNo.DataWarehouse.Controller.Reporting.AbstractClasses;
+
+namespace IxriNo.Visuals.Resources.Reporting
+{
+    public partial class BaseQueries
+    {
+        public static ReportQuery PrepareTurnOverGroupMonthlyQuery()
+        {
+            ReportQuery rq = new ReportQuery();
+            rq.TranslationCode = "PrepareTurnOverGroupMonthlyQuery";
+            rq.Query =
+                @"DROP TABLE IF EXISTS tmp_rootContainerPositionMapping;
+                CREATE TEMPORARY TABLE tmp_rootContainerPositionMapping (
+	                PositionHashcode CHAR(40),
+	                AccountCopyHashcode CHAR(40),
+	                ParentPositionHashcode CHAR(40),
+	                RootPositionHashcode CHAR(40),
+	                RootAccountCopyHashcode CHAR(40),
+	                AccountHashcode CHAR(40),
+	                RootAccountHashcode CHAR(40),
+	                EffectiveAccountHashcode CHAR(40),
+	                PRIMARY KEY PositionHashcode( PositionHashcode ),
+	                INDEX AccountCopyHashcode( AccountCopyHashcode ),
+	                INDEX RootPositionHashcode( RootPositionHashcode ),
+	                INDEX RootAccountCopyHashcode( RootAccountCopyHashcode ),
+	                INDEX AccountHashcode( AccountHashcode ),
+	                INDEX RootAccountHashcode( RootAccountHashcode )
+                );
+                DROP TABLE IF EXISTS tmp_rootReferencePositionMapping;
+                CREATE TEMPORARY TABLE tmp_rootReferencePositionMapping (
+	                PositionHashcode CHAR(40),
+	                AccountCopyHashcode CHAR(40),
+	                ReferenceParentPositionHashcode CHAR(40),
+	                RootPositionHashcode CHAR(40),
+	                RootAccountCopyHashcode CHAR(40),
+	                AccountHashcode CHAR(40),
+	                RootAccountHashcode CHAR(40),
+	                EffectiveAccountHashcode CHAR(40),
+	                PRIMARY KEY PositionHashcode( PositionHashcode ),
+	                INDEX AccountCopyHashcode( AccountCopyHashcode ),
+	                INDEX RootPositionHashcode( RootPositionHashcode ),
+	                INDEX RootAccountCopyHashcode( RootAccountCopyHashcode ),
+	                INDEX AccountHashcode( AccountHashcode ),
+	                INDEX RootAccountHashcode( RootAccountHashcode )
+                );
+
+                -- Root vom Containerteil ermitteln
+                INSERT INTO tmp_rootContainerPositionMapping (PositionHashcode, AccountCopyHashcode, ParentPositionHashcode, RootPositionHashcode, RootAccountCopyHashcode, AccountHashcode, RootAccountHashcode, EffectiveAccountHashcode)
+                WITH RECURSIVE cte_pos AS (
+	                SELECT pos.Hashcode, 
+		                pos.AccountCopyHashcode, 
+		                pos.ParentPositionHashcode, 
+		                pos.Hashcode AS RootPositionHashcode, 
+		                pos.AccountCopyHashcode AS RootAccountCopyHashcode,
+		                pac.SourceHashcode AS AccountHashcode,
+		                pac.SourceHashcode AS RootAccountHashcode,
+		                pac.SourceHashcode AS EffectiveAccountHashcode
+	                FROM positions pos
+	                INNER JOIN processes pr
+		                ON pr.Hashcode = pos.ProcessHashcode
+	                LEFT JOIN position_accountcopies pac
+		                ON pac.Hashcode = pos.AccountCopyHashcode
+	                WHERE pr.ProcessVariation IN ( 3, 7 )
+	                AND pr.IsCancelled = 0
+	                AND pr.Deleted = 0
+	                AND pos.Deleted = 0
+	                AND ( pos.ParentPositionHashcode IS NULL OR pos.ParentPositionHashcode = '' )
+
+	                UNION ALL
+
+	                SELECT pos.Hashcode, 
+		                pos.AccountCopyHashcode, 
+		                pos.ParentPositionHashcode, 
+		                cte_pos.RootPositionHashcode, 
+		                cte_pos.RootAccountCopyHashcode, 
+		                pac.SourceHashcode AS AccountHashcode, 
+		                cte_pos.RootAccountHashcode,
+		                CASE
+			                WHEN pos.AddPriceToBasePosition = 2 AND cte_pos.RootAccountHashcode IS NOT NULL THEN cte_pos.RootAccountHashcode  -- = 1
+			                ELSE pac.SourceHashcode
+		                END AS EffectiveAccountHashcode
+	                FROM positions pos
+	                LEFT JOIN position_accountcopies pac
+		                ON pac.Hashcode = pos.AccountCopyHashcode
+		                AND pac.IsDeleted = 0
+	                INNER JOIN cte_pos
+		                ON pos.ParentPositionHashcode = cte_pos.Hashcode
+                ) SELECT *
+                FROM cte_pos
+                WHERE cte_pos.ParentPositionHashcode IS NOT NULL AND cte_pos.ParentPositionHashcode != '';
+
+                -- Root vom Zubehör ermitteln
+                INSERT INTO tmp_rootReferencePositionMapping (PositionHashcode, AccountCopyHashcode, ReferenceParentPositionHashcode, RootPositionHashcode, RootAccountCopyHashcode, AccountHashcode, RootAccountHashcode, EffectiveAccountHashcode)
+                WITH RECURSIVE cte_pos AS (
+	                SELECT pos.Hashcode, 
+		                pos.AccountCopyHashcode, 
+		                pos.ReferenceParentPositionHashcode, 
+		                pos.Hashcode AS RootPositionHashcode, 
+		                pos.AccountCopyHashcode AS RootAccountCopyHashcode,
+		                pac.SourceHashcode AS AccountHashcode,
+		                pac.SourceHashcode AS RootAccountHashcode,
+		                pac.SourceHashcode AS EffectiveAccountHashcode
+	                FROM positions pos
+	                INNER JOIN processes pr
+		                ON pr.Hashcode = pos.ProcessHashcode
+	                LEFT JOIN position_accountcopies pac
+		                ON pac.Hashcode = pos.AccountCopyHashcode
+		                AND pac.IsDeleted = 0
+	                WHERE pr.ProcessVariation IN ( 3, 7 )
+	                AND pr.IsCancelled = 0
+	                AND pr.Deleted = 0
+	                AND pos.Deleted = 0
+	                AND ( pos.ReferenceParentPositionHashcode IS NULL OR pos.ReferenceParentPositionHashcode = '' )
+
+	                UNION ALL
+
+	                SELECT pos.Hashcode, 
+		                pos.AccountCopyHashcode, 
+		                pos.ReferenceParentPositionHashcode, 
+		                cte_pos.RootPositionHashcode AS RootPositionHashcode, 
+		                cte_pos.RootAccountCopyHashcode, 
+		                pac.SourceHashcode AS AccountHashcode, 
+		                cte_pos.RootAccountHashcode,
+		                CASE
+			                WHEN pos.AddPriceToBasePosition = 2 AND cte_pos.RootAccountHashcode IS NOT NULL THEN cte_pos.RootAccountHashcode -- = 1
+			                ELSE pac.SourceHashcode
+		                END AS EffectiveAccountHashcode
+	                FROM positions pos
+	                LEFT JOIN position_accountcopies pac
+		                ON pac.Hashcode = pos.AccountCopyHashcode
+	                INNER JOIN cte_pos
+		                ON pos.ReferenceParentPositionHashcode = cte_pos.Hashcode
+                ) SELECT *
+                FROM cte_pos
+                WHERE cte_pos.ReferenceParentPositionHashcode IS NOT NULL AND cte_pos.ReferenceParentPositionHashcode != '';
+
+                -- Jetzt die richtigen Daten selektieren
+                SELECT 
+	                tbl.ClientHashcode,
+	                tbl.Year,
+	                tbl.TurnOverGroupHashcode,
+	                SUM( CASE WHEN tbl.Month = 1 THEN tbl.TurnOverValue ELSE 0 END ) AS `January`,
+	                SUM( CASE WHEN tbl.Month = 2 THEN tbl.TurnOverValue ELSE 0 END ) AS `February`,
+	                SUM( CASE WHEN tbl.Month = 3 THEN tbl.TurnOverValue ELSE 0 END ) AS `March`,
+	                SUM( CASE WHEN tbl.Month = 4 THEN tbl.TurnOverValue ELSE 0 END ) AS `April`,
+	                SUM( CASE WHEN tbl.Month = 5 THEN tbl.TurnOverValue ELSE 0 END ) AS `May`,
+	                SUM( CASE WHEN tbl.Month = 6 THEN tbl.TurnOverValue ELSE 0 END ) AS `June`,
+	                SUM( CASE WHEN tbl.Month = 7 THEN tbl.TurnOverValue ELSE 0 END ) AS `July`,
+	                SUM( CASE WHEN tbl.Month = 8 THEN tbl.TurnOverValue ELSE 0 END ) AS `August`,
+	                SUM( CASE WHEN tbl.Month = 9 THEN tbl.TurnOverValue ELSE 0 END ) AS `September`,
+	                SUM( CASE WHEN tbl.Month = 10 THEN tbl.TurnOverValue ELSE 0 END ) AS `October`,
+	                SUM( CASE WHEN tbl.Month = 11 THEN tbl.TurnOverValue ELSE 0 END ) AS `November`,
+	                SUM( CASE WHEN tbl.Month = 12 THEN tbl.TurnOverValue ELSE 0 END ) AS `December`
+                FROM (
+	                SELECT
+		                c.Hashcode AS ClientHashcode,
+		                tog.Hashcode AS TurnOverGroupHashcode,
+		                YEAR(pr.Date) AS `Year`,
+		                MONTH(pr.Date) AS `Month`,
+		                -- Berechnungsspalten
+		                SUM( CASE 
+			                WHEN ( 1 = 1 ) -- 			                WHEN ( pos.AddPriceToBasePosition IS NULL OR pos.AddPriceToBasePosition != 1 )
+				                THEN CASE WHEN pr.ProcessVariation IN( 7, 19 ) THEN pos.TotalNetPrecalculated * -1 ELSE pos.TotalNetPrecalculated END
+			                ELSE 0
+		                END ) AS `TurnOverValue`
+
+	                FROM processes pr
+	                INNER JOIN clients c
+		                ON c.Hashcode = pr.ClientHashcode
+	                INNER JOIN positions pos
+		                ON pos.ProcessHashcode = pr.Hashcode
+	                LEFT JOIN tmp_rootContainerPositionMapping tmp_rootContainer
+		                ON tmp_rootContainer.PositionHashcode = pos.Hashcode
+	                LEFT JOIN tmp_rootReferencePositionMapping tmp_rootRef
+		                ON tmp_rootRef.PositionHashcode = pos.Hashcode
+	                LEFT JOIN position_accountcopies pac 
+		                ON pac.Hashcode = pos.AccountCopyHashcode
+	                LEFT JOIN accounts acc
+		                ON acc.Hashcode = COALESCE( tmp_rootContainer.EffectiveAccountHashcode, tmp_rootRef.EffectiveAccountHashcode, pac.SourceHashcode )
+	                LEFT JOIN turnovergroups tog
+		                ON tog.Hashcode = acc.TurnoverGroupHashcode
+
+	                WHERE pr.Deleted = 0
+	                AND pr.ProcessVariation IN (3, 7, 19, 21) -- Invoice, CreditNote, CancelledInvoice, CancelledCreditNote
+	                AND pos.Deleted = 0
+	                AND pos.IsLastRevision = 1
+	                AND pos.PositionType NOT IN (3, 6)
+	                AND acc.Deleted = 0
+	                AND tog.IsDeleted = 0
+                    {1}
+	                GROUP BY c.Hashcode, YEAR(pr.Date), MONTH(pr.Date), tog.Hashcode
+                    ORDER BY c.Company, YEAR(pr.Date) DESC, tog.Name
+                ) AS tbl
+                GROUP BY tbl.ClientHashcode, tbl.Year, tbl.TurnOverGroupHashcode;";
+
+            rq.ShowRawData = true;
+            rq.IsSqLiteCompatible = false;
+
+            rq.ReportFields.Add(new ReportField()
+            {
+                TranslationCode = "GridClient",
+                ComposeMethod = ReportField.ComposeTakeFirst,
+                ResultConverter = new ClientResultConverter(DataCollection)
+            });
+
+            rq.ReportFields.Add(new ReportField()
+            {
+                TranslationCode = "GridYear",
+                ComposeMethod = ReportField.ComposeTakeFirst
+            });
+
+            rq.ReportFields.Add(new ReportField()
+            {
+                TranslationCode = "GridTurnOverGroup",
+                ComposeMethod = ReportField.ComposeTakeFirst,
+                ResultConverter = new TurnOverGroupResultConverter(DataCollection)
+            });
+
+            rq.ReportFields.Add(new ReportField()
+            {
+                TranslationCode = "GridTotalNetPrecalculatedJanuary",
+                ComposeMethod = ReportField.ComposeSum,
+                Format = "N2"
+            });
+
+            rq.ReportFields.Add(new ReportField()
+            {
+                TranslationCode = "GridTotalNetPrecalculatedFebruary",
+                ComposeMethod = ReportField.ComposeSum,
+                Format = "N2"
+            });
+
+            rq.ReportFields.Add(new ReportField()
+            {
+                TranslationCode = "GridTotalNetPrecalculatedMarch",
+                ComposeMethod = ReportField.ComposeSum,
+                Format = "N2"
+            });
+
+            rq.ReportFields.Add(new ReportField()
+            {
+                TranslationCode = "GridTotalNetPrecalculatedApril",
+                ComposeMethod = ReportField.ComposeSum,
+                Format = "N2"
+            });
+
+            rq.ReportFields.Add(new ReportField()
+            {
+                TranslationCode = "GridTotalNetPrecalculatedMay",
+                ComposeMethod = ReportField.ComposeSum,
+                Format = "N2"
+            });
+
+            rq.ReportFields.Add(new ReportField()
+            {
+                TranslationCode = "GridTotalNetPrecalculatedJune",
+                ComposeMethod = ReportField.ComposeSum,
+                Format = "N2"
+            });
+
+            rq.ReportFields.Add(new ReportField()
+            {
+                TranslationCode = "GridTotalNetPrecalculatedJuly",
+                ComposeMethod = ReportField.ComposeSum,
+                Format = "N2"
+            });
+
+            rq.ReportFields.Add(new ReportField()
+            {
+                TranslationCode = "GridTotalNetPrecalculatedAugust",
+                ComposeMethod = ReportField.ComposeSum,
+                Format = "N2"
+            });
+
+            rq.ReportFields.Add(new ReportField()
+            {
+                TranslationCode = "GridTotalNetPrecalculatedSeptember",
+                ComposeMethod = ReportField.ComposeSum,
+                Format = "N2"
+            });
+
+            rq.ReportFields.Add(new ReportField()
+            {
+                TranslationCode = "GridTotalNetPrecalculatedOctober",
+                ComposeMethod = ReportField.ComposeSum,
+                Format = "N2"
+            });
+
+            rq.ReportFields.Add(new ReportField()
+            {
+                TranslationCode = "GridTotalNetPrecalculatedNovember",
+                ComposeMethod = ReportField.ComposeSum,
+                Format = "N2"
+            });
+
+            rq.ReportFields.Add(new ReportField()
+            {
+                TranslationCode = "GridTotalNetPrecalculatedDecember",
+                ComposeMethod = ReportField.ComposeSum,
+                Format = "N2"
+            });
+
+            rq.ReportFilter.Add(new ReportFilter()
+            {
+                TranslationCode = "ReportFilterNameYear",
+                Query = "YEAR(pr.Date) = {0}",
+                IsEnabled = true,
+                UserEditable = true,
+                Modifier = new ReportYearFilterUserControl(DataCollection)
+            });
+
+            rq.ReportFilter.Add(new ReportFilter()
+            {
+                TranslationCode = "FormClient",
+                Query = "c.Hashcode = '{0}'",
+                IsEnabled = true,
+                UserEditable = true,
+                Modifier = new ReportClientFilterUserControl(DataCollection)
+            });
+
+            rq.ReportFilter.Add(new ReportFilter()
+            {
+                TranslationCode = "FormAssignment",
+                Query = "pr.AssignmentHashcode = '{0}' ",
+                IsEnabled = true,
+                UserEditable = true,
+                Modifier = new ReportAssignmentFilterUserControl(DataCollection)
+            });
+
+            return rq;
+        }
+    }
+}
