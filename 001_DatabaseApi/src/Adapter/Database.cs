@@ -2,7 +2,6 @@ using DatabaseApi.Adapter;
 using DatabaseApi.Cryptography;
 using DatabaseApi.EventArgs;
 using System;
-using System.Data.SqlClient;
 using System.Data;
 using System.Threading.Tasks;
 using System.Linq;
