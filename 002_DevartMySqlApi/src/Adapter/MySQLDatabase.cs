@@ -347,6 +347,16 @@ namespace DevartMySqlApi.Adapter
 			return CreateCommand(commandText, connection);
 		}
 
+		/// <summary>
+		/// The connection is opened outside the pool, so no reservation locks it; the caller must
+		/// close it through Command.Connection.
+		/// </summary>
+		public override IDbCommand CreateCommand()
+		{
+			IDbConnection connection = CreateOpenUnpooledConnection();
+			return CreateCommand(string.Empty, connection);
+		}
+
 		public override IDataParameter CreateParameter(string parameterName, object parameterValue)
 		{
 			MySqlParameter mySqlParameter = new MySqlParameter(parameterName, parameterValue);

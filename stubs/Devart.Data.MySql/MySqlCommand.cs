@@ -1,0 +1,129 @@
+// Stand-in for Devart dotConnect for MySQL, handing on to MySqlConnector.
+using System;
+using System.Data;
+using System.Data.Common;
+
+namespace Devart.Data.MySql
+{
+    /// <summary>
+    /// Command handing on to a MySqlConnector command; its parameters go over when it runs.
+    /// </summary>
+    public class MySqlCommand : DbCommand
+    {
+        private readonly MySqlConnector.MySqlCommand _inner = new MySqlConnector.MySqlCommand();
+
+        private readonly MySqlParameterCollection _parameters = new MySqlParameterCollection();
+
+        private MySqlConnection _connection;
+
+        public MySqlCommand(string commandText, MySqlConnection connection)
+        {
+            CommandText = commandText;
+            Connection = connection;
+        }
+
+        public override string CommandText
+        {
+            get => _inner.CommandText;
+            set => _inner.CommandText = value;
+        }
+
+        public override int CommandTimeout
+        {
+            get => _inner.CommandTimeout;
+            set => _inner.CommandTimeout = value;
+        }
+
+        public override CommandType CommandType
+        {
+            get => _inner.CommandType;
+            set => _inner.CommandType = value;
+        }
+
+        public override bool DesignTimeVisible
+        {
+            get => _inner.DesignTimeVisible;
+            set => _inner.DesignTimeVisible = value;
+        }
+
+        public override UpdateRowSource UpdatedRowSource
+        {
+            get => _inner.UpdatedRowSource;
+            set => _inner.UpdatedRowSource = value;
+        }
+
+        protected override DbConnection DbConnection
+        {
+            get => _connection;
+            set
+            {
+                _connection = (MySqlConnection)value;
+                _inner.Connection = _connection?.Inner;
+            }
+        }
+
+        protected override DbParameterCollection DbParameterCollection => _parameters;
+
+        /// <summary>
+        /// Transactions come from MySqlConnection.BeginTransaction, which hands out MySqlConnector's.
+        /// </summary>
+        protected override DbTransaction DbTransaction
+        {
+            get => _inner.Transaction;
+            set => _inner.Transaction = (MySqlConnector.MySqlTransaction)value;
+        }
+
+        public override void Cancel()
+        {
+            _inner.Cancel();
+        }
+
+        public override void Prepare()
+        {
+            Run(() =>
+            {
+                _inner.Prepare();
+                return 0;
+            });
+        }
+
+        protected override DbParameter CreateDbParameter()
+        {
+            return new MySqlParameter(null, null);
+        }
+
+        public override int ExecuteNonQuery()
+        {
+            return Run(_inner.ExecuteNonQuery);
+        }
+
+        public override object ExecuteScalar()
+        {
+            return Run(_inner.ExecuteScalar);
+        }
+
+        protected override DbDataReader ExecuteDbDataReader(CommandBehavior behavior)
+        {
+            return Run(() => _inner.ExecuteReader(behavior));
+        }
+
+        private T Run<T>(Func<T> call)
+        {
+            _inner.Parameters.Clear();
+            foreach (MySqlParameter parameter in _parameters)
+            {
+                _inner.Parameters.Add(parameter.ToMySqlConnector());
+            }
+            return MySqlException.Translate(call);
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                _inner.Dispose();
+            }
+            base.Dispose(disposing);
+        }
+    }
+}
