@@ -8,6 +8,7 @@ using System.ComponentModel;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using IxriNo.Core.Interfaces;
+using IxriNo.DataWarehouse.Interfaces;
 
 namespace IxriNo.Core.Models
 {

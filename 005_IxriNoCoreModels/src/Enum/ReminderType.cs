@@ -1,8 +1,5 @@
 using System;
 using System.Collections.Generic;
-using IxriNo.Core.Interfaces.Models;
-using IxriNo.Core.Models.Helper;
-using IxriNo.Core.Models.Structs;
 
 namespace IxriNo.Core.Models.Enum
 {

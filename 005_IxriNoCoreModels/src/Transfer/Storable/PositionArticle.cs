@@ -14,7 +14,7 @@ namespace IxriNo.Core.Models.Transfer.Storable
     public class PositionArticle : TransferStorableBase
     {
         private string _positionHashcode;
-        private Transfer.Storable.ArticleInstance _article;
+        private Transfer.ArticleInstance _article;
         private decimal _quantity;
         private WarehouseStoragePlace _warehouseStoragePlace;
 
@@ -52,7 +52,7 @@ namespace IxriNo.Core.Models.Transfer.Storable
         /// <summary>
         /// A newly wrapped article starts with a quantity of 1.
         /// </summary>
-        public PositionArticle(Transfer.Storable.ArticleInstance article)
+        public PositionArticle(Transfer.ArticleInstance article)
         {
             Article = article;
             Quantity = 1;
@@ -66,7 +66,7 @@ namespace IxriNo.Core.Models.Transfer.Storable
         }
 
         [StorableProperty]
-        public Transfer.Storable.ArticleInstance Article
+        public Transfer.ArticleInstance Article
         {
             get { return _article; }
             set { SetPropertyField(ref _article, value); }
@@ -95,7 +95,7 @@ namespace IxriNo.Core.Models.Transfer.Storable
         /// <summary>
         /// Wraps each article with a quantity of 1; a null sequence throws.
         /// </summary>
-        public static List<PositionArticle> GetList(IEnumerable<Transfer.Storable.ArticleInstance> articles)
+        public static List<PositionArticle> GetList(IEnumerable<Transfer.ArticleInstance> articles)
         {
             return articles.Select(a => new PositionArticle(a)).ToList();
         }

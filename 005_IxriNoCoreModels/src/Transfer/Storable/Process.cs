@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using IxriNo.Core.Models.Enum;
+using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.Core.Storing.Attributes;
 using NJsonSchema.Annotations;
 

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using IxriNo.DataWarehouse.Models;
 
 namespace IxriNo.Core.Models.Transfer.Storable
 {

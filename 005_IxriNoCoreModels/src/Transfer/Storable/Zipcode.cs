@@ -1,4 +1,3 @@
-using IxriNo.Core.Interfaces.Models;
 using IxriNo.Core.Storing.Attributes;
 using NJsonSchema.Annotations;
 using System;

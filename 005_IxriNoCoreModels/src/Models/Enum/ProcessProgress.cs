@@ -1,5 +1,4 @@
 using System;
-using IxriNo.DataWarehouse.Models.STM;
 
 
 namespace IxriNo.DataWarehouse.Models.Enum {

@@ -1,0 +1,7 @@
+namespace IxriNo.Core.Models.Enum
+{
+    // No caller names a member yet.
+    public enum ScanRequestAction
+    {
+    }
+}
