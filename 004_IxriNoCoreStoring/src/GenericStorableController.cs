@@ -669,7 +669,7 @@ namespace IxriNo.Core.Storing
                 {
                     // Colors are stored as HTML strings, the inverse of ColorTranslator.ToHtml
                     // used when writing.
-                    pwa.Setter(objectToFill, ColorTranslator.FromHtml(ReaderConversion.ToString(reader, name)));
+                    pwa.Setter(objectToFill, Controller.ColorTranslator.FromHtml(ReaderConversion.ToString(reader, name)));
                 }
             }
 
@@ -1269,7 +1269,7 @@ namespace IxriNo.Core.Storing
 
                         // For split tables, each field goes to the table of its declaring type.
                         // Fields not found in the field list match no table and are not written.
-                        if (classInfo.TableType != TableType.OneTable)
+                        if (classInfo.TableType != StorableClass.DatabaseTableType.SingleTable)
                         {
                             usedFieldNamesOnTable = usedFieldNames.Where(fn => fields.FirstOrDefault(field => field.FieldName == fn)?.FromType == table.ForType);
                         }
@@ -1347,7 +1347,7 @@ namespace IxriNo.Core.Storing
                     if (property.PropertyInfo.PropertyType == typeof(Color))
                     {
                         usedFieldNames.Add(name);
-                        command.Parameters.Add(Controller.Extensions.CreateParameter(command, "@" + name, ColorTranslator.ToHtml((Color)source.GetPropertyByPath(property.PropertyInfo.Name))));
+                        command.Parameters.Add(Controller.Extensions.CreateParameter(command, "@" + name, Controller.ColorTranslator.ToHtml((Color)source.GetPropertyByPath(property.PropertyInfo.Name))));
                         retVal = true;
                     }
                     else if (property.PropertyInfo.PropertyType.IsEnum)

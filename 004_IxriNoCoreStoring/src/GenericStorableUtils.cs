@@ -118,7 +118,7 @@ namespace IxriNo.Core.Storing
                         string selectField;
                         string tableName, whereCondition1;
 
-                        if (pwa.SPAttribute.CollectionType == CollectionItemReference.ParentRecord)
+                        if (pwa.SPAttribute.CollectionType == StorableProperty.CollectionDataType.CrossTable)
                         {
                             tableName = pwa.SPAttribute.TableName;
                             // The deleted flag adds a filter so soft-deleted rows are left out,
@@ -512,7 +512,7 @@ namespace IxriNo.Core.Storing
 
             // With table-per-subclass the chain stops at this class; otherwise parent tables are
             // joined as well.
-            if (storableClass.TableType != TableType.TablePerSubClass)
+            if (storableClass.TableType != StorableClass.DatabaseTableType.SingleTable)
             {
                 BuildTableInfos(storableClass.Parent, tableInfos);
             }

@@ -24,12 +24,25 @@ namespace IxriNo.Core.Storing.Attributes {
     public class StorableClass : ReferencableClass {
         public enum GetPropertyMode {
             All = 0,
-            Exclusive = 1
+            Exclusive = 1,
+            // Names the callers use: the copy classes re-declare what they store (Exclusive),
+            // a copy that re-declares only SourceHashcode needs the inherited members too (All).
+            DeclaredPropertiesOnly = Exclusive,
+            Overridden = Exclusive,
+            OnlyStorable = Exclusive,
+            Marked = Exclusive,
+            ByStorableProperty = Exclusive,
+            Both = Exclusive,
+            Category = Exclusive,
+            ForceAll = Exclusive,
+            GetSetAttribute = All
         }
 
         public enum DatabaseTableType {
             SingleTable = 0,
-            ExtensionTable = 1
+            ExtensionTable = 1,
+            // A subclass table joined to its base table by BaseIdentifier.
+            MasterData = ExtensionTable
         }
 
         public string BaseIdentifier { get; set; }
@@ -60,13 +73,63 @@ namespace IxriNo.Core.Storing.Attributes {
     public class StorableProperty : Attribute {
         public enum CollectionDataType {
             CrossTable,
-            ParentHashcodeOnChild
+            ParentHashcodeOnChild,
+            // Names the callers use. A link table named by TableName:
+            None = CrossTable,
+            Metadata = CrossTable,
+            BasicDictionary = CrossTable,
+            ReferenceCollection = CrossTable,
+            Hashcode = CrossTable,
+            // The children's own table holds the parent's key:
+            List = ParentHashcodeOnChild,
+            ObjectCollection = ParentHashcodeOnChild,
+            StorableCollection = ParentHashcodeOnChild,
+            Storable = ParentHashcodeOnChild,
+            OneToMany = ParentHashcodeOnChild,
+            OnDemand = ParentHashcodeOnChild,
+            JsonRelated = ParentHashcodeOnChild,
+            StorableObject = ParentHashcodeOnChild,
+            StorableClass = ParentHashcodeOnChild,
+            ListObject = ParentHashcodeOnChild,
+            Hashed = ParentHashcodeOnChild,
+            ChildReferences = ParentHashcodeOnChild,
+            Automatic = ParentHashcodeOnChild,
+            StorablesInOtherTable = ParentHashcodeOnChild,
+            RelationshipList = ParentHashcodeOnChild,
+            Referenced = ParentHashcodeOnChild,
+            OneToN = ParentHashcodeOnChild,
+            ManyToMany = ParentHashcodeOnChild,
+            LinkColumnInChildTable = ParentHashcodeOnChild,
+            HashcodeList = ParentHashcodeOnChild,
+            Children = ParentHashcodeOnChild,
+            ChildList = ParentHashcodeOnChild,
+            Bound = ParentHashcodeOnChild
         }
 
         public enum StorableType {
             Direct,
             Reference,
-            Collection
+            Collection,
+            // Names the callers use; the stored kind follows from the property type
+            // (GetTypeForProperty), these tell it the same way.
+            Normal = Direct,
+            HASHCODE = Direct,
+            InImportExport = Direct,
+            Storable = Reference,
+            Linked = Reference,
+            ObjectAssociation = Reference,
+            HashcodeReference = Reference,
+            ByMember = Reference,
+            SingleLink = Reference,
+            Related = Reference,
+            Object = Reference,
+            Json = Reference,
+            DoNotSerialize = Reference,
+            Child = Collection,
+            StorableClass = Collection,
+            Link = Collection,
+            StoreListOfEmbeddedItem = Collection,
+            CollectionReference = Collection
         }
 
         public string DeletedFlag = "IsDeleted";

@@ -43,7 +43,7 @@ namespace IxriNo.DataWarehouse.Models.Storable
 		/// Link table for the many-to-many relation to templates; soft-deleted rows there are
 		/// flagged by IsDeleted, not Deleted.
 		/// </summary>
-		[StorableProperty(CollectionType = StorableProperty.CollectionDataType.List,
+		[StorableProperty(CollectionType = StorableProperty.CollectionDataType.CrossTable,
 						  TableName = "articlesummarydevicechecktemplatesarticles",
 						  DeletedFlag = "IsDeleted")]
 		public List<ArticleSummaryDeviceCheckTemplate> ArticleSummaryDeviceCheckTemplates

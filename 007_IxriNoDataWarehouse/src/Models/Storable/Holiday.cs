@@ -160,7 +160,7 @@ namespace IxriNo.DataWarehouse.Models.Storable
         /// Stored through the link table holidaycounties, where links are soft-deleted with
         /// Deleted.
         /// </summary>
-        [StorableProperty(CollectionType=StorableProperty.CollectionDataType.StorableCollection, TableName = "holidaycounties", DeletedFlag = "Deleted")]
+        [StorableProperty(CollectionType=StorableProperty.CollectionDataType.CrossTable, TableName = "holidaycounties", DeletedFlag = "Deleted")]
         public List<County> Counties { get; set; } = new List<County>();
     }
 }

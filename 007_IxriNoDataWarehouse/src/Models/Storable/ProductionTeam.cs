@@ -37,7 +37,7 @@ namespace IxriNo.DataWarehouse.Models.Storable
         /// Contacts are stored as links in a separate table, so the persons themselves are not
         /// copied or deleted with the team.
         /// </summary>
-        [StorableProperty(TableName = "productionteamcontacts", CollectionType = StorableProperty.CollectionDataType.List, Type = StorableProperty.StorableType.Link)]
+        [StorableProperty(TableName = "productionteamcontacts", CollectionType = StorableProperty.CollectionDataType.CrossTable, Type = StorableProperty.StorableType.Link)]
         public List<Person> PersonContacts
         {
             get => _personContacts;

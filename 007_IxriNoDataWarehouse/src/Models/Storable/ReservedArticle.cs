@@ -47,7 +47,7 @@ namespace IxriNo.DataWarehouse.Models.Storable
         /// Instances are stored as links; the reservation owns only the link rows, not the
         /// articles.
         /// </summary>
-        [StorableProperty(TableName = "reservedarticles", Type = StorableProperty.StorableType.Link, CollectionType=StorableProperty.CollectionDataType.List)]
+        [StorableProperty(TableName = "reservedarticles", Type = StorableProperty.StorableType.Link, CollectionType=StorableProperty.CollectionDataType.CrossTable)]
         public List<ArticleInstance> Articles
 	    {
 	        get { return _articles; }
