@@ -2,6 +2,7 @@ using IxriNo.Core.Storing.Controller;
 using NJsonSchema.Annotations;
 using System;
 using System.Drawing;
+using ColorTranslator = IxriNo.Core.Storing.Controller.ColorTranslator;
 
 namespace IxriNo.Core.Models.Enum
 {
