@@ -1,5 +1,7 @@
 using IxriNo.Core.Storing.Attributes;
+using IxriNo.Core.Storing.Controller;
 using System;
+using System.Globalization;
 using System.Linq;
 using System.Linq.Expressions;
 using System.Reflection;
@@ -13,7 +15,7 @@ namespace IxriNo.Core.Storing
 
         /// <summary>
         /// Each binary node is wrapped in parentheses so C# precedence survives in the SQL text.
-        /// Operators not listed, such as &lt; or &gt;, emit no operator text.
+        /// Operators not listed, such as arithmetic ones, emit no operator text.
         /// </summary>
         protected override Expression VisitBinary(BinaryExpression node)
         {
@@ -41,6 +43,18 @@ namespace IxriNo.Core.Storing
                 case ExpressionType.Or:
                     _stringBuilder.Append(" | ");
                     break;
+                case ExpressionType.LessThan:
+                    _stringBuilder.Append(" < ");
+                    break;
+                case ExpressionType.LessThanOrEqual:
+                    _stringBuilder.Append(" <= ");
+                    break;
+                case ExpressionType.GreaterThan:
+                    _stringBuilder.Append(" > ");
+                    break;
+                case ExpressionType.GreaterThanOrEqual:
+                    _stringBuilder.Append(" >= ");
+                    break;
             }
 
             Visit(node.Right);
@@ -51,9 +65,19 @@ namespace IxriNo.Core.Storing
 
         protected override Expression VisitConstant(ConstantExpression node)
         {
-            // Every constant becomes a quoted string literal, numbers and null included; null
-            // gives ''.
-            _stringBuilder.Append($"'{EscapeLiteral(node.Value?.ToString())}'");
+            // A constant becomes a literal as Literal describes; null gives ''.
+            _stringBuilder.Append(Literal(node.Value));
+            return node;
+        }
+
+        protected override Expression VisitUnary(UnaryExpression node)
+        {
+            // A negation (!x.Flag) is kept; conversions pass through to their operand.
+            if (node.NodeType == ExpressionType.Not)
+            {
+                _stringBuilder.Append("NOT ");
+            }
+            Visit(node.Operand);
             return node;
         }
 
@@ -64,9 +88,9 @@ namespace IxriNo.Core.Storing
 
         protected override Expression VisitMember(MemberExpression node)
         {
-            // Members of T become backtick-quoted column names; members declared on other types
-            // are read as captured values.
-            if (node.Member.DeclaringType == typeof(T))
+            // Members of the lambda's parameter (declared on T or a base) become backtick-quoted
+            // column names; other members are read as captured values.
+            if (node.Expression is ParameterExpression)
             {
                 // Find corresponding property in T
                 var propertyInfo = typeof(T).GetProperty(node.Member.Name);
@@ -84,7 +108,7 @@ namespace IxriNo.Core.Storing
             else
             {
                 // Handle constants (e.g., local variables)
-                _stringBuilder.Append($"'{EscapeLiteral((node.Member as FieldInfo).GetValue((node.Expression as ConstantExpression).Value)?.ToString())}'");
+                _stringBuilder.Append(Literal(Expression.Lambda(node).Compile().DynamicInvoke()));
             }
 
             return node;
@@ -93,6 +117,24 @@ namespace IxriNo.Core.Storing
         public string GetFilterText()
         {
             return _stringBuilder.ToString();
+        }
+
+        /// <summary>
+        /// A bool becomes 1 or 0 (MySQL reads a quoted 'True' as 0), a storable its identifier,
+        /// an enum its number (as stored), a date MySQL's form; the rest a quoted string written
+        /// without the culture's separators.
+        /// </summary>
+        private static string Literal(object value)
+        {
+            if (value is bool b)
+                return b ? "1" : "0";
+            if (value != null && GenericStorableUtils.GetReferencableClass(value) is ReferencableClass rc)
+                value = value.GetPropertyByPath(rc.Identifier);
+            if (value is Enum)
+                value = Convert.ToInt64(value);
+            if (value is DateTime d)
+                value = d.ToString("yyyy-MM-dd HH:mm:ss.ffffff", CultureInfo.InvariantCulture);
+            return $"'{EscapeLiteral(Convert.ToString(value, CultureInfo.InvariantCulture))}'";
         }
 
         private static string EscapeLiteral(string value)

@@ -232,9 +232,9 @@ namespace IxriNo.Core.Synchronization.Controller
         {
             dynamic localValue = localItov.GetPropertyByPath(property.Name);
             dynamic referenceValue = referenceItov.GetPropertyByPath(property.Name);
-            // A missing old value counts as 0, so the local value is then treated entirely as the
-            // local change and added to the reloaded value.
-            dynamic oldValue = localItov.GetOldValue(property.Name) ?? 0;
+            // A missing old value means the property was not changed locally since it was loaded,
+            // so the local change is zero and the reloaded value is taken.
+            dynamic oldValue = localItov.GetOldValue(property.Name) ?? localValue;
 
             // When neither side moved away from the old value there is nothing to combine, and the
             // property keeps its local value.

@@ -59,6 +59,14 @@ namespace IxriNo.Core.Storing.Attributes {
         public StorableClass() {
         }
 
+        // [StorableClass("table")] and [StorableClass("table", "DateCreated", "DateChanged", "Deleted")]
+        public StorableClass(string tableName, string createdDateFlag = "Created", string changedDateFlag = "Changed", string deletedFlag = "IsDeleted") {
+            TableName = tableName;
+            CreatedDateFlag = createdDateFlag;
+            ChangedDateFlag = changedDateFlag;
+            DeletedFlag = deletedFlag;
+        }
+
         public GetPropertyMode PropertyMode { get; set; }
         public DatabaseTableType TableType { get; set; }
         public string TableName { get; set; }

@@ -1,0 +1,69 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using IxriNo.Core.Storing.Attributes;
+using IxriNo.Core.Synchronization.Attributes;
+using IxriNo.Core.Synchronization.Controller;
+using IxriNo.Core.Synchronization.Interfaces;
+using IxriNo.Core.Synchronization.Models;
+using MySqlConnector;
+using Xunit;
+
+namespace CyraRex.Tests
+{
+    [StorableClass(TableName = "test_sync_items")]
+    [SynchronizableClass]
+    public class SyncItem : TestStorableBase, ISyncable
+    {
+        private string _name, _note;
+        private int _quantity, _stock;
+
+        [StorableProperty] public string Name { get => _name; set => Set(ref _name, value); }
+        [StorableProperty] public string Note { get => _note; set => Set(ref _note, value); }
+        [StorableProperty, SynchronizableProperty(SynchronizingPolicy = SynchronizingPolicy.Relative)]
+        public int Quantity { get => _quantity; set => Set(ref _quantity, value); }
+        [StorableProperty, SynchronizableProperty(SynchronizingPolicy = SynchronizingPolicy.Relative)]
+        public int Stock { get => _stock; set => Set(ref _stock, value); }
+    }
+
+    public class SynchronizationTests
+    {
+        [Fact]
+        public void SecondSaveFromAnOlderLoadIsReloadedMergedAndSaved()
+        {
+            using (var connection = new MySqlConnection(StoringDb.ConnectionString))
+            {
+                connection.Open();
+                new MySqlCommand("DROP TABLE IF EXISTS test_sync_items; CREATE TABLE test_sync_items (Hashcode VARCHAR(32) PRIMARY KEY, " +
+                    "IsDeleted TINYINT(1) NOT NULL DEFAULT 0, Created DATETIME(3), Changed DATETIME(3), Name VARCHAR(50), Note VARCHAR(50), Quantity INT, Stock INT);", connection).ExecuteNonQuery();
+            }
+            var errors = new List<Exception>();
+            var controller = StoringDb.Controller(errors);
+            var updates = new List<int>();
+            controller.OnUpdateCommandExecuted += e => updates.Add(e.AffectedRows);
+            SynchronizeController.SetupController(controller);
+
+            var item = new SyncItem { Name = "tent", Quantity = 10, Stock = 10, Changed = new DateTime(2020, 1, 1) };
+            controller.Save(item);
+            var first = Assert.Single(controller.LoadAll<SyncItem>(null, x => x.Hashcode == item.Hashcode));
+            var second = Assert.Single(controller.LoadAll<SyncItem>(null, x => x.Hashcode == item.Hashcode));
+
+            first.Name = "tent XL";
+            first.Quantity = 15;
+            first.Stock = 12;
+            controller.Save(first);
+
+            second.Note = "checked";
+            second.Quantity = 13;
+            controller.Save(second);
+
+            // first's update, second's rejected one, then second's after the merge.
+            Assert.Equal(new[] { 1, 0, 1 }, updates);
+            var stored = Assert.Single(controller.LoadAll<SyncItem>(null, x => x.Hashcode == item.Hashcode));
+            // Quantity: both changes count (10 + 5 + 3); Stock: only first changed it.
+            Assert.Equal(("tent XL", "checked", 18, 12), (stored.Name, stored.Note, stored.Quantity, stored.Stock));
+            Assert.Equal(stored.Changed, second.Changed, TimeSpan.FromMilliseconds(1));
+            Assert.Empty(errors);
+        }
+    }
+}
