@@ -4,11 +4,10 @@ using System;
 using System.Collections.Generic;
 using CyraRex.DataWarehouse.AddOns;
 using CyraRex.DataWarehouse.Config;
-using CyraRex.DataWarehouse.Format;
 using CyraRex.DataWarehouse.Notification;
 using CyraRex.DataWarehouse.Units;
 using CyraRex.DataWarehouse.Translation;
-using CyraRex.DataWarehouse.Crypt;
+using IxriNo.DataWarehouse.Controller;
 using System.IO;
 using System.Xml.Serialization;
 using System.Linq;
@@ -17,6 +16,8 @@ using System.Linq;
 
 namespace CyraRex.DataWarehouse
 {
+    using Format = IxriNo.DataWarehouse.Models.Config; // Date stands there
+
     /// <summary>
     /// Holds one user's settings. The constructor creates the unit, date format and
     /// exportable-property collections and picks a language. Every grid column list, column

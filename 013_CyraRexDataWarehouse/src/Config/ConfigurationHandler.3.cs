@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 namespace CyraRex.DataWarehouse.Config
 {
-    public class ConfigurationHandler
+    public partial class ConfigurationHandler
     {
         #region Gridview
 

@@ -47,9 +47,9 @@ namespace CyraRex.DataWarehouse.Config
                 configuration.UnitCollection.Units.Add(new Unit(configuration.TranslationCollection.GetTranslation("Kilogram"), "kg", UnitDefinition.KILOGRAM));
             else configuration.UnitCollection.GetUnit(UnitDefinition.KILOGRAM).Name = configuration.TranslationCollection.GetTranslation("Kilogram");
 
-            if (configuration.UnitCollection.GetUnit(UnitDefinition.KILOGRAM) == null)
-                configuration.UnitCollection.Units.Add(new Unit(configuration.TranslationCollection.GetTranslation("Ton"), "t", UnitDefinition.KILOGRAM));
-            else configuration.UnitCollection.GetUnit(UnitDefinition.KILOGRAM).Name = configuration.TranslationCollection.GetTranslation("Ton");
+            if (configuration.UnitCollection.GetUnit(UnitDefinition.TON) == null)
+                configuration.UnitCollection.Units.Add(new Unit(configuration.TranslationCollection.GetTranslation("Ton"), "t", UnitDefinition.TON));
+            else configuration.UnitCollection.GetUnit(UnitDefinition.TON).Name = configuration.TranslationCollection.GetTranslation("Ton");
 
             // Währungen
             if (configuration.UnitCollection.GetUnit(UnitDefinition.EUR) == null)

@@ -370,12 +370,6 @@ namespace CyraRex.DataWarehouse.Config
 		}
 
 		/// <summary>
-		/// Lock object shared by the static members of this partial class. It is not used within
-		/// this part.
-		/// </summary>
-		private static object locker = new object();
-
-		/// <summary>
 		/// Each read builds a new default configuration, so callers may change the result without
 		/// affecting later reads. Each access pays the full construction cost.
 		/// </summary>

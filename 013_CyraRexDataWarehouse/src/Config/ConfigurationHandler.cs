@@ -1,9 +1,4 @@
-using CyraRex.DataWarehouse.DAL;
-using CyraRex.DataWarehouse.Format;
-using CyraRex.DataWarehouse.Material;
 using CyraRex.DataWarehouse.Notification;
-using CyraRex.DataWarehouse.Preset;
-using CyraRex.DataWarehouse.Skills;
 using CyraRex.DataWarehouse.Translation;
 using CyraRex.DataWarehouse.Units;
 using System.Collections.Generic;
@@ -13,9 +8,13 @@ using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Threading;
 using System.Xml.Serialization;
+using IxriNo.DataWarehouse.Models.Config;
 
 namespace CyraRex.DataWarehouse.Config
 {
+    // The namespace CyraRex.DataWarehouse.Notification would hide the class of that name here.
+    using Notification = CyraRex.DataWarehouse.Notification.Notification;
+
     public partial class ConfigurationHandler
     {
         /// <summary>

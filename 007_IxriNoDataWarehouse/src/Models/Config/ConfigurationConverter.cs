@@ -4,7 +4,6 @@ using System.Runtime.Serialization.Formatters.Binary;
 using System.Runtime.Serialization;
 using System.IO;
 using CyraRex.DataWarehouse;
-using CyraRex.DataWarehouse.Format;
 
 namespace IxriNo.DataWarehouse.Models.Config
 {
@@ -179,7 +178,7 @@ namespace IxriNo.DataWarehouse.Models.Config
 			return configuration;
 		}
 
-		private static IxriNo.DataWarehouse.Models.Config.Date GetDateFormat(List<IxriNo.DataWarehouse.Models.Config.Date> dateFormats, CyraRex.DataWarehouse.Format.Date cyraRexDate)
+		private static IxriNo.DataWarehouse.Models.Config.Date GetDateFormat(List<IxriNo.DataWarehouse.Models.Config.Date> dateFormats, Date cyraRexDate)
 		{
 			Models.Config.Date date = null;
 			for (int i = 0; i < dateFormats.Count; i++)

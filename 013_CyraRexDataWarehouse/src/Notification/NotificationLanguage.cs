@@ -1,0 +1,8 @@
+namespace CyraRex.DataWarehouse.Notification
+{
+    public enum NotificationLanguage
+    {
+        DEUTSCH,
+        ENGLISH
+    }
+}
