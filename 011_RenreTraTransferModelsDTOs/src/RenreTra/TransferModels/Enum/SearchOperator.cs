@@ -10,7 +10,7 @@ namespace RenreTra.TransferModels.Enum
         /// <para>Equal</para>
         /// <para>var.equal(str)</para>
         /// </summary>
-        Equal,
+        Equals,
 
         /// <summary>
         /// <para>Not Equal</para>
@@ -34,7 +34,7 @@ namespace RenreTra.TransferModels.Enum
         /// <para>Greater or equal to</para>
         /// <para>var.greaterThanOrEqual(str)</para>
         /// </summary>
-        GreaterThanOrEqual,
+        GreaterThanOrEquals,
 
         /// <summary>
         /// <para>Less or equal to</para>
@@ -58,7 +58,7 @@ namespace RenreTra.TransferModels.Enum
         /// <para>In</para>
         /// <para>var.in in array / string.split() / list</para>
         /// </summary>
-        In,
+        IsInList,
 
         /// <summary>
         /// <para>Is null</para>
