@@ -1,0 +1,10 @@
+using RenreTra.TransferModels.Base;
+
+namespace RenreTra.TransferModels.DTOs;
+
+/// <summary>
+/// Booking entry. 007 maps no storable to it and no caller reads a member, so it carries the EntityDto fields only.
+/// </summary>
+public class BookEntryDto : EntityDto
+{
+}

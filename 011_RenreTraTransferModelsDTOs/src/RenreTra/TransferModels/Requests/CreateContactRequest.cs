@@ -1,0 +1,9 @@
+namespace RenreTra.TransferModels.Requests
+{
+    /// <summary>
+    /// Body that has the service build a contact person. Only its type is known here: no caller sets a member.
+    /// </summary>
+    public class CreateContactRequest
+    {
+    }
+}
