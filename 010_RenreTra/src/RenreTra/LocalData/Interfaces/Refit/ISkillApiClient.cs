@@ -1,10 +1,7 @@
 using RenreTra.LocalData.Interfaces.Refit;
-using RenreTra.LocalData.Models.Entities;
-using RenreTra.LocalData.Services.Pagination;
 using RenreTra.TransferModels.DTOs;
 using RenreTra.TransferModels.Requests;
 using RenreTra.TransferModels.Responses;
-using Polly;
 using Refit;
 
 namespace RenreTra.LocalData.Interfaces.Refit

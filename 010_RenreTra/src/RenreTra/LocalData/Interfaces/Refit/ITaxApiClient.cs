@@ -1,8 +1,6 @@
-using RenreTra.LocalData.Services.Pagination;
 using RenreTra.TransferModels.DTOs;
 using RenreTra.TransferModels.Requests;
 using RenreTra.TransferModels.Responses;
-using Polly;
 using Refit;
 
 namespace RenreTra.LocalData.Interfaces.Refit

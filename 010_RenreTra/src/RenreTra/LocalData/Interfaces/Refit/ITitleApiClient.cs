@@ -1,7 +1,5 @@
-using RenreTra.LocalData.Services.Pagination;
 using RenreTra.TransferModels.DTOs;
 using RenreTra.TransferModels.Requests;
-using Polly;
 using Refit;
 
 namespace RenreTra.LocalData.Interfaces.Refit
