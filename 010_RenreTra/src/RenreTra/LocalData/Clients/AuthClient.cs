@@ -47,8 +47,8 @@ public class AuthClient
         }
 
         // On a failed call the error body is read as a login response, so callers still get a
-        // status to show.
-        return response.Content ?? await response.Error?.GetContentAsAsync<LoginResponse>();
+        // status to show (Refit's Error is the base exception; the body reader sits on ApiException).
+        return response.Content ?? await (response.Error as Refit.ApiException)?.GetContentAsAsync<LoginResponse>();
     }
 
     public async Task LogoutAsync()
