@@ -32,7 +32,7 @@ namespace CyraRex.Tests
         /// <summary>A Refit client for one resource, its bearer header filled from the token provider.</summary>
         private T Api<T>(string resource) =>
             RestService.For<T>(new HttpClient { BaseAddress = new Uri(_server.BaseAddress, resource) },
-                new RefitSettings { AuthorizationHeaderValueGetter = _tokens.GetTokenAsync });
+                new RefitSettings { AuthorizationHeaderValueGetter = (request, ct) => new ValueTask<string>(_tokens.GetTokenAsync(request, ct)) });
 
         private AuthClient Auth() => new AuthClient(Api<IAuthApiClient>("auth"), _tokens);
 
