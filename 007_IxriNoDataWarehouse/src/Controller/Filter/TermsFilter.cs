@@ -15,7 +15,7 @@ namespace IxriNo.DataWarehouse.Controller.Filter
         private System.Collections.Generic.List<IxriNo.DataWarehouse.Models.Storable.Terms> _filteredByText;
 
         // constructor
-        public TermsFilter(IxriNo.DataWarehouse.Controller.DataCollection dataCollection)
+        public TermsFilter(IxriNo.DataWarehouse.DataCollection dataCollection)
         {
             _dataCollection = dataCollection;
             _filteredByText = new System.Collections.Generic.List<IxriNo.DataWarehouse.Models.Storable.Terms>();

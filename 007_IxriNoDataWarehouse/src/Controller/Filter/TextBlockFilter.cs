@@ -14,7 +14,7 @@ namespace IxriNo.DataWarehouse.Controller.Filter
         private System.Collections.Generic.List<IxriNo.DataWarehouse.Models.Storable.TextBlock> _filteredByText;
 
         // constructor
-        public TextBlockFilter(IxriNo.DataWarehouse.Controller.DataCollection dataCollection)
+        public TextBlockFilter(IxriNo.DataWarehouse.DataCollection dataCollection)
         {
             _dataCollection = dataCollection;
             _filteredByText = new System.Collections.Generic.List<IxriNo.DataWarehouse.Models.Storable.TextBlock>();

@@ -13,7 +13,7 @@ namespace IxriNo.DataWarehouse.Controller.Filter
         private System.Collections.Generic.List<IxriNo.DataWarehouse.Models.Storable.Title> _filteredByText;
 
         // constructor
-        public TitleFilter(IxriNo.DataWarehouse.Controller.DataCollection dataCollection)
+        public TitleFilter(IxriNo.DataWarehouse.DataCollection dataCollection)
         {
             _dataCollection = dataCollection;
             _filteredByText = new System.Collections.Generic.List<IxriNo.DataWarehouse.Models.Storable.Title>();

@@ -11,7 +11,7 @@ namespace IxriNo.DataWarehouse.Controller.Filter
     public class TitleSqlFilter
     {
 
-        public static System.Collections.Generic.List<IxriNo.DataWarehouse.Models.Storable.Title> Filter(IxriNo.DataWarehouse.Controller.DataCollection dataCollection, string text)
+        public static System.Collections.Generic.List<IxriNo.DataWarehouse.Models.Storable.Title> Filter(IxriNo.DataWarehouse.DataCollection dataCollection, string text)
         {
             // Empty text skips the query and returns a copy of all loaded titles.
             if (string.IsNullOrEmpty(text))

@@ -27,7 +27,7 @@ namespace IxriNo.DataWarehouse.Controller.Filter
         private System.Collections.Generic.List<IxriNo.DataWarehouse.Models.Storable.Transport> _filteredByTransportType;
 
         // constructor
-        public TransportFilter(IxriNo.DataWarehouse.Controller.DataCollection dataCollection)
+        public TransportFilter(IxriNo.DataWarehouse.DataCollection dataCollection)
         {
             _dataCollection = dataCollection;
             _filteredByText = new System.Collections.Generic.List<Transport>();

@@ -11,7 +11,7 @@ namespace IxriNo.DataWarehouse.Controller.Filter
         private System.Collections.Generic.List<IxriNo.DataWarehouse.Models.Storable.DriverLicence> _filteredByText;
 
         // constructor
-        public TransportLicenseFilter(IxriNo.DataWarehouse.Controller.DataCollection dataCollection)
+        public TransportLicenseFilter(IxriNo.DataWarehouse.DataCollection dataCollection)
         {
             _dataCollection = dataCollection;
             _filteredByText = new System.Collections.Generic.List<IxriNo.DataWarehouse.Models.Storable.DriverLicence>();

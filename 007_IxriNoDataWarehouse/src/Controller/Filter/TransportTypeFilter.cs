@@ -14,7 +14,7 @@ namespace IxriNo.DataWarehouse.Controller.Filter
         private System.Collections.Generic.List<IxriNo.DataWarehouse.Models.Storable.TransportType> _filteredByText;
 
         // constructor
-        public TransportTypeFilter(IxriNo.DataWarehouse.Controller.DataCollection dataCollection)
+        public TransportTypeFilter(IxriNo.DataWarehouse.DataCollection dataCollection)
         {
             _dataCollection = dataCollection;
             _filteredByText = new System.Collections.Generic.List<IxriNo.DataWarehouse.Models.Storable.TransportType>();

@@ -198,9 +198,9 @@ namespace IxriNo.DataWarehouse.Models.Storable
                 // looked up through the current data collection. The result stays null if there is
                 // no current collection or no such property.
                 object pd = this.PropertyValues?.FirstOrDefault(pv => pv.PropertyHashcode == hashcode)?.Value;
-                if (pd == null && IxriNo.DataWarehouse.Controller.DataCollection.CurrentInstance != null)
+                if (pd == null && IxriNo.DataWarehouse.DataCollection.CurrentInstance != null)
                 {
-                    var valueProperty = IxriNo.DataWarehouse.Controller.DataCollection.CurrentInstance.Properties[hashcode];
+                    var valueProperty = IxriNo.DataWarehouse.DataCollection.CurrentInstance.Properties[hashcode];
                     if (valueProperty != null)
                     {
                         pd = PropertyType.GetDefaultValue(valueProperty.PropertyType);

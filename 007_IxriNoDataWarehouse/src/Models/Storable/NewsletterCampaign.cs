@@ -200,7 +200,7 @@ namespace IxriNo.DataWarehouse.Models.Storable
                     command.Parameters.Add(_client.CreateParameter("@lastModifiedByHashcode", LastModifiedByHashcode));
 
                     command.ExecuteNonQuery();
-                    DataWarehouse.Controller.HistoryHandlerController.CreateHistoryCreated(DataWarehouse.Models.DataCollection.CurrentInstance, DataWarehouse.Models.Enum.HistoryParticipatorType.NewsletterCampaign, this);
+                    DataWarehouse.Controller.HistoryHandlerController.CreateHistoryCreated(DataWarehouse.DataCollection.CurrentInstance, DataWarehouse.Models.Enum.HistoryParticipatorType.NewsletterCampaign, this);
                 });
             }
             catch (System.Exception functionException)
@@ -229,7 +229,7 @@ namespace IxriNo.DataWarehouse.Models.Storable
                                                                          command.Parameters.Add(_client.CreateParameter("@lastModifiedByHashcode", LastModifiedByHashcode));
 
                                                                          command.ExecuteNonQuery();
-                                                                         DataWarehouse.Controller.HistoryHandlerController.CreateHistoryEdited(DataWarehouse.Models.DataCollection.CurrentInstance, DataWarehouse.Models.Enum.HistoryParticipatorType.NewsletterCampaign, this);
+                                                                         DataWarehouse.Controller.HistoryHandlerController.CreateHistoryEdited(DataWarehouse.DataCollection.CurrentInstance, DataWarehouse.Models.Enum.HistoryParticipatorType.NewsletterCampaign, this);
                                                                      });
             }
             catch (System.Exception functionException)
@@ -262,7 +262,7 @@ namespace IxriNo.DataWarehouse.Models.Storable
                                                                  {
                                                                      command.Parameters.Add(_client.CreateParameter("@hashcode", Hashcode));
                                                                      command.ExecuteNonQuery();
-                                                                     DataWarehouse.Controller.HistoryHandlerController.CreateHistoryDeleted(DataWarehouse.Models.DataCollection.CurrentInstance, DataWarehouse.Models.Enum.HistoryParticipatorType.NewsletterCampaign, this);
+                                                                     DataWarehouse.Controller.HistoryHandlerController.CreateHistoryDeleted(DataWarehouse.DataCollection.CurrentInstance, DataWarehouse.Models.Enum.HistoryParticipatorType.NewsletterCampaign, this);
                                                                  });
         }
 

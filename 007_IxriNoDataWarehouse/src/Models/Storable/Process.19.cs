@@ -626,14 +626,14 @@ namespace IxriNo.DataWarehouse.Models.Storable
                         case "PACKED":
                             {
                                 this.PackedAtDate = DateTime.Now;
-                                this.PackedBy = IxriNo.DataWarehouse.Controller.DataCollection.CurrentInstance.CurrentUser;
+                                this.PackedBy = IxriNo.DataWarehouse.DataCollection.CurrentInstance.CurrentUser;
                                 break;
                             }
 
                         case "CHECKED":
                             {
                                 this.CheckedAtDate = DateTime.Now;
-                                this.CheckedBy = IxriNo.DataWarehouse.Controller.DataCollection.CurrentInstance.CurrentUser;
+                                this.CheckedBy = IxriNo.DataWarehouse.DataCollection.CurrentInstance.CurrentUser;
                                 break;
                             }
 

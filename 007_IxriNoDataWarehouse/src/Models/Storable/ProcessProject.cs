@@ -11,7 +11,7 @@ using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Export;
 using IxriNo.DataWarehouse.Models.Storable.Generator;
 using CyraRex.DataWarehouse;
-using DataCollection = IxriNo.DataWarehouse.Models.Storable.DataCollection;
+using DataCollection = IxriNo.DataWarehouse.DataCollection;
 
 namespace IxriNo.DataWarehouse.Models.Storable
 {

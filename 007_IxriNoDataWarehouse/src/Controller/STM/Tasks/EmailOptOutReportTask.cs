@@ -55,7 +55,7 @@ namespace IxriNo.DataWarehouse.Controller.STM.Tasks
 
         public string Validate()
         {
-            return DataWarehouse.Controller.DataCollection.CurrentInstance.Configuration.TranslationCollection.GetTranslation("InfoMessageScheduledTaskValidationNoResult");
+            return DataWarehouse.DataCollection.CurrentInstance.Configuration.TranslationCollection.GetTranslation("InfoMessageScheduledTaskValidationNoResult");
         }
 
         /// <summary>
@@ -65,7 +65,7 @@ namespace IxriNo.DataWarehouse.Controller.STM.Tasks
         {
             var optOutPersons = new List<Person>();
 
-            DataWarehouse.Controller.DataCollection.CurrentInstance.Client.QueueDbStoredProcCommand("PUBLIC_SELECT_OPT_OUT_REPORT_TASK", command =>
+            DataWarehouse.DataCollection.CurrentInstance.Client.QueueDbStoredProcCommand("PUBLIC_SELECT_OPT_OUT_REPORT_TASK", command =>
             {
                 var dataReader = command.ExecuteReader();
 
@@ -96,8 +96,8 @@ namespace IxriNo.DataWarehouse.Controller.STM.Tasks
             {
                 // Header texts come from the translation table, so column titles follow the
                 // configured language.
-                csv.WriteField(DataWarehouse.Controller.DataCollection.CurrentInstance.Configuration.TranslationCollection.GetTranslation("CustomerNumber"));
-                csv.WriteField(DataWarehouse.Controller.DataCollection.CurrentInstance.Configuration.TranslationCollection.GetTranslation("Email"));
+                csv.WriteField(DataWarehouse.DataCollection.CurrentInstance.Configuration.TranslationCollection.GetTranslation("CustomerNumber"));
+                csv.WriteField(DataWarehouse.DataCollection.CurrentInstance.Configuration.TranslationCollection.GetTranslation("Email"));
                 csv.NextRecord();
 
                 foreach (var person in optOutPersons)
@@ -148,8 +148,8 @@ namespace IxriNo.DataWarehouse.Controller.STM.Tasks
                 FileName = FILE_NAME
             };
 
-            string subject = DataWarehouse.Controller.DataCollection.CurrentInstance.Configuration.TranslationCollection.GetTranslation("EmailOptOutReportMailSubject");
-            string body = string.Format(DataWarehouse.Controller.DataCollection.CurrentInstance.Configuration.TranslationCollection.GetTranslation("StmTaskFooter"));
+            string subject = DataWarehouse.DataCollection.CurrentInstance.Configuration.TranslationCollection.GetTranslation("EmailOptOutReportMailSubject");
+            string body = string.Format(DataWarehouse.DataCollection.CurrentInstance.Configuration.TranslationCollection.GetTranslation("StmTaskFooter"));
 
             STMController.SendMimeMailWithAttachment(Recipients, null, null, new MimePart[] { attachment }, string.Empty, subject, body, false);
         }
