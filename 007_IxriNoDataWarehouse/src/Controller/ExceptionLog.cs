@@ -149,7 +149,7 @@ namespace IxriNo.DataWarehouse.Controller
         }
     }
 
-    public static class ExceptionLogExtensions
+    public static partial class ExceptionLogExtensions
     {
         public static void Log(this Exception exception, object obj = null)
         {

@@ -9,7 +9,7 @@ namespace IxriNo.DataWarehouse.Controller
     /// Extension that writes an exception to the exception log, optionally with an XML-like dump of
     /// a storable's public properties.
     /// </summary>
-    public static class ExceptionLogExtensions
+    public static partial class ExceptionLogExtensions
     {
         /// <summary>
         /// Logs the specified exception.

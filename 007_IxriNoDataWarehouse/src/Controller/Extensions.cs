@@ -579,14 +579,27 @@ namespace IxriNo.DataWarehouse.Controller
             }
         }
 
-        public static string GetFormattedRtfString(string input, bool escape)
+        public static string GetFormattedRtfString(this string input, bool escape = true)
         {
             var result = input;
 
             if (escape)
-                result = result.GetRtfUnicodeEscapedString(true);
+                result = ExportFileController.GetRtfUnicodeEscapedString(result, true);
 
             return $"{RtfController.RtfBlockStart} {result}{RtfController.RtfBlockEnd}";
+        }
+
+        /// <summary>
+        /// Stores, updates, deletes or loads the storable through the StoringProcessor.
+        /// </summary>
+        public static bool HandleStorable(this IStorableBase storable)
+        {
+            return StoringProcessor.HandleStorable(storable);
+        }
+
+        public static bool HandleStorable<T>(this IEnumerable<T> storables) where T : IStorableBase
+        {
+            return StoringProcessor.HandleStorable(storables);
         }
 
         public static string ReplaceInvalidFileNameChars(this string input)
