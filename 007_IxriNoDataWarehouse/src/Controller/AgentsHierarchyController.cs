@@ -219,9 +219,9 @@ namespace IxriNo.DataWarehouse.Controller {
           var totalProcessCount = 0;
 
           // Absence processes are filtered before the loop below reads dataCollection.Processes.
-          ProcessSqlFilter.Filter(dataCollection,
-            processTypes: ProcessType.AbsenceProcess.SingleObjectToList(),
-            resultCount: out totalProcessCount);
+          ProcessSqlFilter.Filter(dataCollection, null, false, false, false, false, null, null,
+            ProcessType.AbsenceProcess.SingleObjectToList(), null, null, null, null, null, null, null, null, null, null, null, null, null, 0, null, null, null, null, null, null, null, null,
+            out totalProcessCount);
 
           // A reminder is handed on when its date falls inside an absence period, with both end
           // days included, for a user it addresses. The absent user is found through

@@ -36,7 +36,7 @@ namespace IxriNo.DataWarehouse.Controller
             // position has none.
             if (status.TargetWarehouseStoragePlace == null)
             {
-                status.TargetWarehouseStoragePlace = ArticleDeliveryController.GetBestMatchingWarehouseStoragePlaceForReceiptReturn(dataCollection, loadedForProcessHashcode: null, status);
+                status.TargetWarehouseStoragePlace = ArticleDeliveryController.GetBestMatchingWarehouseStoragePlaceForReceiptReturn(dataCollection, null, status);
             }
         }
 

@@ -24,7 +24,9 @@ namespace IxriNo.DataWarehouse.Controller
 
         public static Bitmap GetBarcodeAsImage(string barcode, BarcodeFormat format, Color foregroundColor, Color backgroundColor, int width = 100, int height = 1000, int margin = 0, bool pureBarcode = true)
         {
-            var writer = new BarcodeWriter
+            // ZXing.Net for .NET (Core) has no Bitmap renderer; the pixel data it renders is put
+            // into the Bitmap here.
+            var writer = new BarcodeWriterPixelData
             {
                 Format = format,
                 Options = new EncodingOptions
@@ -34,14 +36,25 @@ namespace IxriNo.DataWarehouse.Controller
                     Height = height,
                     Margin = margin
                 },
-                Renderer = new BitmapRenderer
+                Renderer = new PixelDataRenderer
                 {
-                    Foreground = foregroundColor,
-                    Background = backgroundColor
+                    Foreground = new PixelDataRenderer.Color(foregroundColor.ToArgb()),
+                    Background = new PixelDataRenderer.Color(backgroundColor.ToArgb())
                 }
             };
+            var pixelData = writer.Write(barcode);
             // Returns a new Bitmap that the caller owns and must dispose.
-            return writer.Write(barcode);
+            var bitmap = new Bitmap(pixelData.Width, pixelData.Height, System.Drawing.Imaging.PixelFormat.Format32bppArgb);
+            var bitmapData = bitmap.LockBits(new Rectangle(0, 0, pixelData.Width, pixelData.Height), System.Drawing.Imaging.ImageLockMode.WriteOnly, System.Drawing.Imaging.PixelFormat.Format32bppArgb);
+            try
+            {
+                System.Runtime.InteropServices.Marshal.Copy(pixelData.Pixels, 0, bitmapData.Scan0, pixelData.Pixels.Length);
+            }
+            finally
+            {
+                bitmap.UnlockBits(bitmapData);
+            }
+            return bitmap;
         }
 
         public static Models.Storable.Image GetBarcodeAsJtImg(string barcode, BarcodeFormat format, Color foreground, Color background, int width, int height, int margin = 0)

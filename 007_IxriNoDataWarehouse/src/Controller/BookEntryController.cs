@@ -22,8 +22,8 @@ namespace IxriNo.DataWarehouse.Controller
             DataCollection dataCollection = DataCollection.CurrentInstance;
 
             int all_invoices_size;
-            ProcessSqlFilter.Filter(dataCollection, all_invoice_size: out all_invoices_size,
-                variations: new List<ProcessVariation> { ProcessVariation.Invoice });
+            ProcessSqlFilter.Filter(dataCollection, null, false, false, false, false, null, null, null,
+                new List<ProcessVariation> { ProcessVariation.Invoice }, null, null, null, null, null, null, null, null, null, null, null, null, 0, null, null, null, null, null, null, null, null, out all_invoices_size);
             // Invoice numbers from every item are gathered first so that one named filter call
             // loads all referenced processes. A field like "R1, R2" yields "R1" and "R2".
             List<string> invoice_numbers = new List<string>();

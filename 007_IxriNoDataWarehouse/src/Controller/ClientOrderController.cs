@@ -405,7 +405,7 @@ namespace IxriNo.DataWarehouse.Controller
                 if (articles.Count > 0)
                 {
                     //validate client order (relation clientorder in own database, my be more than one)
-                    var clientOrders = ProcessController.GetAllConnectedOrders(dataCollection, sourceProcess, showError: true);
+                    var clientOrders = ProcessController.GetAllConnectedOrders(dataCollection, sourceProcess);
                     // Only processes of the Order variation count; connected inquiries and offers
                     // do not cover an article.
                     clientOrders = clientOrders.Where(p => p.ProcessVariation == ProcessVariation.Order).ToList();

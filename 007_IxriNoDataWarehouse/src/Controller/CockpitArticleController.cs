@@ -53,7 +53,7 @@ namespace IxriNo.DataWarehouse.Controller
             }
             // Only regular rental articles appear, sorted by common name. If groups are selected,
             // an article in more than one of them can be listed more than once.
-            articleSummaries = articleSummaries.Where(a => a.ArticleType == Enum.ArticleType.Rental && a.ArticleVariation == Enum.ArticleVariation.Regular).OrderBy(a => a.CommonName).ToList();
+            articleSummaries = articleSummaries.Where(a => a.ArticleType == Models.Enum.ArticleType.Rental && a.ArticleVariation == Models.Enum.ArticleVariation.Regular).OrderBy(a => a.CommonName).ToList();
 
             //// 2. Load processes for article summaries
             // Get all ArticleInstances from the ArticleSummaries
@@ -172,7 +172,7 @@ namespace IxriNo.DataWarehouse.Controller
                                     // last working day is never used.
                                     var possibleConfirmations = processes.Where(p =>
                                     {
-                                        if (p.ProcessVariation == Enum.ProcessVariation.Confirmation)
+                                        if (p.ProcessVariation == Models.Enum.ProcessVariation.Confirmation)
                                         {
                                             if (p.LastWorkingDay.HasValue)
                                             {
@@ -188,7 +188,7 @@ namespace IxriNo.DataWarehouse.Controller
                                     // already delivered and is not used as a reservation.
                                     foreach (var confirmation in possibleConfirmations)
                                     {
-                                        if (!processes.Any(p => p.ProcessVariation == Enum.ProcessVariation.DeliveryNote && p.SourceProcessHashcode == confirmation.Hashcode))
+                                        if (!processes.Any(p => p.ProcessVariation == Models.Enum.ProcessVariation.DeliveryNote && p.SourceProcessHashcode == confirmation.Hashcode))
                                         {
                                             validatedConfirmations.Add(confirmation);
                                         }
@@ -212,7 +212,7 @@ namespace IxriNo.DataWarehouse.Controller
                                 {
                                     // Processes are already sorted newest first, so this takes the
                                     // most recent delivery note for a unit that is out.
-                                    process = processes.FirstOrDefault(p => p.ProcessVariation == Enum.ProcessVariation.DeliveryNote);
+                                    process = processes.FirstOrDefault(p => p.ProcessVariation == Models.Enum.ProcessVariation.DeliveryNote);
 
                                     // Returns true when the return date is today or already past,
                                     // which counts the unit as overdue.
@@ -317,7 +317,7 @@ namespace IxriNo.DataWarehouse.Controller
                                     {
                                         cockpitArticle.Notice = new Notice();
                                         cockpitArticle.Notice.IsLoaded = true;
-                                        cockpitArticle.Notice.OwnerType = Enum.OwnerType.Process;
+                                        cockpitArticle.Notice.OwnerType = Models.Enum.OwnerType.Process;
                                         cockpitArticle.Notice.OwnerHashcode = process.Hashcode;
                                     }
                                 }
@@ -411,7 +411,7 @@ namespace IxriNo.DataWarehouse.Controller
         {
             var outOver = false;
 
-            if (process != null && process.ProcessVariation == Enum.ProcessVariation.DeliveryNote)
+            if (process != null && process.ProcessVariation == Models.Enum.ProcessVariation.DeliveryNote)
             {
                 if (process.LastWorkingDay.HasValue)
                 {
@@ -452,7 +452,7 @@ namespace IxriNo.DataWarehouse.Controller
         {
             var set = false;
 
-            if (process != null && process.ProcessVariation == Enum.ProcessVariation.Confirmation)
+            if (process != null && process.ProcessVariation == Models.Enum.ProcessVariation.Confirmation)
             {
                 // The status becomes commissioned as soon as a confirmation is passed in, even
                 // when no date can be taken from it.

@@ -103,7 +103,7 @@ namespace IxriNo.DataWarehouse.Controller
 
                         currentShippingAddress = data.ShippingAddressCompanyStreetCity2;
                         GroupingPositionsStart(targetProcess, currentShippingAddress, posShift, skipGroup);
-                        List<ArticleDeliveryStatusHelper> helpers = ArticleDeliveryController.CreateArticleDeliveryStatusHelperForRootProcess(DataCollection, data, recalculateBilled: true);
+                        List<ArticleDeliveryStatusHelper> helpers = ArticleDeliveryController.CreateArticleDeliveryStatusHelperForRootProcess(DataCollection, data);
                         foreach (Position position in data.Positions)
                         {
                             if (position.IsChargedEffective)

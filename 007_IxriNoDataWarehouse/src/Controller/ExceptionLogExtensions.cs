@@ -36,7 +36,7 @@ namespace IxriNo.DataWarehouse.Controller
                 if (!string.IsNullOrEmpty(additionalDesc))
                     sb.AppendLine(String.Format("<Description>{0}</Description>", additionalDesc));
             }
-            new ExceptionLog(exception, sb.ToString());
+            ExceptionLog.Log(exception.ToString() + Environment.NewLine + sb.ToString(), item);
         }
     }
 }

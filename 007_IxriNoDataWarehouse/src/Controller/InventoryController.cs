@@ -195,11 +195,8 @@ namespace IxriNo.DataWarehouse.Controller
             // The filter call is for its side effect of loading matching processes into the
             // collection; its result is discarded and the in-memory collection is queried
             // afterwards.
-            ProcessSqlFilter.Filter(dataCollection, inventory.Hashcode, isWritten: false, isMissing: false, isOrdered: false, isPrinted: false, 
-                                    processVariationInts:null, processTypes: ProcessType.InventoryProcess.SingleObjectToList(), batchIds: null, onlyWithOutWorkingDay: null, startDate: null, 
-                                    endDate: null, sortValues: null, sortPositionValues: null, positionVariations: null, customerIds: null, articleIds: null, 
-                                    responsiblePersonIds: null, recordingSourceProcessIds: null, writtenByPersonIds: null, skipAmount: 0, 
-                                    printingJobIds: null, processNumbers: null, calendarEntryParticipantHashcode: null, statisticGroupIdentifier: null, processId: null, logbookArticleId: null, queryCount: out _);
+            ProcessSqlFilter.Filter(dataCollection, inventory.Hashcode, false, false, false, false, null, null,
+                                    ProcessType.InventoryProcess.SingleObjectToList(), null, null, null, null, null, null, null, null, null, null, null, null, null, 0, null, null, null, null, null, null, null, null, out _);
 
             return dataCollection.Processes.Where(p => p.ProcessType == ProcessType.InventoryProcess && p.Identifier == inventory.Hashcode).ToList();
         }

@@ -584,7 +584,7 @@ namespace IxriNo.DataWarehouse.Controller
         public static Process GetProcessWithHighestRevisionByRevisionBaseName(DataCollection dataCollection, string revisionBaseName, string processHashcodeToExclude)
         {
             int count;
-            LoadingResult<Process> processesLoading = ProcessSqlFilter.Filter(dataCollection: dataCollection, identifiers: new List<string> { revisionBaseName }, count: out count);
+            ProcessSqlFilter.Filter(dataCollection, null, false, false, false, false, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, 0, null, null, null, null, null, null, null, null, out count, identifiers: new List<string> { revisionBaseName });
 
             List<Process> processesFound = dataCollection.Processes.Where(p => p.RevisionBaseName == revisionBaseName && !p.IsArchived && !p.IsDeleted && p.Hashcode != processHashcodeToExclude).ToList();
 
