@@ -19,13 +19,10 @@ namespace IxriNo.DataWarehouse.Controller.Export
         public void ReadSourceFile()
         {
             // Create the CSV reader.
-            CsvParser parser = new CsvParser(new StreamReader(SourceFilePath, Encoding.Default));
+            CsvParser parser = new CsvParser(new StreamReader(SourceFilePath, Encoding.Default), System.Globalization.CultureInfo.CurrentCulture);
 
             // Setting the delimiter.
             parser.Configuration.Delimiter = @",";
-
-            // Setting the format for numbers with leading zeros.
-            parser.Configuration.UseExcelLeadingZerosFormatForNumerics = true;
 
             // Parse the CSV file.
             string[] row;

@@ -14,6 +14,7 @@ namespace IxriNo.DataWarehouse.Controller.Export
     using System.Text;
     using System.Windows;
     using System.Windows.Documents;
+    using DocumentReference = IxriNo.DataWarehouse.Models.Storable.DocumentReference;
 
     /// <summary>
     /// Static helpers for saving, opening and converting exported files and attaching copies of

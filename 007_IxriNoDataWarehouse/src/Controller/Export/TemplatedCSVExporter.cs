@@ -66,12 +66,11 @@ namespace IxriNo.DataWarehouse.Controller.Export
 
         private CsvConfiguration CreateExportConfiguration()
         {
-            var config = new CsvConfiguration();
+            var config = new CsvConfiguration(System.Globalization.CultureInfo.CurrentCulture);
 
             config.Delimiter = @",";
-            config.UseExcelLeadingZerosFormatForNumerics = true;
             // Quoting every field keeps values with commas, quotes or line breaks intact.
-            config.QuoteAllFields = true;
+            config.ShouldQuote = (field, context) => true;
             config.Encoding = Encoding.UTF8;
 
             return config;

@@ -23,9 +23,8 @@ namespace IxriNo.DataWarehouse.Controller.Import
 
             using (var textReader = new StreamReader(configuration.FilePath, configuration.Encoding))
             {
-                var reader = new CsvParser(textReader);
+                var reader = new CsvParser(textReader, System.Globalization.CultureInfo.CurrentCulture);
                 reader.Configuration.Delimiter = configuration.Delimiter.ToString();
-                reader.Configuration.UseExcelLeadingZerosFormatForNumerics = true;
                 if (configuration.FirstLineIsHeader)
                 {
                     var headerRow = reader.Read();
@@ -73,7 +72,7 @@ namespace IxriNo.DataWarehouse.Controller.Import
             // copy overwrites it.
             File.Copy(filePath, tmpFile, true);
             var textReader = new StreamReader(tmpFile, configuration.Encoding);
-            var reader = new CsvParser(textReader);
+            var reader = new CsvParser(textReader, System.Globalization.CultureInfo.CurrentCulture);
             reader.Configuration.Delimiter = configuration.Delimiter.ToString();
 
             // The first pass only finds the widest row. Every row is padded to this width in the
@@ -91,7 +90,7 @@ namespace IxriNo.DataWarehouse.Controller.Import
             List<string> normalizedLines = new List<string>();
 
             textReader = new StreamReader(tmpFile, configuration.Encoding);
-            reader = new CsvParser(textReader);
+            reader = new CsvParser(textReader, System.Globalization.CultureInfo.CurrentCulture);
             reader.Configuration.Delimiter = configuration.Delimiter.ToString();
 
             while (true)
@@ -166,7 +165,7 @@ namespace IxriNo.DataWarehouse.Controller.Import
         /// </summary>
         public int CountLines(Models.Import.Configuration configuration)
         {
-            var reader = new CsvParser(new StreamReader(configuration.FilePath, configuration.Encoding));
+            var reader = new CsvParser(new StreamReader(configuration.FilePath, configuration.Encoding), System.Globalization.CultureInfo.CurrentCulture);
             var linecount = 0;
             while (true)
             {
@@ -182,10 +181,9 @@ namespace IxriNo.DataWarehouse.Controller.Import
         public List<Models.Import.DataRow> CreateDataRows(Models.Import.Configuration configuration, List<ImportColumn> importColumns, List<ImportableProperty> importableProperties = null)
         {
             var result = new List<Models.Import.DataRow>();
-            var reader = new CsvParser((new StreamReader(configuration.FilePath, configuration.Encoding)));
+            var reader = new CsvParser((new StreamReader(configuration.FilePath, configuration.Encoding)), System.Globalization.CultureInfo.CurrentCulture);
             reader.Configuration.Delimiter = configuration.Delimiter.ToString();
-            reader.Configuration.TrimFields = true;
-            reader.Configuration.UseExcelLeadingZerosFormatForNumerics = true;
+            reader.Configuration.TrimOptions = CsvHelper.Configuration.TrimOptions.Trim | CsvHelper.Configuration.TrimOptions.InsideQuotes;
             int rowCount = 0;
             // The leading rows are skipped with the same more-than-half-empty rule as
             // ReadFileColumns, so data starts right after the row that was used for the header
@@ -276,7 +274,7 @@ namespace IxriNo.DataWarehouse.Controller.Import
             var result = new List<string>();
             using (var textReader = new StreamReader(configuration.FilePath, configuration.Encoding))
             {
-                var reader = new CsvParser(textReader);
+                var reader = new CsvParser(textReader, System.Globalization.CultureInfo.CurrentCulture);
                 reader.Configuration.Delimiter = configuration.Delimiter.ToString();
                 int iRow = 0;
                 while (true)

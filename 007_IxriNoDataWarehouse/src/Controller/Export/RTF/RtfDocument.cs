@@ -228,8 +228,8 @@ namespace IxriNo.DataWarehouse.Controller.Export.RTF
                         if (reader.TokenType == RtfTokenType.GroupEnd)
                             break; // End of font tag
 
-                        // Nested groups inside a font entry are skipped. The token after the
-                        // skipped group is read and then ignored.
+                        // Nested groups inside a font entry are skipped. The last ReadToken
+                        // reads the skipped group's closing brace.
                         if (reader.TokenType == RtfTokenType.GroupStart)
                         {
                             reader.ReadToken(); // Read next token

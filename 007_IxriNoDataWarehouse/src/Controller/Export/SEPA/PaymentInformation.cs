@@ -5,7 +5,7 @@ namespace IxriNo.DataWarehouse.Controller.Export.SEPA
     public class PaymentInformation
     {
         /// <summary>
-        /// Only credit-transfer blocks assign an id in the shown constructors.
+        /// Credit-transfer and direct-debit blocks assign a fresh id in their constructors.
         /// </summary>
         public string PaymentInformationId { get; set; }
 

@@ -306,7 +306,7 @@ public class BillingBasketTurnoverForecastTask : ITask
 
     private CsvConfiguration GetCsvConfiguration()
     {
-        CsvConfiguration csvConfiguration = new CsvConfiguration();
+        CsvConfiguration csvConfiguration = new CsvConfiguration(System.Globalization.CultureInfo.CurrentCulture);
 
         // The form stores a tab as the two characters backslash and t. These are turned into a
         // real tab character here.
@@ -319,10 +319,7 @@ public class BillingBasketTurnoverForecastTask : ITask
             csvConfiguration.Delimiter = CsvDelimiter;
         }        
 
-        // Leading-zero numbers such as customer numbers are written in Excel's format so the zeros
-        // are not lost.
-        csvConfiguration.UseExcelLeadingZerosFormatForNumerics = true;
-        csvConfiguration.QuoteAllFields = true;
+        csvConfiguration.ShouldQuote = (field, context) => true;
 
         return csvConfiguration;
     }
@@ -333,7 +330,7 @@ public class BillingBasketTurnoverForecastTask : ITask
 
         // Ganze Eingaben in anführungszeichen setzen gegebenenfalls ist es notwendig die weiteren
         // CsvConfiguration-Einstellungen zu ändern
-        csvConfiguration.QuoteAllFields = true;
+        csvConfiguration.ShouldQuote = (field, context) => true;
 
         using (MemoryStream ms = new MemoryStream())
         using (StreamWriter streamWriter = new StreamWriter(ms))

@@ -171,7 +171,7 @@ namespace IxriNo.DataWarehouse.Controller.STM.Tasks
         {
             var tempFile = TempFileController.GetTempFileName(null);
 
-            var config = new CsvConfiguration();
+            var config = new CsvConfiguration(System.Globalization.CultureInfo.CurrentCulture);
 
             // The form stores a tab as the two characters backslash and t, so it is turned into a
             // real tab character here.
@@ -184,10 +184,8 @@ namespace IxriNo.DataWarehouse.Controller.STM.Tasks
                 config.Delimiter = CsvDelimiter;
             }
 
-            // Every field is quoted, and numeric-looking values are written in Excel's
-            // leading-zero form so that values such as zip codes keep their zeros.
-            config.UseExcelLeadingZerosFormatForNumerics = true;
-            config.QuoteAllFields = true;
+            // Every field is quoted.
+            config.ShouldQuote = (field, context) => true;
 
             using (MemoryStream stream = new MemoryStream())
             {

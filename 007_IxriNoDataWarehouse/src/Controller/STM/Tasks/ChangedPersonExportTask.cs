@@ -159,7 +159,7 @@ namespace IxriNo.DataWarehouse.Controller.STM.Tasks
                 CsvConfiguration configObject = GetCsvConfiguration();
                 // The CSV export quotes all fields, overriding the false set in
                 // GetCsvConfiguration.
-                configObject.QuoteAllFields = true;
+                configObject.ShouldQuote = (field, context) => true;
                 var exporter = new ExportCSVController(DataCollection.CurrentInstance!, reportFileName, this.ExportableProperties, exportables, configObject)
                 {
                     FirstLineIsHeader = FirstLineIsHeader,
@@ -171,7 +171,7 @@ namespace IxriNo.DataWarehouse.Controller.STM.Tasks
 
         private CsvConfiguration GetCsvConfiguration()
         {
-            CsvConfiguration serializerProperties = new CsvConfiguration();
+            CsvConfiguration serializerProperties = new CsvConfiguration(System.Globalization.CultureInfo.CurrentCulture);
             // The literal two-character text "\t" from the configuration is turned into a real tab
             // character.
             if (CsvDelimiter == "\\t")
@@ -180,8 +180,7 @@ namespace IxriNo.DataWarehouse.Controller.STM.Tasks
             }
             else
             { serializerProperties.Delimiter = CsvDelimiter; }
-            serializerProperties.UseExcelLeadingZerosFormatForNumerics = false;
-            serializerProperties.QuoteAllFields = false;
+            serializerProperties.ShouldQuote = CsvHelper.Configuration.ConfigurationFunctions.ShouldQuote;
 
             return serializerProperties;
         }

@@ -139,7 +139,7 @@ namespace IxriNo.DataWarehouse.Controller.STM.Tasks
                 CsvConfiguration csvConfiguration = GetCsvConfiguration();
                 // QuoteAllFields is forced on after GetCsvConfiguration set it off, so every CSV
                 // field of this export is quoted.
-                csvConfiguration.QuoteAllFields = true;
+                csvConfiguration.ShouldQuote = (field, context) => true;
                 ExportCSVController exportController = new ExportCSVController(DataCollection.CurrentInstance, reportFileName, ExportableProperties, exportableList, csvConfiguration, false, null) { FirstLineIsHeader = FirstLineIsHeader };
                 exportController.Export(false);
             }
@@ -150,7 +150,7 @@ namespace IxriNo.DataWarehouse.Controller.STM.Tasks
          
         private CsvConfiguration GetCsvConfiguration()
         {
-            CsvConfiguration csvConfiguration = new CsvConfiguration();
+            CsvConfiguration csvConfiguration = new CsvConfiguration(System.Globalization.CultureInfo.CurrentCulture);
             // The delimiter setting stores a tab as the two characters backslash and t, which must
             // become a real tab character.
             if (CsvDelimiter == "\\t")
@@ -161,8 +161,7 @@ namespace IxriNo.DataWarehouse.Controller.STM.Tasks
             {
                 csvConfiguration.Delimiter = CsvDelimiter;
             }
-            csvConfiguration.UseExcelLeadingZerosFormatForNumerics = false;
-            csvConfiguration.QuoteAllFields = false;
+            csvConfiguration.ShouldQuote = CsvHelper.Configuration.ConfigurationFunctions.ShouldQuote;
             return csvConfiguration;
         }
 

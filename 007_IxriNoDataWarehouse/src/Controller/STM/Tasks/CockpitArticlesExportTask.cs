@@ -97,7 +97,7 @@ namespace IxriNo.DataWarehouse.Controller.STM.Tasks
                 var csvConfiguration = GetCsvConfiguration();
                 // Overrides the false set in GetCsvConfiguration, so every CSV field of this
                 // export is quoted.
-                csvConfiguration.QuoteAllFields = true;
+                csvConfiguration.ShouldQuote = (field, context) => true;
 
                 var controller = new ExportCSVController(DataCollection.CurrentInstance, reportPath, exportableProperties, exportables, csvConfiguration, false)
                 {
@@ -138,7 +138,7 @@ namespace IxriNo.DataWarehouse.Controller.STM.Tasks
 
         private CsvHelper.Configuration.CsvConfiguration GetCsvConfiguration()
         {
-            var result = new CsvHelper.Configuration.CsvConfiguration();
+            var result = new CsvHelper.Configuration.CsvConfiguration(System.Globalization.CultureInfo.CurrentCulture);
 
             // The delimiter setting may hold the two characters backslash and t, which stand for a
             // tab character.
@@ -151,8 +151,7 @@ namespace IxriNo.DataWarehouse.Controller.STM.Tasks
                 result.Delimiter = CsvDelimiter;
             }
 
-            result.UseExcelLeadingZerosFormatForNumerics = false;
-            result.QuoteAllFields = false;
+            result.ShouldQuote = CsvHelper.Configuration.ConfigurationFunctions.ShouldQuote;
 
             return result;
         }

@@ -131,8 +131,8 @@ namespace IxriNo.DataWarehouse.Controller.STM.Tasks
                 CsvConfiguration csvConfiguration = GetCsvConfiguration();
                 // QuoteNoFields writes every value unquoted, so a value that contains the
                 // delimiter would shift the columns of that row.
-                csvConfiguration.QuoteAllFields = false;
-                csvConfiguration.QuoteNoFields = true;
+                csvConfiguration.ShouldQuote = CsvHelper.Configuration.ConfigurationFunctions.ShouldQuote;
+                csvConfiguration.ShouldQuote = (field, context) => false;
                 ExportCSVController exportController = new ExportCSVController(DataCollection.CurrentInstance, reportFileName, ExportableProperties, exportableList, csvConfiguration, false, null) { FirstLineIsHeader = FirstLineIsHeader };
                 // Export is called with true here, while the changed-person export passes false,
                 // so the two files differ in that behaviour.
@@ -142,7 +142,7 @@ namespace IxriNo.DataWarehouse.Controller.STM.Tasks
 
         private CsvConfiguration GetCsvConfiguration()
         {
-            CsvConfiguration csvConfiguration = new CsvConfiguration();
+            CsvConfiguration csvConfiguration = new CsvConfiguration(System.Globalization.CultureInfo.CurrentCulture);
             // The configured tab is stored as the escaped text "\t" and is turned into a real tab
             // character here.
             if (CsvDelimiter == "\\t")
@@ -153,8 +153,7 @@ namespace IxriNo.DataWarehouse.Controller.STM.Tasks
             {
                 csvConfiguration.Delimiter = CsvDelimiter;
             }
-            csvConfiguration.UseExcelLeadingZerosFormatForNumerics = false;
-            csvConfiguration.QuoteAllFields = false;
+            csvConfiguration.ShouldQuote = CsvHelper.Configuration.ConfigurationFunctions.ShouldQuote;
             return csvConfiguration;
         }
 

@@ -137,10 +137,10 @@ namespace IxriNo.DataWarehouse.Controller.STM.Tasks
             else
             {
                 var configuration = GetCsvConfiguration();
-                configuration.QuoteAllFields = false;
+                configuration.ShouldQuote = CsvHelper.Configuration.ConfigurationFunctions.ShouldQuote;
                 // No field is quoted at all, so a value containing the delimiter would split into
                 // extra columns in the output.
-                configuration.QuoteNoFields = true;
+                configuration.ShouldQuote = (field, context) => false;
                 var csvController = new ExportCSVController(DataCollection.CurrentInstance, outputPath, ExportableProperties, exportables, configuration);
 
                 //FIX 1.0.8098: The export options are not part af the main data collection
@@ -155,7 +155,7 @@ namespace IxriNo.DataWarehouse.Controller.STM.Tasks
         /// </summary>
         private CsvConfiguration GetCsvConfiguration()
         {
-            CsvConfiguration csvConfig = new CsvConfiguration();
+            CsvConfiguration csvConfig = new CsvConfiguration(System.Globalization.CultureInfo.CurrentCulture);
             // The delimiter setting may hold the two-character text backslash-t, which is turned
             // into a real tab character here; any other value is used as given.
             if (this.CsvDelimiter == @"\t")
@@ -166,11 +166,7 @@ namespace IxriNo.DataWarehouse.Controller.STM.Tasks
             {
                 csvConfig.Delimiter = this.CsvDelimiter;
             }
-            // Leading-zero numeric formatting is switched off so that barcodes and codes are
-            // written as plain text values.
-            csvConfig.UseExcelLeadingZerosFormatForNumerics = false;
-            
-            csvConfig.QuoteAllFields = false;
+            csvConfig.ShouldQuote = CsvHelper.Configuration.ConfigurationFunctions.ShouldQuote;
             return csvConfig;
         }
 

@@ -172,10 +172,10 @@ namespace IxriNo.DataWarehouse.Controller.STM.Tasks
             else
             {
                 var configuration = GetCsvConfiguration();
-                configuration.QuoteAllFields = false;
+                configuration.ShouldQuote = CsvHelper.Configuration.ConfigurationFunctions.ShouldQuote;
                 // No field is quoted, so a delimiter inside a value would shift the columns after
                 // it.
-                configuration.QuoteNoFields = true;
+                configuration.ShouldQuote = (field, context) => false;
                 var csvController = new ExportCSVController(DataCollection.CurrentInstance, outputPath, ExportableProperties, valueablePositions, configuration);
 
                 //FIX 1.0.8098: The export options are not part af the main data collection
@@ -190,7 +190,7 @@ namespace IxriNo.DataWarehouse.Controller.STM.Tasks
         /// </summary>
         private CsvConfiguration GetCsvConfiguration()
         {
-            CsvConfiguration csvConfig = new CsvConfiguration();
+            CsvConfiguration csvConfig = new CsvConfiguration(System.Globalization.CultureInfo.CurrentCulture);
             // The setting may hold the two-character text backslash-t, which is converted into a
             // real tab; other values are used unchanged.
             if (this.CsvDelimiter == @"\t")
@@ -201,9 +201,8 @@ namespace IxriNo.DataWarehouse.Controller.STM.Tasks
             {
                 csvConfig.Delimiter = this.CsvDelimiter;
             }
-            csvConfig.UseExcelLeadingZerosFormatForNumerics = false;
             
-            csvConfig.QuoteAllFields = false;
+            csvConfig.ShouldQuote = CsvHelper.Configuration.ConfigurationFunctions.ShouldQuote;
             return csvConfig;
         }
 

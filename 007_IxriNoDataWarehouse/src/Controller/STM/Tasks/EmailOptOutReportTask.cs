@@ -85,10 +85,10 @@ namespace IxriNo.DataWarehouse.Controller.STM.Tasks
         {
             var filePath = TempFileController.GetTempFileName(null);
 
-            var config = new CsvConfiguration();
+            var config = new CsvConfiguration(System.Globalization.CultureInfo.CurrentCulture);
             // Every field is quoted so values containing the delimiter or quotes stay in one
             // column.
-            config.QuoteAllFields = true;
+            config.ShouldQuote = (field, context) => true;
 
             using (MemoryStream stream = new MemoryStream())
             using (var writer = new StreamWriter(stream))

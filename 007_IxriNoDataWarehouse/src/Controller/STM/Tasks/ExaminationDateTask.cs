@@ -12,7 +12,7 @@ namespace IxriNo.DataWarehouse.Controller.STM.Tasks
 {
     public class ExaminationDateTask : ITask
     {
-        [ClientProperty(translationKey: "FormClient", Mandatory = true)]
+        [ClientProperty(label: "FormClient", Mandatory = true)]
         public Client Client { get; set; }
         public string Hashcode { get; set; }
 

@@ -18,25 +18,25 @@ namespace IxriNo.DataWarehouse.Controller.STM.Tasks
 {
     public class OrderExportTask : ITask
     {
-        [ClientProperty(translationKey: "FormClient")]
+        [ClientProperty(label: "FormClient")]
         public Client Client { get; set; }
 
-        [BooleanProperty(translationKey: "FormExportAsExcel", defaultValue: false)]
+        [BooleanProperty(label: "FormExportAsExcel", defaultValue: false)]
         public bool ExportAsExcel { get; set; }
 
-        [BooleanProperty(translationKey: "FormFirstLineIsHeader", defaultValue: false)]
+        [BooleanProperty(label: "FormFirstLineIsHeader", defaultValue: false)]
         public bool FirstLineIsHeader { get; set; }
 
-        [CSVDelimiterProperty(translationKey: "FormDelimiter")]
+        [CSVDelimiterProperty(label: "FormDelimiter")]
         public string CsvDelimiter { get; set; }
 
-        [StringProperty(translationKey: "FormDateFormat", defaultValue: "dd.MM.yyyy", Mandatory = true)]
+        [StringProperty(label: "FormDateFormat", defaultValue: "dd.MM.yyyy", Mandatory = true)]
         public string DateFormat { get; set; }
 
-        [PathProperty(translationKey: "FormFilePath")]
+        [PathProperty(label: "FormFilePath")]
         public string ExportPath { get; set; }
 
-        [SpecialDate(translationKey: "FormSpecialDateTimeSpan", Mandatory = false)]
+        [SpecialDate(label: "FormSpecialDateTimeSpan", Mandatory = false)]
         public SpecialDateRelativeToToday SpecialDate { get; set; }
 
         public string FileName { get; set; }
@@ -129,7 +129,7 @@ namespace IxriNo.DataWarehouse.Controller.STM.Tasks
                 var csvConfiguration = GetCsvConfiguration();
                 // Overrides the QuoteAllFields = false set in GetCsvConfiguration, so the CSV
                 // export always quotes every field.
-                csvConfiguration.QuoteAllFields = true;
+                csvConfiguration.ShouldQuote = (field, context) => true;
 
                 var export = new ExportCSVController(DataCollection.CurrentInstance, reportFileName, ExportableProperties, processesToExport, csvConfiguration)
                 {
@@ -211,7 +211,7 @@ namespace IxriNo.DataWarehouse.Controller.STM.Tasks
 
         protected CsvConfiguration GetCsvConfiguration()
         {
-            var configuration = new CsvConfiguration();
+            var configuration = new CsvConfiguration(System.Globalization.CultureInfo.CurrentCulture);
 
             // The delimiter setting may hold a literal backslash-t as two characters; it is turned
             // into a real tab character here.
@@ -224,8 +224,7 @@ namespace IxriNo.DataWarehouse.Controller.STM.Tasks
                 configuration.Delimiter = CsvDelimiter;
             }
 
-            configuration.UseExcelLeadingZerosFormatForNumerics = false;
-            configuration.QuoteAllFields = false;
+            configuration.ShouldQuote = CsvHelper.Configuration.ConfigurationFunctions.ShouldQuote;
 
             return configuration;
         }

@@ -195,7 +195,7 @@ namespace IxriNo.DataWarehouse.Controller.STM.Tasks
             {
                 CsvConfiguration csvConfiguration = GetCsvConfiguration();
                 // Every field is quoted, whatever the delimiter settings allow.
-                csvConfiguration.QuoteAllFields = true;
+                csvConfiguration.ShouldQuote = (field, context) => true;
 
                 ExportCSVController exportController = new ExportCSVController(DataCollection.CurrentInstance, path,
                     ExportableProperties, exportables, csvConfiguration, false, null)

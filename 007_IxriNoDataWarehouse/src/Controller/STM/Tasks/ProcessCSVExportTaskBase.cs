@@ -26,6 +26,8 @@ using Microsoft.Exchange.WebServices.Data;
 using PdfSharp.Pdf.IO;
 using File = System.IO.File;
 using Process = IxriNo.DataWarehouse.Models.Storable.Process;
+using ProcessVariation = IxriNo.DataWarehouse.Models.Enum.ProcessVariation;
+using PositionType = IxriNo.DataWarehouse.Models.Enum.PositionType;
 using IxriNo.DataWarehouse.ViewModels.Administration;
 using IxriNo.DataWarehouse.TemplateParser.Controller;
 using IxriNo.DataWarehouse.TemplateParser.Models;
@@ -527,7 +529,7 @@ namespace IxriNo.DataWarehouse.Controller.STM.Tasks
 
         protected CsvConfiguration GetCsvConfiguration()
         {
-            var configuration = new CsvConfiguration();
+            var configuration = new CsvConfiguration(System.Globalization.CultureInfo.CurrentCulture);
 
             // The ini value arrives as the two characters backslash and t, not a tab, so it is
             // mapped to a real tab here.
@@ -539,8 +541,7 @@ namespace IxriNo.DataWarehouse.Controller.STM.Tasks
             {
                 configuration.Delimiter = CsvDelimiter;
             }
-            configuration.UseExcelLeadingZerosFormatForNumerics = false;
-            configuration.QuoteAllFields = false;
+            configuration.ShouldQuote = CsvHelper.Configuration.ConfigurationFunctions.ShouldQuote;
 
             return configuration;
         }

@@ -245,7 +245,7 @@ namespace IxriNo.DataWarehouse.Controller.STM.Tasks
 
                 // Quoting all fields overrides the base configuration so values containing the
                 // delimiter stay in one column.
-                csvConfiguration.QuoteAllFields = true;
+                csvConfiguration.ShouldQuote = (field, context) => true;
 
                 var controller = new ExportCSVController(
                     DataCollection.CurrentInstance,

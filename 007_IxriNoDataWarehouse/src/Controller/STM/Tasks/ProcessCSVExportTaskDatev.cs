@@ -242,7 +242,7 @@ namespace IxriNo.DataWarehouse.Controller.STM.Tasks
                 var configurationCsv = GetCsvConfiguration();
                 // Quoting is forced on top of the base configuration, so every field is quoted
                 // whatever the base settings are.
-                configurationCsv.QuoteAllFields = true;
+                configurationCsv.ShouldQuote = (field, context) => true;
                 var exporter = new ExportCSVController(DataCollection.CurrentInstance, filePath, ExportableProperties, exportables, configurationCsv)
                 {
                     DateFormat = DateFormat,

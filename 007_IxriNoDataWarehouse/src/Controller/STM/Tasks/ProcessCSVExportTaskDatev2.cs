@@ -265,7 +265,7 @@ namespace IxriNo.DataWarehouse.Controller.STM.Tasks
 
             var csvConfiguration = GetCsvConfiguration();
             // Every field is quoted, including empty placeholder columns and numbers.
-            csvConfiguration.QuoteAllFields = true;
+            csvConfiguration.ShouldQuote = (field, context) => true;
 
             // The true argument and datevMetaData make the controller emit the header record.
             // TimeFormat is null because the columns carry dates only.

@@ -1568,7 +1568,7 @@ namespace IxriNo.DataWarehouse.Controller.STM.Tasks {
 
             var csvConfiguration = GetCsvConfiguration();
             // Every field is quoted, which overrides the false value set in GetCsvConfiguration.
-            csvConfiguration.QuoteAllFields = true;
+            csvConfiguration.ShouldQuote = (field, context) => true;
 
             // The true argument together with the metadata dictionary makes the exporter write the
             // header record ahead of the column line. FirstLineIsHeader then adds the translated
@@ -1587,6 +1587,10 @@ namespace IxriNo.DataWarehouse.Controller.STM.Tasks {
             exporter.Export(false);
         }
 
+        public string Validate() {
+            return DataCollection.CurrentInstance.Configuration.TranslationCollection.GetTranslation("InfoMessageScheduledTaskValidationNoResult");
+        }
+
         #region GetPersonsToExport
 
         /// <summary>
@@ -1602,12 +1606,10 @@ namespace IxriNo.DataWarehouse.Controller.STM.Tasks {
 
         #region Configuration
         /// <summary>
-        /// Builds the CsvHelper settings from the configured delimiter. Excel-style leading-zero
-        /// formatting is switched off so that numbers such as zip codes are written exactly as
-        /// stored.
+        /// Builds the CsvHelper settings from the configured delimiter.
         /// </summary>
         private CsvHelper.Configuration.CsvConfiguration GetCsvConfiguration() {
-            var csvConfiguration = new CsvHelper.Configuration.CsvConfiguration();
+            var csvConfiguration = new CsvHelper.Configuration.CsvConfiguration(System.Globalization.CultureInfo.CurrentCulture);
 
             // Separator | --
             var delimiter = CsvDelimiter;
@@ -1619,10 +1621,9 @@ namespace IxriNo.DataWarehouse.Controller.STM.Tasks {
                 csvConfiguration.Delimiter = delimiter;
             }
 
-            csvConfiguration.UseExcelLeadingZerosFormatForNumerics = false;
             // This value is overridden by Run, which sets QuoteAllFields to true after this method
             // returns.
-            csvConfiguration.QuoteAllFields = false;
+            csvConfiguration.ShouldQuote = CsvHelper.Configuration.ConfigurationFunctions.ShouldQuote;
 
             return csvConfiguration;
         }

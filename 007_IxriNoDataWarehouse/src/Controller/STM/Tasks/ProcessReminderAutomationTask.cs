@@ -27,14 +27,14 @@ namespace IxriNo.DataWarehouse.Controller.STM.Tasks
         public FailureBehavior FailureBehavior => FailureBehavior.Default;
 
         [BooleanProperty(
-            CodeNameTranslationCode: "FormReminderAutomationReturnDeliveryOverdue", 
-            DefaultValue: true, 
+            label: "FormReminderAutomationReturnDeliveryOverdue", 
+            defaultValue: true, 
             ToolTip = "ToolTipReminderAutomationReturnDeliveryOverdue")]
         public bool AutomateReturnDeliveryOverdue { get; set; } 
 
         [BooleanProperty(
-            CodeNameTranslationCode: "FormReminderAutomationOrderExpiring",
-            DefaultValue: true,
+            label: "FormReminderAutomationOrderExpiring",
+            defaultValue: true,
             ToolTip = "ToolTipReminderAutomationOrderExpiring")]
         public bool AutomateOrderExpiringReminder { get; set; } 
 

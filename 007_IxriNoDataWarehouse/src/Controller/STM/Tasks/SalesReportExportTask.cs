@@ -127,11 +127,10 @@ namespace IxriNo.DataWarehouse.Controller.STM.Tasks
             // header and the data rows both use this same filtered sequence.
             exportProperties = exportProperties.Where(p => p.IsSelected);
 
-            var configuration = new CsvHelper.Configuration.CsvConfiguration()
+            var configuration = new CsvHelper.Configuration.CsvConfiguration(System.Globalization.CultureInfo.CurrentCulture)
             {
                 Delimiter = this.CsvDelimiter,
-                UseExcelLeadingZerosFormatForNumerics = true,
-                QuoteAllFields = true,
+                ShouldQuote = (field, context) => true,
                 Encoding = Encoding.UTF8
             };
 

@@ -252,11 +252,10 @@ namespace IxriNo.DataWarehouse.Controller.STM.Tasks
         /// </summary>
         protected CsvConfiguration GetCsvExportConfiguration(char delimiter)
         {
-            CsvConfiguration csvConfiguration = new CsvConfiguration
+            CsvConfiguration csvConfiguration = new CsvConfiguration(System.Globalization.CultureInfo.CurrentCulture)
             {
                 Delimiter = delimiter.ToString(),
-                UseExcelLeadingZerosFormatForNumerics = false,
-                QuoteAllFields = true
+                ShouldQuote = (field, context) => true
             };
 
             return csvConfiguration;

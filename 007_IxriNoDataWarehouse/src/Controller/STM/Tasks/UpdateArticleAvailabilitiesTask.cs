@@ -24,24 +24,24 @@ namespace IxriNo.DataWarehouse.Controller.STM.Tasks
         public string Hashcode { get; set; }
 
         [BooleanProperty(
-            CodeNameTranslationCode: "FormExportNegativeAmounts",
-            DefaultValue: false)]
+            label: "FormExportNegativeAmounts",
+            defaultValue: false)]
         public bool ExportNegativeAmounts { get; set; }
  
         [BooleanProperty(
-            CodeNameTranslationCode: "FormExportAsExcel",
-            DefaultValue: false)]
+            label: "FormExportAsExcel",
+            defaultValue: false)]
         public bool ExportAsExcel { get; set; }
  
         [BooleanProperty(
-            CodeNameTranslationCode: "FormFirstLineIsHeader",
-            DefaultValue: false)]
+            label: "FormFirstLineIsHeader",
+            defaultValue: false)]
         public bool FirstLineIsHeader { get; set; }
 
-        [CSVDelimiterProperty(CodeNameTranslationCode: "FormDelimiter")]
+        [CSVDelimiterProperty(label: "FormDelimiter")]
         public string CsvDelimiter { get; set; }
 
-        [PathProperty(CodeNameTranslationCode: "FormFilePath", Mandatory = false)]
+        [PathProperty(label: "FormFilePath", Mandatory = false)]
         public string ExportPath { get; set; }
 
         public List<Property> ExportableProperties { get; set; }
@@ -153,7 +153,7 @@ namespace IxriNo.DataWarehouse.Controller.STM.Tasks
                     CsvConfiguration csvConfiguration = GetCsvConfiguration();
                     // Overrides the QuoteAllFields = false that GetCsvConfiguration sets. For this
                     // export, every field is quoted.
-                    csvConfiguration.QuoteAllFields = true;
+                    csvConfiguration.ShouldQuote = (field, context) => true;
                     ExportCSVController exportController = new ExportCSVController(
                         DataCollection.CurrentInstance,
                         fullName,
@@ -175,7 +175,7 @@ namespace IxriNo.DataWarehouse.Controller.STM.Tasks
         /// </summary>
         private CsvConfiguration GetCsvConfiguration()
         {
-            CsvConfiguration config = new CsvConfiguration();
+            CsvConfiguration config = new CsvConfiguration(System.Globalization.CultureInfo.CurrentCulture);
 
             if (CsvDelimiter == "\\t")
             {
@@ -187,8 +187,7 @@ namespace IxriNo.DataWarehouse.Controller.STM.Tasks
             }
 
             // to keep old format/behavior of csv export (due to regression)
-            config.UseExcelLeadingZerosFormatForNumerics = false;
-            config.QuoteAllFields = false;
+            config.ShouldQuote = CsvHelper.Configuration.ConfigurationFunctions.ShouldQuote;
 
             return config;
         }

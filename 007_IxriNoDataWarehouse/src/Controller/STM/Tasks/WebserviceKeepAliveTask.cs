@@ -44,7 +44,7 @@ namespace IxriNo.DataWarehouse.Controller.STM.Tasks
             if (await CheckServiceAsync(client))
             {
                 // create database connection
-                MySQLDatabase database = new MySQLDatabase(TargetServer, TargetPort, TargetDatabase, TargetUser, TargetPassword);
+                MySQLDatabase database = new MySQLDatabase(TargetServer, TargetPort, TargetDatabase, TargetUser, TargetPassword, null);
                 try
                 {
                     // push observable machine performance log and update observable machine

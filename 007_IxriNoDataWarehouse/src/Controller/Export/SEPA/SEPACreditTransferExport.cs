@@ -1,0 +1,54 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Xml;
+using System.Xml.Schema;
+using System.Xml.Serialization;
+
+namespace IxriNo.DataWarehouse.Controller.Export.SEPA
+{
+    /// <summary>
+    /// A SEPA credit transfer file (pain.001.001.03): the group header and one PmtInf block per
+    /// paying account. Serialized with XmlSerializer, which writes the Document root element.
+    /// </summary>
+    [XmlRoot("Document", Namespace = "urn:iso:std:iso:20022:tech:xsd:pain.001.001.03")]
+    public class SEPACreditTransferExport : IXmlSerializable
+    {
+        public SEPAGroupHeader Header { get; set; } = new SEPAGroupHeader();
+
+        public List<CreditTransferPaymentInformation> Payments { get; set; } = new List<CreditTransferPaymentInformation>();
+
+        public XmlSchema GetSchema()
+        {
+            return null;
+        }
+
+        public void ReadXml(XmlReader reader)
+        {
+            throw new NotSupportedException("SEPA files are written only.");
+        }
+
+        public void WriteXml(XmlWriter writer)
+        {
+            // The header counts every transaction of every block, so it is filled at write time,
+            // after any grouping.
+            this.Header.NumberOfTransactions = this.Payments.Sum(p => p.Transactions.Count);
+            this.Header.Checksum = this.Payments.Sum(p => p.Transactions.Sum(t => t.Sum));
+
+            writer.WriteStartElement("CstmrCdtTrfInitn");
+
+            writer.WriteStartElement("GrpHdr");
+            this.Header.WriteXml(writer);
+            writer.WriteEndElement();
+
+            foreach (CreditTransferPaymentInformation payment in this.Payments)
+            {
+                writer.WriteStartElement("PmtInf");
+                payment.WriteXml(writer);
+                writer.WriteEndElement();
+            }
+
+            writer.WriteEndElement();
+        }
+    }
+}
