@@ -1,3 +1,4 @@
+using IxriNo.DataWarehouse.Models;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Storable;
 using System;
@@ -157,7 +158,7 @@ namespace IxriNo.DataWarehouse.Controller.Export.SEPA
             OwnerType ownerType = OwnerType.GetTypeForObject(DataCollection.CurrentInstance.Configuration, process, false);
             // Only rich-text properties that belong directly to this process type, not to a
             // sub-object, can be used as placeholders in the reference.
-            List<Property> exportableProperties = DataCollection.CurrentInstance.ExportableProperties.Where(ep => ep.ContentType == PropType.RichText && ep.OwnerType == ownerType && string.IsNullOrEmpty(ep.SubObject)).ToList();
+            List<Property> exportableProperties = DataCollection.CurrentInstance.ExportableProperties.Where(ep => ep.ContentType == Property.PropertyContentType.RtfString && ep.OwnerType == ownerType && string.IsNullOrEmpty(ep.SubObject)).ToList();
 
             var textReplacements = new TextReplacementList();
             foreach (var exportableProperty in exportableProperties)

@@ -33,8 +33,8 @@ namespace IxriNo.DataWarehouse.Controller.STM.Tasks
         private static readonly Tuple<string, string>[] PROPERTIES =
         {
             Tuple.Create("GridProcessType", nameof(Process.ProcessType)),
-            Tuple.Create("GridRootIdentifier", nameof(Process.RootIdentifier)),
-            Tuple.Create("GridIdentifier", nameof(Process.ExportShortIdentifier)),
+            Tuple.Create("GridRootIdentifier", "RootIdentifier"),
+            Tuple.Create("GridIdentifier", "ExportShortIdentifier"),
             Tuple.Create("GridDate", nameof(Process.DateColumn)),
             Tuple.Create("GridCustomerNumber", "Person.CustomerNumber"),
             Tuple.Create("GridTotal", nameof(Process.TotalPrecalculatedExportColumn)),

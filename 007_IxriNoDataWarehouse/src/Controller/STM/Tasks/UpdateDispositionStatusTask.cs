@@ -2,6 +2,7 @@ using IxriNo.DataWarehouse.Models;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.STM;
 using IxriNo.DataWarehouse.Models.STM.DynamicConfiguration;
+using DynamicConfiguration = IxriNo.DataWarehouse.Models.STM.DynamicConfiguration;
 using IxriNo.DataWarehouse.Models.Storable;
 using System;
 using System.Collections.Generic;
