@@ -5,6 +5,7 @@ using IxriNo.Core.Storing.Controller;
 using IxriNo.DataWarehouse.Controller.Actions;
 using IxriNo.DataWarehouse.Models;
 using IxriNo.DataWarehouse.Models.Config;
+using Configuration = IxriNo.DataWarehouse.Models.Config.Configuration;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Storable;
 using IxriNo.DataWarehouse.Models.Storable.StockMovements;

@@ -31,6 +31,11 @@ using MailKit.Net.Imap;
 using Microsoft.Graph;
 using System.Collections.Generic;
 using System.Linq;
+using ProcessStatusArticleViewModel = IxriNo.DataWarehouse.Models.Storable.ArticleDeliveryStatusHelper;
+using ConvertToReceiptNoteArticleViewModel = IxriNo.DataWarehouse.Models.Storable.ArticleDeliveryStatusHelper;
+using ConvertToCreditNoteArticleViewModel = IxriNo.DataWarehouse.Models.Storable.ArticleDeliveryStatusHelper;
+using ConvertToCancelledInvoiceArticleViewModel = IxriNo.DataWarehouse.Models.Storable.ArticleDeliveryStatusHelper;
+using ConvertToCancelledCreditNoteArticleViewModel = IxriNo.DataWarehouse.Models.Storable.ArticleDeliveryStatusHelper;
 
 namespace IxriNo.DataWarehouse.Models.Config
 {
@@ -54,9 +59,9 @@ namespace IxriNo.DataWarehouse.Models.Config
             columns.Add(new GridColumnRepresentative(
                             nameof(ProcessStatusArticleViewModel.Name),
                             "GridName",
-                            toggleEnabled: false,
+                            isBool: false,
                             isVisible: true,
-                            sortOrder: 2
+                            version: 2
                         ));
 
             // Binding paths to nested members are built from two nameof calls joined with a dot.
@@ -66,9 +71,9 @@ namespace IxriNo.DataWarehouse.Models.Config
             columns.Add(new GridColumnRepresentative(
                             $"{nameof(ProcessStatusArticleViewModel.Position)}.{nameof(ProcessStatusArticleViewModel.Position.PosColumn)}",
                             "GridPosition",
-                            toggleEnabled: false,
+                            isBool: false,
                             isVisible: true,
-                            sortOrder: 2
+                            version: 2
                         )
             { FolderTranslationCode = "GridPosition" });
 
@@ -78,10 +83,10 @@ namespace IxriNo.DataWarehouse.Models.Config
             columns.Add(new GridColumnRepresentative(
                             $"{nameof(ProcessStatusArticleViewModel.Position)}.{nameof(ProcessStatusArticleViewModel.Position.PositionColumn)}",
                             "GridPos",
-                            toggleEnabled: false,
+                            isBool: false,
                             isVisible: true,
-                            sortOrder: 3,
-                            sortBinding: $"{nameof(ProcessStatusArticleViewModel.Position)}.{nameof(ProcessStatusArticleViewModel.Position.Order)}"
+                            version: 3,
+                            sortMemberPath: $"{nameof(ProcessStatusArticleViewModel.Position)}.{nameof(ProcessStatusArticleViewModel.Position.Order)}"
                         )
             { FolderTranslationCode = "GridPosition" });
 
@@ -90,9 +95,9 @@ namespace IxriNo.DataWarehouse.Models.Config
             columns.Add(new GridColumnRepresentative(
                             $"{nameof(ProcessStatusArticleViewModel.Position)}.{nameof(ProcessStatusArticleViewModel.Position.Name)}",
                             "GridPositionName",
-                            toggleEnabled: false,
+                            isBool: false,
                             isVisible: true,
-                            sortOrder: 1
+                            version: 1
                         )
             { FolderTranslationCode = "GridPosition" });
 
@@ -102,7 +107,7 @@ namespace IxriNo.DataWarehouse.Models.Config
             columns.Add(new GridColumnRepresentative(
                             $"{nameof(ProcessStatusArticleViewModel.Summary)}.{nameof(ProcessStatusArticleViewModel.Summary.Barcode)}",
                             "GridBarcode",
-                            isFilterable: true));
+                            isVisible: true));
 
             // Every dimension and weight column receives the caller's numberFormat and the folder
             // code "GridDimensions", so they format alike and group together. Height, width,
@@ -111,41 +116,41 @@ namespace IxriNo.DataWarehouse.Models.Config
             columns.Add(new GridColumnRepresentative(
                             $"{nameof(ProcessStatusArticleViewModel.Summary)}.{nameof(ProcessStatusArticleViewModel.Summary.Height)}",
                             "GridHeight",
-                            numberFormat: numberFormat,
+                            format: numberFormat,
                             isVisible: true,
-                            sortOrder: 1)
+                            version: 1)
             { FolderTranslationCode = "GridDimensions" });
 
             columns.Add(new GridColumnRepresentative(
                             $"{nameof(ProcessStatusArticleViewModel.Summary)}.{nameof(ProcessStatusArticleViewModel.Summary.Width)}",
                             "GridWidth",
-                            numberFormat: numberFormat,
+                            format: numberFormat,
                             isVisible: true,
-                            sortOrder: 1)
+                            version: 1)
             { FolderTranslationCode = "GridDimensions" });
 
             columns.Add(new GridColumnRepresentative(
                             $"{nameof(ProcessStatusArticleViewModel.Summary)}.{nameof(ProcessStatusArticleViewModel.Summary.Length)}",
                             "GridLength",
-                            numberFormat: numberFormat,
+                            format: numberFormat,
                             isVisible: true,
-                            sortOrder: 1)
+                            version: 1)
             { FolderTranslationCode = "GridDimensions" });
 
             columns.Add(new GridColumnRepresentative(
                             $"{nameof(ProcessStatusArticleViewModel.Summary)}.{nameof(ProcessStatusArticleViewModel.Summary.Volume)}",
                             "GridVolume",
-                            numberFormat: numberFormat,
+                            format: numberFormat,
                             isVisible: true,
-                            sortOrder: 1)
+                            version: 1)
             { FolderTranslationCode = "GridDimensions" });
 
             columns.Add(new GridColumnRepresentative(
                             $"{nameof(ProcessStatusArticleViewModel.Summary)}.{nameof(ProcessStatusArticleViewModel.Summary.Weight)}",
                             "GridWeight",
-                            numberFormat: numberFormat,
+                            format: numberFormat,
                             isVisible: true,
-                            sortOrder: 1)
+                            version: 1)
             { FolderTranslationCode = "GridDimensions" });
 
             // The case dimensions repeat the article dimensions for the packaging case. They are
@@ -153,41 +158,41 @@ namespace IxriNo.DataWarehouse.Models.Config
             columns.Add(new GridColumnRepresentative(
                             $"{nameof(ProcessStatusArticleViewModel.Summary)}.{nameof(ProcessStatusArticleViewModel.Summary.CaseHeight)}",
                             "GridCaseHeight",
-                            numberFormat: numberFormat,
+                            format: numberFormat,
                             isVisible: false,
-                            sortOrder: 1)
+                            version: 1)
             { FolderTranslationCode = "GridDimensions" });
 
             columns.Add(new GridColumnRepresentative(
                             $"{nameof(ProcessStatusArticleViewModel.Summary)}.{nameof(ProcessStatusArticleViewModel.Summary.CaseWidth)}",
                             "GridCaseWidth",
-                            numberFormat: numberFormat,
+                            format: numberFormat,
                             isVisible: false,
-                            sortOrder: 1)
+                            version: 1)
             { FolderTranslationCode = "GridDimensions" });
 
             columns.Add(new GridColumnRepresentative(
                             $"{nameof(ProcessStatusArticleViewModel.Summary)}.{nameof(ProcessStatusArticleViewModel.Summary.CaseLength)}",
                             "GridCaseLength",
-                            numberFormat: numberFormat,
+                            format: numberFormat,
                             isVisible: false,
-                            sortOrder: 1)
+                            version: 1)
             { FolderTranslationCode = "GridDimensions" });
 
             columns.Add(new GridColumnRepresentative(
                             $"{nameof(ProcessStatusArticleViewModel.Summary)}.{nameof(ProcessStatusArticleViewModel.Summary.CaseVolume)}",
                             "GridCaseVolume",
-                            numberFormat: numberFormat,
+                            format: numberFormat,
                             isVisible: false,
-                            sortOrder: 1)
+                            version: 1)
             { FolderTranslationCode = "GridDimensions" });
 
             columns.Add(new GridColumnRepresentative(
                             $"{nameof(ProcessStatusArticleViewModel.Summary)}.{nameof(ProcessStatusArticleViewModel.Summary.CaseWeight)}",
                             "GridCaseWeight",
-                            numberFormat: numberFormat,
+                            format: numberFormat,
                             isVisible: false,
-                            sortOrder: 1)
+                            version: 1)
             { FolderTranslationCode = "GridDimensions" });
 
 
@@ -196,33 +201,33 @@ namespace IxriNo.DataWarehouse.Models.Config
             columns.Add(new GridColumnRepresentative(
                             $"{nameof(ProcessStatusArticleViewModel.Summary)}.{nameof(ProcessStatusArticleViewModel.Summary.TotalNetWeight)}",
                             "GridTotalNetWeight",
-                            numberFormat: numberFormat,
+                            format: numberFormat,
                             isVisible: false,
-                            sortOrder: 1)
+                            version: 1)
             { FolderTranslationCode = "GridDimensions" });
 
             columns.Add(new GridColumnRepresentative(
                             $"{nameof(ProcessStatusArticleViewModel.Summary)}.{nameof(ProcessStatusArticleViewModel.Summary.TotalGrossWeight)}",
                             "GridTotalGrossWeight",
-                            numberFormat: numberFormat,
+                            format: numberFormat,
                             isVisible: false,
-                            sortOrder: 1)
+                            version: 1)
             { FolderTranslationCode = "GridDimensions" });
 
             columns.Add(new GridColumnRepresentative(
                             $"{nameof(ProcessStatusArticleViewModel.Summary)}.{nameof(ProcessStatusArticleViewModel.Summary.TotalNetVolume)}",
                             "GridTotalNetVolume",
-                            numberFormat: numberFormat,
+                            format: numberFormat,
                             isVisible: false,
-                            sortOrder: 1)
+                            version: 1)
             { FolderTranslationCode = "GridDimensions" });
 
             columns.Add(new GridColumnRepresentative(
                             $"{nameof(ProcessStatusArticleViewModel.Summary)}.{nameof(ProcessStatusArticleViewModel.Summary.TotalGrossVolume)}",
                             "GridTotalGrossVolume",
-                            numberFormat: numberFormat,
+                            format: numberFormat,
                             isVisible: false,
-                            sortOrder: 1)
+                            version: 1)
             { FolderTranslationCode = "GridDimensions" });
 
             // The three addition columns are explicitly not filterable. The info columns further
@@ -230,19 +235,19 @@ namespace IxriNo.DataWarehouse.Models.Config
             columns.Add(new GridColumnRepresentative(
                             $"{nameof(ProcessStatusArticleViewModel.Summary)}.{nameof(ProcessStatusArticleViewModel.Summary.Addition)}",
                             "GridAddition",
-                            isFilterable: false)
+                            isVisible: false)
             );
 
             columns.Add(new GridColumnRepresentative(
                             $"{nameof(ProcessStatusArticleViewModel.Summary)}.{nameof(ProcessStatusArticleViewModel.Summary.Addition2)}",
                             "GridAddition2",
-                            isFilterable: false)
+                            isVisible: false)
             );
 
             columns.Add(new GridColumnRepresentative(
                             $"{nameof(ProcessStatusArticleViewModel.Summary)}.{nameof(ProcessStatusArticleViewModel.Summary.Addition3)}",
                             "GridAddition3",
-                            isFilterable: false)
+                            isVisible: false)
             );
             // Each price group has a display column and a separate raw value. The grid shows the
             // display column, while sortBinding points at the underlying price, so sorting uses
@@ -251,10 +256,10 @@ namespace IxriNo.DataWarehouse.Models.Config
             columns.Add(new GridColumnRepresentative(
                             $"{nameof(ProcessStatusArticleViewModel.Summary)}.{nameof(ProcessStatusArticleViewModel.Summary.Price1GeneralPriceColumn)}",
                             "GridPriceGroup1DefaultPrice",
-                            toggleEnabled: false,
+                            isBool: false,
                             isVisible: true,
-                            sortOrder: 4,
-                            sortBinding: $"{nameof(ProcessStatusArticleViewModel.Summary)}.{nameof(ProcessStatusArticleViewModel.Summary.Price1GeneralPrice)}")
+                            version: 4,
+                            sortMemberPath: $"{nameof(ProcessStatusArticleViewModel.Summary)}.{nameof(ProcessStatusArticleViewModel.Summary.Price1GeneralPrice)}")
             );
 
 
@@ -263,10 +268,10 @@ namespace IxriNo.DataWarehouse.Models.Config
             columns.Add(new GridColumnRepresentative(
                             $"{nameof(ProcessStatusArticleViewModel.Summary)}.{nameof(ProcessStatusArticleViewModel.Summary.Price1DynamicPriceColumn)}",
                             "GridPriceGroup1HourlyPrice",
-                            toggleEnabled: false,
+                            isBool: false,
                             isVisible: true,
-                            sortOrder: 4,
-                            sortBinding: $"{nameof(ProcessStatusArticleViewModel.Summary)}.{nameof(ProcessStatusArticleViewModel.Summary.Price1DynamicPrice)}"));
+                            version: 4,
+                            sortMemberPath: $"{nameof(ProcessStatusArticleViewModel.Summary)}.{nameof(ProcessStatusArticleViewModel.Summary.Price1DynamicPrice)}"));
 
 
             // The discountable flags can be toggled and start hidden. They use sortOrder 3, unlike
@@ -274,17 +279,17 @@ namespace IxriNo.DataWarehouse.Models.Config
             columns.Add(new GridColumnRepresentative(
                             $"{nameof(ProcessStatusArticleViewModel.Summary)}.{nameof(ProcessStatusArticleViewModel.Summary.Price1GeneralIsDiscountable)}",
                             "GridPriceGroup1IsDiscountable",
-                            toggleEnabled: true,
+                            isBool: true,
                             isVisible: false,
-                            sortOrder: 3));
+                            version: 3));
 
 
             columns.Add(new GridColumnRepresentative(
                             $"{nameof(ProcessStatusArticleViewModel.Summary)}.{nameof(ProcessStatusArticleViewModel.Summary.Price1DynamicIsDiscountable)}",
                             "GridPriceGroup1HourlyIsDiscountable",
-                            toggleEnabled: true,
+                            isBool: true,
                             isVisible: false,
-                            sortOrder: 3));
+                            version: 3));
 
 
             // For group 2 the default price sorts on Price2General, whereas groups 1, 3, 4 and 5
@@ -293,136 +298,136 @@ namespace IxriNo.DataWarehouse.Models.Config
             columns.Add(new GridColumnRepresentative(
                             $"{nameof(ProcessStatusArticleViewModel.Summary)}.{nameof(ProcessStatusArticleViewModel.Summary.Price2GeneralPriceColumn)}",
                             "GridPriceGroup2DefaultPrice",
-                            toggleEnabled: false,
+                            isBool: false,
                             isVisible: false,
-                            sortOrder: 4,
-                            sortBinding: $"{nameof(ProcessStatusArticleViewModel.Summary)}.{nameof(ProcessStatusArticleViewModel.Summary.Price2General)}"));
+                            version: 4,
+                            sortMemberPath: $"{nameof(ProcessStatusArticleViewModel.Summary)}.{nameof(ProcessStatusArticleViewModel.Summary.Price2GeneralPrice)}"));
 
 
             columns.Add(new GridColumnRepresentative(
                             $"{nameof(ProcessStatusArticleViewModel.Summary)}.{nameof(ProcessStatusArticleViewModel.Summary.Price2DynamicPriceColumn)}",
                             "GridPriceGroup2HourlyPrice",
-                            toggleEnabled: false,
+                            isBool: false,
                             isVisible: false,
-                            sortOrder: 4,
-                            sortBinding: $"{nameof(ProcessStatusArticleViewModel.Summary)}.{nameof(ProcessStatusArticleViewModel.Summary.Price2DynamicPrice)}"));
+                            version: 4,
+                            sortMemberPath: $"{nameof(ProcessStatusArticleViewModel.Summary)}.{nameof(ProcessStatusArticleViewModel.Summary.Price2DynamicPrice)}"));
 
 
             columns.Add(new GridColumnRepresentative(
                             $"{nameof(ProcessStatusArticleViewModel.Summary)}.{nameof(ProcessStatusArticleViewModel.Summary.Price2GeneralIsDiscountable)}",
                             "GridPriceGroup2IsDiscountable",
-                            toggleEnabled: true,
+                            isBool: true,
                             isVisible: false,
-                            sortOrder: 3));
+                            version: 3));
 
 
             columns.Add(new GridColumnRepresentative(
                             $"{nameof(ProcessStatusArticleViewModel.Summary)}.{nameof(ProcessStatusArticleViewModel.Summary.Price2DynamicIsDiscountable)}",
                             "GridPriceGroup2HourlyIsDiscountable",
-                            toggleEnabled: true,
+                            isBool: true,
                             isVisible: false,
-                            sortOrder: 3));
+                            version: 3));
 
 
             columns.Add(new GridColumnRepresentative(
                             $"{nameof(ProcessStatusArticleViewModel.Summary)}.{nameof(ProcessStatusArticleViewModel.Summary.Price3GeneralPriceColumn)}",
                             "GridPriceGroup3DefaultPrice",
-                            toggleEnabled: false,
+                            isBool: false,
                             isVisible: false,
-                            sortOrder: 4,
-                            sortBinding: $"{nameof(ProcessStatusArticleViewModel.Summary)}.{nameof(ProcessStatusArticleViewModel.Summary.Price3GeneralPrice)}"));
+                            version: 4,
+                            sortMemberPath: $"{nameof(ProcessStatusArticleViewModel.Summary)}.{nameof(ProcessStatusArticleViewModel.Summary.Price3GeneralPrice)}"));
 
 
             columns.Add(new GridColumnRepresentative(
                             $"{nameof(ProcessStatusArticleViewModel.Summary)}.{nameof(ProcessStatusArticleViewModel.Summary.Price3DynamicPriceColumn)}",
                             "GridPriceGroup3HourlyPrice",
-                            toggleEnabled: false,
+                            isBool: false,
                             isVisible: false,
-                            sortOrder: 4,
-                            sortBinding: $"{nameof(ProcessStatusArticleViewModel.Summary)}.{nameof(ProcessStatusArticleViewModel.Summary.Price3DynamicPrice)}"));
+                            version: 4,
+                            sortMemberPath: $"{nameof(ProcessStatusArticleViewModel.Summary)}.{nameof(ProcessStatusArticleViewModel.Summary.Price3DynamicPrice)}"));
 
 
             columns.Add(new GridColumnRepresentative(
                             $"{nameof(ProcessStatusArticleViewModel.Summary)}.{nameof(ProcessStatusArticleViewModel.Summary.Price3GeneralIsDiscountable)}",
                             "GridPriceGroup3IsDiscountable",
-                            toggleEnabled: true,
+                            isBool: true,
                             isVisible: false,
-                            sortOrder: 3));
+                            version: 3));
 
 
             columns.Add(new GridColumnRepresentative(
                             $"{nameof(ProcessStatusArticleViewModel.Summary)}.{nameof(ProcessStatusArticleViewModel.Summary.Price3DynamicIsDiscountable)}",
                             "GridPriceGroup3HourlyIsDiscountable",
-                            toggleEnabled: true,
+                            isBool: true,
                             isVisible: false,
-                            sortOrder: 3));
+                            version: 3));
 
 
             columns.Add(new GridColumnRepresentative(
                             $"{nameof(ProcessStatusArticleViewModel.Summary)}.{nameof(ProcessStatusArticleViewModel.Summary.Price4GeneralPriceColumn)}",
                             "GridPriceGroup4DefaultPrice",
-                            toggleEnabled: false,
+                            isBool: false,
                             isVisible: false,
-                            sortOrder: 4,
-                            sortBinding: $"{nameof(ProcessStatusArticleViewModel.Summary)}.{nameof(ProcessStatusArticleViewModel.Summary.Price4GeneralPrice)}"));
+                            version: 4,
+                            sortMemberPath: $"{nameof(ProcessStatusArticleViewModel.Summary)}.{nameof(ProcessStatusArticleViewModel.Summary.Price4GeneralPrice)}"));
 
 
             columns.Add(new GridColumnRepresentative(
                             $"{nameof(ProcessStatusArticleViewModel.Summary)}.{nameof(ProcessStatusArticleViewModel.Summary.Price4DynamicPriceColumn)}",
                             "GridPriceGroup4HourlyPrice",
-                            toggleEnabled: false,
+                            isBool: false,
                             isVisible: false,
-                            sortOrder: 4,
-                            sortBinding: $"{nameof(ProcessStatusArticleViewModel.Summary)}.{nameof(ProcessStatusArticleViewModel.Summary.Price4DynamicPrice)}"));
+                            version: 4,
+                            sortMemberPath: $"{nameof(ProcessStatusArticleViewModel.Summary)}.{nameof(ProcessStatusArticleViewModel.Summary.Price4DynamicPrice)}"));
 
 
             columns.Add(new GridColumnRepresentative(
                             $"{nameof(ProcessStatusArticleViewModel.Summary)}.{nameof(ProcessStatusArticleViewModel.Summary.Price4GeneralIsDiscountable)}",
                             "GridPriceGroup4IsDiscountable",
-                            toggleEnabled: true,
+                            isBool: true,
                             isVisible: false,
-                            sortOrder: 3));
+                            version: 3));
 
 
             columns.Add(new GridColumnRepresentative(
                             $"{nameof(ProcessStatusArticleViewModel.Summary)}.{nameof(ProcessStatusArticleViewModel.Summary.Price4DynamicIsDiscountable)}",
                             "GridPriceGroup4HourlyIsDiscountable",
-                            toggleEnabled: true,
+                            isBool: true,
                             isVisible: false,
-                            sortOrder: 3));
+                            version: 3));
 
 
             columns.Add(new GridColumnRepresentative(
                             $"{nameof(ProcessStatusArticleViewModel.Summary)}.{nameof(ProcessStatusArticleViewModel.Summary.Price5GeneralPriceColumn)}",
                             "GridPriceGroup5DefaultPrice",
-                            toggleEnabled: false,
+                            isBool: false,
                             isVisible: false,
-                            sortOrder: 4,
-                            sortBinding: $"{nameof(ProcessStatusArticleViewModel.Summary)}.{nameof(ProcessStatusArticleViewModel.Summary.Price5GeneralPrice)}"));
+                            version: 4,
+                            sortMemberPath: $"{nameof(ProcessStatusArticleViewModel.Summary)}.{nameof(ProcessStatusArticleViewModel.Summary.Price5GeneralPrice)}"));
 
             columns.Add(new GridColumnRepresentative(
                             $"{nameof(ProcessStatusArticleViewModel.Summary)}.{nameof(ProcessStatusArticleViewModel.Summary.Price5DynamicPriceColumn)}",
                             "GridPriceGroup5HourlyPrice",
-                            toggleEnabled: false,
+                            isBool: false,
                             isVisible: false,
-                            sortOrder: 4,
-                            sortBinding: $"{nameof(ProcessStatusArticleViewModel.Summary)}.{nameof(ProcessStatusArticleViewModel.Summary.Price5DynamicPrice)}"));
+                            version: 4,
+                            sortMemberPath: $"{nameof(ProcessStatusArticleViewModel.Summary)}.{nameof(ProcessStatusArticleViewModel.Summary.Price5DynamicPrice)}"));
 
 
             columns.Add(new GridColumnRepresentative(
                             $"{nameof(ProcessStatusArticleViewModel.Summary)}.{nameof(ProcessStatusArticleViewModel.Summary.Price5GeneralIsDiscountable)}",
                             "GridPriceGroup5IsDiscountable",
-                            toggleEnabled: true,
+                            isBool: true,
                             isVisible: false,
-                            sortOrder: 3));
+                            version: 3));
 
 
             columns.Add(new GridColumnRepresentative(
                             $"{nameof(ProcessStatusArticleViewModel.Summary)}.{nameof(ProcessStatusArticleViewModel.Summary.Price5DynamicIsDiscountable)}",
                             "GridPriceGroup5HourlyIsDiscountable",
-                            toggleEnabled: true,
+                            isBool: true,
                             isVisible: false,
-                            sortOrder: 3));
+                            version: 3));
 
 
             // The info columns are filterable, and their visibility and sort order come from the
@@ -430,17 +435,17 @@ namespace IxriNo.DataWarehouse.Models.Config
             columns.Add(new GridColumnRepresentative(
                             $"{nameof(ProcessStatusArticleViewModel.Summary)}.{nameof(ProcessStatusArticleViewModel.Summary.Info)}",
                             "GridInfo",
-                            isFilterable: true));
+                            isVisible: true));
 
             columns.Add(new GridColumnRepresentative(
                             $"{nameof(ProcessStatusArticleViewModel.Summary)}.{nameof(ProcessStatusArticleViewModel.Summary.Info2)}",
                             "GridInfo2",
-                            isFilterable: true));
+                            isVisible: true));
 
             columns.Add(new GridColumnRepresentative(
                             $"{nameof(ProcessStatusArticleViewModel.Summary)}.{nameof(ProcessStatusArticleViewModel.Summary.Info3)}",
                             "GridInfo3",
-                            isFilterable: true));
+                            isVisible: true));
 
 
             // The created and changed stamps pass longDateFormat as the third positional argument.
@@ -450,7 +455,7 @@ namespace IxriNo.DataWarehouse.Models.Config
                             "GridCreated",
                             longDateFormat,
                             isVisible: false,
-                            sortOrder: 1
+                            version: 1
                             ));
 
             columns.Add(new GridColumnRepresentative(
@@ -458,7 +463,7 @@ namespace IxriNo.DataWarehouse.Models.Config
                             "GridChanged",
                             longDateFormat,
                             isVisible: false,
-                            sortOrder: 1
+                            version: 1
                             ));
         }
         /// <summary>
@@ -480,12 +485,12 @@ namespace IxriNo.DataWarehouse.Models.Config
             retVal.Add(new GridColumnRepresentative(
                                    nameof(ConvertToReceiptNoteArticleViewModel.DeliveredQuantityGridColumn),
                                    "GridDeliveredQuantity",
-                                   isFilterable: true));
+                                   isVisible: true));
 
             retVal.Add(new GridColumnRepresentative(
                                    nameof(ConvertToReceiptNoteArticleViewModel.RetreivedQuantityDeltaGridColumn),
                                    "GridRetreivedQuantityDelta",
-                                   isFilterable: true));
+                                   isVisible: true));
 
             // The retrieved quantity column is bound to RetreivedQuantityGridColumn but uses the
             // header key "GridReturnedQuantity". The binding spelling must match the view-model
@@ -493,28 +498,28 @@ namespace IxriNo.DataWarehouse.Models.Config
             retVal.Add(new GridColumnRepresentative(
                                   nameof(ConvertToReceiptNoteArticleViewModel.RetreivedQuantityGridColumn),
                                   "GridReturnedQuantity",
-                                  toggleEnabled: false,
+                                  isBool: false,
                                   isVisible: true,
-                                  sortOrder: 2));
+                                  version: 2));
 
             retVal.Add(new GridColumnRepresentative(
                                   nameof(ConvertToReceiptNoteArticleViewModel.BilledQuantityGridColumn),
                                    "GridBilledQuantity",
-                                   isFilterable: true));
+                                   isVisible: true));
 
             // The wanted quantity uses the key "PositionAmount" here, whereas the invoice grid
             // uses "GridWantedQuantity" for the same member name.
             retVal.Add(new GridColumnRepresentative(
                                   nameof(ConvertToReceiptNoteArticleViewModel.WantedQuantityGridColumn),
                                   "PositionAmount",
-                                  toggleEnabled: false,
+                                  isBool: false,
                                   isVisible: true,
-                                  sortOrder: 2));
+                                  version: 2));
 
             retVal.Add(new GridColumnRepresentative(
                                    nameof(ConvertToReceiptNoteArticleViewModel.InternalNote),
                                    "GridInternalNote",
-                                   isFilterable: true));
+                                   isVisible: true));
 
             // Runs last, so the shared article columns follow the receipt-note quantity columns
             // and the internal note.
@@ -542,315 +547,315 @@ namespace IxriNo.DataWarehouse.Models.Config
                 new GridColumnRepresentative(
                     nameof(ConvertToReceiptNoteArticleViewModel.WantedQuantityGridColumn),
                     "GridWantedQuantity",
-                    isFilterable: true),
+                    isVisible: true),
 
                new GridColumnRepresentative(
                    nameof(ProcessStatusArticleViewModel.DeliveredQuantityGridColumn),
                    "GridDeliveredQuantity",
-                   isFilterable: true),
+                   isVisible: true),
 
                  new GridColumnRepresentative(
                     nameof(ProcessStatusArticleViewModel.RetreivedQuantityDeltaGridColumn),
                     "GridReturnedDeltaQuantity",
-                    isFilterable: true),
+                    isVisible: true),
 
                  new GridColumnRepresentative(
                     nameof(ProcessStatusArticleViewModel.RetreivedQuantityGridColumn),
                     "GridRetreivedQuantity",
-                    isFilterable: true),
+                    isVisible: true),
 
                  new GridColumnRepresentative(
                     nameof(ProcessStatusArticleViewModel.BilledQuantityGridColumn),
                     "GridBilledQuantity",
-                    isFilterable: true),
+                    isVisible: true),
 
                 new GridColumnRepresentative(
                     $"{nameof(ProcessStatusArticleViewModel.Name)}",
                     "GridName",
-                    isFilterable: true),
+                    isVisible: true),
 
                 new GridColumnRepresentative(
                     $"{nameof(ProcessStatusArticleViewModel.Position)}.{nameof(ProcessStatusArticleViewModel.Position.PosColumn)}",
                     "GridPosition",
-                    toggleEnabled: false,
+                    isBool: false,
                     isVisible: true,
-                    sortOrder: 2)
+                    version: 2)
                     { FolderTranslationCode = "GridPosition" },
 
                 new GridColumnRepresentative(
                     $"{nameof(ProcessStatusArticleViewModel.Position)}.{nameof(ProcessStatusArticleViewModel.Position.PositionColumn)}",
                     "GridPos",
-                    toggleEnabled: false,
+                    isBool: false,
                     isVisible: true,
-                    sortOrder: 3,
-                    sortBinding: $"{nameof(ProcessStatusArticleViewModel.Position)}.{nameof(ProcessStatusArticleViewModel.Position.Order)}")
+                    version: 3,
+                    sortMemberPath: $"{nameof(ProcessStatusArticleViewModel.Position)}.{nameof(ProcessStatusArticleViewModel.Position.Order)}")
                     { FolderTranslationCode = "GridPosition" },
 
                 new GridColumnRepresentative(
                     $"{nameof(ProcessStatusArticleViewModel.Position)}.{nameof(ProcessStatusArticleViewModel.Position.Name)}",
                     "GridPositionName",
-                    toggleEnabled: false,
+                    isBool: false,
                     isVisible: true,
-                    sortOrder: 1)
+                    version: 1)
                     { FolderTranslationCode = "GridPosition" },
 
                 new GridColumnRepresentative(
                     $"{nameof(ProcessStatusArticleViewModel.Position)}.{nameof(ProcessStatusArticleViewModel.Position.DayFactorColumn)}",
                     "GridFactor",
-                    toggleEnabled: false,
+                    isBool: false,
                     isVisible: false)
                     { FolderTranslationCode = "GridPosition" },
 
                 new GridColumnRepresentative(
                     $"{nameof(ProcessStatusArticleViewModel.Position)}.{nameof(ProcessStatusArticleViewModel.Position.Account)}",
                     "GridAccount",
-                    toggleEnabled: false,
+                    isBool: false,
                     isVisible: false)
                     { FolderTranslationCode = "GridPosition" },
 
                 new GridColumnRepresentative(
                     $"{nameof(ProcessStatusArticleViewModel.Position)}.{nameof(ProcessStatusArticleViewModel.Position.CostCenter)}",
                     "GridCostCenter",
-                    toggleEnabled: false,
+                    isBool: false,
                     isVisible: false)
                     { FolderTranslationCode = "GridPosition" },
 
                 new GridColumnRepresentative(
                     $"{nameof(ProcessStatusArticleViewModel.Position)}.{nameof(ProcessStatusArticleViewModel.Position.CounterCostCenter)}",
                     "GridCounterCostCenter",
-                    toggleEnabled: false,
+                    isBool: false,
                     isVisible: false)
                     { FolderTranslationCode = "GridPosition" },
 
                 new GridColumnRepresentative(
                     $"{nameof(ProcessStatusArticleViewModel.Position)}.{nameof(ProcessStatusArticleViewModel.Position.SinglePrice)}",
                     "GridSinglePrice",
-                    toggleEnabled: false,
+                    isBool: false,
                     isVisible: false,
-                    sortOrder: 1,
-                    sortBinding: "Total")
+                    version: 1,
+                    sortMemberPath: "Total")
                     { FolderTranslationCode = "GridPosition" },
 
                 new GridColumnRepresentative(
                     $"{nameof(ProcessStatusArticleViewModel.Position)}.{nameof(ProcessStatusArticleViewModel.Position.TotalNetDisplayColumn)}",
                     "GridSubtotalFull",
-                    toggleEnabled: false,
+                    isBool: false,
                     isVisible: true,
-                    sortOrder: 1,
-                    sortBinding: "SubtotalDiscounted")
+                    version: 1,
+                    sortMemberPath: "SubtotalDiscounted")
                     { FolderTranslationCode = "GridPosition" },
 
                 new GridColumnRepresentative(
                     $"{nameof(ProcessStatusArticleViewModel.Position)}.{nameof(ProcessStatusArticleViewModel.Position.TotalDisplayColumn)}",
                     "GridTotalFull",
-                    toggleEnabled: false,
+                    isBool: false,
                     isVisible: false,
-                    sortOrder: 1,
-                    sortBinding: "Total")
+                    version: 1,
+                    sortMemberPath: "Total")
                     { FolderTranslationCode = "GridPosition" },
 
                 new GridColumnRepresentative(
                     $"{nameof(ProcessStatusArticleViewModel.Position)}.{nameof(ProcessStatusArticleViewModel.Position.DiscountColumn)}",
                     "GridDiscount",
-                    toggleEnabled: false,
+                    isBool: false,
                     isVisible: false,
-                    sortOrder: 1,
-                    sortBinding: "Discount")
+                    version: 1,
+                    sortMemberPath: "Discount")
                     { FolderTranslationCode = "GridPosition" },
 
                 new GridColumnRepresentative(
                     $"{nameof(ProcessStatusArticleViewModel.Summary)}.{nameof(ProcessStatusArticleViewModel.Summary.Addition)}",
                     "GridAddition",
-                    isFilterable: false),
+                    isVisible: false),
 
                 new GridColumnRepresentative(
                     $"{nameof(ProcessStatusArticleViewModel.Summary)}.{nameof(ProcessStatusArticleViewModel.Summary.Addition2)}",
                     "GridAddition2",
-                    isFilterable: false),
+                    isVisible: false),
 
                 new GridColumnRepresentative(
                     $"{nameof(ProcessStatusArticleViewModel.Summary)}.{nameof(ProcessStatusArticleViewModel.Summary.Addition3)}",
                     "GridAddition3",
-                    isFilterable: false),
+                    isVisible: false),
 
                 new GridColumnRepresentative(
                     $"{nameof(ProcessStatusArticleViewModel.Summary)}.{nameof(ProcessStatusArticleViewModel.Summary.Price1GeneralPriceColumn)}",
                     "GridPriceGroup1DefaultPrice",
-                    toggleEnabled: false,
+                    isBool: false,
                     isVisible: true,
-                    sortOrder: 4,
-                    sortBinding: $"{nameof(ProcessStatusArticleViewModel.Summary)}.{nameof(ProcessStatusArticleViewModel.Summary.Price1GeneralPrice)}"),
+                    version: 4,
+                    sortMemberPath: $"{nameof(ProcessStatusArticleViewModel.Summary)}.{nameof(ProcessStatusArticleViewModel.Summary.Price1GeneralPrice)}"),
 
                 new GridColumnRepresentative(
                     $"{nameof(ProcessStatusArticleViewModel.Summary)}.{nameof(ProcessStatusArticleViewModel.Summary.Price1DynamicPriceColumn)}",
                     "GridPriceGroup1HourlyPrice",
-                    toggleEnabled: false,
+                    isBool: false,
                     isVisible: true,
-                    sortOrder: 4,
-                    sortBinding: $"{nameof(ProcessStatusArticleViewModel.Summary)}.{nameof(ProcessStatusArticleViewModel.Summary.Price1DynamicPrice)}"),
+                    version: 4,
+                    sortMemberPath: $"{nameof(ProcessStatusArticleViewModel.Summary)}.{nameof(ProcessStatusArticleViewModel.Summary.Price1DynamicPrice)}"),
 
                 new GridColumnRepresentative(
                     $"{nameof(ProcessStatusArticleViewModel.Summary)}.{nameof(ProcessStatusArticleViewModel.Summary.Price1GeneralIsDiscountable)}",
                     "GridPriceGroup1IsDiscountable",
-                    toggleEnabled: true,
+                    isBool: true,
                     isVisible: false,
-                    sortOrder: 3),
+                    version: 3),
 
                 new GridColumnRepresentative(
                     $"{nameof(ProcessStatusArticleViewModel.Summary)}.{nameof(ProcessStatusArticleViewModel.Summary.Price1DynamicIsDiscountable)}",
                     "GridPriceGroup1HourlyIsDiscountable",
-                    toggleEnabled: true,
+                    isBool: true,
                     isVisible: false,
-                    sortOrder: 3),
+                    version: 3),
 
                 new GridColumnRepresentative(
                     $"{nameof(ProcessStatusArticleViewModel.Summary)}.{nameof(ProcessStatusArticleViewModel.Summary.Price2GeneralPriceColumn)}",
                     "GridPriceGroup2DefaultPrice",
-                    toggleEnabled: false,
+                    isBool: false,
                     isVisible: false,
-                    sortOrder: 4,
-                    sortBinding: $"{nameof(ProcessStatusArticleViewModel.Summary)}.{nameof(ProcessStatusArticleViewModel.Summary.Price2General)}"),
+                    version: 4,
+                    sortMemberPath: $"{nameof(ProcessStatusArticleViewModel.Summary)}.{nameof(ProcessStatusArticleViewModel.Summary.Price2GeneralPrice)}"),
 
                 new GridColumnRepresentative(
                     $"{nameof(ProcessStatusArticleViewModel.Summary)}.{nameof(ProcessStatusArticleViewModel.Summary.Price2DynamicPriceColumn)}",
                     "GridPriceGroup2HourlyPrice",
-                    toggleEnabled: false,
+                    isBool: false,
                     isVisible: false,
-                    sortOrder: 4,
-                    sortBinding: $"{nameof(ProcessStatusArticleViewModel.Summary)}.{nameof(ProcessStatusArticleViewModel.Summary.Price2DynamicPrice)}"),
+                    version: 4,
+                    sortMemberPath: $"{nameof(ProcessStatusArticleViewModel.Summary)}.{nameof(ProcessStatusArticleViewModel.Summary.Price2DynamicPrice)}"),
 
                 new GridColumnRepresentative(
                     $"{nameof(ProcessStatusArticleViewModel.Summary)}.{nameof(ProcessStatusArticleViewModel.Summary.Price2GeneralIsDiscountable)}",
                     "GridPriceGroup2IsDiscountable",
-                    toggleEnabled: true,
+                    isBool: true,
                     isVisible: false,
-                    sortOrder: 3),
+                    version: 3),
 
                 new GridColumnRepresentative(
                     $"{nameof(ProcessStatusArticleViewModel.Summary)}.{nameof(ProcessStatusArticleViewModel.Summary.Price2DynamicIsDiscountable)}",
                     "GridPriceGroup2HourlyIsDiscountable",
-                    toggleEnabled: true,
+                    isBool: true,
                     isVisible: false,
-                    sortOrder: 3),
+                    version: 3),
 
                 new GridColumnRepresentative(
                     $"{nameof(ProcessStatusArticleViewModel.Summary)}.{nameof(ProcessStatusArticleViewModel.Summary.Price3GeneralPriceColumn)}",
                     "GridPriceGroup3DefaultPrice",
-                    toggleEnabled: false,
+                    isBool: false,
                     isVisible: false,
-                    sortOrder: 4,
-                    sortBinding: $"{nameof(ProcessStatusArticleViewModel.Summary)}.{nameof(ProcessStatusArticleViewModel.Summary.Price3GeneralPrice)}"),
+                    version: 4,
+                    sortMemberPath: $"{nameof(ProcessStatusArticleViewModel.Summary)}.{nameof(ProcessStatusArticleViewModel.Summary.Price3GeneralPrice)}"),
 
                 new GridColumnRepresentative(
                      $"{nameof(ProcessStatusArticleViewModel.Summary)}.{nameof(ProcessStatusArticleViewModel.Summary.Price3DynamicPriceColumn)}",
                     "GridPriceGroup3HourlyPrice",
-                    toggleEnabled: false,
+                    isBool: false,
                     isVisible: false,
-                    sortOrder: 4,
-                    sortBinding: $"{nameof(ProcessStatusArticleViewModel.Summary)}.{nameof(ProcessStatusArticleViewModel.Summary.Price3DynamicPrice)}"),
+                    version: 4,
+                    sortMemberPath: $"{nameof(ProcessStatusArticleViewModel.Summary)}.{nameof(ProcessStatusArticleViewModel.Summary.Price3DynamicPrice)}"),
 
                 new GridColumnRepresentative(
                     $"{nameof(ProcessStatusArticleViewModel.Summary)}.{nameof(ProcessStatusArticleViewModel.Summary.Price3GeneralIsDiscountable)}",
                     "GridPriceGroup3IsDiscountable",
-                    toggleEnabled: true,
+                    isBool: true,
                     isVisible: false,
-                    sortOrder: 3),
+                    version: 3),
 
                 new GridColumnRepresentative(
                     $"{nameof(ProcessStatusArticleViewModel.Summary)}.{nameof(ProcessStatusArticleViewModel.Summary.Price3DynamicIsDiscountable)}",
                     "GridPriceGroup3HourlyIsDiscountable",
-                    toggleEnabled: true,
+                    isBool: true,
                     isVisible: false,
-                    sortOrder: 3),
+                    version: 3),
 
                 new GridColumnRepresentative(
                     $"{nameof(ProcessStatusArticleViewModel.Summary)}.{nameof(ProcessStatusArticleViewModel.Summary.Price4GeneralPriceColumn)}",
                     "GridPriceGroup4DefaultPrice",
-                    toggleEnabled: false,
+                    isBool: false,
                     isVisible: false,
-                    sortOrder: 4,
-                    sortBinding: $"{nameof(ProcessStatusArticleViewModel.Summary)}.{nameof(ProcessStatusArticleViewModel.Summary.Price4GeneralPrice)}"),
+                    version: 4,
+                    sortMemberPath: $"{nameof(ProcessStatusArticleViewModel.Summary)}.{nameof(ProcessStatusArticleViewModel.Summary.Price4GeneralPrice)}"),
 
                 new GridColumnRepresentative(
                     $"{nameof(ProcessStatusArticleViewModel.Summary)}.{nameof(ProcessStatusArticleViewModel.Summary.Price4DynamicPriceColumn)}",
                     "GridPriceGroup4HourlyPrice",
-                    toggleEnabled: false,
+                    isBool: false,
                     isVisible: false,
-                    sortOrder: 4,
-                    sortBinding: $"{nameof(ProcessStatusArticleViewModel.Summary)}.{nameof(ProcessStatusArticleViewModel.Summary.Price4DynamicPrice)}"),
+                    version: 4,
+                    sortMemberPath: $"{nameof(ProcessStatusArticleViewModel.Summary)}.{nameof(ProcessStatusArticleViewModel.Summary.Price4DynamicPrice)}"),
 
                 new GridColumnRepresentative(
                     $"{nameof(ProcessStatusArticleViewModel.Summary)}.{nameof(ProcessStatusArticleViewModel.Summary.Price4GeneralIsDiscountable)}",
                     "GridPriceGroup4IsDiscountable",
-                    toggleEnabled: true,
+                    isBool: true,
                     isVisible: false,
-                    sortOrder: 3),
+                    version: 3),
 
                 new GridColumnRepresentative(
                     $"{nameof(ProcessStatusArticleViewModel.Summary)}.{nameof(ProcessStatusArticleViewModel.Summary.Price4DynamicIsDiscountable)}",
                     "GridPriceGroup4HourlyIsDiscountable",
-                    toggleEnabled: true,
+                    isBool: true,
                     isVisible: false,
-                    sortOrder: 3),
+                    version: 3),
 
                 new GridColumnRepresentative(
                     $"{nameof(ProcessStatusArticleViewModel.Summary)}.{nameof(ProcessStatusArticleViewModel.Summary.Price5GeneralPriceColumn)}",
                     "GridPriceGroup5DefaultPrice",
-                    toggleEnabled: false,
+                    isBool: false,
                     isVisible: false,
-                    sortOrder: 4,
-                    sortBinding: $"{nameof(ProcessStatusArticleViewModel.Summary)}.{nameof(ProcessStatusArticleViewModel.Summary.Price5GeneralPrice)}"),
+                    version: 4,
+                    sortMemberPath: $"{nameof(ProcessStatusArticleViewModel.Summary)}.{nameof(ProcessStatusArticleViewModel.Summary.Price5GeneralPrice)}"),
 
                 new GridColumnRepresentative(
                      $"{nameof(ProcessStatusArticleViewModel.Summary)}.{nameof(ProcessStatusArticleViewModel.Summary.Price5DynamicPriceColumn)}",
                     "GridPriceGroup5HourlyPrice",
-                    toggleEnabled: false,
+                    isBool: false,
                     isVisible: false,
-                    sortOrder: 4,
-                    sortBinding: $"{nameof(ProcessStatusArticleViewModel.Summary)}.{nameof(ProcessStatusArticleViewModel.Summary.Price5DynamicPrice)}"),
+                    version: 4,
+                    sortMemberPath: $"{nameof(ProcessStatusArticleViewModel.Summary)}.{nameof(ProcessStatusArticleViewModel.Summary.Price5DynamicPrice)}"),
 
                 new GridColumnRepresentative(
                     $"{nameof(ProcessStatusArticleViewModel.Summary)}.{nameof(ProcessStatusArticleViewModel.Summary.Price5GeneralIsDiscountable)}",
                     "GridPriceGroup5IsDiscountable",
-                    toggleEnabled: true,
+                    isBool: true,
                     isVisible: false,
-                    sortOrder: 3),
+                    version: 3),
 
                 new GridColumnRepresentative(
                     $"{nameof(ProcessStatusArticleViewModel.Summary)}.{nameof(ProcessStatusArticleViewModel.Summary.Price5DynamicIsDiscountable)}",
                     "GridPriceGroup5HourlyIsDiscountable",
-                    toggleEnabled: true,
+                    isBool: true,
                     isVisible: false,
-                    sortOrder: 3),
+                    version: 3),
 
                 new GridColumnRepresentative(
                     $"{nameof(ProcessStatusArticleViewModel.Summary)}.{nameof(ProcessStatusArticleViewModel.Summary.Info)}",
                     "GridInfo",
-                    isFilterable: true),
+                    isVisible: true),
 
                 new GridColumnRepresentative(
                     $"{nameof(ProcessStatusArticleViewModel.Summary)}.{nameof(ProcessStatusArticleViewModel.Summary.Info2)}",
                     "GridInfo2",
-                    isFilterable: true),
+                    isVisible: true),
 
                 new GridColumnRepresentative(
                     $"{nameof(ProcessStatusArticleViewModel.Summary)}.{nameof(ProcessStatusArticleViewModel.Summary.Info3)}",
                     "GridInfo3",
-                    isFilterable: true),
+                    isVisible: true),
 
                 new GridColumnRepresentative(
                     nameof(ProcessStatusArticleViewModel.Created),
                     "GridCreated",
                     longDateFormat,
                     isVisible: false,
-                    sortOrder: 1),
+                    version: 1),
 
                 new GridColumnRepresentative(
                     nameof(ProcessStatusArticleViewModel.Changed),
                     "GridChanged",
                     longDateFormat,
                     isVisible: false,
-                    sortOrder: 1),
+                    version: 1),
             };
 
             // The list is returned as built. Entries appear in initializer order, with quantities
@@ -875,12 +880,12 @@ namespace IxriNo.DataWarehouse.Models.Config
             retVal.Add(new GridColumnRepresentative(
                            nameof(ConvertToCreditNoteArticleViewModel.WantedQuantityGridColumn),
                            "GridBilledQuantity",
-                           isFilterable: true));
+                           isVisible: true));
 
             retVal.Add(new GridColumnRepresentative(
                                    nameof(ConvertToCreditNoteArticleViewModel.CreditedQuantityGridColumn),
                                    "GridCreditedQuantity",
-                                   isFilterable: true));
+                                   isVisible: true));
 
             // This call must stay between the quantity columns and the position columns to keep
             // that order. It appends to retVal in place.
@@ -891,35 +896,35 @@ namespace IxriNo.DataWarehouse.Models.Config
             retVal.Add(new GridColumnRepresentative(
                                    $"{nameof(ConvertToCreditNoteArticleViewModel.Position)}.{nameof(ConvertToCreditNoteArticleViewModel.Position.BillingType)}",
                                    "GridBillingType",
-                                   isFilterable: true));
+                                   isVisible: true));
 
             // Factor, account, cost center and counter cost center are locked and hidden. The user
             // cannot switch them on, yet they stay available for binding.
             retVal.Add(new GridColumnRepresentative(
                                      $"{nameof(ConvertToCreditNoteArticleViewModel.Position)}.{nameof(ConvertToCreditNoteArticleViewModel.Position.DayFactorColumn)}",
                                      "GridFactor",
-                                     toggleEnabled: false,
+                                     isBool: false,
                                      isVisible: false)
                                      { FolderTranslationCode = "GridPosition" });
 
             retVal.Add(new GridColumnRepresentative(
                                  $"{nameof(ConvertToCreditNoteArticleViewModel.Position)}.{nameof(ConvertToCreditNoteArticleViewModel.Position.Account)}",
                                  "GridAccount",
-                                 toggleEnabled: false,
+                                 isBool: false,
                                  isVisible: false)
                                  { FolderTranslationCode = "GridPosition" });
 
             retVal.Add(new GridColumnRepresentative(
                                  $"{nameof(ConvertToCreditNoteArticleViewModel.Position)}.{nameof(ConvertToCreditNoteArticleViewModel.Position.CostCenter)}",
                                  "GridCostCenter",
-                                 toggleEnabled: false,
+                                 isBool: false,
                                  isVisible: false)
                                  { FolderTranslationCode = "GridPosition" });
 
             retVal.Add(new GridColumnRepresentative(
                                    $"{nameof(ConvertToCreditNoteArticleViewModel.Position)}.{nameof(ConvertToCreditNoteArticleViewModel.Position.CounterCostCenter)}",
                                    "GridCounterCostCenter",
-                                   toggleEnabled: false,
+                                   isBool: false,
                                    isVisible: false)
                                    { FolderTranslationCode = "GridPosition" });
 
@@ -928,10 +933,10 @@ namespace IxriNo.DataWarehouse.Models.Config
             retVal.Add(new GridColumnRepresentative(
                                    $"{nameof(ConvertToCreditNoteArticleViewModel.Position)}.{nameof(ConvertToCreditNoteArticleViewModel.Position.SinglePrice)}",
                                    "GridSinglePrice",
-                                   toggleEnabled: false,
+                                   isBool: false,
                                    isVisible: false,
-                                   sortOrder: 1,
-                                   sortBinding: "Total")
+                                   version: 1,
+                                   sortMemberPath: "Total")
             { FolderTranslationCode = "GridPosition" });
 
             // The net subtotal is the only position amount that is visible by default, and it
@@ -939,28 +944,28 @@ namespace IxriNo.DataWarehouse.Models.Config
             retVal.Add(new GridColumnRepresentative(
                                   $"{nameof(ConvertToCreditNoteArticleViewModel.Position)}.{nameof(ConvertToCreditNoteArticleViewModel.Position.TotalNetDisplayColumn)}",
                                   "GridSubtotalFull",
-                                  toggleEnabled: false,
+                                  isBool: false,
                                   isVisible: true,
-                                  sortOrder: 1,
-                                  sortBinding: "SubtotalDiscounted")
+                                  version: 1,
+                                  sortMemberPath: "SubtotalDiscounted")
                                   { FolderTranslationCode = "GridPosition" });
 
             retVal.Add(new GridColumnRepresentative(
                                   $"{nameof(ConvertToCreditNoteArticleViewModel.Position)}.{nameof(ConvertToCreditNoteArticleViewModel.Position.TotalDisplayColumn)}",
                                   "GridTotalFull",
-                                  toggleEnabled: false,
+                                  isBool: false,
                                   isVisible: false,
-                                  sortOrder: 1,
-                                  sortBinding: "Total")
+                                  version: 1,
+                                  sortMemberPath: "Total")
                                   { FolderTranslationCode = "GridPosition" });
 
             retVal.Add(new GridColumnRepresentative(
                                   $"{nameof(ConvertToCreditNoteArticleViewModel.Position)}.{nameof(ConvertToCreditNoteArticleViewModel.Position.DiscountColumn)}",
                                   "GridDiscount",
-                                  toggleEnabled: false,
+                                  isBool: false,
                                   isVisible: false,
-                                  sortOrder: 1,
-                                  sortBinding: "Discount")
+                                  version: 1,
+                                  sortMemberPath: "Discount")
                                   { FolderTranslationCode = "GridPosition" });
 
             return retVal;
@@ -982,12 +987,12 @@ namespace IxriNo.DataWarehouse.Models.Config
             retVal.Add(new GridColumnRepresentative(
                                nameof(ConvertToCancelledInvoiceArticleViewModel.WantedQuantityGridColumn),
                                "GridQuantity",
-                               isFilterable: true));
+                               isVisible: true));
 
             retVal.Add(new GridColumnRepresentative(
                                    nameof(ConvertToCancelledInvoiceArticleViewModel.CancelledBilledQuantityGridColumn),
                                    "GridCancelledQuantity",
-                                   isFilterable: true));
+                                   isVisible: true));
 
             // Appends the shared columns between the quantity columns and the position columns, in
             // the same order as the credit-note grid.
@@ -996,70 +1001,70 @@ namespace IxriNo.DataWarehouse.Models.Config
             retVal.Add(new GridColumnRepresentative(
                                    $"{nameof(ConvertToCancelledInvoiceArticleViewModel.Position)}.{nameof(ConvertToCancelledInvoiceArticleViewModel.Position.BillingType)}",
                                    "GridBillingType",
-                                   isFilterable: true));
+                                   isVisible: true));
 
             retVal.Add(new GridColumnRepresentative(
                                  $"{nameof(ConvertToCancelledInvoiceArticleViewModel.Position)}.{nameof(ConvertToCancelledInvoiceArticleViewModel.Position.DayFactorColumn)}",
                                  "GridFactor",
-                                 toggleEnabled: false,
+                                 isBool: false,
                                  isVisible: false)
                                  { FolderTranslationCode = "GridPosition" });
 
             retVal.Add(new GridColumnRepresentative(
                                  $"{nameof(ConvertToCancelledInvoiceArticleViewModel.Position)}.{nameof(ConvertToCancelledInvoiceArticleViewModel.Position.Account)}",
                                  "GridAccount",
-                                 toggleEnabled: false,
+                                 isBool: false,
                                  isVisible: false)
                                  { FolderTranslationCode = "GridPosition" });
 
             retVal.Add(new GridColumnRepresentative(
                                  $"{nameof(ConvertToCancelledInvoiceArticleViewModel.Position)}.{nameof(ConvertToCancelledInvoiceArticleViewModel.Position.CostCenter)}",
                                  "GridCostCenter",
-                                 toggleEnabled: false,
+                                 isBool: false,
                                  isVisible: false)
                                  { FolderTranslationCode = "GridPosition" });
 
             retVal.Add(new GridColumnRepresentative(
                                    $"{nameof(ConvertToCancelledInvoiceArticleViewModel.Position)}.{nameof(ConvertToCancelledInvoiceArticleViewModel.Position.CounterCostCenter)}",
                                    "GridCounterCostCenter",
-                                   toggleEnabled: false,
+                                   isBool: false,
                                    isVisible: false)
                                    { FolderTranslationCode = "GridPosition" });
 
             retVal.Add(new GridColumnRepresentative(
                                    $"{nameof(ConvertToCancelledInvoiceArticleViewModel.Position)}.{nameof(ConvertToCancelledInvoiceArticleViewModel.Position.SinglePrice)}",
                                    "GridSinglePrice",
-                                   toggleEnabled: false,
+                                   isBool: false,
                                    isVisible: false,
-                                   sortOrder: 1,
-                                   sortBinding: "Total")
+                                   version: 1,
+                                   sortMemberPath: "Total")
             { FolderTranslationCode = "GridPosition" });
 
             retVal.Add(new GridColumnRepresentative(
                                   $"{nameof(ConvertToCancelledInvoiceArticleViewModel.Position)}.{nameof(ConvertToCancelledInvoiceArticleViewModel.Position.TotalNetDisplayColumn)}",
                                   "GridSubtotalFull",
-                                  toggleEnabled: false,
+                                  isBool: false,
                                   isVisible: true,
-                                  sortOrder: 1,
-                                  sortBinding: "SubtotalDiscounted")
+                                  version: 1,
+                                  sortMemberPath: "SubtotalDiscounted")
                                   { FolderTranslationCode = "GridPosition" });
 
             retVal.Add(new GridColumnRepresentative(
                                   $"{nameof(ConvertToCancelledInvoiceArticleViewModel.Position)}.{nameof(ConvertToCancelledInvoiceArticleViewModel.Position.TotalDisplayColumn)}",
                                   "GridTotalFull",
-                                  toggleEnabled: false,
+                                  isBool: false,
                                   isVisible: false,
-                                  sortOrder: 1,
-                                  sortBinding: "Total")
+                                  version: 1,
+                                  sortMemberPath: "Total")
                                   { FolderTranslationCode = "GridPosition" });
 
             retVal.Add(new GridColumnRepresentative(
                                   $"{nameof(ConvertToCancelledInvoiceArticleViewModel.Position)}.{nameof(ConvertToCancelledInvoiceArticleViewModel.Position.DiscountColumn)}",
                                   "GridDiscount",
-                                  toggleEnabled: false,
+                                  isBool: false,
                                   isVisible: false,
-                                  sortOrder: 1,
-                                  sortBinding: "Discount")
+                                  version: 1,
+                                  sortMemberPath: "Discount")
                                   { FolderTranslationCode = "GridPosition" });
 
             return retVal;
@@ -1079,12 +1084,12 @@ namespace IxriNo.DataWarehouse.Models.Config
             retVal.Add(new GridColumnRepresentative(
                                nameof(ConvertToCancelledCreditNoteArticleViewModel.WantedQuantityGridColumn),
                                "GridQuantity",
-                               isFilterable: true));
+                               isVisible: true));
 
             retVal.Add(new GridColumnRepresentative(
                                    nameof(ConvertToCancelledCreditNoteArticleViewModel.CancelledCreditedQuantityGridColumn),
                                    "GridCancelledQuantity",
-                                   isFilterable: true));
+                                   isVisible: true));
 
             // Appends the shared columns in the middle; the position columns below must follow it.
             AugmentProcessStatusArticleColumns(shortDateFormat, longDateFormat, numberFormat, retVal);
@@ -1092,70 +1097,70 @@ namespace IxriNo.DataWarehouse.Models.Config
             retVal.Add(new GridColumnRepresentative(
                                    $"{nameof(ConvertToCancelledCreditNoteArticleViewModel.Position)}.{nameof(ConvertToCancelledCreditNoteArticleViewModel.Position.BillingType)}",
                                    "GridBillingType",
-                                   isFilterable: true));
+                                   isVisible: true));
 
             retVal.Add(new GridColumnRepresentative(
                                  $"{nameof(ConvertToCancelledCreditNoteArticleViewModel.Position)}.{nameof(ConvertToCancelledCreditNoteArticleViewModel.Position.DayFactorColumn)}",
                                  "GridFactor",
-                                 toggleEnabled: false,
+                                 isBool: false,
                                  isVisible: false)
                                  { FolderTranslationCode = "GridPosition" });
 
             retVal.Add(new GridColumnRepresentative(
                                  $"{nameof(ConvertToCancelledCreditNoteArticleViewModel.Position)}.{nameof(ConvertToCancelledCreditNoteArticleViewModel.Position.Account)}",
                                  "GridAccount",
-                                 toggleEnabled: false,
+                                 isBool: false,
                                  isVisible: false)
                                  { FolderTranslationCode = "GridPosition" });
 
             retVal.Add(new GridColumnRepresentative(
                                  $"{nameof(ConvertToCancelledCreditNoteArticleViewModel.Position)}.{nameof(ConvertToCancelledCreditNoteArticleViewModel.Position.CostCenter)}",
                                  "GridCostCenter",
-                                 toggleEnabled: false,
+                                 isBool: false,
                                  isVisible: false)
                                  { FolderTranslationCode = "GridPosition" });
 
             retVal.Add(new GridColumnRepresentative(
                                    $"{nameof(ConvertToCancelledCreditNoteArticleViewModel.Position)}.{nameof(ConvertToCancelledCreditNoteArticleViewModel.Position.CounterCostCenter)}",
                                    "GridCounterCostCenter",
-                                   toggleEnabled: false,
+                                   isBool: false,
                                    isVisible: false)
                                    { FolderTranslationCode = "GridPosition" });
 
             retVal.Add(new GridColumnRepresentative(
                                    $"{nameof(ConvertToCancelledCreditNoteArticleViewModel.Position)}.{nameof(ConvertToCancelledCreditNoteArticleViewModel.Position.SinglePrice)}",
                                    "GridSinglePrice",
-                                   toggleEnabled: false,
+                                   isBool: false,
                                    isVisible: false,
-                                   sortOrder: 1,
-                                   sortBinding: "Total")
+                                   version: 1,
+                                   sortMemberPath: "Total")
                                    { FolderTranslationCode = "GridPosition" });
 
             retVal.Add(new GridColumnRepresentative(
                                   $"{nameof(ConvertToCancelledCreditNoteArticleViewModel.Position)}.{nameof(ConvertToCancelledCreditNoteArticleViewModel.Position.TotalNetDisplayColumn)}",
                                   "GridSubtotalFull",
-                                  toggleEnabled: false,
+                                  isBool: false,
                                   isVisible: true,
-                                  sortOrder: 1,
-                                  sortBinding: "SubtotalDiscounted")
+                                  version: 1,
+                                  sortMemberPath: "SubtotalDiscounted")
                                   { FolderTranslationCode = "GridPosition" });
 
             retVal.Add(new GridColumnRepresentative(
                                   $"{nameof(ConvertToCancelledCreditNoteArticleViewModel.Position)}.{nameof(ConvertToCancelledCreditNoteArticleViewModel.Position.TotalDisplayColumn)}",
                                   "GridTotalFull",
-                                  toggleEnabled: false,
+                                  isBool: false,
                                   isVisible: false,
-                                  sortOrder: 1,
-                                  sortBinding: "Total")
+                                  version: 1,
+                                  sortMemberPath: "Total")
                                   { FolderTranslationCode = "GridPosition" });
 
             retVal.Add(new GridColumnRepresentative(
                                   $"{nameof(ConvertToCancelledCreditNoteArticleViewModel.Position)}.{nameof(ConvertToCancelledCreditNoteArticleViewModel.Position.DiscountColumn)}",
                                   "GridDiscount",
-                                  toggleEnabled: false,
+                                  isBool: false,
                                   isVisible: false,
-                                  sortOrder: 1,
-                                  sortBinding: "Discount")
+                                  version: 1,
+                                  sortMemberPath: "Discount")
                                   { FolderTranslationCode = "GridPosition" });
 
             return retVal;
@@ -1194,14 +1199,14 @@ namespace IxriNo.DataWarehouse.Models.Config
             retVal.Add(new GridColumnRepresentative(
                                nameof(PositionDisposalArticleViewModel.ArticleIsDelivered),
                                "GridIsDelivered",
-                               toggleEnabled: true,
+                               isBool: true,
                                isVisible: true));
 
             // The comment column is bound through LastDeliveryADSH, and it is locked and visible.
             retVal.Add(new GridColumnRepresentative(
                                   $"{nameof(PositionDisposalArticleViewModel.LastDeliveryADSH)}.{nameof(PositionDisposalArticleViewModel.LastDeliveryADSH.Comment)}",
                                   "GridComment",
-                                  toggleEnabled: false,
+                                  isBool: false,
                                   isVisible: true));
 
             // The article columns are fetched once and kept in a local. Both the direct add and

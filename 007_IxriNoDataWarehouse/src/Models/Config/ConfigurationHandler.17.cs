@@ -7,7 +7,7 @@ namespace IxriNo.DataWarehouse.Models.Config
     /// a plain string, so renaming a model property will not fail the build. The matching entry
     /// here has to be renamed by hand.
     /// </summary>
-    public class ConfigurationHandler
+    public partial class ConfigurationHandler
     {
         /// <summary>
         /// Builds the default columns for the optional parts of a package. Bound paths to the

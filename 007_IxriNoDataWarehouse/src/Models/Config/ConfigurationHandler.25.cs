@@ -194,7 +194,7 @@ namespace IxriNo.DataWarehouse.Models.Config
                 },
                 new GridColumnRepresentative("SinglePrice", "GridSinglePrice", numberFormat, true),
                 new GridColumnRepresentative("ChargedAmount", "GridAmount", numberFormat, true),
-                new GridColumnRepresentative("TotalNetDisplayColumn", "GridSubtotalFull", false, true, additionalIdentifier: "SubtotalDiscounted"),
+                new GridColumnRepresentative("TotalNetDisplayColumn", "GridSubtotalFull", false, true, sortMemberPath: "SubtotalDiscounted"),
                 new GridColumnRepresentative("Created", "GridCreated", shortDateFormat, true)
             };
         }

@@ -20,7 +20,6 @@ using IxriNo.DataWarehouse.Models.Storable.Config;
 using System.Windows;
 using IxriNo.Core.Storing;
 using System.Windows.Interop;
-using IxriNo.Core.Models;
 using IxriNo.DataWarehouse.Models.Storable.Generic;
 
 namespace IxriNo.DataWarehouse.Models.Config
@@ -200,7 +199,7 @@ namespace IxriNo.DataWarehouse.Models.Config
             return new List<GridColumnRepresentative>
             {
                 new GridColumnRepresentative("Article.Name", "GridName"),
-                new GridColumnRepresentative("Article.Shortname", "GridShortname", visible:false),
+                new GridColumnRepresentative("Article.Shortname", "GridShortname", isVisible:false),
                 new GridColumnRepresentative("Article.ArticleNumber", "GridArticleNumber"),
                 new GridColumnRepresentative("ScanCode", "GridScanCode"),
                 new GridColumnRepresentative("Article.Barcode", "GridBarcode"),
@@ -348,7 +347,7 @@ namespace IxriNo.DataWarehouse.Models.Config
                 var columns = GetDeviceCheckTemplateColumns();
                 AddBindingPrefix(columns, "DeviceCheckTemplate");
                 columns.Add(new GridColumnRepresentative("IntervalDays", "GridIntervalDays"));
-                columns.Add(new GridColumnRepresentative("DeviceCheckBeforeGoodsIssue", "GridDeviceCheckBeforeGoodsIssue", isBoolean: true));
+                columns.Add(new GridColumnRepresentative("DeviceCheckBeforeGoodsIssue", "GridDeviceCheckBeforeGoodsIssue", isBool: true));
                 return columns;
             }
 
@@ -428,7 +427,7 @@ namespace IxriNo.DataWarehouse.Models.Config
 
                         new GridColumnRepresentative("ArticleInstance.SerialNumber", "GridSerialNumber", false,
                                 true),
-                        new GridColumnRepresentative("ArticleInstance.ScanCodesColumn", "GridScanCodes", visible: true),
+                        new GridColumnRepresentative("ArticleInstance.ScanCodesColumn", "GridScanCodes", isVisible: true),
 
 
                         new GridColumnRepresentative("ArticleInstance.WarehouseStoragePlace",
@@ -454,11 +453,11 @@ namespace IxriNo.DataWarehouse.Models.Config
             return new List<GridColumnRepresentative>
                     {
                         new GridColumnRepresentative("Name", "GridName"),
-                        new GridColumnRepresentative("UseMicrosoftExchange", "GridUseMicrosoftExchange", isBoolean: true),
+                        new GridColumnRepresentative("UseMicrosoftExchange", "GridUseMicrosoftExchange", isBool: true),
                         new GridColumnRepresentative("ClientId", "GridClientId"),
                         new GridColumnRepresentative("TenantId", "GridTenantId"),
                         new GridColumnRepresentative("CalendarName", "GridCalendarName"),
-                        new GridColumnRepresentative("IsDefaultForImport", "GridIsDefaultForImport", isBoolean: true),
+                        new GridColumnRepresentative("IsDefaultForImport", "GridIsDefaultForImport", isBool: true),
                     };
         }
 
@@ -470,7 +469,7 @@ namespace IxriNo.DataWarehouse.Models.Config
                         new GridColumnRepresentative("OwnerType", "GridOwnerType"),
                         new GridColumnRepresentative("Template", "TEMPLATE", version: 2),
                         new GridColumnRepresentative("PrinterName", "Printer"),
-                        new GridColumnRepresentative("VisibleForAll", "VisibleForAll", isBoolean: true),
+                        new GridColumnRepresentative("VisibleForAll", "VisibleForAll", isBool: true),
                     };
         }
         private static List<GridColumnRepresentative> GetWorkingTimeModelTemplateColumns(string shortDateFormat, string longDateFormat, string numberFormat)
@@ -499,12 +498,12 @@ namespace IxriNo.DataWarehouse.Models.Config
                             Format = shortDateFormat
                         },
 
-                        new GridColumnRepresentative("IsEventDay", "GridIsEventDay", isBoolean: true)
+                        new GridColumnRepresentative("IsEventDay", "GridIsEventDay", isBool: true)
                         {
                             Format = shortDateFormat,
                             IsReadOnly = true
                         },
-                        new GridColumnRepresentative("IsRollDay", "GridIsRollDay", isBoolean: true)
+                        new GridColumnRepresentative("IsRollDay", "GridIsRollDay", isBool: true)
                         {
                             Format = shortDateFormat,
                             IsReadOnly = true
@@ -525,8 +524,8 @@ namespace IxriNo.DataWarehouse.Models.Config
                         new GridColumnRepresentative("Comment", "GridComment"),
                         new GridColumnRepresentative("Effort", "GridTotalEffort"),
                         new GridColumnRepresentative("Priority", "GridPriority"),
-                        new GridColumnRepresentative("IsPaid", "GridIsPaid", isBoolean: true),
-                        new GridColumnRepresentative("IsVisible", "GridIsVisible", isBoolean: true),
+                        new GridColumnRepresentative("IsPaid", "GridIsPaid", isBool: true),
+                        new GridColumnRepresentative("IsVisible", "GridIsVisible", isBool: true),
                     };
         }
         private static List<GridColumnRepresentative> GetTimeTrackingPresetTemplateColumns(string shortDateFormat,  string longDateFormat, string numberFormat)
@@ -534,7 +533,7 @@ namespace IxriNo.DataWarehouse.Models.Config
             return new List<GridColumnRepresentative>
                     {
                         new GridColumnRepresentative("Name", "GridName"),
-                        new GridColumnRepresentative("IsAutomatic", "GridCreateAutomatic", isBoolean: true),
+                        new GridColumnRepresentative("IsAutomatic", "GridCreateAutomatic", isBool: true),
                     };
         }
         private static List<GridColumnRepresentative> GetTimeTrackingPresetTemplatePresetColumns(string shortDateFormat, string longDateFormat, string numberFormat)
@@ -590,8 +589,8 @@ namespace IxriNo.DataWarehouse.Models.Config
             return new List<GridColumnRepresentative>
                     {
                         new GridColumnRepresentative("Name", "GridName"),
-                        new GridColumnRepresentative("IsEnabled", "GridIsEnabled", isBoolean: true),
-                        new GridColumnRepresentative("IsConnectionToOwnDatabase", "IsConnectionToOwnDatabase", isBoolean: true),
+                        new GridColumnRepresentative("IsEnabled", "GridIsEnabled", isBool: true),
+                        new GridColumnRepresentative("IsConnectionToOwnDatabase", "IsConnectionToOwnDatabase", isBool: true),
                         new GridColumnRepresentative("Url", "GridUrl"),
                         new GridColumnRepresentative("TenantId", "GridTenantId"),
                         new GridColumnRepresentative("Username", "GridUsername"),

@@ -155,9 +155,19 @@ namespace IxriNo.DataWarehouse.Models.Config
       ComboBoxColumn
     }
 
+    /// <summary>
+    /// Given in place of the column version where a column shows one member and sorts on another:
+    /// BindingName carries version 3, PriceBindingName (the price columns) version 4.
+    /// </summary>
+    public enum ColumnBindingType
+    {
+      BindingName = 3,
+      PriceBindingName = 4
+    }
+
     public GridColumnRepresentative() { }
 
-    public GridColumnRepresentative(GridColumnType type, string binding, string translationCode)
+    public GridColumnRepresentative(GridColumnType type, string binding, string translationCode = null)
     {
       Type = type;
       Binding = binding;
@@ -209,6 +219,11 @@ namespace IxriNo.DataWarehouse.Models.Config
 
         Type = GridColumnType.TextColumn;
       }
+    }
+
+    public GridColumnRepresentative(string binding, string translationCode, bool isBool, bool isVisible, ColumnBindingType bindingType, string sortMemberPath = null)
+      : this(binding, translationCode, isBool, isVisible, (int)bindingType, sortMemberPath)
+    {
     }
 
     /// <summary>

@@ -22,6 +22,7 @@ using System.Linq;
 using System.Text;
 using System.Runtime.CompilerServices;
 using IxriNo.DataWarehouse.Models.Config;
+using Configuration = IxriNo.DataWarehouse.Models.Config.Configuration;
 using IxriNo.DataWarehouse.Models.Enum;
 using System.Data;
 using static CyraRex.DataWarehouse.Models.Steps.Step;

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using IxriNo.DataWarehouse.Controller;
 using IxriNo.DataWarehouse.Models.Config;
+using Configuration = IxriNo.DataWarehouse.Models.Config.Configuration;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Export;
 using IxriNo.DataWarehouse.Models.Import;

@@ -12,6 +12,8 @@ namespace IxriNo.DataWarehouse.Models.Storable
     public partial class Person : StorableBase, IStorable, IStorableBase, IPopupStorable, IExportable, IImportable, System.IComparable,
         IPostalAddress, IProcessTemplateList, IPropertyValueHolder, IStoringEventListener
     {
+        private static Models.Translation.TranslationCollection TranslationCollection => Models.Config.Configuration.Instance.TranslationCollection;
+
         /// <summary>
         /// Lists every Person field that a spreadsheet import can map a column to, with its
         /// translated label and the conversion rule applied to the cell text. Each entry names the

@@ -3,6 +3,7 @@ using IxriNo.Core.Storing.Attributes;
 using IxriNo.Core.Storing.Controller;
 using IxriNo.DataWarehouse.Controller;
 using IxriNo.DataWarehouse.Models.Config;
+using Configuration = IxriNo.DataWarehouse.Models.Config.Configuration;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Import;
 using System;

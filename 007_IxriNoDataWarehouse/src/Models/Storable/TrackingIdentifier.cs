@@ -7,6 +7,7 @@ using IxriNo.Core.Storing;
 using IxriNo.Core.Storing.Attributes;
 using IxriNo.DataWarehouse.Models.Serial;
 using IxriNo.DataWarehouse.Models.Config;
+using Configuration = IxriNo.DataWarehouse.Models.Config.Configuration;
 using IxriNo.Core.Storing.Controller;
 using IxriNo.DataWarehouse.Models.Storable.Locks;
 using IxriNo.DataWarehouse.Models.Dropbox;

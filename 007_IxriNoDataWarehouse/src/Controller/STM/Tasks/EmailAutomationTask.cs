@@ -12,6 +12,7 @@ using IxriNo.DataWarehouse.Models.Storable.Generic.History;
 using IxriNo.DataWarehouse.Models.Storable.Generic.History.Flags;
 using IxriNo.DataWarehouse.Controller.Synchronizing;
 using IxriNo.DataWarehouse.Models;
+using IxriNo.DataWarehouse.Models.Translation;
 using MailKit.Net.Smtp;
 using MimeKit;
 using Property = IxriNo.DataWarehouse.Models.Storable.Generic.Property;
