@@ -109,7 +109,7 @@ namespace IxriNo.DataWarehouse.Models.Config
 
             result.Add(new GridColumnRepresentative(binding: "Content.Summary.Tax", translationCode: "GridTax", isVisible: false));
 
-            // The grid shows the ...Column property, while create_with_specified_binding names the
+            // The grid shows the ...Column property, while sortMemberPath names the
             // underlying raw price property. Both names must exist on the row model.
             result.Add(new GridColumnRepresentative(binding: "Content.Summary.Price1GeneralPriceColumn", translationCode: "GridPriceGroup1DefaultPrice", isBool: false, isVisible: true, version: 4, sortMemberPath: "Content.Summary.Price1GeneralPrice"));
             result.Add(new GridColumnRepresentative(binding: "Content.Summary.Price1DynamicPriceColumn", translationCode: "GridPriceGroup1HourlyPrice", isBool: false, isVisible: true, version: 4, sortMemberPath: "Content.Summary.Price1DynamicPrice"));

@@ -87,7 +87,7 @@ namespace IxriNo.DataWarehouse.Models.Config
             // columns are in place.
             var columns = new List<GridColumnRepresentative>();
 
-            // Every quantity column here passes defaultInteger 2, while the supplier layout uses 4
+            // Every quantity column here passes version 2, while the supplier layout uses 4
             // for its quantity columns. Change both together if the two screens should stay alike.
             columns.Add(new GridColumnRepresentative("WantedQuantityGridColumn", "GridWantedQuantity", isBool: false, version:2 ));
             columns.Add(new GridColumnRepresentative("DeliveredQuantityGridColumn", "GridDeliveredQuantity", isBool: false, version:2));
@@ -115,7 +115,7 @@ namespace IxriNo.DataWarehouse.Models.Config
         {
             // The paths starting with "Process." reach through each row to its process and person.
             // The paths without a prefix bind straight to the row. Several column names end in
-            // "Column" and name a plain field as alternativelyDisplayedColumnName, for example
+            // "Column" and name a plain field as sortMemberPath, for example
             // "Process.TotalColumn" with "TotalPrecalculated". Renaming either side breaks that
             // pairing. The sub-group hierarchy levels run 00 to 08, and each uses the (false,
             // false, 1) form.
@@ -204,9 +204,9 @@ namespace IxriNo.DataWarehouse.Models.Config
         {
             // "SelectedQuantity" is the one path without the "Content." prefix, so it binds to the
             // wrapping row itself and not to its content. It takes the "GridAmount" label in place
-            // of ChargedAmountColumn, with defaultInteger 3 instead of 2. The offer availability,
+            // of ChargedAmountColumn, with version 3 instead of 2. The offer availability,
             // offer reminder and delivery date columns use the positional (false, false) form
-            // here, where the ordered list uses named defaultVisibility:false. Check the
+            // here, where the ordered list uses named isVisible:false. Check the
             // constructor overloads before treating the two as the same.
             return new List<GridColumnRepresentative>
             {
@@ -294,8 +294,8 @@ namespace IxriNo.DataWarehouse.Models.Config
             // to it after the quantity columns.
             var columns = new List<GridColumnRepresentative>();
 
-            // Each supplier quantity column passes false along with defaultInteger 4, unlike the
-            // process status columns, which pass only defaultInteger 2.
+            // Each supplier quantity column passes false along with version 4, unlike the
+            // process status columns, which pass only version 2.
             columns.Add(new GridColumnRepresentative("WantedQuantityGridColumn", "GridWantedQuantity", false, version:4));
             // The data field and the label do not share the same word here or on the next line.
             // "RetreivedQuantityGridColumn" is shown under "GridSupplierDeliveredQuantity", and

@@ -54,8 +54,8 @@ namespace IxriNo.DataWarehouse.Models.Config
                                                                , string numberFormat
                                                                , List<GridColumnRepresentative> columns)
         {
-            // The name column has toggleEnabled false and isVisible true, which keeps it
-            // permanently shown. The rows cannot be identified without it.
+            // The name column has isBool false and isVisible true, so it starts shown. The rows
+            // cannot be identified without it.
             columns.Add(new GridColumnRepresentative(
                             nameof(ProcessStatusArticleViewModel.Name),
                             "GridName",
@@ -77,7 +77,7 @@ namespace IxriNo.DataWarehouse.Models.Config
                         )
             { FolderTranslationCode = "GridPosition" });
 
-            // The column shows PositionColumn but sorts on Position.Order through sortBinding.
+            // The column shows PositionColumn but sorts on Position.Order through sortMemberPath.
             // Sorting therefore follows the order stored on the position rather than the displayed
             // text.
             columns.Add(new GridColumnRepresentative(
@@ -102,8 +102,8 @@ namespace IxriNo.DataWarehouse.Models.Config
             { FolderTranslationCode = "GridPosition" });
 
 
-            // Only the header key and isFilterable are given here. Visibility, toggling and sort
-            // order are left to the constructor defaults.
+            // Only the header key and isVisible are given here. The other values are left to the
+            // constructor defaults.
             columns.Add(new GridColumnRepresentative(
                             $"{nameof(ProcessStatusArticleViewModel.Summary)}.{nameof(ProcessStatusArticleViewModel.Summary.Barcode)}",
                             "GridBarcode",
@@ -230,8 +230,8 @@ namespace IxriNo.DataWarehouse.Models.Config
                             version: 1)
             { FolderTranslationCode = "GridDimensions" });
 
-            // The three addition columns are explicitly not filterable. The info columns further
-            // down, by contrast, are filterable.
+            // The three addition columns start hidden. The info columns further down, by contrast,
+            // start visible.
             columns.Add(new GridColumnRepresentative(
                             $"{nameof(ProcessStatusArticleViewModel.Summary)}.{nameof(ProcessStatusArticleViewModel.Summary.Addition)}",
                             "GridAddition",
@@ -250,7 +250,7 @@ namespace IxriNo.DataWarehouse.Models.Config
                             isVisible: false)
             );
             // Each price group has a display column and a separate raw value. The grid shows the
-            // display column, while sortBinding points at the underlying price, so sorting uses
+            // display column, while sortMemberPath points at the underlying price, so sorting uses
             // the value and not the formatted text. Group 1's default and hourly prices are the
             // only price columns visible by default; groups 2 to 5 start hidden.
             columns.Add(new GridColumnRepresentative(
@@ -263,7 +263,7 @@ namespace IxriNo.DataWarehouse.Models.Config
             );
 
 
-            // The hourly price of group 1 is shown and locked like the default price, and it sorts
+            // The hourly price of group 1 is shown like the default price, and it sorts
             // on Price1DynamicPrice.
             columns.Add(new GridColumnRepresentative(
                             $"{nameof(ProcessStatusArticleViewModel.Summary)}.{nameof(ProcessStatusArticleViewModel.Summary.Price1DynamicPriceColumn)}",
@@ -274,7 +274,7 @@ namespace IxriNo.DataWarehouse.Models.Config
                             sortMemberPath: $"{nameof(ProcessStatusArticleViewModel.Summary)}.{nameof(ProcessStatusArticleViewModel.Summary.Price1DynamicPrice)}"));
 
 
-            // The discountable flags can be toggled and start hidden. They use sortOrder 3, unlike
+            // The discountable flags are bool columns and start hidden. They use version 3, unlike
             // the price columns, which use 4.
             columns.Add(new GridColumnRepresentative(
                             $"{nameof(ProcessStatusArticleViewModel.Summary)}.{nameof(ProcessStatusArticleViewModel.Summary.Price1GeneralIsDiscountable)}",
@@ -292,9 +292,6 @@ namespace IxriNo.DataWarehouse.Models.Config
                             version: 3));
 
 
-            // For group 2 the default price sorts on Price2General, whereas groups 1, 3, 4 and 5
-            // sort on a member ending in "GeneralPrice". Keep the sortBinding in step with the
-            // member that actually exists on the summary.
             columns.Add(new GridColumnRepresentative(
                             $"{nameof(ProcessStatusArticleViewModel.Summary)}.{nameof(ProcessStatusArticleViewModel.Summary.Price2GeneralPriceColumn)}",
                             "GridPriceGroup2DefaultPrice",
@@ -430,8 +427,8 @@ namespace IxriNo.DataWarehouse.Models.Config
                             version: 3));
 
 
-            // The info columns are filterable, and their visibility and sort order come from the
-            // constructor defaults.
+            // The info columns start visible, and their other values come from the constructor
+            // defaults.
             columns.Add(new GridColumnRepresentative(
                             $"{nameof(ProcessStatusArticleViewModel.Summary)}.{nameof(ProcessStatusArticleViewModel.Summary.Info)}",
                             "GridInfo",
@@ -480,8 +477,8 @@ namespace IxriNo.DataWarehouse.Models.Config
             var retVal = new List<GridColumnRepresentative>();
 
 
-            // Delivered quantity, returned delta and billed quantity are filterable columns with
-            // default visibility. Only the retrieved and wanted quantities are locked visible.
+            // Every quantity column starts visible. Only the retrieved and wanted quantities carry
+            // version 2.
             retVal.Add(new GridColumnRepresentative(
                                    nameof(ConvertToReceiptNoteArticleViewModel.DeliveredQuantityGridColumn),
                                    "GridDeliveredQuantity",
@@ -891,15 +888,15 @@ namespace IxriNo.DataWarehouse.Models.Config
             // that order. It appends to retVal in place.
             AugmentProcessStatusArticleColumns(shortDateFormat, longDateFormat, numberFormat, retVal);
 
-            // The billing type is filterable and left at the defaults. It is not placed in the
+            // The billing type starts visible and is left at the defaults. It is not placed in the
             // "GridPosition" folder, unlike the position columns that follow it.
             retVal.Add(new GridColumnRepresentative(
                                    $"{nameof(ConvertToCreditNoteArticleViewModel.Position)}.{nameof(ConvertToCreditNoteArticleViewModel.Position.BillingType)}",
                                    "GridBillingType",
                                    isVisible: true));
 
-            // Factor, account, cost center and counter cost center are locked and hidden. The user
-            // cannot switch them on, yet they stay available for binding.
+            // Factor, account, cost center and counter cost center start hidden, yet they stay
+            // available for binding.
             retVal.Add(new GridColumnRepresentative(
                                      $"{nameof(ConvertToCreditNoteArticleViewModel.Position)}.{nameof(ConvertToCreditNoteArticleViewModel.Position.DayFactorColumn)}",
                                      "GridFactor",
@@ -1195,14 +1192,14 @@ namespace IxriNo.DataWarehouse.Models.Config
         {
             var retVal = new List<GridColumnRepresentative>();
 
-            // The delivered flag can be toggled and starts visible.
+            // The delivered flag is a bool column and starts visible.
             retVal.Add(new GridColumnRepresentative(
                                nameof(PositionDisposalArticleViewModel.ArticleIsDelivered),
                                "GridIsDelivered",
                                isBool: true,
                                isVisible: true));
 
-            // The comment column is bound through LastDeliveryADSH, and it is locked and visible.
+            // The comment column is bound through LastDeliveryADSH, and it starts visible.
             retVal.Add(new GridColumnRepresentative(
                                   $"{nameof(PositionDisposalArticleViewModel.LastDeliveryADSH)}.{nameof(PositionDisposalArticleViewModel.LastDeliveryADSH.Comment)}",
                                   "GridComment",

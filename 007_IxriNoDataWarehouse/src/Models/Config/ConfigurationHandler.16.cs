@@ -43,6 +43,7 @@ using QRCoder;
 using Microsoft.Office.Interop.Outlook;
 using IxriNo.DataWarehouse.Instances;
 using IxriNo.DataWarehouse.Models;
+using IxriNo.DataWarehouse.Models.Storable;
 using IxriNo.DataWarehouse.Models.Article;
 using IxriNo.DataWarehouse.Models.Master;
 using IxriNo.DataWarehouse.Models.Pricing.Sorting;
@@ -80,7 +81,7 @@ namespace IxriNo.DataWarehouse.Models.Config
                 new GridColumnRepresentative(nameof(ArticleSummary.SortingNumber), "GridSortingNumber", true),
                 new GridColumnRepresentative("ArticleType", "GridType", false), // ArticleType
                 new GridColumnRepresentative(nameof(ArticleSummary.ArticleVariation), "GridVariation", false),
-                new GridColumnRepresentative($"{nameof(ArticleSummary.ManagementType)}.{nameof(EntityTypeDynamicName.DisplayName)}", "GridArticleManagementType", false),
+                new GridColumnRepresentative($"{nameof(ArticleSummary.ManagementType)}.{nameof(ArticleManagementType.DisplayName)}", "GridArticleManagementType", false),
                 new GridColumnRepresentative(nameof(ArticleSummary.ArticleGroup), "GridArticleGroup", false),
                 new GridColumnRepresentative(nameof(ArticleSummary.AvailabilityGroup), "AvailabilityGroup", false),
                 new GridColumnRepresentative(nameof(ArticleSummary.Name), "GridName", true),
@@ -215,7 +216,7 @@ namespace IxriNo.DataWarehouse.Models.Config
                 new GridColumnRepresentative(nameof(ArticleSummary.SortingNumber), "GridSortingNumber", true),
                 new GridColumnRepresentative("ArticleType", "GridType", false), // ArticleType
                 new GridColumnRepresentative(nameof(ArticleSummary.ArticleVariation), "GridVariation", false),
-                new GridColumnRepresentative($"{nameof(ArticleSummary.ManagementType)}.{nameof(EntityTypeDynamicName.DisplayName)}", "GridArticleManagementType", false),
+                new GridColumnRepresentative($"{nameof(ArticleSummary.ManagementType)}.{nameof(ArticleManagementType.DisplayName)}", "GridArticleManagementType", false),
                 new GridColumnRepresentative(nameof(ArticleSummary.Name), "GridName", true),
                 new GridColumnRepresentative("Shortname", "GridShortname", false, false),
                 new GridColumnRepresentative(nameof(ArticleSummary.Barcode), "GridBarcode", true),
@@ -308,7 +309,7 @@ namespace IxriNo.DataWarehouse.Models.Config
 
 
         /// <summary>
-        /// Columns for articles referenced inside a document. Each row is an EntryDocuContent.
+        /// Columns for articles referenced inside a document. Each row is a SelectionHelper of an ArticleReference.
         /// Document-level fields bind through Content, and the article fields bind through
         /// Content.TargetArticleSummary.
         /// </summary>
@@ -318,9 +319,9 @@ namespace IxriNo.DataWarehouse.Models.Config
             // SelectedQuantity binds at row level, while IsCharged and Notice go through Content.
             var columns = new List<GridColumnRepresentative>
             {
-                new GridColumnRepresentative(GridColumnRepresentative.GridColumnType.TextBoxColumn, $"{nameof(DocuContentMaster.SelectedQuantity)}", "GridSelected") {Version = 2, UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged}, // SelectedQuantity
-                new GridColumnRepresentative($"{nameof(EntryDocuContent.Content)}.{nameof(DocuContentMaster.IsCharged)}", "GridIsCharged", true, true), // IsCharged
-                new GridColumnRepresentative($"{nameof(EntryDocuContent.Content)}.{nameof(EntityBase.Notice)}", "GridNotice", true), // Notice
+                new GridColumnRepresentative(GridColumnRepresentative.GridColumnType.TextBoxColumn, $"{nameof(SelectionHelper<ArticleReference>.SelectedQuantity)}", "GridSelected") {Version = 2, UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged}, // SelectedQuantity
+                new GridColumnRepresentative($"{nameof(SelectionHelper<ArticleReference>.Content)}.{nameof(ArticleReference.IsCharged)}", "GridIsCharged", true, true), // IsCharged
+                new GridColumnRepresentative($"{nameof(SelectionHelper<ArticleReference>.Content)}.{nameof(ArticleReference.Notice)}", "GridNotice", true), // Notice
             };
 
             // The selling column set is reused whole, including its generic property columns,
@@ -329,7 +330,7 @@ namespace IxriNo.DataWarehouse.Models.Config
             // The prefix is applied only to the fetched article columns, before they are merged.
             // Applying it after AddRange would also prefix the three document columns above and
             // break their paths.
-            AddBindingPrefix(articleSummaryColumns, $"{nameof(EntryDocuContent.Content)}.{nameof(DocuContentMaster.TargetArticleSummary)}");
+            AddBindingPrefix(articleSummaryColumns, $"{nameof(SelectionHelper<ArticleReference>.Content)}.{nameof(ArticleReference.TargetArticleSummary)}");
 
             // The article columns follow the document columns, so the document fields stay at the
             // front of the list.

@@ -467,7 +467,7 @@ namespace IxriNo.DataWarehouse.Models.Config
                     {
                         new GridColumnRepresentative("Name", "GridName"),
                         new GridColumnRepresentative("OwnerType", "GridOwnerType"),
-                        new GridColumnRepresentative("Template", "TEMPLATE", version: 2),
+                        new GridColumnRepresentative("Template", "TEMPLATE", isBool: false, version: 2),
                         new GridColumnRepresentative("PrinterName", "Printer"),
                         new GridColumnRepresentative("VisibleForAll", "VisibleForAll", isBool: true),
                     };

@@ -22,19 +22,19 @@ namespace IxriNo.DataWarehouse.Models.Config
             // that GetProcessColumns does not return is skipped instead of failing. Only the first
             // column with a given binding is removed, so a duplicate binding would leave its
             // second entry in the list.
-            GridColumnRepresentative column = result.FirstOrDefault(c => c.Binding == nameof(DataModelProcess.IsArchived));
+            GridColumnRepresentative column = result.FirstOrDefault(c => c.Binding == "IsArchived");
             if (column != null)
             {
                 result.Remove(column);
             }
 
-            column = result.FirstOrDefault(c => c.Binding == nameof(DataModelProcess.IsCancelled));
+            column = result.FirstOrDefault(c => c.Binding == "IsCancelled");
             if (column != null)
             {
                 result.Remove(column);
             }
 
-            // "Status" is a literal string rather than a nameof expression. Renaming the status
+            // "Status" is a literal string, like the bindings around it. Renaming the status
             // property on the process model will therefore not update this binding name, and the
             // column would stay on the installation screen.
             column = result.FirstOrDefault(c => c.Binding == "Status");
@@ -43,19 +43,19 @@ namespace IxriNo.DataWarehouse.Models.Config
                 result.Remove(column);
             }
 
-            column = result.FirstOrDefault(c => c.Binding == nameof(DataModelProcess.RentalArticlesAssigned));
+            column = result.FirstOrDefault(c => c.Binding == "RentalArticlesAssigned");
             if (column != null)
             {
                 result.Remove(column);
             }
 
-            column = result.FirstOrDefault(c => c.Binding == nameof(DataModelProcess.CrewAssigned));
+            column = result.FirstOrDefault(c => c.Binding == "CrewAssigned");
             if (column != null)
             {
                 result.Remove(column);
             }
 
-            column = result.FirstOrDefault(c => c.Binding == nameof(DataModelProcess.TransportAssigned));
+            column = result.FirstOrDefault(c => c.Binding == "TransportAssigned");
             if (column != null)
             {
                 result.Remove(column);
@@ -63,7 +63,7 @@ namespace IxriNo.DataWarehouse.Models.Config
 
             // Removals do not shift the order of the remaining columns. The returned list keeps
             // the order that GetProcessColumns produced, minus the seven columns removed here.
-            column = result.FirstOrDefault(c => c.Binding == nameof(DataModelProcess.GridTourprocess));
+            column = result.FirstOrDefault(c => c.Binding == "GridTourprocess");
             if (column != null)
             {
                 result.Remove(column);
@@ -81,7 +81,7 @@ namespace IxriNo.DataWarehouse.Models.Config
         {
             return new List<GridColumnRepresentative>()
             {
-                new GridColumnRepresentative(GridColumnRepresentative.GridColumnType.BoundTemplateColumn, nameof(DataModelReportItem.Name), "") {  TemplateName="DataGridTemplateColumnBoundBold" },
+                new GridColumnRepresentative(GridColumnRepresentative.GridColumnType.BoundTemplateColumn, nameof(ViewModels.ControllingLiquidityViewModel.Name), "") {  TemplateName="DataGridTemplateColumnBoundBold" },
                 new GridColumnRepresentative("January", "GridJanuary", numberFormat, true),
                 new GridColumnRepresentative("February", "GridFebruary", numberFormat, true),
                 new GridColumnRepresentative("March", "GridMarch", numberFormat, true),
