@@ -8,7 +8,7 @@ namespace IxriNo.Core.Models
         /// <summary>
         /// Uses default equality; an empty args list always yields false.
         /// </summary>
-        public static bool In<T>(this T obj, params T[] args)
+        internal static bool In<T>(this T obj, params T[] args)
         {
             return args.Contains(obj);
         }

@@ -111,6 +111,25 @@ namespace IxriNo.DataWarehouse.Controller
             return result;
         }
 
+        // Reads a column of the current row by name, as ReaderConversion does.
+        public static string ToString(this IDataReader reader, string key) => IxriNo.Core.Storing.Controller.ReaderConversion.ToString(reader, key);
+
+        public static int ToInt32(this IDataReader reader, string key) => IxriNo.Core.Storing.Controller.ReaderConversion.ToInt32(reader, key);
+
+        public static long ToLong(this IDataReader reader, string key) => IxriNo.Core.Storing.Controller.ReaderConversion.ToLong(reader, key);
+
+        public static decimal ToDecimal(this IDataReader reader, string key) => IxriNo.Core.Storing.Controller.ReaderConversion.ToDecimal(reader, key);
+
+        public static double ToDouble(this IDataReader reader, string key) => IxriNo.Core.Storing.Controller.ReaderConversion.ToDouble(reader, key);
+
+        public static bool ToBool(this IDataReader reader, string key) => IxriNo.Core.Storing.Controller.ReaderConversion.ToBool(reader, key);
+
+        public static DateTime ToDateTime(this IDataReader reader, string key) => IxriNo.Core.Storing.Controller.ReaderConversion.ToDateTime(reader, key);
+
+        public static DateTime? ToNullableDateTime(this IDataReader reader, string key) => IxriNo.Core.Storing.Controller.ReaderConversion.ToNullableDateTime(reader, key);
+
+        public static byte[] ToByteArray(this IDataReader reader, string key) => IxriNo.Core.Storing.Controller.ReaderConversion.ToByteArray(reader, key);
+
         //Add a TryGetValue wrapper to return the default value if not contained
         public static TValue GetValueOrDefault<TKey, TValue>(this IDictionary<TKey, TValue> dictionary, TKey key, TValue defaultValue = default(TValue))
         {
@@ -124,6 +143,13 @@ namespace IxriNo.DataWarehouse.Controller
 
             TValue value;
             return dictionary.TryGetValue(key, out value) ? value : defaultValue;
+        }
+
+        // A Dictionary is both an IDictionary and an IReadOnlyDictionary; this overload keeps the
+        // null-safe lookup above from being ambiguous with the framework's GetValueOrDefault.
+        public static TValue GetValueOrDefault<TKey, TValue>(this Dictionary<TKey, TValue> dictionary, TKey key, TValue defaultValue = default(TValue))
+        {
+            return ((IDictionary<TKey, TValue>)dictionary).GetValueOrDefault(key, defaultValue);
         }
 
         public static void SetPropertyRecursive<T>(this IEnumerable<T> list, T obj, Func<T, T, bool> childsPredicate, Action<T> action, List<T> tmpChildsInHierarchy = null)

@@ -18,6 +18,7 @@ using System.Data;
 using IxriNo.DataWarehouse.Interfaces;
 using IxriNo.Core.Storing;
 using System.Linq.Expressions;
+using IxriNo.Core.Synchronization.Interfaces;
 
 namespace IxriNo.DataWarehouse.Controller.Synchronizing
 {

@@ -48,7 +48,6 @@ namespace IxriNo.DataWarehouse.Models.Storable
             }
         }
         public string StatusSourceWarehouseToolTip { get; set; }
-        private bool _statusSourceWarehouseNotCalculated;
         public bool StatusSourceWarehouseNotCalculated
         {
             get
@@ -452,7 +451,6 @@ namespace IxriNo.DataWarehouse.Models.Storable
         }
         #endregion
         #region ArticleGroup
-        ArticleGroup? _articleGroup;
         [StorableProperty]
         public ArticleGroup? ArticleGroup
         {
@@ -496,7 +494,6 @@ namespace IxriNo.DataWarehouse.Models.Storable
         }
         #endregion
         #region Trade
-        Trade? _trade;
         [StorableProperty]
         public Trade? Trade
         {
@@ -511,7 +508,6 @@ namespace IxriNo.DataWarehouse.Models.Storable
         }
         #endregion
         #region Release Group
-        ReleaseGroup? _releaseGroup;
         [StorableProperty]
         public ReleaseGroup? ReleaseGroup
         {
@@ -610,7 +606,6 @@ namespace IxriNo.DataWarehouse.Models.Storable
             }
         }
         #region Tax
-        Tax? _tax;
         [StorableProperty]
         public Tax? Tax
         {
@@ -801,7 +796,6 @@ namespace IxriNo.DataWarehouse.Models.Storable
                 return null;
             }
         }
-        GenericNumber? _articleBarcodeGenericNumber;
         public GenericNumber? ArticleBarcodeGenericNumber
         {
             get
@@ -871,7 +865,6 @@ namespace IxriNo.DataWarehouse.Models.Storable
         /// <summary>
         /// ARTICLESUMMARY.DEFAULT_WAREHOUSE_STORAGE_PLACE_HASHCODE
         /// </summary>
-        WarehouseStoragePlace? _defaultWarehouseStoragePlace;
         [StorableProperty]
         public WarehouseStoragePlace? DefaultWarehouseStoragePlace
         {
@@ -925,7 +918,6 @@ namespace IxriNo.DataWarehouse.Models.Storable
             }
         }
 
-        bool _isExternal;
         /// <summary>
         /// ARTICLESUMMARY.IS_EXTERNAL
         /// </summary>
@@ -1030,7 +1022,6 @@ namespace IxriNo.DataWarehouse.Models.Storable
         }
         public decimal SoldQuantity { get; set; }
 
-        decimal _amountPrecalculated;
         [StorableProperty]
         public decimal AmountPrecalculated
         {

@@ -18,6 +18,19 @@ namespace IxriNo.DataWarehouse.Models.Storable {
 		Text = 2,
 		
 		
+		/// <summary>
+		/// Names the billing screen uses: a line taken from an order position, and a flat rate
+		/// container holding child lines.
+		/// </summary>
+		Order = Normal,
+		
+		
+		BillingPosition = Normal,
+		
+		
+		Container = FlatRate,
+		
+		
 	}
 	
 	

@@ -4,6 +4,7 @@ using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Export;
 using System;
 using System.Collections.Generic;
+using IxriNo.Core.Synchronization.Interfaces;
 
 namespace IxriNo.DataWarehouse.Models.Storable
 {

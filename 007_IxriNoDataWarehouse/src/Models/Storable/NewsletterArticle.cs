@@ -4,7 +4,7 @@ namespace IxriNo.DataWarehouse.Models.Storable
     /// Join row linking one newsletter to one article summary; it has no load or save of its own
     /// and is read and written only in bulk, per newsletter, through the static methods below.
     /// </summary>
-    public class NewsletterArticle : Interface.IStorable, Interface.IStorableBase
+    public class NewsletterArticle : IStorable, IStorableBase
     {
         protected DatabaseApi.Adapter.Database _client;
 

@@ -4,7 +4,7 @@ namespace IxriNo.DataWarehouse.Models.Storable
     /// A campaign groups newsletters. Its definition is loaded and saved through stored procedures,
     /// and every store, update and delete writes a history entry.
     /// </summary>
-    public class NewsletterCampaign : Interface.IStorable, Interface.IStorableBase
+    public class NewsletterCampaign : IStorable, IStorableBase
     {
         protected DatabaseApi.Adapter.Database _client;
 

@@ -8,7 +8,7 @@ namespace IxriNo.DataWarehouse.Models.Storable
     /// Join row from a newsletter to a person, with a snapshot of the email address and the two
     /// advertising consents. It is saved only in bulk per newsletter and can be exported.
     /// </summary>
-    public class NewsletterRecipient : Interface.IStorable, Interface.IStorableBase, IExportable
+    public class NewsletterRecipient : IStorable, IStorableBase, IExportable
     {
         protected DatabaseApi.Adapter.Database _client;
 

@@ -12,7 +12,6 @@ using System.Linq;
 
 namespace IxriNo.DataWarehouse.Models.Storable
 {
-    [StorableClass(TableName = "positions", CreatedDateFlag = "DateCreated", ChangedDateFlag = "DateChanged", DeletedFlag = "Deleted")]
     [DebuggerDisplay("{PosColumn}: {Name} | {Process} | {Hashcode} | {SubGroupHashcode}")]
     public partial class Position : StorableBase, IStorable, IStorableBase, IExportable, IOrderable, ISimpleHighlightable
     {

@@ -242,135 +242,33 @@ namespace IxriNo.DataWarehouse.Models.Storable
 
         private decimal _AmountInTargetStorage;
 
-        /// <summary>
-        /// Marked as not stored, so this value, like the other site amounts below, only exists in
-        /// memory and has to be recomputed after loading.
-        /// </summary>
-        [Storage(false)]
-        public decimal AmountInTargetStorage
-        {
-            get => _AmountInTargetStorage;
-            set => SetPropertyField(ref _AmountInTargetStorage, value);
-        }
-
         private bool _AmountInTargetStorageIsSufficient = false;
-
-        [Storage(false)]
-        public bool AmountInTargetStorageIsSufficient
-        {
-            get => _AmountInTargetStorageIsSufficient;
-            set => SetPropertyField(ref _AmountInTargetStorageIsSufficient, value);
-        }
 
         private decimal _AmountSentToSiteSourceWarehouse;
 
-        [Storage(false)]
-        public decimal AmountSentToSiteSourceWarehouse
-        {
-            get => _AmountSentToSiteSourceWarehouse;
-            set => SetPropertyField(ref _AmountSentToSiteSourceWarehouse, value);
-        }
-
         private decimal _AmountInSiteSourceWarehouse;
-
-        [Storage(false)]
-        public decimal AmountInSiteSourceWarehouse
-        {
-            get => _AmountInSiteSourceWarehouse;
-            set => SetPropertyField(ref _AmountInSiteSourceWarehouse, value);
-        }
 
         private bool _AmountInSiteSourceWarehouseIsSufficient = false;
 
-        [Storage(false)]
-        public bool AmountInSiteSourceWarehouseIsSufficient
-        {
-            get => _AmountInSiteSourceWarehouseIsSufficient;
-            set => SetPropertyField(ref _AmountInSiteSourceWarehouseIsSufficient, value);
-        }
-
         private decimal _AmountInstalled;
-
-        [Storage(false)]
-        public decimal AmountInstalled
-        {
-            get => _AmountInstalled;
-            set => SetPropertyField(ref _AmountInstalled, value);
-        }
 
         private bool _AmountInstalledIsSufficient = false;
 
-        [Storage(false)]
-        public bool AmountInstalledIsSufficient
-        {
-            get => _AmountInstalledIsSufficient;
-            set => SetPropertyField(ref _AmountInstalledIsSufficient, value);
-        }
-
         private decimal _AmountRequiredToInstall;
-
-        [Storage(false)]
-        public decimal AmountRequiredToInstall
-        {
-            get => _AmountRequiredToInstall;
-            set => SetPropertyField(ref _AmountRequiredToInstall, value);
-        }
 
         private decimal _AmountOrderedForSite;
 
-        [Storage(false)]
-        public decimal AmountOrderedForSite
-        {
-            get => _AmountOrderedForSite;
-            set => SetPropertyField(ref _AmountOrderedForSite, value);
-        }
-
         private bool _AmountOrderedForSiteIsSufficient = false;
 
-        [Storage(false)]
-        public bool AmountOrderedForSiteIsSufficient
-        {
-            get => _AmountOrderedForSiteIsSufficient;
-            set => SetPropertyField(ref _AmountOrderedForSiteIsSufficient, value);
-        }
-
         private decimal _AmountSumRequiredForProcess;
-
-        [Storage(false)]
-        public decimal AmountSumRequiredForProcess
-        {
-            get => _AmountSumRequiredForProcess;
-            set => SetPropertyField(ref _AmountSumRequiredForProcess, value);
-        }
 
         #endregion
 
         private bool _transportToSiteSourceWarehouseCompletelyPlanned;
 
-        [Storage(false)]
-        public bool TransportToSiteSourceWarehouseCompletelyPlanned
-        {
-            get => _transportToSiteSourceWarehouseCompletelyPlanned;
-            set => SetPropertyField(ref _transportToSiteSourceWarehouseCompletelyPlanned, value);
-        }
-
         private bool _orderCompletelyReceived = false;
 
-        [Storage(false)]
-        public bool OrderCompletelyReceived
-        {
-            get => _orderCompletelyReceived;
-            set => SetPropertyField(ref _orderCompletelyReceived, value);
-        }
-
         private bool _orderDeliveryDateExceeded;
-
-        [Storage(false)]
-        public bool OrderDeliveryDateExceeded
-        {
-            get => _orderDeliveryDateExceeded;
-            set => SetPropertyField(ref _orderDeliveryDateExceeded, value);
-        }
 
         #endregion
 
@@ -436,19 +334,7 @@ namespace IxriNo.DataWarehouse.Models.Storable
 
         private bool? _booked;
         public Enum.ReleaseStatus initialStatusCheckedTechnically;
-        private decimal _chargedAmountBefore;
-        private float _countSelected;
-        private int _reservedQuantity;
-        private int _deliveredQuantity;
-        private int _billedQuantity;
-        private decimal _orderedQuantity;
-        private decimal _inquiredQuantity;
-        private decimal _connectedCost;
         private bool _isAmountLimitedContainerChild;
-        private decimal _totalAmountCount;
-        private decimal _AvailableAmountCount;
-        private decimal _bookedAmountCount;
-        private decimal _reservedAmountCount;
         private decimal _subtotalDiscountedNotCumulated;
         private decimal _discountParentAddPriceToBasePosition;
         private decimal _subtotalDiscountedNotCumulated2;

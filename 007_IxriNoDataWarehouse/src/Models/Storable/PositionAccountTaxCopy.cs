@@ -3,6 +3,7 @@ using IxriNo.DataWarehouse.Classes.Interfaces;
 using IxriNo.DataWarehouse.Models.Storable;
 using System;
 using System.Collections.Generic;
+using IxriNo.Core.Synchronization.Interfaces;
 
 namespace IxriNo.DataWarehouse.Models.Storable
 {

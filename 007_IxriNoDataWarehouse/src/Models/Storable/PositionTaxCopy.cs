@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using IxriNo.DataWarehouse.Controller;
 using Attributes = IxriNo.Core.Storing.Attributes;
+using IxriNo.Core.Synchronization.Interfaces;
 
 namespace IxriNo.DataWarehouse.Models.Storable
 {

@@ -4,6 +4,7 @@ using IxriNo.Core.Storing.Models;
 using IxriNo.DataWarehouse.Controller;
 using IxriNo.DataWarehouse.Models.Enum;
 using Attributes = IxriNo.Core.Storing.Attributes;
+using IxriNo.Core.Synchronization.Interfaces;
 
 namespace IxriNo.DataWarehouse.Models.Storable
 {

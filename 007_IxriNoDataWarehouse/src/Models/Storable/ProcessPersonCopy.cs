@@ -11,6 +11,7 @@ using IxriNo.DataWarehouse.Controller;
 using IxriNo.DataWarehouse.Godel;
 using IxriNo.DataWarehouse.CodeManagement;
 using IxriNo.DataWarehouse.Extensions;
+using IxriNo.Core.Synchronization.Interfaces;
 
 namespace IxriNo.DataWarehouse.Models.Storable
 {

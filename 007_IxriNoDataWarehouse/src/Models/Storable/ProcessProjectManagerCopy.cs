@@ -4,6 +4,7 @@ using IxriNo.Core.Storing.Models;
 using IxriNo.Core.Synchronization.Models;
 using IxriNo.DataWarehouse.Models.Enum;
 using System;
+using IxriNo.Core.Synchronization.Interfaces;
 
 namespace IxriNo.DataWarehouse.Models.Storable
 {

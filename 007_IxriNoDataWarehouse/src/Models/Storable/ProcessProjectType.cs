@@ -3,6 +3,7 @@ using IxriNo.DataWarehouse.Controller.Generic;
 using IxriNo.Core.Storing;
 using IxriNo.Core.Storing.Attributes;
 using IxriNo.DataWarehouse.Models.Storable.Generator;
+using IxriNo.Core.Synchronization.Interfaces;
 
 namespace IxriNo.DataWarehouse.Models.Storable
 {

@@ -5,6 +5,7 @@ using IxriNo.Core.Synchronization.Models;
 using IxriNo.DataWarehouse.Models.Enum;
 using System;
 using System.Collections.Generic;
+using IxriNo.Core.Synchronization.Interfaces;
 
 namespace IxriNo.DataWarehouse.Models.Storable
 {
