@@ -18,7 +18,6 @@ using IxriNo.CyraRex.Connector.BingSearch;
 using IxriNo.CyraRex.Connector.BingSearch.Models;
 using MimeKit;
 using Newtonsoft.Json;
-using s2industries.ZUGFeRD;
 using Services.Wordpress;
 using CyraRex.DataWarehouse.BasicModels;
 using CyraRex.DataWarehouse.Models;

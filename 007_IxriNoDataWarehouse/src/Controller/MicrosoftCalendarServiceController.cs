@@ -1,6 +1,7 @@
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Storable;
 using Microsoft.Graph;
+using Microsoft.Graph.Models;
 using Microsoft.Identity.Client;
 using System;
 using System.Collections.Generic;
@@ -41,14 +42,11 @@ namespace IxriNo.DataWarehouse.Controller
                 .Result;
 
             // Der GraphServiceClient nutzt den OAuth-Zugriffstoken
-            _graphClient = new GraphServiceClient(
-                new DelegateAuthenticationProvider((request) =>
-                {
-                    // Each outgoing Graph request gets the token captured at construction as a
-                    // bearer header.
-                    request.Headers.Authorization = new AuthenticationHeaderValue("Bearer", authResult.AccessToken);
-                    return System.Threading.Tasks.Task.CompletedTask;
-                }));
+            var httpClient = GraphClientFactory.Create();
+            // Each outgoing Graph request gets the token captured at construction as a
+            // bearer header.
+            httpClient.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", authResult.AccessToken);
+            _graphClient = new GraphServiceClient(httpClient);
         }
 
         // Methode zum Senden eines Reminders in den Kalender
@@ -56,8 +54,7 @@ namespace IxriNo.DataWarehouse.Controller
         {
             // Calendar
             Calendar calendar = (await _graphClient.Users[userAccount].Calendars
-                .Request()
-                .GetAsync())
+                .GetAsync()).Value
                 .FirstOrDefault(c => c.Name == calendarName);
 
             // Calendars are matched by exact display name; the first match wins when several
@@ -75,15 +72,13 @@ namespace IxriNo.DataWarehouse.Controller
             {
                 await _graphClient
                     .Users[userAccount].Events[reminder.CalendarId]
-                    .Request()
-                    .UpdateAsync(result);
+                    .PatchAsync(result);
             }
             else
             {
                 Event entry = await _graphClient
                     .Users[userAccount].Calendars[calendar.Id].Events
-                    .Request()
-                    .AddAsync(result);
+                    .PostAsync(result);
 
                 // The new event id is written back and stored so the next push updates this event
                 // rather than adding a duplicate.
@@ -113,7 +108,6 @@ namespace IxriNo.DataWarehouse.Controller
             {
                 await _graphClient
                     .Users[userAccount].Events[calendarEntryId]
-                    .Request()
                     .DeleteAsync();
             }
             catch (ServiceException e)
@@ -145,8 +139,7 @@ namespace IxriNo.DataWarehouse.Controller
             // Creates a short test event and deletes it again to prove read, write and delete
             // access to the calendar.
             Calendar calendar = (await _graphClient.Users[userAccount].Calendars
-                .Request()
-                .GetAsync())
+                .GetAsync()).Value
                 .FirstOrDefault(c => c.Name == calendarName);
 
             if (calendar == null)
@@ -169,8 +162,7 @@ namespace IxriNo.DataWarehouse.Controller
                 // The test event lasts 15 minutes from now.
                 result = await _graphClient
                      .Users[userAccount].Calendars[calendar.Id].Events
-                     .Request()
-                     .AddAsync(reminder);
+                     .PostAsync(reminder);
             }
             catch
             {
@@ -184,7 +176,6 @@ namespace IxriNo.DataWarehouse.Controller
             {
                 await _graphClient
                     .Users[userAccount].Events[result.Id]
-                    .Request()
                     .DeleteAsync();
             }
             catch
@@ -201,8 +192,7 @@ namespace IxriNo.DataWarehouse.Controller
             // Imports new calendar events, updates changed ones, and deletes local reminders whose
             // event no longer exists.
             Calendar calendar = (await _graphClient.Users[userAccount].Calendars
-                .Request()
-                .GetAsync())
+                .GetAsync()).Value
                 .FirstOrDefault(c => c.Name == calendarName);
 
             if (calendar == null)
@@ -213,10 +203,7 @@ namespace IxriNo.DataWarehouse.Controller
             // Hole alle Einträge
             IList<Event> events = (await _graphClient
                 .Users[userAccount].Calendars[calendar.Id].Events
-                .Request()
-                .Select("id,subject,start,end,lastModifiedDateTime,bodyPreview")
-                .Top(limit)
-                .GetAsync()).CurrentPage;
+                .GetAsync(rc => { rc.QueryParameters.Select = new[] { "id", "subject", "start", "end", "lastModifiedDateTime", "bodyPreview" }; rc.QueryParameters.Top = limit; })).Value;
 
             // Only the first page of up to limit events is read; events beyond it count as missing
             // for the delete step below.

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
-using IxriNo.DataWarehouse.Annotations;
+using JetBrains.Annotations;
 using IxriNo.DataWarehouse.Controller.NodeNetwork;
 using IxriNo.DataWarehouse.Models;
 using IxriNo.DataWarehouse.Models.Enum;

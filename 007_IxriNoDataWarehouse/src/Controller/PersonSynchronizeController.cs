@@ -1,4 +1,4 @@
-using IxriNo.DataWarehouse.Annotations;
+using JetBrains.Annotations;
 using IxriNo.DataWarehouse.Models.Storable;
 using System;
 using System.Collections.Generic;

@@ -201,10 +201,10 @@ namespace IxriNo.DataWarehouse.Controller
                 {
                     MicrosoftMailServiceController mailService = new MicrosoftMailServiceController(smtp.ClientId, smtp.ClientSecretDecrypted, smtp.TenantId);
 
-                    List<Microsoft.Graph.FileAttachment> attachments = new List<Microsoft.Graph.FileAttachment>();
+                    List<Microsoft.Graph.Models.FileAttachment> attachments = new List<Microsoft.Graph.Models.FileAttachment>();
                     foreach (MimeEntity attachment in message.Attachments)
                     {
-                        Microsoft.Graph.FileAttachment convertedAttachment = MicrosoftMailServiceController.ConvertMimePartToGraphAttachment(attachment);
+                        Microsoft.Graph.Models.FileAttachment convertedAttachment = MicrosoftMailServiceController.ConvertMimePartToGraphAttachment(attachment);
                         if (convertedAttachment != null)
                             attachments.Add(convertedAttachment);
                     }

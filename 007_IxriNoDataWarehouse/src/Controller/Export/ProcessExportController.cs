@@ -198,7 +198,7 @@ namespace IxriNo.DataWarehouse.Controller.Export
                             json = json.Replace("$Process.", "$");
                             foreach (Property property in processProperties)
                             {
-                                if (property.ContentType == XtfOle.RtfPropertyValueType.General && property.SubObject == null)
+                                if (property.ContentType == Property.PropertyContentType.String && property.SubObject == null)
                                 {
                                     var propVal = process.GetProperty(property.PropertyName);
                                     // Placeholders with no value stay in the text, where a later
@@ -214,7 +214,7 @@ namespace IxriNo.DataWarehouse.Controller.Export
 
                             foreach (Property property in positionProperties)
                             {
-                                if (property.ContentType == XtfOle.RtfPropertyValueType.General && property.SubObject == null)
+                                if (property.ContentType == Property.PropertyContentType.String && property.SubObject == null)
                                 {
                                     var propVal = position.GetProperty(property.PropertyName);
                                     if (propVal != null)
@@ -232,7 +232,7 @@ namespace IxriNo.DataWarehouse.Controller.Export
 
                                 foreach (Property property in articleInstanceProperties)
                                 {
-                                    if (property.ContentType == XtfOle.RtfPropertyValueType.General && property.SubObject == null)
+                                    if (property.ContentType == Property.PropertyContentType.String && property.SubObject == null)
                                     {
                                         var propVal = position.ArticleSummary.GetProperty(property.PropertyName);
                                         if (propVal != null)
@@ -259,7 +259,7 @@ namespace IxriNo.DataWarehouse.Controller.Export
 
                                         foreach (Property property in articleInstanceProperties)
                                         {
-                                            if (property.ContentType == XtfOle.RtfPropertyValueType.General && property.SubObject == null)
+                                            if (property.ContentType == Property.PropertyContentType.String && property.SubObject == null)
                                             {
                                                 var propVal = posArticle.Article?.GetPropertyByPath(property.PropertyName);
                                                 if (propVal != null)

@@ -173,7 +173,7 @@ namespace IxriNo.DataWarehouse.Controller.STM.Tasks
         private static string FindPlainTextInMessage(Message message)
         {
             string result = string.Empty;
-            MessagePart plainText = message.FindFirstPlainTextVersion();
+            OpenPop.Mime.MessagePart plainText = message.FindFirstPlainTextVersion();
             if (plainText != null)
             {
                 // The message had a text/plain version - show that one
