@@ -5,6 +5,7 @@ using System;
 using System.Collections.Generic;
 using IxriNo.Models.Extensions;
 using IxriNo.Core.Extensions;
+using IxriNo.DataWarehouse.Models.Storable;
 
 namespace IxriNo.DataWarehouse.Models.Config
 {
@@ -194,7 +195,7 @@ namespace IxriNo.DataWarehouse.Models.Config
                 },
                 new GridColumnRepresentative("SinglePrice", "GridSinglePrice", numberFormat, true),
                 new GridColumnRepresentative("ChargedAmount", "GridAmount", numberFormat, true),
-                new GridColumnRepresentative("TotalNetDisplayColumn", "GridSubtotalFull", false, true, additionalIdentifier: "SubtotalDiscounted"),
+                new GridColumnRepresentative("TotalNetDisplayColumn", "GridSubtotalFull", false, true, sortMemberPath: "SubtotalDiscounted"),
                 new GridColumnRepresentative("Created", "GridCreated", shortDateFormat, true)
             };
         }
