@@ -1,0 +1,1 @@
+-- Patch 1.30 -> 1.31: no statements. deploy-script-mysql.sql already creates the current schema, and nothing in the code implies a change for this step.

@@ -1,0 +1,1 @@
+-- Patch 1.31 -> 1.32: no statements. deploy-script-mysql.sql already creates the current schema, and nothing in the code implies a change for this step.

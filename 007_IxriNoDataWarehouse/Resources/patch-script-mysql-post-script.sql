@@ -1,0 +1,1 @@
+-- Runs after every update: no statements. Nothing in the code implies work for this step.
