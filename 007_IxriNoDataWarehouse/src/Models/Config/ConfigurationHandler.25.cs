@@ -5,6 +5,7 @@ using System;
 using System.Collections.Generic;
 using IxriNo.Models.Extensions;
 using IxriNo.Core.Extensions;
+using IxriNo.DataWarehouse.Models.Storable;
 
 namespace IxriNo.DataWarehouse.Models.Config
 {
