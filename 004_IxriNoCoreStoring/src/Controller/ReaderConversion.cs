@@ -61,7 +61,7 @@ namespace IxriNo.Core.Storing.Controller {
         /// </summary>
         public static event ConversionErrorEvent OnConversionError;
 
-        public static string ToString(this IDataReader reader, string key) {
+        public static string ToString(IDataReader reader, string key) {
             try {
                 int i = GetCachedOrdinal(reader, key);
 
@@ -73,7 +73,7 @@ namespace IxriNo.Core.Storing.Controller {
             return null;
         }
 
-        public static float ToFloat(this IDataReader reader, string key) {
+        public static float ToFloat(IDataReader reader, string key) {
             try {
                 int i = GetCachedOrdinal(reader, key);
 
@@ -85,7 +85,7 @@ namespace IxriNo.Core.Storing.Controller {
             return 0;
         }
 
-        public static decimal ToDecimal(this IDataReader reader, string key) {
+        public static decimal ToDecimal(IDataReader reader, string key) {
             try {
                 int i = GetCachedOrdinal(reader, key);
 
@@ -97,7 +97,7 @@ namespace IxriNo.Core.Storing.Controller {
             return decimal.Zero;
         }
 
-        public static decimal? ToNullableDecimal(this IDataReader reader, string key) {
+        public static decimal? ToNullableDecimal(IDataReader reader, string key) {
             try {
                 int i = GetCachedOrdinal(reader, key);
                 return reader.IsDBNull(i) ? (decimal?)null : reader.GetDecimal(i);
@@ -108,7 +108,7 @@ namespace IxriNo.Core.Storing.Controller {
             }
         }
 
-        public static double ToDouble(this IDataReader reader, string key) {
+        public static double ToDouble(IDataReader reader, string key) {
             try {
                 int i = GetCachedOrdinal(reader, key);
 
@@ -120,7 +120,7 @@ namespace IxriNo.Core.Storing.Controller {
             return 0.0;
         }
 
-        public static int ToInt32(this IDataReader reader, string key) {
+        public static int ToInt32(IDataReader reader, string key) {
             try {
                 int i = GetCachedOrdinal(reader, key);
 
@@ -132,7 +132,7 @@ namespace IxriNo.Core.Storing.Controller {
             return 0;
         }
 
-        public static int? ToNullableInt32(this IDataReader reader, string key) {
+        public static int? ToNullableInt32(IDataReader reader, string key) {
             try {
                 int i = GetCachedOrdinal(reader, key);
                 return reader.IsDBNull(i) ? (int?)null : reader.GetInt32(i);
@@ -143,7 +143,7 @@ namespace IxriNo.Core.Storing.Controller {
             }
         }
 
-        public static long ToLong(this IDataReader reader, string key) {
+        public static long ToLong(IDataReader reader, string key) {
             try {
                 int i = GetCachedOrdinal(reader, key);
 
@@ -155,7 +155,7 @@ namespace IxriNo.Core.Storing.Controller {
             return 0;
         }
 
-        public static bool ToBool(this IDataReader reader, string key) {
+        public static bool ToBool(IDataReader reader, string key) {
             try {
                 int i = GetCachedOrdinal(reader, key);
 
@@ -169,7 +169,7 @@ namespace IxriNo.Core.Storing.Controller {
             return false;
         }
 
-        public static bool? ToNullableBool(this IDataReader reader, string key) {
+        public static bool? ToNullableBool(IDataReader reader, string key) {
             try {
                 int i = GetCachedOrdinal(reader, key);
 
@@ -181,7 +181,7 @@ namespace IxriNo.Core.Storing.Controller {
             }
         }
 
-        public static DateTime ToDateTime(this IDataReader reader, string key) {
+        public static DateTime ToDateTime(IDataReader reader, string key) {
             try {
                 int i = GetCachedOrdinal(reader, key);
 
@@ -195,7 +195,7 @@ namespace IxriNo.Core.Storing.Controller {
             return default(DateTime);
         }
 
-        public static DateTime? ToNullableDateTime(this IDataReader reader, string key) {
+        public static DateTime? ToNullableDateTime(IDataReader reader, string key) {
             try {
                 int i = GetCachedOrdinal(reader, key);
                 if (!reader.IsDBNull(i))
@@ -207,7 +207,7 @@ namespace IxriNo.Core.Storing.Controller {
             return null;
         }
 
-        public static byte[] ToByteArray(this IDataReader reader, string key) {
+        public static byte[] ToByteArray(IDataReader reader, string key) {
             // Stays null for DBNull and on any failure, including a value that cannot be cast to a
             // byte array.
             byte[] bytes = null;
