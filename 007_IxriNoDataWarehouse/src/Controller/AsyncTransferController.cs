@@ -56,7 +56,7 @@ namespace IxriNo.DataWarehouse.Controller
         {
             try
             {
-                var personClient = serviceProvider.Value.GetRequiredService<PersonClient>();
+                var personClient = serviceProvider.Value.GetRequiredService<RenreTra.LocalData.Clients.PersonClient>();
                 var personDtos = await personClient.GetBelvidorOthersPersonsAsync();
                 if (personDtos.Count > 0)
                 {

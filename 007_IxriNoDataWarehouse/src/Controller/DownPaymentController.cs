@@ -304,7 +304,7 @@ namespace IxriNo.DataWarehouse.Controller
             Process targetProcess,
             List<Position> billedDPPositions,
             DownPayment downPayment,
-            bool creditedInvoicePositionsPossible
+            bool creditedInvoicePositionsPossible = true
         )
         {
             var newPayments = new List<ProcessPayment>();

@@ -94,8 +94,8 @@ namespace IxriNo.DataWarehouse.Controller
 				process.Identifier = ProcessController.GetTextReplacementListForRevision(process).Replace(process.RevisionBaseName);
 				string folderNameForProcess = Process.GetFolderNameForProcess(dataCollection, process);
 				string rootFolderForType = Process.GetRootFolderForType(dataCollection, process);
-				process.DirectoryDocumentPath = DirectoryDocumentController.GetDirectoryDocumentPath(dataCollection, folderNameForProcess, rootFolderForType);
-				ProcessController.ExportProcessToTarget(dataCollection, process, allowDirtyExport: false);
+				process.DirectoryDocumentPath = DirectoryDocumentController.GetDirectoryDocumentPath(dataCollection, folderNameForProcess, rootFolderForType, string.Empty);
+				ProcessController.ExportProcessToTarget(dataCollection, process);
 				source.HasChanged = true;
 				StoringProcessor.HandleStorable(source);
 				// The copy is marked as loaded but not stored, so that HandleStorable writes it as
@@ -208,7 +208,7 @@ namespace IxriNo.DataWarehouse.Controller
 				{
 					nodeConnection.LoadArticles(dataCollection.Client);
 				}
-				process.FollowUpPositionNodeNetwork = positionFollowUpNodeNetworkStorer.NodeNetwork;
+				process.FollowUpPositionNodeNetwork = (BasicNodeNetwork<Position, PositionFollowUpNodeConnection>)positionFollowUpNodeNetworkStorer.NodeNetwork;
 			}
 			// The backward flag means that an earlier position passed this article into
 			// 'position'. The forward flag means that 'position' passes the article on.

@@ -15,17 +15,17 @@ namespace IxriNo.DataWarehouse.Controller
 
             switch (interval)
             {
-                case PaymentInterval.Weekly:
+                case PaymentInterval _ when interval == PaymentInterval.Weekly:
 
                     nextOccurrence = lastOccurrence.AddDays(7);
                     break;
 
-                case PaymentInterval.BiWeekly:
+                case PaymentInterval _ when interval == PaymentInterval.BiWeekly:
 
                     nextOccurrence = lastOccurrence.AddDays(14);
                     break;
 
-                case PaymentInterval.BiMonthly:
+                case PaymentInterval _ when interval == PaymentInterval.BiMonthly:
 
                     // AddMonths clamps to the last day of the target month, so 31 Dec plus 2
                     // months gives 28 or 29 Feb before ValidateDate runs.
@@ -34,21 +34,21 @@ namespace IxriNo.DataWarehouse.Controller
 
                     break;
 
-                case PaymentInterval.Quarterly:
+                case PaymentInterval _ when interval == PaymentInterval.Quarterly:
 
                     nextOccurrence = lastOccurrence.AddMonths(3);
                     nextOccurrence = DateTimeController.ValidateDate(nextOccurrence, daysOfMonth);
 
                     break;
 
-                case PaymentInterval.HalfYearly:
+                case PaymentInterval _ when interval == PaymentInterval.HalfYearly:
 
                     nextOccurrence = lastOccurrence.AddMonths(6);
                     nextOccurrence = DateTimeController.ValidateDate(nextOccurrence, daysOfMonth);
 
                     break;
 
-                case PaymentInterval.Yearly:
+                case PaymentInterval _ when interval == PaymentInterval.Yearly:
 
                     nextOccurrence = lastOccurrence.AddMonths(12);
                     nextOccurrence = DateTimeController.ValidateDate(nextOccurrence, daysOfMonth);

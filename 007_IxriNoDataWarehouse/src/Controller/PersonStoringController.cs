@@ -33,13 +33,7 @@ namespace IxriNo.DataWarehouse.Controller
         // The account number is copied unless duplicate checking is on for a Company or Person
         // variation; an account number tied to the customer number is always copied.
         bool copyAccountNumber = !dataCollection.IxriNoSettings.CheckAccountNumberDuplication || !originalPerson.PersonVariation.In(Models.Enum.PersonVariation.Company, Models.Enum.PersonVariation.Person) || dataCollection.IxriNoSettings.SetAccountNumberEqualToCustomerNumber;
-        originalPerson.Clone(ref copyPerson, includeCreatedBy: true,
-                                            includeGroupGuid: true,
-                                            includeNameGuids: true,
-                                            includePersonGroups: true,
-                                            withStoringInformation: true,
-                                            allowOverwrite: true,
-                                            copyAccount: copyAccountNumber);
+        originalPerson.Clone(ref copyPerson, cloneAccountNumber: copyAccountNumber);
         // An account number tied to the customer number takes the original's customer number and
         // takes precedence over generic numbering.
         if (dataCollection.IxriNoSettings.SetAccountNumberEqualToCustomerNumber)
@@ -81,13 +75,7 @@ namespace IxriNo.DataWarehouse.Controller
         copyPerson.HasChanged = false;
 
         bool copyAccountNumber = !dataCollection.IxriNoSettings.CheckAccountNumberDuplication || !originalPerson.PersonVariation.In(Models.Enum.PersonVariation.Company, Models.Enum.PersonVariation.Person) || dataCollection.IxriNoSettings.SetAccountNumberEqualToCustomerNumber;
-        originalPerson.Clone(ref copyPerson, includeCreatedBy: true,
-                                            includeGroupGuid: true,
-                                            includeNameGuids: true,
-                                            includePersonGroups: true,
-                                            withStoringInformation: true,
-                                            allowOverwrite: true,
-                                            copyAccount: copyAccountNumber);
+        originalPerson.Clone(ref copyPerson, cloneAccountNumber: copyAccountNumber);
         if (dataCollection.IxriNoSettings.SetAccountNumberEqualToCustomerNumber)
         {
           copyPerson.AccountNumber = originalPerson.CustomerNumber;
@@ -148,13 +136,7 @@ namespace IxriNo.DataWarehouse.Controller
         copyPerson.HasChanged = false;
 
         var personTypeAsUser = personType == Models.Enum.PersonType.User;
-        originalPerson.Clone(ref copyPerson, includeCreatedBy: true,
-                                           includeGroupGuid: true,
-                                           includeNameGuids: true,
-                                           includePersonGroups: true,
-                                           withStoringInformation: true,
-                                           allowOverwrite: true,
-                                           copyAccount: true);
+        originalPerson.Clone(ref copyPerson, cloneAccountNumber: true);
         // Only PersonType.User gets the marker, so the duplicate can be told apart from the
         // original.
         if (personTypeAsUser)

@@ -27,7 +27,7 @@ namespace IxriNo.DataWarehouse.Controller
     {
       var person = new Person();
       person.PersonType = main.PersonType;
-      main.Clone(ref person, includeCreatedBy: false, includeGroupGuid: false, includeNameGuids: false, includePersonGroups: false, withStoringInformation: true, copyAccount: true, allowOverwrite: false);
+      main.Clone(ref person, cloneImages: false, cloneDocuments: false, cloneNotices: false, cloneRelations: false, cloneTemplates: false);
       // Carrying the hashcode over makes the composed record identify as main.
       person.Hashcode = main.Hashcode;
       // Marked stored and unchanged so the composed view counts as the saved main record rather
@@ -166,16 +166,7 @@ namespace IxriNo.DataWarehouse.Controller
         {
           // Set before cloning so the clone writes into an already loaded record.
           p.IsLoaded = true;
-          person.Clone(
-            target: ref p,
-            includeCreatedBy: false,
-            includeGroupGuid: false,
-            includeNameGuids: false,
-            includePersonGroups: false,
-            withStoringInformation: false,
-            copyAccount: false,
-            allowOverwrite: false
-            );
+          person.Clone(ref p, cloneImages: false, cloneDocuments: false, cloneNotices: false, cloneRelations: false, cloneAccountNumber: false, cloneTemplates: false);
           // Only stored records get flagged changed; unstored ones are presumably saved as new
           // anyway.
           if (p.IsStored)

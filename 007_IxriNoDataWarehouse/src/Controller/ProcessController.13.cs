@@ -351,7 +351,7 @@ namespace IxriNo.DataWarehouse.Controller
             process.Identifier = actualGenericNumber.ReserveNumber(GetTextReplacementListForIdentifier(process));
             // The mail is attached before the absence data is filled in. Vacation inquiries create
             // no mail.
-            ProcessMailController.CreateNewProcessMail(dataCollection, process, mail, false);
+            ProcessMailController.CreateNewProcessMail(dataCollection, process, mail, false, false);
             CreateEditAbsenceProcess(dataCollection, person, transport, absenceProcessType, start, end, comment, process);
             return process;
         }

@@ -25,7 +25,7 @@ namespace IxriNo.DataWarehouse.Controller
             Person customer = dataCollection.GetPerson(process.Person.SourceHashcode, true);
             if (customer != null && customer.PersonVariation == Models.Enum.PersonVariation.Company)
             {
-                customer.Load(loadPersonDefaultAddresses: true);
+                customer.Load(true, false, false, false, false);
                 PersonDefaultAddress personDefaultAddress = PersonDefaultAddress.GetForProcess(customer.PersonDefaultAddresses, process.ProcessType, process.ProcessVariation);
                 if (personDefaultAddress != null)
                 {

@@ -99,7 +99,7 @@ namespace IxriNo.DataWarehouse.Controller
             // archive copy, because the copy's own hashcode has no templates registered.
             currentPerson.ProcessTemplates = dataCollection.GetProcessTemplatesForOwnerHashcode(currentPerson is IArchiveCopy ? (currentPerson as IArchiveCopy).SourceHashcode : currentPerson.Hashcode);
             process.ProcessTemplates = new List<ProcessTemplate>();
-            var clientTemplates = ClientController.GetTemplatesByClient(client);
+            var clientTemplates = ClientController.GetTemplatesByClient(client, true);
             // Only person templates that also belong to the client are copied, each as a new
             // template owned by this process and stored right away.
             foreach (ProcessTemplate processTemplate in currentPerson.ProcessTemplates.Where(pt => clientTemplates.Any(ct => ct.Hashcode == pt.TemplateHashcode)))
@@ -145,7 +145,7 @@ namespace IxriNo.DataWarehouse.Controller
                 // process converts with the same rates.
                 foreach (ExchangeRate er in exchangeRatesOldProcess)
                 {
-                    _ = er.CloneAndSave(process.Hashcode);
+                    er.CloneAndSave(process.Hashcode);
                 }
                 process.Project = mainProcess.Project;
                 process.SourceWarehouse = mainProcess.SourceWarehouse;
@@ -184,13 +184,13 @@ namespace IxriNo.DataWarehouse.Controller
             {
                 // Purchase orders get an empty working-day list; only charter orders carry working
                 // days, which are then rebuilt from the created positions.
-                createdPositions = CreatePositionsFromSupplies(dataCollection, supplies, new List<WorkingDay>(), process.SourceWarehouse, process.TargetWarehouse, process, currentPerson, process.CostCenter, process.CounterCostCenter, defaultDiscountForFlatRates: process.DefaultDiscountForFlatRates, billingType: process.BillingType, includePrices: includePrices, createExternalArticles: createExternalArticles, isInquiry: isInquiry);
+                createdPositions = CreatePositionsFromSupplies(dataCollection, supplies, new List<WorkingDay>(), process.SourceWarehouse, process.TargetWarehouse, process, currentPerson, process.CostCenter, process.CounterCostCenter, defaultDiscountForFlatRates: process.DefaultDiscountForFlatRates, billingType: process.BillingType, includePrices: includePrices, createExternalArticles: createExternalArticles, positionSubGroup: null);
                 process.Positions.Clear();
                 process.Positions.AddRange(createdPositions);
             }
             else
             {
-                createdPositions = CreatePositionsFromSupplies(dataCollection, supplies, workingDays, process.SourceWarehouse, process.TargetWarehouse, process, currentPerson, process.CostCenter, process.CounterCostCenter, defaultDiscountForFlatRates: process.DefaultDiscountForFlatRates, billingType: process.BillingType, includePrices: includePrices, createExternalArticles: createExternalArticles, isInquiry: isInquiry, useOriginalPositionWorkingDays: useOriginalPositionWorkingDays);
+                createdPositions = CreatePositionsFromSupplies(dataCollection, supplies, workingDays, process.SourceWarehouse, process.TargetWarehouse, process, currentPerson, process.CostCenter, process.CounterCostCenter, defaultDiscountForFlatRates: process.DefaultDiscountForFlatRates, billingType: process.BillingType, includePrices: includePrices, createExternalArticles: createExternalArticles, positionSubGroup: null, useOriginalPositionWorkingDays: useOriginalPositionWorkingDays);
 
 
                 process.Positions.Clear();

@@ -90,7 +90,7 @@ namespace IxriNo.DataWarehouse.Controller
                 // added to invoice.ProcessPayments at this point.
                 BookEntryPaymentCalculator.CreateBookEntryForProcessPayment(dataCollection, cashProcessPayment);
 
-                Models.Storable.Controller.StoringProcessor.HandleStorable(cashProcessPayment);
+                StoringProcessor.HandleStorable(cashProcessPayment);
             }
         }
     }

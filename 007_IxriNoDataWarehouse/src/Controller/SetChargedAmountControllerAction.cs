@@ -7,7 +7,7 @@ namespace IxriNo.DataWarehouse.Controller
     {
         public override void Execute()
         {
-            this.Execute(ExecutionBehaviour, ErrorLevel, data =>
+            ControllerActionExecuter.Execute(this, ExecutionBehaviour, ErrorLevel, data =>
             {
                 // The charged amount is overwritten with the selected quantity. Validate rejects a
                 // negative quantity, and a null position when the quantity is positive.
@@ -17,7 +17,7 @@ namespace IxriNo.DataWarehouse.Controller
 
         public override void Validate()
         {
-            this.Execute(ExecutionBehaviour.ExecuteAll, ErrorLevel, data =>
+            ControllerActionExecuter.Execute(this, ExecutionBehaviour.ExecuteAll, ErrorLevel, data =>
             {
                 if (data.SelectedQuantity > 0.0m && data.Content == null)
                 {

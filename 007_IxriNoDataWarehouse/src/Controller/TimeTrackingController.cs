@@ -76,7 +76,7 @@ namespace IxriNo.DataWarehouse.Controller
 
                 string filterString = string.Format("(Start < {1} && Start >= {0} || {0} < End && {0} >= Start || Start <= {0} && End >= {1} || Start >= {0}  && End <= {1}) AND PersonHashcode='{2}' AND Hashcode <>'{3}'", start, end, timeTracking.Person?.Hashcode, timeTracking.Hashcode);
 
-                return dataCollection.GenericStorableController.LoadAll<TimeTracking>(filterString: filterString);
+                return dataCollection.GenericStorableController.LoadAll<TimeTracking>(sqlFilter: filterString);
             }
             return new List<TimeTracking>();
         }

@@ -62,7 +62,7 @@ namespace IxriNo.DataWarehouse.Controller {
             }
             // UseShellExecute opens the PDF with whatever program Windows associates with the
             // extension.
-            Process.Start(new ProcessStartInfo(pdfFileName) { UseShellExecute = true });
+            System.Diagnostics.Process.Start(new ProcessStartInfo(pdfFileName) { UseShellExecute = true });
         }
         /// <summary>
         /// Every page and its XGraphics are kept in parallel lists. Footers show "page n of total",

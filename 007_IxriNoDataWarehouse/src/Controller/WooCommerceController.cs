@@ -739,7 +739,7 @@ namespace IxriNo.DataWarehouse.Controller
         Models.Storable.Generic.PropertyValue.AugmentPropertyValuesForArticleSummary(_dataCollection, articleSummary, OwnerType.ArticleSummary, articleSummary.ArticleType.NumericValue);
         var propVals = new List<Models.Storable.Generic.PropertyValue>();
 
-        var properties = Models.Storable.Generic.PropertyValue.GetLatestProperties(_dataCollection, OwnerType.ArticleSummary, articleSummary.ArticleType.NumericValue);
+        var properties = Models.Storable.Generic.PropertyValue.GetLatestProperties(_dataCollection, OwnerType.ArticleSummary, articleSummary.ArticleType.NumericValue, -1);
         Models.Storable.Generic.PropertyValue.AugmentPropertyValuesForPropertyValueHolder(_dataCollection, articleSummary, OwnerType.ArticleSummary, properties);
         var propertyValues = Models.Storable.Generic.PropertyValue.CleanUpDeletedProperties(articleSummary, properties);
 

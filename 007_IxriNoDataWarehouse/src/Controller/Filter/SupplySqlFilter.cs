@@ -27,7 +27,7 @@ namespace IxriNo.DataWarehouse.Controller.Filter
             List<string> hashcodesResult = new List<string>();
             // Summary matches come first in the result, in the order the summary filter returns
             // them.
-            foreach (var summary in ArticleSummarySqlFilter.Filter(dataCollection, text))
+            foreach (var summary in ArticleSummarySqlFilter.Filter(dataCollection, text, null, null, null, null, null, null, false, null, null))
             {
                 newSupplies.AddRange(supplies.Where(s => s.ArticleSummaryHashcode == summary.Hashcode));
             }

@@ -50,6 +50,14 @@ namespace IxriNo.DataWarehouse.Controller.NodeNetwork
             return GetConnectionsForNode(fullNetwork, node1).Any(c => (IsNode1(c, node1) && IsNode2(c, node2)) || (IsNode1(c, node2) && IsNode2(c, node1)));
         }
 
+        /// <summary>
+        /// True when the node is the first node (the source) of at least one connection.
+        /// </summary>
+        public bool IsSource(INodeNetwork<T1, T2> fullNetwork, T1 node)
+        {
+            return GetConnectionsForNode(fullNetwork, node).Any(c => IsNode1(c, node));
+        }
+
         public BasicNodeNetwork<T1, T2> GetIslandForNode(INodeNetwork<T1, T2> fullNetwork, T1 node1)
         {
             return GetIslandForNode<BasicNodeNetwork<T1, T2>>(fullNetwork, node1);

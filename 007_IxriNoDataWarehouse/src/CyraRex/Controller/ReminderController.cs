@@ -150,7 +150,7 @@ namespace CyraRex.Controller
             if(!date.HasValue)
             {
                 //Datum in Setting gespeichert
-                date = DateTime.Now.AddHours(setting.DueIn);
+                date = DateTime.Now.AddHours((double)setting.DueIn);
             }
 
             return CreateAndReturnReminder(dataCollection,
