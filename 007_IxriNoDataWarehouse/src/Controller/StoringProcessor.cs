@@ -669,6 +669,12 @@ namespace IxriNo.DataWarehouse.Controller
                 summary.AssignBulkPrices(bulkPrices);
             }
 
+            // Generic text variables are offered as exportable properties of their owner type.
+            foreach (var genericTextVariable in dataCollection.GenericTextVariables.Where(g => !g.IsDeleted).ToList())
+            {
+                GenericTextVariableController.TransformGenericTextVariableToPropertyAndAddToExportableProperties(genericTextVariable);
+            }
+
             stepDone();
             InitialLoading.AllLoaded = true;
         }
