@@ -256,6 +256,7 @@ CREATE TABLE IF NOT EXISTS `articleinstances` (
   `Retailpartner` MEDIUMTEXT NULL,
   `CreatedByHashcode` CHAR(40) CHARACTER SET ascii NULL,
   `LastModifiedByHashcode` CHAR(40) CHARACTER SET ascii NULL,
+  `AmountPrecalculated` DECIMAL(25,15) NULL DEFAULT 0,
   PRIMARY KEY (`Hashcode`)
 ) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
 
@@ -997,6 +998,18 @@ CREATE TABLE IF NOT EXISTS `dashboardwidgets` (
   PRIMARY KEY (`Hashcode`)
 ) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
 
+CREATE TABLE IF NOT EXISTS `datanorm` (
+  `Id` INT NOT NULL AUTO_INCREMENT,
+  `SupplierHashcode` CHAR(40) CHARACTER SET ascii NULL,
+  `Sync` TINYINT(1) NULL DEFAULT 0,
+  `Number` MEDIUMTEXT NULL,
+  `Name` MEDIUMTEXT NULL,
+  `Details` MEDIUMTEXT NULL,
+  `Unit` MEDIUMTEXT NULL,
+  `Price` MEDIUMTEXT NULL,
+  PRIMARY KEY (`Id`)
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
 CREATE TABLE IF NOT EXISTS `dayfactors` (
   `Hashcode` CHAR(40) CHARACTER SET ascii NOT NULL,
   `RentalScaleHashcode` CHAR(40) CHARACTER SET ascii NULL,
@@ -1049,6 +1062,7 @@ CREATE TABLE IF NOT EXISTS `devicecheckprotocolarticles` (
   `IsDone` TINYINT(1) NULL DEFAULT 0,
   `CreatedByHashcode` CHAR(40) CHARACTER SET ascii NULL,
   `LastModifiedByHashcode` CHAR(40) CHARACTER SET ascii NULL,
+  `ArticleSummaryDeviceCheckTemplateHashcode` CHAR(40) CHARACTER SET ascii NULL,
   PRIMARY KEY (`Hashcode`)
 ) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
 
@@ -1362,6 +1376,16 @@ CREATE TABLE IF NOT EXISTS `expenditures` (
   `PricePresentation` INT NULL DEFAULT 0,
   `TaxHashcode` CHAR(40) CHARACTER SET ascii NULL,
   `Deleted` CHAR(1) NOT NULL DEFAULT '0',
+  PRIMARY KEY (`Hashcode`)
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS `genericcounter` (
+  `Hashcode` CHAR(40) CHARACTER SET ascii NOT NULL,
+  `Context` MEDIUMTEXT NULL,
+  `Pattern` MEDIUMTEXT NULL,
+  `Counter` INT NULL DEFAULT 0,
+  `Created` DATETIME(3) NULL DEFAULT CURRENT_TIMESTAMP(3),
+  `Changed` DATETIME(3) NULL DEFAULT CURRENT_TIMESTAMP(3),
   PRIMARY KEY (`Hashcode`)
 ) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
 
@@ -3343,6 +3367,19 @@ CREATE TABLE IF NOT EXISTS `processalternateshippingaddresses` (
   PRIMARY KEY (`Hashcode`)
 ) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
 
+CREATE TABLE IF NOT EXISTS `processconnections` (
+  `Hashcode` CHAR(40) CHARACTER SET ascii NOT NULL,
+  `Node1Hashcode` CHAR(40) CHARACTER SET ascii NULL,
+  `Node2Hashcode` CHAR(40) CHARACTER SET ascii NULL,
+  `NodeConnectionType` INT NULL DEFAULT 0,
+  `CreatedByHashcode` CHAR(40) CHARACTER SET ascii NULL,
+  `LastModifiedByHashcode` CHAR(40) CHARACTER SET ascii NULL,
+  `DateCreated` DATETIME(3) NULL DEFAULT CURRENT_TIMESTAMP(3),
+  `DateChanged` DATETIME(3) NULL DEFAULT CURRENT_TIMESTAMP(3),
+  `Deleted` TINYINT(1) NOT NULL DEFAULT 0,
+  PRIMARY KEY (`Hashcode`)
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
 CREATE TABLE IF NOT EXISTS `processes` (
   `Hashcode` CHAR(40) CHARACTER SET ascii NOT NULL,
   `Deleted` TINYINT(1) NOT NULL DEFAULT 0,
@@ -4703,8 +4740,18 @@ CREATE TABLE IF NOT EXISTS `sys_requiredobjectproperties` (
   PRIMARY KEY (`Hashcode`)
 ) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
 
+CREATE TABLE IF NOT EXISTS `sys_session` (
+  `Id` INT NOT NULL AUTO_INCREMENT,
+  `PersonHashcode` CHAR(40) CHARACTER SET ascii NULL,
+  `Created` DATETIME(3) NULL DEFAULT CURRENT_TIMESTAMP(3),
+  `DateChanged` DATETIME(3) NULL DEFAULT CURRENT_TIMESTAMP(3),
+  `Expire` DATETIME(3) NULL,
+  `Closed` DATETIME(3) NULL,
+  PRIMARY KEY (`Id`)
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
 CREATE TABLE IF NOT EXISTS `sys_settings` (
-  `Hashcode` CHAR(40) CHARACTER SET ascii NOT NULL,
+  `Hashcode` CHAR(40) CHARACTER SET ascii NOT NULL DEFAULT '',
   `IsDeleted` TINYINT(1) NOT NULL DEFAULT 0,
   `Created` DATETIME(3) NULL DEFAULT CURRENT_TIMESTAMP(3),
   `Changed` DATETIME(3) NULL DEFAULT CURRENT_TIMESTAMP(3),
@@ -5046,6 +5093,7 @@ CREATE TABLE IF NOT EXISTS `sys_settings` (
   `LastModifiedByHashcode` CHAR(40) CHARACTER SET ascii NULL,
   `A` MEDIUMTEXT NULL,
   `SelectedExportableTemplateProperties` LONGBLOB NULL,
+  `BetaVersion` INT NULL DEFAULT 0,
   PRIMARY KEY (`Hashcode`)
 ) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
 
@@ -6015,3 +6063,5 @@ CREATE TABLE IF NOT EXISTS `zipcode` (
   `LastModifiedByHashcode` CHAR(40) CHARACTER SET ascii NULL,
   PRIMARY KEY (`Hashcode`)
 ) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+CREATE OR REPLACE VIEW `articles` AS SELECT * FROM `articleinstances`;

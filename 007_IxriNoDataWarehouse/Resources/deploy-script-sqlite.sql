@@ -256,6 +256,7 @@ CREATE TABLE IF NOT EXISTS `articleinstances` (
   `Retailpartner` TEXT NULL,
   `CreatedByHashcode` TEXT NULL,
   `LastModifiedByHashcode` TEXT NULL,
+  `AmountPrecalculated` DECIMAL(25,15) NULL DEFAULT 0,
   PRIMARY KEY (`Hashcode`)
 );
 
@@ -997,6 +998,17 @@ CREATE TABLE IF NOT EXISTS `dashboardwidgets` (
   PRIMARY KEY (`Hashcode`)
 );
 
+CREATE TABLE IF NOT EXISTS `datanorm` (
+  `Id` INTEGER PRIMARY KEY AUTOINCREMENT,
+  `SupplierHashcode` TEXT NULL,
+  `Sync` BOOLEAN NULL DEFAULT 0,
+  `Number` TEXT NULL,
+  `Name` TEXT NULL,
+  `Details` TEXT NULL,
+  `Unit` TEXT NULL,
+  `Price` TEXT NULL
+);
+
 CREATE TABLE IF NOT EXISTS `dayfactors` (
   `Hashcode` TEXT NOT NULL,
   `RentalScaleHashcode` TEXT NULL,
@@ -1049,6 +1061,7 @@ CREATE TABLE IF NOT EXISTS `devicecheckprotocolarticles` (
   `IsDone` BOOLEAN NULL DEFAULT 0,
   `CreatedByHashcode` TEXT NULL,
   `LastModifiedByHashcode` TEXT NULL,
+  `ArticleSummaryDeviceCheckTemplateHashcode` TEXT NULL,
   PRIMARY KEY (`Hashcode`)
 );
 
@@ -1362,6 +1375,16 @@ CREATE TABLE IF NOT EXISTS `expenditures` (
   `PricePresentation` INTEGER NULL DEFAULT 0,
   `TaxHashcode` TEXT NULL,
   `Deleted` TEXT NOT NULL DEFAULT '0',
+  PRIMARY KEY (`Hashcode`)
+);
+
+CREATE TABLE IF NOT EXISTS `genericcounter` (
+  `Hashcode` TEXT NOT NULL,
+  `Context` TEXT NULL,
+  `Pattern` TEXT NULL,
+  `Counter` INTEGER NULL DEFAULT 0,
+  `Created` DATETIME NULL DEFAULT CURRENT_TIMESTAMP,
+  `Changed` DATETIME NULL DEFAULT CURRENT_TIMESTAMP,
   PRIMARY KEY (`Hashcode`)
 );
 
@@ -3343,6 +3366,19 @@ CREATE TABLE IF NOT EXISTS `processalternateshippingaddresses` (
   PRIMARY KEY (`Hashcode`)
 );
 
+CREATE TABLE IF NOT EXISTS `processconnections` (
+  `Hashcode` TEXT NOT NULL,
+  `Node1Hashcode` TEXT NULL,
+  `Node2Hashcode` TEXT NULL,
+  `NodeConnectionType` INTEGER NULL DEFAULT 0,
+  `CreatedByHashcode` TEXT NULL,
+  `LastModifiedByHashcode` TEXT NULL,
+  `DateCreated` DATETIME NULL DEFAULT CURRENT_TIMESTAMP,
+  `DateChanged` DATETIME NULL DEFAULT CURRENT_TIMESTAMP,
+  `Deleted` BOOLEAN NOT NULL DEFAULT 0,
+  PRIMARY KEY (`Hashcode`)
+);
+
 CREATE TABLE IF NOT EXISTS `processes` (
   `Hashcode` TEXT NOT NULL,
   `Deleted` BOOLEAN NOT NULL DEFAULT 0,
@@ -4701,8 +4737,17 @@ CREATE TABLE IF NOT EXISTS `sys_requiredobjectproperties` (
   PRIMARY KEY (`Hashcode`)
 );
 
+CREATE TABLE IF NOT EXISTS `sys_session` (
+  `Id` INTEGER PRIMARY KEY AUTOINCREMENT,
+  `PersonHashcode` TEXT NULL,
+  `Created` DATETIME NULL DEFAULT CURRENT_TIMESTAMP,
+  `DateChanged` DATETIME NULL DEFAULT CURRENT_TIMESTAMP,
+  `Expire` DATETIME NULL,
+  `Closed` DATETIME NULL
+);
+
 CREATE TABLE IF NOT EXISTS `sys_settings` (
-  `Hashcode` TEXT NOT NULL,
+  `Hashcode` TEXT NOT NULL DEFAULT '',
   `IsDeleted` BOOLEAN NOT NULL DEFAULT 0,
   `Created` DATETIME NULL DEFAULT CURRENT_TIMESTAMP,
   `Changed` DATETIME NULL DEFAULT CURRENT_TIMESTAMP,
@@ -5044,6 +5089,7 @@ CREATE TABLE IF NOT EXISTS `sys_settings` (
   `LastModifiedByHashcode` TEXT NULL,
   `A` TEXT NULL,
   `SelectedExportableTemplateProperties` BLOB NULL,
+  `BetaVersion` INTEGER NULL DEFAULT 0,
   PRIMARY KEY (`Hashcode`)
 );
 
@@ -6013,3 +6059,5 @@ CREATE TABLE IF NOT EXISTS `zipcode` (
   `LastModifiedByHashcode` TEXT NULL,
   PRIMARY KEY (`Hashcode`)
 );
+
+CREATE VIEW IF NOT EXISTS `articles` AS SELECT * FROM `articleinstances`;
