@@ -129,6 +129,23 @@ CREATE TABLE IF NOT EXISTS `articledeliverystatushelper` (
   `DateChanged` DATETIME NULL DEFAULT CURRENT_TIMESTAMP,
   `CreatedByHashcode` TEXT NULL,
   `LastModifiedByHashcode` TEXT NULL,
+  `RootProcessHashcode` TEXT NULL,
+  `BilledQuantity` DECIMAL(25,15) NULL DEFAULT 0,
+  `DeliveredQuantity` DECIMAL(25,15) NULL DEFAULT 0,
+  `ProcessHashcode` TEXT NULL,
+  `PositionHashcode` TEXT NULL,
+  `SourcePositionHashcode` TEXT NULL,
+  `ArticleHashcode` TEXT NULL,
+  `SummaryHashcode` TEXT NULL,
+  `WarehouseStoragePlaceHashcode` TEXT NULL,
+  `Date` DATETIME NULL,
+  `SourceWarehouseStoragePlaceHashcode` TEXT NULL,
+  `TargetWarehouseStoragePlaceHashcode` TEXT NULL,
+  `CustomerHashcode` TEXT NULL,
+  `RootPositionHashcode` TEXT NULL,
+  `Comment` TEXT NULL,
+  `FirstBilledDay` DATETIME NULL,
+  `LastBilledDay` DATETIME NULL,
   PRIMARY KEY (`Hashcode`)
 );
 
@@ -232,13 +249,14 @@ CREATE TABLE IF NOT EXISTS `articleinstances` (
   `CrewSupplierHashcode` TEXT NULL,
   `SupplyHashcode` TEXT NULL,
   `SchematicImageHashcode` TEXT NULL,
-  `Depreciation` TEXT NULL,
+  `DepreciationHashcode` TEXT NULL,
   `ServiceDeliveredAtDate` DATETIME NULL,
   `ServiceWarrantyUntilDate` DATETIME NULL,
   `ServiceWarrantyForSupplierHashcode` TEXT NULL,
   `Retailpartner` TEXT NULL,
   `CreatedByHashcode` TEXT NULL,
   `LastModifiedByHashcode` TEXT NULL,
+  `AmountPrecalculated` DECIMAL(25,15) NULL DEFAULT 0,
   PRIMARY KEY (`Hashcode`)
 );
 
@@ -517,6 +535,22 @@ CREATE TABLE IF NOT EXISTS `articlesummaryclientoverrides` (
   PRIMARY KEY (`Hashcode`)
 );
 
+CREATE TABLE IF NOT EXISTS `articlesummarydevicechecktemplates` (
+  `ArticleSummaryHashcode` TEXT NULL,
+  `Hashcode` TEXT NOT NULL,
+  `IsDeleted` BOOLEAN NOT NULL DEFAULT 0,
+  `Created` DATETIME NULL DEFAULT CURRENT_TIMESTAMP,
+  `Changed` DATETIME NULL DEFAULT CURRENT_TIMESTAMP,
+  `DeviceCheckTemplateHashcode` TEXT NULL,
+  `IntervalDays` INTEGER NULL DEFAULT 0,
+  `IntervalDaysOffset` INTEGER NULL DEFAULT 0,
+  `DeviceCheckBeforeGoodsIssue` BOOLEAN NULL DEFAULT 0,
+  `DeviceCheckAfterReturn` BOOLEAN NULL DEFAULT 0,
+  `CreatedByHashcode` TEXT NULL,
+  `LastModifiedByHashcode` TEXT NULL,
+  PRIMARY KEY (`Hashcode`)
+);
+
 CREATE TABLE IF NOT EXISTS `articlesummarydevicechecktemplatesarticles` (
   `Hashcode` TEXT NOT NULL,
   `DeviceCheckArticleHashcode` TEXT NULL,
@@ -613,6 +647,42 @@ CREATE TABLE IF NOT EXISTS `bankaccounts` (
   PRIMARY KEY (`Hashcode`)
 );
 
+CREATE TABLE IF NOT EXISTS `billingbasketpositions` (
+  `Hashcode` TEXT NOT NULL,
+  `IsDeleted` BOOLEAN NOT NULL DEFAULT 0,
+  `Created` DATETIME NULL DEFAULT CURRENT_TIMESTAMP,
+  `Changed` DATETIME NULL DEFAULT CURRENT_TIMESTAMP,
+  `BillingBasketHashcode` TEXT NULL,
+  `BillingBasketPositionType` INTEGER NULL DEFAULT 0,
+  `PositionHashcode` TEXT NULL,
+  `Order` INTEGER NULL DEFAULT 0,
+  `Name` TEXT NULL,
+  `ParentBillingBasketPositionHashcode` TEXT NULL,
+  `BillingEnd` DATETIME NULL,
+  `DayFactor` DECIMAL(25,15) NULL,
+  `CreatedByHashcode` TEXT NULL,
+  `LastModifiedByHashcode` TEXT NULL,
+  PRIMARY KEY (`Hashcode`)
+);
+
+CREATE TABLE IF NOT EXISTS `billingbaskets` (
+  `Hashcode` TEXT NOT NULL,
+  `IsDeleted` BOOLEAN NOT NULL DEFAULT 0,
+  `Created` DATETIME NULL DEFAULT CURRENT_TIMESTAMP,
+  `Changed` DATETIME NULL DEFAULT CURRENT_TIMESTAMP,
+  `Name` TEXT NULL,
+  `ProcessHashcode` TEXT NULL,
+  `ProcessProjectHashcode` TEXT NULL,
+  `IsCreditNote` BOOLEAN NULL DEFAULT 0,
+  `IntervalAutoInvoice` INTEGER NULL,
+  `NextAutoInvoice` DATETIME NULL,
+  `LastAutoInvoice` DATETIME NULL,
+  `PauseAutoInvoice` BOOLEAN NULL DEFAULT 0,
+  `CreatedByHashcode` TEXT NULL,
+  `LastModifiedByHashcode` TEXT NULL,
+  PRIMARY KEY (`Hashcode`)
+);
+
 CREATE TABLE IF NOT EXISTS `bookentries` (
   `Hashcode` TEXT NOT NULL,
   `Deleted` BOOLEAN NOT NULL DEFAULT 0,
@@ -656,6 +726,48 @@ CREATE TABLE IF NOT EXISTS `bookentryprocessrelations` (
   `BookEntryHashcode` TEXT NULL,
   `ProcessHashcode` TEXT NULL,
   `Deleted` BOOLEAN NOT NULL DEFAULT 0,
+  PRIMARY KEY (`Hashcode`)
+);
+
+CREATE TABLE IF NOT EXISTS `bulkprices` (
+  `ArticleSummaryHashcode` TEXT NULL,
+  `Hashcode` TEXT NOT NULL,
+  `IsDeleted` BOOLEAN NOT NULL DEFAULT 0,
+  `Created` DATETIME NULL DEFAULT CURRENT_TIMESTAMP,
+  `Changed` DATETIME NULL DEFAULT CURRENT_TIMESTAMP,
+  `BulkQuantity` INTEGER NULL DEFAULT 0,
+  `Price1GeneralPrice` DECIMAL(25,15) NULL DEFAULT 0,
+  `Price1GeneralIsDiscountable` BOOLEAN NULL DEFAULT 0,
+  `Price1GeneralSkonto` BOOLEAN NULL DEFAULT 0,
+  `Price1DynamicPrice` DECIMAL(25,15) NULL DEFAULT 0,
+  `Price1DynamicIsDiscountable` BOOLEAN NULL DEFAULT 0,
+  `Price1DynamicSkonto` BOOLEAN NULL DEFAULT 0,
+  `Price2GeneralPrice` DECIMAL(25,15) NULL DEFAULT 0,
+  `Price2GeneralIsDiscountable` BOOLEAN NULL DEFAULT 0,
+  `Price2GeneralSkonto` BOOLEAN NULL DEFAULT 0,
+  `Price2DynamicPrice` DECIMAL(25,15) NULL DEFAULT 0,
+  `Price2DynamicIsDiscountable` BOOLEAN NULL DEFAULT 0,
+  `Price2DynamicSkonto` BOOLEAN NULL DEFAULT 0,
+  `Price3GeneralPrice` DECIMAL(25,15) NULL DEFAULT 0,
+  `Price3GeneralIsDiscountable` BOOLEAN NULL DEFAULT 0,
+  `Price3GeneralSkonto` BOOLEAN NULL DEFAULT 0,
+  `Price3DynamicPrice` DECIMAL(25,15) NULL DEFAULT 0,
+  `Price3DynamicIsDiscountable` BOOLEAN NULL DEFAULT 0,
+  `Price3DynamicSkonto` BOOLEAN NULL DEFAULT 0,
+  `Price4GeneralPrice` DECIMAL(25,15) NULL DEFAULT 0,
+  `Price4GeneralIsDiscountable` BOOLEAN NULL DEFAULT 0,
+  `Price4GeneralSkonto` BOOLEAN NULL DEFAULT 0,
+  `Price4DynamicPrice` DECIMAL(25,15) NULL DEFAULT 0,
+  `Price4DynamicIsDiscountable` BOOLEAN NULL DEFAULT 0,
+  `Price4DynamicSkonto` BOOLEAN NULL DEFAULT 0,
+  `Price5GeneralPrice` DECIMAL(25,15) NULL DEFAULT 0,
+  `Price5GeneralIsDiscountable` BOOLEAN NULL DEFAULT 0,
+  `Price5GeneralSkonto` BOOLEAN NULL DEFAULT 0,
+  `Price5DynamicPrice` DECIMAL(25,15) NULL DEFAULT 0,
+  `Price5DynamicIsDiscountable` BOOLEAN NULL DEFAULT 0,
+  `Price5DynamicSkonto` BOOLEAN NULL DEFAULT 0,
+  `CreatedByHashcode` TEXT NULL,
+  `LastModifiedByHashcode` TEXT NULL,
   PRIMARY KEY (`Hashcode`)
 );
 
@@ -886,6 +998,42 @@ CREATE TABLE IF NOT EXISTS `dashboardwidgets` (
   PRIMARY KEY (`Hashcode`)
 );
 
+CREATE TABLE IF NOT EXISTS `datanorm` (
+  `Id` INTEGER PRIMARY KEY AUTOINCREMENT,
+  `SupplierHashcode` TEXT NULL,
+  `Sync` BOOLEAN NULL DEFAULT 0,
+  `Number` TEXT NULL,
+  `Name` TEXT NULL,
+  `Details` TEXT NULL,
+  `Unit` TEXT NULL,
+  `Price` TEXT NULL
+);
+
+CREATE TABLE IF NOT EXISTS `dayfactors` (
+  `Hashcode` TEXT NOT NULL,
+  `RentalScaleHashcode` TEXT NULL,
+  `DayIndex` INTEGER NULL DEFAULT 0,
+  `Factor` DECIMAL(25,15) NULL DEFAULT 0,
+  `CreatedByHashcode` TEXT NULL,
+  `LastModifiedByHashcode` TEXT NULL,
+  `DateCreated` DATETIME NULL DEFAULT CURRENT_TIMESTAMP,
+  `DateChanged` DATETIME NULL DEFAULT CURRENT_TIMESTAMP,
+  `Deleted` BOOLEAN NOT NULL DEFAULT 0,
+  PRIMARY KEY (`Hashcode`)
+);
+
+CREATE TABLE IF NOT EXISTS `depreciations` (
+  `Hashcode` TEXT NOT NULL,
+  `Deleted` BOOLEAN NOT NULL DEFAULT 0,
+  `DateCreated` DATETIME NULL DEFAULT CURRENT_TIMESTAMP,
+  `DateChanged` DATETIME NULL DEFAULT CURRENT_TIMESTAMP,
+  `Name` TEXT NULL,
+  `PeriodYears` INTEGER NULL DEFAULT 0,
+  `CreatedByHashcode` TEXT NULL,
+  `LastModifiedByHashcode` TEXT NULL,
+  PRIMARY KEY (`Hashcode`)
+);
+
 CREATE TABLE IF NOT EXISTS `devicecheckprotocolarticlepropertyvalues` (
   `DeviceCheckProtocolArticleHashcode` TEXT NULL,
   `Hashcode` TEXT NOT NULL,
@@ -913,6 +1061,7 @@ CREATE TABLE IF NOT EXISTS `devicecheckprotocolarticles` (
   `IsDone` BOOLEAN NULL DEFAULT 0,
   `CreatedByHashcode` TEXT NULL,
   `LastModifiedByHashcode` TEXT NULL,
+  `ArticleSummaryDeviceCheckTemplateHashcode` TEXT NULL,
   PRIMARY KEY (`Hashcode`)
 );
 
@@ -1229,6 +1378,16 @@ CREATE TABLE IF NOT EXISTS `expenditures` (
   PRIMARY KEY (`Hashcode`)
 );
 
+CREATE TABLE IF NOT EXISTS `genericcounter` (
+  `Hashcode` TEXT NOT NULL,
+  `Context` TEXT NULL,
+  `Pattern` TEXT NULL,
+  `Counter` INTEGER NULL DEFAULT 0,
+  `Created` DATETIME NULL DEFAULT CURRENT_TIMESTAMP,
+  `Changed` DATETIME NULL DEFAULT CURRENT_TIMESTAMP,
+  PRIMARY KEY (`Hashcode`)
+);
+
 CREATE TABLE IF NOT EXISTS `genericnumberassignments` (
   `Hashcode` TEXT NOT NULL,
   `IsDeleted` BOOLEAN NOT NULL DEFAULT 0,
@@ -1266,6 +1425,24 @@ CREATE TABLE IF NOT EXISTS `hirestatus` (
   `SetupTimePrice` DECIMAL(25,15) NULL DEFAULT 0,
   `CreatedByHashcode` TEXT NULL,
   `LastModifiedByHashcode` TEXT NULL,
+  PRIMARY KEY (`Hashcode`)
+);
+
+CREATE TABLE IF NOT EXISTS `history` (
+  `Hashcode` TEXT NOT NULL,
+  `DateTime` DATETIME NULL,
+  `Action` INTEGER NULL DEFAULT 0,
+  `Duration` INTEGER NULL DEFAULT 0,
+  `SourceHashcode` TEXT NULL,
+  `SourceName` TEXT NULL,
+  `SourceType` INTEGER NULL DEFAULT 0,
+  `ContactVia` TEXT NULL,
+  `TargetHashcode` TEXT NULL,
+  `TargetName` TEXT NULL,
+  `TargetType` INTEGER NULL DEFAULT 0,
+  `PersonUserString` TEXT NULL,
+  `CreatedByHashcode` TEXT NULL,
+  `DateCreated` DATETIME NULL DEFAULT CURRENT_TIMESTAMP,
   PRIMARY KEY (`Hashcode`)
 );
 
@@ -1655,11 +1832,11 @@ CREATE TABLE IF NOT EXISTS `payments` (
 );
 
 CREATE TABLE IF NOT EXISTS `paymenttexts` (
+  `OwnerHashcode` TEXT NULL,
   `Hashcode` TEXT NOT NULL,
   `IsDeleted` BOOLEAN NOT NULL DEFAULT 0,
   `Created` DATETIME NULL DEFAULT CURRENT_TIMESTAMP,
   `Changed` DATETIME NULL DEFAULT CURRENT_TIMESTAMP,
-  `OwnerHashcode` TEXT NULL,
   `TranslationCollectionHashcode` TEXT NULL,
   `Name` TEXT NULL,
   `Description` TEXT NULL,
@@ -2517,6 +2694,32 @@ CREATE TABLE IF NOT EXISTS `positioncases` (
   PRIMARY KEY (`Hashcode`)
 );
 
+CREATE TABLE IF NOT EXISTS `positionconnections` (
+  `NodeConnectionType` INTEGER NULL DEFAULT 0,
+  `Node1Hashcode` TEXT NULL,
+  `Node2Hashcode` TEXT NULL,
+  `Hashcode` TEXT NOT NULL,
+  `CreatedByHashcode` TEXT NULL,
+  `LastModifiedByHashcode` TEXT NULL,
+  `DateCreated` DATETIME NULL DEFAULT CURRENT_TIMESTAMP,
+  `DateChanged` DATETIME NULL DEFAULT CURRENT_TIMESTAMP,
+  `Deleted` BOOLEAN NOT NULL DEFAULT 0,
+  PRIMARY KEY (`Hashcode`)
+);
+
+CREATE TABLE IF NOT EXISTS `positionfollowupconnections` (
+  `Hashcode` TEXT NOT NULL,
+  `Node1Hashcode` TEXT NULL,
+  `Node2Hashcode` TEXT NULL,
+  `Quantity` INTEGER NULL DEFAULT 0,
+  `CreatedByHashcode` TEXT NULL,
+  `LastModifiedByHashcode` TEXT NULL,
+  `DateCreated` DATETIME NULL DEFAULT CURRENT_TIMESTAMP,
+  `DateChanged` DATETIME NULL DEFAULT CURRENT_TIMESTAMP,
+  `Deleted` BOOLEAN NOT NULL DEFAULT 0,
+  PRIMARY KEY (`Hashcode`)
+);
+
 CREATE TABLE IF NOT EXISTS `positions` (
   `Hashcode` TEXT NOT NULL,
   `Deleted` BOOLEAN NOT NULL DEFAULT 0,
@@ -2739,6 +2942,7 @@ CREATE TABLE IF NOT EXISTS `positions` (
   `Info` TEXT NULL,
   `Info2` TEXT NULL,
   `Info3` TEXT NULL,
+  `IsExported` BOOLEAN NULL DEFAULT 0,
   PRIMARY KEY (`Hashcode`)
 );
 
@@ -3162,6 +3366,19 @@ CREATE TABLE IF NOT EXISTS `processalternateshippingaddresses` (
   PRIMARY KEY (`Hashcode`)
 );
 
+CREATE TABLE IF NOT EXISTS `processconnections` (
+  `Hashcode` TEXT NOT NULL,
+  `Node1Hashcode` TEXT NULL,
+  `Node2Hashcode` TEXT NULL,
+  `NodeConnectionType` INTEGER NULL DEFAULT 0,
+  `CreatedByHashcode` TEXT NULL,
+  `LastModifiedByHashcode` TEXT NULL,
+  `DateCreated` DATETIME NULL DEFAULT CURRENT_TIMESTAMP,
+  `DateChanged` DATETIME NULL DEFAULT CURRENT_TIMESTAMP,
+  `Deleted` BOOLEAN NOT NULL DEFAULT 0,
+  PRIMARY KEY (`Hashcode`)
+);
+
 CREATE TABLE IF NOT EXISTS `processes` (
   `Hashcode` TEXT NOT NULL,
   `Deleted` BOOLEAN NOT NULL DEFAULT 0,
@@ -3547,6 +3764,19 @@ CREATE TABLE IF NOT EXISTS `processprojectprocessesgroups` (
   PRIMARY KEY (`Hashcode`)
 );
 
+CREATE TABLE IF NOT EXISTS `processprojectprocessesgroupsprocesses` (
+  `processprojectprocessesgroupHashcode` TEXT NULL,
+  `Hashcode` TEXT NOT NULL,
+  `IsDeleted` BOOLEAN NOT NULL DEFAULT 0,
+  `Created` DATETIME NULL DEFAULT CURRENT_TIMESTAMP,
+  `Changed` DATETIME NULL DEFAULT CURRENT_TIMESTAMP,
+  `ProcessHashcode` TEXT NULL,
+  `Order` INTEGER NULL DEFAULT 0,
+  `CreatedByHashcode` TEXT NULL,
+  `LastModifiedByHashcode` TEXT NULL,
+  PRIMARY KEY (`Hashcode`)
+);
+
 CREATE TABLE IF NOT EXISTS `processprojectrequireddocumentdefinitiongroup` (
   `Hashcode` TEXT NOT NULL,
   `IsDeleted` BOOLEAN NOT NULL DEFAULT 0,
@@ -3716,7 +3946,7 @@ CREATE TABLE IF NOT EXISTS `productiontypes` (
   `DateChanged` DATETIME NULL DEFAULT CURRENT_TIMESTAMP,
   `Name` TEXT NULL,
   `ProjectFeeScaleHashcode` TEXT NULL,
-  `TimeTableTemplate` TEXT NULL,
+  `TimeTableTemplateHashcode` TEXT NULL,
   `DiscountForFlatRates` DECIMAL(25,15) NULL DEFAULT 0,
   `CreatedByHashcode` TEXT NULL,
   `LastModifiedByHashcode` TEXT NULL,
@@ -4158,11 +4388,11 @@ CREATE TABLE IF NOT EXISTS `shipping` (
 );
 
 CREATE TABLE IF NOT EXISTS `shippingtexts` (
+  `OwnerHashcode` TEXT NULL,
   `Hashcode` TEXT NOT NULL,
   `IsDeleted` BOOLEAN NOT NULL DEFAULT 0,
   `Created` DATETIME NULL DEFAULT CURRENT_TIMESTAMP,
   `Changed` DATETIME NULL DEFAULT CURRENT_TIMESTAMP,
-  `OwnerHashcode` TEXT NULL,
   `TranslationCollectionHashcode` TEXT NULL,
   `Name` TEXT NULL,
   `Text` TEXT NULL,
@@ -4185,6 +4415,17 @@ CREATE TABLE IF NOT EXISTS `siteorderentries` (
   `Comment` TEXT NULL,
   `ProcessHashcode` TEXT NULL,
   `PositionHashcode` TEXT NULL,
+  `CreatedByHashcode` TEXT NULL,
+  `LastModifiedByHashcode` TEXT NULL,
+  PRIMARY KEY (`Hashcode`)
+);
+
+CREATE TABLE IF NOT EXISTS `skills` (
+  `Hashcode` TEXT NOT NULL,
+  `Deleted` BOOLEAN NOT NULL DEFAULT 0,
+  `DateCreated` DATETIME NULL DEFAULT CURRENT_TIMESTAMP,
+  `DateChanged` DATETIME NULL DEFAULT CURRENT_TIMESTAMP,
+  `Name` TEXT NULL,
   `CreatedByHashcode` TEXT NULL,
   `LastModifiedByHashcode` TEXT NULL,
   PRIMARY KEY (`Hashcode`)
@@ -4334,6 +4575,15 @@ CREATE TABLE IF NOT EXISTS `supplies` (
   PRIMARY KEY (`Hashcode`)
 );
 
+CREATE TABLE IF NOT EXISTS `synchronizinglog` (
+  `Id` INTEGER PRIMARY KEY AUTOINCREMENT,
+  `User` TEXT NULL,
+  `Hashcode` TEXT NULL,
+  `Object` TEXT NULL,
+  `Action` TEXT NULL,
+  `Created` DATETIME NULL DEFAULT CURRENT_TIMESTAMP
+);
+
 CREATE TABLE IF NOT EXISTS `sys_exportableproperties` (
   `Hashcode` TEXT NOT NULL,
   `Deleted` BOOLEAN NOT NULL DEFAULT 0,
@@ -4371,6 +4621,15 @@ CREATE TABLE IF NOT EXISTS `sys_fileexportsettings` (
   `CreatedByHashcode` TEXT NULL,
   `LastModifiedByHashcode` TEXT NULL,
   PRIMARY KEY (`Hashcode`)
+);
+
+CREATE TABLE IF NOT EXISTS `sys_flags` (
+  `Id` INTEGER PRIMARY KEY AUTOINCREMENT,
+  `OwnerType` INTEGER NULL DEFAULT 0,
+  `OwnerHashcode` TEXT NULL,
+  `FlagType` INTEGER NULL DEFAULT 0,
+  `CustomValue` TEXT NULL,
+  `Created` DATETIME NULL DEFAULT CURRENT_TIMESTAMP
 );
 
 CREATE TABLE IF NOT EXISTS `sys_genericnumber` (
@@ -4475,6 +4734,385 @@ CREATE TABLE IF NOT EXISTS `sys_requiredobjectproperties` (
   `IsRequired` BOOLEAN NULL DEFAULT 0,
   `CreatedByHashcode` TEXT NULL,
   `LastModifiedByHashcode` TEXT NULL,
+  PRIMARY KEY (`Hashcode`)
+);
+
+CREATE TABLE IF NOT EXISTS `sys_session` (
+  `Id` INTEGER PRIMARY KEY AUTOINCREMENT,
+  `PersonHashcode` TEXT NULL,
+  `Created` DATETIME NULL DEFAULT CURRENT_TIMESTAMP,
+  `DateChanged` DATETIME NULL DEFAULT CURRENT_TIMESTAMP,
+  `Expire` DATETIME NULL,
+  `Closed` DATETIME NULL
+);
+
+CREATE TABLE IF NOT EXISTS `sys_settings` (
+  `Hashcode` TEXT NOT NULL DEFAULT '',
+  `IsDeleted` BOOLEAN NOT NULL DEFAULT 0,
+  `Created` DATETIME NULL DEFAULT CURRENT_TIMESTAMP,
+  `Changed` DATETIME NULL DEFAULT CURRENT_TIMESTAMP,
+  `DefaultUILanguage` INTEGER NULL,
+  `DefaultCurrency` INTEGER NULL,
+  `DefaultCountry` TEXT NULL,
+  `DefaultPricePresentation` INTEGER NULL,
+  `DefaultDecimals` INTEGER NULL DEFAULT 0,
+  `GlobalScanTimeout` INTEGER NULL DEFAULT 0,
+  `TranslationUseDefaultValueFallback` BOOLEAN NULL DEFAULT 0,
+  `CaseConfigurator` BOOLEAN NULL DEFAULT 0,
+  `TentConfigurator` BOOLEAN NULL DEFAULT 0,
+  `DataWarehouseExport` BOOLEAN NULL DEFAULT 0,
+  `RestrictTransportPlanning` BOOLEAN NULL DEFAULT 0,
+  `OfferAvailabilityWeeks` INTEGER NULL DEFAULT 0,
+  `CreditLimitCheckWeeks` INTEGER NULL DEFAULT 0,
+  `BusinessYearStart` DATETIME NULL,
+  `AutomateOfferReminder` BOOLEAN NULL DEFAULT 0,
+  `UpdateProcessDateOnCopy` BOOLEAN NULL DEFAULT 0,
+  `ForceEditNoteForServiceProcesses` BOOLEAN NULL DEFAULT 0,
+  `ForceEditNoteForSellingProcesses` BOOLEAN NULL DEFAULT 0,
+  `ForceEditNoteForRentalProcesses` BOOLEAN NULL DEFAULT 0,
+  `ForceEditNoteForCharterProcesses` BOOLEAN NULL DEFAULT 0,
+  `ForceEditNoteForPurchaseProcesses` BOOLEAN NULL DEFAULT 0,
+  `ForceEditNoteForInstallationProcesses` BOOLEAN NULL DEFAULT 0,
+  `ForceEditNoteForManufacturingProcesses` BOOLEAN NULL DEFAULT 0,
+  `AutomaticOfferRevisioning` BOOLEAN NULL DEFAULT 0,
+  `RevisionSuffix` TEXT NULL,
+  `WorkingDaysDefaultStartTime` DATETIME NULL,
+  `WorkingDaysDefaultEndTime` DATETIME NULL,
+  `WorkingDaysDefaultStartPackingDays` INTEGER NULL DEFAULT 0,
+  `WorkingDaysDefaultEndPackingDays` INTEGER NULL DEFAULT 0,
+  `AskWorkingDaysOnProcessCopy` BOOLEAN NULL DEFAULT 0,
+  `AutomaticProcessStatus` BOOLEAN NULL DEFAULT 0,
+  `ProcessStatusAfterArchive` INTEGER NULL,
+  `ProcessStatusAfterCancel` INTEGER NULL,
+  `ProcessStatusAfterPartialInvoice` INTEGER NULL,
+  `ProcessStatusAfterInvoice` INTEGER NULL,
+  `ProcessStatusAfterPartialDeliveryNote` INTEGER NULL,
+  `ProcessStatusAfterDeliveryNote` INTEGER NULL,
+  `DefaultUnitFormat` INTEGER NULL DEFAULT 0,
+  `AllowProcessExportDespiteValidationErrors` BOOLEAN NULL DEFAULT 0,
+  `AllowProcessExportDespiteValidationErrorsOffersInquiries` BOOLEAN NULL DEFAULT 0,
+  `AllowProcessExportDespiteValidationErrorsConfirmationsOrders` BOOLEAN NULL DEFAULT 0,
+  `ShowValidationMessageOnExport` BOOLEAN NULL DEFAULT 0,
+  `LockDeleteExportedConfirmations` BOOLEAN NULL DEFAULT 0,
+  `ReminderEscalationWorkflow` BOOLEAN NULL DEFAULT 0,
+  `ValidatePostionHasAccount` BOOLEAN NULL DEFAULT 0,
+  `ValidatePostionHasCostCenter` BOOLEAN NULL DEFAULT 0,
+  `ValidateDrivers` BOOLEAN NULL DEFAULT 0,
+  `ValidatePersonInstances` BOOLEAN NULL DEFAULT 0,
+  `ValidatePaymentTerms` BOOLEAN NULL DEFAULT 0,
+  `ValidateIsBlocked` BOOLEAN NULL DEFAULT 0,
+  `ValidateReminder` BOOLEAN NULL DEFAULT 0,
+  `TemporaryLockCustomer` BOOLEAN NULL DEFAULT 0,
+  `ValidateCreditLimit` BOOLEAN NULL DEFAULT 0,
+  `ValidateSummariesForOverbooking` BOOLEAN NULL DEFAULT 0,
+  `ValidateInstancesAssignmentForOverbooking` BOOLEAN NULL DEFAULT 0,
+  `ValidateInstancesAssignmentForOverreservation` BOOLEAN NULL DEFAULT 0,
+  `ValidateInstancesAssignmentForUnderbooking` BOOLEAN NULL DEFAULT 0,
+  `ValidateSuppliesMinimumOrderAmountForSellingRental` BOOLEAN NULL DEFAULT 0,
+  `ValidateSuppliesMinimumOrderAmountForPurchaseCharter` BOOLEAN NULL DEFAULT 0,
+  `ValidateSuppliesMaximumOrderAmount` BOOLEAN NULL DEFAULT 0,
+  `LackQuantitiesProcessDays` INTEGER NULL DEFAULT 0,
+  `LackQuantitiesProcessDayFactor` DECIMAL(25,15) NULL DEFAULT 0,
+  `LackQuantitiesProcessCommission` TEXT NULL,
+  `ValidateDimensionsWeight` BOOLEAN NULL DEFAULT 0,
+  `ValidateDimensionsLength` BOOLEAN NULL DEFAULT 0,
+  `ValidateDimensionsVolume` BOOLEAN NULL DEFAULT 0,
+  `ValidateInstancesDeviceCheckDuringRuntime` BOOLEAN NULL DEFAULT 0,
+  `ValidateInstancesBroken` BOOLEAN NULL DEFAULT 0,
+  `ValidateInstancesRentalFullyReturned` BOOLEAN NULL DEFAULT 0,
+  `ValidateInstancesMultipleArticleBooking` BOOLEAN NULL DEFAULT 0,
+  `ValidateInstancesTemporaryArticles` BOOLEAN NULL DEFAULT 0,
+  `ValidateInstancesExternalArticles` BOOLEAN NULL DEFAULT 0,
+  `ValidateInstancesArchivedArticles` BOOLEAN NULL DEFAULT 0,
+  `ValidateFullyTranslatedArticles` BOOLEAN NULL DEFAULT 0,
+  `ValidateMinimumMargin` BOOLEAN NULL DEFAULT 0,
+  `ValidatePersonUserLimits` BOOLEAN NULL DEFAULT 0,
+  `CrewConfirmationStatusChanged` BOOLEAN NULL DEFAULT 0,
+  `ValidateIncludeOfferAmount` BOOLEAN NULL DEFAULT 0,
+  `DoNotValidateSellingAmount` BOOLEAN NULL DEFAULT 0,
+  `EnableHistory` BOOLEAN NULL DEFAULT 0,
+  `ProcessProjectNumberEditable` BOOLEAN NULL DEFAULT 0,
+  `CalculateArticleAvailabilityType` INTEGER NULL,
+  `UniqueSellingSerialReservation` BOOLEAN NULL DEFAULT 0,
+  `IgnoreSerialsValidationForInvoices` BOOLEAN NULL DEFAULT 0,
+  `AdvancedPersonValidation` BOOLEAN NULL DEFAULT 0,
+  `FillEmptyPersonNumber` BOOLEAN NULL DEFAULT 0,
+  `CheckPersonNumberDuplication` BOOLEAN NULL DEFAULT 0,
+  `OnlyNextPersonNumberButton` BOOLEAN NULL DEFAULT 0,
+  `AskForPersonSplit` BOOLEAN NULL DEFAULT 0,
+  `ReminderToNotice` BOOLEAN NULL DEFAULT 0,
+  `BlockPersonNumberChange` BOOLEAN NULL DEFAULT 0,
+  `ShowPersonPopUps` BOOLEAN NULL DEFAULT 0,
+  `RequireAccountNumber` BOOLEAN NULL DEFAULT 0,
+  `ValidateBillingInformationForOrders` BOOLEAN NULL DEFAULT 0,
+  `SetAccountNumberEqualToCustomerNumber` BOOLEAN NULL DEFAULT 0,
+  `UseGenericAccountNumber` BOOLEAN NULL DEFAULT 0,
+  `CheckAccountNumberDuplication` BOOLEAN NULL DEFAULT 0,
+  `WriteObjectChangesHistory` BOOLEAN NULL DEFAULT 0,
+  `WriteDeliveryDateWithSupplyArticleDeliveryTime` BOOLEAN NULL DEFAULT 0,
+  `AutomateProcessValidation` BOOLEAN NULL DEFAULT 0,
+  `AutomateCalculateCollisionsConfirmation` BOOLEAN NULL DEFAULT 0,
+  `AutomateCalculateCollisionsOffer` BOOLEAN NULL DEFAULT 0,
+  `EnableTemporaryWarehouseAvailabilityCalculation` BOOLEAN NULL DEFAULT 0,
+  `CalculateTemporaryWarehouseAvailability` BOOLEAN NULL DEFAULT 0,
+  `AvailabilityOverviewIncludeOffersWithProbability` INTEGER NULL DEFAULT 0,
+  `UseSerialAddendum` BOOLEAN NULL DEFAULT 0,
+  `SerialAddendumMaxLength` INTEGER NULL DEFAULT 0,
+  `DefaultConfigurablePositionDayFactor` DECIMAL(25,15) NULL DEFAULT 0,
+  `AllowEditPositionAccount` BOOLEAN NULL DEFAULT 0,
+  `AllowOrderingOffer` BOOLEAN NULL DEFAULT 0,
+  `AllowDeliveryNotesWithoutAssigningDevices` BOOLEAN NULL DEFAULT 0,
+  `DefaultProcessVariation` INTEGER NULL,
+  `AutoAddDaysDeliveryDate` INTEGER NULL DEFAULT 0,
+  `RentalWithoutWorkingDays` BOOLEAN NULL DEFAULT 0,
+  `GroupSEPAData` BOOLEAN NULL DEFAULT 0,
+  `SEPABatchBooking` BOOLEAN NULL DEFAULT 0,
+  `SEPAReasonFormat` TEXT NULL,
+  `SEPABlockWarnings` BOOLEAN NULL DEFAULT 0,
+  `InstallationdatesAcceptionWorkflow` BOOLEAN NULL DEFAULT 0,
+  `PreventDirectOrder` BOOLEAN NULL DEFAULT 0,
+  `EnableOrderRelease` BOOLEAN NULL DEFAULT 0,
+  `EnableSupplyPositionFurtherDataRequired` BOOLEAN NULL DEFAULT 0,
+  `EnableOrderChange` BOOLEAN NULL DEFAULT 0,
+  `RestrictPositionsToSubGroupEndPoint` BOOLEAN NULL DEFAULT 0,
+  `RestrictCrewPositionsToSinglePerson` BOOLEAN NULL DEFAULT 0,
+  `TransportPackageVolumeBuffer` DECIMAL(25,15) NULL DEFAULT 0,
+  `TransportPackageWeightBuffer` DECIMAL(25,15) NULL DEFAULT 0,
+  `ValidateRequiredDocumentAtArticleSave` BOOLEAN NULL DEFAULT 0,
+  `ValidateRequiredDocumentDuringProcessValidation` BOOLEAN NULL DEFAULT 0,
+  `ValidateRequiredDocumentProcess` BOOLEAN NULL DEFAULT 0,
+  `ValidateRequiredDocumentProcessProject` BOOLEAN NULL DEFAULT 0,
+  `ValidateRequiredDocumentPerson` BOOLEAN NULL DEFAULT 0,
+  `ArticleScanRequiredDefault` BOOLEAN NULL DEFAULT 0,
+  `ArticleIsDiscountableDefault` BOOLEAN NULL DEFAULT 0,
+  `ArticleIsSkontoableDefault` BOOLEAN NULL DEFAULT 0,
+  `ArticleIsGeneralKickbackableDefault` BOOLEAN NULL DEFAULT 0,
+  `ArticleIsInsuredDefault` BOOLEAN NULL DEFAULT 0,
+  `ShowArticleTranslations` BOOLEAN NULL DEFAULT 0,
+  `MarkArticleDefectOnReturn` BOOLEAN NULL DEFAULT 0,
+  `WorkingDayReductionEarlyAcceptedArticles` BOOLEAN NULL DEFAULT 0,
+  `InventoryInstanceScanRequired` BOOLEAN NULL DEFAULT 0,
+  `InventoryInstanceScanDirectTransfer` BOOLEAN NULL DEFAULT 0,
+  `InventorySingleTransfer` BOOLEAN NULL DEFAULT 0,
+  `InventoryTransferOnlyPossibleAfterFinish` BOOLEAN NULL DEFAULT 0,
+  `InventoryForceUniformManagementType` BOOLEAN NULL DEFAULT 0,
+  `InventoryCheckBarcodeInputTimer` BOOLEAN NULL DEFAULT 0,
+  `InventoryAutomaticSave` BOOLEAN NULL DEFAULT 0,
+  `InventoryLockArticleMovement` BOOLEAN NULL DEFAULT 0,
+  `InventoryArticleNotAvailable` BOOLEAN NULL DEFAULT 0,
+  `InventoryCreateEmptyEntries` BOOLEAN NULL DEFAULT 0,
+  `InventoryEnforceInstanceView` BOOLEAN NULL DEFAULT 0,
+  `InventoryDisableInstanceSummarySearch` BOOLEAN NULL DEFAULT 0,
+  `InventoryGreenOnAny` BOOLEAN NULL DEFAULT 0,
+  `ConnectOptionalReferenceWithParent` BOOLEAN NULL DEFAULT 0,
+  `OptionalContainerPartsRemainOptional` BOOLEAN NULL DEFAULT 0,
+  `ClientSpecificArticleSeparation` BOOLEAN NULL DEFAULT 0,
+  `EnforceSinglePersonClient` BOOLEAN NULL DEFAULT 0,
+  `ResetOrderPositionPricesForQuickIncomingInvoice` BOOLEAN NULL DEFAULT 0,
+  `OverwriteAgentOnConversion` BOOLEAN NULL DEFAULT 0,
+  `ArchiveExternalArticles` BOOLEAN NULL DEFAULT 0,
+  `UseAutomaticLackQuantityStockMovement` BOOLEAN NULL DEFAULT 0,
+  `AdditionalInstancesSelectable` BOOLEAN NULL DEFAULT 0,
+  `RemoveEmptyPositionSubGroupsInDeliveryNote` BOOLEAN NULL DEFAULT 0,
+  `ReceiptWithMultipleUser` BOOLEAN NULL DEFAULT 0,
+  `ReceiptInfoOnPosition` BOOLEAN NULL DEFAULT 0,
+  `PositionSyncDataIncludePrices` BOOLEAN NULL DEFAULT 0,
+  `AutomaticReservingOfPositions` BOOLEAN NULL DEFAULT 0,
+  `AutomaticCommissionCalculation` BOOLEAN NULL DEFAULT 0,
+  `ReturnArticlesOnCommission` BOOLEAN NULL DEFAULT 0,
+  `AutomaticSetCustomerInvoiceEmailOnProcess` BOOLEAN NULL DEFAULT 0,
+  `DownPaymentsReduceInvoiceAmount` BOOLEAN NULL DEFAULT 0,
+  `ForceEInvoice` INTEGER NULL,
+  `MAPIHTMLExport` BOOLEAN NULL DEFAULT 0,
+  `ExportHighlightMode` INTEGER NULL,
+  `ValidateSerialsType` INTEGER NULL,
+  `ShowPopupOnConversion` BOOLEAN NULL DEFAULT 0,
+  `PurchasingPriceSyncToOrderDefaultValue` BOOLEAN NULL DEFAULT 0,
+  `RequireTechnicalCheckInConversion` BOOLEAN NULL DEFAULT 0,
+  `RequireFinancialCheckInConversion` BOOLEAN NULL DEFAULT 0,
+  `RequireTechnicalCheckInOverview` BOOLEAN NULL DEFAULT 0,
+  `RequireFinancialCheckInOverview` BOOLEAN NULL DEFAULT 0,
+  `PreventMoreToOrderThanUsed` BOOLEAN NULL DEFAULT 0,
+  `SetDefaultUserOnProcessCreation` BOOLEAN NULL DEFAULT 0,
+  `HideBlockedCustomers` BOOLEAN NULL DEFAULT 0,
+  `UseReleaseProcessForConfirmation` BOOLEAN NULL DEFAULT 0,
+  `UseReleaseProcessForOrder` BOOLEAN NULL DEFAULT 0,
+  `UseReleaseProcessForInvoice` BOOLEAN NULL DEFAULT 0,
+  `UseReleaseProcessForFAExport` BOOLEAN NULL DEFAULT 0,
+  `UseReleaseProcessForDispo` BOOLEAN NULL DEFAULT 0,
+  `UseSupplierArticlePositionAutoUpdate` BOOLEAN NULL DEFAULT 0,
+  `ArchiveSourceProcessAutomatically` BOOLEAN NULL DEFAULT 0,
+  `UseShortHandlerSellingProcesses` BOOLEAN NULL DEFAULT 0,
+  `IncomingInvoiceAutomaticlyRelease` BOOLEAN NULL DEFAULT 0,
+  `EnableDispositionFiFo` BOOLEAN NULL DEFAULT 0,
+  `ReservationsIgnoreOverbookings` BOOLEAN NULL DEFAULT 0,
+  `CancellationReasonOffer` BOOLEAN NULL DEFAULT 0,
+  `PartialRuntimeInvoices` BOOLEAN NULL DEFAULT 0,
+  `ExpectedInvoiceDate` INTEGER NULL,
+  `DeliveryDateEqualsWorkingDay` INTEGER NULL,
+  `CollectiveInvoiceDeliveryDate` INTEGER NULL,
+  `GroupCollectiveInvoice` BOOLEAN NULL DEFAULT 0,
+  `ProjectManagerAsCommissionPartner` BOOLEAN NULL DEFAULT 0,
+  `ShowColorBarInProcessHandler` BOOLEAN NULL DEFAULT 0,
+  `UseReleaseProcessForDeviceChecks` BOOLEAN NULL DEFAULT 0,
+  `ProcessAutoCommission` BOOLEAN NULL DEFAULT 0,
+  `KeepNonOverwrittenBaseDataOnContactChange` BOOLEAN NULL DEFAULT 0,
+  `KeepNonOverwrittenBaseDataOnAddressChange` BOOLEAN NULL DEFAULT 0,
+  `ProcessShowCustomerBalance` BOOLEAN NULL DEFAULT 0,
+  `ActivateClientOrder` BOOLEAN NULL DEFAULT 0,
+  `AllowedFailedLoginAttempts` INTEGER NULL DEFAULT 0,
+  `DefaultBillingType` INTEGER NULL,
+  `InvoiceBackdatingDate` DATETIME NULL,
+  `TimeTrackingRoundToQuarterHours` BOOLEAN NULL DEFAULT 0,
+  `TimeTrackingAutoGenerateTtps` BOOLEAN NULL DEFAULT 0,
+  `EnableReservationForOffers` BOOLEAN NULL DEFAULT 0,
+  `EnablePacklistExportForOffers` BOOLEAN NULL DEFAULT 0,
+  `AutoGenerateFoldersOnOfferCreation` TEXT NULL,
+  `ConfirmSavingHandler` BOOLEAN NULL DEFAULT 0,
+  `EventTimes` BLOB NULL,
+  `CostCenterStandardRentalProcess` TEXT NULL,
+  `CostCenterStandardSellingProcess` TEXT NULL,
+  `CostCenterStandardCharterProcess` TEXT NULL,
+  `CostCenterStandardPurchaseProcess` TEXT NULL,
+  `CostCenterStandardServiceProcess` TEXT NULL,
+  `CostCenterStandardInstallationProcess` TEXT NULL,
+  `CostCenterStandardManufacturingProcess` TEXT NULL,
+  `CounterCostCenterStandardRentalProcess` TEXT NULL,
+  `CounterCostCenterStandardSellingProcess` TEXT NULL,
+  `CounterCostCenterStandardCharterProcess` TEXT NULL,
+  `CounterCostCenterStandardPurchaseProcess` TEXT NULL,
+  `CounterCostCenterStandardServiceProcess` TEXT NULL,
+  `CounterCostCenterStandardInstallationProcess` TEXT NULL,
+  `CounterCostCenterStandardManufacturingProcess` TEXT NULL,
+  `AccountStandardCollectivePayment` TEXT NULL,
+  `DefaultPaymentHashcode` TEXT NULL,
+  `DefaultTermsHashcode` TEXT NULL,
+  `DefaultTaxHashcode` TEXT NULL,
+  `DefaultShippingHashcode` TEXT NULL,
+  `DefaultFontIsBold` BOOLEAN NULL DEFAULT 0,
+  `DefaultFontIsItalic` BOOLEAN NULL DEFAULT 0,
+  `DefaultFontIsUnderlined` BOOLEAN NULL DEFAULT 0,
+  `DefaultFontFontName` TEXT NULL,
+  `DefaultFontFontSize` DOUBLE NULL DEFAULT 0,
+  `DefaultFontAlignment` INTEGER NULL DEFAULT 0,
+  `DefaultSubtotalValueIsBold` BOOLEAN NULL DEFAULT 0,
+  `DefaultSubtotalCreateLineAfter` BOOLEAN NULL DEFAULT 0,
+  `DefaultSubtotalCreatePagebreakAfter` BOOLEAN NULL DEFAULT 0,
+  `DefaultResetSubtotal` BOOLEAN NULL DEFAULT 0,
+  `DefaultSubGroupCreatePosition` BOOLEAN NULL DEFAULT 0,
+  `EmbedFontsInPdf` BOOLEAN NULL DEFAULT 0,
+  `HeadlineTextSettingHashcode` TEXT NULL,
+  `SubtotalTextSettingHashcode` TEXT NULL,
+  `SharepointActivated` BOOLEAN NULL DEFAULT 0,
+  `SharepointUrl` TEXT NULL,
+  `SharepointArticleSharepointSite` TEXT NULL,
+  `SharepointArticleRequiredDocumentsPath` TEXT NULL,
+  `SharepointSupplierPath` TEXT NULL,
+  `SharepointSupplierInquiryFolder` TEXT NULL,
+  `SharepointSupplierOfferFolder` TEXT NULL,
+  `SharepointSupplierOrderFolder` TEXT NULL,
+  `SharepointSupplierOrderConfirmationFolder` TEXT NULL,
+  `SharepointLogisticDocumentsPath` TEXT NULL,
+  `SharepointDeliveryNoteFolder` TEXT NULL,
+  `SharepointProformaFolder` TEXT NULL,
+  `SharepointRequiredDocumentsFolder` TEXT NULL,
+  `SharepointConstructionReportsPath` TEXT NULL,
+  `SharepointConstructionReportDailyFolder` TEXT NULL,
+  `SharepointConstructionReportWeeklyFolder` TEXT NULL,
+  `SharepointConstructionReportMonthlyFolder` TEXT NULL,
+  `SharepointConstructionReportDelayFolder` TEXT NULL,
+  `SharepointPositionlistPath` TEXT NULL,
+  `SharepointMsProjectPath` TEXT NULL,
+  `StmSmtpHashcode` TEXT NULL,
+  `StmErrorMail` TEXT NULL,
+  `CashRegisterActivated` BOOLEAN NULL DEFAULT 0,
+  `CashRegisterId` TEXT NULL,
+  `CashRegisterUrl` TEXT NULL,
+  `CashRegisterUsername` TEXT NULL,
+  `CashRegisterPassword` TEXT NULL,
+  `GoogleMapsApiKey` TEXT NULL,
+  `CrewBrainActivated` BOOLEAN NULL DEFAULT 0,
+  `CrewBrainUrl` TEXT NULL,
+  `CrewBrainUsername` TEXT NULL,
+  `CrewBrainPassword` TEXT NULL,
+  `CrewBrainProjectTypeId` TEXT NULL,
+  `EnableTimeRequests` BOOLEAN NULL DEFAULT 0,
+  `TimeRequestSmtpHashcode` TEXT NULL,
+  `TimeRequestConfirmationUrl` TEXT NULL,
+  `TimeRequestCancellationUrl` TEXT NULL,
+  `TimeRequestRequestTitle` TEXT NULL,
+  `TimeRequestRequestContent` TEXT NULL,
+  `TimeRequestConfirmationTitle` TEXT NULL,
+  `TimeRequestConfirmationContent` TEXT NULL,
+  `TimeRequestCancellationTitle` TEXT NULL,
+  `TimeRequestCancellationContent` TEXT NULL,
+  `WebserviceUrl` TEXT NULL,
+  `WebservicePort` INTEGER NULL DEFAULT 0,
+  `WebserviceUseSsl` BOOLEAN NULL DEFAULT 0,
+  `WebserviceClientId` TEXT NULL,
+  `EnableAutomaticDirectoryCreation` BOOLEAN NULL DEFAULT 0,
+  `DefaultNetworkPathProcessProject` TEXT NULL,
+  `EnableRelativeToProcessProjectPath` BOOLEAN NULL DEFAULT 0,
+  `DefaultNetworkPathProcessRental` TEXT NULL,
+  `DefaultNetworkPathProcessManufacturing` TEXT NULL,
+  `DefaultNetworkPathProcessInstallation` TEXT NULL,
+  `DefaultNetworkPathProcessSelling` TEXT NULL,
+  `DefaultNetworkPathProcessPurchase` TEXT NULL,
+  `DefaultNetworkPathProcessCharter` TEXT NULL,
+  `DefaultNetworkPathProcessService` TEXT NULL,
+  `DefaultNetworkPathProcessCancelledInvoice` TEXT NULL,
+  `DefaultNetworkRelativePathProcessRental` TEXT NULL,
+  `DefaultNetworkRelativePathProcessManufacturing` TEXT NULL,
+  `DefaultNetworkRelativePathProcessInstallation` TEXT NULL,
+  `DefaultNetworkRelativePathProcessSelling` TEXT NULL,
+  `DefaultNetworkRelativePathProcessPurchase` TEXT NULL,
+  `DefaultNetworkRelativePathProcessCharter` TEXT NULL,
+  `DefaultNetworkRelativePathProcessService` TEXT NULL,
+  `DefaultNetworkRelativePathProcessCancelledInvoice` TEXT NULL,
+  `DefaultNetworkPathCustomer` TEXT NULL,
+  `DefaultNetworkPathSupplier` TEXT NULL,
+  `DefaultNetworkPathCrew` TEXT NULL,
+  `DefaultNetworkPathUser` TEXT NULL,
+  `DefaultNetworkPathArticleRental` TEXT NULL,
+  `DefaultNetworkPathArticleSelling` TEXT NULL,
+  `DefaultNetworkPathArticleCrew` TEXT NULL,
+  `DefaultNetworkPathArticleTransport` TEXT NULL,
+  `DefaultNetworkPathArticleConsumable` TEXT NULL,
+  `DefaultNetworkPathArticleInventory` TEXT NULL,
+  `DefaultNetworkPathArticleStockless` TEXT NULL,
+  `DefaultNetworkPathArticleService` TEXT NULL,
+  `DefaultNetworkPathTransport` TEXT NULL,
+  `C` BOOLEAN NULL DEFAULT 0,
+  `D` INTEGER NULL DEFAULT 0,
+  `B` INTEGER NULL DEFAULT 0,
+  `CreatedByHashcode` TEXT NULL,
+  `LastModifiedByHashcode` TEXT NULL,
+  `A` TEXT NULL,
+  `SelectedExportableTemplateProperties` BLOB NULL,
+  `BetaVersion` INTEGER NULL DEFAULT 0,
+  PRIMARY KEY (`Hashcode`)
+);
+
+CREATE TABLE IF NOT EXISTS `sys_settingsremindersettings` (
+  `Hashcode` TEXT NOT NULL,
+  `SettingName` INTEGER NULL DEFAULT 0,
+  `IsActive` BOOLEAN NULL DEFAULT 0,
+  `DueIn` DECIMAL(25,15) NULL DEFAULT 0,
+  `OwnerHashcode` TEXT NULL,
+  `CreatedByHashcode` TEXT NULL,
+  `LastModifiedByHashcode` TEXT NULL,
+  `Created` DATETIME NULL DEFAULT CURRENT_TIMESTAMP,
+  `Changed` DATETIME NULL DEFAULT CURRENT_TIMESTAMP,
+  PRIMARY KEY (`Hashcode`)
+);
+
+CREATE TABLE IF NOT EXISTS `sys_settingsremindersettingspersonusersandgroups` (
+  `Hashcode` TEXT NOT NULL,
+  `SettingsReminderSettingsHashcode` TEXT NULL,
+  `CreatedByHashcode` TEXT NULL,
+  `PersonUserGroupHashcode` TEXT NULL,
+  `PersonUserHashcode` TEXT NULL,
+  `Created` DATETIME NULL DEFAULT CURRENT_TIMESTAMP,
   PRIMARY KEY (`Hashcode`)
 );
 
@@ -4719,8 +5357,8 @@ CREATE TABLE IF NOT EXISTS `timerequests` (
   `TransportHashcode` TEXT NULL,
   `ProcessHashcode` TEXT NULL,
   `PositionHashcode` TEXT NULL,
-  `CrewConfirmationStatus` TEXT NULL,
-  `BookingConfirmationStatus` TEXT NULL,
+  `CrewConfirmationStatus` INTEGER NULL,
+  `BookingConfirmationStatus` INTEGER NULL,
   `Start` DATETIME NULL,
   `End` DATETIME NULL,
   `Notice` TEXT NULL,
@@ -4776,6 +5414,17 @@ CREATE TABLE IF NOT EXISTS `timetableentrytemplates` (
   `NotNeeded` BOOLEAN NULL DEFAULT 0,
   `Details` TEXT NULL,
   `TimeTableTemplateHashcode` TEXT NULL,
+  `CreatedByHashcode` TEXT NULL,
+  `LastModifiedByHashcode` TEXT NULL,
+  PRIMARY KEY (`Hashcode`)
+);
+
+CREATE TABLE IF NOT EXISTS `timetabletemplates` (
+  `Hashcode` TEXT NOT NULL,
+  `IsDeleted` BOOLEAN NOT NULL DEFAULT 0,
+  `Created` DATETIME NULL DEFAULT CURRENT_TIMESTAMP,
+  `Changed` DATETIME NULL DEFAULT CURRENT_TIMESTAMP,
+  `Name` TEXT NULL,
   `CreatedByHashcode` TEXT NULL,
   `LastModifiedByHashcode` TEXT NULL,
   PRIMARY KEY (`Hashcode`)
@@ -4913,6 +5562,41 @@ CREATE TABLE IF NOT EXISTS `translationcollections` (
   `BaseLanguageID` INTEGER NULL DEFAULT 0,
   `IsoCode` TEXT NULL,
   `IsDeletable` BOOLEAN NULL DEFAULT 0,
+  PRIMARY KEY (`Hashcode`)
+);
+
+CREATE TABLE IF NOT EXISTS `transportexportsettingsparts` (
+  `Hashcode` TEXT NOT NULL,
+  `TransportExportSettingsTemplateHashcode` TEXT NULL,
+  `TranslationCollectionHashcode` TEXT NULL,
+  `PropertyName` TEXT NULL,
+  `ThreeStateBool` INTEGER NULL DEFAULT 0,
+  `IsTemporaryExport` BOOLEAN NULL DEFAULT 0,
+  `CreatedByHashcode` TEXT NULL,
+  `LastModifiedByHashcode` TEXT NULL,
+  `Created` DATETIME NULL DEFAULT CURRENT_TIMESTAMP,
+  `Changed` DATETIME NULL DEFAULT CURRENT_TIMESTAMP,
+  PRIMARY KEY (`Hashcode`)
+);
+
+CREATE TABLE IF NOT EXISTS `transportexportsettingstemplates` (
+  `Hashcode` TEXT NOT NULL,
+  `Name` TEXT NULL,
+  `CallDate` DATETIME NULL,
+  `QuestionsToCarrier` TEXT NULL,
+  `Comment` TEXT NULL,
+  `TransportShipmentHashcode` TEXT NULL,
+  `PrimaryContactHashcode` TEXT NULL,
+  `SecondaryContactHashcode` TEXT NULL,
+  `CarrierHashcode` TEXT NULL,
+  `LeadTimeDocumentImportBusinessDays` INTEGER NULL DEFAULT 0,
+  `LeadTimeDocumentExportBusinessDays` INTEGER NULL DEFAULT 0,
+  `LeadTimeSpecialHandlingBusinessDays` INTEGER NULL DEFAULT 0,
+  `IsDeleted` BOOLEAN NOT NULL DEFAULT 0,
+  `Created` DATETIME NULL DEFAULT CURRENT_TIMESTAMP,
+  `Changed` DATETIME NULL DEFAULT CURRENT_TIMESTAMP,
+  `CreatedByHashcode` TEXT NULL,
+  `LastModifiedByHashcode` TEXT NULL,
   PRIMARY KEY (`Hashcode`)
 );
 
@@ -5375,3 +6059,5 @@ CREATE TABLE IF NOT EXISTS `zipcode` (
   `LastModifiedByHashcode` TEXT NULL,
   PRIMARY KEY (`Hashcode`)
 );
+
+CREATE VIEW IF NOT EXISTS `articles` AS SELECT * FROM `articleinstances`;
