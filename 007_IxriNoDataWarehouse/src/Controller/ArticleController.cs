@@ -20,6 +20,7 @@ using System.Linq;
 using System.Text;
 using CyraRex.Controller;
 using IxriNo.DataWarehouse.Models.Storable.Customs;
+using Configuration = IxriNo.DataWarehouse.Models.Config.Configuration;
 
 namespace IxriNo.DataWarehouse.Controller
 {

@@ -6,6 +6,7 @@ using Microsoft.Data.Sqlite;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Storable;
 using IxriNo.DataWarehouse.Models.Storable.Generic;
+using Property = IxriNo.DataWarehouse.Models.Storable.Generic.Property;
 
 namespace IxriNo.DataWarehouse.Controller
 {

@@ -6,6 +6,7 @@ using System.Text;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Storable.Generic;
 using IxriNo.DataWarehouse.Models.Storable;
+using Property = IxriNo.DataWarehouse.Models.Storable.Generic.Property;
 
 namespace IxriNo.DataWarehouse.Controller
 {

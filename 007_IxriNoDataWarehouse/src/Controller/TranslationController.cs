@@ -77,7 +77,7 @@ namespace IxriNo.DataWarehouse.Controller
             return GetTranslation(translations, DefaultUILanguage, CurrentUIMissingTranslationBehaviour);
         }
 
-        public static T GetTranslation<T>(IEnumerable<T> translations, TranslationCollection targetLanguage) where T : class, IObjectTranslation
+        public static T GetTranslation<T>(this IEnumerable<T> translations, TranslationCollection targetLanguage) where T : class, IObjectTranslation
         {
             return GetTranslation(translations, targetLanguage, CurrentUIMissingTranslationBehaviour);
         }
@@ -115,7 +115,7 @@ namespace IxriNo.DataWarehouse.Controller
             return GetOrAddTranslation(translations, CurrentUILanguage);
         }
 
-        public static T GetOrAddTranslation<T>(List<T> translations, TranslationCollection targetLanguage) where T : class, IObjectTranslation
+        public static T GetOrAddTranslation<T>(this List<T> translations, TranslationCollection targetLanguage) where T : class, IObjectTranslation
         {
             return GetOrAddTranslation(translations, targetLanguage.Hashcode);
         }
@@ -262,7 +262,7 @@ namespace IxriNo.DataWarehouse.Controller
                 {
 
                     List<DataRowContent> newContent = new List<DataRowContent>();
-                    DataRowContent originalLanguageContent = rows[i].Content.FirstOrDefault(c => c.TargetProperty != null && c.TargetProperty.Property.StartsWith(nameof(Position.OwnerHashcode)));
+                    DataRowContent originalLanguageContent = rows[i].Content.FirstOrDefault(c => c.TargetProperty != null && c.TargetProperty.Property.StartsWith(nameof(PositionText.OwnerHashcode)));
                     newContent.Add(new DataRowContent { Value = originalLanguageContent.Value, TargetProperty = originalLanguageContent.TargetProperty, AlreadyUsed = false });
 
                     // A column belongs to a language when its display name ends with
@@ -347,13 +347,13 @@ namespace IxriNo.DataWarehouse.Controller
 
         public static void SetArticleSummaryTextOwnerHashcode(DataRow row, string ownerHashcode)
         {
-            DataRowContent ownerHashcodeContent = row.Content.FirstOrDefault(c => c.TargetProperty != null && c.TargetProperty.Property.StartsWith(nameof(Position.OwnerHashcode)));
+            DataRowContent ownerHashcodeContent = row.Content.FirstOrDefault(c => c.TargetProperty != null && c.TargetProperty.Property.StartsWith(nameof(PositionText.OwnerHashcode)));
             if (ownerHashcodeContent != null)
                 ownerHashcodeContent.Value = ownerHashcode;
             else
                 row.Content.Add(new DataRowContent
                 {
-                    TargetProperty = new ImportableProperty() { Property = nameof(Position.OwnerHashcode), Name = DataCollection.CurrentInstance.GetTranslation(nameof(Position.OwnerHashcode)), ConversionType = IxriNo.DataWarehouse.Models.Import.ImportConversionType.String },
+                    TargetProperty = new ImportableProperty() { Property = nameof(PositionText.OwnerHashcode), Name = DataCollection.CurrentInstance.GetTranslation(nameof(PositionText.OwnerHashcode)), ConversionType = IxriNo.DataWarehouse.Models.Import.ImportConversionType.String },
                     Value = ownerHashcode
                 });
         }

@@ -28,6 +28,7 @@ using static CyraRex.DataWarehouse.Models.Steps.Step;
 using IxriNo.Core.Models.Storable.Generic;
 using IxriNo.DataWarehouse.Models;
 using IxriNo.DataWarehouse.Models.SearchFilter;
+using Configuration = IxriNo.DataWarehouse.Models.Config.Configuration;
 
 namespace IxriNo.DataWarehouse.Models.Storable
 {

@@ -31,6 +31,7 @@ using IxriNo.Core.Storing.Attributes;
 using IxriNo.Core.Storing.Interfaces;
 using RenreTra.TransferModels;
 using IxriNo.DataWarehouse.Models.Basket;
+using Configuration = IxriNo.DataWarehouse.Models.Config.Configuration;
 
 namespace IxriNo.DataWarehouse.Models.Storable
 {

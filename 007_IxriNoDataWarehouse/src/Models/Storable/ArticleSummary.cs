@@ -19,6 +19,7 @@ using System.Diagnostics;
 using System.Linq;
 using DatabaseApi.Adapter;
 using IxriNo.DataWarehouse.Models.Base;
+using Configuration = IxriNo.DataWarehouse.Models.Config.Configuration;
 
 namespace IxriNo.DataWarehouse.Models.Storable
 {

@@ -448,7 +448,7 @@ namespace IxriNo.DataWarehouse.Models.Storable
             dca.ArticleInstance = ai;
 
             //1st Value Decimal:
-            Property p1 = new Property(dataCollection.Configuration, dataCollection.Client);
+            Generic.Property p1 = new Generic.Property(dataCollection.Configuration, dataCollection.Client);
             p1.Name = "Centerlux";
             p1.PropertyType = PropertyType.Decimal;
             p1.OwnerType = OwnerType.ArticleInstance;
@@ -460,7 +460,7 @@ namespace IxriNo.DataWarehouse.Models.Storable
             dca.DeviceCheckTemplatePropertyValues.Add(dca_value_1);
 
             //2nd Value Integer:
-            Property p2 = new Property(dataCollection.Configuration, dataCollection.Client);
+            Generic.Property p2 = new Generic.Property(dataCollection.Configuration, dataCollection.Client);
             p2.Name = "Amnt. pieces";
             p2.PropertyType = PropertyType.Integer;
             p2.OwnerType = OwnerType.ArticleInstance;
@@ -472,7 +472,7 @@ namespace IxriNo.DataWarehouse.Models.Storable
             dca.DeviceCheckTemplatePropertyValues.Add(dca_value_2);
 
             //3rd Value Bool:                       
-            Property p3 = new Property(dataCollection.Configuration, dataCollection.Client);
+            Generic.Property p3 = new Generic.Property(dataCollection.Configuration, dataCollection.Client);
             p3.Name = "Is OK";
             p3.PropertyType = PropertyType.Bool;
             p3.OwnerType = OwnerType.ArticleInstance;
@@ -484,7 +484,7 @@ namespace IxriNo.DataWarehouse.Models.Storable
             dca.DeviceCheckTemplatePropertyValues.Add(dca_value_3);
 
             //4th Value Text:
-            Property p4 = new Property(dataCollection.Configuration, dataCollection.Client);
+            Generic.Property p4 = new Generic.Property(dataCollection.Configuration, dataCollection.Client);
             p4.Name = "Description";
             p4.PropertyType = PropertyType.Text;
             p4.OwnerType = OwnerType.ArticleInstance;
@@ -496,7 +496,7 @@ namespace IxriNo.DataWarehouse.Models.Storable
             dca.DeviceCheckTemplatePropertyValues.Add(dca_value_4);
 
             //5th Value YesNo:
-            Property p5 = new Property(dataCollection.Configuration, dataCollection.Client);
+            Generic.Property p5 = new Generic.Property(dataCollection.Configuration, dataCollection.Client);
             p5.Name = "Incl. powersupply";
             p5.PropertyType = PropertyType.YesNo;
             p5.OwnerType = OwnerType.ArticleInstance;

@@ -42,17 +42,17 @@ namespace IxriNo.DataWarehouse.Models.Storable
 		/// </summary>
 		public int Order => SortIndex + 1;
 
-		private Property _property;
+		private Generic.Property _property;
 		[StorableProperty]
-		public Property Property
+		public Generic.Property Property
 		{
 			get { return this._property; }
 			set { base.SetPropertyField(ref this._property, value, "Property"); }
 		}
 
-		private Property _comparisonProperty;
+		private Generic.Property _comparisonProperty;
 		[StorableProperty]
-		public Property ComparisonProperty
+		public Generic.Property ComparisonProperty
 		{
 			get { return this._comparisonProperty; }
 			set { base.SetPropertyField(ref this._comparisonProperty, value, "ComparisonProperty"); }

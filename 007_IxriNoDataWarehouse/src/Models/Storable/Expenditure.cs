@@ -10,6 +10,8 @@ using System.Security.Authentication.ExtendedProtection;
 using IxriNo.Core.Models.Enum;
 using IxriNo.DataWarehouse.Models.Enum;
 using DatabaseApi.Adapter;
+using Currency = IxriNo.DataWarehouse.Models.Enum.Currency;
+using PricePresentation = IxriNo.DataWarehouse.Models.Enum.PricePresentation;
 
 namespace IxriNo.DataWarehouse.Models.Storable
 {

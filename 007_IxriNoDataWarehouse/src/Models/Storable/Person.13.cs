@@ -290,7 +290,7 @@ namespace IxriNo.DataWarehouse.Models.Storable
                             // The match with Property.Name is exact and case-sensitive, unlike the
                             // key comparisons above. If no Property has this name, the value is
                             // dropped without an error.
-                            Property addressProperty = DataCollection.CurrentInstance.Properties.FirstOrDefault(p => p.Name == key);
+                            Generic.Property addressProperty = DataCollection.CurrentInstance.Properties.FirstOrDefault(p => p.Name == key);
                             if (addressProperty != null)
                             {
                                 // find already existing object in collection

@@ -23,6 +23,7 @@ using DatabaseApi.Helper;
 using static IxriNo.DataWarehouse.StatusItems.Person.PersonCustStatus;
 using static IxriNo.DataWarehouse.StatusItems.Person.PersonInvoiceRecipientStatus;
 using static IxriNo.DataWarehouse.StatusItems.Person.PersonCreditCheckResultStatus;
+using Configuration = IxriNo.DataWarehouse.Models.Config.Configuration;
 
 namespace IxriNo.DataWarehouse.Models.Storable
 {

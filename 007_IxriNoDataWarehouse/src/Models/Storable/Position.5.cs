@@ -80,7 +80,7 @@ namespace IxriNo.DataWarehouse.Models.Storable
                     return;
                 }
 
-                (var posText, var index) = TranslationController.GetOrAddTranslation(Translations, TranslationController.CurrentUILanguage);
+                var posText = TranslationController.GetOrAddTranslation(Translations, TranslationController.CurrentUILanguage);
                 posText.FormattedText = value;
             }
         }

@@ -53,6 +53,14 @@ namespace IxriNo.DataWarehouse.Models.Storable
             set => SetPropertyField(ref _info, value);
         }
 
+        private string _formattedInfo;
+        [StorableProperty]
+        public string FormattedInfo
+        {
+            get => _formattedInfo;
+            set => SetPropertyField(ref _formattedInfo, value);
+        }
+
         private string _info2;
         [StorableProperty]
         public string Info2
@@ -61,12 +69,36 @@ namespace IxriNo.DataWarehouse.Models.Storable
             set => SetPropertyField(ref _info2, value);
         }
 
+        private string _formattedInfo2;
+        [StorableProperty]
+        public string FormattedInfo2
+        {
+            get => _formattedInfo2;
+            set => SetPropertyField(ref _formattedInfo2, value);
+        }
+
         private string _info3;
         [StorableProperty]
         public string Info3
         {
             get => _info3;
             set => SetPropertyField(ref _info3, value);
+        }
+
+        private string _formattedInfo3;
+        [StorableProperty]
+        public string FormattedInfo3
+        {
+            get => _formattedInfo3;
+            set => SetPropertyField(ref _formattedInfo3, value);
+        }
+
+        private string _formattedText;
+        [StorableProperty]
+        public string FormattedText
+        {
+            get => _formattedText;
+            set => SetPropertyField(ref _formattedText, value);
         }
     }
 }

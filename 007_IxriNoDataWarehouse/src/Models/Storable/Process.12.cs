@@ -243,7 +243,7 @@ namespace IxriNo.DataWarehouse.Models.Storable
                     foreach (Position p in positionsToCopy)
                     {
                         Position copiedPosition = new Position();
-                        p.Clone(ref copiedPosition, cloneAdditionalIdentifier: true, updateMetaParentPosition: false, cloneCrewTransportDispositions:cloneCrewTransportDispositions, cloneDisposedQuantity: cloneDisposedQuantity);
+                        p.Clone(ref copiedPosition, cloneCrewTransportDispositions:cloneCrewTransportDispositions, cloneDisposedQuantity: cloneDisposedQuantity);
                         // Only when a selection of positions is copied does the charged amount
                         // start from the counted amount of the source.
                         copiedPosition.ChargedAmount = p.CountedAmount;
@@ -264,7 +264,7 @@ namespace IxriNo.DataWarehouse.Models.Storable
                         foreach (Position p in Positions)
                         {
                             Position copiedPosition = new Position();
-                            p.Clone(ref copiedPosition, cloneAdditionalIdentifier: true, updateMetaParentPosition: false, cloneCrewTransportDispositions: cloneCrewTransportDispositions, cloneDisposedQuantity: cloneDisposedQuantity);
+                            p.Clone(ref copiedPosition, cloneCrewTransportDispositions: cloneCrewTransportDispositions, cloneDisposedQuantity: cloneDisposedQuantity);
                             copiedPosition.IsLoaded = true;
                             copiedPosition.IsStored = false;
                             copiedPosition.HasChanged = false;

@@ -383,7 +383,7 @@ namespace IxriNo.DataWarehouse.Models.Storable
             process.PreText = new TextBlock() { Text = configuration.TranslationCollection.GetTranslation("DummyProcessPreText"), Name = "PreText" };
             process.PostText = new TextBlock() { Text = configuration.TranslationCollection.GetTranslation("DummyProcessPostText"), Name = "PostText" };
 
-            Tax tax = Tax.GetDummyTax();
+            Tax tax = Storable.Tax.GetDummyTax();
             ArticleSummary articleSummary = ArticleController.GetDummyArticleSummaryRental(configuration, client);
 
             // Position 1
@@ -525,7 +525,7 @@ namespace IxriNo.DataWarehouse.Models.Storable
             process.Positions.Add(position3);
            
             process.Project = Project.GetDummyProject(configuration);
-            process.SetShipping(Shipping.GetDummyShipping());
+            process.SetShipping(Storable.Shipping.GetDummyShipping());
             process.SetTax(tax);
             // Derived from the positions, so all positions must be added before this call.
             process.WorkingDays = WorkingDay.GetWorkingDaysForProcessFromPositions(configuration, client, process.Positions);

@@ -178,7 +178,7 @@ namespace IxriNo.DataWarehouse.Models.Storable
 
                 if (propertyValue.Property == null)
                 {
-                    propertyValue.Property = new Property(DataCollection.CurrentInstance.Configuration, DataCollection.CurrentInstance.Client);
+                    propertyValue.Property = new Generic.Property(DataCollection.CurrentInstance.Configuration, DataCollection.CurrentInstance.Client);
                     propertyValue.Property.Name = property;
                     propertyValue.Property.OwnerType = OwnerType.Process;
                     // Newly created properties are always typed Text with OwnerTypeType -1.

@@ -141,7 +141,7 @@ namespace IxriNo.DataWarehouse.Models.Storable
 		public void SetPerson2(Person person2)
 		{
 			Person changePerson2 = Person2;
-			(person2 ?? new Person()).Clone(ref changePerson2, withCashback: true);
+			(person2 ?? new Person()).Clone(ref changePerson2);
 			if (person2 is ProcessPersonCopy person2Copy)
 			{
 				Person2.SourceHashcode = person2Copy.SourceHashcode;

@@ -47,10 +47,10 @@ namespace IxriNo.DataWarehouse.Models.Storable
         List<Process> _rootConnectedInvoices;
         List<Process> _rootConnectedFinancialProcesses;
 
-        private Models.Enum.ProcessType _processType = Models.Enum.ProcessType.None;
-        private Models.Enum.ProcessVariation _processVariation = Models.Enum.ProcessVariation.None;
-        private Models.Enum.AbsenceProcessType _absenceProcessType = Models.Enum.AbsenceProcessType.None;
-        private Models.Enum.ConfirmationRevisionStatus _confirmationRevisionStatus = Models.Enum.ConfirmationRevisionStatus.None;
+        private Models.Enum.ProcessType _processType = Models.Enum.ProcessType.Undefined;
+        private Models.Enum.ProcessVariation _processVariation = Models.Enum.ProcessVariation.Undefined;
+        private Models.Enum.AbsenceProcessType _absenceProcessType = Models.Enum.AbsenceProcessType.Undefined;
+        private Models.Enum.ConfirmationRevisionStatus _confirmationRevisionStatus = Models.Enum.ConfirmationRevisionStatus.Regular;
         private string _confirmationRevisionHashcode;
         private int _confirmationRevisionStatusTreeStep = 0;
 
@@ -574,7 +574,7 @@ namespace IxriNo.DataWarehouse.Models.Storable
 
         private Models.Enum.ProcessShippingStatus _processShippingStatus;
 
-        private Models.Enum.InvoiceReminderType _invoiceReminderType = InvoiceReminderType.Normal;
+        private Models.Enum.InvoiceReminderType _invoiceReminderType = InvoiceReminderType.None;
 
         private CancellationReason _cancellationReason;
         private Competitor _competitor;

@@ -9,6 +9,7 @@ using IxriNo.Core.Storing.Controller;
 using IxriNo.DataWarehouse.Controller;
 using IxriNo.DataWarehouse.Models.Config;
 using IxriNo.DataWarehouse.Models.Enum;
+using Extensions = IxriNo.DataWarehouse.Controller.Extensions;
 
 namespace IxriNo.DataWarehouse.Models.Storable
 {
