@@ -463,7 +463,7 @@ namespace IxriNo.DataWarehouse.Controller.Synchronizing
             {
                 if (!(storable is ArticleDeliveryStatusHelper))
                 {
-                    if (!(storable is IxriNo.DataWarehouse.Models.STM.DynamicConfiguration.Parameter))
+                    if (!(storable is IxriNo.DataWarehouse.Models.STM.Parameter))
                     {
                         if (storable != null)
                         {

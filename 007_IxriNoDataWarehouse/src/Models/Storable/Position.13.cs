@@ -71,8 +71,8 @@ namespace IxriNo.DataWarehouse.Models.Storable
                     && UserRightsController.ProoveUserRight(
                         Configuration, 
                         DataCollection.CurrentInstance.CurrentUser.CombinedRightsBitMask, 
-                        nameof(ControlledEntities.PROCESS), 
-                        nameof(ControlledPermissions.READ_PRICES)
+                        nameof(AccessArea.PROCESS), 
+                        nameof(AccessRight.READ_PRICES)
                         )
                     )
                 {
@@ -83,8 +83,8 @@ namespace IxriNo.DataWarehouse.Models.Storable
                     && UserRightsController.ProoveUserRight(
                         Configuration,
                         DataCollection.CurrentInstance.CurrentUser.CombinedRightsBitMask,
-                        nameof(ControlledEntities.PROCESS),
-                        nameof(ControlledPermissions.READ_PRICES)
+                        nameof(AccessArea.PROCESS),
+                        nameof(AccessRight.READ_PRICES)
                     )
                 )
                 {
@@ -116,8 +116,8 @@ namespace IxriNo.DataWarehouse.Models.Storable
                     && UserRightsController.ProoveUserRight(
                         Configuration, 
                         DataCollection.CurrentInstance.CurrentUser.CombinedRightsBitMask, 
-                        nameof(ControlledEntities.PROCESS), 
-                        nameof(ControlledPermissions.READ_PRICES)
+                        nameof(AccessArea.PROCESS), 
+                        nameof(AccessRight.READ_PRICES)
                         )
                     )
                 {
@@ -128,8 +128,8 @@ namespace IxriNo.DataWarehouse.Models.Storable
                     && UserRightsController.ProoveUserRight(
                         Configuration, 
                         DataCollection.CurrentInstance.CurrentUser.CombinedRightsBitMask, 
-                        nameof(ControlledEntities.PROCESS), 
-                        nameof(ControlledPermissions.READ_PRICES)
+                        nameof(AccessArea.PROCESS), 
+                        nameof(AccessRight.READ_PRICES)
                         )
                     )
                 {
@@ -155,8 +155,8 @@ namespace IxriNo.DataWarehouse.Models.Storable
                     && UserRightsController.ProoveUserRight(
                         Configuration, 
                         DataCollection.CurrentInstance.CurrentUser.CombinedRightsBitMask, 
-                        nameof(ControlledEntities.PROCESS), 
-                        nameof(ControlledPermissions.READ_PRICES)
+                        nameof(AccessArea.PROCESS), 
+                        nameof(AccessRight.READ_PRICES)
                         )
                     )
                 {
@@ -184,8 +184,8 @@ namespace IxriNo.DataWarehouse.Models.Storable
                     && UserRightsController.ProoveUserRight(
                         Configuration, 
                         DataCollection.CurrentInstance.CurrentUser.CombinedRightsBitMask, 
-                        nameof(ControlledEntities.PROCESS), 
-                        nameof(ControlledPermissions.READ_PRICES)
+                        nameof(AccessArea.PROCESS), 
+                        nameof(AccessRight.READ_PRICES)
                         )
                     )
                 {
@@ -267,8 +267,8 @@ namespace IxriNo.DataWarehouse.Models.Storable
                     && UserRightsController.ProoveUserRight(
                         Configuration, 
                         DataCollection.CurrentInstance.CurrentUser.CombinedRightsBitMask, 
-                        nameof(ControlledEntities.PROCESS), 
-                        nameof(ControlledPermissions.READ_PRICES)
+                        nameof(AccessArea.PROCESS), 
+                        nameof(AccessRight.READ_PRICES)
                         )
                     )
                 {
@@ -279,8 +279,8 @@ namespace IxriNo.DataWarehouse.Models.Storable
                     && UserRightsController.ProoveUserRight(
                         Configuration, 
                         DataCollection.CurrentInstance.CurrentUser.CombinedRightsBitMask, 
-                        nameof(ControlledEntities.PROCESS), 
-                        nameof(ControlledPermissions.READ_PRICES)
+                        nameof(AccessArea.PROCESS), 
+                        nameof(AccessRight.READ_PRICES)
                         )
                     )
                 {
@@ -306,8 +306,8 @@ namespace IxriNo.DataWarehouse.Models.Storable
                     && UserRightsController.ProoveUserRight(
                         Configuration, 
                         DataCollection.CurrentInstance.CurrentUser.CombinedRightsBitMask, 
-                        nameof(ControlledEntities.PROCESS), 
-                        nameof(ControlledPermissions.READ_PRICES)
+                        nameof(AccessArea.PROCESS), 
+                        nameof(AccessRight.READ_PRICES)
                         )
                     )
                 {
@@ -318,8 +318,8 @@ namespace IxriNo.DataWarehouse.Models.Storable
                     && UserRightsController.ProoveUserRight(
                         Configuration, 
                         DataCollection.CurrentInstance.CurrentUser.CombinedRightsBitMask, 
-                        nameof(ControlledEntities.PROCESS), 
-                        nameof(ControlledPermissions.READ_PRICES)
+                        nameof(AccessArea.PROCESS), 
+                        nameof(AccessRight.READ_PRICES)
                         )
                     )
                 {
@@ -348,8 +348,8 @@ namespace IxriNo.DataWarehouse.Models.Storable
                     && UserRightsController.ProoveUserRight(
                         Configuration, 
                         DataCollection.CurrentInstance.CurrentUser.CombinedRightsBitMask, 
-                        nameof(ControlledEntities.PROCESS), 
-                        nameof(ControlledPermissions.READ_PRICES)
+                        nameof(AccessArea.PROCESS), 
+                        nameof(AccessRight.READ_PRICES)
                         )
                     )
                 {
@@ -360,8 +360,8 @@ namespace IxriNo.DataWarehouse.Models.Storable
                     && UserRightsController.ProoveUserRight(
                         Configuration, 
                         DataCollection.CurrentInstance.CurrentUser.CombinedRightsBitMask, 
-                        nameof(ControlledEntities.PROCESS), 
-                        nameof(ControlledPermissions.READ_PRICES)
+                        nameof(AccessArea.PROCESS), 
+                        nameof(AccessRight.READ_PRICES)
                         )
                     )
                 {

@@ -7,6 +7,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using IxriNo.DataWarehouse.Controller.Filter;
+using DynamicConfiguration = IxriNo.DataWarehouse.Models.STM.DynamicConfiguration;
 
 namespace IxriNo.DataWarehouse.Controller.STM.Tasks
 {
