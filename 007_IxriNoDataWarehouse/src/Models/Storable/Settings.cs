@@ -1524,6 +1524,9 @@ namespace IxriNo.DataWarehouse.Models.Storable
         public string CashRegisterUsername
         { get => _cashRegisterUsername; set => SetPropertyField(ref _cashRegisterUsername, value); }
 
+        /// <summary>
+        /// Holds the text encoded with EncryptPassword by the settings window.
+        /// </summary>
         private string _cashRegisterPassword;
         [StorableProperty]
         public string CashRegisterPassword
@@ -1553,6 +1556,9 @@ namespace IxriNo.DataWarehouse.Models.Storable
         public string CrewBrainUsername
         { get => _crewBrainUsername; set => SetPropertyField(ref _crewBrainUsername, value); }
 
+        /// <summary>
+        /// Holds the text encrypted with Encrypter.EncryptString; readers decrypt it themselves.
+        /// </summary>
         private string _crewBrainPassword;
         [StorableProperty]
         public string CrewBrainPassword
@@ -1815,6 +1821,15 @@ namespace IxriNo.DataWarehouse.Models.Storable
 
         #region Licence
 
+        /// <summary>
+        /// B, C and D travel with the update check (KeyManager.CheckIfClientIsLatestVersion). D is
+        /// the number of sessions allowed, which SessionController reads from sys_settings.D.
+        /// </summary>
+        private int _b;
+        [StorableProperty]
+        public int B
+        { get => _b; set => SetPropertyField(ref _b, value); }
+
         private bool _c;
         [StorableProperty]
         public bool C
@@ -1824,11 +1839,6 @@ namespace IxriNo.DataWarehouse.Models.Storable
         [StorableProperty]
         public int D
         { get => _d; set => SetPropertyField(ref _d, value); }
-
-        private int _b;
-        [StorableProperty]
-        public int B
-        { get => _b; set => SetPropertyField(ref _b, value); }
 
         #endregion Licence
 
