@@ -103,11 +103,5 @@ namespace LiveCharts.Wpf
                 foreach (Axis axis in e.NewItems)
                     AddLogicalChild(axis);
         }
-
-        /// <summary>Space left of the plot area.</summary>
-        public void SetDrawMarginLeft(double left)
-        {
-            Padding = new Thickness(left, Padding.Top, Padding.Right, Padding.Bottom);
-        }
     }
 }
