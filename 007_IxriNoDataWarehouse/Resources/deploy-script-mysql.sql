@@ -129,6 +129,23 @@ CREATE TABLE IF NOT EXISTS `articledeliverystatushelper` (
   `DateChanged` DATETIME(3) NULL DEFAULT CURRENT_TIMESTAMP(3),
   `CreatedByHashcode` CHAR(40) CHARACTER SET ascii NULL,
   `LastModifiedByHashcode` CHAR(40) CHARACTER SET ascii NULL,
+  `RootProcessHashcode` CHAR(40) CHARACTER SET ascii NULL,
+  `BilledQuantity` DECIMAL(25,15) NULL DEFAULT 0,
+  `DeliveredQuantity` DECIMAL(25,15) NULL DEFAULT 0,
+  `ProcessHashcode` CHAR(40) CHARACTER SET ascii NULL,
+  `PositionHashcode` CHAR(40) CHARACTER SET ascii NULL,
+  `SourcePositionHashcode` CHAR(40) CHARACTER SET ascii NULL,
+  `ArticleHashcode` CHAR(40) CHARACTER SET ascii NULL,
+  `SummaryHashcode` CHAR(40) CHARACTER SET ascii NULL,
+  `WarehouseStoragePlaceHashcode` CHAR(40) CHARACTER SET ascii NULL,
+  `Date` DATETIME(3) NULL,
+  `SourceWarehouseStoragePlaceHashcode` CHAR(40) CHARACTER SET ascii NULL,
+  `TargetWarehouseStoragePlaceHashcode` CHAR(40) CHARACTER SET ascii NULL,
+  `CustomerHashcode` CHAR(40) CHARACTER SET ascii NULL,
+  `RootPositionHashcode` CHAR(40) CHARACTER SET ascii NULL,
+  `Comment` MEDIUMTEXT NULL,
+  `FirstBilledDay` DATETIME(3) NULL,
+  `LastBilledDay` DATETIME(3) NULL,
   PRIMARY KEY (`Hashcode`)
 ) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
 
@@ -232,13 +249,14 @@ CREATE TABLE IF NOT EXISTS `articleinstances` (
   `CrewSupplierHashcode` CHAR(40) CHARACTER SET ascii NULL,
   `SupplyHashcode` CHAR(40) CHARACTER SET ascii NULL,
   `SchematicImageHashcode` CHAR(40) CHARACTER SET ascii NULL,
-  `Depreciation` CHAR(40) CHARACTER SET ascii NULL,
+  `DepreciationHashcode` CHAR(40) CHARACTER SET ascii NULL,
   `ServiceDeliveredAtDate` DATETIME(3) NULL,
   `ServiceWarrantyUntilDate` DATETIME(3) NULL,
   `ServiceWarrantyForSupplierHashcode` CHAR(40) CHARACTER SET ascii NULL,
   `Retailpartner` MEDIUMTEXT NULL,
   `CreatedByHashcode` CHAR(40) CHARACTER SET ascii NULL,
   `LastModifiedByHashcode` CHAR(40) CHARACTER SET ascii NULL,
+  `AmountPrecalculated` DECIMAL(25,15) NULL DEFAULT 0,
   PRIMARY KEY (`Hashcode`)
 ) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
 
@@ -517,6 +535,22 @@ CREATE TABLE IF NOT EXISTS `articlesummaryclientoverrides` (
   PRIMARY KEY (`Hashcode`)
 ) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
 
+CREATE TABLE IF NOT EXISTS `articlesummarydevicechecktemplates` (
+  `ArticleSummaryHashcode` CHAR(40) CHARACTER SET ascii NULL,
+  `Hashcode` CHAR(40) CHARACTER SET ascii NOT NULL,
+  `IsDeleted` TINYINT(1) NOT NULL DEFAULT 0,
+  `Created` DATETIME(3) NULL DEFAULT CURRENT_TIMESTAMP(3),
+  `Changed` DATETIME(3) NULL DEFAULT CURRENT_TIMESTAMP(3),
+  `DeviceCheckTemplateHashcode` CHAR(40) CHARACTER SET ascii NULL,
+  `IntervalDays` INT NULL DEFAULT 0,
+  `IntervalDaysOffset` INT NULL DEFAULT 0,
+  `DeviceCheckBeforeGoodsIssue` TINYINT(1) NULL DEFAULT 0,
+  `DeviceCheckAfterReturn` TINYINT(1) NULL DEFAULT 0,
+  `CreatedByHashcode` CHAR(40) CHARACTER SET ascii NULL,
+  `LastModifiedByHashcode` CHAR(40) CHARACTER SET ascii NULL,
+  PRIMARY KEY (`Hashcode`)
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
 CREATE TABLE IF NOT EXISTS `articlesummarydevicechecktemplatesarticles` (
   `Hashcode` CHAR(40) CHARACTER SET ascii NOT NULL,
   `DeviceCheckArticleHashcode` CHAR(40) CHARACTER SET ascii NULL,
@@ -613,6 +647,42 @@ CREATE TABLE IF NOT EXISTS `bankaccounts` (
   PRIMARY KEY (`Hashcode`)
 ) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
 
+CREATE TABLE IF NOT EXISTS `billingbasketpositions` (
+  `Hashcode` CHAR(40) CHARACTER SET ascii NOT NULL,
+  `IsDeleted` TINYINT(1) NOT NULL DEFAULT 0,
+  `Created` DATETIME(3) NULL DEFAULT CURRENT_TIMESTAMP(3),
+  `Changed` DATETIME(3) NULL DEFAULT CURRENT_TIMESTAMP(3),
+  `BillingBasketHashcode` CHAR(40) CHARACTER SET ascii NULL,
+  `BillingBasketPositionType` INT NULL DEFAULT 0,
+  `PositionHashcode` CHAR(40) CHARACTER SET ascii NULL,
+  `Order` INT NULL DEFAULT 0,
+  `Name` MEDIUMTEXT NULL,
+  `ParentBillingBasketPositionHashcode` CHAR(40) CHARACTER SET ascii NULL,
+  `BillingEnd` DATETIME(3) NULL,
+  `DayFactor` DECIMAL(25,15) NULL,
+  `CreatedByHashcode` CHAR(40) CHARACTER SET ascii NULL,
+  `LastModifiedByHashcode` CHAR(40) CHARACTER SET ascii NULL,
+  PRIMARY KEY (`Hashcode`)
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS `billingbaskets` (
+  `Hashcode` CHAR(40) CHARACTER SET ascii NOT NULL,
+  `IsDeleted` TINYINT(1) NOT NULL DEFAULT 0,
+  `Created` DATETIME(3) NULL DEFAULT CURRENT_TIMESTAMP(3),
+  `Changed` DATETIME(3) NULL DEFAULT CURRENT_TIMESTAMP(3),
+  `Name` MEDIUMTEXT NULL,
+  `ProcessHashcode` CHAR(40) CHARACTER SET ascii NULL,
+  `ProcessProjectHashcode` CHAR(40) CHARACTER SET ascii NULL,
+  `IsCreditNote` TINYINT(1) NULL DEFAULT 0,
+  `IntervalAutoInvoice` INT NULL,
+  `NextAutoInvoice` DATETIME(3) NULL,
+  `LastAutoInvoice` DATETIME(3) NULL,
+  `PauseAutoInvoice` TINYINT(1) NULL DEFAULT 0,
+  `CreatedByHashcode` CHAR(40) CHARACTER SET ascii NULL,
+  `LastModifiedByHashcode` CHAR(40) CHARACTER SET ascii NULL,
+  PRIMARY KEY (`Hashcode`)
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
 CREATE TABLE IF NOT EXISTS `bookentries` (
   `Hashcode` CHAR(40) CHARACTER SET ascii NOT NULL,
   `Deleted` TINYINT(1) NOT NULL DEFAULT 0,
@@ -656,6 +726,48 @@ CREATE TABLE IF NOT EXISTS `bookentryprocessrelations` (
   `BookEntryHashcode` CHAR(40) CHARACTER SET ascii NULL,
   `ProcessHashcode` CHAR(40) CHARACTER SET ascii NULL,
   `Deleted` TINYINT(1) NOT NULL DEFAULT 0,
+  PRIMARY KEY (`Hashcode`)
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS `bulkprices` (
+  `ArticleSummaryHashcode` CHAR(40) CHARACTER SET ascii NULL,
+  `Hashcode` CHAR(40) CHARACTER SET ascii NOT NULL,
+  `IsDeleted` TINYINT(1) NOT NULL DEFAULT 0,
+  `Created` DATETIME(3) NULL DEFAULT CURRENT_TIMESTAMP(3),
+  `Changed` DATETIME(3) NULL DEFAULT CURRENT_TIMESTAMP(3),
+  `BulkQuantity` INT NULL DEFAULT 0,
+  `Price1GeneralPrice` DECIMAL(25,15) NULL DEFAULT 0,
+  `Price1GeneralIsDiscountable` TINYINT(1) NULL DEFAULT 0,
+  `Price1GeneralSkonto` TINYINT(1) NULL DEFAULT 0,
+  `Price1DynamicPrice` DECIMAL(25,15) NULL DEFAULT 0,
+  `Price1DynamicIsDiscountable` TINYINT(1) NULL DEFAULT 0,
+  `Price1DynamicSkonto` TINYINT(1) NULL DEFAULT 0,
+  `Price2GeneralPrice` DECIMAL(25,15) NULL DEFAULT 0,
+  `Price2GeneralIsDiscountable` TINYINT(1) NULL DEFAULT 0,
+  `Price2GeneralSkonto` TINYINT(1) NULL DEFAULT 0,
+  `Price2DynamicPrice` DECIMAL(25,15) NULL DEFAULT 0,
+  `Price2DynamicIsDiscountable` TINYINT(1) NULL DEFAULT 0,
+  `Price2DynamicSkonto` TINYINT(1) NULL DEFAULT 0,
+  `Price3GeneralPrice` DECIMAL(25,15) NULL DEFAULT 0,
+  `Price3GeneralIsDiscountable` TINYINT(1) NULL DEFAULT 0,
+  `Price3GeneralSkonto` TINYINT(1) NULL DEFAULT 0,
+  `Price3DynamicPrice` DECIMAL(25,15) NULL DEFAULT 0,
+  `Price3DynamicIsDiscountable` TINYINT(1) NULL DEFAULT 0,
+  `Price3DynamicSkonto` TINYINT(1) NULL DEFAULT 0,
+  `Price4GeneralPrice` DECIMAL(25,15) NULL DEFAULT 0,
+  `Price4GeneralIsDiscountable` TINYINT(1) NULL DEFAULT 0,
+  `Price4GeneralSkonto` TINYINT(1) NULL DEFAULT 0,
+  `Price4DynamicPrice` DECIMAL(25,15) NULL DEFAULT 0,
+  `Price4DynamicIsDiscountable` TINYINT(1) NULL DEFAULT 0,
+  `Price4DynamicSkonto` TINYINT(1) NULL DEFAULT 0,
+  `Price5GeneralPrice` DECIMAL(25,15) NULL DEFAULT 0,
+  `Price5GeneralIsDiscountable` TINYINT(1) NULL DEFAULT 0,
+  `Price5GeneralSkonto` TINYINT(1) NULL DEFAULT 0,
+  `Price5DynamicPrice` DECIMAL(25,15) NULL DEFAULT 0,
+  `Price5DynamicIsDiscountable` TINYINT(1) NULL DEFAULT 0,
+  `Price5DynamicSkonto` TINYINT(1) NULL DEFAULT 0,
+  `CreatedByHashcode` CHAR(40) CHARACTER SET ascii NULL,
+  `LastModifiedByHashcode` CHAR(40) CHARACTER SET ascii NULL,
   PRIMARY KEY (`Hashcode`)
 ) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
 
@@ -886,6 +998,43 @@ CREATE TABLE IF NOT EXISTS `dashboardwidgets` (
   PRIMARY KEY (`Hashcode`)
 ) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
 
+CREATE TABLE IF NOT EXISTS `datanorm` (
+  `Id` INT NOT NULL AUTO_INCREMENT,
+  `SupplierHashcode` CHAR(40) CHARACTER SET ascii NULL,
+  `Sync` TINYINT(1) NULL DEFAULT 0,
+  `Number` MEDIUMTEXT NULL,
+  `Name` MEDIUMTEXT NULL,
+  `Details` MEDIUMTEXT NULL,
+  `Unit` MEDIUMTEXT NULL,
+  `Price` MEDIUMTEXT NULL,
+  PRIMARY KEY (`Id`)
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS `dayfactors` (
+  `Hashcode` CHAR(40) CHARACTER SET ascii NOT NULL,
+  `RentalScaleHashcode` CHAR(40) CHARACTER SET ascii NULL,
+  `DayIndex` INT NULL DEFAULT 0,
+  `Factor` DECIMAL(25,15) NULL DEFAULT 0,
+  `CreatedByHashcode` CHAR(40) CHARACTER SET ascii NULL,
+  `LastModifiedByHashcode` CHAR(40) CHARACTER SET ascii NULL,
+  `DateCreated` DATETIME(3) NULL DEFAULT CURRENT_TIMESTAMP(3),
+  `DateChanged` DATETIME(3) NULL DEFAULT CURRENT_TIMESTAMP(3),
+  `Deleted` TINYINT(1) NOT NULL DEFAULT 0,
+  PRIMARY KEY (`Hashcode`)
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS `depreciations` (
+  `Hashcode` CHAR(40) CHARACTER SET ascii NOT NULL,
+  `Deleted` TINYINT(1) NOT NULL DEFAULT 0,
+  `DateCreated` DATETIME(3) NULL DEFAULT CURRENT_TIMESTAMP(3),
+  `DateChanged` DATETIME(3) NULL DEFAULT CURRENT_TIMESTAMP(3),
+  `Name` MEDIUMTEXT NULL,
+  `PeriodYears` INT NULL DEFAULT 0,
+  `CreatedByHashcode` CHAR(40) CHARACTER SET ascii NULL,
+  `LastModifiedByHashcode` CHAR(40) CHARACTER SET ascii NULL,
+  PRIMARY KEY (`Hashcode`)
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
 CREATE TABLE IF NOT EXISTS `devicecheckprotocolarticlepropertyvalues` (
   `DeviceCheckProtocolArticleHashcode` CHAR(40) CHARACTER SET ascii NULL,
   `Hashcode` CHAR(40) CHARACTER SET ascii NOT NULL,
@@ -913,6 +1062,7 @@ CREATE TABLE IF NOT EXISTS `devicecheckprotocolarticles` (
   `IsDone` TINYINT(1) NULL DEFAULT 0,
   `CreatedByHashcode` CHAR(40) CHARACTER SET ascii NULL,
   `LastModifiedByHashcode` CHAR(40) CHARACTER SET ascii NULL,
+  `ArticleSummaryDeviceCheckTemplateHashcode` CHAR(40) CHARACTER SET ascii NULL,
   PRIMARY KEY (`Hashcode`)
 ) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
 
@@ -1229,6 +1379,16 @@ CREATE TABLE IF NOT EXISTS `expenditures` (
   PRIMARY KEY (`Hashcode`)
 ) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
 
+CREATE TABLE IF NOT EXISTS `genericcounter` (
+  `Hashcode` CHAR(40) CHARACTER SET ascii NOT NULL,
+  `Context` MEDIUMTEXT NULL,
+  `Pattern` MEDIUMTEXT NULL,
+  `Counter` INT NULL DEFAULT 0,
+  `Created` DATETIME(3) NULL DEFAULT CURRENT_TIMESTAMP(3),
+  `Changed` DATETIME(3) NULL DEFAULT CURRENT_TIMESTAMP(3),
+  PRIMARY KEY (`Hashcode`)
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
 CREATE TABLE IF NOT EXISTS `genericnumberassignments` (
   `Hashcode` CHAR(40) CHARACTER SET ascii NOT NULL,
   `IsDeleted` TINYINT(1) NOT NULL DEFAULT 0,
@@ -1266,6 +1426,24 @@ CREATE TABLE IF NOT EXISTS `hirestatus` (
   `SetupTimePrice` DECIMAL(25,15) NULL DEFAULT 0,
   `CreatedByHashcode` CHAR(40) CHARACTER SET ascii NULL,
   `LastModifiedByHashcode` CHAR(40) CHARACTER SET ascii NULL,
+  PRIMARY KEY (`Hashcode`)
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS `history` (
+  `Hashcode` CHAR(40) CHARACTER SET ascii NOT NULL,
+  `DateTime` DATETIME(3) NULL,
+  `Action` INT NULL DEFAULT 0,
+  `Duration` INT NULL DEFAULT 0,
+  `SourceHashcode` CHAR(40) CHARACTER SET ascii NULL,
+  `SourceName` MEDIUMTEXT NULL,
+  `SourceType` INT NULL DEFAULT 0,
+  `ContactVia` MEDIUMTEXT NULL,
+  `TargetHashcode` CHAR(40) CHARACTER SET ascii NULL,
+  `TargetName` MEDIUMTEXT NULL,
+  `TargetType` INT NULL DEFAULT 0,
+  `PersonUserString` MEDIUMTEXT NULL,
+  `CreatedByHashcode` CHAR(40) CHARACTER SET ascii NULL,
+  `DateCreated` DATETIME(3) NULL DEFAULT CURRENT_TIMESTAMP(3),
   PRIMARY KEY (`Hashcode`)
 ) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
 
@@ -1655,11 +1833,11 @@ CREATE TABLE IF NOT EXISTS `payments` (
 ) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
 
 CREATE TABLE IF NOT EXISTS `paymenttexts` (
+  `OwnerHashcode` CHAR(40) CHARACTER SET ascii NULL,
   `Hashcode` CHAR(40) CHARACTER SET ascii NOT NULL,
   `IsDeleted` TINYINT(1) NOT NULL DEFAULT 0,
   `Created` DATETIME(3) NULL DEFAULT CURRENT_TIMESTAMP(3),
   `Changed` DATETIME(3) NULL DEFAULT CURRENT_TIMESTAMP(3),
-  `OwnerHashcode` CHAR(40) CHARACTER SET ascii NULL,
   `TranslationCollectionHashcode` CHAR(40) CHARACTER SET ascii NULL,
   `Name` MEDIUMTEXT NULL,
   `Description` MEDIUMTEXT NULL,
@@ -2517,6 +2695,32 @@ CREATE TABLE IF NOT EXISTS `positioncases` (
   PRIMARY KEY (`Hashcode`)
 ) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
 
+CREATE TABLE IF NOT EXISTS `positionconnections` (
+  `NodeConnectionType` INT NULL DEFAULT 0,
+  `Node1Hashcode` CHAR(40) CHARACTER SET ascii NULL,
+  `Node2Hashcode` CHAR(40) CHARACTER SET ascii NULL,
+  `Hashcode` CHAR(40) CHARACTER SET ascii NOT NULL,
+  `CreatedByHashcode` CHAR(40) CHARACTER SET ascii NULL,
+  `LastModifiedByHashcode` CHAR(40) CHARACTER SET ascii NULL,
+  `DateCreated` DATETIME(3) NULL DEFAULT CURRENT_TIMESTAMP(3),
+  `DateChanged` DATETIME(3) NULL DEFAULT CURRENT_TIMESTAMP(3),
+  `Deleted` TINYINT(1) NOT NULL DEFAULT 0,
+  PRIMARY KEY (`Hashcode`)
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS `positionfollowupconnections` (
+  `Hashcode` CHAR(40) CHARACTER SET ascii NOT NULL,
+  `Node1Hashcode` CHAR(40) CHARACTER SET ascii NULL,
+  `Node2Hashcode` CHAR(40) CHARACTER SET ascii NULL,
+  `Quantity` INT NULL DEFAULT 0,
+  `CreatedByHashcode` CHAR(40) CHARACTER SET ascii NULL,
+  `LastModifiedByHashcode` CHAR(40) CHARACTER SET ascii NULL,
+  `DateCreated` DATETIME(3) NULL DEFAULT CURRENT_TIMESTAMP(3),
+  `DateChanged` DATETIME(3) NULL DEFAULT CURRENT_TIMESTAMP(3),
+  `Deleted` TINYINT(1) NOT NULL DEFAULT 0,
+  PRIMARY KEY (`Hashcode`)
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
 CREATE TABLE IF NOT EXISTS `positions` (
   `Hashcode` CHAR(40) CHARACTER SET ascii NOT NULL,
   `Deleted` TINYINT(1) NOT NULL DEFAULT 0,
@@ -2739,6 +2943,7 @@ CREATE TABLE IF NOT EXISTS `positions` (
   `Info` MEDIUMTEXT NULL,
   `Info2` MEDIUMTEXT NULL,
   `Info3` MEDIUMTEXT NULL,
+  `IsExported` TINYINT(1) NULL DEFAULT 0,
   PRIMARY KEY (`Hashcode`)
 ) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
 
@@ -3162,6 +3367,19 @@ CREATE TABLE IF NOT EXISTS `processalternateshippingaddresses` (
   PRIMARY KEY (`Hashcode`)
 ) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
 
+CREATE TABLE IF NOT EXISTS `processconnections` (
+  `Hashcode` CHAR(40) CHARACTER SET ascii NOT NULL,
+  `Node1Hashcode` CHAR(40) CHARACTER SET ascii NULL,
+  `Node2Hashcode` CHAR(40) CHARACTER SET ascii NULL,
+  `NodeConnectionType` INT NULL DEFAULT 0,
+  `CreatedByHashcode` CHAR(40) CHARACTER SET ascii NULL,
+  `LastModifiedByHashcode` CHAR(40) CHARACTER SET ascii NULL,
+  `DateCreated` DATETIME(3) NULL DEFAULT CURRENT_TIMESTAMP(3),
+  `DateChanged` DATETIME(3) NULL DEFAULT CURRENT_TIMESTAMP(3),
+  `Deleted` TINYINT(1) NOT NULL DEFAULT 0,
+  PRIMARY KEY (`Hashcode`)
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
 CREATE TABLE IF NOT EXISTS `processes` (
   `Hashcode` CHAR(40) CHARACTER SET ascii NOT NULL,
   `Deleted` TINYINT(1) NOT NULL DEFAULT 0,
@@ -3547,6 +3765,19 @@ CREATE TABLE IF NOT EXISTS `processprojectprocessesgroups` (
   PRIMARY KEY (`Hashcode`)
 ) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
 
+CREATE TABLE IF NOT EXISTS `processprojectprocessesgroupsprocesses` (
+  `processprojectprocessesgroupHashcode` CHAR(40) CHARACTER SET ascii NULL,
+  `Hashcode` CHAR(40) CHARACTER SET ascii NOT NULL,
+  `IsDeleted` TINYINT(1) NOT NULL DEFAULT 0,
+  `Created` DATETIME(3) NULL DEFAULT CURRENT_TIMESTAMP(3),
+  `Changed` DATETIME(3) NULL DEFAULT CURRENT_TIMESTAMP(3),
+  `ProcessHashcode` CHAR(40) CHARACTER SET ascii NULL,
+  `Order` INT NULL DEFAULT 0,
+  `CreatedByHashcode` CHAR(40) CHARACTER SET ascii NULL,
+  `LastModifiedByHashcode` CHAR(40) CHARACTER SET ascii NULL,
+  PRIMARY KEY (`Hashcode`)
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
 CREATE TABLE IF NOT EXISTS `processprojectrequireddocumentdefinitiongroup` (
   `Hashcode` CHAR(40) CHARACTER SET ascii NOT NULL,
   `IsDeleted` TINYINT(1) NOT NULL DEFAULT 0,
@@ -3716,7 +3947,7 @@ CREATE TABLE IF NOT EXISTS `productiontypes` (
   `DateChanged` DATETIME(3) NULL DEFAULT CURRENT_TIMESTAMP(3),
   `Name` MEDIUMTEXT NULL,
   `ProjectFeeScaleHashcode` CHAR(40) CHARACTER SET ascii NULL,
-  `TimeTableTemplate` CHAR(40) CHARACTER SET ascii NULL,
+  `TimeTableTemplateHashcode` CHAR(40) CHARACTER SET ascii NULL,
   `DiscountForFlatRates` DECIMAL(25,15) NULL DEFAULT 0,
   `CreatedByHashcode` CHAR(40) CHARACTER SET ascii NULL,
   `LastModifiedByHashcode` CHAR(40) CHARACTER SET ascii NULL,
@@ -4158,11 +4389,11 @@ CREATE TABLE IF NOT EXISTS `shipping` (
 ) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
 
 CREATE TABLE IF NOT EXISTS `shippingtexts` (
+  `OwnerHashcode` CHAR(40) CHARACTER SET ascii NULL,
   `Hashcode` CHAR(40) CHARACTER SET ascii NOT NULL,
   `IsDeleted` TINYINT(1) NOT NULL DEFAULT 0,
   `Created` DATETIME(3) NULL DEFAULT CURRENT_TIMESTAMP(3),
   `Changed` DATETIME(3) NULL DEFAULT CURRENT_TIMESTAMP(3),
-  `OwnerHashcode` CHAR(40) CHARACTER SET ascii NULL,
   `TranslationCollectionHashcode` CHAR(40) CHARACTER SET ascii NULL,
   `Name` MEDIUMTEXT NULL,
   `Text` MEDIUMTEXT NULL,
@@ -4185,6 +4416,17 @@ CREATE TABLE IF NOT EXISTS `siteorderentries` (
   `Comment` MEDIUMTEXT NULL,
   `ProcessHashcode` CHAR(40) CHARACTER SET ascii NULL,
   `PositionHashcode` CHAR(40) CHARACTER SET ascii NULL,
+  `CreatedByHashcode` CHAR(40) CHARACTER SET ascii NULL,
+  `LastModifiedByHashcode` CHAR(40) CHARACTER SET ascii NULL,
+  PRIMARY KEY (`Hashcode`)
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS `skills` (
+  `Hashcode` CHAR(40) CHARACTER SET ascii NOT NULL,
+  `Deleted` TINYINT(1) NOT NULL DEFAULT 0,
+  `DateCreated` DATETIME(3) NULL DEFAULT CURRENT_TIMESTAMP(3),
+  `DateChanged` DATETIME(3) NULL DEFAULT CURRENT_TIMESTAMP(3),
+  `Name` MEDIUMTEXT NULL,
   `CreatedByHashcode` CHAR(40) CHARACTER SET ascii NULL,
   `LastModifiedByHashcode` CHAR(40) CHARACTER SET ascii NULL,
   PRIMARY KEY (`Hashcode`)
@@ -4334,6 +4576,16 @@ CREATE TABLE IF NOT EXISTS `supplies` (
   PRIMARY KEY (`Hashcode`)
 ) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
 
+CREATE TABLE IF NOT EXISTS `synchronizinglog` (
+  `Id` INT NOT NULL AUTO_INCREMENT,
+  `User` MEDIUMTEXT NULL,
+  `Hashcode` CHAR(40) CHARACTER SET ascii NULL,
+  `Object` MEDIUMTEXT NULL,
+  `Action` MEDIUMTEXT NULL,
+  `Created` DATETIME(3) NULL DEFAULT CURRENT_TIMESTAMP(3),
+  PRIMARY KEY (`Id`)
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
 CREATE TABLE IF NOT EXISTS `sys_exportableproperties` (
   `Hashcode` CHAR(40) CHARACTER SET ascii NOT NULL,
   `Deleted` TINYINT(1) NOT NULL DEFAULT 0,
@@ -4371,6 +4623,16 @@ CREATE TABLE IF NOT EXISTS `sys_fileexportsettings` (
   `CreatedByHashcode` CHAR(40) CHARACTER SET ascii NULL,
   `LastModifiedByHashcode` CHAR(40) CHARACTER SET ascii NULL,
   PRIMARY KEY (`Hashcode`)
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS `sys_flags` (
+  `Id` INT NOT NULL AUTO_INCREMENT,
+  `OwnerType` INT NULL DEFAULT 0,
+  `OwnerHashcode` CHAR(40) CHARACTER SET ascii NULL,
+  `FlagType` INT NULL DEFAULT 0,
+  `CustomValue` MEDIUMTEXT NULL,
+  `Created` DATETIME(3) NULL DEFAULT CURRENT_TIMESTAMP(3),
+  PRIMARY KEY (`Id`)
 ) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
 
 CREATE TABLE IF NOT EXISTS `sys_genericnumber` (
@@ -4475,6 +4737,386 @@ CREATE TABLE IF NOT EXISTS `sys_requiredobjectproperties` (
   `IsRequired` TINYINT(1) NULL DEFAULT 0,
   `CreatedByHashcode` CHAR(40) CHARACTER SET ascii NULL,
   `LastModifiedByHashcode` CHAR(40) CHARACTER SET ascii NULL,
+  PRIMARY KEY (`Hashcode`)
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS `sys_session` (
+  `Id` INT NOT NULL AUTO_INCREMENT,
+  `PersonHashcode` CHAR(40) CHARACTER SET ascii NULL,
+  `Created` DATETIME(3) NULL DEFAULT CURRENT_TIMESTAMP(3),
+  `DateChanged` DATETIME(3) NULL DEFAULT CURRENT_TIMESTAMP(3),
+  `Expire` DATETIME(3) NULL,
+  `Closed` DATETIME(3) NULL,
+  PRIMARY KEY (`Id`)
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS `sys_settings` (
+  `Hashcode` CHAR(40) CHARACTER SET ascii NOT NULL DEFAULT '',
+  `IsDeleted` TINYINT(1) NOT NULL DEFAULT 0,
+  `Created` DATETIME(3) NULL DEFAULT CURRENT_TIMESTAMP(3),
+  `Changed` DATETIME(3) NULL DEFAULT CURRENT_TIMESTAMP(3),
+  `DefaultUILanguage` INT NULL,
+  `DefaultCurrency` INT NULL,
+  `DefaultCountry` CHAR(40) CHARACTER SET ascii NULL,
+  `DefaultPricePresentation` INT NULL,
+  `DefaultDecimals` INT NULL DEFAULT 0,
+  `GlobalScanTimeout` INT NULL DEFAULT 0,
+  `TranslationUseDefaultValueFallback` TINYINT(1) NULL DEFAULT 0,
+  `CaseConfigurator` TINYINT(1) NULL DEFAULT 0,
+  `TentConfigurator` TINYINT(1) NULL DEFAULT 0,
+  `DataWarehouseExport` TINYINT(1) NULL DEFAULT 0,
+  `RestrictTransportPlanning` TINYINT(1) NULL DEFAULT 0,
+  `OfferAvailabilityWeeks` INT NULL DEFAULT 0,
+  `CreditLimitCheckWeeks` INT NULL DEFAULT 0,
+  `BusinessYearStart` DATETIME(3) NULL,
+  `AutomateOfferReminder` TINYINT(1) NULL DEFAULT 0,
+  `UpdateProcessDateOnCopy` TINYINT(1) NULL DEFAULT 0,
+  `ForceEditNoteForServiceProcesses` TINYINT(1) NULL DEFAULT 0,
+  `ForceEditNoteForSellingProcesses` TINYINT(1) NULL DEFAULT 0,
+  `ForceEditNoteForRentalProcesses` TINYINT(1) NULL DEFAULT 0,
+  `ForceEditNoteForCharterProcesses` TINYINT(1) NULL DEFAULT 0,
+  `ForceEditNoteForPurchaseProcesses` TINYINT(1) NULL DEFAULT 0,
+  `ForceEditNoteForInstallationProcesses` TINYINT(1) NULL DEFAULT 0,
+  `ForceEditNoteForManufacturingProcesses` TINYINT(1) NULL DEFAULT 0,
+  `AutomaticOfferRevisioning` TINYINT(1) NULL DEFAULT 0,
+  `RevisionSuffix` MEDIUMTEXT NULL,
+  `WorkingDaysDefaultStartTime` DATETIME(3) NULL,
+  `WorkingDaysDefaultEndTime` DATETIME(3) NULL,
+  `WorkingDaysDefaultStartPackingDays` INT NULL DEFAULT 0,
+  `WorkingDaysDefaultEndPackingDays` INT NULL DEFAULT 0,
+  `AskWorkingDaysOnProcessCopy` TINYINT(1) NULL DEFAULT 0,
+  `AutomaticProcessStatus` TINYINT(1) NULL DEFAULT 0,
+  `ProcessStatusAfterArchive` INT NULL,
+  `ProcessStatusAfterCancel` INT NULL,
+  `ProcessStatusAfterPartialInvoice` INT NULL,
+  `ProcessStatusAfterInvoice` INT NULL,
+  `ProcessStatusAfterPartialDeliveryNote` INT NULL,
+  `ProcessStatusAfterDeliveryNote` INT NULL,
+  `DefaultUnitFormat` INT NULL DEFAULT 0,
+  `AllowProcessExportDespiteValidationErrors` TINYINT(1) NULL DEFAULT 0,
+  `AllowProcessExportDespiteValidationErrorsOffersInquiries` TINYINT(1) NULL DEFAULT 0,
+  `AllowProcessExportDespiteValidationErrorsConfirmationsOrders` TINYINT(1) NULL DEFAULT 0,
+  `ShowValidationMessageOnExport` TINYINT(1) NULL DEFAULT 0,
+  `LockDeleteExportedConfirmations` TINYINT(1) NULL DEFAULT 0,
+  `ReminderEscalationWorkflow` TINYINT(1) NULL DEFAULT 0,
+  `ValidatePostionHasAccount` TINYINT(1) NULL DEFAULT 0,
+  `ValidatePostionHasCostCenter` TINYINT(1) NULL DEFAULT 0,
+  `ValidateDrivers` TINYINT(1) NULL DEFAULT 0,
+  `ValidatePersonInstances` TINYINT(1) NULL DEFAULT 0,
+  `ValidatePaymentTerms` TINYINT(1) NULL DEFAULT 0,
+  `ValidateIsBlocked` TINYINT(1) NULL DEFAULT 0,
+  `ValidateReminder` TINYINT(1) NULL DEFAULT 0,
+  `TemporaryLockCustomer` TINYINT(1) NULL DEFAULT 0,
+  `ValidateCreditLimit` TINYINT(1) NULL DEFAULT 0,
+  `ValidateSummariesForOverbooking` TINYINT(1) NULL DEFAULT 0,
+  `ValidateInstancesAssignmentForOverbooking` TINYINT(1) NULL DEFAULT 0,
+  `ValidateInstancesAssignmentForOverreservation` TINYINT(1) NULL DEFAULT 0,
+  `ValidateInstancesAssignmentForUnderbooking` TINYINT(1) NULL DEFAULT 0,
+  `ValidateSuppliesMinimumOrderAmountForSellingRental` TINYINT(1) NULL DEFAULT 0,
+  `ValidateSuppliesMinimumOrderAmountForPurchaseCharter` TINYINT(1) NULL DEFAULT 0,
+  `ValidateSuppliesMaximumOrderAmount` TINYINT(1) NULL DEFAULT 0,
+  `LackQuantitiesProcessDays` INT NULL DEFAULT 0,
+  `LackQuantitiesProcessDayFactor` DECIMAL(25,15) NULL DEFAULT 0,
+  `LackQuantitiesProcessCommission` MEDIUMTEXT NULL,
+  `ValidateDimensionsWeight` TINYINT(1) NULL DEFAULT 0,
+  `ValidateDimensionsLength` TINYINT(1) NULL DEFAULT 0,
+  `ValidateDimensionsVolume` TINYINT(1) NULL DEFAULT 0,
+  `ValidateInstancesDeviceCheckDuringRuntime` TINYINT(1) NULL DEFAULT 0,
+  `ValidateInstancesBroken` TINYINT(1) NULL DEFAULT 0,
+  `ValidateInstancesRentalFullyReturned` TINYINT(1) NULL DEFAULT 0,
+  `ValidateInstancesMultipleArticleBooking` TINYINT(1) NULL DEFAULT 0,
+  `ValidateInstancesTemporaryArticles` TINYINT(1) NULL DEFAULT 0,
+  `ValidateInstancesExternalArticles` TINYINT(1) NULL DEFAULT 0,
+  `ValidateInstancesArchivedArticles` TINYINT(1) NULL DEFAULT 0,
+  `ValidateFullyTranslatedArticles` TINYINT(1) NULL DEFAULT 0,
+  `ValidateMinimumMargin` TINYINT(1) NULL DEFAULT 0,
+  `ValidatePersonUserLimits` TINYINT(1) NULL DEFAULT 0,
+  `CrewConfirmationStatusChanged` TINYINT(1) NULL DEFAULT 0,
+  `ValidateIncludeOfferAmount` TINYINT(1) NULL DEFAULT 0,
+  `DoNotValidateSellingAmount` TINYINT(1) NULL DEFAULT 0,
+  `EnableHistory` TINYINT(1) NULL DEFAULT 0,
+  `ProcessProjectNumberEditable` TINYINT(1) NULL DEFAULT 0,
+  `CalculateArticleAvailabilityType` INT NULL,
+  `UniqueSellingSerialReservation` TINYINT(1) NULL DEFAULT 0,
+  `IgnoreSerialsValidationForInvoices` TINYINT(1) NULL DEFAULT 0,
+  `AdvancedPersonValidation` TINYINT(1) NULL DEFAULT 0,
+  `FillEmptyPersonNumber` TINYINT(1) NULL DEFAULT 0,
+  `CheckPersonNumberDuplication` TINYINT(1) NULL DEFAULT 0,
+  `OnlyNextPersonNumberButton` TINYINT(1) NULL DEFAULT 0,
+  `AskForPersonSplit` TINYINT(1) NULL DEFAULT 0,
+  `ReminderToNotice` TINYINT(1) NULL DEFAULT 0,
+  `BlockPersonNumberChange` TINYINT(1) NULL DEFAULT 0,
+  `ShowPersonPopUps` TINYINT(1) NULL DEFAULT 0,
+  `RequireAccountNumber` TINYINT(1) NULL DEFAULT 0,
+  `ValidateBillingInformationForOrders` TINYINT(1) NULL DEFAULT 0,
+  `SetAccountNumberEqualToCustomerNumber` TINYINT(1) NULL DEFAULT 0,
+  `UseGenericAccountNumber` TINYINT(1) NULL DEFAULT 0,
+  `CheckAccountNumberDuplication` TINYINT(1) NULL DEFAULT 0,
+  `WriteObjectChangesHistory` TINYINT(1) NULL DEFAULT 0,
+  `WriteDeliveryDateWithSupplyArticleDeliveryTime` TINYINT(1) NULL DEFAULT 0,
+  `AutomateProcessValidation` TINYINT(1) NULL DEFAULT 0,
+  `AutomateCalculateCollisionsConfirmation` TINYINT(1) NULL DEFAULT 0,
+  `AutomateCalculateCollisionsOffer` TINYINT(1) NULL DEFAULT 0,
+  `EnableTemporaryWarehouseAvailabilityCalculation` TINYINT(1) NULL DEFAULT 0,
+  `CalculateTemporaryWarehouseAvailability` TINYINT(1) NULL DEFAULT 0,
+  `AvailabilityOverviewIncludeOffersWithProbability` INT NULL DEFAULT 0,
+  `UseSerialAddendum` TINYINT(1) NULL DEFAULT 0,
+  `SerialAddendumMaxLength` INT NULL DEFAULT 0,
+  `DefaultConfigurablePositionDayFactor` DECIMAL(25,15) NULL DEFAULT 0,
+  `AllowEditPositionAccount` TINYINT(1) NULL DEFAULT 0,
+  `AllowOrderingOffer` TINYINT(1) NULL DEFAULT 0,
+  `AllowDeliveryNotesWithoutAssigningDevices` TINYINT(1) NULL DEFAULT 0,
+  `DefaultProcessVariation` INT NULL,
+  `AutoAddDaysDeliveryDate` INT NULL DEFAULT 0,
+  `RentalWithoutWorkingDays` TINYINT(1) NULL DEFAULT 0,
+  `GroupSEPAData` TINYINT(1) NULL DEFAULT 0,
+  `SEPABatchBooking` TINYINT(1) NULL DEFAULT 0,
+  `SEPAReasonFormat` MEDIUMTEXT NULL,
+  `SEPABlockWarnings` TINYINT(1) NULL DEFAULT 0,
+  `InstallationdatesAcceptionWorkflow` TINYINT(1) NULL DEFAULT 0,
+  `PreventDirectOrder` TINYINT(1) NULL DEFAULT 0,
+  `EnableOrderRelease` TINYINT(1) NULL DEFAULT 0,
+  `EnableSupplyPositionFurtherDataRequired` TINYINT(1) NULL DEFAULT 0,
+  `EnableOrderChange` TINYINT(1) NULL DEFAULT 0,
+  `RestrictPositionsToSubGroupEndPoint` TINYINT(1) NULL DEFAULT 0,
+  `RestrictCrewPositionsToSinglePerson` TINYINT(1) NULL DEFAULT 0,
+  `TransportPackageVolumeBuffer` DECIMAL(25,15) NULL DEFAULT 0,
+  `TransportPackageWeightBuffer` DECIMAL(25,15) NULL DEFAULT 0,
+  `ValidateRequiredDocumentAtArticleSave` TINYINT(1) NULL DEFAULT 0,
+  `ValidateRequiredDocumentDuringProcessValidation` TINYINT(1) NULL DEFAULT 0,
+  `ValidateRequiredDocumentProcess` TINYINT(1) NULL DEFAULT 0,
+  `ValidateRequiredDocumentProcessProject` TINYINT(1) NULL DEFAULT 0,
+  `ValidateRequiredDocumentPerson` TINYINT(1) NULL DEFAULT 0,
+  `ArticleScanRequiredDefault` TINYINT(1) NULL DEFAULT 0,
+  `ArticleIsDiscountableDefault` TINYINT(1) NULL DEFAULT 0,
+  `ArticleIsSkontoableDefault` TINYINT(1) NULL DEFAULT 0,
+  `ArticleIsGeneralKickbackableDefault` TINYINT(1) NULL DEFAULT 0,
+  `ArticleIsInsuredDefault` TINYINT(1) NULL DEFAULT 0,
+  `ShowArticleTranslations` TINYINT(1) NULL DEFAULT 0,
+  `MarkArticleDefectOnReturn` TINYINT(1) NULL DEFAULT 0,
+  `WorkingDayReductionEarlyAcceptedArticles` TINYINT(1) NULL DEFAULT 0,
+  `InventoryInstanceScanRequired` TINYINT(1) NULL DEFAULT 0,
+  `InventoryInstanceScanDirectTransfer` TINYINT(1) NULL DEFAULT 0,
+  `InventorySingleTransfer` TINYINT(1) NULL DEFAULT 0,
+  `InventoryTransferOnlyPossibleAfterFinish` TINYINT(1) NULL DEFAULT 0,
+  `InventoryForceUniformManagementType` TINYINT(1) NULL DEFAULT 0,
+  `InventoryCheckBarcodeInputTimer` TINYINT(1) NULL DEFAULT 0,
+  `InventoryAutomaticSave` TINYINT(1) NULL DEFAULT 0,
+  `InventoryLockArticleMovement` TINYINT(1) NULL DEFAULT 0,
+  `InventoryArticleNotAvailable` TINYINT(1) NULL DEFAULT 0,
+  `InventoryCreateEmptyEntries` TINYINT(1) NULL DEFAULT 0,
+  `InventoryEnforceInstanceView` TINYINT(1) NULL DEFAULT 0,
+  `InventoryDisableInstanceSummarySearch` TINYINT(1) NULL DEFAULT 0,
+  `InventoryGreenOnAny` TINYINT(1) NULL DEFAULT 0,
+  `ConnectOptionalReferenceWithParent` TINYINT(1) NULL DEFAULT 0,
+  `OptionalContainerPartsRemainOptional` TINYINT(1) NULL DEFAULT 0,
+  `ClientSpecificArticleSeparation` TINYINT(1) NULL DEFAULT 0,
+  `EnforceSinglePersonClient` TINYINT(1) NULL DEFAULT 0,
+  `ResetOrderPositionPricesForQuickIncomingInvoice` TINYINT(1) NULL DEFAULT 0,
+  `OverwriteAgentOnConversion` TINYINT(1) NULL DEFAULT 0,
+  `ArchiveExternalArticles` TINYINT(1) NULL DEFAULT 0,
+  `UseAutomaticLackQuantityStockMovement` TINYINT(1) NULL DEFAULT 0,
+  `AdditionalInstancesSelectable` TINYINT(1) NULL DEFAULT 0,
+  `RemoveEmptyPositionSubGroupsInDeliveryNote` TINYINT(1) NULL DEFAULT 0,
+  `ReceiptWithMultipleUser` TINYINT(1) NULL DEFAULT 0,
+  `ReceiptInfoOnPosition` TINYINT(1) NULL DEFAULT 0,
+  `PositionSyncDataIncludePrices` TINYINT(1) NULL DEFAULT 0,
+  `AutomaticReservingOfPositions` TINYINT(1) NULL DEFAULT 0,
+  `AutomaticCommissionCalculation` TINYINT(1) NULL DEFAULT 0,
+  `ReturnArticlesOnCommission` TINYINT(1) NULL DEFAULT 0,
+  `AutomaticSetCustomerInvoiceEmailOnProcess` TINYINT(1) NULL DEFAULT 0,
+  `DownPaymentsReduceInvoiceAmount` TINYINT(1) NULL DEFAULT 0,
+  `ForceEInvoice` INT NULL,
+  `MAPIHTMLExport` TINYINT(1) NULL DEFAULT 0,
+  `ExportHighlightMode` INT NULL,
+  `ValidateSerialsType` INT NULL,
+  `ShowPopupOnConversion` TINYINT(1) NULL DEFAULT 0,
+  `PurchasingPriceSyncToOrderDefaultValue` TINYINT(1) NULL DEFAULT 0,
+  `RequireTechnicalCheckInConversion` TINYINT(1) NULL DEFAULT 0,
+  `RequireFinancialCheckInConversion` TINYINT(1) NULL DEFAULT 0,
+  `RequireTechnicalCheckInOverview` TINYINT(1) NULL DEFAULT 0,
+  `RequireFinancialCheckInOverview` TINYINT(1) NULL DEFAULT 0,
+  `PreventMoreToOrderThanUsed` TINYINT(1) NULL DEFAULT 0,
+  `SetDefaultUserOnProcessCreation` TINYINT(1) NULL DEFAULT 0,
+  `HideBlockedCustomers` TINYINT(1) NULL DEFAULT 0,
+  `UseReleaseProcessForConfirmation` TINYINT(1) NULL DEFAULT 0,
+  `UseReleaseProcessForOrder` TINYINT(1) NULL DEFAULT 0,
+  `UseReleaseProcessForInvoice` TINYINT(1) NULL DEFAULT 0,
+  `UseReleaseProcessForFAExport` TINYINT(1) NULL DEFAULT 0,
+  `UseReleaseProcessForDispo` TINYINT(1) NULL DEFAULT 0,
+  `UseSupplierArticlePositionAutoUpdate` TINYINT(1) NULL DEFAULT 0,
+  `ArchiveSourceProcessAutomatically` TINYINT(1) NULL DEFAULT 0,
+  `UseShortHandlerSellingProcesses` TINYINT(1) NULL DEFAULT 0,
+  `IncomingInvoiceAutomaticlyRelease` TINYINT(1) NULL DEFAULT 0,
+  `EnableDispositionFiFo` TINYINT(1) NULL DEFAULT 0,
+  `ReservationsIgnoreOverbookings` TINYINT(1) NULL DEFAULT 0,
+  `CancellationReasonOffer` TINYINT(1) NULL DEFAULT 0,
+  `PartialRuntimeInvoices` TINYINT(1) NULL DEFAULT 0,
+  `ExpectedInvoiceDate` INT NULL,
+  `DeliveryDateEqualsWorkingDay` INT NULL,
+  `CollectiveInvoiceDeliveryDate` INT NULL,
+  `GroupCollectiveInvoice` TINYINT(1) NULL DEFAULT 0,
+  `ProjectManagerAsCommissionPartner` TINYINT(1) NULL DEFAULT 0,
+  `ShowColorBarInProcessHandler` TINYINT(1) NULL DEFAULT 0,
+  `UseReleaseProcessForDeviceChecks` TINYINT(1) NULL DEFAULT 0,
+  `ProcessAutoCommission` TINYINT(1) NULL DEFAULT 0,
+  `KeepNonOverwrittenBaseDataOnContactChange` TINYINT(1) NULL DEFAULT 0,
+  `KeepNonOverwrittenBaseDataOnAddressChange` TINYINT(1) NULL DEFAULT 0,
+  `ProcessShowCustomerBalance` TINYINT(1) NULL DEFAULT 0,
+  `ActivateClientOrder` TINYINT(1) NULL DEFAULT 0,
+  `AllowedFailedLoginAttempts` INT NULL DEFAULT 0,
+  `DefaultBillingType` INT NULL,
+  `InvoiceBackdatingDate` DATETIME(3) NULL,
+  `TimeTrackingRoundToQuarterHours` TINYINT(1) NULL DEFAULT 0,
+  `TimeTrackingAutoGenerateTtps` TINYINT(1) NULL DEFAULT 0,
+  `EnableReservationForOffers` TINYINT(1) NULL DEFAULT 0,
+  `EnablePacklistExportForOffers` TINYINT(1) NULL DEFAULT 0,
+  `AutoGenerateFoldersOnOfferCreation` MEDIUMTEXT NULL,
+  `ConfirmSavingHandler` TINYINT(1) NULL DEFAULT 0,
+  `EventTimes` LONGBLOB NULL,
+  `CostCenterStandardRentalProcess` MEDIUMTEXT NULL,
+  `CostCenterStandardSellingProcess` MEDIUMTEXT NULL,
+  `CostCenterStandardCharterProcess` MEDIUMTEXT NULL,
+  `CostCenterStandardPurchaseProcess` MEDIUMTEXT NULL,
+  `CostCenterStandardServiceProcess` MEDIUMTEXT NULL,
+  `CostCenterStandardInstallationProcess` MEDIUMTEXT NULL,
+  `CostCenterStandardManufacturingProcess` MEDIUMTEXT NULL,
+  `CounterCostCenterStandardRentalProcess` MEDIUMTEXT NULL,
+  `CounterCostCenterStandardSellingProcess` MEDIUMTEXT NULL,
+  `CounterCostCenterStandardCharterProcess` MEDIUMTEXT NULL,
+  `CounterCostCenterStandardPurchaseProcess` MEDIUMTEXT NULL,
+  `CounterCostCenterStandardServiceProcess` MEDIUMTEXT NULL,
+  `CounterCostCenterStandardInstallationProcess` MEDIUMTEXT NULL,
+  `CounterCostCenterStandardManufacturingProcess` MEDIUMTEXT NULL,
+  `AccountStandardCollectivePayment` MEDIUMTEXT NULL,
+  `DefaultPaymentHashcode` CHAR(40) CHARACTER SET ascii NULL,
+  `DefaultTermsHashcode` CHAR(40) CHARACTER SET ascii NULL,
+  `DefaultTaxHashcode` CHAR(40) CHARACTER SET ascii NULL,
+  `DefaultShippingHashcode` CHAR(40) CHARACTER SET ascii NULL,
+  `DefaultFontIsBold` TINYINT(1) NULL DEFAULT 0,
+  `DefaultFontIsItalic` TINYINT(1) NULL DEFAULT 0,
+  `DefaultFontIsUnderlined` TINYINT(1) NULL DEFAULT 0,
+  `DefaultFontFontName` MEDIUMTEXT NULL,
+  `DefaultFontFontSize` DOUBLE NULL DEFAULT 0,
+  `DefaultFontAlignment` INT NULL DEFAULT 0,
+  `DefaultSubtotalValueIsBold` TINYINT(1) NULL DEFAULT 0,
+  `DefaultSubtotalCreateLineAfter` TINYINT(1) NULL DEFAULT 0,
+  `DefaultSubtotalCreatePagebreakAfter` TINYINT(1) NULL DEFAULT 0,
+  `DefaultResetSubtotal` TINYINT(1) NULL DEFAULT 0,
+  `DefaultSubGroupCreatePosition` TINYINT(1) NULL DEFAULT 0,
+  `EmbedFontsInPdf` TINYINT(1) NULL DEFAULT 0,
+  `HeadlineTextSettingHashcode` CHAR(40) CHARACTER SET ascii NULL,
+  `SubtotalTextSettingHashcode` CHAR(40) CHARACTER SET ascii NULL,
+  `SharepointActivated` TINYINT(1) NULL DEFAULT 0,
+  `SharepointUrl` MEDIUMTEXT NULL,
+  `SharepointArticleSharepointSite` MEDIUMTEXT NULL,
+  `SharepointArticleRequiredDocumentsPath` MEDIUMTEXT NULL,
+  `SharepointSupplierPath` MEDIUMTEXT NULL,
+  `SharepointSupplierInquiryFolder` MEDIUMTEXT NULL,
+  `SharepointSupplierOfferFolder` MEDIUMTEXT NULL,
+  `SharepointSupplierOrderFolder` MEDIUMTEXT NULL,
+  `SharepointSupplierOrderConfirmationFolder` MEDIUMTEXT NULL,
+  `SharepointLogisticDocumentsPath` MEDIUMTEXT NULL,
+  `SharepointDeliveryNoteFolder` MEDIUMTEXT NULL,
+  `SharepointProformaFolder` MEDIUMTEXT NULL,
+  `SharepointRequiredDocumentsFolder` MEDIUMTEXT NULL,
+  `SharepointConstructionReportsPath` MEDIUMTEXT NULL,
+  `SharepointConstructionReportDailyFolder` MEDIUMTEXT NULL,
+  `SharepointConstructionReportWeeklyFolder` MEDIUMTEXT NULL,
+  `SharepointConstructionReportMonthlyFolder` MEDIUMTEXT NULL,
+  `SharepointConstructionReportDelayFolder` MEDIUMTEXT NULL,
+  `SharepointPositionlistPath` MEDIUMTEXT NULL,
+  `SharepointMsProjectPath` MEDIUMTEXT NULL,
+  `StmSmtpHashcode` CHAR(40) CHARACTER SET ascii NULL,
+  `StmErrorMail` MEDIUMTEXT NULL,
+  `CashRegisterActivated` TINYINT(1) NULL DEFAULT 0,
+  `CashRegisterId` MEDIUMTEXT NULL,
+  `CashRegisterUrl` MEDIUMTEXT NULL,
+  `CashRegisterUsername` MEDIUMTEXT NULL,
+  `CashRegisterPassword` MEDIUMTEXT NULL,
+  `GoogleMapsApiKey` MEDIUMTEXT NULL,
+  `CrewBrainActivated` TINYINT(1) NULL DEFAULT 0,
+  `CrewBrainUrl` MEDIUMTEXT NULL,
+  `CrewBrainUsername` MEDIUMTEXT NULL,
+  `CrewBrainPassword` MEDIUMTEXT NULL,
+  `CrewBrainProjectTypeId` MEDIUMTEXT NULL,
+  `EnableTimeRequests` TINYINT(1) NULL DEFAULT 0,
+  `TimeRequestSmtpHashcode` CHAR(40) CHARACTER SET ascii NULL,
+  `TimeRequestConfirmationUrl` MEDIUMTEXT NULL,
+  `TimeRequestCancellationUrl` MEDIUMTEXT NULL,
+  `TimeRequestRequestTitle` MEDIUMTEXT NULL,
+  `TimeRequestRequestContent` MEDIUMTEXT NULL,
+  `TimeRequestConfirmationTitle` MEDIUMTEXT NULL,
+  `TimeRequestConfirmationContent` MEDIUMTEXT NULL,
+  `TimeRequestCancellationTitle` MEDIUMTEXT NULL,
+  `TimeRequestCancellationContent` MEDIUMTEXT NULL,
+  `WebserviceUrl` MEDIUMTEXT NULL,
+  `WebservicePort` INT NULL DEFAULT 0,
+  `WebserviceUseSsl` TINYINT(1) NULL DEFAULT 0,
+  `WebserviceClientId` MEDIUMTEXT NULL,
+  `EnableAutomaticDirectoryCreation` TINYINT(1) NULL DEFAULT 0,
+  `DefaultNetworkPathProcessProject` MEDIUMTEXT NULL,
+  `EnableRelativeToProcessProjectPath` TINYINT(1) NULL DEFAULT 0,
+  `DefaultNetworkPathProcessRental` MEDIUMTEXT NULL,
+  `DefaultNetworkPathProcessManufacturing` MEDIUMTEXT NULL,
+  `DefaultNetworkPathProcessInstallation` MEDIUMTEXT NULL,
+  `DefaultNetworkPathProcessSelling` MEDIUMTEXT NULL,
+  `DefaultNetworkPathProcessPurchase` MEDIUMTEXT NULL,
+  `DefaultNetworkPathProcessCharter` MEDIUMTEXT NULL,
+  `DefaultNetworkPathProcessService` MEDIUMTEXT NULL,
+  `DefaultNetworkPathProcessCancelledInvoice` MEDIUMTEXT NULL,
+  `DefaultNetworkRelativePathProcessRental` MEDIUMTEXT NULL,
+  `DefaultNetworkRelativePathProcessManufacturing` MEDIUMTEXT NULL,
+  `DefaultNetworkRelativePathProcessInstallation` MEDIUMTEXT NULL,
+  `DefaultNetworkRelativePathProcessSelling` MEDIUMTEXT NULL,
+  `DefaultNetworkRelativePathProcessPurchase` MEDIUMTEXT NULL,
+  `DefaultNetworkRelativePathProcessCharter` MEDIUMTEXT NULL,
+  `DefaultNetworkRelativePathProcessService` MEDIUMTEXT NULL,
+  `DefaultNetworkRelativePathProcessCancelledInvoice` MEDIUMTEXT NULL,
+  `DefaultNetworkPathCustomer` MEDIUMTEXT NULL,
+  `DefaultNetworkPathSupplier` MEDIUMTEXT NULL,
+  `DefaultNetworkPathCrew` MEDIUMTEXT NULL,
+  `DefaultNetworkPathUser` MEDIUMTEXT NULL,
+  `DefaultNetworkPathArticleRental` MEDIUMTEXT NULL,
+  `DefaultNetworkPathArticleSelling` MEDIUMTEXT NULL,
+  `DefaultNetworkPathArticleCrew` MEDIUMTEXT NULL,
+  `DefaultNetworkPathArticleTransport` MEDIUMTEXT NULL,
+  `DefaultNetworkPathArticleConsumable` MEDIUMTEXT NULL,
+  `DefaultNetworkPathArticleInventory` MEDIUMTEXT NULL,
+  `DefaultNetworkPathArticleStockless` MEDIUMTEXT NULL,
+  `DefaultNetworkPathArticleService` MEDIUMTEXT NULL,
+  `DefaultNetworkPathTransport` MEDIUMTEXT NULL,
+  `C` TINYINT(1) NULL DEFAULT 0,
+  `D` INT NULL DEFAULT 0,
+  `B` INT NULL DEFAULT 0,
+  `CreatedByHashcode` CHAR(40) CHARACTER SET ascii NULL,
+  `LastModifiedByHashcode` CHAR(40) CHARACTER SET ascii NULL,
+  `A` MEDIUMTEXT NULL,
+  `SelectedExportableTemplateProperties` LONGBLOB NULL,
+  `BetaVersion` INT NULL DEFAULT 0,
+  PRIMARY KEY (`Hashcode`)
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS `sys_settingsremindersettings` (
+  `Hashcode` CHAR(40) CHARACTER SET ascii NOT NULL,
+  `SettingName` INT NULL DEFAULT 0,
+  `IsActive` TINYINT(1) NULL DEFAULT 0,
+  `DueIn` DECIMAL(25,15) NULL DEFAULT 0,
+  `OwnerHashcode` CHAR(40) CHARACTER SET ascii NULL,
+  `CreatedByHashcode` CHAR(40) CHARACTER SET ascii NULL,
+  `LastModifiedByHashcode` CHAR(40) CHARACTER SET ascii NULL,
+  `Created` DATETIME(3) NULL DEFAULT CURRENT_TIMESTAMP(3),
+  `Changed` DATETIME(3) NULL DEFAULT CURRENT_TIMESTAMP(3),
+  PRIMARY KEY (`Hashcode`)
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS `sys_settingsremindersettingspersonusersandgroups` (
+  `Hashcode` CHAR(40) CHARACTER SET ascii NOT NULL,
+  `SettingsReminderSettingsHashcode` CHAR(40) CHARACTER SET ascii NULL,
+  `CreatedByHashcode` CHAR(40) CHARACTER SET ascii NULL,
+  `PersonUserGroupHashcode` CHAR(40) CHARACTER SET ascii NULL,
+  `PersonUserHashcode` CHAR(40) CHARACTER SET ascii NULL,
+  `Created` DATETIME(3) NULL DEFAULT CURRENT_TIMESTAMP(3),
   PRIMARY KEY (`Hashcode`)
 ) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
 
@@ -4719,8 +5361,8 @@ CREATE TABLE IF NOT EXISTS `timerequests` (
   `TransportHashcode` CHAR(40) CHARACTER SET ascii NULL,
   `ProcessHashcode` CHAR(40) CHARACTER SET ascii NULL,
   `PositionHashcode` CHAR(40) CHARACTER SET ascii NULL,
-  `CrewConfirmationStatus` CHAR(40) CHARACTER SET ascii NULL,
-  `BookingConfirmationStatus` CHAR(40) CHARACTER SET ascii NULL,
+  `CrewConfirmationStatus` INT NULL,
+  `BookingConfirmationStatus` INT NULL,
   `Start` DATETIME(3) NULL,
   `End` DATETIME(3) NULL,
   `Notice` MEDIUMTEXT NULL,
@@ -4776,6 +5418,17 @@ CREATE TABLE IF NOT EXISTS `timetableentrytemplates` (
   `NotNeeded` TINYINT(1) NULL DEFAULT 0,
   `Details` MEDIUMTEXT NULL,
   `TimeTableTemplateHashcode` CHAR(40) CHARACTER SET ascii NULL,
+  `CreatedByHashcode` CHAR(40) CHARACTER SET ascii NULL,
+  `LastModifiedByHashcode` CHAR(40) CHARACTER SET ascii NULL,
+  PRIMARY KEY (`Hashcode`)
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS `timetabletemplates` (
+  `Hashcode` CHAR(40) CHARACTER SET ascii NOT NULL,
+  `IsDeleted` TINYINT(1) NOT NULL DEFAULT 0,
+  `Created` DATETIME(3) NULL DEFAULT CURRENT_TIMESTAMP(3),
+  `Changed` DATETIME(3) NULL DEFAULT CURRENT_TIMESTAMP(3),
+  `Name` MEDIUMTEXT NULL,
   `CreatedByHashcode` CHAR(40) CHARACTER SET ascii NULL,
   `LastModifiedByHashcode` CHAR(40) CHARACTER SET ascii NULL,
   PRIMARY KEY (`Hashcode`)
@@ -4913,6 +5566,41 @@ CREATE TABLE IF NOT EXISTS `translationcollections` (
   `BaseLanguageID` INT NULL DEFAULT 0,
   `IsoCode` MEDIUMTEXT NULL,
   `IsDeletable` TINYINT(1) NULL DEFAULT 0,
+  PRIMARY KEY (`Hashcode`)
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS `transportexportsettingsparts` (
+  `Hashcode` CHAR(40) CHARACTER SET ascii NOT NULL,
+  `TransportExportSettingsTemplateHashcode` CHAR(40) CHARACTER SET ascii NULL,
+  `TranslationCollectionHashcode` CHAR(40) CHARACTER SET ascii NULL,
+  `PropertyName` MEDIUMTEXT NULL,
+  `ThreeStateBool` INT NULL DEFAULT 0,
+  `IsTemporaryExport` TINYINT(1) NULL DEFAULT 0,
+  `CreatedByHashcode` CHAR(40) CHARACTER SET ascii NULL,
+  `LastModifiedByHashcode` CHAR(40) CHARACTER SET ascii NULL,
+  `Created` DATETIME(3) NULL DEFAULT CURRENT_TIMESTAMP(3),
+  `Changed` DATETIME(3) NULL DEFAULT CURRENT_TIMESTAMP(3),
+  PRIMARY KEY (`Hashcode`)
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS `transportexportsettingstemplates` (
+  `Hashcode` CHAR(40) CHARACTER SET ascii NOT NULL,
+  `Name` MEDIUMTEXT NULL,
+  `CallDate` DATETIME(3) NULL,
+  `QuestionsToCarrier` MEDIUMTEXT NULL,
+  `Comment` MEDIUMTEXT NULL,
+  `TransportShipmentHashcode` CHAR(40) CHARACTER SET ascii NULL,
+  `PrimaryContactHashcode` CHAR(40) CHARACTER SET ascii NULL,
+  `SecondaryContactHashcode` CHAR(40) CHARACTER SET ascii NULL,
+  `CarrierHashcode` CHAR(40) CHARACTER SET ascii NULL,
+  `LeadTimeDocumentImportBusinessDays` INT NULL DEFAULT 0,
+  `LeadTimeDocumentExportBusinessDays` INT NULL DEFAULT 0,
+  `LeadTimeSpecialHandlingBusinessDays` INT NULL DEFAULT 0,
+  `IsDeleted` TINYINT(1) NOT NULL DEFAULT 0,
+  `Created` DATETIME(3) NULL DEFAULT CURRENT_TIMESTAMP(3),
+  `Changed` DATETIME(3) NULL DEFAULT CURRENT_TIMESTAMP(3),
+  `CreatedByHashcode` CHAR(40) CHARACTER SET ascii NULL,
+  `LastModifiedByHashcode` CHAR(40) CHARACTER SET ascii NULL,
   PRIMARY KEY (`Hashcode`)
 ) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
 
@@ -5375,3 +6063,5 @@ CREATE TABLE IF NOT EXISTS `zipcode` (
   `LastModifiedByHashcode` CHAR(40) CHARACTER SET ascii NULL,
   PRIMARY KEY (`Hashcode`)
 ) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+CREATE OR REPLACE VIEW `articles` AS SELECT * FROM `articleinstances`;
