@@ -2708,6 +2708,26 @@ CREATE TABLE IF NOT EXISTS `positionconnections` (
   PRIMARY KEY (`Hashcode`)
 ) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
 
+CREATE TABLE IF NOT EXISTS `positiondroppedconnections` (
+  `Hashcode` CHAR(40) CHARACTER SET ascii NOT NULL,
+  `Node1Hashcode` CHAR(40) CHARACTER SET ascii NULL,
+  `Node2Hashcode` CHAR(40) CHARACTER SET ascii NULL,
+  `CreatedByHashcode` CHAR(40) CHARACTER SET ascii NULL,
+  `LastModifiedByHashcode` CHAR(40) CHARACTER SET ascii NULL,
+  `DateCreated` DATETIME(3) NULL DEFAULT CURRENT_TIMESTAMP(3),
+  `DateChanged` DATETIME(3) NULL DEFAULT CURRENT_TIMESTAMP(3),
+  `Deleted` TINYINT(1) NOT NULL DEFAULT 0,
+  `Quantity` INT NULL DEFAULT 0,
+  PRIMARY KEY (`Hashcode`)
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS `positionfollowupconnectionarticles` (
+  `Hashcode` CHAR(40) CHARACTER SET ascii NOT NULL,
+  `ConnectionHashcode` CHAR(40) CHARACTER SET ascii NULL,
+  `ArticleHashcode` CHAR(40) CHARACTER SET ascii NULL,
+  PRIMARY KEY (`Hashcode`)
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
 CREATE TABLE IF NOT EXISTS `positionfollowupconnections` (
   `Hashcode` CHAR(40) CHARACTER SET ascii NOT NULL,
   `Node1Hashcode` CHAR(40) CHARACTER SET ascii NULL,
@@ -4098,6 +4118,19 @@ CREATE TABLE IF NOT EXISTS `remindercategories` (
   `Name` MEDIUMTEXT NULL,
   `CreatedByHashcode` CHAR(40) CHARACTER SET ascii NULL,
   `LastModifiedByHashcode` CHAR(40) CHARACTER SET ascii NULL,
+  PRIMARY KEY (`Hashcode`)
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS `reminderconnections` (
+  `Hashcode` CHAR(40) CHARACTER SET ascii NOT NULL,
+  `Node1Hashcode` CHAR(40) CHARACTER SET ascii NULL,
+  `Node2Hashcode` CHAR(40) CHARACTER SET ascii NULL,
+  `CreatedByHashcode` CHAR(40) CHARACTER SET ascii NULL,
+  `LastModifiedByHashcode` CHAR(40) CHARACTER SET ascii NULL,
+  `DateCreated` DATETIME(3) NULL DEFAULT CURRENT_TIMESTAMP(3),
+  `DateChanged` DATETIME(3) NULL DEFAULT CURRENT_TIMESTAMP(3),
+  `Deleted` TINYINT(1) NOT NULL DEFAULT 0,
+  `NodeConnectionType` INT NULL DEFAULT 0,
   PRIMARY KEY (`Hashcode`)
 ) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
 

@@ -2707,6 +2707,26 @@ CREATE TABLE IF NOT EXISTS `positionconnections` (
   PRIMARY KEY (`Hashcode`)
 );
 
+CREATE TABLE IF NOT EXISTS `positiondroppedconnections` (
+  `Hashcode` TEXT NOT NULL,
+  `Node1Hashcode` TEXT NULL,
+  `Node2Hashcode` TEXT NULL,
+  `CreatedByHashcode` TEXT NULL,
+  `LastModifiedByHashcode` TEXT NULL,
+  `DateCreated` DATETIME NULL DEFAULT CURRENT_TIMESTAMP,
+  `DateChanged` DATETIME NULL DEFAULT CURRENT_TIMESTAMP,
+  `Deleted` BOOLEAN NOT NULL DEFAULT 0,
+  `Quantity` INTEGER NULL DEFAULT 0,
+  PRIMARY KEY (`Hashcode`)
+);
+
+CREATE TABLE IF NOT EXISTS `positionfollowupconnectionarticles` (
+  `Hashcode` TEXT NOT NULL,
+  `ConnectionHashcode` TEXT NULL,
+  `ArticleHashcode` TEXT NULL,
+  PRIMARY KEY (`Hashcode`)
+);
+
 CREATE TABLE IF NOT EXISTS `positionfollowupconnections` (
   `Hashcode` TEXT NOT NULL,
   `Node1Hashcode` TEXT NULL,
@@ -4097,6 +4117,19 @@ CREATE TABLE IF NOT EXISTS `remindercategories` (
   `Name` TEXT NULL,
   `CreatedByHashcode` TEXT NULL,
   `LastModifiedByHashcode` TEXT NULL,
+  PRIMARY KEY (`Hashcode`)
+);
+
+CREATE TABLE IF NOT EXISTS `reminderconnections` (
+  `Hashcode` TEXT NOT NULL,
+  `Node1Hashcode` TEXT NULL,
+  `Node2Hashcode` TEXT NULL,
+  `CreatedByHashcode` TEXT NULL,
+  `LastModifiedByHashcode` TEXT NULL,
+  `DateCreated` DATETIME NULL DEFAULT CURRENT_TIMESTAMP,
+  `DateChanged` DATETIME NULL DEFAULT CURRENT_TIMESTAMP,
+  `Deleted` BOOLEAN NOT NULL DEFAULT 0,
+  `NodeConnectionType` INTEGER NULL DEFAULT 0,
   PRIMARY KEY (`Hashcode`)
 );
 
