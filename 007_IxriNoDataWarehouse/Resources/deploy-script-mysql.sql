@@ -2708,6 +2708,26 @@ CREATE TABLE IF NOT EXISTS `positionconnections` (
   PRIMARY KEY (`Hashcode`)
 ) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
 
+CREATE TABLE IF NOT EXISTS `positiondroppedconnections` (
+  `Hashcode` CHAR(40) CHARACTER SET ascii NOT NULL,
+  `Node1Hashcode` CHAR(40) CHARACTER SET ascii NULL,
+  `Node2Hashcode` CHAR(40) CHARACTER SET ascii NULL,
+  `CreatedByHashcode` CHAR(40) CHARACTER SET ascii NULL,
+  `LastModifiedByHashcode` CHAR(40) CHARACTER SET ascii NULL,
+  `DateCreated` DATETIME(3) NULL DEFAULT CURRENT_TIMESTAMP(3),
+  `DateChanged` DATETIME(3) NULL DEFAULT CURRENT_TIMESTAMP(3),
+  `Deleted` TINYINT(1) NOT NULL DEFAULT 0,
+  `Quantity` INT NULL DEFAULT 0,
+  PRIMARY KEY (`Hashcode`)
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS `positionfollowupconnectionarticles` (
+  `Hashcode` CHAR(40) CHARACTER SET ascii NOT NULL,
+  `ConnectionHashcode` CHAR(40) CHARACTER SET ascii NULL,
+  `ArticleHashcode` CHAR(40) CHARACTER SET ascii NULL,
+  PRIMARY KEY (`Hashcode`)
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
 CREATE TABLE IF NOT EXISTS `positionfollowupconnections` (
   `Hashcode` CHAR(40) CHARACTER SET ascii NOT NULL,
   `Node1Hashcode` CHAR(40) CHARACTER SET ascii NULL,
@@ -3002,8 +3022,12 @@ CREATE TABLE IF NOT EXISTS `positiontexts` (
   `Name` MEDIUMTEXT NULL,
   `FormattedName` MEDIUMTEXT NULL,
   `Info` MEDIUMTEXT NULL,
+  `FormattedInfo` MEDIUMTEXT NULL,
   `Info2` MEDIUMTEXT NULL,
+  `FormattedInfo2` MEDIUMTEXT NULL,
   `Info3` MEDIUMTEXT NULL,
+  `FormattedInfo3` MEDIUMTEXT NULL,
+  `FormattedText` MEDIUMTEXT NULL,
   `CreatedByHashcode` CHAR(40) CHARACTER SET ascii NULL,
   `LastModifiedByHashcode` CHAR(40) CHARACTER SET ascii NULL,
   PRIMARY KEY (`Hashcode`)
@@ -4097,6 +4121,19 @@ CREATE TABLE IF NOT EXISTS `remindercategories` (
   PRIMARY KEY (`Hashcode`)
 ) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
 
+CREATE TABLE IF NOT EXISTS `reminderconnections` (
+  `Hashcode` CHAR(40) CHARACTER SET ascii NOT NULL,
+  `Node1Hashcode` CHAR(40) CHARACTER SET ascii NULL,
+  `Node2Hashcode` CHAR(40) CHARACTER SET ascii NULL,
+  `CreatedByHashcode` CHAR(40) CHARACTER SET ascii NULL,
+  `LastModifiedByHashcode` CHAR(40) CHARACTER SET ascii NULL,
+  `DateCreated` DATETIME(3) NULL DEFAULT CURRENT_TIMESTAMP(3),
+  `DateChanged` DATETIME(3) NULL DEFAULT CURRENT_TIMESTAMP(3),
+  `Deleted` TINYINT(1) NOT NULL DEFAULT 0,
+  `NodeConnectionType` INT NULL DEFAULT 0,
+  PRIMARY KEY (`Hashcode`)
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
 CREATE TABLE IF NOT EXISTS `reminderpersonusergroups` (
   `Hashcode` CHAR(40) CHARACTER SET ascii NOT NULL,
   `ReminderHashcode` CHAR(40) CHARACTER SET ascii NULL,
@@ -5086,9 +5123,9 @@ CREATE TABLE IF NOT EXISTS `sys_settings` (
   `DefaultNetworkPathArticleStockless` MEDIUMTEXT NULL,
   `DefaultNetworkPathArticleService` MEDIUMTEXT NULL,
   `DefaultNetworkPathTransport` MEDIUMTEXT NULL,
+  `B` INT NULL DEFAULT 0,
   `C` TINYINT(1) NULL DEFAULT 0,
   `D` INT NULL DEFAULT 0,
-  `B` INT NULL DEFAULT 0,
   `CreatedByHashcode` CHAR(40) CHARACTER SET ascii NULL,
   `LastModifiedByHashcode` CHAR(40) CHARACTER SET ascii NULL,
   `A` MEDIUMTEXT NULL,

@@ -2707,6 +2707,26 @@ CREATE TABLE IF NOT EXISTS `positionconnections` (
   PRIMARY KEY (`Hashcode`)
 );
 
+CREATE TABLE IF NOT EXISTS `positiondroppedconnections` (
+  `Hashcode` TEXT NOT NULL,
+  `Node1Hashcode` TEXT NULL,
+  `Node2Hashcode` TEXT NULL,
+  `CreatedByHashcode` TEXT NULL,
+  `LastModifiedByHashcode` TEXT NULL,
+  `DateCreated` DATETIME NULL DEFAULT CURRENT_TIMESTAMP,
+  `DateChanged` DATETIME NULL DEFAULT CURRENT_TIMESTAMP,
+  `Deleted` BOOLEAN NOT NULL DEFAULT 0,
+  `Quantity` INTEGER NULL DEFAULT 0,
+  PRIMARY KEY (`Hashcode`)
+);
+
+CREATE TABLE IF NOT EXISTS `positionfollowupconnectionarticles` (
+  `Hashcode` TEXT NOT NULL,
+  `ConnectionHashcode` TEXT NULL,
+  `ArticleHashcode` TEXT NULL,
+  PRIMARY KEY (`Hashcode`)
+);
+
 CREATE TABLE IF NOT EXISTS `positionfollowupconnections` (
   `Hashcode` TEXT NOT NULL,
   `Node1Hashcode` TEXT NULL,
@@ -3001,8 +3021,12 @@ CREATE TABLE IF NOT EXISTS `positiontexts` (
   `Name` TEXT NULL,
   `FormattedName` TEXT NULL,
   `Info` TEXT NULL,
+  `FormattedInfo` TEXT NULL,
   `Info2` TEXT NULL,
+  `FormattedInfo2` TEXT NULL,
   `Info3` TEXT NULL,
+  `FormattedInfo3` TEXT NULL,
+  `FormattedText` TEXT NULL,
   `CreatedByHashcode` TEXT NULL,
   `LastModifiedByHashcode` TEXT NULL,
   PRIMARY KEY (`Hashcode`)
@@ -4096,6 +4120,19 @@ CREATE TABLE IF NOT EXISTS `remindercategories` (
   PRIMARY KEY (`Hashcode`)
 );
 
+CREATE TABLE IF NOT EXISTS `reminderconnections` (
+  `Hashcode` TEXT NOT NULL,
+  `Node1Hashcode` TEXT NULL,
+  `Node2Hashcode` TEXT NULL,
+  `CreatedByHashcode` TEXT NULL,
+  `LastModifiedByHashcode` TEXT NULL,
+  `DateCreated` DATETIME NULL DEFAULT CURRENT_TIMESTAMP,
+  `DateChanged` DATETIME NULL DEFAULT CURRENT_TIMESTAMP,
+  `Deleted` BOOLEAN NOT NULL DEFAULT 0,
+  `NodeConnectionType` INTEGER NULL DEFAULT 0,
+  PRIMARY KEY (`Hashcode`)
+);
+
 CREATE TABLE IF NOT EXISTS `reminderpersonusergroups` (
   `Hashcode` TEXT NOT NULL,
   `ReminderHashcode` TEXT NULL,
@@ -5082,9 +5119,9 @@ CREATE TABLE IF NOT EXISTS `sys_settings` (
   `DefaultNetworkPathArticleStockless` TEXT NULL,
   `DefaultNetworkPathArticleService` TEXT NULL,
   `DefaultNetworkPathTransport` TEXT NULL,
+  `B` INTEGER NULL DEFAULT 0,
   `C` BOOLEAN NULL DEFAULT 0,
   `D` INTEGER NULL DEFAULT 0,
-  `B` INTEGER NULL DEFAULT 0,
   `CreatedByHashcode` TEXT NULL,
   `LastModifiedByHashcode` TEXT NULL,
   `A` TEXT NULL,
