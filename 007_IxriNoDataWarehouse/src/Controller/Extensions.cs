@@ -122,6 +122,8 @@ namespace IxriNo.DataWarehouse.Controller
 
         public static double ToDouble(this IDataReader reader, string key) => IxriNo.Core.Storing.Controller.ReaderConversion.ToDouble(reader, key);
 
+        public static float ToFloat(this IDataReader reader, string key) => IxriNo.Core.Storing.Controller.ReaderConversion.ToFloat(reader, key);
+
         public static bool ToBool(this IDataReader reader, string key) => IxriNo.Core.Storing.Controller.ReaderConversion.ToBool(reader, key);
 
         public static DateTime ToDateTime(this IDataReader reader, string key) => IxriNo.Core.Storing.Controller.ReaderConversion.ToDateTime(reader, key);

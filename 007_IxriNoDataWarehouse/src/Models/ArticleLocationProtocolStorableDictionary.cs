@@ -4,6 +4,7 @@ using IxriNo.DataWarehouse.Controller;
 using RenreTra.LocalData.Clients;
 using RenreTra.TransferModels.DTOs;
 using Microsoft.Extensions.DependencyInjection;
+using IxriNo.DataWarehouse.Models.Storable;
 
 namespace IxriNo.DataWarehouse.Models
 {

@@ -42,7 +42,7 @@ namespace IxriNo.DataWarehouse.Models
             {
                 // Single quotes are doubled so that each hashcode stays inside its SQL string
                 // literal. One query loads all the missing ones.
-                result.AddRange(Core.Storing.GenericStorableController.Current.LoadAll<T>(loadingOptions ?? Core.Storing.GenericStorableController.Current.GetDefaultLoadingOptions(typeof(T)), where: "c0.Hashcode IN('" + string.Join("','", missingHashcodes.Select(h => h?.Replace("'", "''"))) + "')"));
+                result.AddRange(Core.Storing.GenericStorableController.Current.LoadAll<T>(loadingOptions ?? Core.Storing.GenericStorableController.Current.GetDefaultLoadingOptions(typeof(T)), null, "c0.Hashcode IN('" + string.Join("','", missingHashcodes.Select(h => h?.Replace("'", "''"))) + "')"));
             }
 
             return result;
@@ -57,7 +57,7 @@ namespace IxriNo.DataWarehouse.Models
             var cachedObject = _dictionary.GetValueOrDefault(hashcode);
             if (cachedObject == null)
             {
-                cachedObject = Core.Storing.GenericStorableController.Current.LoadAll<T>(loadingOptions: Core.Storing.GenericStorableController.Current.GetDefaultLoadingOptions(typeof(T)), where: "Hashcode = '" + hashcode?.Replace("'", "''") + "' ").FirstOrDefault();
+                cachedObject = Core.Storing.GenericStorableController.Current.LoadAll<T>(Core.Storing.GenericStorableController.Current.GetDefaultLoadingOptions(typeof(T)), null, "Hashcode = '" + hashcode?.Replace("'", "''") + "' ").FirstOrDefault();
             }
 
             return cachedObject;

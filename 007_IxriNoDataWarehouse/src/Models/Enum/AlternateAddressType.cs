@@ -5,6 +5,12 @@ namespace IxriNo.DataWarehouse.Models.Enum {
 		
 		
 		/// <summary>
+		/// Not an alternate address; shown without a type tag.
+		/// </summary>
+		NONE = -1,
+		
+		
+		/// <summary>
 		/// DeliveryAddress is zero, so it is the default for an unset value.
 		/// </summary>
 		DeliveryAddress = 0,

@@ -8,6 +8,13 @@ namespace IxriNo.DataWarehouse.Models.Export {
         /// </summary>
         Automatic = 0,
         Detailed = 1,
+
+        /// <summary>
+        /// Names used by the export and the settings dialog: the automatic style lays positions
+        /// out as a table, the detailed one is set individually.
+        /// </summary>
+        Table = Automatic,
+        Individual = Detailed,
 	}
 	
 	

@@ -1422,6 +1422,11 @@ namespace IxriNo.DataWarehouse.Models.Storable
             }
         }
 
+        public string GetUniqueListStringProperty(string key, List<IExportable> exportables)
+        {
+            return string.Empty;
+        }
+
         public bool PropertyValuesLoaded { get; internal set; }
         public bool ContainerChildrenLoaded { get; internal set; }
 

@@ -11,6 +11,7 @@ using IxriNo.DataWarehouse.Controller;
 using System.Text;
 using RenreTra.LocalData.Clients;
 using Microsoft.Extensions.DependencyInjection;
+using Configuration = IxriNo.DataWarehouse.Models.Config.Configuration;
 
 
 namespace IxriNo.DataWarehouse.Models.Storable
@@ -131,7 +132,7 @@ namespace IxriNo.DataWarehouse.Models.Storable
                 return UserRightsController.ProoveUserRight(
                     DataCollection.CurrentInstance.Configuration,
                     DataCollection.CurrentInstance.CurrentUser.CombinedRightsBitMask,
-                    DataWarehouse.Controller.Enum.UserRightContainer.Crew,
+                    UserRightContainer.Crew,
                     "READ_SENSITIVE_DATA"
                     ) ? SensitiveData : string.Empty;
             }

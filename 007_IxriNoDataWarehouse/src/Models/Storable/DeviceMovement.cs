@@ -322,9 +322,9 @@ namespace IxriNo.DataWarehouse.Models.Storable
             set { SetPropertyField(ref _scannerFileIdentification, value); }
         }
 
-        public Core.Authentification.PersonUser LastModifiedBy => DataCollection.CurrentInstance.GetPersonUser(LastModifiedByHashcode);
+        public PersonUser LastModifiedBy => DataCollection.CurrentInstance.GetPersonUser(LastModifiedByHashcode);
 
-        public Core.Authentification.PersonUser CreatedBy => DataCollection.CurrentInstance.GetPersonUser(CreatedByHashcode);
+        public PersonUser CreatedBy => DataCollection.CurrentInstance.GetPersonUser(CreatedByHashcode);
 
         public bool IsCounterEntry { get; set; }
         public bool HideTemporarily { get; set; }

@@ -1202,6 +1202,16 @@ namespace IxriNo.DataWarehouse.Models.Storable
             }
         }
 
+        public object GetProperty(string key)
+        {
+            return IxriNo.Core.Storing.Controller.Extensions.GetPropertyByPath(this, key);
+        }
+
+        public string GetUniqueListStringProperty(string key, List<Export.IExportable> exportables)
+        {
+            return string.Empty;
+        }
+
         /// <summary>
         /// Orders documents by Filename. A null or non-Document argument returns 1, so this
         /// instance sorts after it.

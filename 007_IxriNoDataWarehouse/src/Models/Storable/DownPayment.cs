@@ -261,7 +261,7 @@ namespace IxriNo.DataWarehouse.Models.Storable
                  Value = 150.5m
             };
             downPayment.SetAccount(new Account { Name = "Account", Number = "123" });
-            downPayment.SetTax(Tax.GetDummyTax());
+            downPayment.SetTax(Storable.Tax.GetDummyTax());
 
             return downPayment;
         }

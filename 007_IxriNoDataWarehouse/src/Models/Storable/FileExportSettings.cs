@@ -503,7 +503,7 @@ namespace IxriNo.DataWarehouse.Models.Storable
                 fileName = "RA-" + fileName;
             }
 
-            fileName = fileName.ClearFileNameForWindowsWithoutExtension();
+            fileName = ExportFileController.ClearFileNameForWindowsWithoutExtension(fileName);
 
             return fileName;
         }

@@ -199,8 +199,8 @@ namespace IxriNo.DataWarehouse.Models.Storable
             // Articles are loaded with a raw SQL clause; single quotes are doubled so the key
             // stays inside the string literal.
             InventoryArticles = DataCollection.CurrentInstance.GenericStorableController.LoadAll<InventoryArticle>(Core.Storing.Models.LoadingOptions.Default,
-                                filterExpression: null,
-                                otherClauses: " InventoryHashcode = '" + (Hashcode ?? string.Empty).Replace("'", "''") + "'", addParents: true);
+                                null,
+                                " InventoryHashcode = '" + (Hashcode ?? string.Empty).Replace("'", "''") + "'", true);
         }
 
         public void OnBeforeObjectStored(StorableEventArgs args)

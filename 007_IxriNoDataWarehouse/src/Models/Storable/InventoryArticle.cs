@@ -282,7 +282,7 @@ namespace IxriNo.DataWarehouse.Models.Storable
 		/// <summary>
 		/// 已发现物料的数量
 		/// </summary>
-		[SynchronizableProperty(SynchronizingPolicy = SynchronizingPolicy.ChangeOnly)]
+		[SynchronizableProperty(SynchronizingPolicy = SynchronizingPolicy.Relative)]
 		[StorableProperty]
 		public decimal DetectedQuantity
 		{

@@ -1,3 +1,5 @@
+using IxriNo.DataWarehouse.Controller;
+
 namespace IxriNo.DataWarehouse.Models.Storable
 {
     /// <summary>
@@ -142,7 +144,7 @@ namespace IxriNo.DataWarehouse.Models.Storable
                 // Clearing first means a repeated load replaces the list instead of appending
                 // duplicates, and a failed query leaves it empty.
                 newsletter.NewsletterArticles.Clear();
-                string queryResult = client.QueueDbStoredProcCommand("PUBLIC_NEWSLETTERARTICLE_GET_FOR_NEWSLETTER",
+                client.QueueDbStoredProcCommand("PUBLIC_NEWSLETTERARTICLE_GET_FOR_NEWSLETTER",
                                                                      (command) =>
                                                                      {
                                                                          command.Parameters.Add(client.CreateParameter("@newsletterHashcode", newsletter.Hashcode));

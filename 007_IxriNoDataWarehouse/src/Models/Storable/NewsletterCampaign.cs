@@ -1,3 +1,5 @@
+using IxriNo.DataWarehouse.Controller;
+
 namespace IxriNo.DataWarehouse.Models.Storable
 {
     /// <summary>
@@ -103,7 +105,7 @@ namespace IxriNo.DataWarehouse.Models.Storable
         {
             try
             {
-                string queryResult = _client.QueueDbStoredProcCommand("PUBLIC_NEWSLETTERCAMPAIGN_GET_DEFINITION",
+                _client.QueueDbStoredProcCommand("PUBLIC_NEWSLETTERCAMPAIGN_GET_DEFINITION",
                                                                      (command) =>
                                                                      {
                                                                          command.Parameters.Add(_client.CreateParameter("@hashcode", Hashcode));
@@ -134,7 +136,7 @@ namespace IxriNo.DataWarehouse.Models.Storable
                 // Cleared before the query so a reload replaces the list; on failure the list
                 // stays empty.
                 Newsletters.Clear();
-                string queryResult = _client.QueueDbStoredProcCommand("PUBLIC_NEWSLETTER_GET_DEFINITION_FOR_CAMPAIGN",
+                _client.QueueDbStoredProcCommand("PUBLIC_NEWSLETTER_GET_DEFINITION_FOR_CAMPAIGN",
                                                                      (command) =>
                                                                      {
                                                                          command.Parameters.Add(_client.CreateParameter("@campaignHashcode", Hashcode));
@@ -190,7 +192,7 @@ namespace IxriNo.DataWarehouse.Models.Storable
             {
                 // The history entry is written inside the callback after the insert, so it is only
                 // recorded when ExecuteNonQuery did not throw.
-                string queryResult = _client.QueueDbStoredProcCommand("PUBLIC_NEWSLETTERCAMPAIGN_CREATE_DEFINITION",
+                _client.QueueDbStoredProcCommand("PUBLIC_NEWSLETTERCAMPAIGN_CREATE_DEFINITION",
                                                                       (command) =>
                 {
                     command.Parameters.Add(_client.CreateParameter("@hashcode", Hashcode));
@@ -220,7 +222,7 @@ namespace IxriNo.DataWarehouse.Models.Storable
             try
             {
                 // CreatedByHashcode is not passed, so an update never changes the original author.
-                string queryResult = _client.QueueDbStoredProcCommand("PUBLIC_NEWSLETTERCAMPAIGN_UPDATE_DEFINITION",
+                _client.QueueDbStoredProcCommand("PUBLIC_NEWSLETTERCAMPAIGN_UPDATE_DEFINITION",
                                                                      (command) =>
                                                                      {
                                                                          command.Parameters.Add(_client.CreateParameter("@hashcode", Hashcode));
@@ -257,7 +259,7 @@ namespace IxriNo.DataWarehouse.Models.Storable
 
         private void DeleteDefinition()
         {
-            string queryResult = _client.QueueDbStoredProcCommand("PUBLIC_NEWSLETTERCAMPAIGN_DELETE_DEFINITION",
+            _client.QueueDbStoredProcCommand("PUBLIC_NEWSLETTERCAMPAIGN_DELETE_DEFINITION",
                                                                  (command) =>
                                                                  {
                                                                      command.Parameters.Add(_client.CreateParameter("@hashcode", Hashcode));

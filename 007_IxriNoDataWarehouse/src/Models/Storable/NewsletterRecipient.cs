@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using IxriNo.Core.Storing.Controller;
 using IxriNo.DataWarehouse.Models.Export;
+using IxriNo.DataWarehouse.Controller;
 
 namespace IxriNo.DataWarehouse.Models.Storable
 {
@@ -146,7 +147,7 @@ namespace IxriNo.DataWarehouse.Models.Storable
 
                 // Clearing first makes a repeated load replace the list instead of appending.
                 newsletter.NewsletterRecipients.Clear();
-                string queryResult = client.QueueDbStoredProcCommand("PUBLIC_NEWSLETTERRECIPIENT_GET_FOR_NEWSLETTER",
+                client.QueueDbStoredProcCommand("PUBLIC_NEWSLETTERRECIPIENT_GET_FOR_NEWSLETTER",
                                                                      (command) =>
                                                                      {
                                                                          command.Parameters.Add(client.CreateParameter("@newsletterHashcode", newsletter.Hashcode));

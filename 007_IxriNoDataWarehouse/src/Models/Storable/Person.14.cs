@@ -257,7 +257,7 @@ namespace IxriNo.DataWarehouse.Models.Storable
                 {
                     address.Append("[R] • ");
                 }
-                else if (AlternateAddressType == AlternateAddressType.BillingAddress)
+                else if (AlternateAddressType == AlternateAddressType.DeliveryAddress)
                 {
                     address.Append("[L] • ");
                 }

@@ -138,12 +138,12 @@ namespace IxriNo.DataWarehouse.Models.Storable
                 // Net income totals are calculated across the whole set before each position
                 // refreshes its getters, so values that depend on those totals are already up to
                 // date.
-                positions.CalculateTotalNetIncomeValue();
+                PositionController.CalculateTotalNetIncomeValue(positions);
 
                 foreach (var position in positions)
                 {
                     position.RefreshPropertiesWithGetter();
-                    position.SendNotificationsForPosition();
+                    TimeRequestsController.SendNotificationsForPosition(position);
                 }
 
                 //Save Files

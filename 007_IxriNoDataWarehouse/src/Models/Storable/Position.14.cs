@@ -32,8 +32,8 @@ namespace IxriNo.DataWarehouse.Models.Storable
             // The withPos group is added first and withAll only where not already present, so a
             // position in both groups is numbered once.
             StorableDictionary<Position> withPosAndActive = new StorableDictionary<Position>();
-            withPosAndActive.AddRange(splittedPositions.withPos);
-            withPosAndActive.AddUniqueRange(splittedPositions.withAll);
+            withPosAndActive.AddRange(splittedPositions.Container);
+            withPosAndActive.AddUniqueRange(splittedPositions.Reference);
 
             // Within each group the existing Pos keeps the relative order; on equal Pos, positions
             // with ForcePos set come before those without. ToList fixes the sequence before Pos is
@@ -48,13 +48,13 @@ namespace IxriNo.DataWarehouse.Models.Storable
             // Positions without Pos follow all positions with Pos, active ones before mixed ones.
             // For example, two with Pos and one without under a parent numbered 4 become 5, 6 and
             // 7, if none has children.
-            foreach (var withoutPosActive in splittedPositions.withoutPosActive.OrderBy(p => p.Pos).ThenByDescending(p => p.ForcePos).ToList())
+            foreach (var withoutPosActive in splittedPositions.Alternative.OrderBy(p => p.Pos).ThenByDescending(p => p.ForcePos).ToList())
             {
                 withoutPosActive.Pos = posCounter;
                 posCounter++;
                 RepairPositionOrderRecursion(inputPositions, withoutPosActive, ref posCounter);
             }
-            foreach (var withoutPosMixed in splittedPositions.withoutPosMixed.OrderBy(p => p.Pos).ThenByDescending(p => p.ForcePos).ToList())
+            foreach (var withoutPosMixed in splittedPositions.Planning.OrderBy(p => p.Pos).ThenByDescending(p => p.ForcePos).ToList())
             {
                 withoutPosMixed.Pos = posCounter;
                 posCounter++;

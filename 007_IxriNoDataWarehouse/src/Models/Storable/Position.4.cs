@@ -570,7 +570,7 @@ namespace IxriNo.DataWarehouse.Models.Storable
 		/// <summary>
 		/// Billing type for performance positions
 		/// </summary>
-		public List<BillingType> PossibleBillingTypes { get => BillingType.GetObjects(); set { } }
+		public List<BillingType> PossibleBillingTypes { get => StaticTranslatableEnumCollection<BillingType>.GetObjects(); set { } }
 
 		/// <summary>
 		/// Rückstellung: Markierung der Position, um zu wissen, ob sie nach dem Bearbeiten weiter kalkuliert werden sollte.

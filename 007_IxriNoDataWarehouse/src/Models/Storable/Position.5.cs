@@ -112,7 +112,7 @@ namespace IxriNo.DataWarehouse.Models.Storable
             }
             set
             {
-                (var posText, var index) = TranslationController.GetOrAddTranslation(Translations, TranslationController.CurrentUILanguage);
+                var posText = TranslationController.GetOrAddTranslation(Translations, TranslationController.CurrentUILanguage);
                 posText.Info = value;
             }
         }
@@ -126,7 +126,7 @@ namespace IxriNo.DataWarehouse.Models.Storable
             }
             set
             {
-                (var posText, var index) = TranslationController.GetOrAddTranslation(Translations, TranslationController.CurrentUILanguage);
+                var posText = TranslationController.GetOrAddTranslation(Translations, TranslationController.CurrentUILanguage);
                 posText.FormattedInfo = value;
             }
         }
@@ -140,7 +140,7 @@ namespace IxriNo.DataWarehouse.Models.Storable
             }
             set
             {
-                (var posText, var index) = TranslationController.GetOrAddTranslation(Translations, TranslationController.CurrentUILanguage);
+                var posText = TranslationController.GetOrAddTranslation(Translations, TranslationController.CurrentUILanguage);
                 posText.Info2 = value;
             }
         }
@@ -154,7 +154,7 @@ namespace IxriNo.DataWarehouse.Models.Storable
             }
             set
             {
-                (var posText, var index) = TranslationController.GetOrAddTranslation(Translations, TranslationController.CurrentUILanguage);
+                var posText = TranslationController.GetOrAddTranslation(Translations, TranslationController.CurrentUILanguage);
                 posText.FormattedInfo2 = value;
             }
         }
@@ -168,7 +168,7 @@ namespace IxriNo.DataWarehouse.Models.Storable
             }
             set
             {
-                (var posText, var index) = TranslationController.GetOrAddTranslation(Translations, TranslationController.CurrentUILanguage);
+                var posText = TranslationController.GetOrAddTranslation(Translations, TranslationController.CurrentUILanguage);
                 posText.Info3 = value;
             }
         }
@@ -182,7 +182,7 @@ namespace IxriNo.DataWarehouse.Models.Storable
             }
             set
             {
-                (var posText, var index) = TranslationController.GetOrAddTranslation(Translations, TranslationController.CurrentUILanguage);
+                var posText = TranslationController.GetOrAddTranslation(Translations, TranslationController.CurrentUILanguage);
                 posText.FormattedInfo3 = value;
             }
         }

@@ -49,10 +49,10 @@ namespace IxriNo.DataWarehouse.Models.Storable
                     // Tax texts are loaded before the tax copies that own them, within the same
                     // task.
                     DataCollection.CurrentInstance.GenericStorableController
-                        .LoadAll<TaxText>(filter: null, whereClause: $@"EXISTS( SELECT ptc.Hashcode FROM position_taxcopies ptc WHERE c0.OwnerHashcode = ptc.Hashcode AND ptc.IsDeleted = 0 AND ptc.Hashcode IN(SELECT TaxCopyHashcode FROM positions WHERE ProcessHashcode IN({processHashcodes}) AND Deleted = 0) )",
+                        .LoadAll<TaxText>(null, null, $@"EXISTS( SELECT ptc.Hashcode FROM position_taxcopies ptc WHERE c0.OwnerHashcode = ptc.Hashcode AND ptc.IsDeleted = 0 AND ptc.Hashcode IN(SELECT TaxCopyHashcode FROM positions WHERE ProcessHashcode IN({processHashcodes}) AND Deleted = 0) )",
                             true);
                     DataCollection.CurrentInstance.GenericStorableController
-                        .LoadAll<PositionTaxCopy>(filter: null, whereClause: $@"Hashcode IN(SELECT TaxCopyHashcode FROM positions WHERE ProcessHashcode IN({processHashcodes}) AND Deleted = 0)",
+                        .LoadAll<PositionTaxCopy>(null, null, $@"Hashcode IN(SELECT TaxCopyHashcode FROM positions WHERE ProcessHashcode IN({processHashcodes}) AND Deleted = 0)",
                             true);
                 });
                 var positionAccountTaxTexts = Task.Run(() =>
@@ -70,26 +70,26 @@ namespace IxriNo.DataWarehouse.Models.Storable
                                                AND pac.Hashcode IN(SELECT AccountCopyHashcode FROM positions WHERE ProcessHashcode IN({processHashcodes}) AND Deleted = 0)
                                              ) )";
                     DataCollection.CurrentInstance.GenericStorableController
-                        .LoadAll<TaxText>(filter: null, whereClause: query,
+                        .LoadAll<TaxText>(null, null, query,
                             true);
                     DataCollection.CurrentInstance.GenericStorableController
-                        .LoadAll<PositionAccountTaxCopy>(filter: null, whereClause: $@"Hashcode IN(SELECT pac.TaxCopyHashcode FROM position_accountcopies pac INNER JOIN positions p ON p.AccountCopyHashcode = pac.Hashcode WHERE p.ProcessHashcode IN({processHashcodes}) AND p.Deleted = 0 AND pac.IsDeleted = 0)",
+                        .LoadAll<PositionAccountTaxCopy>(null, null, $@"Hashcode IN(SELECT pac.TaxCopyHashcode FROM position_accountcopies pac INNER JOIN positions p ON p.AccountCopyHashcode = pac.Hashcode WHERE p.ProcessHashcode IN({processHashcodes}) AND p.Deleted = 0 AND pac.IsDeleted = 0)",
                             true);
                     DataCollection.CurrentInstance.GenericStorableController
-                        .LoadAll<PositionAccountCopy>(filter: null, whereClause: $@"Hashcode IN(SELECT AccountCopyHashcode FROM positions WHERE ProcessHashcode IN({processHashcodes}) AND Deleted = 0)",
+                        .LoadAll<PositionAccountCopy>(null, null, $@"Hashcode IN(SELECT AccountCopyHashcode FROM positions WHERE ProcessHashcode IN({processHashcodes}) AND Deleted = 0)",
                             true);
                 });
                 // Each task assigns its own list, which is read only after Task.WaitAll below has
                 // joined it.
                 var articles = Task.Run(() => positionArticles = DataCollection.CurrentInstance
                     .GenericStorableController
-                    .LoadAll<PositionArticle>(filter: null,
-                        whereClause: $"PositionHashcode IN(SELECT Hashcode FROM positions WHERE ProcessHashcode IN({processHashcodes}) AND Deleted = 0)",
+                    .LoadAll<PositionArticle>(null,
+                        null, $"PositionHashcode IN(SELECT Hashcode FROM positions WHERE ProcessHashcode IN({processHashcodes}) AND Deleted = 0)",
                         true));
                 var positionTranslations = Task.Run(() => positionTexts = DataCollection.CurrentInstance
                     .GenericStorableController
-                    .LoadAll<PositionText>(filter: null,
-                        whereClause: $"OwnerHashcode IN(SELECT Hashcode FROM positions WHERE ProcessHashcode IN({processHashcodes}) AND Deleted = 0)",
+                    .LoadAll<PositionText>(null,
+                        null, $"OwnerHashcode IN(SELECT Hashcode FROM positions WHERE ProcessHashcode IN({processHashcodes}) AND Deleted = 0)",
                         true));
 
                 // Articles are skipped during the position load, because they are attached from
@@ -143,7 +143,7 @@ namespace IxriNo.DataWarehouse.Models.Storable
                     Task.WaitAll(positionAccountTaxTexts, positionTaxTexts, articles, positionTranslations);
                     // Unlike the non-forced path, this filter does not exclude Deleted positions.
                     positions.AddRange(DataCollection.CurrentInstance.GenericStorableController
-                        .LoadAll<Position>(loadingOptions, whereClause: "ProcessHashcode IN(" + processHashcodes + ")"));
+                        .LoadAll<Position>(loadingOptions, null, "ProcessHashcode IN(" + processHashcodes + ")"));
                 }
 
                 // A lookup returns an empty sequence for a missing key, so a position without
@@ -185,7 +185,7 @@ namespace IxriNo.DataWarehouse.Models.Storable
 
                 // This filter does not exclude deleted sub groups.
                 var positionSubGroups = DataCollection.CurrentInstance.GenericStorableController
-                    .LoadAll<PositionSubGroup>(filter: null, whereClause: "ProcessHashcode IN(" + processHashcodes + ")",
+                    .LoadAll<PositionSubGroup>(null, null, "ProcessHashcode IN(" + processHashcodes + ")",
                         true);
 
                 foreach (var process in processes)
@@ -286,8 +286,8 @@ namespace IxriNo.DataWarehouse.Models.Storable
                                 )	);";
             
             // Sorted by date so that each owner's list is filled in date order.
-            var workingDays = DataCollection.CurrentInstance.GenericStorableController.LoadAll<WorkingDay>(filter: null,
-                    whereClause: whereClause). 
+            var workingDays = DataCollection.CurrentInstance.GenericStorableController.LoadAll<WorkingDay>(null,
+                    null, whereClause). 
                 OrderBy(wd => wd.Date).ToList();
             
             foreach (var workingDay in workingDays)

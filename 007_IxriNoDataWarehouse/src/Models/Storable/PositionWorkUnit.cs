@@ -78,5 +78,10 @@ namespace IxriNo.DataWarehouse.Models.Storable
         {
             return this.GetPropertyByPath(key);
         }
+
+        public string GetUniqueListStringProperty(string key, List<IExportable> exportables)
+        {
+            return string.Empty;
+        }
     }
 }

@@ -134,5 +134,33 @@ namespace IxriNo.DataWarehouse.Models.Storable
             _process = dataCollection.GetProcess(ProcessHashcode);
             _partner = dataCollection.GetPerson(PartnerHashcode, true);
         }
+
+        /// <summary>
+        /// Copies type, partner and totals; the target keeps its own hashcode and process.
+        /// </summary>
+        public void Clone(ref ProcessKickbackProfitShareResult clonedObject)
+        {
+            clonedObject.KickbackProfitshareType = KickbackProfitshareType;
+            clonedObject.Partner = Partner;
+            clonedObject.TotalNet = TotalNet;
+            clonedObject.TotalKickbackableNet = TotalKickbackableNet;
+            clonedObject.TotalKickbackableNetContributionMargin = TotalKickbackableNetContributionMargin;
+        }
+
+        #region IExportable
+
+        public string ExportName => DataCollection.CurrentInstance.Configuration.TranslationCollection.GetTranslation("ProcessKickbackProfitShareResult");
+
+        public object GetProperty(string key)
+        {
+            return IxriNo.Core.Storing.Controller.Extensions.GetPropertyByPath(this, key);
+        }
+
+        public string GetUniqueListStringProperty(string key, System.Collections.Generic.List<IExportable> exportables)
+        {
+            return string.Empty;
+        }
+
+        #endregion
     }
 }

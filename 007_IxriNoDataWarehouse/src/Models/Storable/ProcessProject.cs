@@ -829,7 +829,7 @@ namespace IxriNo.DataWarehouse.Models.Storable
                     TimetableEntry clonedEntry = new TimetableEntry();
                     // Ids are not cloned, so each entry gets its own identity instead of
                     // overwriting the source's rows.
-                    entry.Clone(ref clonedEntry, cloneIds:false);
+                    entry.Clone(ref clonedEntry);
                     clonedEntry.ProcessProjectHashcode = clonedProcessProject.Hashcode;
                     clonedProcessProject.TimeTableEntries.Add(clonedEntry);
                 }
@@ -1201,6 +1201,11 @@ namespace IxriNo.DataWarehouse.Models.Storable
         #region Export
 
         public string ExportName => "ProcessProject";
+
+        public string GetUniqueListStringProperty(string key, List<IExportable> exportables)
+        {
+            return string.Empty;
+        }
 
         /// <summary>
         /// Returns the value for an export key. Errors are logged, and null or failure always

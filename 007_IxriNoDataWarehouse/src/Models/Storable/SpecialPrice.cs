@@ -16,7 +16,7 @@ using DatabaseApi.Adapter;
 using IxriNo.Core.Storing;
 using IxriNo.DataWarehouse.Models.Serial;
 using IxriNo.DataWarehouse.Models.EasyCasting;
-using Extensions = IxriNo.DataWarehouse.Controller.Extensions;
+using Extensions = IxriNo.Core.Storing.Controller.Extensions;
 
 namespace IxriNo.DataWarehouse.Models.Storable
 {

@@ -154,7 +154,7 @@ namespace IxriNo.DataWarehouse.Models.Storable
                 var loadedTimetableEntriesLookup =
                     dataCollection
                       .GenericStorableController
-                      .LoadAll<TimetableEntry>(LoadingOptions.Default, where: $"ProcessHashcode IN ({hashcodes})")
+                      .LoadAll<TimetableEntry>(LoadingOptions.Default, null, $"ProcessHashcode IN ({hashcodes})")
                       .ToLookup(te => te.ProcessHashcode);
 
                 foreach (var process in processes)
@@ -187,7 +187,7 @@ namespace IxriNo.DataWarehouse.Models.Storable
                 var loadedTimetableEntriesLookup =
                       dataCollection
                         .GenericStorableController
-                        .LoadAll<TimetableEntry>(LoadingOptions.Default, where: $"ProcessProjectHashcode IN ({hashcodes})")
+                        .LoadAll<TimetableEntry>(LoadingOptions.Default, null, $"ProcessProjectHashcode IN ({hashcodes})")
                         .ToLookup(te => te.ProcessProjectHashcode);
 
                 foreach (var processProject in processProjects)

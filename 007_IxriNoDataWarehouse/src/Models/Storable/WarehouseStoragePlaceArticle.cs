@@ -609,7 +609,7 @@ namespace IxriNo.DataWarehouse.Models.Storable
         #endregion
 
         [StorableProperty(ColumnOverrideName = "DateCreated")]
-        public override DateTime Created
+        public new DateTime Created
         {
             get
             {
@@ -622,7 +622,7 @@ namespace IxriNo.DataWarehouse.Models.Storable
         }
 
         [StorableProperty(ColumnOverrideName = "DateChanged")]
-        public override DateTime Changed
+        public new DateTime Changed
         {
             get
             {
@@ -635,7 +635,7 @@ namespace IxriNo.DataWarehouse.Models.Storable
         }
 
         [StorableProperty(ColumnOverrideName = "Deleted")]
-        public override bool IsDeleted
+        public new bool IsDeleted
         {
             get
             {

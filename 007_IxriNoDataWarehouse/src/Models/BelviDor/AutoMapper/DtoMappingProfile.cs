@@ -288,7 +288,7 @@ namespace IxriNo.DataWarehouse.Models.BelviDor.AutoMapper
                 .ForMember(dest => dest.CalculationBase,
                     opt => opt.MapFrom(src => (CalculationBase)src.CalculationBase.NumericValue))
                 .ForMember(dest => dest.Currency, opt => opt.MapFrom(src => (Currency)src.Currency.NumericValue))
-                .ForMember(dest => dest.Unit, opt => opt.MapFrom(src => src.Unit?.NumericValue))
+                .ForMember(dest => dest.Unit, opt => opt.MapFrom((src, dest) => src.Unit?.NumericValue))
                 .ReverseMap()
                 .ForMember(s => s.PositionType,
                     exp => exp.MapFrom(src => IxriNo.DataWarehouse.Models.Enum.StaticTranslatableEnumCollection<IxriNo.DataWarehouse.Models.Enum.PositionType>.GetObject((int)src.PositionType)))

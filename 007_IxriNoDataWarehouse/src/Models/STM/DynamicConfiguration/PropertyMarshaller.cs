@@ -804,7 +804,7 @@ namespace IxriNo.DataWarehouse.Models.STM.DynamicConfiguration
 				{
 					List<IxriNo.DataWarehouse.Models.Enum.ProcessVariation> processVariations = new List<IxriNo.DataWarehouse.Models.Enum.ProcessVariation>();
 					processVariations.Add(IxriNo.DataWarehouse.Models.Enum.ProcessVariation.Undefined);
-					processVariations.AddRange(IxriNo.DataWarehouse.Models.Enum.ProcessVariation.Objects);
+					processVariations.AddRange(IxriNo.DataWarehouse.Models.Enum.StaticTranslatableEnumCollection<IxriNo.DataWarehouse.Models.Enum.ProcessVariation>.Objects);
 					ValidateSet = processVariations;
 				}
 				else

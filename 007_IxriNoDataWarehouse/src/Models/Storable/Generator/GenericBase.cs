@@ -89,7 +89,7 @@ namespace IxriNo.DataWarehouse.Models.Storable.Generator
                 // a clear.
                 _oldValues = new(4);
 
-                var propertiesWithAttributes = this.GetPropertiesWithAttributes()?.Where(p => p.SPAttribute
+                var propertiesWithAttributes = GenericStorableUtils.GetPropertiesWithAttributes(this)?.Where(p => p.SPAttribute
                     .Type == StorableProperty.StorableType.StoreListOfEmbeddedItem);
                 if(propertiesWithAttributes != null)
                     foreach (var info in propertiesWithAttributes )
