@@ -776,10 +776,6 @@ namespace CyraRex.Controller
 
         }
 
-#if NETFRAMEWORK
-
-
-
         public static async Task<bool> SynchronizeRemindersCalendar()
         {
             bool success = true;
@@ -804,8 +800,6 @@ namespace CyraRex.Controller
             }
             return success;
         }
-
-#endif
 
     }
 }

@@ -18,7 +18,7 @@ namespace IxriNo.DataWarehouse.Controller.STM.Tasks
         {
             // GetAwaiter().GetResult() blocks until the sync finishes and rethrows the original
             // exception rather than an AggregateException.
-            global::CyraRex.Controller.ReminderController.SynchronizeRemindersCalendar().GetAwaiter().GetResult();
+            ReminderController.SynchronizeRemindersCalendar().GetAwaiter().GetResult();
         }
 
         public string Validate()
