@@ -56,31 +56,9 @@ using IxriNo.Visuals.ExportService;
 
 namespace CyraRex.Buttons
 {
-    public class DropDownButtonThinExportPdfProcess : System.Windows.Controls.UserControl, IxriNo.Visuals.Buttons.IButton, System.Windows.Markup.IComponentConnector
+    public partial class DropDownButtonThinExportPdfProcess : System.Windows.Controls.UserControl, IxriNo.Visuals.Buttons.IButton, System.Windows.Markup.IComponentConnector
     {
         public IxriNo.DataWarehouse.Models.Enum.ExportType ExportType { get; private set; }
-        internal Xceed.Wpf.Toolkit.DropDownButton Button;
-
-        internal CyraRex.Buttons.ButtonExportPdfSmall ExportPdfProcessButton;
-
-        internal CyraRex.Buttons.ButtonExportPdfSmall ExportPdfProcessWithoutAttachmentsButton;
-
-        internal CyraRex.Buttons.ButtonExportPdfSmall ExportPdfNonGroupedPackingListButton;
-
-        internal CyraRex.Buttons.ButtonExportPdfSmall ExportPdfPackingListButton;
-
-        internal CyraRex.Buttons.ButtonExportPdfSmall ExportPdfSummarizedPackingListButton;
-
-        internal CyraRex.Buttons.ButtonExportPdfSmall ExportPdfGroupedBySubGroupAndTradePackingListButton;
-
-        internal CyraRex.Buttons.ButtonExportPdfSmall ExportPdfGroupedByTradePackingListButton;
-
-        internal CyraRex.Buttons.ButtonExportPdfSmall ExportPdfRapportButton;
-
-        internal CyraRex.Buttons.ButtonExportPdfSmall ExportPdfDeviceChecksButton;
-
-        private bool _contentLoaded;
-
         public DropDownButtonThinExportPdfProcess()
         {
             this.InitializeComponent();
@@ -193,23 +171,6 @@ namespace CyraRex.Buttons
             }
         }
 
-        [System.Diagnostics.DebuggerNonUserCode()]
-        [System.CodeDom.Compiler.GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
-        public void InitializeComponent()
-        {
-            if (this._contentLoaded)
-            {
-                return;
-            }
-            this._contentLoaded = true;
-            System.Uri resourceLocater = new System.Uri("/Ixrino;component/buttons/dropdownbuttonthinexportpdfprocess.xaml", System.UriKind.Relative);
-
-            #line 1 "..\..\..\Languages\Buttons\DropDownButtonThinExportPdfProcess.xaml"
-            System.Windows.Application.LoadComponent(this, resourceLocater);
-
-            #line default
-            #line hidden
-        }
 
         [System.Diagnostics.DebuggerNonUserCode()]
         [System.CodeDom.Compiler.GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
@@ -218,64 +179,6 @@ namespace CyraRex.Buttons
             return System.Delegate.CreateDelegate(delegateType, this, handler);
         }
 
-        [System.Diagnostics.DebuggerNonUserCode()]
-        [System.CodeDom.Compiler.GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
-        [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Never)]
-        void System.Windows.Markup.IComponentConnector.Connect(int connectionId, object target)
-        {
-            switch (connectionId)
-            {
-                case 1:
-                    this.Button = ((Xceed.Wpf.Toolkit.DropDownButton)(target));
-                    return;
-
-
-                case 2:
-                    this.ExportPdfProcessButton = ((CyraRex.Buttons.ButtonExportPdfSmall)(target));
-                    return;
-
-
-                case 3:
-                    this.ExportPdfProcessWithoutAttachmentsButton = ((CyraRex.Buttons.ButtonExportPdfSmall)(target));
-                    return;
-
-
-                case 4:
-                    this.ExportPdfNonGroupedPackingListButton = ((CyraRex.Buttons.ButtonExportPdfSmall)(target));
-                    return;
-
-
-                case 5:
-                    this.ExportPdfPackingListButton = ((CyraRex.Buttons.ButtonExportPdfSmall)(target));
-                    return;
-
-
-                case 6:
-                    this.ExportPdfSummarizedPackingListButton = ((CyraRex.Buttons.ButtonExportPdfSmall)(target));
-                    return;
-
-
-                case 7:
-                    this.ExportPdfGroupedBySubGroupAndTradePackingListButton = ((CyraRex.Buttons.ButtonExportPdfSmall)(target));
-                    return;
-
-
-                case 8:
-                    this.ExportPdfGroupedByTradePackingListButton = ((CyraRex.Buttons.ButtonExportPdfSmall)(target));
-                    return;
-
-
-                case 9:
-                    this.ExportPdfRapportButton = ((CyraRex.Buttons.ButtonExportPdfSmall)(target));
-                    return;
-
-
-                case 10:
-                    this.ExportPdfDeviceChecksButton = ((CyraRex.Buttons.ButtonExportPdfSmall)(target));
-                    return;
-            }
-            this._contentLoaded = true;
-        }
         bool IxriNo.Visuals.Buttons.IButton.IsEnabled
         {
             set

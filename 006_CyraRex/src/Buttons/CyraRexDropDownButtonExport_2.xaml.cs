@@ -56,29 +56,8 @@ using IxriNo.Visuals.ExportService;
 
 namespace CyraRex.Buttons
 {
-    public class DropDownButtonThinExportPrintProcess : System.Windows.Controls.UserControl, IxriNo.Visuals.Buttons.IButton, System.Windows.Markup.IComponentConnector
+    public partial class DropDownButtonThinExportPrintProcess : System.Windows.Controls.UserControl, IxriNo.Visuals.Buttons.IButton, System.Windows.Markup.IComponentConnector
     {
-        internal Xceed.Wpf.Toolkit.DropDownButton Button;
-
-        internal CyraRex.Buttons.ButtonExportPrintSmall ExportPrintProcessButton;
-
-        internal CyraRex.Buttons.ButtonExportPrintSmall ExportPrintProcessWithoutAttachmentsButton;
-
-        internal CyraRex.Buttons.ButtonExportPrintSmall ExportPrintNonGroupedPackingListButton;
-
-        internal CyraRex.Buttons.ButtonExportPrintSmall ExportPrintPackingListButton;
-
-        internal CyraRex.Buttons.ButtonExportPrintSmall ExportPrintSummarizedPackingListButton;
-
-        internal CyraRex.Buttons.ButtonExportPrintSmall ExportPrintGroupedBySubGroupAndTradePackingListButton;
-
-        internal CyraRex.Buttons.ButtonExportPrintSmall ExportPrintGroupedByTradePackingListButton;
-
-        internal CyraRex.Buttons.ButtonExportPrintSmall ExportPrintRapportButton;
-
-        internal CyraRex.Buttons.ButtonExportPrintSmall ExportPrintDeviceChecksButton;
-
-        private bool _contentLoaded;
         public DropDownButtonThinExportPrintProcess()
         {
             this.InitializeComponent();
@@ -120,23 +99,6 @@ namespace CyraRex.Buttons
             }
         }
 
-        [System.Diagnostics.DebuggerNonUserCode()]
-        [System.CodeDom.Compiler.GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
-        public void InitializeComponent()
-        {
-            if (this._contentLoaded)
-            {
-                return;
-            }
-            this._contentLoaded = true;
-            System.Uri resourceLocater = new System.Uri("/Ixrino;component/buttons/dropdownbuttonthinexportprintprocess.xaml", System.UriKind.Relative);
-
-            #line 1 "..\..\..\Languages\Buttons\DropDownButtonThinExportPrintProcess.xaml"
-            System.Windows.Application.LoadComponent(this, resourceLocater);
-
-            #line default
-            #line hidden
-        }
 
         [System.Diagnostics.DebuggerNonUserCode()]
         [System.CodeDom.Compiler.GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
@@ -145,64 +107,6 @@ namespace CyraRex.Buttons
             return System.Delegate.CreateDelegate(delegateType, this, handler);
         }
 
-        [System.Diagnostics.DebuggerNonUserCode()]
-        [System.CodeDom.Compiler.GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
-        [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Never)]
-        void System.Windows.Markup.IComponentConnector.Connect(int connectionId, object target)
-        {
-            switch (connectionId)
-            {
-                case 1:
-                    this.Button = ((Xceed.Wpf.Toolkit.DropDownButton)(target));
-                    return;
-
-
-                case 2:
-                    this.ExportPrintProcessButton = ((CyraRex.Buttons.ButtonExportPrintSmall)(target));
-                    return;
-
-
-                case 3:
-                    this.ExportPrintProcessWithoutAttachmentsButton = ((CyraRex.Buttons.ButtonExportPrintSmall)(target));
-                    return;
-
-
-                case 4:
-                    this.ExportPrintNonGroupedPackingListButton = ((CyraRex.Buttons.ButtonExportPrintSmall)(target));
-                    return;
-
-
-                case 5:
-                    this.ExportPrintPackingListButton = ((CyraRex.Buttons.ButtonExportPrintSmall)(target));
-                    return;
-
-
-                case 6:
-                    this.ExportPrintSummarizedPackingListButton = ((CyraRex.Buttons.ButtonExportPrintSmall)(target));
-                    return;
-
-
-                case 7:
-                    this.ExportPrintGroupedBySubGroupAndTradePackingListButton = ((CyraRex.Buttons.ButtonExportPrintSmall)(target));
-                    return;
-
-
-                case 8:
-                    this.ExportPrintGroupedByTradePackingListButton = ((CyraRex.Buttons.ButtonExportPrintSmall)(target));
-                    return;
-
-
-                case 9:
-                    this.ExportPrintRapportButton = ((CyraRex.Buttons.ButtonExportPrintSmall)(target));
-                    return;
-
-
-                case 10:
-                    this.ExportPrintDeviceChecksButton = ((CyraRex.Buttons.ButtonExportPrintSmall)(target));
-                    return;
-            }
-            this._contentLoaded = true;
-        }
         bool IxriNo.Visuals.Buttons.IButton.IsEnabled
         {
             set

@@ -56,16 +56,8 @@ using IxriNo.Visuals.ExportService;
 
 namespace CyraRex.Buttons
 {
-    public class ButtonPythaSmall : System.Windows.Controls.UserControl, IxriNo.Visuals.Buttons.IButton, System.Windows.Markup.IComponentConnector
+    public partial class ButtonPythaSmall : System.Windows.Controls.UserControl, IxriNo.Visuals.Buttons.IButton, System.Windows.Markup.IComponentConnector
     {
-
-        internal System.Windows.Controls.Button Button;
-
-        internal System.Windows.Controls.Image Image;
-
-        internal System.Windows.Controls.TextBlock TextBlock;
-
-        private bool _contentLoaded;
 
         public ButtonPythaSmall()
         {
@@ -114,47 +106,7 @@ namespace CyraRex.Buttons
             }
         }
 
-        [System.Diagnostics.DebuggerNonUserCode()]
-        [System.CodeDom.Compiler.GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
-        public void InitializeComponent()
-        {
-            if (this._contentLoaded)
-            {
-                return;
-            }
-            this._contentLoaded = true;
-            System.Uri resourceLocater = new System.Uri("/Ixrino;component/buttons/buttonpythasmall.xaml", System.UriKind.Relative);
 
-            #line 1 "..\..\..\Languages\Buttons\ButtonPythaSmall.xaml"
-            System.Windows.Application.LoadComponent(this, resourceLocater);
-
-            #line default
-            #line hidden
-        }
-
-        [System.Diagnostics.DebuggerNonUserCode()]
-        [System.CodeDom.Compiler.GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
-        [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Never)]
-        void System.Windows.Markup.IComponentConnector.Connect(int connectionId, object target)
-        {
-            switch (connectionId)
-            {
-                case 1:
-                    this.Button = ((System.Windows.Controls.Button)(target));
-                    return;
-
-
-                case 2:
-                    this.Image = ((System.Windows.Controls.Image)(target));
-                    return;
-
-
-                case 3:
-                    this.TextBlock = ((System.Windows.Controls.TextBlock)(target));
-                    return;
-            }
-            this._contentLoaded = true;
-        }
         bool IxriNo.Visuals.Buttons.IButton.IsEnabled
         {
             set
