@@ -33,7 +33,6 @@ namespace CyraRex.Resources
     {
         #region Private fields
 
-        internal ComboBox ComboBoxPeriod;
 
         #endregion Private fields
 

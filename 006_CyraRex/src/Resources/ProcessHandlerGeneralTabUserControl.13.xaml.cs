@@ -300,23 +300,6 @@ namespace CyraRex.Resources
             IxriNo.Visuals.Controller.Auxiliaries.ClearCommandsForButton(this.ImageSkontoCalc);
         }
 
-        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("PresentationBuildTasks", "4.0.0.0")]
-        public void InitializeComponent()
-        {
-            if (_contentLoaded)
-            {
-                return;
-            }
-            _contentLoaded = true;
-            System.Uri resourceLocater = new System.Uri("/Ixrino;component/resources/processhandlergeneraltabusercontrol.xaml", System.UriKind.Relative);
-
-#line 1 "..\..\..\resources\processhandlergeneraltabusercontrol.xaml"
-            System.Windows.Application.LoadComponent(this, resourceLocater);
-
-#line default
-#line hidden
-        }
 
         /// <summary>
         /// Used by the WPF markup loader to build event handler delegates that target this
