@@ -10,7 +10,7 @@ using ComboBox = System.Windows.Controls.ComboBox;
 
 namespace CyraRex.Handler
 {
-    public partial class SettingsHandler : Windows.Window, Windows.Markup.IComponentConnector
+    public partial class SettingsHandler : Windows.Window
     {
         /// <summary>
         /// Fills the fourteen default and counter cost centre boxes, one per process type, and
