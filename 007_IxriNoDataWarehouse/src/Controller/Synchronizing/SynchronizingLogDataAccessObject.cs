@@ -18,6 +18,7 @@ using System.Data;
 using IxriNo.DataWarehouse.Interfaces;
 using IxriNo.Core.Storing;
 using System.Linq.Expressions;
+using IxriNo.Core.Synchronization.Interfaces;
 
 namespace IxriNo.DataWarehouse.Controller.Synchronizing
 {
@@ -462,7 +463,7 @@ namespace IxriNo.DataWarehouse.Controller.Synchronizing
             {
                 if (!(storable is ArticleDeliveryStatusHelper))
                 {
-                    if (!(storable is IxriNo.DataWarehouse.Models.STM.DynamicConfiguration.Parameter))
+                    if (!(storable is IxriNo.DataWarehouse.Models.STM.Parameter))
                     {
                         if (storable != null)
                         {

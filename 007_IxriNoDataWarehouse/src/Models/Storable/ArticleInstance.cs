@@ -22,12 +22,14 @@ using System.Linq;
 using System.Text;
 using System.Runtime.CompilerServices;
 using IxriNo.DataWarehouse.Models.Config;
+using Configuration = IxriNo.DataWarehouse.Models.Config.Configuration;
 using IxriNo.DataWarehouse.Models.Enum;
 using System.Data;
 using static CyraRex.DataWarehouse.Models.Steps.Step;
 using IxriNo.Core.Models.Storable.Generic;
 using IxriNo.DataWarehouse.Models;
 using IxriNo.DataWarehouse.Models.SearchFilter;
+using Configuration = IxriNo.DataWarehouse.Models.Config.Configuration;
 
 namespace IxriNo.DataWarehouse.Models.Storable
 {
@@ -1419,6 +1421,11 @@ namespace IxriNo.DataWarehouse.Models.Storable
             {
                 return Config.Configuration.Instance.TranslationCollection.GetTranslation("ArticleInstance");
             }
+        }
+
+        public string GetUniqueListStringProperty(string key, List<IExportable> exportables)
+        {
+            return string.Empty;
         }
 
         public bool PropertyValuesLoaded { get; internal set; }

@@ -1,6 +1,7 @@
 using IxriNo.DataWarehouse.Controller;
 using IxriNo.DataWarehouse.Interfaces;
 using IxriNo.DataWarehouse.Models.Config;
+using Configuration = IxriNo.DataWarehouse.Models.Config.Configuration;
 using IxriNo.DataWarehouse.Models.Export;
 using IxriNo.DataWarehouse.Models.Import;
 using IxriNo.DataWarehouse.Models.Log;
@@ -31,6 +32,7 @@ using IxriNo.Core.Storing.Attributes;
 using IxriNo.Core.Storing.Interfaces;
 using RenreTra.TransferModels;
 using IxriNo.DataWarehouse.Models.Basket;
+using Configuration = IxriNo.DataWarehouse.Models.Config.Configuration;
 
 namespace IxriNo.DataWarehouse.Models.Storable
 {

@@ -2,11 +2,13 @@ using System;
 using System.Collections.Generic;
 using IxriNo.DataWarehouse.Controller;
 using IxriNo.DataWarehouse.Models.Config;
+using Configuration = IxriNo.DataWarehouse.Models.Config.Configuration;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Export;
 using IxriNo.DataWarehouse.Models.Import;
 using IxriNo.DataWarehouse.Models.Storable.Generic;
 using IxriNo.Core.Storing.Interfaces;
+using Configuration = IxriNo.DataWarehouse.Models.Config.Configuration;
 
 namespace IxriNo.DataWarehouse.Models.Storable
 {

@@ -1,10 +1,12 @@
+using IxriNo.DataWarehouse.Controller;
+
 namespace IxriNo.DataWarehouse.Models.Storable
 {
     /// <summary>
     /// Join row linking one newsletter to one article summary; it has no load or save of its own
     /// and is read and written only in bulk, per newsletter, through the static methods below.
     /// </summary>
-    public class NewsletterArticle : Interface.IStorable, Interface.IStorableBase
+    public class NewsletterArticle : IStorable, IStorableBase
     {
         protected DatabaseApi.Adapter.Database _client;
 
@@ -142,7 +144,7 @@ namespace IxriNo.DataWarehouse.Models.Storable
                 // Clearing first means a repeated load replaces the list instead of appending
                 // duplicates, and a failed query leaves it empty.
                 newsletter.NewsletterArticles.Clear();
-                string queryResult = client.QueueDbStoredProcCommand("PUBLIC_NEWSLETTERARTICLE_GET_FOR_NEWSLETTER",
+                client.QueueDbStoredProcCommand("PUBLIC_NEWSLETTERARTICLE_GET_FOR_NEWSLETTER",
                                                                      (command) =>
                                                                      {
                                                                          command.Parameters.Add(client.CreateParameter("@newsletterHashcode", newsletter.Hashcode));

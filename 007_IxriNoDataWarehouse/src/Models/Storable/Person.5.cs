@@ -4,6 +4,7 @@ using IxriNo.DataWarehouse.Controller;
 using IxriNo.DataWarehouse.Helper;
 using IxriNo.DataWarehouse.Interfaces;
 using IxriNo.DataWarehouse.Models.Config;
+using Configuration = IxriNo.DataWarehouse.Models.Config.Configuration;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Export;
 using IxriNo.DataWarehouse.Models.Import;
@@ -23,6 +24,7 @@ using DatabaseApi.Helper;
 using static IxriNo.DataWarehouse.StatusItems.Person.PersonCustStatus;
 using static IxriNo.DataWarehouse.StatusItems.Person.PersonInvoiceRecipientStatus;
 using static IxriNo.DataWarehouse.StatusItems.Person.PersonCreditCheckResultStatus;
+using Configuration = IxriNo.DataWarehouse.Models.Config.Configuration;
 
 namespace IxriNo.DataWarehouse.Models.Storable
 {

@@ -1,4 +1,5 @@
 using IxriNo.DataWarehouse.Models.Config;
+using Configuration = IxriNo.DataWarehouse.Models.Config.Configuration;
 using IxriNo.DataWarehouse.Models.Copy;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Export;
@@ -6,6 +7,7 @@ using IxriNo.DataWarehouse.Models.Import;
 using System;
 using System.Collections.Generic;
 using DatabaseApi.Adapter;
+using Configuration = IxriNo.DataWarehouse.Models.Config.Configuration;
 
 namespace IxriNo.DataWarehouse.Models.Storable
 {

@@ -6,7 +6,9 @@ using IxriNo.DataWarehouse.Models;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.STM;
 using IxriNo.DataWarehouse.Models.STM.DynamicConfiguration;
+using DynamicConfiguration = IxriNo.DataWarehouse.Models.STM.DynamicConfiguration;
 using IxriNo.DataWarehouse.Models.Storable;
+using DynamicConfiguration = IxriNo.DataWarehouse.Models.STM.DynamicConfiguration;
 
 namespace IxriNo.DataWarehouse.Controller.STM.Tasks
 {

@@ -2,6 +2,7 @@ using IxriNo.DataWarehouse.Models;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.STM;
 using IxriNo.DataWarehouse.Models.STM.DynamicConfiguration;
+using DynamicConfiguration = IxriNo.DataWarehouse.Models.STM.DynamicConfiguration;
 using IxriNo.DataWarehouse.Models.Storable;
 using System.Collections.Generic;
 using System.Linq;
@@ -9,6 +10,7 @@ using CyraRex.Controller;
 using IxriNo.DataWarehouse.Controller.Filter;
 
 using System;
+using DynamicConfiguration = IxriNo.DataWarehouse.Models.STM.DynamicConfiguration;
 namespace IxriNo.DataWarehouse.Controller.STM.Tasks
 {
     ///<summary>

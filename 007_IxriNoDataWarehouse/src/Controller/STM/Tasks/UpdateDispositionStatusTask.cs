@@ -2,12 +2,14 @@ using IxriNo.DataWarehouse.Models;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.STM;
 using IxriNo.DataWarehouse.Models.STM.DynamicConfiguration;
+using DynamicConfiguration = IxriNo.DataWarehouse.Models.STM.DynamicConfiguration;
 using IxriNo.DataWarehouse.Models.Storable;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using IxriNo.DataWarehouse.Controller.Filter;
 using IxriNo.DataWarehouse.Controller.Synchronizing;
+using DynamicConfiguration = IxriNo.DataWarehouse.Models.STM.DynamicConfiguration;
 
 namespace IxriNo.DataWarehouse.Controller.STM.Tasks
 {
