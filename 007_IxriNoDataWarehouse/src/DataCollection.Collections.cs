@@ -273,7 +273,7 @@ namespace IxriNo.DataWarehouse
         /// <summary>
         /// Groups of countries such as an economic union, for the account choice by country.
         /// </summary>
-        public StorableDictionary<CountryGroup> CountryGroups { get; } = new StorableDictionary<CountryGroup>();
+        public List<CountryGroup> CountryGroups { get; } = new List<CountryGroup>();
 
         public StorableDictionary<ArticleGroupInstallationProperty> ArticleGroupInstallationProperties { get; } = new StorableDictionary<ArticleGroupInstallationProperty>();
 
