@@ -5,6 +5,15 @@ namespace IxriNo.Core.Storing {
     public enum EventType {
         StorableCreated,
         StorableChanged,
-        StorableDeleted
+        StorableDeleted,
+        // Names the callers use for the same three events.
+        Created = StorableCreated,
+        Added = StorableCreated,
+        New = StorableCreated,
+        Changed = StorableChanged,
+        Updated = StorableChanged,
+        Update = StorableChanged,
+        Deleted = StorableDeleted,
+        Delete = StorableDeleted
     }
 }

@@ -3,6 +3,7 @@ using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Storable;
 using System;
 using System.Collections.Generic;
+using IxriNo.DataWarehouse.Controller.Synchronizing;
 
 namespace IxriNo.DataWarehouse.Controller
 {

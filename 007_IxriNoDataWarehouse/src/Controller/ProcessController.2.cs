@@ -320,7 +320,7 @@ namespace IxriNo.DataWarehouse.Controller
                                                                            DataCollection.CurrentInstance.Configuration.TranslationCollection.GetTranslation("TitleDispositionStatusChanged"),
                                                                            null,
                                                                            string.Format(DataCollection.CurrentInstance.Configuration.TranslationCollection.GetTranslation("DispositionStatusChanged"), process.EventName),
-                                                                           DataCollection.CurrentInstance.SettingsReminderSettings.FirstOrDefault(srs => srs.SettingName.NumericValue == (int)ReminderOrderType.PlanedDispositionStateStatusChanged).SettingName,
+                                                                           DataCollection.CurrentInstance.SettingsReminderSettings.FirstOrDefault(srs => srs.SettingName.NumericValue == SettingsReminderSettingName.DispositionError.NumericValue).SettingName,
                                                                            process);
         }
 

@@ -181,7 +181,7 @@ namespace IxriNo.DataWarehouse.Controller
             // days are cloned only when none are Charged.
             if (!workingDays.Any(wd => wd.WorkingDayType == WorkingDayType.Charged))
             {
-                workingDays = workingDays.CloneWorkingDays();
+                workingDays = WorkingDayController.CloneWorkingDays(workingDays);
                 workingDays.ForEach(w => w.WorkingDayType = WorkingDayType.Charged);
             }
 
@@ -194,8 +194,8 @@ namespace IxriNo.DataWarehouse.Controller
             {
                 // Start and end times are read before the event-day filter, so non-event days in
                 // the list still set the daily time window.
-                var startTime = workingDays.GetStartTime().TimeOfDay;
-                var endTime = workingDays.GetEndTime().TimeOfDay;
+                var startTime = WorkingDayController.GetStartTime(workingDays).TimeOfDay;
+                var endTime = WorkingDayController.GetEndTime(workingDays).TimeOfDay;
 
                 workingDays = workingDays.Where(w => w.IsEventDay).ToList();
 
@@ -287,7 +287,7 @@ namespace IxriNo.DataWarehouse.Controller
             splitPosition.IsPlanningPosition = false;
             splitPosition.IgnoreForDispo = false;
             splitPosition.IsCharged = false;
-            splitPosition.WorkingDays = workingDays.CloneWorkingDays();
+            splitPosition.WorkingDays = WorkingDayController.CloneWorkingDays(workingDays);
             splitPosition.RentalScale = positionToSplit.RentalScale;
 
             // DayFactor uses the item's rental scale. The purchasing factor is worked out on the

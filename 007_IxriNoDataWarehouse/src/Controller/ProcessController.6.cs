@@ -6,6 +6,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
+using static IxriNo.DataWarehouse.Models.Storable.Property;
 
 namespace IxriNo.DataWarehouse.Controller
 {

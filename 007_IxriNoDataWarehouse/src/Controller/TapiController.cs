@@ -630,7 +630,7 @@ namespace IxriNo.DataWarehouse.Controller
                                     if (addr != null)
                                     {
                                         call = ActualLine.Dial(phoneNumber, false, default(TapiMediaMode), addr);
-                                        IxriNo.DataWarehouse.ExceptionLog.Log("TapiAdress found: " + addr.Address);
+                                        ExceptionLog.Log("TapiAdress found: " + addr.Address);
                                     }
                                     else
                                     {

@@ -440,7 +440,7 @@ namespace IxriNo.DataWarehouse.Controller.Export
             OwnerType ownerType = OwnerType.GetTypeForObject(dataCollection.Configuration, exportable);
 
             List<Property> exportableProperties = DataCollection.CurrentInstance.ExportableProperties
-                .Where(ep => ep.ContentType == ExportableContentType.Text &&
+                .Where(ep => ep.ContentType == Property.PropertyContentType.String &&
                              ep.OwnerType == ownerType && string.IsNullOrEmpty(ep.SubObject)).ToList();
             // Longer placeholders come first so that a placeholder which is a prefix of another
             // one cannot consume part of the longer name before it is matched.

@@ -13,5 +13,14 @@ namespace IxriNo.DataWarehouse.Models.Enum
         /// </summary>
         public static Authentication Basic = new Authentication() { NumericValue = AuthenticationBasic, TranslationKey = "AuthenticationBasic" };
         public static Authentication Domain = new Authentication() { NumericValue = AuthenticationDomain, TranslationKey = "AuthenticationDomain" };
+
+        /// <summary>
+        /// The numbers of Basic and Domain under the names the login uses.
+        /// </summary>
+        public enum AuthenticationType
+        {
+            LOGIN = AuthenticationBasic,
+            WIN_DOMAIN = AuthenticationDomain
+        }
     }
 }

@@ -26,6 +26,16 @@ namespace IxriNo.DataWarehouse.Models.Enum
 
         public const string DYNAMIC = "DYNAMIC";
 
+        /// <summary>
+        /// Numeric values of the two bases: prices by amount are General, prices by time are
+        /// Dynamic.
+        /// </summary>
+        public static class CalculationBaseIndex
+        {
+            public const int Amount = 0;
+            public const int Time = 1;
+        }
+
         private CalculationBase() { }
 
         /// <summary>

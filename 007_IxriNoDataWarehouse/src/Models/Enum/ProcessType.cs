@@ -81,6 +81,11 @@ namespace IxriNo.DataWarehouse.Models.Enum
         };
 
         /// <summary>
+        /// Goods receipts are part of the purchase processes.
+        /// </summary>
+        public static ProcessType ReceiptProcess = PurchaseProcess;
+
+        /// <summary>
         /// The code here is LETTER, without the PROCESS suffix the other codes share.
         /// </summary>
         public static ProcessType LetterProcess = new()

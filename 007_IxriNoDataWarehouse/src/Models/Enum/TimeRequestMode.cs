@@ -13,6 +13,12 @@ namespace IxriNo.DataWarehouse.Models.Enum {
         TRANSPORT = 1,
         
         
+        /// <summary>
+        /// Requests for persons are crew requests.
+        /// </summary>
+        Person = CREW,
+        
+        
     }
     
     

@@ -121,9 +121,9 @@ namespace IxriNo.DataWarehouse.Models.Storable
             }
         }
 
-        public System.Windows.Controls.Image PieChart { get; set; }
+        public Image PieChart { get; set; }
 
-        public System.Windows.Controls.Image BarChart { get; set; }
+        public Image BarChart { get; set; }
 
         public System.Data.DataTable RenderedData { get; set; }
         

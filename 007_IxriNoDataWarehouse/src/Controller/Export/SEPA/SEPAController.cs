@@ -6,6 +6,7 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Xml.Serialization;
+using IxriNo.DataWarehouse.Models;
 
 namespace IxriNo.DataWarehouse.Controller.Export.SEPA
 {

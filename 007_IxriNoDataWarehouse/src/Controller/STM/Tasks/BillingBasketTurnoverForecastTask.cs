@@ -15,6 +15,7 @@ using System.Data;
 using System.IO;
 using System.Linq;
 using System.Text;
+using IxriNo.DataWarehouse.Models;
 
 namespace IxriNo.DataWarehouse.Controller.STM.Tasks;
 

@@ -13,6 +13,9 @@ using System.Linq;
 using System.Text;
 using System.Collections.Generic;
 using Process = IxriNo.DataWarehouse.Models.Storable.Process;
+using Person = IxriNo.DataWarehouse.Models.Storable.Person;
+using Position = IxriNo.DataWarehouse.Models.Storable.Position;
+using ArticleDeliveryStatusHelper = IxriNo.DataWarehouse.Models.Storable.ArticleDeliveryStatusHelper;
 using IxriNo.DataWarehouse.Controller;
 
 namespace IxriNo.DataWarehouse.Controller.STM.Tasks

@@ -101,9 +101,9 @@ namespace IxriNo.DataWarehouse.Controller.STM.Tasks
             ExportableProperties = new List<Property>
             {
                 new Property()
-                { PropertyName = nameof(Process.TotalValue), PropertyTranslationCode = "ExportTotal" },
+                { PropertyName = nameof(ProcessInvoiceExportHelper.TotalValue), PropertyTranslationCode = "ExportTotal" },
                 new Property()
-                { PropertyName = nameof(Process.DebitCreditMark), PropertyTranslationCode = "GridDebitCreditMark" },
+                { PropertyName = nameof(ProcessInvoiceExportHelper.DebitCreditMark), PropertyTranslationCode = "GridDebitCreditMark" },
             };
             // With HideTaxKey set, the tax key column is left out, so every later column moves one
             // place to the left.
@@ -111,13 +111,13 @@ namespace IxriNo.DataWarehouse.Controller.STM.Tasks
             {
                 ExportableProperties.Add(
                 new Property()
-                { PropertyName = $"{nameof(Process.PositionsTax)}.{nameof(Tax.TaxKey)}", PropertyTranslationCode = "GridTaxKey" }
+                { PropertyName = $"{nameof(ProcessInvoiceExportHelper.PositionsTax)}.{nameof(Tax.TaxKey)}", PropertyTranslationCode = "GridTaxKey" }
             );
             }
 
             ExportableProperties.Add(
                 new Property()
-                { PropertyName = $"{nameof(Process.PositionsAccount)}.{nameof(Account.Number)}", PropertyTranslationCode = "GridCounterAccount" }
+                { PropertyName = $"{nameof(ProcessInvoiceExportHelper.PositionsAccount)}.{nameof(Account.Number)}", PropertyTranslationCode = "GridCounterAccount" }
             );
             ExportableProperties.Add(
                 new Property()
@@ -133,7 +133,7 @@ namespace IxriNo.DataWarehouse.Controller.STM.Tasks
             );
             ExportableProperties.Add(
                 new Property()
-                { PropertyName = $"{nameof(Process.PositionsCostCenter)}.{nameof(CostCenter.Number)}", PropertyTranslationCode = "GridCostCenterNumber" }
+                { PropertyName = $"{nameof(ProcessInvoiceExportHelper.PositionsCostCenter)}.{nameof(CostCenter.Number)}", PropertyTranslationCode = "GridCostCenterNumber" }
             );
             ExportableProperties.Add(
                 new Property()

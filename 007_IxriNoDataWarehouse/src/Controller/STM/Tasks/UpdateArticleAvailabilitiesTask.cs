@@ -12,6 +12,7 @@ using IxriNo.DataWarehouse.Models.Export;
 using IxriNo.DataWarehouse.Controller.Export.Csv;
 using IxriNo.DataWarehouse.Models.ExportEnums;
 using IxriNo.DataWarehouse.Models.Strings;
+using IxriNo.DataWarehouse.Models;
 
 namespace IxriNo.DataWarehouse.Controller.STM.Tasks
 {
