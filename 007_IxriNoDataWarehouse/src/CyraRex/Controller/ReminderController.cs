@@ -150,7 +150,7 @@ namespace CyraRex.Controller
             if(!date.HasValue)
             {
                 //Datum in Setting gespeichert
-                date = DateTime.Now.AddHours(setting.DueIn);
+                date = DateTime.Now.AddHours((double)setting.DueIn);
             }
 
             return CreateAndReturnReminder(dataCollection,
@@ -776,10 +776,6 @@ namespace CyraRex.Controller
 
         }
 
-#if NETFRAMEWORK
-
-
-
         public static async Task<bool> SynchronizeRemindersCalendar()
         {
             bool success = true;
@@ -804,8 +800,6 @@ namespace CyraRex.Controller
             }
             return success;
         }
-
-#endif
 
     }
 }

@@ -46,27 +46,27 @@ namespace IxriNo.DataWarehouse.Models.Config
                 new GridColumnRepresentative("Summary.TotalGrossWeight", "GridTotalGrossWeight", numberFormat, false) { FolderTranslationCode = "GridDimensions" },
                 new GridColumnRepresentative("Summary.TotalNetVolume", "GridTotalNetVolume", numberFormat, false) { FolderTranslationCode = "GridDimensions" },
                 new GridColumnRepresentative("Summary.TotalGrossVolume", "GridTotalGrossVolume", numberFormat, false) { FolderTranslationCode = "GridDimensions" },
-                new GridColumnRepresentative("Summary.Addition", "GridAddition", defaultVisibility:false),
-                new GridColumnRepresentative("Summary.Addition2", "GridAddition2", defaultVisibility:false),
-                new GridColumnRepresentative("Summary.Addition3", "GridAddition3", defaultVisibility:false),
-                new GridColumnRepresentative("Summary.Price1GeneralPriceColumn", "GridPriceGroup1DefaultPrice", false, defaultInteger:4, alternativelyDisplayedColumnName:"Summary.Price1GeneralPrice"),
-                new GridColumnRepresentative("Summary.Price1DynamicPriceColumn", "GridPriceGroup1HourlyPrice", false, defaultInteger:4, alternativelyDisplayedColumnName:"Summary.Price1DynamicPrice"),
+                new GridColumnRepresentative("Summary.Addition", "GridAddition", isVisible:false),
+                new GridColumnRepresentative("Summary.Addition2", "GridAddition2", isVisible:false),
+                new GridColumnRepresentative("Summary.Addition3", "GridAddition3", isVisible:false),
+                new GridColumnRepresentative("Summary.Price1GeneralPriceColumn", "GridPriceGroup1DefaultPrice", false, version:4, sortMemberPath:"Summary.Price1GeneralPrice"),
+                new GridColumnRepresentative("Summary.Price1DynamicPriceColumn", "GridPriceGroup1HourlyPrice", false, version:4, sortMemberPath:"Summary.Price1DynamicPrice"),
                 new GridColumnRepresentative("Summary.Price1GeneralIsDiscountable", "GridPriceGroup1IsDiscountable", true, false, 3),
                 new GridColumnRepresentative("Summary.Price1DynamicIsDiscountable", "GridPriceGroup1HourlyIsDiscountable", true, false, 3),
-                new GridColumnRepresentative("Summary.Price2GeneralPriceColumn", "GridPriceGroup2DefaultPrice", false, false, defaultInteger:4, alternativelyDisplayedColumnName: "Summary.Price2General"),
-                new GridColumnRepresentative("Summary.Price2DynamicPriceColumn", "GridPriceGroup2HourlyPrice", false, false, defaultInteger:4, alternativelyDisplayedColumnName:"Summary.Price2DynamicPrice"),
+                new GridColumnRepresentative("Summary.Price2GeneralPriceColumn", "GridPriceGroup2DefaultPrice", false, false, version:4, sortMemberPath: "Summary.Price2GeneralPrice"),
+                new GridColumnRepresentative("Summary.Price2DynamicPriceColumn", "GridPriceGroup2HourlyPrice", false, false, version:4, sortMemberPath:"Summary.Price2DynamicPrice"),
                 new GridColumnRepresentative("Summary.Price2GeneralIsDiscountable", "GridPriceGroup2IsDiscountable", true, false, 3),
                 new GridColumnRepresentative("Summary.Price2DynamicIsDiscountable", "GridPriceGroup2HourlyIsDiscountable", true, false, 3),
-                new GridColumnRepresentative("Summary.Price3GeneralPriceColumn", "GridPriceGroup3DefaultPrice", false, false, defaultInteger:4, alternativelyDisplayedColumnName:"Summary.Price3GeneralPrice"),
-                new GridColumnRepresentative("Summary.Price3DynamicPriceColumn", "GridPriceGroup3HourlyPrice", false, false, defaultInteger:4, alternativelyDisplayedColumnName:"Summary.Price3DynamicPrice"),
+                new GridColumnRepresentative("Summary.Price3GeneralPriceColumn", "GridPriceGroup3DefaultPrice", false, false, version:4, sortMemberPath:"Summary.Price3GeneralPrice"),
+                new GridColumnRepresentative("Summary.Price3DynamicPriceColumn", "GridPriceGroup3HourlyPrice", false, false, version:4, sortMemberPath:"Summary.Price3DynamicPrice"),
                 new GridColumnRepresentative("Summary.Price3GeneralIsDiscountable", "GridPriceGroup3IsDiscountable", true, false, 3),
                 new GridColumnRepresentative("Summary.Price3DynamicIsDiscountable", "GridPriceGroup3HourlyIsDiscountable", true, false, 3),
-                new GridColumnRepresentative("Summary.Price4GeneralPriceColumn", "GridPriceGroup4DefaultPrice", false, false, defaultInteger:4, alternativelyDisplayedColumnName:"Summary.Price4GeneralPrice"),
-                new GridColumnRepresentative("Summary.Price4DynamicPriceColumn", "GridPriceGroup4HourlyPrice", false, false, defaultInteger:4, alternativelyDisplayedColumnName:"Summary.Price4DynamicPrice"),
+                new GridColumnRepresentative("Summary.Price4GeneralPriceColumn", "GridPriceGroup4DefaultPrice", false, false, version:4, sortMemberPath:"Summary.Price4GeneralPrice"),
+                new GridColumnRepresentative("Summary.Price4DynamicPriceColumn", "GridPriceGroup4HourlyPrice", false, false, version:4, sortMemberPath:"Summary.Price4DynamicPrice"),
                 new GridColumnRepresentative("Summary.Price4GeneralIsDiscountable", "GridPriceGroup4IsDiscountable", true, false, 3),
                 new GridColumnRepresentative("Summary.Price4DynamicIsDiscountable", "GridPriceGroup4HourlyIsDiscountable", true, false, 3),
-                new GridColumnRepresentative("Summary.Price5GeneralPriceColumn", "GridPriceGroup5DefaultPrice", false, false, defaultInteger:4, alternativelyDisplayedColumnName:"Summary.Price5GeneralPrice"),
-                new GridColumnRepresentative("Summary.Price5DynamicPriceColumn", "GridPriceGroup5HourlyPrice", false, false, defaultInteger:4, alternativelyDisplayedColumnName:"Summary.Price5DynamicPrice"),
+                new GridColumnRepresentative("Summary.Price5GeneralPriceColumn", "GridPriceGroup5DefaultPrice", false, false, version:4, sortMemberPath:"Summary.Price5GeneralPrice"),
+                new GridColumnRepresentative("Summary.Price5DynamicPriceColumn", "GridPriceGroup5HourlyPrice", false, false, version:4, sortMemberPath:"Summary.Price5DynamicPrice"),
                 new GridColumnRepresentative("Summary.Price5GeneralIsDiscountable", "GridPriceGroup5IsDiscountable", true, false, 3),
                 new GridColumnRepresentative("Summary.Price5DynamicIsDiscountable", "GridPriceGroup5HourlyIsDiscountable", true, false, 3),
                 new GridColumnRepresentative("Summary.Info", "GridInfo"),
@@ -87,14 +87,14 @@ namespace IxriNo.DataWarehouse.Models.Config
             // columns are in place.
             var columns = new List<GridColumnRepresentative>();
 
-            // Every quantity column here passes defaultInteger 2, while the supplier layout uses 4
+            // Every quantity column here passes version 2, while the supplier layout uses 4
             // for its quantity columns. Change both together if the two screens should stay alike.
-            columns.Add(new GridColumnRepresentative("WantedQuantityGridColumn", "GridWantedQuantity", defaultInteger:2 ));
-            columns.Add(new GridColumnRepresentative("DeliveredQuantityGridColumn", "GridDeliveredQuantity", defaultInteger:2));
-            columns.Add(new GridColumnRepresentative("RetreivedQuantityGridColumn", "GridRetreivedQuantity", defaultInteger:2));
-            columns.Add(new GridColumnRepresentative("RetreivedQuantityDeltaGridColumn", "GridRetreivedQuantityDelta", defaultInteger:2));
-            columns.Add(new GridColumnRepresentative("BilledQuantityGridColumn", "GridBilledQuantity", defaultInteger: 2));
-            columns.Add(new GridColumnRepresentative("CreditedQuantityGridColumn", "GridCreditedQuantity", defaultInteger: 2));
+            columns.Add(new GridColumnRepresentative("WantedQuantityGridColumn", "GridWantedQuantity", isBool: false, version:2 ));
+            columns.Add(new GridColumnRepresentative("DeliveredQuantityGridColumn", "GridDeliveredQuantity", isBool: false, version:2));
+            columns.Add(new GridColumnRepresentative("RetreivedQuantityGridColumn", "GridRetreivedQuantity", isBool: false, version:2));
+            columns.Add(new GridColumnRepresentative("RetreivedQuantityDeltaGridColumn", "GridRetreivedQuantityDelta", isBool: false, version:2));
+            columns.Add(new GridColumnRepresentative("BilledQuantityGridColumn", "GridBilledQuantity", isBool: false, version: 2));
+            columns.Add(new GridColumnRepresentative("CreditedQuantityGridColumn", "GridCreditedQuantity", isBool: false, version: 2));
             // This call runs after the quantity columns are added, so they stay ahead of the
             // article columns in the list. Adding it earlier would move the quantity columns
             // behind the article columns.
@@ -115,65 +115,65 @@ namespace IxriNo.DataWarehouse.Models.Config
         {
             // The paths starting with "Process." reach through each row to its process and person.
             // The paths without a prefix bind straight to the row. Several column names end in
-            // "Column" and name a plain field as alternativelyDisplayedColumnName, for example
+            // "Column" and name a plain field as sortMemberPath, for example
             // "Process.TotalColumn" with "TotalPrecalculated". Renaming either side breaks that
             // pairing. The sub-group hierarchy levels run 00 to 08, and each uses the (false,
             // false, 1) form.
             return new List<GridColumnRepresentative>
             {
-                new GridColumnRepresentative("Process.DateColumn", "GridDate", defaultInteger:1, alternativelyDisplayedColumnName:"Date" ),
+                new GridColumnRepresentative("Process.DateColumn", "GridDate", isBool: false, version:1, sortMemberPath:"Date" ),
                 new GridColumnRepresentative("Process.ProcessType", "GridProcessType"),
                 new GridColumnRepresentative("Process.ProcessVariation", "GridProcessVariation"),
                 new GridColumnRepresentative("Process.ProgressPrecalculatedString", "GridProgress"),
                 new GridColumnRepresentative("Process.Identifier", "GridIdentifier"),
-                new GridColumnRepresentative("Process.Person.CustomerNumber", "GridPersonNumber", defaultVisibility:false),
+                new GridColumnRepresentative("Process.Person.CustomerNumber", "GridPersonNumber", isVisible:false),
                 new GridColumnRepresentative("Process.Person.Company", "GridPersonCompany"),
-                new GridColumnRepresentative("Process.Person.Name2", "GridPersonName2", defaultVisibility:false),
-                new GridColumnRepresentative("Process.Person.Street", "GridPersonStreet", defaultVisibility: false),
-                new GridColumnRepresentative("Process.Person.Zipcode", "GridPersonZipcode", defaultVisibility: false),
-                new GridColumnRepresentative("Process.Person.City", "GridPersonCity", defaultVisibility: false),
-                new GridColumnRepresentative("Process.Person.Country", "GridPersonCountry", defaultVisibility: false),
-                new GridColumnRepresentative("Process.Person.AddressAddition", "GridPersonAddressAddition", defaultVisibility: false),
-                new GridColumnRepresentative("Process.Person.AddressAddition2", "GridPersonAddressAddition2", defaultVisibility: false),
-                new GridColumnRepresentative("Process.Person.AddressAddition3", "GridPersonAddressAddition3", defaultVisibility: false),
-                new GridColumnRepresentative("Process.Person.Gender", "GridPersonGender", defaultVisibility: false),
-                new GridColumnRepresentative("Process.Person.Title", "GridPersonTitle", defaultVisibility: false),
+                new GridColumnRepresentative("Process.Person.Name2", "GridPersonName2", isVisible:false),
+                new GridColumnRepresentative("Process.Person.Street", "GridPersonStreet", isVisible: false),
+                new GridColumnRepresentative("Process.Person.Zipcode", "GridPersonZipcode", isVisible: false),
+                new GridColumnRepresentative("Process.Person.City", "GridPersonCity", isVisible: false),
+                new GridColumnRepresentative("Process.Person.Country", "GridPersonCountry", isVisible: false),
+                new GridColumnRepresentative("Process.Person.AddressAddition", "GridPersonAddressAddition", isVisible: false),
+                new GridColumnRepresentative("Process.Person.AddressAddition2", "GridPersonAddressAddition2", isVisible: false),
+                new GridColumnRepresentative("Process.Person.AddressAddition3", "GridPersonAddressAddition3", isVisible: false),
+                new GridColumnRepresentative("Process.Person.Gender", "GridPersonGender", isVisible: false),
+                new GridColumnRepresentative("Process.Person.Title", "GridPersonTitle", isVisible: false),
                 new GridColumnRepresentative("Process.Person.Firstname", "GridPersonFirstname" ),
                 new GridColumnRepresentative("Process.Person.Lastname", "GridPersonLastname" ),
-                new GridColumnRepresentative("Process.Person.Tel", "GridPersonTel", defaultVisibility: false),
-                new GridColumnRepresentative("Process.Person.Tel2", "GridPersonTel2", defaultVisibility: false),
-                new GridColumnRepresentative("Process.Person.Mobile", "GridPersonMobile", defaultVisibility: false),
-                new GridColumnRepresentative("Process.Person.Fax", "GridPersonFax", defaultVisibility: false),
-                new GridColumnRepresentative("Process.Person.Email", "GridPersonEmail", defaultVisibility: false),
-                new GridColumnRepresentative("Process.Person.WebAddress", "GridPersonWebAddress", defaultVisibility: false),
+                new GridColumnRepresentative("Process.Person.Tel", "GridPersonTel", isVisible: false),
+                new GridColumnRepresentative("Process.Person.Tel2", "GridPersonTel2", isVisible: false),
+                new GridColumnRepresentative("Process.Person.Mobile", "GridPersonMobile", isVisible: false),
+                new GridColumnRepresentative("Process.Person.Fax", "GridPersonFax", isVisible: false),
+                new GridColumnRepresentative("Process.Person.Email", "GridPersonEmail", isVisible: false),
+                new GridColumnRepresentative("Process.Person.WebAddress", "GridPersonWebAddress", isVisible: false),
                 new GridColumnRepresentative("Process.PriceGroup", "GridPriceGroup", false),
                 new GridColumnRepresentative("Process.Tax", "GridTax", false),
                 new GridColumnRepresentative("Process.Shipping", "GridShipping", false),
                 new GridColumnRepresentative("Process.ShippingReturn", "GridShippingReturn", false),
                 new GridColumnRepresentative("Process.Payment", "GridPayment", false),
                 new GridColumnRepresentative("Process.Terms", "GridTerms", false),
-                new GridColumnRepresentative("Process.IsGrossPriceColumn", "GridIsGrossPrice",false, false, defaultInteger:2 ),
+                new GridColumnRepresentative("Process.IsGrossPriceColumn", "GridIsGrossPrice",false, false, version:2 ),
                 new GridColumnRepresentative("Process.Currency", "GridCurrency", false),
                 new GridColumnRepresentative("Process.CurrencyExchangeFactor", "GridCurrencyExchangeFactor", false),
                 new GridColumnRepresentative("Process.ProcessStatus", "GridProcessStatus"),
-                new GridColumnRepresentative("Process.SubtotalDiscountedColumn", "GridSubtotalDiscounted", false, defaultInteger:4 , alternativelyDisplayedColumnName:"SubtotalDiscountedPrecalculated"),
-                new GridColumnRepresentative("Process.TaxValueColumn", "GridTaxValue", false, defaultInteger:3 , alternativelyDisplayedColumnName:"TaxValuePrecalculated"),
-                new GridColumnRepresentative("Process.TotalColumn", "GridTotal", false,defaultInteger:3 , alternativelyDisplayedColumnName:"TotalPrecalculated"),
-                new GridColumnRepresentative("Process.SkontoPrecalculatedColumn", "GridSkonto", false, defaultInteger:1, alternativelyDisplayedColumnName:"SkontoPrecalculated"),
-                new GridColumnRepresentative("Process.IsExported", "GridIsExported", true, defaultInteger: 1),
-                new GridColumnRepresentative("Process.OfferAvailabilityDateTimeColumn", "GridAvailabilityWeeks", defaultVisibility:false, defaultInteger:1, alternativelyDisplayedColumnName:"OfferAvailabilityDateTime"),
-                new GridColumnRepresentative("Process.OfferReminderDateColumn", "GridOfferReminderDate", defaultVisibility:false, defaultInteger:1),
-                new GridColumnRepresentative("Process.DeliveryDateColumn", "GridDeliveryDate", defaultVisibility:false, defaultInteger:1, alternativelyDisplayedColumnName:"DeliveryDate"),
-                new GridColumnRepresentative("Process.DeliveryDateConfirmed", "GridDeliveryDateConfirmed", true, defaultInteger: 1, defaultVisibility: false),
-                new GridColumnRepresentative("PosColumn", "GridPositionIndex2", false, false, defaultInteger:2, alternativelyDisplayedColumnName:"Pos"),
-                new GridColumnRepresentative("OptionalPositionColumn", "GridPositionType",false, false, defaultInteger:1),
-                new GridColumnRepresentative("ArticleNumberColumn", "GridBarcode", false, defaultInteger:2),
-                new GridColumnRepresentative("SinglePriceDisplayColumn", "GridSinglePrice", false, defaultInteger:2, alternativelyDisplayedColumnName:"SinglePrice"),
-                new GridColumnRepresentative("ChargedAmountColumn", "GridAmount", false, defaultInteger:2, alternativelyDisplayedColumnName:"ChargedAmount"),
-                new GridColumnRepresentative("Stock", "GridArticleStock", false, defaultInteger:1),
-                new GridColumnRepresentative("TotalNetDisplayColumn", "GridSubtotalFull", false, defaultInteger:5 , alternativelyDisplayedColumnName:"SubtotalDiscounted"),
-                new GridColumnRepresentative("TotalDisplayColumn", "GridTotalFull", false, false, defaultInteger:5  , alternativelyDisplayedColumnName:"Total"),
-                new GridColumnRepresentative("LinkedProcess", "GridLinkedProcess", false, defaultInteger:1),
+                new GridColumnRepresentative("Process.SubtotalDiscountedColumn", "GridSubtotalDiscounted", false, version:4 , sortMemberPath:"SubtotalDiscountedPrecalculated"),
+                new GridColumnRepresentative("Process.TaxValueColumn", "GridTaxValue", false, version:3 , sortMemberPath:"TaxValuePrecalculated"),
+                new GridColumnRepresentative("Process.TotalColumn", "GridTotal", false,version:3 , sortMemberPath:"TotalPrecalculated"),
+                new GridColumnRepresentative("Process.SkontoPrecalculatedColumn", "GridSkonto", false, version:1, sortMemberPath:"SkontoPrecalculated"),
+                new GridColumnRepresentative("Process.IsExported", "GridIsExported", true, version: 1),
+                new GridColumnRepresentative("Process.OfferAvailabilityDateTimeColumn", "GridAvailabilityWeeks", isBool: false, isVisible:false, version:1, sortMemberPath:"OfferAvailabilityDateTime"),
+                new GridColumnRepresentative("Process.OfferReminderDateColumn", "GridOfferReminderDate", isBool: false, isVisible:false, version:1),
+                new GridColumnRepresentative("Process.DeliveryDateColumn", "GridDeliveryDate", isBool: false, isVisible:false, version:1, sortMemberPath:"DeliveryDate"),
+                new GridColumnRepresentative("Process.DeliveryDateConfirmed", "GridDeliveryDateConfirmed", true, version: 1, isVisible: false),
+                new GridColumnRepresentative("PosColumn", "GridPositionIndex2", false, false, version:2, sortMemberPath:"Pos"),
+                new GridColumnRepresentative("OptionalPositionColumn", "GridPositionType",false, false, version:1),
+                new GridColumnRepresentative("ArticleNumberColumn", "GridBarcode", false, version:2),
+                new GridColumnRepresentative("SinglePriceDisplayColumn", "GridSinglePrice", false, version:2, sortMemberPath:"SinglePrice"),
+                new GridColumnRepresentative("ChargedAmountColumn", "GridAmount", false, version:2, sortMemberPath:"ChargedAmount"),
+                new GridColumnRepresentative("Stock", "GridArticleStock", false, version:1),
+                new GridColumnRepresentative("TotalNetDisplayColumn", "GridSubtotalFull", false, version:5 , sortMemberPath:"SubtotalDiscounted"),
+                new GridColumnRepresentative("TotalDisplayColumn", "GridTotalFull", false, false, version:5  , sortMemberPath:"Total"),
+                new GridColumnRepresentative("LinkedProcess", "GridLinkedProcess", false, version:1),
                 new GridColumnRepresentative("InfoTranslated", "GridInfo", false),
                 new GridColumnRepresentative("PositionSubGroupPath", "GridPositionSubGroupName", false, false, 2),
                 new GridColumnRepresentative("NameTranslated", "GridName", false, false, 1),
@@ -204,65 +204,65 @@ namespace IxriNo.DataWarehouse.Models.Config
         {
             // "SelectedQuantity" is the one path without the "Content." prefix, so it binds to the
             // wrapping row itself and not to its content. It takes the "GridAmount" label in place
-            // of ChargedAmountColumn, with defaultInteger 3 instead of 2. The offer availability,
+            // of ChargedAmountColumn, with version 3 instead of 2. The offer availability,
             // offer reminder and delivery date columns use the positional (false, false) form
-            // here, where the ordered list uses named defaultVisibility:false. Check the
+            // here, where the ordered list uses named isVisible:false. Check the
             // constructor overloads before treating the two as the same.
             return new List<GridColumnRepresentative>
             {
-                new GridColumnRepresentative("Content.Process.DateColumn", "GridDate", defaultInteger:1, alternativelyDisplayedColumnName:"Date" ),
+                new GridColumnRepresentative("Content.Process.DateColumn", "GridDate", isBool: false, version:1, sortMemberPath:"Date" ),
                 new GridColumnRepresentative("Content.Process.ProcessType", "GridProcessType"),
                 new GridColumnRepresentative("Content.Process.ProcessVariation", "GridProcessVariation"),
                 new GridColumnRepresentative("Content.Process.ProgressPrecalculatedString", "GridProgress"),
                 new GridColumnRepresentative("Content.Process.Identifier", "GridIdentifier"),
-                new GridColumnRepresentative("Content.Process.Person.CustomerNumber", "GridPersonNumber", defaultVisibility:false),
+                new GridColumnRepresentative("Content.Process.Person.CustomerNumber", "GridPersonNumber", isVisible:false),
                 new GridColumnRepresentative("Content.Process.Person.Company", "GridPersonCompany"),
-                new GridColumnRepresentative("Content.Process.Person.Name2", "GridPersonName2", defaultVisibility:false),
-                new GridColumnRepresentative("Content.Process.Person.Street", "GridPersonStreet", defaultVisibility: false),
-                new GridColumnRepresentative("Content.Process.Person.Zipcode", "GridPersonZipcode", defaultVisibility: false),
-                new GridColumnRepresentative("Content.Process.Person.City", "GridPersonCity", defaultVisibility: false),
-                new GridColumnRepresentative("Content.Process.Person.Country", "GridPersonCountry", defaultVisibility: false),
-                new GridColumnRepresentative("Content.Process.Person.AddressAddition", "GridPersonAddressAddition", defaultVisibility: false),
-                new GridColumnRepresentative("Content.Process.Person.AddressAddition2", "GridPersonAddressAddition2", defaultVisibility: false),
-                new GridColumnRepresentative("Content.Process.Person.AddressAddition3", "GridPersonAddressAddition3", defaultVisibility: false),
-                new GridColumnRepresentative("Content.Process.Person.Gender", "GridPersonGender", defaultVisibility: false),
-                new GridColumnRepresentative("Content.Process.Person.Title", "GridPersonTitle", defaultVisibility: false),
+                new GridColumnRepresentative("Content.Process.Person.Name2", "GridPersonName2", isVisible:false),
+                new GridColumnRepresentative("Content.Process.Person.Street", "GridPersonStreet", isVisible: false),
+                new GridColumnRepresentative("Content.Process.Person.Zipcode", "GridPersonZipcode", isVisible: false),
+                new GridColumnRepresentative("Content.Process.Person.City", "GridPersonCity", isVisible: false),
+                new GridColumnRepresentative("Content.Process.Person.Country", "GridPersonCountry", isVisible: false),
+                new GridColumnRepresentative("Content.Process.Person.AddressAddition", "GridPersonAddressAddition", isVisible: false),
+                new GridColumnRepresentative("Content.Process.Person.AddressAddition2", "GridPersonAddressAddition2", isVisible: false),
+                new GridColumnRepresentative("Content.Process.Person.AddressAddition3", "GridPersonAddressAddition3", isVisible: false),
+                new GridColumnRepresentative("Content.Process.Person.Gender", "GridPersonGender", isVisible: false),
+                new GridColumnRepresentative("Content.Process.Person.Title", "GridPersonTitle", isVisible: false),
                 new GridColumnRepresentative("Content.Process.Person.Firstname", "GridPersonFirstname" ),
                 new GridColumnRepresentative("Content.Process.Person.Lastname", "GridPersonLastname" ),
-                new GridColumnRepresentative("Content.Process.Person.Tel", "GridPersonTel", defaultVisibility: false),
-                new GridColumnRepresentative("Content.Process.Person.Tel2", "GridPersonTel2", defaultVisibility: false),
-                new GridColumnRepresentative("Content.Process.Person.Mobile", "GridPersonMobile", defaultVisibility: false),
-                new GridColumnRepresentative("Content.Process.Person.Fax", "GridPersonFax", defaultVisibility: false),
-                new GridColumnRepresentative("Content.Process.Person.Email", "GridPersonEmail", defaultVisibility: false),
-                new GridColumnRepresentative("Content.Process.Person.WebAddress", "GridPersonWebAddress", defaultVisibility: false),
+                new GridColumnRepresentative("Content.Process.Person.Tel", "GridPersonTel", isVisible: false),
+                new GridColumnRepresentative("Content.Process.Person.Tel2", "GridPersonTel2", isVisible: false),
+                new GridColumnRepresentative("Content.Process.Person.Mobile", "GridPersonMobile", isVisible: false),
+                new GridColumnRepresentative("Content.Process.Person.Fax", "GridPersonFax", isVisible: false),
+                new GridColumnRepresentative("Content.Process.Person.Email", "GridPersonEmail", isVisible: false),
+                new GridColumnRepresentative("Content.Process.Person.WebAddress", "GridPersonWebAddress", isVisible: false),
                 new GridColumnRepresentative("Content.Process.PriceGroup", "GridPriceGroup", false),
                 new GridColumnRepresentative("Content.Process.Tax", "GridTax", false),
                 new GridColumnRepresentative("Content.Process.Shipping", "GridShipping", false),
                 new GridColumnRepresentative("Content.Process.ShippingReturn", "GridShippingReturn", false),
                 new GridColumnRepresentative("Content.Process.Payment", "GridPayment", false),
                 new GridColumnRepresentative("Content.Process.Terms", "GridTerms", false),
-                new GridColumnRepresentative("Content.Process.IsGrossPriceColumn", "GridIsGrossPrice",false, false, defaultInteger:2 ),
+                new GridColumnRepresentative("Content.Process.IsGrossPriceColumn", "GridIsGrossPrice",false, false, version:2 ),
                 new GridColumnRepresentative("Content.Process.Currency", "GridCurrency", false),
                 new GridColumnRepresentative("Content.Process.CurrencyExchangeFactor", "GridCurrencyExchangeFactor", false),
                 new GridColumnRepresentative("Content.Process.ProcessStatus", "GridProcessStatus"),
-                new GridColumnRepresentative("Content.Process.SubtotalDiscountedColumn", "GridSubtotalDiscounted", false, defaultInteger:4 , alternativelyDisplayedColumnName:"SubtotalDiscountedPrecalculated"),
-                new GridColumnRepresentative("Content.Process.TaxValueColumn", "GridTaxValue", false, defaultInteger:3 , alternativelyDisplayedColumnName:"TaxValuePrecalculated"),
-                new GridColumnRepresentative("Content.Process.TotalColumn", "GridTotal", false,defaultInteger:3 , alternativelyDisplayedColumnName:"TotalPrecalculated"),
-                new GridColumnRepresentative("Content.Process.SkontoPrecalculatedColumn", "GridSkonto", false, defaultInteger:1, alternativelyDisplayedColumnName:"SkontoPrecalculated"),
-                new GridColumnRepresentative("Content.Process.IsExported", "GridIsExported", true, defaultInteger: 1),
-                new GridColumnRepresentative("Content.Process.OfferAvailabilityDateTimeColumn", "GridAvailabilityWeeks", false, false, defaultInteger:1, alternativelyDisplayedColumnName:"OfferAvailabilityDateTime"),
-                new GridColumnRepresentative("Content.Process.OfferReminderDateColumn", "GridOfferReminderDate", false, false, defaultInteger:1),
-                new GridColumnRepresentative("Content.Process.DeliveryDateColumn", "GridDeliveryDate", false, false, defaultInteger:1, alternativelyDisplayedColumnName:"DeliveryDate"),
-                new GridColumnRepresentative("Content.Process.DeliveryDateConfirmed", "GridDeliveryDateConfirmed", true, defaultInteger: 1, defaultVisibility: false),
-                new GridColumnRepresentative("Content.PosColumn", "GridPositionIndex2", false, false, defaultInteger:2, alternativelyDisplayedColumnName:"Pos"),
-                new GridColumnRepresentative("Content.OptionalPositionColumn", "GridPositionType",false, false, defaultInteger:1),
-                new GridColumnRepresentative("Content.ArticleNumberColumn", "GridBarcode", false, defaultInteger:2),
-                new GridColumnRepresentative("Content.SinglePriceDisplayColumn", "GridSinglePrice", false, defaultInteger:2, alternativelyDisplayedColumnName:"SinglePrice"),
-                new GridColumnRepresentative("SelectedQuantity", "GridAmount", false, defaultInteger:3),
-                new GridColumnRepresentative("Content.Stock", "GridArticleStock", false, defaultInteger:1),
-                new GridColumnRepresentative("Content.TotalNetDisplayColumn", "GridSubtotalFull", false, defaultInteger:5 , alternativelyDisplayedColumnName:"SubtotalDiscounted"),
-                new GridColumnRepresentative("Content.TotalDisplayColumn", "GridTotalFull", false, false, defaultInteger:5  , alternativelyDisplayedColumnName:"Total"),
-                new GridColumnRepresentative("Content.LinkedProcess", "GridLinkedProcess", false, defaultInteger:1),
+                new GridColumnRepresentative("Content.Process.SubtotalDiscountedColumn", "GridSubtotalDiscounted", false, version:4 , sortMemberPath:"SubtotalDiscountedPrecalculated"),
+                new GridColumnRepresentative("Content.Process.TaxValueColumn", "GridTaxValue", false, version:3 , sortMemberPath:"TaxValuePrecalculated"),
+                new GridColumnRepresentative("Content.Process.TotalColumn", "GridTotal", false,version:3 , sortMemberPath:"TotalPrecalculated"),
+                new GridColumnRepresentative("Content.Process.SkontoPrecalculatedColumn", "GridSkonto", false, version:1, sortMemberPath:"SkontoPrecalculated"),
+                new GridColumnRepresentative("Content.Process.IsExported", "GridIsExported", true, version: 1),
+                new GridColumnRepresentative("Content.Process.OfferAvailabilityDateTimeColumn", "GridAvailabilityWeeks", false, false, version:1, sortMemberPath:"OfferAvailabilityDateTime"),
+                new GridColumnRepresentative("Content.Process.OfferReminderDateColumn", "GridOfferReminderDate", false, false, version:1),
+                new GridColumnRepresentative("Content.Process.DeliveryDateColumn", "GridDeliveryDate", false, false, version:1, sortMemberPath:"DeliveryDate"),
+                new GridColumnRepresentative("Content.Process.DeliveryDateConfirmed", "GridDeliveryDateConfirmed", true, version: 1, isVisible: false),
+                new GridColumnRepresentative("Content.PosColumn", "GridPositionIndex2", false, false, version:2, sortMemberPath:"Pos"),
+                new GridColumnRepresentative("Content.OptionalPositionColumn", "GridPositionType",false, false, version:1),
+                new GridColumnRepresentative("Content.ArticleNumberColumn", "GridBarcode", false, version:2),
+                new GridColumnRepresentative("Content.SinglePriceDisplayColumn", "GridSinglePrice", false, version:2, sortMemberPath:"SinglePrice"),
+                new GridColumnRepresentative("SelectedQuantity", "GridAmount", false, version:3),
+                new GridColumnRepresentative("Content.Stock", "GridArticleStock", false, version:1),
+                new GridColumnRepresentative("Content.TotalNetDisplayColumn", "GridSubtotalFull", false, version:5 , sortMemberPath:"SubtotalDiscounted"),
+                new GridColumnRepresentative("Content.TotalDisplayColumn", "GridTotalFull", false, false, version:5  , sortMemberPath:"Total"),
+                new GridColumnRepresentative("Content.LinkedProcess", "GridLinkedProcess", false, version:1),
                 new GridColumnRepresentative("Content.InfoTranslated", "GridInfo", false),
                 new GridColumnRepresentative("Content.PositionSubGroupPath", "GridPositionSubGroupName", false, false, 2),
                 new GridColumnRepresentative("Content.NameTranslated", "GridName", false, false, 1),
@@ -294,17 +294,17 @@ namespace IxriNo.DataWarehouse.Models.Config
             // to it after the quantity columns.
             var columns = new List<GridColumnRepresentative>();
 
-            // Each supplier quantity column passes false along with defaultInteger 4, unlike the
-            // process status columns, which pass only defaultInteger 2.
-            columns.Add(new GridColumnRepresentative("WantedQuantityGridColumn", "GridWantedQuantity", false, defaultInteger:4));
+            // Each supplier quantity column passes false along with version 4, unlike the
+            // process status columns, which pass only version 2.
+            columns.Add(new GridColumnRepresentative("WantedQuantityGridColumn", "GridWantedQuantity", false, version:4));
             // The data field and the label do not share the same word here or on the next line.
             // "RetreivedQuantityGridColumn" is shown under "GridSupplierDeliveredQuantity", and
             // "DeliveredQuantityGridColumn" under "GridSupplierRetreivedQuantity". Keep each field
             // with its label as written when reordering or renaming.
-            columns.Add(new GridColumnRepresentative("RetreivedQuantityGridColumn", "GridSupplierDeliveredQuantity", false, defaultInteger:4));
-            columns.Add(new GridColumnRepresentative("DeliveredQuantityGridColumn", "GridSupplierRetreivedQuantity", false, defaultInteger:4));
-            columns.Add(new GridColumnRepresentative("BilledQuantityGridColumn", "GridBilledQuantity", false, defaultInteger: 4));
-            columns.Add(new GridColumnRepresentative("CreditedQuantityGridColumn", "GridCreditedQuantity", false, defaultInteger: 4));
+            columns.Add(new GridColumnRepresentative("RetreivedQuantityGridColumn", "GridSupplierDeliveredQuantity", false, version:4));
+            columns.Add(new GridColumnRepresentative("DeliveredQuantityGridColumn", "GridSupplierRetreivedQuantity", false, version:4));
+            columns.Add(new GridColumnRepresentative("BilledQuantityGridColumn", "GridBilledQuantity", false, version: 4));
+            columns.Add(new GridColumnRepresentative("CreditedQuantityGridColumn", "GridCreditedQuantity", false, version: 4));
             // The same helper as in the process status layout appends the article columns, so a
             // change inside it affects both screens. The format arguments are passed in short,
             // long, number order, matching this method's parameters.

@@ -121,7 +121,7 @@ namespace IxriNo.DataWarehouse.Controller.STM.Tasks
             );
             ExportableProperties.Add(
                 new Property()
-                { PropertyName = $"{nameof(Process)}.{nameof(Process.OriginalIdentifier)}", PropertyTranslationCode = "GridReceiptNumber1" }
+                { PropertyName = $"{nameof(Process)}.OriginalIdentifier", PropertyTranslationCode = "GridReceiptNumber1" }
             );
             ExportableProperties.Add(
                 new Property()
@@ -149,7 +149,7 @@ namespace IxriNo.DataWarehouse.Controller.STM.Tasks
             );
             ExportableProperties.Add(
                 new Property()
-                { PropertyName = $"{nameof(Process)}.{nameof(Process.RootIdentifier)}", PropertyTranslationCode = "GridCounterCostCenterNumber" }
+                { PropertyName = $"{nameof(Process)}.RootIdentifier", PropertyTranslationCode = "GridCounterCostCenterNumber" }
             );
             ExportableProperties.Add(
                 new Property()
@@ -172,7 +172,7 @@ namespace IxriNo.DataWarehouse.Controller.STM.Tasks
             {
                 ExportableProperties.Add(
                     new Property()
-                    { PropertyName = $"{nameof(Process)}.{nameof(Process.CreditNoteCanceledSourceIdentifier)}", PropertyTranslationCode = "GridInvoiceNumber" }
+                    { PropertyName = $"{nameof(Process)}.CreditNoteCanceledSourceIdentifier", PropertyTranslationCode = "GridInvoiceNumber" }
                 );
             }
         }
@@ -208,7 +208,7 @@ namespace IxriNo.DataWarehouse.Controller.STM.Tasks
             // therefore also lack it until OnScheduled rebuilds the list.
             if (ProcessVariation == ProcessVariation.IncomingInvoice)
             {
-                var rootIdentifierProperty = ExportableProperties.FirstOrDefault(p => p.PropertyName == $"{nameof(Process)}.{nameof(Process.RootIdentifier)}");
+                var rootIdentifierProperty = ExportableProperties.FirstOrDefault(p => p.PropertyName == $"{nameof(Process)}.RootIdentifier");
                 if (rootIdentifierProperty != null)
                 {
                     ExportableProperties.Remove(rootIdentifierProperty);
@@ -242,7 +242,7 @@ namespace IxriNo.DataWarehouse.Controller.STM.Tasks
                 var configurationCsv = GetCsvConfiguration();
                 // Quoting is forced on top of the base configuration, so every field is quoted
                 // whatever the base settings are.
-                configurationCsv.QuoteAllFields = true;
+                configurationCsv.ShouldQuote = (field, context) => true;
                 var exporter = new ExportCSVController(DataCollection.CurrentInstance, filePath, ExportableProperties, exportables, configurationCsv)
                 {
                     DateFormat = DateFormat,
