@@ -446,7 +446,7 @@ namespace IxriNo.DataWarehouse.Controller
                     int rootCount;
                     // Loads the sibling processes of the same root into dataCollection.Processes
                     // so the invoice query below can see them.
-                    LoadingResult<Process> result = ProcessSqlFilter.Filter(DataCollection.CurrentInstance, rootProcessHashcodes: new List<string> { process.RootProcessHashcode }, count: out rootCount);
+                    ProcessSqlFilter.Filter(DataCollection.CurrentInstance, null, false, false, false, false, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, 0, null, null, null, null, new List<string> { process.RootProcessHashcode }, null, null, null, out rootCount);
                 }
 
                 // The name is inverted: true means no open claims, and it turns false once any
@@ -599,7 +599,7 @@ namespace IxriNo.DataWarehouse.Controller
             if (processWithHigherRev == null)
             {
                 int count3;
-                LoadingResult<Process> processesLoading2 = ProcessSqlFilter.Filter(DataCollection.CurrentInstance, revisionBaseName, count: out count3);
+                ProcessSqlFilter.Filter(DataCollection.CurrentInstance, null, false, false, false, false, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, 0, null, null, null, null, null, null, null, null, out count3, identifiers: new List<string> { revisionBaseName });
                 // Falls back to the process whose identifier equals the base name, the initial
                 // process, even if it is archived.
                 processWithHigherRev = dataCollection.Processes.FirstOrDefault(p => p.Identifier == revisionBaseName);

@@ -327,6 +327,15 @@ namespace IxriNo.DataWarehouse.Models.Storable
             get { return string.Join(", ", AvailabilityGroups.Select(ag => ag.Name)); }
         }
 
+        /// <summary>
+        /// The grid column for the availability groups. It is not stored; it shows the names of
+        /// all groups in AvailabilityGroups, joined by commas, and is empty when there are none.
+        /// </summary>
+        public string AvailabilityGroup
+        {
+            get { return AvailabilityGroups == null ? string.Empty : string.Join(", ", AvailabilityGroups.Select(ag => ag.Name)); }
+        }
+
         public decimal ChargedAmount { get; set; }
 
         public string ReferenceNotice { get; set; }
