@@ -2,6 +2,7 @@ using System;
 using System.Reflection;
 using System.Text;
 using IxriNo.DataWarehouse.Models;
+using System.ComponentModel.DataAnnotations.Schema;
 
 namespace IxriNo.DataWarehouse.Controller
 {

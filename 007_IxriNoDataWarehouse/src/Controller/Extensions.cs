@@ -132,6 +132,19 @@ namespace IxriNo.DataWarehouse.Controller
 
         public static byte[] ToByteArray(this IDataReader reader, string key) => IxriNo.Core.Storing.Controller.ReaderConversion.ToByteArray(reader, key);
 
+        /// <summary>
+        /// True when the member carries an attribute whose type is named attributeName, with or
+        /// without the "Attribute" suffix. Matching by name lets callers test for attributes
+        /// whose type they do not reference.
+        /// </summary>
+        public static bool AttributeIsDefined(this MemberInfo member, string attributeName)
+        {
+            if (member == null || string.IsNullOrEmpty(attributeName))
+                return false;
+
+            return member.GetCustomAttributes(true).Any(a => a.GetType().Name == attributeName || a.GetType().Name == attributeName + "Attribute");
+        }
+
         //Add a TryGetValue wrapper to return the default value if not contained
         public static TValue GetValueOrDefault<TKey, TValue>(this IDictionary<TKey, TValue> dictionary, TKey key, TValue defaultValue = default(TValue))
         {

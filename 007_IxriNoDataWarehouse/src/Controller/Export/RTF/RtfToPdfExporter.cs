@@ -611,8 +611,8 @@ namespace IxriNo.DataWarehouse.Controller.Export.RTF
                 {
                     foreach (string file in pdfFiles)
                     {
-                        new IxriNo.DataWarehouse.Models.File.ExceptionLog(String.Format("Notice: Printing file: {0}", file),
-                                                IxriNo.DataWarehouse.Data.DataCollection.CurrentInstance.Configuration.LogPath);
+                        new IxriNo.DataWarehouse.Controller.ExceptionLog(String.Format("Notice: Printing file: {0}", file),
+                                                IxriNo.DataWarehouse.DataCollection.CurrentInstance.Configuration.LogPath);
 
                         // Copies are made by sending the PrintTo verb again for each copy, as the
                         // verb takes no copy count.
@@ -633,8 +633,8 @@ namespace IxriNo.DataWarehouse.Controller.Export.RTF
                 }
                 catch (Exception ex)
                 {
-                    new IxriNo.DataWarehouse.Models.File.ExceptionLog(String.Format("Error: Unable to print. Message: {0}", ex.Message),
-                        IxriNo.DataWarehouse.Data.DataCollection.CurrentInstance.Configuration.LogPath);
+                    new IxriNo.DataWarehouse.Controller.ExceptionLog(String.Format("Error: Unable to print. Message: {0}", ex.Message),
+                        IxriNo.DataWarehouse.DataCollection.CurrentInstance.Configuration.LogPath);
                 }
             }));
 
@@ -650,8 +650,8 @@ namespace IxriNo.DataWarehouse.Controller.Export.RTF
                 {
                     foreach (string file in pdfFiles)
                     {
-                        new IxriNo.DataWarehouse.Models.File.ExceptionLog(String.Format("Notice: Printing file: {0}", file),
-                            IxriNo.DataWarehouse.Data.DataCollection.CurrentInstance.Configuration.LogPath);
+                        new IxriNo.DataWarehouse.Controller.ExceptionLog(String.Format("Notice: Printing file: {0}", file),
+                            IxriNo.DataWarehouse.DataCollection.CurrentInstance.Configuration.LogPath);
 
                         for (int i = 0; i < copyAmount; i++)
                         {
@@ -708,8 +708,8 @@ namespace IxriNo.DataWarehouse.Controller.Export.RTF
                 }
                 catch (Exception ex)
                 {
-                    new IxriNo.DataWarehouse.Models.File.ExceptionLog(String.Format("Error: Unable to print. Message: {0}", ex.Message),
-                        IxriNo.DataWarehouse.Data.DataCollection.CurrentInstance.Configuration.LogPath);
+                    new IxriNo.DataWarehouse.Controller.ExceptionLog(String.Format("Error: Unable to print. Message: {0}", ex.Message),
+                        IxriNo.DataWarehouse.DataCollection.CurrentInstance.Configuration.LogPath);
                 }
             }));
 

@@ -20,13 +20,13 @@ namespace IxriNo.DataWarehouse.Controller.STM.Tasks
     public class LongTermRentalsTask : ITask
     {
         public string Hashcode { get; set; }
-        [DynamicConfiguration.TemplateHashcodeProperty("FormTemplate", null, TemplateObject.PrintPageType.A4)]
+        [DynamicConfiguration.TemplateHashcodeProperty("FormTemplate", null, 3)]
         public string TemplateHashcode { get; set; }
 
-        [DynamicConfiguration.TemplateHashcodeProperty("FormTemplate2", null, TemplateObject.PrintPageType.A4)]
+        [DynamicConfiguration.TemplateHashcodeProperty("FormTemplate2", null, 3)]
         public string Template2Hashcode { get; set; }
         
-        [DynamicConfiguration.TemplateHashcodeProperty("FormTemplate3", null, TemplateObject.PrintPageType.A4)]
+        [DynamicConfiguration.TemplateHashcodeProperty("FormTemplate3", null, 3)]
         public string Template3Hashcode { get; set; }
 
         [DynamicConfiguration.IntProperty("FormMinimumChargePeriod", Mandatory = true)]
