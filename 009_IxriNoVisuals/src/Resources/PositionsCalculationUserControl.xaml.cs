@@ -161,6 +161,7 @@ namespace IxriNo.Visuals.Resources
 		public PositionsCalculationUserControl()
 		{
 			InitializeComponent();
+			ConnectEventHandlers();
 		}
 
 		#region Positions
