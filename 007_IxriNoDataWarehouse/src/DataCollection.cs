@@ -1,28 +1,10 @@
 using DatabaseApi.Adapter;
-using DevartMySqlApi.AdapterMysql;
 using IxriNo.DataWarehouse.Controller;
-using IxriNo.DataWarehouse.Controller.Device;
 using IxriNo.DataWarehouse.Models;
 using IxriNo.DataWarehouse.Models.Config;
-using IxriNo.DataWarehouse.Models.Interface;
-using IxriNo.DataWarehouse.Models.License;
 using IxriNo.DataWarehouse.Models.Storable;
-using IxriNo.DataWarehouse.Models.Web;
-using IxriNo.DataWarehouse.OneOffTasks;
-using IxriNo.DataWarehouse.OptimiseTools;
-using IxriNo.DataWarehouse.Properties;
-using IxriNo.DataWarehouse.Update;
-using IxriNo.DataWarehouse.WebConnector;
-using IxriNo.DataWarehouse.WebConnectors;
-using IxriNo.CyraRex.Connector.BingSearch;
-using IxriNo.CyraRex.Connector.BingSearch.Models;
 using MimeKit;
 using Newtonsoft.Json;
-using Services.Wordpress;
-using CyraRex.DataWarehouse.BasicModels;
-using CyraRex.DataWarehouse.Models;
-using CyraRex.DataWarehouse.Models.Storable;
-using Synchronization.SynchronizationModels;
 using System.Collections.Concurrent;
 using System.DirectoryServices.AccountManagement;
 using System.Threading;
@@ -31,7 +13,6 @@ using System.Web;
 using System.Windows;
 using System.Windows.Threading;
 using System.Xml.Serialization;
-using IxriNo.DataWarehouse.Models.TransferModels;
 using ZXing;
 
 namespace IxriNo.DataWarehouse

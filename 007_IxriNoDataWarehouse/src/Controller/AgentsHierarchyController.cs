@@ -8,7 +8,6 @@ using IxriNo.DataWarehouse.Controller.Filter;
 using IxriNo.DataWarehouse.Models;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Storable;
-using IxriNo.DataWarehouse.Ressources;
 
 namespace IxriNo.DataWarehouse.Controller {
   /// <summary>

@@ -1,6 +1,5 @@
 using AutoMapper;
 using DatabaseApi.Adapter;
-using IxriNo.Core.Extensions;
 using IxriNo.Core.Storing.Controller;
 using IxriNo.DataWarehouse.Controller.Actions;
 using IxriNo.DataWarehouse.Models;
@@ -8,10 +7,8 @@ using IxriNo.DataWarehouse.Models.Config;
 using Configuration = IxriNo.DataWarehouse.Models.Config.Configuration;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Storable;
-using IxriNo.DataWarehouse.Models.Storable.StockMovements;
 using IxriNo.DataWarehouse.Models.ViewModels;
 using RenreTra.Common;
-using RenreTra.Common.ReaderConvert;
 using CyraRex.DataWarehouse;
 using System;
 using System.Collections.Generic;
@@ -20,7 +17,6 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using CyraRex.Controller;
-using IxriNo.DataWarehouse.Models.Storable.Customs;
 using Configuration = IxriNo.DataWarehouse.Models.Config.Configuration;
 
 namespace IxriNo.DataWarehouse.Controller

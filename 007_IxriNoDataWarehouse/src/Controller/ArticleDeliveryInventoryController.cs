@@ -1,4 +1,3 @@
-using IxriNo.DataWarehouse.Helpers;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Storable;
 using System;

@@ -6,7 +6,6 @@ using CyraRex.DataWarehouse;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.Core.Storing;
 using IxriNo.DataWarehouse.Controller;
-using IxriNo.DataWarehouse.Models.Join;
 
 namespace IxriNo.DataWarehouse.Controller
 {

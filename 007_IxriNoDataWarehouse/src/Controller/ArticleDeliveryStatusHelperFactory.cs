@@ -1,8 +1,6 @@
 using IxriNo.DataWarehouse.Models;
 using IxriNo.DataWarehouse.Models.Enum;
-using IxriNo.DataWarehouse.Models.Join;
 using IxriNo.DataWarehouse.Models.Storable;
-using IxriNo.DataWarehouse.Services.Numbering;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,5 +1,4 @@
 using IxriNo.DataWarehouse.Controller;
-using IxriNo.DataWarehouse.Csla.Library;
 using IxriNo.DataWarehouse.Models;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Storable;

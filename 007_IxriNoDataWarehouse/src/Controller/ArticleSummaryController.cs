@@ -4,7 +4,6 @@ using IxriNo.DataWarehouse.Models;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Storable;
 using RenreTra.Common;
-using RenreTra.Common.Resources.PersistencyDialog;
 using MailKit;
 using MimeKit;
 using SqliteApi;

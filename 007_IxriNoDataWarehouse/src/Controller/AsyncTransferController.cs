@@ -1,6 +1,5 @@
 using AutoMapper;
 using IxriNo.Core.Models;
-using IxriNo.Core.Resource;
 using IxriNo.Core.Storing;
 using IxriNo.Core.Storing.Models;
 using IxriNo.DataWarehouse.Models;
@@ -22,7 +21,6 @@ using System.Linq;
 using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
-using IxriNo.DataWarehouse.Extensions;
 
 namespace IxriNo.DataWarehouse.Controller
 {

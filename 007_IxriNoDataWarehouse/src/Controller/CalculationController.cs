@@ -1,12 +1,7 @@
 using IxriNo.Core.Synchronization;
 using IxriNo.DataWarehouse.Controller.Synchronizing;
 using IxriNo.DataWarehouse.Models;
-using IxriNo.DataWarehouse.Models.DAO;
-using IxriNo.DataWarehouse.Models.Data;
 using IxriNo.DataWarehouse.Models.Enum;
-using IxriNo.DataWarehouse.Models.MasterDataTemplate;
-using IxriNo.DataWarehouse.Models.Mechanisms;
-using IxriNo.DataWarehouse.Models.Menu;
 using IxriNo.DataWarehouse.Models.Storable;
 using System.Windows.Controls;
 

@@ -3,7 +3,6 @@ using IxriNo.DataWarehouse.Models;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Storable;
 using IxriNo.Core.Storing;
-using IxriNo.Core.Storing.Enums;
 using IxriNo.Core.Storing.Models;
 using System;
 using System.Collections.Generic;

@@ -7,7 +7,6 @@ using IxriNo.DataWarehouse.Models;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Helper;
 using IxriNo.DataWarehouse.Models.Storable;
-using CyraRex.DataWarehouse.Controller;
 
 namespace IxriNo.DataWarehouse.Controller
 {

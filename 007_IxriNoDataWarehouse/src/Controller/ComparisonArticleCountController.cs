@@ -1,6 +1,5 @@
 using IxriNo.DataWarehouse.Models;
 using IxriNo.DataWarehouse.Models.Storable;
-using RenreTra.Common.Resources.PersistencyDialog;
 using System.Collections.Generic;
 
 namespace IxriNo.DataWarehouse.Controller

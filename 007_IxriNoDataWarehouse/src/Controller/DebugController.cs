@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Data.SqlClient;
 using System.IO;
-using IxriNo.Core.Models.Interfaces;
 using IxriNo.DataWarehouse.Models;
 using System;
 using System.Runtime.CompilerServices;

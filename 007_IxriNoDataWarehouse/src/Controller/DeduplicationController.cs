@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Storable;
-using IxriNo.Ressources;
 
 namespace IxriNo.DataWarehouse.Controller {
   public class DeduplicationController {

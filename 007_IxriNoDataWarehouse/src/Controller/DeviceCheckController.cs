@@ -1,5 +1,3 @@
-using IxriNo.Core.Extensions;
-using IxriNo.Core.Supplemental.ExceptionHandling;
 using IxriNo.DataWarehouse.Controller;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Storable;

@@ -1,4 +1,3 @@
-using IxriNo.DataWarehouse.Extension;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Storable;
 using System;

@@ -1,4 +1,3 @@
-using IxriNo.DataWarehouse.Core;
 using IxriNo.DataWarehouse.Models;
 using IxriNo.DataWarehouse.Models.Storable;
 using System.Runtime.CompilerServices;

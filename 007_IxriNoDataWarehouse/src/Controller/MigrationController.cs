@@ -5,7 +5,6 @@ using System.Data;
 using IxriNo.DataWarehouse.Models.Storable;
 using System.Linq.Expressions;
 using IxriNo.Core.Storing.Models;
-using PlainBlazor.Common;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Controller.Filter;
 

@@ -5,24 +5,15 @@ using System.Data;
 using System.Diagnostics;
 using System.Linq;
 using System.Text;
-using IxriNo.DataWarehouse.Controller.DocumentNode;
 using IxriNo.DataWarehouse.Controller.Export;
-using IxriNo.DataWarehouse.Controller.Mapping;
 using IxriNo.DataWarehouse.Controller.NodeNetwork;
-using IxriNo.DataWarehouse.Controller.Price;
 using IxriNo.DataWarehouse.Controller.Rtf.Export;
-using IxriNo.DataWarehouse.Controller.Storing;
-using IxriNo.DataWarehouse.Controller.Structuring;
-using IxriNo.DataWarehouse.Controller.UserInput;
-using IxriNo.DataWarehouse.Controller.Worker;
 using IxriNo.DataWarehouse.Models;
 using IxriNo.DataWarehouse.Models.Config;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Export;
-using IxriNo.DataWarehouse.Models.Logging;
 using IxriNo.DataWarehouse.Models.Storable;
 using IxriNo.DataWarehouse.Models.Translation;
-using IxriNo.DataWarehouse.Models.UserInput;
 using IxriNo.Core.Storing.Controller;
 
 namespace IxriNo.DataWarehouse.Controller

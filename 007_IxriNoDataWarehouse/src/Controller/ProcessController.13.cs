@@ -1,17 +1,10 @@
 using IxriNo.Core.Storing.Controller;
 using IxriNo.Core.Storing.Models;
-using IxriNo.DataWarehouse.Controller.Calculation;
 using IxriNo.DataWarehouse.Controller.NodeNetwork;
 using IxriNo.DataWarehouse.Controller.Synchronizing;
-using IxriNo.DataWarehouse.DataAccessObject;
-using IxriNo.DataWarehouse.DataPointers;
 using IxriNo.DataWarehouse.Models;
 using IxriNo.DataWarehouse.Models.Enum;
-using IxriNo.DataWarehouse.Models.HelperModels;
-using IxriNo.DataWarehouse.Models.Properties;
 using IxriNo.DataWarehouse.Models.Storable;
-using IxriNo.ErrorHandling;
-using OnlineDocumentManagement.Controller;
 using System;
 using System.Collections.Generic;
 using System.Data;

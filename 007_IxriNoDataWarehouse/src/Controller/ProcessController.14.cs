@@ -6,10 +6,8 @@ namespace IxriNo.DataWarehouse.Controller {
 	using IxriNo.Core.Storing.Controller;
 	using IxriNo.DataWarehouse.Controller.Rtf.Export;
 	using IxriNo.DataWarehouse.Models;
-	using IxriNo.DataWarehouse.Models.AccessControl;
 	using IxriNo.DataWarehouse.Models.Config;
 	using IxriNo.DataWarehouse.Models.Enum;
-	using IxriNo.DataWarehouse.Models.Seriability;
 	using IxriNo.DataWarehouse.Models.Storable;
 
 	/// <summary>

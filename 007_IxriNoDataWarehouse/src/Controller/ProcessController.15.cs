@@ -4,14 +4,11 @@ using System.Data;
 using System.Linq;
 using System.Text;
 using IxriNo.Core.Storing.Controller;
-using IxriNo.DataWarehouse.Controller.Accounting;
 using IxriNo.DataWarehouse.Controller.Filter;
 using IxriNo.DataWarehouse.Models;
 using IxriNo.DataWarehouse.Models.Config;
 using IxriNo.DataWarehouse.Models.Enum;
-using IxriNo.DataWarehouse.Models.Extensions;
 using IxriNo.DataWarehouse.Models.Storable;
-using RenreTra.Common.Exceptions;
 
 namespace IxriNo.DataWarehouse.Controller
 {

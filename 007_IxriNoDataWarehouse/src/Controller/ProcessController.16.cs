@@ -1,16 +1,9 @@
-using IxriNo.DataWarehouse.Controller.BudgetPosition;
-using IxriNo.DataWarehouse.Controller.Export.Accounting;
-using IxriNo.DataWarehouse.Controller.Export.Accounting.SAFT;
 using IxriNo.DataWarehouse.Controller.Import;
-using IxriNo.DataWarehouse.Controller.LinkGeneration;
-using IxriNo.DataWarehouse.Controller.ReferenceNumber.Swiss;
-using IxriNo.DataWarehouse.Controller.Synchronization;
 using IxriNo.DataWarehouse.Controller.Synchronizing;
 using IxriNo.DataWarehouse.Models;
 using System.Data;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Storable;
-using IxriNo.DataWarehouse.TransferModels.Event;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;

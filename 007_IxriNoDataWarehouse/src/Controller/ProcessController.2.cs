@@ -7,18 +7,11 @@ using System.Windows;
 using System.Windows.Threading;
 using IxriNo.Core.Models;
 using IxriNo.Core.Storing;
-using IxriNo.DataWarehouse.Controller.Datev;
 using IxriNo.DataWarehouse.Controller.NodeNetwork;
 using IxriNo.DataWarehouse.Controller.Rtf.Export;
-using IxriNo.DataWarehouse.Controller.Rtf.HtmlConverter;
-using IxriNo.DataWarehouse.Controller.Temporary;
 using IxriNo.DataWarehouse.Models;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Storable;
-using IxriNo.DataWarehouse.Models.Temporary;
-using IxriNo.DatabaseModel;
-using IxriNo.DatabaseModel.Connectors;
-using IxriNo.DatabaseModel.Contexts;
 
 namespace IxriNo.DataWarehouse.Controller
 {

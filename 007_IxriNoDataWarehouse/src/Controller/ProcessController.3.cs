@@ -2,17 +2,11 @@ using IxriNo.Core.Storing.Controller;
 using IxriNo.DataWarehouse.Models;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Storable;
-using IxriNo.DataWarehouse.Models.Storable.Exception;
-using IxriNo.DataWarehouse.Models.Sync;
-using IxriNo.DataWarehouse.Translation;
 using RenreTra.LocalData;
-using RenreTra.TransferModels.Storable.API.License;
 using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using IxriNo.Core.Models.API;
-using IxriNo.DataWarehouse.Services;
 using Microsoft.Extensions.Configuration;
 
 namespace IxriNo.DataWarehouse.Controller

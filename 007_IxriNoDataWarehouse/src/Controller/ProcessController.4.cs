@@ -1,27 +1,16 @@
-using IxriNo.DataWarehouse.Configuration;
-using IxriNo.DataWarehouse.Controller.Export.Xml;
 using IxriNo.DataWarehouse.Controller.Filter;
-using IxriNo.DataWarehouse.Controller.ServerAdapter;
 using IxriNo.DataWarehouse.Controller.Synchronizing;
-using IxriNo.DataWarehouse.LogControl;
 using IxriNo.DataWarehouse.Models;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Storable;
 using IxriNo.DataWarehouse.Models.Translation;
-using IxriNo.DataWarehouse.Resource;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using TransferModels.Models.ConfigAccess;
-using TransferModels.Models.ExternalSoftware;
-using TransferModels.Models.FileDeliveryAccess;
 using Document = IxriNo.DataWarehouse.Models.Storable.Document;
 using CalculationBase = IxriNo.DataWarehouse.Models.Enum.CalculationBase;
 using IxriNo.DataWarehouse.Controller.Rtf.Export;
-using IxriNo.DataWarehouse.Controller.ServerAdapter.OwnCloud;
-using IxriNo.Core.Storing.Storable.DataWarehouse;
 using System.Reflection;
-using IxriNo.DataWarehouse.Resource.Enum;
 #pragma warning disable CS0618
 #pragma warning disable CS0612
 namespace IxriNo.DataWarehouse.Controller

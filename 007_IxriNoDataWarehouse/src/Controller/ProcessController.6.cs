@@ -1,4 +1,3 @@
-using IxriNo.DataWarehouse.Extensions;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Storable;
 using IxriNo.DataWarehouse.Models.Translation;

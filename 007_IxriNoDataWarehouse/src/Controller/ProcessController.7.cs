@@ -1,15 +1,11 @@
 using IxriNo.DataWarehouse.Models;
-using IxriNo.DataWarehouse.Models.Data;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Storable;
-using IxriNo.DataWarehouse.Models.View;
 using IxriNo.Core.Storing;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
-using IxriNo.DataWarehouse.Services.Interfaces;
-using IxriNo.DataWarehouse.CalculationEngine.Basics;
 
 namespace IxriNo.DataWarehouse.Controller
 {

@@ -4,12 +4,9 @@ using System.Linq;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Storable;
 using System.Data;
-using Core.Dynamics.Synchronization.Models;
 using IxriNo.DataWarehouse.Controller.Filter;
 using IxriNo.DataWarehouse.Models;
 using IxriNo.Core.Storing.Models;
-using RenreTra.Common.Json;
-using IxriNo.DataWarehouse.Models.ExceptionHandling;
 
 namespace IxriNo.DataWarehouse.Controller
 {

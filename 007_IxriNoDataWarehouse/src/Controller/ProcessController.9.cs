@@ -1,13 +1,7 @@
 using IxriNo.DataWarehouse.Controller.NodeNetwork;
 using IxriNo.DataWarehouse.Models;
 using IxriNo.DataWarehouse.Models.Enum;
-using IxriNo.DataWarehouse.Models.Interface;
 using IxriNo.DataWarehouse.Models.Storable;
-using IxriNo.Marketplaces.Models;
-using IxriNo.Models;
-using IxriNo.Notification.Models;
-using IxriNo.Shared.Functions;
-using IxriNo.WebUI.APIs.TransferModels;
 using RenreTra.TransferModels;
 using System;
 using System.Collections.Generic;

@@ -5,26 +5,9 @@ using WordPressPCL;
 using IxriNo.Core;
 using IxriNo.DataWarehouse.Models;
 using IxriNo.DataWarehouse.Models.Enum;
-using IxriNo.DataWarehouse.Models.Interfaces;
 using IxriNo.DataWarehouse.Models.Storable;
-using IxriNo.DataWarehouse.Models.STATIC;
-using IxriNo.DataWarehouse.Cloning;
 using System.IO.Packaging;
-using IxriNo.DataWarehouse.Models.SharepointModels;
 using IxriNo.Core.Storing;
-using IxriNo.DataWarehouse.OutputGeneration.ServiceProcess.SubSegments;
-using IxriNo.DataWarehouse.OutputGeneration.ChartProcess.SubSegments;
-using IxriNo.DataWarehouse.OutputGeneration.PurchaseProcess.SubSegments;
-using IxriNo.DataWarehouse.HtmlOutputGeneration.BriefServiceProcess.Segments;
-using IxriNo.DataWarehouse.OutputGeneration.History.SubSegments;
-using IxriNo.SqliteApi;
-using IxriNo.DataWarehouse.OfflineDataSynchronization;
-using CydevexBusinessStore.TransferModels.Models;
-using IxriNo.DataWarehouse.HtmlOutputGeneration.BriefGeneralBid.Container;
-using IxriNo.DataWarehouse.HtmlOutputGeneration.BriefGeneralBid.Containers;
-using IxriNo.DataWarehouse.HtmlOutputGeneration.BriefGeneralBid.Segments;
-using IxriNo.DataWarehouse.HtmlOutputGeneration.BriefGeneralBid;
-using IxriNo.DataWarehouse.OutputGeneration;
 namespace IxriNo.DataWarehouse.Controller
 {
     public partial class ProcessController

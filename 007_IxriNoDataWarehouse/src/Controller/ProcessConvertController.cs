@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using IxriNo.DataWarehouse.Controller;
-using IxriNo.DataWarehouse.Managers;
 using IxriNo.DataWarehouse.Models;
 using IxriNo.DataWarehouse.Models.Storable;
 using ProcessType = IxriNo.DataWarehouse.Models.Enum.ProcessType;

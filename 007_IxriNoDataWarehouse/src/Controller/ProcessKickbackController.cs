@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using IxriNo.DataWarehouse.Models.Storable;
-using IxriNo.Database;
 using System.Windows;
 
 namespace IxriNo.DataWarehouse.Controller

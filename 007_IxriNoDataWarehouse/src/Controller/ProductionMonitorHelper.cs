@@ -2,7 +2,6 @@ using IxriNo.DataWarehouse.Controller.Filter;
 using IxriNo.DataWarehouse.Controller.Synchronizing;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Storable;
-using PlainBlazor.Common;
 using System;
 using System.Collections.Generic;
 using System.Linq;

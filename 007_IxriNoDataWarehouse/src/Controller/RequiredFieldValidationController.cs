@@ -4,7 +4,6 @@ using System.Text;
 using System.Windows;
 using System.Windows.Controls;
 using IxriNo.DataWarehouse.Controller;
-using IxriNo.DataWarehouse.Managers;
 using IxriNo.DataWarehouse.Models;
 using IxriNo.DataWarehouse.Models.Storable;
 using OwnerType = IxriNo.DataWarehouse.Models.Enum.OwnerType;

@@ -1,6 +1,3 @@
-using DatabaseApi.Orm.EntityLogic;
-using DatabaseApi.Orm.Expressions;
-using DatabaseApi.Orm.Load;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Storable;
 using IxriNo.DataWarehouse.Models.Storable.Generic;

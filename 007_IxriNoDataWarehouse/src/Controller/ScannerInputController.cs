@@ -3,9 +3,6 @@ using System.Text;
 using System.Runtime.InteropServices;
 using IxriNo.DataWarehouse.Models.Storable;
 using IxriNo.DataWarehouse.Models.Storable.Generic;
-using DatabaseApi.Orm.Load;
-using DatabaseApi.Orm.EntityLogic;
-using DatabaseApi.Orm.Expressions;
 using IxriNo.DataWarehouse.Models.Enum;
 using System.Windows.Input;
 

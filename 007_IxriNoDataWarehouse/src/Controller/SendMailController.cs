@@ -10,7 +10,6 @@ using System.Net.Mail;
 using System.Threading.Tasks;
 using MailKit.Net.Smtp;
 using MailKit.Security;
-using IxriNo.DataWarehouse.Logging;
 
 namespace IxriNo.DataWarehouse.Controller
 {

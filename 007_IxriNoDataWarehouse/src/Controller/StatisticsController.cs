@@ -1,4 +1,3 @@
-using IxriNo.DataWarehouse.Constants;
 using IxriNo.DataWarehouse.Models;
 using System.Collections.Generic;
 using System.Drawing;

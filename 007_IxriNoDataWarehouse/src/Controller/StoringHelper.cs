@@ -1,4 +1,3 @@
-using IxriNo.DataWarehouse.Logger;
 using IxriNo.DataWarehouse.Models;
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,3 @@
-using IxriNo.DataWarehouse.Managers;
 using IxriNo.DataWarehouse.Models.Storable;
 using System;
 using System.Collections.Generic;

@@ -3,7 +3,6 @@ using IxriNo.Core.Storing.Controller;
 using IxriNo.DataWarehouse.Controller.STM;
 using IxriNo.DataWarehouse.Models;
 using IxriNo.DataWarehouse.Models.Config;
-using IxriNo.DataWarehouse.Models.Config.Setting;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Storable;
 using IxriNo.DataWarehouse.Models.STM;

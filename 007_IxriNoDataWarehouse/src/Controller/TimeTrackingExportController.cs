@@ -2,7 +2,6 @@ using PdfSharp.Drawing;
 using PdfSharp.Drawing.Layout;
 using PdfSharp.Pdf;
 using IxriNo.DataWarehouse.Controller.Export;
-using IxriNo.DataWarehouse.DataGridModels.Base;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Storable;
 using IxriNo.DataWarehouse.ViewModels;

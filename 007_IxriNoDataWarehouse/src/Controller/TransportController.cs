@@ -1,13 +1,9 @@
-using IxriNo.Core.Models.Misc;
 using IxriNo.Core.Storing;
 using IxriNo.Core.Storing.Models;
 using IxriNo.DataWarehouse.Controller;
 using IxriNo.DataWarehouse.Controller.NodeNetwork;
-using IxriNo.DataWarehouse.DependencyInjection;
 using IxriNo.DataWarehouse.Models;
 using IxriNo.DataWarehouse.Models.Enum;
-using IxriNo.DataWarehouse.Models.Interfaces;
-using IxriNo.DataWarehouse.Models.Internal;
 using IxriNo.DataWarehouse.Models.Storable;
 using System;
 using System.Collections;

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Text;
 using IxriNo.DataWarehouse.Models;
 using IxriNo.DataWarehouse.Models.Storable;
-using IxriNo.DataWarehouse.Models.Storable.Collections;
 using IxriNo.DataWarehouse.Models.Config;
 
 namespace IxriNo.DataWarehouse.Controller

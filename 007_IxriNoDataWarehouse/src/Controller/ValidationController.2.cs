@@ -4,16 +4,9 @@ using IxriNo.DataWarehouse.Models.Storable;
 using IxriNo.DataWarehouse.Models;
 using IxriNo.DataWarehouse.Models.Enum;
 using DatabaseApi;
-using DatabaseApi.Query;
-using IxriNo.DataWarehouse.Models.Color;
 using IxriNo.DataWarehouse.Models.Translation;
-using IxriNo.DataWarehouse.Model.Storable;
 using IxriNo.DataWarehouse.Models.Config;
 using System.Linq;
-using IxriNo.DataWarehouse.Content.Dispo;
-using IxriNo.DataWarehouse.Model.Dispo;
-using IxriNo.DataWarehouse.Models.Storable.Extensions;
-using IxriNo.DataWarehouse.Models.Storable.Helper;
 
 namespace IxriNo.DataWarehouse.Controller
 {

@@ -1,13 +1,8 @@
 using DatabaseApi.Adapter;
-using IxriNo.Core.Models.QueryFilter;
 using IxriNo.DataWarehouse.Models;
 using IxriNo.DataWarehouse.Models.Config;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Storable;
-using IxriNo.DataWarehouse.Models.ValidationOptions;
-using IxriNo.Localisation;
-using IxriNo.Localisation.LocalisationData;
-using IxriNo.Localisation.LocalisationData.DataIDs;
 using System;
 using System.Collections.Generic;
 using System.Linq;

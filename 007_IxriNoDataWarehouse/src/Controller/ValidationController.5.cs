@@ -5,11 +5,9 @@ using System.Security.Cryptography;
 using DatabaseApi.Adapter;
 using IxriNo.DataWarehouse.Controller.Filter;
 using IxriNo.DataWarehouse.Models;
-using IxriNo.DataWarehouse.Models.Abstract;
 using IxriNo.DataWarehouse.Models.Config;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Storable;
-using IxriNo.DataWarehouse.Models.Storable.Settings;
 using IxriNo.DataWarehouse.Models.Synchronizing;
 using IxriNo.DataWarehouse.Models.Translation;
 

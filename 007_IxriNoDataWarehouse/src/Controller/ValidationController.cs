@@ -8,7 +8,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using IxriNo.Core.Storing.Controller;
 using IxriNo.DataWarehouse.Models;
-using IxriNo.DataWarehouse.Properties;
 
 namespace IxriNo.DataWarehouse.Controller
 {

@@ -1,8 +1,6 @@
 using IxriNo.Core.Storing;
 using IxriNo.DataWarehouse.Controller.Export;
-using IxriNo.DataWarehouse.Controller.FileSystem;
 using IxriNo.DataWarehouse.Models.Enum;
-using IxriNo.DataWarehouse.Models.Generic;
 using IxriNo.DataWarehouse.Models.Storable;
 using IxriNo.DataWarehouse.Models.Storable.Generic;
 using System;

@@ -1,9 +1,6 @@
 using DatabaseApi.Adapter;
 using IxriNo.DataWarehouse.Models.Config;
-using IxriNo.DataWarehouse.Models.Directive;
 using IxriNo.DataWarehouse.Models.Enum;
-using IxriNo.DataWarehouse.Models.Exchange;
-using IxriNo.DataWarehouse.Models.Search;
 using IxriNo.DataWarehouse.Models.Storable;
 using System;
 using System.Collections.Generic;

@@ -6,7 +6,6 @@ using IxriNo.DataWarehouse.Controller;
 using IxriNo.DataWarehouse.Models.Config;
 using IxriNo.DataWarehouse.Models.Export;
 using IxriNo.DataWarehouse.Models.Storable;
-using IxriNo.DataWarehouse.UserInterface;
 
 namespace IxriNo.DataWarehouse.Models
 {

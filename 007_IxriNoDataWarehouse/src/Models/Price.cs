@@ -1,11 +1,9 @@
 using IxriNo.Core.Storing.Models;
-using IxriNo.DataWarehouse.Models.Common;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Storable;
 using IxriNo.DataWarehouse.Models.Config;
 using IxriNo.DataWarehouse.Models.Translation;
 using IxriNo.DataWarehouse.Controller;
-using IxriNo.Core.Storing.Attributes.StorableProperties;
 
 namespace IxriNo.DataWarehouse.Models
 {

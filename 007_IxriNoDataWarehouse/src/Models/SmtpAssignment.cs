@@ -3,7 +3,6 @@ using System;
 using IxriNo.DataWarehouse.Controller;
 using IxriNo.DataWarehouse.Models.Storable;
 using IxriNo.DataWarehouse.Models.Storable.Generator;
-using IxriNo.DataWarehouse.Models.Storable.Validators;
 using IxriNo.Core.Storing.Attributes;
 using IxriNo.Core.Storing.Interfaces;
 using IxriNo.Core.Storing;

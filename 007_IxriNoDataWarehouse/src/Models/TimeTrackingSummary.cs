@@ -2,11 +2,8 @@ using System.Collections.Generic;
 using System.Linq;
 using IxriNo.DataWarehouse.Models.Storable;
 using IxriNo.Core.Storing.Models;
-using IxriNo.DataWarehouse.Models.Common;
-using IxriNo.Core.Storing.Controller.Query;
 using IxriNo.Core.Storing.Interfaces;
 using System;
-using IxriNo.Core.Storing.Attributes.StorableProperties;
 using IxriNo.DataWarehouse.Controller;
 
 namespace IxriNo.DataWarehouse.Models

@@ -5,7 +5,6 @@ using IxriNo.DataWarehouse.Controller;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Storable;
 using IxriNo.DataWarehouse.Models;
-using IxriNo.DataWarehouse.Models.Controller;
 
 namespace IxriNo.DataWarehouse.Controller.Actions
 {

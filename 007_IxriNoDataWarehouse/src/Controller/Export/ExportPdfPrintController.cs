@@ -1,4 +1,3 @@
-using AssistedSynchronization;
 using IxriNo.DataWarehouse.Controller.Export.RTF;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Export;

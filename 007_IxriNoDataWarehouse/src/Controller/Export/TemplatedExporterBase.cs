@@ -1,4 +1,3 @@
-using IxriNo.DataWarehouse.Controller.FileSystem;
 using IxriNo.DataWarehouse.Models.Export;
 using IxriNo.DataWarehouse.Models.Storable;
 using OfficeOpenXml;

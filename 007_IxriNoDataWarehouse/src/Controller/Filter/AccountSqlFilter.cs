@@ -1,5 +1,4 @@
 using IxriNo.Core.Models;
-using IxriNo.Core.Models.Interface;
 using IxriNo.Core.Storing.Controller;
 using IxriNo.DataWarehouse.Models.Storable;
 using System;

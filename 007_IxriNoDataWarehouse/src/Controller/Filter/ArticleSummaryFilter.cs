@@ -1,14 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using IxriNo.DataWarehouse.Models.Dbos;
 using IxriNo.DataWarehouse.Models.Enum;
-using IxriNo.DataWarehouse.Models.Interfaces;
 using IxriNo.DataWarehouse.Models.Storable;
-using CyraRex.DataWarehouse.Container.Hierarchy;
-using static IxriNo.DataWarehouse.Models.Constants.Constants;
-using static IxriNo.DataWarehouse.WoocommerceSync.Tasks.GenerateWebsiteCategories;
-using static IxriNo.DataWarehouse.Models.Extension.Extensions;
 using IxriNo.DataWarehouse.Models.Handler;
 
 namespace IxriNo.DataWarehouse.Controller.Filter

@@ -7,9 +7,7 @@ using System.Text;
 using IxriNo.Core.Storing.Controller;
 using IxriNo.DataWarehouse.Models.Config;
 using IxriNo.DataWarehouse.Models.Enum;
-using IxriNo.DataWarehouse.Models.PersitentProperty;
 using IxriNo.DataWarehouse.Models.Storable;
-using IxriNo.DataWarehouse.Models.Tags;
 
 namespace IxriNo.DataWarehouse.Controller.Filter
 {

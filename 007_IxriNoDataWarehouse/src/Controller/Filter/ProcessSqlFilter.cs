@@ -6,7 +6,6 @@ using System.Text;
 
 using IxriNo.Core.Storing;
 using IxriNo.Core.Storing.Controller;
-using IxriNo.Core.Storing.Extensions;
 
 using IxriNo.DataWarehouse.Models;
 using IxriNo.DataWarehouse.Models.Enum;

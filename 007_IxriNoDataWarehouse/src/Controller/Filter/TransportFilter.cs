@@ -1,4 +1,3 @@
-using IxriNo.DataWarehouse.Controller.Disposal;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Storable;
 using System;

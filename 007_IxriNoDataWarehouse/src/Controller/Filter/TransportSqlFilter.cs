@@ -6,7 +6,6 @@ using System.Data;
 using System.Linq;
 using System.Text;
 using IxriNo.DataWarehouse.Controller;
-using IxriNo.DataWarehouse.Controller.Disposal;
 using IxriNo.DataWarehouse.Models.Enum;
 
 namespace IxriNo.DataWarehouse.Controller.Filter

@@ -1,5 +1,4 @@
 using IxriNo.DataWarehouse.Models.Storable;
-using IxriNo.DataWarehouse.Service.Storage;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,6 +1,5 @@
 using DatabaseApi.Adapter;
 using IxriNo.Core.Storing.Controller;
-using IxriNo.Core.Storing.Model.DefaultContext;
 using IxriNo.DataWarehouse.Models.Reporting;
 using IxriNo.DataWarehouse.Models.Storable;
 using System;

@@ -7,11 +7,9 @@ using System.Windows.Threading;
 
 using DatabaseApi.Adapter;
 using IxriNo.DataWarehouse.Models;
-using IxriNo.DataWarehouse.Models.Common;
 using IxriNo.DataWarehouse.Models.Storable.Generator;
 using IxriNo.DataWarehouse.Models.Storable;
 using IxriNo.DataWarehouse.Models.Synchronizing;
-using IxriNo.DataWarehouse.Models.Storable.Adapter;
 using IxriNo.Core.Storing.Controller;
 using System.Data;
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Threading;
 using IxriNo.DataWarehouse.Models.Synchronizing;
-using IxriNo.DataWarehouse.Controller.General;
 using IxriNo.DataWarehouse.Models;
 using System.Linq;
 using IxriNo.DataWarehouse.Interfaces;

@@ -6,8 +6,6 @@ using System.Linq;
 using System.Windows;
 using System.Xml.Serialization;
 using IxriNo.DataWarehouse.Controller;
-using IxriNo.DataWarehouse.Controller.Config;
-using IxriNo.DataWarehouse.DependencyInjection;
 using IxriNo.DataWarehouse.Models.Storable;
 using IxriNo.DataWarehouse.Models.Translation;
 

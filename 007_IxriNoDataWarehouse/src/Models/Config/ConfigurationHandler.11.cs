@@ -1,4 +1,3 @@
-using contexture;
 
 using IxriNo.DataWarehouse.Models.Enum;
 
@@ -11,7 +10,6 @@ using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Xml.Serialization;
-using Microsoft.Office.Interop.Outlook;
 
 namespace IxriNo.DataWarehouse.Models.Config
 {

@@ -1,18 +1,6 @@
 using System.Collections.Generic;
-using DatabaseHandling.Models;
-using IxriNo.DataWarehouse.Foundation.Helpers;
 using IxriNo.DataWarehouse.Models.Enum;
-using IxriNo.DataWarehouse.Models.Delegate;
-using IxriNo.DataWarehouse.Models.FilterModel;
-using IxriNo.DataWarehouse.Models.ItemModel.ItemResult;
-using IxriNo.DataWarehouse.Models.WorkflowModel;
-using IxriNo.DataWarehouse.Models.WorkflowModel.Drawing;
 using System.Windows;
-using IxriNo.DataWarehouse.Programs.CommonFunctions;
-using IxriNo.DataWarehouse.Programs.Handling.Functions;
-using IxriNo.DataWarehouse.Programs.Handling.Functions.Customer;
-using IxriNo.DataWarehouse.Programs.Handling.Functions.Queries.NativeQueries;
-using IxriNo.DataWarehouse.RepositoryClasses;
 using Microsoft.Extensions.DependencyInjection;
 
 namespace IxriNo.DataWarehouse.Models.Config

@@ -1,7 +1,3 @@
-using IxriNo.DataWarehouse.Models.DatabaseSpecific;
-using RenreTra.Common.Interfaces;
-using RenreTra.LocalData.Utils;
-using RenreTra.TransferModels.Models.UtilityModels;
 using System.Collections.Generic;
 
 namespace IxriNo.DataWarehouse.Models.Config

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using static IxriNo.DataWarehouse.Helpers.DataHelpers;
 namespace IxriNo.DataWarehouse.Models.Config
 {
     public partial class ConfigurationHandler

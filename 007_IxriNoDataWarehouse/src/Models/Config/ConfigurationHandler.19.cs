@@ -1,13 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Configuration;
-using VALBEDEX.Addition.Common;
 using IxriNo.DataWarehouse.Controller;
-using IxriNo.DataWarehouse.Core;
-using IxriNo.DataWarehouse.Service;
 using global::DataWarehouse.Resources;
-using IxriNo.Resources;
-using PublicAction = IxriNo.DataWarehouse.Core.PublicAction;
 
 namespace IxriNo.DataWarehouse.Models.Config
 {

@@ -1,25 +1,10 @@
 using System.Collections.Generic;
-using IxriNo.Core.Storing.Repositories;
-using RenreTra.LocalData.Models;
-using IxriNo.DataWarehouse.Models.Absence;
-using IxriNo.DataWarehouse.Models.Commission;
-using IxriNo.DataWarehouse.Models.Articles;
-using IxriNo.DataWarehouse.Models.Calendar;
-using IxriNo.DataWarehouse.Models.Preset;
-using IxriNo.DataWarehouse.Models.Commission.Calculation;
-using IxriNo.DataWarehouse.Models.Commission.HistoricPrices;
 using IxriNo.DataWarehouse.ViewModels;
-using IxriNo.DataWarehouse.Exceptions;
 using System.Net.Mail;
-using DesktopApplicationDataBackup;
-using Traysoft.TAPI;
 using Microsoft.Exchange.WebServices.Data;
 using Microsoft.Data.Sqlite;
 using Microsoft.Win32;
-using IxriNo.DataWarehouse.Wpf.Models.AccountingPurchaseInvoice;
 using System.Security.Cryptography;
-using IxriNo.DataWarehouse.Models.Calculation;
-using IxriNo.DataWarehouse.Models.AccountingDocument;
 using System.Windows.Forms;
 
 namespace IxriNo.DataWarehouse.Models.Config

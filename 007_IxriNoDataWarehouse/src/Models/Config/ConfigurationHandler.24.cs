@@ -1,13 +1,5 @@
-using IxriNo.DataWarehouse.Collections;
-using IxriNo.DataWarehouse.Composites;
-using IxriNo.DataWarehouse.Language;
-using IxriNo.DataWarehouse.Models.Helpers;
-using IxriNo.DataWarehouse.Models.Interfaces;
-using IxriNo.Models.WpfExtensions;
 using RenreTra.TransferModels;
 using CyraRex.DataWarehouse;
-using CyraRex.DataWarehouse.Presentation;
-using CyraRex.DataWarehouse.Tables;
 using System;
 using System.Collections.Generic;
 using System.Linq;

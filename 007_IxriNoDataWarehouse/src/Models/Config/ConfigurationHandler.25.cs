@@ -1,10 +1,5 @@
-using IxriNo.Core.Localization;
-using IxriNo.DataWarehouse.Models.Canbanity;
-using IxriNo.DataWarehouse.Models.OfflineData;
 using System;
 using System.Collections.Generic;
-using IxriNo.Models.Extensions;
-using IxriNo.Core.Extensions;
 using IxriNo.DataWarehouse.Models.Storable;
 
 namespace IxriNo.DataWarehouse.Models.Config

@@ -1,7 +1,6 @@
 using IxriNo.DataWarehouse.Controller;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Translation;
-using IxriNo.DataWarehouse.Models.Util;
 using System;
 using System.Collections.Generic;
 

@@ -1,12 +1,9 @@
 using System;
 using System.Collections.Generic;
 using IxriNo.Core.Storing;
-using IxriNo.DataWarehouse.Models.Exceptions;
-using RenreTra.LocalData.Entities;
 using SqliteApi;
 using CyraRex.DataWarehouse;
 using CyraRex.DataWarehouse.Config;
-using static IxriNo.DataWarehouse.Models.Definitions.DataWarehouseDefinitions;
 
 namespace IxriNo.DataWarehouse.Models.Config
 {

@@ -1,8 +1,6 @@
-using IxriNo.Common;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using IxriNo.DataWarehouse.Data;
 
 namespace IxriNo.DataWarehouse.Models.Config
 {

@@ -2,10 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-using IxriNo.DataWarehouse.Models.ProcessDetails.Techniques;
 using RenreTra.Common;
-using RenreTra.Common.Logging;
-using RenreTra.LocalData.Services;
 
 namespace IxriNo.DataWarehouse.Models.Config
 {

@@ -1,8 +1,3 @@
-using IxriNo.DataWarehouse.Models.Config.Desktop;
-using IxriNo.DataWarehouse.Models.Config.Mobile;
-using RenreTra.Common.ModelDefinitions.Config;
-using RenreTra.Common.ModelDefinitions.Mobile;
-using RenreTra.TransferModels.Models;
 using System;
 using System.Collections.Generic;
 

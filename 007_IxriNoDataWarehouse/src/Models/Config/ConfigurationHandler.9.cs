@@ -1,5 +1,4 @@
 using IxriNo.Core.Models;
-using IxriNo.DataWarehouse.DataModels.ProjectFees;
 using IxriNo.DataWarehouse.Models.Enum;
 using System.Collections.Generic;
 using System.Reflection;

@@ -1,21 +1,5 @@
 using System.Collections.Generic;
-using IxriNo.DataWarehouse.Models.Articles;
-using IxriNo.DataWarehouse.Models.BillingBaskets;
-using IxriNo.DataWarehouse.Models.Customers;
-using IxriNo.DataWarehouse.Models.Employees;
-using IxriNo.DataWarehouse.Models.ProcessCalculations;
-using IxriNo.DataWarehouse.Models.ProcessProjects;
-using IxriNo.DataWarehouse.Models.Processes;
-using IxriNo.DataWarehouse.Models.ProductionTeams;
-using IxriNo.DataWarehouse.Models.ProjectProcesses;
-using IxriNo.DataWarehouse.Models.ProjectProcessGroups;
-using IxriNo.DataWarehouse.Models.Rentals;
-using IxriNo.DataWarehouse.Models.TimeTables;
-using IxriNo.DataWarehouse.Models.Users;
-using IxriNo.DataWarehouse.Views;
 using IxriNo.DataWarehouse.Controller;
-using IxriNo.DataWarehouse.Models.PersonUsers;
-using IxriNo.DataWarehouse.Models.Persons;
 
 namespace IxriNo.DataWarehouse.Models.Config
 {

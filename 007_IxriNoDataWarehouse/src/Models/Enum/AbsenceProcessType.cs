@@ -2,7 +2,6 @@ namespace IxriNo.DataWarehouse.Models.Enum
 {
     using System;
 
-    using IxriNo.DataWarehouse.Models.Abstract;
     using IxriNo.DataWarehouse.Models.Config;
 
     /// <summary>

@@ -1,9 +1,7 @@
 namespace IxriNo.DataWarehouse.Models.Enum
 {
     using System;
-    using IxriNo.DataWarehouse.Models.Abstract;
     using System.Collections.Generic;
-    using IxriNo.DataWarehouse.Models.Exceptions;
     using IxriNo.DataWarehouse.Models.Config;
 
     /// <summary>

@@ -1,6 +1,5 @@
 using IxriNo.DataWarehouse.Controller;
 using IxriNo.DataWarehouse.Models.Config;
-using IxriNo.DataWarehouse.Models.Logging;
 using IxriNo.Core.Storing.Attributes;
 using System;
 using System.Collections.Generic;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using IxriNo.DataWarehouse.Models.Config;
-using IxriNo.DataWarehouse.Localization;
 
 namespace IxriNo.DataWarehouse.Models.Enum
 {

@@ -3,9 +3,7 @@ namespace IxriNo.DataWarehouse.Models.Enum
     using System;
 
     using IxriNo.DataWarehouse.Controller;
-    using IxriNo.DataWarehouse.Models.Abstract;
     using IxriNo.DataWarehouse.Models.Config;
-    using IxriNo.DataWarehouse.Models.Exceptions;
 
     /// <summary>
     /// Customer type

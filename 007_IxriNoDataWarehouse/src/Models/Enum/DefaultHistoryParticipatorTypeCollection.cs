@@ -4,8 +4,6 @@ using System;
 
 using IxriNo.DataWarehouse.Models.Enum;
 
-using Rasp.DataWarehouse;
-using Rasp.DataWarehouse.Models;
 
 #endregion
 

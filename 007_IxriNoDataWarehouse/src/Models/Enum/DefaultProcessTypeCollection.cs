@@ -1,5 +1,4 @@
 using IxriNo.DataWarehouse.Models.Enum;
-using Traysoft.Master.DataWarehouse.Models.Enum;
 
 namespace IxriNo.DataWarehouse.Models.Enum
 {

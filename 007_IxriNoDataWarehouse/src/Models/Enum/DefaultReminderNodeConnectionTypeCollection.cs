@@ -1,6 +1,4 @@
-using IxriNo.Business.Launcher;
 using IxriNo.DataWarehouse.Models.Enum;
-using Traysoft.Master.DataWarehouse.Models.Enum;
 
 namespace IxriNo.DataWarehouse.Models.Enum
 {

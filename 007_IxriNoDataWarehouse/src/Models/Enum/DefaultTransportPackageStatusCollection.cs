@@ -1,4 +1,3 @@
-using IxriNo.Utilities.Enum;
 
 namespace IxriNo.DataWarehouse.Models.Enum
 {

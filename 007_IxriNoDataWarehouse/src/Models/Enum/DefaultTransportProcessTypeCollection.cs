@@ -1,5 +1,3 @@
-using IxriNo.Common.Models.Enum;
-using IxriNo.Utilities.Enum;
 
 namespace IxriNo.DataWarehouse.Models.Enum
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using IxriNo.DataWarehouse.Models.Config;
-using IxriNo.DataWarehouse.Models.Generators;
 using IxriNo.DataWarehouse.Models.Storable;
 using System.Linq;
 

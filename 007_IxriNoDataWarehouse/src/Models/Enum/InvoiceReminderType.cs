@@ -2,10 +2,8 @@ namespace IxriNo.DataWarehouse.Models.Enum
 {
     using System;
 
-    using IxriNo.DataWarehouse.Models.Abstract;
     using IxriNo.DataWarehouse.Models.Config;
     using IxriNo.DataWarehouse.Controller;
-    using IxriNo.DataWarehouse.Models.Exceptions;
 
     /// <summary>
     /// Invoice reminder type enum

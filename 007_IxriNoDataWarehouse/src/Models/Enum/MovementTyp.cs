@@ -1,6 +1,5 @@
 namespace IxriNo.DataWarehouse.Models.Enum
 {
-    using IxriNo.DataWarehouse.Models.Abstract;
     using IxriNo.DataWarehouse.Models.Config;
     using System.Collections.Generic;
     using System.Linq;

@@ -4,7 +4,6 @@ using System;
 using System.Linq;
 using IxriNo.DataWarehouse.Models.Config;
 using IxriNo.DataWarehouse.Models.Translation;
-using IxriNo.Core.Models.DataContext;
 using IxriNo.Core.Storing;
 
 namespace IxriNo.DataWarehouse.Models.Enum

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using IxriNo.DataWarehouse.Models.Storable;
 using IxriNo.DataWarehouse.Models.Config;
-using IxriNo.DataWarehouse.Models.Generic;
 
 namespace IxriNo.DataWarehouse.Models.Enum
 {

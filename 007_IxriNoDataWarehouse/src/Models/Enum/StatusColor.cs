@@ -1,10 +1,8 @@
 namespace IxriNo.DataWarehouse.Models.Enum
 {
     using System;
-    using IxriNo.DataWarehouse.Models.Abstract;
     using System.Collections.Generic;
     using System.Linq;
-    using IxriNo.DataWarehouse.Models.Exceptions;
     using IxriNo.DataWarehouse.Models.Config;
 
     /// <summary>

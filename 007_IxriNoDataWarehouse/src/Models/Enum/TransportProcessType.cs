@@ -1,6 +1,5 @@
 namespace IxriNo.DataWarehouse.Models.Enum
 {
-    using IxriNo.DataWarehouse.Models.Abstract;
 
     public class TransportProcessType : TranslatableEnum
     {

@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
-using IxriNo.DataWarehouse.Models.Interface;
 using IxriNo.DataWarehouse.Models.Storable;
 using IxriNo.DataWarehouse.Models.Storable.Generic;
-using IxriNo.DataWarehouse.Models.Storable.Property;
 
 namespace IxriNo.DataWarehouse.Models.Import
 {

@@ -7,7 +7,6 @@ using System.Reflection;
 using IxriNo.DataWarehouse.Controller;
 using IxriNo.DataWarehouse.Interfaces;
 using IxriNo.DataWarehouse.Controller.STM;
-using IxriNo.DataWarehouse.Interfaces.STM;
 using IxriNo.DataWarehouse.Models.STM.DynamicConfiguration;
 using IxriNo.DataWarehouse.Models.Config;
 using IxriNo.Core.Storing.Controller;

@@ -3,12 +3,10 @@ using System.Collections.Generic;
 using IxriNo.Core.Storing;
 using IxriNo.Core.Storing.Attributes;
 using IxriNo.Core.Storing.Interfaces;
-using IxriNo.DataWarehouse.Clients;
 using IxriNo.DataWarehouse.Controller;
 using IxriNo.DataWarehouse.Models.Config;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Export;
-using IxriNo.DataWarehouse.Models.States;
 using IxriNo.DataWarehouse.Models.Storable.Generator;
 
 

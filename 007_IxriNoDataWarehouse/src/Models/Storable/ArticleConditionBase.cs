@@ -6,7 +6,6 @@ using IxriNo.Core.Storing;
 using IxriNo.Core.Storing.Attributes;
 using IxriNo.Core.Storing.Interfaces;
 using IxriNo.DataWarehouse.Models.Export;
-using IxriNo.DataWarehouse.Models.States;
 using IxriNo.DataWarehouse.Models.Storable.Generator;
 using IxriNo.DataWarehouse.Controller;
 using IxriNo.DataWarehouse.Models.Enum;

@@ -5,13 +5,10 @@ using IxriNo.Core.Storing.Controller;
 using IxriNo.Core.Storing.Interfaces;
 using IxriNo.Core.Storing.Models;
 using IxriNo.DataWarehouse.Controller;
-using IxriNo.DataWarehouse.Models.Document;
 using IxriNo.DataWarehouse.Models.Export;
 using IxriNo.DataWarehouse.Models.Import;
 using IxriNo.DataWarehouse.Models.Storable.Generator;
 using IxriNo.DataWarehouse.Models.Storable.Generic;
-using IxriNo.DataWarehouse.Models.Storable.Holder;
-using IxriNo.DataWarehouse.Models.Storable.Interfaces;
 using System;
 using System.Collections.Generic;
 using StoringInterfaces = IxriNo.Core.Storing.Interfaces;
@@ -25,10 +22,7 @@ using IxriNo.DataWarehouse.Models.Config;
 using Configuration = IxriNo.DataWarehouse.Models.Config.Configuration;
 using IxriNo.DataWarehouse.Models.Enum;
 using System.Data;
-using static CyraRex.DataWarehouse.Models.Steps.Step;
-using IxriNo.Core.Models.Storable.Generic;
 using IxriNo.DataWarehouse.Models;
-using IxriNo.DataWarehouse.Models.SearchFilter;
 using Configuration = IxriNo.DataWarehouse.Models.Config.Configuration;
 
 namespace IxriNo.DataWarehouse.Models.Storable

@@ -5,8 +5,6 @@ using IxriNo.DataWarehouse.Controller;
 using IxriNo.DataWarehouse.Interfaces;
 using IxriNo.DataWarehouse.Models.Export;
 using IxriNo.DataWarehouse.Models.Import;
-using IxriNo.DataWarehouse.Models.Import.Attributes;
-using IxriNo.DataWarehouse.Models.Storable.Controller;
 using IxriNo.DataWarehouse.Models.Storable.Generator;
 using IxriNo.DataWarehouse.Models.Storable.Generic;
 using IxriNo.DataWarehouse.Models.Enum;

@@ -14,7 +14,6 @@ using DatabaseApi.Adapter;
 using System.Linq;
 using IxriNo.DataWarehouse.Models.Export;
 using IxriNo.Core.Storing.Interfaces;
-using IxriNo.DataWarehouse.Models.Storable.Generator.Ini;
 using IxriNo.Core.Storing.Controller;
 using System.Windows;
 using System.Data;

@@ -10,7 +10,6 @@ using IxriNo.DataWarehouse.Models.Export;
 using IxriNo.DataWarehouse.Models.Import;
 using IxriNo.DataWarehouse.Models.Storable.Generator;
 using IxriNo.DataWarehouse.Models.Storable.Generic;
-using IxriNo.DataWarehouse.Models.TranslatePrint;
 using System;
 using System.Collections.Generic;
 using System.Linq;

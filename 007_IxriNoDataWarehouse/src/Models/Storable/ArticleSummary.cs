@@ -11,7 +11,6 @@ using IxriNo.DataWarehouse.Models.Import;
 using IxriNo.DataWarehouse.Models.Storable.Generator;
 using IxriNo.DataWarehouse.Models.Storable.Generic;
 using IxriNo.DataWarehouse.Models.Translation;
-using RenreTra.LocalData.Models;
 using RenreTra.TransferModels;
 using System;
 using System.Collections;
@@ -19,7 +18,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using DatabaseApi.Adapter;
-using IxriNo.DataWarehouse.Models.Base;
 using Configuration = IxriNo.DataWarehouse.Models.Config.Configuration;
 
 namespace IxriNo.DataWarehouse.Models.Storable

@@ -1,5 +1,4 @@
 using IxriNo.DataWarehouse.Models.Enum;
-using IxriNo.DataWarehouse.Models.Export.Object;
 
 
 namespace IxriNo.DataWarehouse.Models.Storable {

@@ -1,5 +1,4 @@
 using IxriNo.Core.Storing.Attributes;
-using IxriNo.DataWarehouse.Classes;
 using IxriNo.DataWarehouse.Controller.Generic;
 using IxriNo.DataWarehouse.Models.Storable.Generator;
 using System;

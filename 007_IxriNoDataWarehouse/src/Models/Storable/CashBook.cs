@@ -4,9 +4,7 @@ namespace IxriNo.DataWarehouse.Models.Storable
 	using System;
 	using IxriNo.DataWarehouse.Controller.Generic;
 	using IxriNo.DataWarehouse.Models.Storable.Generator;
-	using IxriNo.DataWarehouse.Models.Interface;
 	using IxriNo.DataWarehouse.Controller;
-	using Core.Processing;
 	using Core.Storing;
 	using Core.Storing.Attributes;
 

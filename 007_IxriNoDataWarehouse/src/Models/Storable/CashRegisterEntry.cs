@@ -7,8 +7,6 @@ namespace IxriNo.DataWarehouse.Models.Storable
 	using System.Drawing.Imaging;
 	using QRCoder;
 	using System;
-	using Core.Controller;
-	using Core.Processing;
 	using Core.Storing;
 	using Core.Storing.Attributes;
 

@@ -1,5 +1,4 @@
 using System;
-using IxriNo.DataWarehouse.Extensions;
 using IxriNo.Core.Storing.Attributes;
 using IxriNo.DataWarehouse.Models.Storable.Generator;
 

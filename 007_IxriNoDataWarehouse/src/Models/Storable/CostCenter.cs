@@ -3,11 +3,9 @@ namespace IxriNo.DataWarehouse.Models.Storable
 	using System.Text;
 	using IxriNo.DataWarehouse.Controller.Generic;
 	using IxriNo.DataWarehouse.Models.Storable.Generator;
-	using IxriNo.DataWarehouse.Models.Interface;
 	using IxriNo.DataWarehouse.Controller;
 	using Core.Storing.Attributes;
 	using Core.Storing;
-	using Core.Processing;
 
 	/// <summary>
 	/// Cost centre, optionally nested under a parent and tied to a warehouse.

@@ -3,9 +3,7 @@ using System.ComponentModel.DataAnnotations;
 using IxriNo.DataWarehouse.Controller;
 using System.Windows;
 using IxriNo.Core.Storing.Attributes;
-using IxriNo.DataWarehouse.Controller.Enum;
 using IxriNo.DataWarehouse.Models.Export;
-using IxriNo.DataWarehouse.UI.Windows;
 
 namespace IxriNo.DataWarehouse.Models.Storable
 {

@@ -2,7 +2,6 @@ using IxriNo.Core.Storing.Attributes;
 using IxriNo.DataWarehouse.Controller;
 using IxriNo.DataWarehouse.Models.Export;
 using IxriNo.DataWarehouse.Models.Storable.Generator;
-using RenreTra.TransferModels.Models.DataWarehouse.Generator;
 
 namespace IxriNo.DataWarehouse.Models.Storable
 {

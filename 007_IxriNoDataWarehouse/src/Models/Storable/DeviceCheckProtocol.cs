@@ -6,7 +6,6 @@ using IxriNo.DataWarehouse.Models.Config;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Export;
 using IxriNo.DataWarehouse.Models.Storable.Generator;
-using IxriNo.DataWarehouse.Models.Storable.Generatorfunction;
 using IxriNo.DataWarehouse.Models.Storable.Generic;
 using System;
 using System.Collections.Generic;

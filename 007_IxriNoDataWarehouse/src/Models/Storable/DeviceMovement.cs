@@ -1,7 +1,5 @@
-using IxriNo.Controller;
 using IxriNo.DataWarehouse.Controller;
 using IxriNo.DataWarehouse.Controller.Generic;
-using IxriNo.DataWarehouse.Models.CountingType;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Export;
 using IxriNo.DataWarehouse.Models.Storable.Generator;
@@ -11,9 +9,6 @@ using System.Reflection;
 
 namespace IxriNo.DataWarehouse.Models.Storable
 {
-    using Core.Controller;
-    using Core.Processing;
-    using Core.Rental;
     using Core.Storing;
     using Core.Storing.Attributes;
     using IxriNo.DataWarehouse.Controller;

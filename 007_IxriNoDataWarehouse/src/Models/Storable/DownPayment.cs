@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using IxriNo.Core.Storing.Attributes;
 using IxriNo.Core.Storing.Controller;
-using IxriNo.DataWarehouse.Classes.Interfaces;
 using IxriNo.DataWarehouse.Controller;
 using IxriNo.DataWarehouse.Models.Export;
 using IxriNo.DataWarehouse.Models.Storable.Generator;

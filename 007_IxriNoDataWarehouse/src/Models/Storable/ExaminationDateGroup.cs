@@ -2,7 +2,6 @@ using System;
 using IxriNo.Core.Storing.Attributes;
 using IxriNo.DataWarehouse.Controller.Generic;
 using IxriNo.DataWarehouse.Models.Enum;
-using IxriNo.DataWarehouse.Models.Extensions;
 
 namespace IxriNo.DataWarehouse.Models.Storable
 {

@@ -6,7 +6,6 @@ using IxriNo.DataWarehouse.Models.Storable.Generator;
 
 namespace IxriNo.DataWarehouse.Models.Storable
 {
-    using Core.Processing;
     using Core.Storing;
     using Core.Storing.Attributes;
 

@@ -1,9 +1,7 @@
 using System;
 using IxriNo.Core.Storing.Attributes;
 using IxriNo.DataWarehouse.Controller.Generic;
-using IxriNo.DataWarehouse.Models.Interface;
 using IxriNo.DataWarehouse.Models.Storable.Generator;
-using IxriNo.DataWarehouse.Settings;
 
 namespace IxriNo.DataWarehouse.Models.Storable
 {

@@ -4,7 +4,6 @@ using System.Xml.Serialization;
 using DatabaseApi.Adapter;
 using IxriNo.Core.Storing.Controller;
 using IxriNo.DataWarehouse.Controller;
-using IxriNo.DataWarehouse.Controller.Storing;
 using IxriNo.DataWarehouse.Models.Config;
 using IxriNo.DataWarehouse.Models.Translation;
 

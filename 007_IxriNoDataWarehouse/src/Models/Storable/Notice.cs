@@ -1,14 +1,12 @@
 using System;
 using System.Collections.Generic;
 using DatabaseApi.Adapter;
-using DatabaseApi.Types;
 using IxriNo.Core.Storing.Models;
 using System.Linq.Expressions;
 using IxriNo.DataWarehouse.Models.Storable.Generator;
 using Configuration = IxriNo.DataWarehouse.Models.Config.Configuration;
 using IxriNo.Core.Storing;
 using IxriNo.Core.Storing.Attributes;
-using IxriNo.Core.Storing.Models.Query;
 using IxriNo.DataWarehouse.Models.Enum;
 
 namespace IxriNo.DataWarehouse.Models.Storable

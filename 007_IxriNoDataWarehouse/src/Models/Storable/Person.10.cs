@@ -4,24 +4,15 @@ using IxriNo.Core.Storing.Attributes;
 using IxriNo.Core.Storing.Interfaces;
 using IxriNo.DataWarehouse.Controller;
 using IxriNo.DataWarehouse.Interfaces;
-using IxriNo.DataWarehouse.Models.Collection;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Export;
-using IxriNo.DataWarehouse.Models.Filter;
 using IxriNo.DataWarehouse.Models.Import;
-using IxriNo.DataWarehouse.Models.Import.Mappers.PersonMappers;
 using IxriNo.DataWarehouse.Models.Storable.Generator;
 using IxriNo.DataWarehouse.Models.Storable.Generic;
-using IxriNo.DataWarehouse.Models.Storable.Intermediate;
-using IxriNo.DataWarehouse.Utilities;
-using RenreTra.LocalData.LocalDataStructures;
 using System;
 using System.Data;
-using IxriNo.Core.Models.Storable;
-using IxriNo.DataWarehouse.Models.TransferModels;
 using RenreTra.TransferModels;
 using CyraRex.DataWarehouse;
-using IxriNo.DataWarehouse.Configuration;
 
 namespace IxriNo.DataWarehouse.Models.Storable
 {

@@ -8,15 +8,11 @@ using IxriNo.Core.Storing.Controller;
 using IxriNo.Core.Storing.Interfaces;
 using IxriNo.DataWarehouse.Controller;
 using IxriNo.DataWarehouse.Interfaces;
-using IxriNo.DataWarehouse.Models.Attributes;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Export;
 using IxriNo.DataWarehouse.Models.Import;
-using IxriNo.DataWarehouse.Models.Miscellaneous;
 using IxriNo.DataWarehouse.Models.Storable.Generator;
 using IxriNo.DataWarehouse.Models.Storable.Generic;
-using IxriNo.DataWarehouse.Views.Attributes;
-using IxriNo.DataWarehouse.Views.Enum;
 
 namespace IxriNo.DataWarehouse.Models.Storable
 {

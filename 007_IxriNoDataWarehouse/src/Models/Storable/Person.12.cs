@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using IxriNo.DataWarehouse.Configuration;
 using IxriNo.DataWarehouse.Interfaces;
 using IxriNo.DataWarehouse.Models.Export;
 using IxriNo.DataWarehouse.Models.Import;

@@ -1,21 +1,13 @@
 using System;
 using System.Runtime.CompilerServices;
 using IxriNo.DataWarehouse.Models.Enum;
-using IxriNo.DataWarehouse.Models.Reports;
-using IxriNo.DataWarehouse.Models.Reports.Generator;
-using IxriNo.DataWarehouse.Models.Reports.Interface;
 using IxriNo.DataWarehouse.Models.Storable.Generator;
 using IxriNo.DataWarehouse.Models.Storable.Generic;
 using IxriNo.Core.Storing.Attributes;
 using IxriNo.Core.Storing.Interfaces;
-using IxriNo.DataWarehouse.Functions;
-using IxriNo.DataWarehouse.Functions.Export;
 using IxriNo.DataWarehouse.Interfaces;
 using IxriNo.DataWarehouse.Models.Export;
 using IxriNo.DataWarehouse.Models.Import;
-using IxriNo.DataWarehouse.Models.JobBase;
-using IxriNo.DataWarehouse.Models.Proxies;
-using IxriNo.DataWarehouse.Models.Storable.Process;
 using RenreTra.LocalData;
 
 

@@ -4,24 +4,12 @@ using IxriNo.Core.Storing;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.Core.Storing.Interfaces;
 using IxriNo.Core.Storing.Attributes;
-using IxriNo.DataWarehouse.Models.Query;
-using IxriNo.Core.Models.Instantiating;
-using IxriNo.DataWarehouse.Models.Storable.SqlQuery;
 using IxriNo.DataWarehouse.Models.Storable.Generic;
-using IxriNo.DataWarehouse.Models.Query.Statement;
-using IxriNo.Core.Models.Instantiating.Sorting;
 using IxriNo.DataWarehouse.Models.Helper;
-using IxriNo.DataWarehouse.Models.Storable.Contact;
 using IxriNo.DataWarehouse.Models.Export;
 using IxriNo.DataWarehouse.Models.Import;
-using RenreTra.TransferModels.Models;
-using IxriNo.DataWarehouse.Models.Saas;
-using IxriNo.DataWarehouse.Models.Helper.DocumentImport;
-using IxriNo.DataWarehouse.Models.Helper.SalesAgency;
 using Newtonsoft.Json.Linq;
-using PdfMetamorphosis.Elements;
 using Newtonsoft.Json;
-using IxriNo.DataWarehouse.Models.Dynamics;
 using IxriNo.DataWarehouse.Interfaces;
 
 

@@ -1,7 +1,6 @@
 using IxriNo.Core.Storing.Attributes;
 using IxriNo.Core.Storing.Interfaces;
 using IxriNo.DataWarehouse.Controller;
-using IxriNo.DataWarehouse.Helper;
 using IxriNo.DataWarehouse.Interfaces;
 using IxriNo.DataWarehouse.Models.Config;
 using Configuration = IxriNo.DataWarehouse.Models.Config.Configuration;
@@ -10,20 +9,11 @@ using IxriNo.DataWarehouse.Models.Export;
 using IxriNo.DataWarehouse.Models.Import;
 using IxriNo.DataWarehouse.Models.Storable.Generator;
 using IxriNo.DataWarehouse.Models.Storable.Generic;
-using IxriNo.DataWarehouse.Models.Templates;
-using IxriNo.DataWarehouse.StatusItems.Person;
-using RenreTra.Common.EventBus;
-using PdfMetamorphosis.Helpers;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.Linq;
 using System.Text;
-using IxriNo.DataWarehouse.Models.DbHelper;
-using DatabaseApi.Helper;
-using static IxriNo.DataWarehouse.StatusItems.Person.PersonCustStatus;
-using static IxriNo.DataWarehouse.StatusItems.Person.PersonInvoiceRecipientStatus;
-using static IxriNo.DataWarehouse.StatusItems.Person.PersonCreditCheckResultStatus;
 using Configuration = IxriNo.DataWarehouse.Models.Config.Configuration;
 
 namespace IxriNo.DataWarehouse.Models.Storable

@@ -5,26 +5,15 @@ using DatabaseApi.Adapter;
 using IxriNo.Core.Storing.Attributes;
 using IxriNo.Core.Storing.Controller;
 using IxriNo.Core.Storing.Interfaces;
-using IxriNo.DataWarehouse.Classes;
 using IxriNo.DataWarehouse.Interfaces;
 using IxriNo.DataWarehouse.Models.Config;
 using Configuration = IxriNo.DataWarehouse.Models.Config.Configuration;
 using IxriNo.DataWarehouse.Models.Export;
 using IxriNo.DataWarehouse.Models.Import;
 using IxriNo.DataWarehouse.Models.Enum;
-using IxriNo.DataWarehouse.Models.Settings;
-using IxriNo.DataWarehouse.Rules;
-using IxriNo.DataWarehouse.Models.Extension.Account;
-using IxriNo.DataWarehouse.Models.Enum.Account;
 using IxriNo.DataWarehouse.Models.Storable.Generic;
-using IxriNo.DataWarehouse.Models.PrintCenter;
 using IxriNo.DataWarehouse.Models.Storable.Generator;
-using IxriNo.DataWarehouse.Models.WebRequest;
 using System.Runtime.CompilerServices;
-using IxriNo.Core.Extensions;
-using IxriNo.DataWarehouse.Models.PrintCenter.Print;
-using IxriNo.DataWarehouse.Models.Settings.Filter;
-using IxriNo.DataWarehouse.Models.Storable.Sort;
 
 namespace IxriNo.DataWarehouse.Models.Storable
 {

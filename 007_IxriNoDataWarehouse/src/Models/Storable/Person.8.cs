@@ -1,5 +1,3 @@
-using IxriNo.Core.Storing.Adapters;
-using IxriNo.Core.Storing.Helper;
 using IxriNo.Core.Storing.Interfaces;
 using IxriNo.DataWarehouse.Controller;
 using IxriNo.DataWarehouse.Interfaces;
@@ -8,8 +6,6 @@ using IxriNo.DataWarehouse.Models.Export;
 using IxriNo.DataWarehouse.Models.Import;
 using IxriNo.DataWarehouse.Models.Storable.Generator;
 using IxriNo.DataWarehouse.Models.Storable.Generic;
-using IxriNo.DataWarehouse.Models.Storable.ReadModels;
-using IxriNo.DataWarehouse.Models.Storable.WriteModels;
 using System;
 
 namespace IxriNo.DataWarehouse.Models.Storable

@@ -1,18 +1,14 @@
 using System;
 using System.Collections.Generic;
-using IxriNo.Core.CommandLine;
 using IxriNo.Core.Storing.Attributes;
 using IxriNo.Core.Storing.Interfaces;
-using IxriNo.DataWarehouse.Commands.Storable;
 using IxriNo.DataWarehouse.Controller;
-using IxriNo.DataWarehouse.Filter;
 using IxriNo.DataWarehouse.Interfaces;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Export;
 using IxriNo.DataWarehouse.Models.Import;
 using IxriNo.DataWarehouse.Models.Storable.Generator;
 using IxriNo.DataWarehouse.Models.Storable.Generic;
-using IxriNo.LocalData;
 
 namespace IxriNo.DataWarehouse.Models.Storable
 {

@@ -3,8 +3,6 @@ using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Storable.Generator;
 using IxriNo.Core.Storing.Attributes;
 using System;
-using DatabaseApi.Types;
-using IxriNo.Core.Storing.Models.Query;
 
 namespace IxriNo.DataWarehouse.Models.Storable
 {

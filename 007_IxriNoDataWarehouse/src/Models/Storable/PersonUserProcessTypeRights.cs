@@ -2,7 +2,6 @@ using IxriNo.Core.Storing.Attributes;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Export;
 using IxriNo.DataWarehouse.Models.Storable.Generator;
-using IxriNo.DataWarehouse.Models.Translations;
 using System;
 using System.Collections.Generic;
 using System.Linq;

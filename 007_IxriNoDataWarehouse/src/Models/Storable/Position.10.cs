@@ -14,13 +14,10 @@ using System.Drawing;
 using System.Threading.Tasks;
 using System.Text;
 using IxriNo.DataWarehouse.Models.Storable.Generator;
-using IxriNo.DataWarehouse.Models.Exceptions;
-using IxriNo.DataWarehouse.Controller.ExchangeConnector;
 using System.Diagnostics;
 using DatabaseApi.Adapter;
 using System.Data;
 using System.Windows.Media;
-using IxriNo.DataWarehouse.Resource.JStyles;
 
 namespace IxriNo.DataWarehouse.Models.Storable
 {

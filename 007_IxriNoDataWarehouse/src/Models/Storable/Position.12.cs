@@ -8,7 +8,6 @@ using IxriNo.Core.Storing.Attributes;
 using IxriNo.DataWarehouse.Controller;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Export;
-using IxriNo.DataWarehouse.Models.Interface;
 using IxriNo.DataWarehouse.Models.Storable.Generator;
 using IxriNo.Core.Storing.Controller;
 using PositionType = IxriNo.DataWarehouse.Models.Enum.PositionType;

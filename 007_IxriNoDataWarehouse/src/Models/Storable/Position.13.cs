@@ -7,7 +7,6 @@ using System.Linq.Expressions;
 using System.Windows.Media;
 using IxriNo.Core.Storing.Attributes;
 using IxriNo.DataWarehouse.Controller;
-using IxriNo.DataWarehouse.Extension;
 using IxriNo.DataWarehouse.Interfaces;
 using IxriNo.DataWarehouse.Models.Config;
 using IxriNo.DataWarehouse.Models.Enum;

@@ -12,9 +12,7 @@ using System.Xml.Serialization;
 using IxriNo.Core.Models;
 using IxriNo.DataWarehouse.Controller;
 using IxriNo.DataWarehouse.Controller.Export;
-using IxriNo.DataWarehouse.Controller.Enum;
 using System.ComponentModel;
-using IxriNo.DataWarehouse.Exceptions;
 
 namespace IxriNo.DataWarehouse.Models.Storable
 {

@@ -1,19 +1,7 @@
 using IxriNo.DataWarehouse.Controller;
-using IxriNo.DataWarehouse.Controller.Webshop;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Storable.Generator;
-using IxriNo.DataWarehouse.Models.Storeable;
 using IxriNo.Core.Storing.Attributes;
-using IxriNo.DataWarehouse.Models.TransferModels;
-using IxriNo.DataWarehouse.Models.VirtualModels.Nodes;
-using IxriNo.DataWarehouse.MSSharePoint.Models.Lists;
-using IxriNo.DataWarehouse.Templating;
-using IxriNo.DataWarehouse.Templating.Models.Styles;
-using IxriNo.DataWarehouse.Templating.Models.Styles.TablePositions;
-using IxriNo.DataWarehouse.ViewModels.Overviews;
-using IxriNo.DataWarehouse.ViewModels.Overviews.Groupings;
-using IxriNo.DataWarehouse.ViewModels.Reports.Export;
-using IxriNo.DataWarehouse.WebShop.Integration.WooCommerce.Models;
 using IxriNo.DataWarehouse.Models.Export;
 using System;
 using System.Diagnostics;
@@ -21,14 +9,10 @@ using static IxriNo.DataWarehouse.Models.Storable.Process;
 using IxriNo.DataWarehouse.Models.Config;
 using IxriNo.Core.Storing;
 using IxriNo.Core.Synchronization.Models;
-using IxriNo.Core.Models.VirtualModels;
 using System.Linq;
 using System.Reflection;
-using IxriNo.DataWarehouse.Components;
-using IxriNo.DataWarehouse.Models.Calculations;
 using static IxriNo.DataWarehouse.Models.Storable.Project;
 using IxriNo.Core.Models;
-using IxriNo.DataWarehouse.Controller.DatabaseAccess;
 
 namespace IxriNo.DataWarehouse.Models.Storable
 {

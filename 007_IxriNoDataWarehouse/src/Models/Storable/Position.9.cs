@@ -6,18 +6,13 @@ using System.Threading.Tasks;
 using DatabaseApi.Adapter;
 using IxriNo.Core.Models;
 using IxriNo.Core.Storing.Attributes;
-using IxriNo.Core.Storing.Attributes.Columns;
 using IxriNo.Core.Storing.Controller;
 using IxriNo.Core.Storing.Models;
 using IxriNo.DataWarehouse.Controller;
-using IxriNo.DataWarehouse.Models.Attributes;
 using IxriNo.DataWarehouse.Models.Config;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Export;
-using IxriNo.DataWarehouse.Models.View;
 using IxriNo.DataWarehouse.Models.Storable.Generator;
-using IxriNo.DataWarehouse.Models.Storable.Generator.Data;
-using IxriNo.DataWarehouse.Utilities;
 using CyraRex.Controller;
 
 namespace IxriNo.DataWarehouse.Models.Storable

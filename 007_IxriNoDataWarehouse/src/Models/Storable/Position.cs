@@ -9,10 +9,8 @@ using IxriNo.Core.Models;
 using IxriNo.Core.Storing.Attributes;
 using IxriNo.Core.Storing.Controller;
 using IxriNo.DataWarehouse.Controller;
-using IxriNo.DataWarehouse.Extension;
 using IxriNo.DataWarehouse.Models.Config;
 using IxriNo.DataWarehouse.Models.Export;
-using IxriNo.DataWarehouse.Models.Language;
 using IxriNo.DataWarehouse.Models.Storable.Generator;
 using Newtonsoft.Json;
 

@@ -1,5 +1,4 @@
 using IxriNo.Core.Storing.Attributes;
-using IxriNo.DataWarehouse.Classes.Interfaces;
 using IxriNo.DataWarehouse.Models.Storable;
 using System;
 using System.Collections.Generic;

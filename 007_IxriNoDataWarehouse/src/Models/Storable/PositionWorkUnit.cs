@@ -2,7 +2,6 @@ using IxriNo.Core.Storing.Attributes;
 using IxriNo.Core.Storing.Controller;
 using IxriNo.DataWarehouse.Models.Export;
 using IxriNo.DataWarehouse.Models.Storable.Generator;
-using IxriNo.DataWarehouse.Models.Storable.Interface;
 using System;
 using System.Collections.Generic;
 

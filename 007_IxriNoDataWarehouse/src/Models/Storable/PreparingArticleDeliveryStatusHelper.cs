@@ -1,9 +1,6 @@
 using IxriNo.Core.Storing.Attributes;
-using IxriNo.DataWarehouse.Models.History;
 using IxriNo.DataWarehouse.Models.Storable.Generator;
 using IxriNo.DataWarehouse.Models.Storable.Generic;
-using IxriNo.DataWarehouse.Models.Storable.Items.ProcessDocuments;
-using IxriNo.DataWarehouse.Resources.GlobalReferences;
 
 namespace IxriNo.DataWarehouse.Models.Storable
 {

@@ -1,11 +1,8 @@
 using System;
 using System.Collections.Generic;
 using IxriNo.Core.Storing.Attributes;
-using IxriNo.DataWarehouse.Models.History;
 using IxriNo.DataWarehouse.Models.Storable.Generator;
 using IxriNo.DataWarehouse.Models.Storable.Generic;
-using IxriNo.DataWarehouse.Models.Storable.Items.ProcessDocuments;
-using IxriNo.DataWarehouse.Resources.GlobalReferences;
 
 namespace IxriNo.DataWarehouse.Models.Storable
 {

@@ -6,7 +6,6 @@ using System.Text;
 using System.Windows;
 using System.Windows.Media;
 using Google.Apis.Auth.OAuth2;
-using IxriNo.Core.Storing.Abstractions;
 using IxriNo.Core.Storing.Attributes;
 using IxriNo.Core.Storing.Interfaces;
 using IxriNo.Core.Storing.Models;
@@ -20,17 +19,7 @@ using IxriNo.DataWarehouse.Models.Storable.Generator;
 using IxriNo.DataWarehouse.Models.Storable.Generic;
 using IxriNo.DataWarehouse.Models.ViewModels;
 using RenreTra.Common;
-using RenreTra.Common.ExtensionMethods;
-using RenreTra.Common.Helper;
 using RenreTra.LocalData;
-using RenreTra.LocalData.LocalModels;
-using RenreTra.TransferModels.Models.Models;
-using RenreTra.TransferModels.Models.StorageModels;
-using RenreTra.TransferModels.Models.TransferModels;
-using RenreTra.TransferModels.WebClient;
-using ProcessState = IxriNo.DataWarehouse.Models.Enum.ProcessState;
-using PublicPaymentType = IxriNo.DataWarehouse.Models.Enum.PublicPaymentType;
-using SalesFileType = IxriNo.DataWarehouse.Models.Enum.SalesFileType;
 
 namespace IxriNo.DataWarehouse.Models.Storable
 {

@@ -3,26 +3,13 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using IxriNo.DataWarehouse.Controller;
-using IxriNo.DataWarehouse.Controller.ProcessLogic;
 using IxriNo.DataWarehouse.Models.Config;
-using IxriNo.DataWarehouse.Models.Config.Resource;
 using IxriNo.Core.Storing.Attributes;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Export;
 using IxriNo.DataWarehouse.Models.Storable.Generator;
-using IxriNo.DataWarehouse.Pdf;
 using Position = IxriNo.DataWarehouse.Models.Storable.Position;
-using IxriNo.DataWarehouse.Models.ProcessPdf;
 using IxriNo.DataWarehouse.Models.Storable.Generic;
-using IxriNo.DataWarehouse.Controller.Interfaces;
-using IxriNo.DataWarehouse.Models.CorporateSetting;
-using IxriNo.DataWarehouse.Models.Export.MapiFromOutlook;
-using IxriNo.DataWarehouse.Models.Export.PayPal;
-using IxriNo.DataWarehouse.Models.ProcessPdf.Models;
-using IxriNo.DataWarehouse.Models.Storable.ReportAnalysis;
-using IxriNo.DataWarehouse.Models.WorkingTime;
-using IxriNo.Core.Models.Extensions;
-using Microsoft.Office.Interop.Outlook;
 using MimeKit;
 
 namespace IxriNo.DataWarehouse.Models.Storable

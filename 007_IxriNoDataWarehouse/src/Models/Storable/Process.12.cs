@@ -5,11 +5,8 @@ using IxriNo.DataWarehouse.Models.Storable.Generator;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using IxriNo.DataWarehouse.Extensions;
-using IxriNo.DataWarehouse.Controller.SharepointIntegration;
 using IxriNo.DataWarehouse.Models.Storable.Generic;
 using IxriNo.DataWarehouse.Interfaces;
-using IxriNo.DataWarehouse.Models.Storable.MailExtension;
 
 namespace IxriNo.DataWarehouse.Models.Storable
 {

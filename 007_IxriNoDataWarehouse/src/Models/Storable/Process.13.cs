@@ -6,22 +6,16 @@ using DatabaseApi.Adapter;
 using IxriNo.Core.Models;
 using IxriNo.Core.Storing.Attributes;
 using IxriNo.Core.Storing.Controller;
-using IxriNo.Core.Storing.Filter;
 using IxriNo.DataWarehouse.Controller;
 using IxriNo.DataWarehouse.Controller.Export;
 using IxriNo.DataWarehouse.Controller.Synchronizing;
 using IxriNo.DataWarehouse.Interfaces;
 using IxriNo.DataWarehouse.Models.Config;
-using IxriNo.DataWarehouse.Models.Config.Ranges;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Export;
 using IxriNo.DataWarehouse.Models.Storable.Generator;
 using IxriNo.DataWarehouse.Models.Storable.Generic;
-using IxriNo.DataWarehouse.Models.Transfer;
-using IxriNo.DataWarehouse.Properties;
-using IxriNo.DataWarehouse.Tracking;
 using CyraRex.Controller;
-using CyraRex.Tracking;
 
 namespace IxriNo.DataWarehouse.Models.Storable
 {

@@ -2,20 +2,15 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using DatabaseApi.Adapter;
-using IxriNo.DataWarehouse.Analysis;
 using IxriNo.DataWarehouse.Interfaces;
 using IxriNo.DataWarehouse.Models.Config;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Export;
-using IxriNo.DataWarehouse.Models.Export.Analysis;
-using IxriNo.DataWarehouse.Models.Filter;
 using IxriNo.DataWarehouse.Models.Storable.Generator;
 using IxriNo.DataWarehouse.Models.Storable.Generic;
 using IxriNo.Core.Storing.Attributes;
 using IxriNo.DataWarehouse.Controller;
 using IxriNo.DataWarehouse.Controller.Synchronizing;
-using IxriNo.DataWarehouse.Models.Storable.Validation;
-using IxriNo.DataWarehouse.Tools;
 
 namespace IxriNo.DataWarehouse.Models.Storable
 {

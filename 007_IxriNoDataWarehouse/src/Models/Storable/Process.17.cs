@@ -3,7 +3,6 @@ using IxriNo.DataWarehouse.Controller;
 using IxriNo.DataWarehouse.Models.Config;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Export;
-using IxriNo.DataWarehouse.Models.SEPA;
 using IxriNo.DataWarehouse.Models.Storable.Generator;
 using IxriNo.DataWarehouse.Models.Storable.Generic;
 using System;
@@ -13,11 +12,7 @@ using System.Linq;
 using System.Text;
 using DatabaseApi.Adapter;
 using IxriNo.DataWarehouse.Interfaces;
-using IxriNo.DataWarehouse.Models.Storable.Converters;
 using System.Windows.Media;
-using IxriNo.DataWarehouse.Models.Storable.GetList;
-using IxriNo.DataWarehouse.Models.Storable.Synchronizable;
-using IxriNo.DataWarehouse.Models.Storable.Synchronizable.AbstractSynchronizables;
 
 namespace IxriNo.DataWarehouse.Models.Storable
 {

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Text;
 using IxriNo.Core.Storing.Attributes;
 using IxriNo.DataWarehouse.Interfaces;
-using IxriNo.DataWarehouse.Models.Entity;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Export;
 using IxriNo.DataWarehouse.Models.Storable.Generator;

@@ -3,7 +3,6 @@ using IxriNo.DataWarehouse.Models.Config;
 using IxriNo.DataWarehouse.Models.Export;
 using IxriNo.DataWarehouse.Models.Storable.Generator;
 using IxriNo.DataWarehouse.Models.Storable.Generic;
-using IxriNo.DataWarehouse.Models.Storable.Localized;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -3,14 +3,11 @@ namespace IxriNo.DataWarehouse.Models.Storable
     using IxriNo.Core.Storing;
     using IxriNo.Core.Storing.Attributes;
     using IxriNo.DataWarehouse.Controller;
-    using IxriNo.DataWarehouse.Controller.Deserializer;
-    using IxriNo.DataWarehouse.Controller.Serializer;
     using IxriNo.DataWarehouse.Interfaces;
     using IxriNo.DataWarehouse.Models.Config;
     using IxriNo.DataWarehouse.Models.Enum;
     using IxriNo.DataWarehouse.Models.Export;
     using IxriNo.DataWarehouse.Models.Storable.Generator;
-    using IxriNo.DataWarehouse.Models.Storable.Generator.IE;
     using IxriNo.DataWarehouse.Models.Storable.Generic;
     using System;
     using System.Collections.Generic;

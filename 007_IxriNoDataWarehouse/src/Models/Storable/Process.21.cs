@@ -1,30 +1,15 @@
 using IxriNo.Core.Storing.Attributes;
 using IxriNo.DataWarehouse.Interfaces;
-using IxriNo.DataWarehouse.Models.Factory;
 using IxriNo.DataWarehouse.Models.Storable.Generator;
-using IxriNo.DataWarehouse.Models.Storable.Traits;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using IxriNo.DataWarehouse.Models.Enum;
-using IxriNo.DataWarehouse.Models.Localization;
 using IxriNo.DataWarehouse.Models.Storable.Generic;
 using System.Text;
-using IxriNo.DataWarehouse.Resources.StaticResources;
-using IxriNo.DataWarehouse.Models.Time;
-using IxriNo.DataWarehouse.Models.Extensions;
 using IxriNo.DataWarehouse.Models.Export;
-using IxriNo.DataWarehouse.Models.Storable.Items;
-using IxriNo.DataWarehouse.Models.Assistant;
-using IxriNo.DataWarehouse.Models.Guidelines;
-using IxriNo.DataWarehouse.DataAccess;
-using IxriNo.DataWarehouse.Adapters;
 using IxriNo.DataWarehouse.Controller;
-using IxriNo.DataWarehouse.Resources.GlobalReferences;
-using IxriNo.DataWarehouse.Models.Storable.Visitors;
-using IxriNo.DataWarehouse.Models.Common;
 using IxriNo.DataWarehouse.Models.Config;
-using IxriNo.DataWarehouse.Models.Synchronization.Helper;
 
 namespace IxriNo.DataWarehouse.Models.Storable
 {

@@ -1,16 +1,13 @@
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Export;
-using IxriNo.DataWarehouse.Models.Settings;
 using System;
 using System.Linq;
 using System.Runtime.CompilerServices;
-using IxriNo.DataWarehouse.Util;
 using IxriNo.DataWarehouse.Models.Storable.Generator;
 using IxriNo.Core.Storing.Attributes;
 using System.Xml.Serialization;
 using IxriNo.DataWarehouse.Controller;
 using IxriNo.DataWarehouse.Interfaces;
-using IxriNo.DataWarehouse.Core.Storing;
 
 namespace IxriNo.DataWarehouse.Models.Storable
 {

@@ -1,16 +1,8 @@
 using IxriNo.Core.Storing.Attributes;
 using IxriNo.DataWarehouse.Controller;
-using IxriNo.DataWarehouse.Models.Constants;
 using IxriNo.DataWarehouse.Models.Enum;
-using IxriNo.DataWarehouse.Models.Extensions;
-using IxriNo.DataWarehouse.Models.Storable.Attributes;
-using IxriNo.DataWarehouse.Models.Storable.Comparer;
-using IxriNo.DataWarehouse.Models.Storable.Filter;
 using IxriNo.DataWarehouse.Models.Storable.Generator;
 using IxriNo.DataWarehouse.Models.Storable.Generic;
-using IxriNo.DataWarehouse.Models.Storable.WinformsModels;
-using IxriNo.DataWarehouse.Models.Storable.WizardForm;
-using IxriNo.DataWarehouse.Models.Template;
 using System;
 using System.Collections.Generic;
 using System.Linq;

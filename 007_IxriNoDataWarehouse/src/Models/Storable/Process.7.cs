@@ -1,26 +1,16 @@
 using IxriNo.Core.Storing;
 using IxriNo.Core.Storing.Attributes;
-using IxriNo.DataWarehouse.Processes;
 using System;
 using System.Diagnostics;
 using System.Linq;
 using System.Text;
 using IxriNo.DataWarehouse.Controller;
-using IxriNo.DataWarehouse.Exceptions;
 using IxriNo.DataWarehouse.Interfaces;
 using IxriNo.DataWarehouse.Models.Config;
-using IxriNo.DataWarehouse.Models.Databinding;
-using IxriNo.DataWarehouse.Models.Databinding.Generator;
-using IxriNo.DataWarehouse.Models.Databinding.Process;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Export;
-using IxriNo.DataWarehouse.Models.ProcessTemplate;
-using IxriNo.DataWarehouse.Models.ProcessTemplate.Individual;
-using IxriNo.DataWarehouse.Models.ProcessTemplateViewModel;
 using IxriNo.DataWarehouse.Models.Storable.Generator;
 using IxriNo.DataWarehouse.Models.Storable.Generic;
-using IxriNo.DataWarehouse.UserControls.NumberRangeUserControl;
-using IxriNo.DataWarehouse.ViewModels.Processes;
 
 namespace IxriNo.DataWarehouse.Models.Storable
 {

@@ -1,20 +1,16 @@
 using IxriNo.DataWarehouse.Controller;
-using IxriNo.DataWarehouse.DataStore;
 using IxriNo.DataWarehouse.Interfaces;
 using IxriNo.DataWarehouse.Models.Config;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Export;
-using IxriNo.DataWarehouse.Models.Extensions;
 using IxriNo.DataWarehouse.Models.Storable.Generator;
 using IxriNo.DataWarehouse.Models.Storable.Generic;
-using IxriNo.DataWarehouse.Session;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.Windows.Media.Imaging;
 using IxriNo.Core.Storing.Attributes;
-using IxriNo.Core.Storing.Helpers;
 
 namespace IxriNo.DataWarehouse.Models.Storable
 {

@@ -1,33 +1,13 @@
 namespace IxriNo.DataWarehouse.Models.Storable
 {
-    using IxriNo.Core.Models.XI_List;
     using IxriNo.Core.Storing.Attributes;
-    using IxriNo.DataWarehouse.Attributes;
     using IxriNo.DataWarehouse.Controller;
     using IxriNo.DataWarehouse.Controller.NodeNetwork;
-    using IxriNo.DataWarehouse.Enums;
-    using IxriNo.DataWarehouse.Extension;
-    using IxriNo.DataWarehouse.Extensions;
-    using IxriNo.DataWarehouse.Format;
     using IxriNo.DataWarehouse.Interfaces;
     using IxriNo.DataWarehouse.Models.Enum;
-    using IxriNo.DataWarehouse.Models.Export.Bank;
-    using IxriNo.DataWarehouse.Models.Export.BMD;
-    using IxriNo.DataWarehouse.Models.Export.CSV;
-    using IxriNo.DataWarehouse.Models.Export.ZUGFeRD;
-    using IxriNo.DataWarehouse.Models.Export.ZUGFeRDOld;
-    using IxriNo.DataWarehouse.Models.ProcessFillHelper;
-    using IxriNo.DataWarehouse.Models.ReportBuilders.PDF_ReportBuilder;
-    using IxriNo.DataWarehouse.Models.ReportBuilders.WORD_ReportBuilder;
-    using IxriNo.DataWarehouse.Models.Solver;
-    using IxriNo.DataWarehouse.Models.Storable.Copies;
     using IxriNo.DataWarehouse.Models.Storable.Generator;
     using IxriNo.DataWarehouse.Models.Storable.Generic;
-    using IxriNo.DataWarehouse.Models.StringConstant;
     using IxriNo.DataWarehouse.Models.Translation;
-    using IxriNo.DataWarehouse.Models.XmlInterpreter;
-    using IxriNo.DataWarehouse.UI.Windows.SelectionWindows;
-    using IxriNo.DataWarehouse.UI.Windows.StatisticFilterWindows;
     using System.Windows;
     using System;
     using System.CodeDom;

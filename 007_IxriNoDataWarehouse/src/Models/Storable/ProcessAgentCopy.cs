@@ -1,5 +1,4 @@
 using System;
-using IxriNo.Core.Storing.Generator;
 using IxriNo.Core.Storing.Models;
 using IxriNo.DataWarehouse.Controller;
 using IxriNo.DataWarehouse.Models.Enum;

@@ -1,19 +1,12 @@
 using IxriNo.Core.Storing.Attributes;
-using IxriNo.Core.Storing.Export;
 using IxriNo.DataWarehouse.Controller;
-using IxriNo.DataWarehouse.Controller.Storing;
-using IxriNo.DataWarehouse.Models.Asset;
 using IxriNo.DataWarehouse.Models.Export;
 using IxriNo.DataWarehouse.Models.Import;
-using IxriNo.DataWarehouse.Models.Person;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using Enum = IxriNo.DataWarehouse.Models.Enum;
 
-using IxriNo.DataWarehouse.Models.Project;
-using IxriNo.DataWarehouse.Models.ProjectProperty;
-using IxriNo.DataWarehouse.Models.Workflow;
 using IxriNo.DataWarehouse.Models.Storable.Generator;
 
 

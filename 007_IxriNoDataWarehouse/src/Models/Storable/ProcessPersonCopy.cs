@@ -4,13 +4,9 @@ using System.Linq;
 
 using IxriNo.Core.Storing;
 using IxriNo.Core.Storing.Attributes;
-using IxriNo.Core.Storing.Controllers.Interfaces;
 
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Controller;
-using IxriNo.DataWarehouse.Godel;
-using IxriNo.DataWarehouse.CodeManagement;
-using IxriNo.DataWarehouse.Extensions;
 using IxriNo.Core.Synchronization.Interfaces;
 
 namespace IxriNo.DataWarehouse.Models.Storable

@@ -3,7 +3,6 @@ using IxriNo.Core.Storing.Attributes;
 using IxriNo.Core.Storing.Controller;
 using IxriNo.DataWarehouse.Models.Config;
 using IxriNo.DataWarehouse.Models.Enum;
-using IxriNo.DataWarehouse.Models.Serial;
 using IxriNo.DataWarehouse.Models.Storable.Generator;
 using System;
 using System.Data;

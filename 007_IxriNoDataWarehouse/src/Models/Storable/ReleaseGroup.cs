@@ -1,15 +1,11 @@
 using IxriNo.DataWarehouse.Controller;
 using IxriNo.DataWarehouse.Controller.Generic;
-using IxriNo.DataWarehouse.Models.CountingType;
 using IxriNo.DataWarehouse.Models.Storable.Generator;
 using System;
 using System.Linq;
 
 namespace IxriNo.DataWarehouse.Models.Storable
 {
-    using Core.Authentification;
-    using Core.Controller;
-    using Core.Processing;
     using Core.Storing;
     using Core.Storing.Attributes;
     using IxriNo.DataWarehouse.Controller;

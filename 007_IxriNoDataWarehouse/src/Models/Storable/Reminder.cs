@@ -7,7 +7,6 @@ using DatabaseApi.Adapter;
 using IxriNo.Core.Storing;
 using IxriNo.Core.Storing.Attributes;
 using IxriNo.Core.Storing.Controller;
-using IxriNo.Core.Storing.Database;
 using IxriNo.Core.Storing.Interfaces;
 using IxriNo.DataWarehouse.Controller;
 using IxriNo.DataWarehouse.Controller.NodeNetwork;

@@ -2,7 +2,6 @@ using System;
 using IxriNo.DataWarehouse.Models.Storable.Generator;
 using IxriNo.Core.Storing.Attributes;
 using System.Xml.Serialization;
-using IxriNo.DataWarehouse.Models.Storable.Visitors;
 using IxriNo.DataWarehouse.Interfaces;
 
 namespace IxriNo.DataWarehouse.Models.Storable

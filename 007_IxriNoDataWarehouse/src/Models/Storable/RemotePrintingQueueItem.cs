@@ -1,9 +1,6 @@
 using System;
 using IxriNo.Core.Storing.Attributes;
-using IxriNo.DataWarehouse.Models.History;
 using IxriNo.DataWarehouse.Models.Storable.Generator;
-using IxriNo.DataWarehouse.Models.Storable.Traits;
-using IxriNo.DataWarehouse.Models.Storable.Visitors;
 
 namespace IxriNo.DataWarehouse.Models.Storable
 {

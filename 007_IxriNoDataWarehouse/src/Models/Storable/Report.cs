@@ -1,6 +1,5 @@
 using IxriNo.Core.Storing.Attributes;
 using DatabaseApi.Adapter;
-using DatabaseApi.Factories;
 using IxriNo.Core.Storing.Controller;
 using System;
 using System.Collections.Generic;

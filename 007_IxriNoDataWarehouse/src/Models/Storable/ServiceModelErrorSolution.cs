@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using IxriNo.Core.Storing;
 using IxriNo.Core.Storing.Attributes;
-using IxriNo.DataWarehouse.Models.Exception;
 using IxriNo.DataWarehouse.Models.Storable.Generator;
 
 namespace IxriNo.DataWarehouse.Models.Storable

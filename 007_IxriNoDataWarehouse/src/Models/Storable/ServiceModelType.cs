@@ -1,5 +1,4 @@
 using IxriNo.Core.Storing.Attributes;
-using IxriNo.DataWarehouse.Models.Exception;
 using IxriNo.DataWarehouse.Models.Storable.Generator;
 
 namespace IxriNo.DataWarehouse.Models.Storable

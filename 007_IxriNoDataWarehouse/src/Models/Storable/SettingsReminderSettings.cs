@@ -8,7 +8,6 @@ using DatabaseApi.Adapter;
 using IxriNo.Core.Storing.Attributes;
 using IxriNo.Core.Storing.Controller;
 using IxriNo.DataWarehouse.Controller;
-using IxriNo.DataWarehouse.Controller.Storing;
 using IxriNo.DataWarehouse.Models.Config;
 using Enum = IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Storable.Generator;

@@ -1,7 +1,6 @@
 using IxriNo.Core.Storing.Attributes;
 using IxriNo.DataWarehouse.Controller;
 using IxriNo.DataWarehouse.Models.Enum;
-using IxriNo.DataWarehouse.Models.Interface;
 using IxriNo.DataWarehouse.Models.Storable.Generator;
 using System;
 using System.Collections.Generic;

@@ -5,17 +5,11 @@ using IxriNo.DataWarehouse.Models.Config;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Export;
 using IxriNo.DataWarehouse.Models.Import;
-using IxriNo.DataWarehouse.Models.Task;
-using IxriNo.DataWarehouse.Models.Web;
-using IxriNo.DataWarehouse.Records;
 using System;
 using System.Collections.Generic;
 using IxriNo.DataWarehouse.Models.Storable.Generator;
-using IxriNo.DataWarehouse.Models.Dropbox;
 using DatabaseApi.Adapter;
 using IxriNo.Core.Storing;
-using IxriNo.DataWarehouse.Models.Serial;
-using IxriNo.DataWarehouse.Models.EasyCasting;
 using Extensions = IxriNo.Core.Storing.Controller.Extensions;
 
 namespace IxriNo.DataWarehouse.Models.Storable

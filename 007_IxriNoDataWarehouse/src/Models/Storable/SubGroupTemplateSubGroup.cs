@@ -1,6 +1,5 @@
 using IxriNo.DataWarehouse.Interfaces;
 using IxriNo.DataWarehouse.Models.Storable.Generator;
-using IxriNo.DataWarehouse.Models.Storable.Visitors;
 using IxriNo.Core.Storing.Attributes;
 
 namespace IxriNo.DataWarehouse.Models.Storable

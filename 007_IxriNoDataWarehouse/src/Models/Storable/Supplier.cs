@@ -1,6 +1,5 @@
 using IxriNo.DataWarehouse.Models.Config;
 using Configuration = IxriNo.DataWarehouse.Models.Config.Configuration;
-using IxriNo.DataWarehouse.Models.Copy;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Export;
 using IxriNo.DataWarehouse.Models.Import;

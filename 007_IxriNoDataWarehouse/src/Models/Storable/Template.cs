@@ -7,12 +7,9 @@ using IxriNo.Core.Storing;
 using IxriNo.Core.Storing.Attributes;
 using IxriNo.Core.Storing.Controller;
 using IxriNo.DataWarehouse.Controller;
-using IxriNo.DataWarehouse.Controller.Database;
-using IxriNo.DataWarehouse.Models.Child;
 using IxriNo.DataWarehouse.Models.Config;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Export;
-using IxriNo.DataWarehouse.Models.History;
 using IxriNo.DataWarehouse.Models.Translation;
 
 namespace IxriNo.DataWarehouse.Models.Storable

@@ -1,7 +1,6 @@
 using IxriNo.Core.Storing.Attributes;
 using IxriNo.DataWarehouse.Interfaces;
 using IxriNo.DataWarehouse.Models.Storable.Generator;
-using IxriNo.DataWarehouse.Models.Storable.Visitors;
 using System.Collections.Generic;
 
 namespace IxriNo.DataWarehouse.Models.Storable

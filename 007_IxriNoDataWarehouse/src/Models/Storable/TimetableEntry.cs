@@ -1,12 +1,10 @@
 using IxriNo.Core.Storing.Attributes;
 using IxriNo.Core.Storing.Controller;
-using IxriNo.Core.Storing.Enum;
 using IxriNo.Core.Storing.Models;
 using IxriNo.DataWarehouse.Controller;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Export;
 using IxriNo.DataWarehouse.Models.Helper;
-using IxriNo.DataWarehouse.Models.Storable.Enhancements;
 using IxriNo.DataWarehouse.Models.Storable.Generator;
 using System;
 using System.Collections.Generic;

@@ -2,7 +2,6 @@ using IxriNo.DataWarehouse.Models.Storable.Generator;
 using System.Xml.Serialization;
 using IxriNo.Core.Storing.Attributes;
 using IxriNo.DataWarehouse.Interfaces;
-using IxriNo.DataWarehouse.Models.Storable.Visitors;
 
 namespace IxriNo.DataWarehouse.Models.Storable
 {

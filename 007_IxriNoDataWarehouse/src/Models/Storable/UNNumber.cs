@@ -1,12 +1,10 @@
 using IxriNo.DataWarehouse.Controller;
 using IxriNo.DataWarehouse.Controller.Generic;
-using IxriNo.DataWarehouse.Models.CountingType;
 using IxriNo.DataWarehouse.Models.Storable.Generator;
 using System;
 
 namespace IxriNo.DataWarehouse.Models.Storable
 {
-    using Core.Processing;
     using Core.Storing;
     using Core.Storing.Attributes;
     using IxriNo.DataWarehouse.Controller;

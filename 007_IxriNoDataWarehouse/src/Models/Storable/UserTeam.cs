@@ -1,6 +1,5 @@
 using IxriNo.DataWarehouse.Models.Storable.Generator;
 using IxriNo.Core.Storing.Attributes;
-using IxriNo.DataWarehouse.Classes.Interfaces;
 using IxriNo.DataWarehouse.Models.Enum;
 
 namespace IxriNo.DataWarehouse.Models.Storable

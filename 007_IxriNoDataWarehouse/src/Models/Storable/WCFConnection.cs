@@ -10,7 +10,6 @@ using System.Linq;
 using IxriNo.DataWarehouse.Controller;
 using IxriNo.DataWarehouse.Controller.Generic;
 using IxriNo.DataWarehouse.Models;
-using IxriNo.DataWarehouse.Models.Business;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Storable.Generator;
 

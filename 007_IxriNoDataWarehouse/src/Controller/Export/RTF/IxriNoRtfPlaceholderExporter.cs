@@ -11,7 +11,6 @@ using IxriNo.DataWarehouse.Models.Config;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Export;
 using IxriNo.DataWarehouse.Models.Storable;
-using IxriNo.DataWarehouse.Models.Storable.Comparison;
 using Point = System.Drawing.Point;
 
 namespace IxriNo.DataWarehouse.Controller.Export.RTF

@@ -1,6 +1,4 @@
-using IxriNo.DataWarehouse.Data;
 using IxriNo.DataWarehouse.Models.Export;
-using IxriNo.DataWarehouse.Models.File;
 using IxriNo.DataWarehouse.Models.Storable;
 using SautinSoft;
 using System;

@@ -2,10 +2,8 @@ using CsvHelper.Configuration;
 using IxriNo.DataWarehouse.Controller.Export.Csv;
 using IxriNo.DataWarehouse.Controller.Export.Excel;
 using IxriNo.DataWarehouse.Models.STM;
-using IxriNo.DataWarehouse.Models.STM.Date;
 using IxriNo.DataWarehouse.Models.Export;
 using IxriNo.DataWarehouse.Models.Storable;
-using IxriNo.DataWarehouse.STM.MetaData;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -13,7 +11,6 @@ using System.Text.RegularExpressions;
 using System.IO;
 using IxriNo.DataWarehouse.Models.STM.DynamicConfiguration;
 using IxriNo.DataWarehouse.Models.Enum;
-using IxriNo.DataWarehouse.Models.Storable.Templates;
 
 namespace IxriNo.DataWarehouse.Controller.STM.Tasks
 {

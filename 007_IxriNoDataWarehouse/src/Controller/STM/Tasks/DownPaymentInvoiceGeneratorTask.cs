@@ -3,23 +3,12 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using IxriNo.DataWarehouse.Models.STM.DynamicConfiguration;
-using IxriNo.DataWarehouse.Models.STM.Date;
-using IxriNo.DataWarehouse.Models.STM.Numeric;
-using IxriNo.DataWarehouse.MetaData;
 using System.Windows;
 using IxriNo.DataWarehouse.Controller;
-using IxriNo.DataWarehouse.Models.STM.MetaData;
 using IxriNo.DataWarehouse.Models.Enum;
-using IxriNo.DataWarehouse.Models.Storable.CustomFields;
 using IxriNo.DataWarehouse.Models.Storable;
-using IxriNo.DataWarehouse.Models.Storable.CustomFields.FieldValues;
-using IxriNo.DataWarehouse.Models.Storable.Templates;
-using IxriNo.DataWarehouse.Models.Storable.Numbers;
 using IxriNo.DataWarehouse.Models;
-using IxriNo.DataWarehouse.Models.Storable.Helpers;
 using IxriNo.Core.Storing;
-using IxriNo.DataWarehouse.Models.Storable.HelperObjects.IVolume;
-using IxriNo.DataWarehouse.Models.Storable.Templates.ReportTemplates;
 using IxriNo.DataWarehouse.Controller.Export.Csv;
 
 namespace IxriNo.DataWarehouse.Controller.STM.Tasks

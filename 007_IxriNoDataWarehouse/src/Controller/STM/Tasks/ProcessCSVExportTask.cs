@@ -7,15 +7,11 @@ using CsvHelper;
 using CsvHelper.Configuration;
 using IxriNo.DataWarehouse.Controller.Export;
 using IxriNo.DataWarehouse.Controller.Filter;
-using IxriNo.DataWarehouse.Controller.STM.Attributes;
 using IxriNo.DataWarehouse.Models;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.STM;
-using IxriNo.DataWarehouse.Models.STM.Attributes;
 using IxriNo.DataWarehouse.Models.STM.DynamicConfiguration;
 using IxriNo.DataWarehouse.Models.Storable;
-using IxriNo.DataWarehouse.Models.Storable.Interface;
-using IxriNo.DataWarehouse.Models.Storable.SqlFilter;
 using IxriNo.DataWarehouse.Models.Translation;
 
 namespace IxriNo.DataWarehouse.Controller.STM.Tasks

@@ -9,35 +9,21 @@ using System.Windows.Threading;
 using CsvHelper;
 using CsvHelper.Configuration;
 using IxriNo.Core.Models.Enum;
-using IxriNo.DataWarehouse.Communication.EmailSender.Controller;
 using IxriNo.DataWarehouse.Controller.Filter;
-using IxriNo.DataWarehouse.Export;
-using IxriNo.DataWarehouse.Export.Controller;
 using IxriNo.DataWarehouse.Models;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Export;
 using IxriNo.DataWarehouse.Models.STM;
 using IxriNo.DataWarehouse.Models.Storable;
-using IxriNo.DataWarehouse.Models.Storable.Filter;
-using IxriNo.DataWarehouse.Services;
-using IxriNo.DataWarehouse.Services.Communication.Exceptions;
-using IxriNo.DataWarehouse.Services.Communication.MailLogBucket;
 using Microsoft.Exchange.WebServices.Data;
 using PdfSharp.Pdf.IO;
 using File = System.IO.File;
 using Process = IxriNo.DataWarehouse.Models.Storable.Process;
 using ProcessVariation = IxriNo.DataWarehouse.Models.Enum.ProcessVariation;
 using PositionType = IxriNo.DataWarehouse.Models.Enum.PositionType;
-using IxriNo.DataWarehouse.ViewModels.Administration;
-using IxriNo.DataWarehouse.TemplateParser.Controller;
-using IxriNo.DataWarehouse.TemplateParser.Models;
 using System.IO;
 using IxriNo.Core.Storing.Controller;
-using IxriNo.Core.Localization.Controller;
-using IxriNo.DataWarehouse.Controller.Jsonl;
 using System.Diagnostics;
-using IxriNo.DataWarehouse.Models.Rows;
-using IxriNo.DataWarehouse.Models.Delegate;
 
 namespace IxriNo.DataWarehouse.Controller.STM.Tasks
 {

@@ -2,7 +2,6 @@ using CsvHelper.Configuration;
 using IxriNo.Core.Storing.Controller;
 using IxriNo.DataWarehouse.Controller.Export.Csv;
 using IxriNo.DataWarehouse.Controller.Export.Excel;
-using IxriNo.DataWarehouse.Controller.Postprocessing;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.STM;
 using IxriNo.DataWarehouse.Models.STM.DynamicConfiguration;

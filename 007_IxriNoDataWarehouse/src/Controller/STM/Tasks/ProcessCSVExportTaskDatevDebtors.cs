@@ -4,7 +4,6 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using IxriNo.DataWarehouse.Controller.Export.Csv;
 using IxriNo.DataWarehouse.Interfaces.Date;
-using IxriNo.DataWarehouse.Interfaces.STM;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Export;
 using IxriNo.DataWarehouse.Models.STM;

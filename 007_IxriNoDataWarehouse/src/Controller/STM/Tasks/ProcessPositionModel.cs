@@ -1,7 +1,5 @@
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Storable;
-using IxriNo.DataWarehouse.Models.Storable.Relations;
-using IxriNo.DataWarehouse.Views.Collection.STM;
 using System;
 
 namespace IxriNo.DataWarehouse.Controller.STM.Tasks

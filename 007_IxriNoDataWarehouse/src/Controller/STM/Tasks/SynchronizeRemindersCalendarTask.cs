@@ -1,5 +1,4 @@
 using IxriNo.DataWarehouse.Models.STM;
-using IxriNo.DataWarehouse.Models.Strings;
 using CyraRex.Controller;
 
 namespace IxriNo.DataWarehouse.Controller.STM.Tasks

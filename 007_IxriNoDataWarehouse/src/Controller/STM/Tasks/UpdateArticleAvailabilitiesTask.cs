@@ -10,8 +10,6 @@ using IxriNo.DataWarehouse.Models.Storable;
 using IxriNo.DataWarehouse.Controller.Export.Excel;
 using IxriNo.DataWarehouse.Models.Export;
 using IxriNo.DataWarehouse.Controller.Export.Csv;
-using IxriNo.DataWarehouse.Models.ExportEnums;
-using IxriNo.DataWarehouse.Models.Strings;
 using IxriNo.DataWarehouse.Models;
 
 namespace IxriNo.DataWarehouse.Controller.STM.Tasks

@@ -1,8 +1,6 @@
 using System;
 using System.Linq;
 using IxriNo.DataWarehouse.Controller.Filter;
-using IxriNo.DataWarehouse.Controller.STM.Attributes;
-using IxriNo.DataWarehouse.Controller.Translation;
 using IxriNo.DataWarehouse.Controller.Synchronizing;
 using IxriNo.DataWarehouse.Models;
 using IxriNo.DataWarehouse.Models.STM;

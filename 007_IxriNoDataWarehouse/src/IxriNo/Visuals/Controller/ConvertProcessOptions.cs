@@ -1,15 +1,10 @@
 using System.Collections.Generic;
 using System.Linq;
-using RenreTra.CoreApi.Models;
-using DatabaseApi.Classes;
 using DatabaseApi;
 using System.Data.SqlClient;
-using IxriNo.Globals;
 using System.Dynamic;
 using IxriNo.DataWarehouse.Models.Storable;
 using IxriNo.DataWarehouse.Models.Enum;
-using IxriNo.DataWarehouse.EventClasses;
-using ArticleModel = IxriNo.DataWarehouse.Models.Storable.Article;
 using RenreTra.TransferModels;
 
 namespace IxriNo.Visuals.Controller

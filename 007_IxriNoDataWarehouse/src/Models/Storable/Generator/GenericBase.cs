@@ -4,7 +4,6 @@ using IxriNo.Core.Storing.Controller;
 using IxriNo.Core.Storing.Interfaces;
 using IxriNo.DataWarehouse.Controller;
 using IxriNo.DataWarehouse.Controller.Generic;
-using IxriNo.DataWarehouse.Helpers.ObservableT;
 using IxriNo.DataWarehouse.Interfaces;
 using System;
 using System.Collections;
