@@ -55,6 +55,15 @@ namespace IxriNo.DataWarehouse
             GenericStorableController.OnBeforeObjectUpdated += ChangesLogger.OnBeforeStorableUpdated;
 
             InitializeCollections();
+            // The languages come first: the settings refer to them.
+            try
+            {
+                GetAllLanguages();
+            }
+            catch (Exception ex)
+            {
+                ex.Log();
+            }
             LoadSettings();
         }
 

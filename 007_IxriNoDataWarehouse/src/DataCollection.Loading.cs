@@ -165,6 +165,7 @@ namespace IxriNo.DataWarehouse
             string personType = ColumnName(typeof(Person), nameof(Person.PersonType));
             string Filter(PersonType type) => "c0.`" + personType + "` = " + type.NumericValue.ToString(CultureInfo.InvariantCulture);
 
+            AllPersons.Clear();
             Reload(PersonCustomer, Filter(PersonType.Customer));
             Reload(PersonSupplier, Filter(PersonType.Supplier));
             Reload(PersonCrew, Filter(PersonType.Crew));
@@ -173,11 +174,16 @@ namespace IxriNo.DataWarehouse
             IxriNo.DataWarehouse.Models.Storable.PersonUser.BulkLoadDefinitionUser(Client, PersonUser.ToList());
             IxriNo.DataWarehouse.Models.Storable.PersonUser.BulkLoadGroups(Client, PersonUser.ToList());
 
-            AllPersons.Clear();
-            AllPersons.AddRange(PersonCustomer);
-            AllPersons.AddRange(PersonSupplier);
-            AllPersons.AddRange(PersonCrew);
-            AllPersons.AddRange(PersonUser);
+            // A person met as a reference while loading was read as a plain Person; the record
+            // of its type takes its place.
+            foreach (var person in PersonCustomer.Cast<Person>().Concat(PersonSupplier).Concat(PersonCrew).Concat(PersonUser).ToList())
+            {
+                if (AllPersons[person.Hashcode] != person)
+                {
+                    AllPersons.Remove(person.Hashcode);
+                    AllPersons.Add(person);
+                }
+            }
             foreach (var person in GenericStorableController.LoadAll(typeof(Person), null, Filter(PersonType.Undefined)).OfType<Person>())
             {
                 AllPersons.AddUnique(person);

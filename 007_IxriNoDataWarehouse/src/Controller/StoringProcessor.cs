@@ -614,7 +614,9 @@ namespace IxriNo.DataWarehouse.Controller
         /// waited for (clients, persons, billing data, article summaries, production types,
         /// warehouses, article groups, reminders) and then the rest. Collections filled on demand
         /// (processes, positions, history, mails and the per-process copies) are left out;
-        /// archived records are skipped unless includeArchived is set. Progress is reported through
+        /// persons are read by type through GetAllPersons, the collections kept by named
+        /// statements through LoadDefinitionCollections; archived records are skipped unless
+        /// includeArchived is set. Progress is reported through
         /// LoadingProgress, counting from startStep.
         /// </summary>
         public static void InitialLoadingAsynchronous(DataCollection dataCollection, int startStep, bool includeArchived, int maxParallelLoads)
@@ -626,7 +628,7 @@ namespace IxriNo.DataWarehouse.Controller
             var groups = new List<Tuple<Func<Type, bool>, Action>>
             {
                 Tuple.Create<Func<Type, bool>, Action>(t => typeof(Client).IsAssignableFrom(t), () => InitialLoading.ClientsLoaded = true),
-                Tuple.Create<Func<Type, bool>, Action>(t => typeof(Person).IsAssignableFrom(t), () => InitialLoading.PersonLoaded = true),
+                Tuple.Create<Func<Type, bool>, Action>(t => typeof(Person).IsAssignableFrom(t), () => { dataCollection.GetAllPersons(); InitialLoading.PersonLoaded = true; }),
                 Tuple.Create<Func<Type, bool>, Action>(t => typeof(Tax).IsAssignableFrom(t) || typeof(Terms).IsAssignableFrom(t) || typeof(Payment).IsAssignableFrom(t) || typeof(Shipping).IsAssignableFrom(t) || typeof(Account).IsAssignableFrom(t), () => InitialLoading.BillingsLoaded = true),
                 Tuple.Create<Func<Type, bool>, Action>(t => typeof(ArticleSummary).IsAssignableFrom(t), () => InitialLoading.SummariesLoaded = true),
                 Tuple.Create<Func<Type, bool>, Action>(t => typeof(ProductionType).IsAssignableFrom(t), () => InitialLoading.ProductionTypesLoaded = true),
@@ -662,6 +664,7 @@ namespace IxriNo.DataWarehouse.Controller
                 stepDone();
             });
 
+            dataCollection.LoadDefinitionCollections();
             AddReferencesForSupplies(dataCollection, dataCollection.Supplies.ToList());
             var bulkPrices = dataCollection.BulkPrices.ToLookup(bp => bp.ArticleSummaryHashcode);
             foreach (var summary in dataCollection.ArticleSummaries.ToList())
@@ -703,6 +706,7 @@ namespace IxriNo.DataWarehouse.Controller
                     || elementType.GetConstructor(Type.EmptyTypes) == null
                     || !GenericStorableUtils.IsGenericStorable(elementType)
                     || OnDemandTypes.Any(t => t.IsAssignableFrom(elementType))
+                    || typeof(Person).IsAssignableFrom(elementType)
                     || elementType.Name.EndsWith("Copy", StringComparison.Ordinal)
                     || IsWebserviceStorableDictionary(collection.GetType()))
                 {
