@@ -71,13 +71,13 @@ namespace IxriNo.DataWarehouse
 
         /// <summary>
         /// The clients of the BelviDor services of the partner databases, keyed by the hashcode of
-        /// their connection. Built on first use.
+        /// their connection. Built on first use once there are partner connections.
         /// </summary>
         public Dictionary<string, IServiceProvider> ServiceProviderOtherDatabases
         {
             get
             {
-                if (_serviceProviderOtherDatabases == null)
+                if (_serviceProviderOtherDatabases == null || _serviceProviderOtherDatabases.Count == 0)
                 {
                     _serviceProviderOtherDatabases = BelvidorConnections
                         .Where(connection => !connection.IsConnectionToOwnDatabase && connection.IsEnabled && !string.IsNullOrEmpty(connection.Url))

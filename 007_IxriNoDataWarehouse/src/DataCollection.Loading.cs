@@ -64,6 +64,15 @@ namespace IxriNo.DataWarehouse
         }
 
         /// <summary>
+        /// The start of a query for the hashcodes of the stored, not deleted records of the type.
+        /// </summary>
+        private static string SelectHashcodes(Type type)
+        {
+            var classInfo = GenericStorableUtils.GetClassInfo(type);
+            return "SELECT `" + (classInfo.Identifier ?? "Hashcode") + "` AS Hashcode FROM `" + classInfo.TableName + "` WHERE `" + classInfo.DeletedFlag + "` = 0";
+        }
+
+        /// <summary>
         /// Empties the collection and fills it again with the stored records that pass the
         /// filter.
         /// </summary>
@@ -429,7 +438,7 @@ namespace IxriNo.DataWarehouse
             foreach (var chunk in articles.Where(article => article != null).Select(article => article.Hashcode).Distinct().Chunk(500))
             {
                 var names = chunk.Select((hashcode, i) => "@article" + i).ToList();
-                hashcodes.AddRange(QueryHashcodes("SELECT Hashcode FROM devicecheckprotocolarticles WHERE Deleted = 0 AND `" + column + "` IN (" + string.Join(",", names) + ")",
+                hashcodes.AddRange(QueryHashcodes(SelectHashcodes(typeof(DeviceCheckArticle)) + " AND `" + column + "` IN (" + string.Join(",", names) + ")",
                     chunk.Select((hashcode, i) => Tuple.Create<string, object>(names[i], hashcode)).ToArray()));
             }
             var byHashcode = articles.Where(article => article != null).GroupBy(article => article.Hashcode).ToDictionary(group => group.Key, group => group.First());
@@ -448,7 +457,7 @@ namespace IxriNo.DataWarehouse
             foreach (var chunk in protocols.Where(protocol => protocol != null).Select(protocol => protocol.Hashcode).Distinct().Chunk(500))
             {
                 var names = chunk.Select((hashcode, i) => "@protocol" + i).ToList();
-                hashcodes.AddRange(QueryHashcodes("SELECT Hashcode FROM devicecheckprotocolarticles WHERE Deleted = 0 AND `" + column + "` IN (" + string.Join(",", names) + ")",
+                hashcodes.AddRange(QueryHashcodes(SelectHashcodes(typeof(DeviceCheckArticle)) + " AND `" + column + "` IN (" + string.Join(",", names) + ")",
                     chunk.Select((hashcode, i) => Tuple.Create<string, object>(names[i], hashcode)).ToArray()));
             }
             return LoadByHashcodes<DeviceCheckArticle>(hashcodes);
@@ -464,7 +473,7 @@ namespace IxriNo.DataWarehouse
             foreach (var chunk in deviceCheckArticles.Where(dca => dca != null).Select(dca => dca.Hashcode).Distinct().Chunk(500))
             {
                 var names = chunk.Select((hashcode, i) => "@article" + i).ToList();
-                hashcodes.AddRange(QueryHashcodes("SELECT Hashcode FROM devicecheckprotocolarticlepropertyvalues WHERE Deleted = 0 AND `" + column + "` IN (" + string.Join(",", names) + ")",
+                hashcodes.AddRange(QueryHashcodes(SelectHashcodes(typeof(DeviceCheckTemplatePropertyValue)) + " AND `" + column + "` IN (" + string.Join(",", names) + ")",
                     chunk.Select((hashcode, i) => Tuple.Create<string, object>(names[i], hashcode)).ToArray()));
             }
             return LoadByHashcodes<DeviceCheckTemplatePropertyValue>(hashcodes);
@@ -476,7 +485,7 @@ namespace IxriNo.DataWarehouse
         public List<CalendarEntry> GetCalendarEntriesForProcess(string processHashcode)
         {
             var column = ColumnName(typeof(CalendarEntry), nameof(CalendarEntry.Process));
-            var hashcodes = QueryHashcodes("SELECT Hashcode FROM calendarentries WHERE IsDeleted = 0 AND `" + column + "` = @processHashcode",
+            var hashcodes = QueryHashcodes(SelectHashcodes(typeof(CalendarEntry)) + " AND `" + column + "` = @processHashcode",
                 Tuple.Create<string, object>("@processHashcode", processHashcode));
             return LoadByHashcodes<CalendarEntry>(hashcodes);
         }
