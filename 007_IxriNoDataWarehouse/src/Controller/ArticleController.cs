@@ -17,7 +17,6 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using CyraRex.Controller;
-using Configuration = IxriNo.DataWarehouse.Models.Config.Configuration;
 
 namespace IxriNo.DataWarehouse.Controller
 {

@@ -40,7 +40,7 @@ namespace IxriNo.DataWarehouse.Controller
             }
 
 
-            ProcessSqlFilter.FilterNamed(DataCollection.CurrentInstance, invoice_item_numbers: invoice_numbers);
+            ProcessSqlFilter.FilterNamed(DataCollection.CurrentInstance, identifiers: invoice_numbers);
             foreach (var item in items)
             {
                 // Starts from the existing hints so that earlier messages are kept and new ones

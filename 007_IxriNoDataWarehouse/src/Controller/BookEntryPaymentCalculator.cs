@@ -328,7 +328,7 @@ namespace IxriNo.DataWarehouse.Controller
 
             foreach (Process process in savePendingProcesses)
             {
-                ProcessController.SetInvoiceReminderType(DataCollection.CurrentInstance, process);
+                ProcessController.SetInvoiceReminderType(DataCollection.CurrentInstance, process, false);
             }
 
             SavedProcesses.AddRange(savePendingProcesses);

@@ -200,12 +200,12 @@ namespace IxriNo.DataWarehouse.Controller
                                 clientOffer.CostCenter,
                                 clientOffer.CounterCostCenter,
                                 clientOffer.SourceWarehouse,
-                                OverwriteSinglePriceForRental: null,
-                                DefaultDiscountForFlatRates: clientOffer.DefaultDiscountForFlatRates,
-                                BillingType: clientOffer.BillingType,
-                                IsInquiry: false,
-                                ValidateOffer: false,
-                                RentalScale:dataCollection.GetRentalScale(clientOffer.Person?.RentalScaleHashcode)));
+                                null,
+                                clientOffer.DefaultDiscountForFlatRates,
+                                clientOffer.BillingType,
+                                false,
+                                false,
+                                dataCollection.GetRentalScale(clientOffer.Person?.RentalScaleHashcode)));
 
                             foreach (var pos in clientOffer.Positions)
                             {
@@ -344,12 +344,12 @@ namespace IxriNo.DataWarehouse.Controller
                                 clientOffer.CostCenter,
                                 clientOffer.CounterCostCenter,
                                 clientOffer.SourceWarehouse,
-                                OverwriteSinglePriceForRental: null,
-                                DefaultDiscountForFlatRates: clientOffer.DefaultDiscountForFlatRates,
-                                BillingType: clientOffer.BillingType,
-                                IsInquiry: false,
-                                ValidateOffer: false,
-                                RentalScale: dataCollection.GetRentalScale(clientOffer.Person?.RentalScaleHashcode)));
+                                null,
+                                clientOffer.DefaultDiscountForFlatRates,
+                                clientOffer.BillingType,
+                                false,
+                                false,
+                                dataCollection.GetRentalScale(clientOffer.Person?.RentalScaleHashcode)));
                 
                 foreach (var pos in clientOffer.Positions)
                 {

@@ -578,7 +578,7 @@ namespace IxriNo.DataWarehouse.Controller
             return new string(passwordChars);
         }
 
-        public static string DecryptPassword(string encrypted)
+        public static string DecryptPassword(this string encrypted)
         {
             if (encrypted == null)
                 return null;

@@ -154,7 +154,7 @@ namespace IxriNo.DataWarehouse.Controller
                         List<Process> receipts = GetInventoryProcesses(dataCollection, inventory);
                         // Positions are reloaded from storage first so the working days set below
                         // reach every stored position.
-                        Position.LoadPositionsForProcesses(dataCollection.Configuration, dataCollection.Client, receipts, onlyPlain: true, forceReload: true);
+                        Position.LoadPositionsForProcesses(dataCollection.Configuration, dataCollection.Client, receipts, forceReload: true);
                         
                         // Only names and working days are refreshed; positions and amounts are
                         // left unchanged on this path.

@@ -108,9 +108,8 @@ namespace IxriNo.DataWarehouse.Controller
                 }
 
                 // Each process is loaded once, because the dictionary above drops duplicate
-                // hashcodes. Relationships and foreign keys are skipped to keep the batch load
-                // light.
-                Position.LoadPositionsForProcesses(dataCollection.Configuration, dataCollection.Client, _connectedProcesses.Select(kv => kv.Value), loadRelationships: false, loadForeignKeys: false);
+                // hashcodes.
+                Position.LoadPositionsForProcesses(dataCollection.Configuration, dataCollection.Client, _connectedProcesses.Select(kv => kv.Value));
                 // The loaded positions are put into the network so the connection endpoints below
                 // point at full objects rather than bare hashcodes.
                 _nodeNetworkController.AugmentNodes(_nodeNetworkStorer.NodeNetwork, _foundPositions);

@@ -304,7 +304,7 @@ namespace IxriNo.DataWarehouse.Controller
                         else if (basketPosition.BillingBasketPositionType == BillingBasketPositionType.Normal && basketPosition.BillingPosition != null && basketPosition.Position != null)
                         {
 
-                            basketPosition.Position.Clone(ref targetPosition, copySubgroupHashcode: false, createManagementNumbersMapping: true, createFinancingPlan: false, createBlobMappings: false, createWorkingDayMappings: false);
+                            basketPosition.Position.Clone(ref targetPosition, keepProcess: false);
                             targetPosition.SourcePositionHashcode = basketPosition.Position.Hashcode;
                             targetPosition.Pos = basketPosition.Order;
                             // The subgroup is taken from the converted copy of the same source

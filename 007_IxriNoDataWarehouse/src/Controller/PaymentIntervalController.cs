@@ -9,7 +9,7 @@ namespace IxriNo.DataWarehouse.Controller
         /// Day-based intervals are not adjusted; month-based ones are passed through ValidateDate
         /// with the requested relative day of month.
         /// </summary>
-        public static DateTime CalculateNextOccurrence(DateTime lastOccurrence, PaymentInterval interval, SpecialDateRelativeDayOfMonth daysOfMonth)
+        public static DateTime CalculateNextOccurrence(DateTime lastOccurrence, PaymentInterval interval, SpecialDateRelativeDayOfMonth daysOfMonth = null)
         {
             DateTime nextOccurrence = lastOccurrence;
 

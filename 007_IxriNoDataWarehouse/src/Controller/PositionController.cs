@@ -765,7 +765,7 @@ namespace IxriNo.DataWarehouse.Controller
             List<Position> positions = new List<Position>();
             // The queued command fills the list through the closure. The list is complete only
             // once the command has run.
-            dataCollection.Client.QueueDbStoredProcCommand(storedProcName: "PUBLIC_PROCESS_GET_LAST_USED_POSITIONS", action: (command) =>
+            dataCollection.Client.QueueDbStoredProcCommand(commandName: "PUBLIC_PROCESS_GET_LAST_USED_POSITIONS", useOpenCommand: (command) =>
             {
                 command.Parameters.Add(dataCollection.Client.CreateParameter("@customerHashcode", customerHashcode));
                 Position position = new Position();

@@ -126,7 +126,7 @@ namespace IxriNo.DataWarehouse.Controller
                     string details = string.Format(dataCollection.Configuration.TranslationCollection.GetTranslation("NotificationOrderChangedDetails"), createdProcess.Identifier);
                     // The person is looked up by the creator's source hashcode. The
                     // null-conditionals pass null when the process has no person.
-                    ReminderController.CreateAndStoreReminderForReminderSettings(DataCollection.CurrentInstance, ReminderType.Notification, subject, null, details, settingsReminderName, person: DataCollection.CurrentInstance.GetPerson(createdProcess?.Person?.SourceHashcode, true), order: createdProcess);
+                    ReminderController.CreateAndStoreReminderForReminderSettings(DataCollection.CurrentInstance, ReminderType.Notification, subject, null, details, settingsReminderName, person: DataCollection.CurrentInstance.GetPerson(createdProcess?.Person?.SourceHashcode, true), process: createdProcess);
                 }
             }
         }

@@ -129,7 +129,7 @@ namespace IxriNo.DataWarehouse.Controller
                             {
                                 for (var i = 0; i < posQuantity - length; i++)
                                 {
-                                    var article = Supply.ConvertSupplyToExternalArticle(dataCollection.Configuration, dataCollection.Client, dataCollection.CurrentUser != null ? dataCollection.CurrentUser.Hashcode : string.Empty, position.Supply, target, position, position.WorkingDays);
+                                    var article = Supply.ConvertSupplyToExternalArticle(dataCollection.Configuration, dataCollection.Client, dataCollection.CurrentUser != null ? dataCollection.CurrentUser.Hashcode : string.Empty, position.Supply, target, position, position.WorkingDays, false);
 
                                     if (article != null)
                                     {
@@ -368,10 +368,9 @@ namespace IxriNo.DataWarehouse.Controller
             process.AugmentAll(dataCollection);
             if (!string.IsNullOrEmpty(process.RootProcessHashcode))
             {
-                var count = 0;
                 // Loads all processes sharing the root into the data collection so related
                 // receipts are checked below; the count is not used.
-                ProcessSqlFilter.Filter(dataCollection: DataCollection.CurrentInstance, useContainersForPositions: false, loadSupplier: false, loadExtendedIndexedProperties: false, useExclusiveContainers: false, rootProcessHashcodes: new List<string> { process.RootProcessHashcode }, outResultSetDataCount: out count);
+                ProcessSqlFilter.FilterNamed(dataCollection: DataCollection.CurrentInstance, rootProcessHashcodes: new List<string> { process.RootProcessHashcode });
             }
 
             // Every receipt process in the data collection is checked, not only those of this

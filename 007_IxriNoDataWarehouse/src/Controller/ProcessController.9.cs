@@ -324,7 +324,7 @@ namespace IxriNo.DataWarehouse.Controller
         /// <param name="clonePositions">Is true if the positions of the source shall be cloned.</param>
         public static Process CreateTargetProcessBaseForConversion(DataCollection dataCollection, Process source, ProcessVariation targetVariation, bool clonePositions = true)
         {
-            var target = Process.ConvertFromProcess(dataCollection.Configuration, dataCollection.Client, dataCollection.CurrentUser.Hashcode, source, targetVariation, clonePositions: clonePositions);
+            var target = Process.ConvertFromProcess(dataCollection.Configuration, dataCollection.Client, dataCollection.CurrentUser.Hashcode, source, targetVariation, positionsToCopy: null, clonePositions: clonePositions);
 
             SetTargetProcessBasePropertiesForConversion(dataCollection, source, target);
 
@@ -391,7 +391,7 @@ namespace IxriNo.DataWarehouse.Controller
                 {
                     if (alternativeInvoicePerson.PersonVariation == PersonVariation.Company)
                     {
-                        alternativeInvoicePerson.Load(true);
+                        alternativeInvoicePerson.Load(true, false, false, false, false);
 
                         var defaultRecipient = PersonDefaultAddress.GetForProcess(alternativeInvoicePerson.PersonDefaultAddresses, target.ProcessType, target.ProcessVariation);
 
@@ -412,7 +412,7 @@ namespace IxriNo.DataWarehouse.Controller
             }
             else if (originalPerson != null && originalPerson.PersonVariation == PersonVariation.Company)
             {
-                originalPerson.Load(true);
+                originalPerson.Load(true, false, false, false, false);
 
                 var defaultRecipient = PersonDefaultAddress.GetForProcess(originalPerson.PersonDefaultAddresses, target.ProcessType, target.ProcessVariation);
                 if (defaultRecipient != null)

@@ -99,10 +99,9 @@ namespace IxriNo.DataWarehouse.Controller
 				//Alle Vorgänge laden die dazu gehören 
 				if (!String.IsNullOrEmpty(selectedProcess.RootProcessHashcode))
 				{
-					int filteredCount;
 					// Runs before the query below, which reads the processes of the same root from
 					// CurrentInstance.Processes.
-					ProcessSqlFilter.Filter(DataCollection.CurrentInstance, rootProcessHashcodes: new List<string>() { selectedProcess.RootProcessHashcode }, filteredCount: out filteredCount);
+					ProcessSqlFilter.FilterNamed(DataCollection.CurrentInstance, rootProcessHashcodes: new List<string>() { selectedProcess.RootProcessHashcode });
 				}
 				// Excludes the selected process itself; processes without root never match.
 				wholeProcesses = DataCollection.CurrentInstance.Processes.Where(p => p != selectedProcess && !String.IsNullOrEmpty(p.RootProcessHashcode) && p.RootProcessHashcode == selectedProcess.RootProcessHashcode).ToList();

@@ -26,11 +26,10 @@ namespace IxriNo.DataWarehouse.Controller
                 selectedProcess.AugmentAll(dataCollection);
                 if (!string.IsNullOrEmpty(selectedProcess.RootProcessHashcode))
                 {
-                    int processCount;
                     // Loads the processes that share the root into dataCollection.Processes, so
                     // the related-process lookup below can find them. The filter's result count is
                     // not used.
-                    Filter.ProcessSqlFilter.Filter(DataCollection.CurrentInstance, null, false, false, false, false, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, 0, null, null, null, null, rootProcessHashcodes: new List<string>() { selectedProcess.RootProcessHashcode }, outFoundProcessCount: out processCount);
+                    Filter.ProcessSqlFilter.FilterNamed(DataCollection.CurrentInstance, null, false, false, false, false, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, 0, null, null, null, null, rootProcessHashcodes: new List<string>() { selectedProcess.RootProcessHashcode });
                 }
                 relatedProcesses = dataCollection.Processes.Where(p => p != selectedProcess && !string.IsNullOrEmpty(p.RootProcessHashcode) && p.RootProcessHashcode == selectedProcess.RootProcessHashcode).ToList();
 

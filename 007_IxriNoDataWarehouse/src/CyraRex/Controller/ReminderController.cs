@@ -789,7 +789,7 @@ namespace CyraRex.Controller
                     List<Reminder> allReminders = DataCollection.CurrentInstance.Reminders.ToList();
                     List<Reminder> remindersOfCategoryLoaded = DataCollection.CurrentInstance.Reminders.Where(r => r.ReminderCategory == reminderCategory).ToList();
                     MicrosoftCalendarServiceController serviceController = new MicrosoftCalendarServiceController(reminderCategory.ClientId, reminderCategory.ClientSecretDecrypted, reminderCategory.TenantId);
-                    bool remindersChanged = await serviceController.SyncRemindersFromCalendarAsync(reminderCategory.UserAccount, reminderCategory.CalendarName, allReminderCategories, allReminders, remindersOfCategoryLoaded, limit);
+                    await serviceController.SyncRemindersFromCalendarAsync(reminderCategory.UserAccount, reminderCategory.CalendarName, allReminderCategories, allReminders, remindersOfCategoryLoaded, limit);
                 }
                 catch (Exception ex)
                 {

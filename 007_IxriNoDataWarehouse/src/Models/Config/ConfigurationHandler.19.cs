@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Configuration;
 using IxriNo.DataWarehouse.Controller;
-using global::DataWarehouse.Resources;
 
 namespace IxriNo.DataWarehouse.Models.Config
 {

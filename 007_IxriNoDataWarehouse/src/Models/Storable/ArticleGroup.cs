@@ -35,7 +35,7 @@ namespace IxriNo.DataWarehouse.Models.Storable {
             get {
                 // ToList builds a new list on every read, so changes to the returned list do not
                 // reach the collection.
-                return DataCollection.CurrentInstance.ArticleGroups.ToList();
+                return DataCollection.CurrentInstance.ArticleGroups.ToList<BaseArticleGroup>();
             }
         }
 

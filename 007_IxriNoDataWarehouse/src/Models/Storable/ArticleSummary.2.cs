@@ -12,7 +12,6 @@ using IxriNo.Core.Storing.Interfaces;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Configuration = IxriNo.DataWarehouse.Models.Config.Configuration;
 
 namespace IxriNo.DataWarehouse.Models.Storable
 {

@@ -15,7 +15,6 @@ using Brushes = System.Windows.Media.Brushes;
 using IxriNo.Core.Storing.Attributes;
 using IxriNo.Core.Storing.Interfaces;
 using RenreTra.TransferModels;
-using Configuration = IxriNo.DataWarehouse.Models.Config.Configuration;
 
 namespace IxriNo.DataWarehouse.Models.Storable
 {

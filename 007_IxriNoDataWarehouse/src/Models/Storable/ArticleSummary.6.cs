@@ -8,7 +8,6 @@ using IxriNo.DataWarehouse.Models.Export;
 using IxriNo.DataWarehouse.Models.Import;
 using IxriNo.DataWarehouse.Models.Storable.Generic;
 using IxriNo.Core.Storing.Interfaces;
-using Configuration = IxriNo.DataWarehouse.Models.Config.Configuration;
 
 namespace IxriNo.DataWarehouse.Models.Storable
 {

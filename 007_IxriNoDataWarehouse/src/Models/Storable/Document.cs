@@ -577,7 +577,7 @@ namespace IxriNo.DataWarehouse.Models.Storable
         /// Merges owner documents with documents found under filePath. For each FilePath only the
         /// most recently changed entry is kept. Documents without a FilePath are always kept.
         /// </summary>
-        public static List<Document> LoadDocuments(Configuration configuration, Database client, string ownerHashcode, OwnerType documentOwnerType, string filePath)
+        public static List<Document> LoadDocuments(Configuration configuration, Database client, string ownerHashcode, OwnerType documentOwnerType, string filePath = null)
         {
             var documents = new List<Document>();
             documents.AddRange(LoadDocumentsForOwner(configuration, client, ownerHashcode, documentOwnerType));
@@ -603,7 +603,7 @@ namespace IxriNo.DataWarehouse.Models.Storable
         /// <summary>
         /// This overload works the same way for several owners at once.
         /// </summary>
-        public static List<Document> LoadDocuments(Configuration configuration, Database client, List<string> ownerHashcodes, OwnerType documentOwnerType, string filePath)
+        public static List<Document> LoadDocuments(Configuration configuration, Database client, List<string> ownerHashcodes, OwnerType documentOwnerType, string filePath = null)
         {
             var documents = new List<Document>();
             documents.AddRange(LoadDocumentsForOwner(configuration, client, ownerHashcodes, documentOwnerType));

@@ -193,8 +193,8 @@ namespace IxriNo.DataWarehouse.Models.Storable
                 }
 
                 DataCollection.CurrentInstance.Client.QueueDbStoredProcCommand(
-                    processStoredProcedureName: storedproc,
-                    action: (command) =>
+                    commandName: storedproc,
+                    useOpenCommand: (command) =>
                     {
                         if (transaction != null)
                         {
@@ -236,8 +236,8 @@ namespace IxriNo.DataWarehouse.Models.Storable
             try
             {
                 DataCollection.CurrentInstance.Client.QueueDbStoredProcCommand(
-                    processStoredProcedureName: "SYS_GENERIC_NUMBERS_UPDATE_DEFINITION",
-                    action: (command) =>
+                    commandName: "SYS_GENERIC_NUMBERS_UPDATE_DEFINITION",
+                    useOpenCommand: (command) =>
                     {
                         if (transaction != null)
                         {

@@ -955,7 +955,7 @@ namespace IxriNo.DataWarehouse.Models.Storable
                 // type is returned, and null when there is no current data collection or the
                 // property is not found.
                 return this.PropertyValues?.FirstOrDefault(pv => pv.PropertyHashcode == hashcode)?.Value
-                    ?? DataCollection.CurrentInstance?.Properties[hashcode]?.PropertyType.GetDefaultValue();
+                    ?? (DataCollection.CurrentInstance?.Properties[hashcode] is { } property ? PropertyType.GetDefaultValue(property.PropertyType) : null);
             }
 
             set

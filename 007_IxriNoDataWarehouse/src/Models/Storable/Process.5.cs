@@ -12,8 +12,6 @@ using IxriNo.DataWarehouse.Models.Storable.Generator;
 using IxriNo.DataWarehouse.Models.Storable.Generic;
 using System.Windows.Threading;
 using AutoMapper;
-using IxriNo.DataWarehouse.Models.Storable.ProcessTemplate.Generic;
-using IxriNo.DataWarehouse.Models.Storable.ProcessTemplate.Listview;
 using Newtonsoft.Json;
 using Person = IxriNo.DataWarehouse.Models.Storable.Person;
 

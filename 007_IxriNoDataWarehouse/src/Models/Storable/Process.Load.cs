@@ -255,6 +255,19 @@ namespace IxriNo.DataWarehouse.Models.Storable
         }
 
         /// <summary>
+        /// Reads the payments of the process; once loaded they are kept unless forceReload asks
+        /// to read them again.
+        /// </summary>
+        public void LoadPayments(bool forceReload)
+        {
+            if (forceReload || !PaymentsLoaded)
+            {
+                ProcessPayments = ProcessPayment.LoadProcessPaymentsForProcess(Configuration, _dbClient, this);
+                PaymentsLoaded = true;
+            }
+        }
+
+        /// <summary>
         /// Reads the documents of the process. The offer, confirmation, order confirmation and
         /// receipt documents are held in their own properties and left out of Documents.
         /// </summary>

@@ -6,7 +6,6 @@ using IxriNo.DataWarehouse.Models.Import;
 using System;
 using System.Collections.Generic;
 using DatabaseApi.Adapter;
-using Configuration = IxriNo.DataWarehouse.Models.Config.Configuration;
 
 namespace IxriNo.DataWarehouse.Models.Storable
 {

@@ -12,7 +12,6 @@ using System.ComponentModel;
 using System.Data;
 using System.Linq;
 using System.Reflection;
-using Configuration = IxriNo.DataWarehouse.Models.Config.Configuration;
 
 namespace IxriNo.DataWarehouse.Models.Storable
 {

@@ -9,7 +9,6 @@ using IxriNo.DataWarehouse.Models.Storable.Generator;
 using System;
 using System.Collections.Generic;
 using System.Reflection;
-using Configuration = IxriNo.DataWarehouse.Models.Config.Configuration;
 
 namespace IxriNo.DataWarehouse.Models.Storable
 {

@@ -1215,8 +1215,8 @@ namespace IxriNo.DataWarehouse.Controller.Export.RTF
                 }
 
                 currentProcess = new Process();
-                process.Clone( ref currentProcess, cloneServices: false, cloneSingleServices: false, cloneComplementaryProcesses: false, cloneOrphans: cloneOrphans, 
-                    includePositions: positions, regardDownpaymentProcedure: true, compensateNegativePositionTypes: false, keepCreationDate: false ,referenceTargetProcess: null );
+                process.Clone( ref currentProcess, cloneImages: false, cloneDocuments: false, cloneNotices: false, clonePositions: cloneOrphans, 
+                    positionsToCopy: positions );
                 currentProcess.ProcessDiscount = 0m;
 
                

@@ -76,7 +76,7 @@ namespace IxriNo.DataWarehouse.Controller.STM.Tasks
                 // The runner's name goes into a SQL literal, so backslashes and single quotes are
                 // doubled.
                 var escapedUser = user.Replace("\\", "\\\\").Replace("'", "''");
-                var orderedItems = dataCollection.GenericStorableController.LoadAll<AsyncTransferQueueItem>(LoadingOptions.Default, condition: $"Executed IS NULL AND ReservedBy = '{escapedUser}'", orderItems: true).OrderBy(i => i.Created);
+                var orderedItems = dataCollection.GenericStorableController.LoadAll<AsyncTransferQueueItem>(LoadingOptions.Default, sqlFilter: $"Executed IS NULL AND ReservedBy = '{escapedUser}'").OrderBy(i => i.Created);
                 foreach (var item in orderedItems)
                 {
                     try

@@ -104,7 +104,7 @@ namespace IxriNo.DataWarehouse.Controller.STM.Tasks
                                 billingPositions);
                             // Delivery status is computed before invoicing so billing end dates
                             // and day factors use the current state.
-                            PartialRuntimeController.AugmentArticleDeliveryStatusHelper(dc, processes, billingPositions);
+                            PartialRuntimeController.AugmentArticleDeliveryStatusHelper(dc, processes, billingPositions, false);
 
                             foreach (var x in basketPositions)
                             {
@@ -114,13 +114,14 @@ namespace IxriNo.DataWarehouse.Controller.STM.Tasks
                                 PartialRuntimeController.SetBillingBasketPositionBillingDayFactor(x);
                             }
 
-                            PartialRuntimeController.SetBillingBasketPositionFlatratesBillingEndDate(basketPositions);
+                            PartialRuntimeController.SetBillingBasketPositionFlatratesBillingEndDate(basketPositions, false);
 
                             PartialRuntimeController.GeneratePartialRuntimeProcess(
                                 dc,
                                 processes,
                                 Models.Enum.ProcessVariation.Invoice,
-                                bb);
+                                bb,
+                                false);
 
                             // clear because checkitems evaluates it wrong
                             basketPositions.ForEach(bbp => bbp.BillingEnd = null);
@@ -128,7 +129,7 @@ namespace IxriNo.DataWarehouse.Controller.STM.Tasks
                             // Delivery status is computed again after invoicing so IsFullyBilled
                             // reflects the positions just billed.
                             bb.LastAutoInvoice = DateTime.Now.Date;
-                            PartialRuntimeController.AugmentArticleDeliveryStatusHelper(dc, processes, billingPositions);
+                            PartialRuntimeController.AugmentArticleDeliveryStatusHelper(dc, processes, billingPositions, false);
 
                             // Once everything is billed the basket is deactivated; otherwise the
                             // next date is counted from the invoice date, not from today, so

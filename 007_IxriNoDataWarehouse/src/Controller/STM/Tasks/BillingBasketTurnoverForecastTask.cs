@@ -68,7 +68,7 @@ public class BillingBasketTurnoverForecastTask : ITask
 
         // Loads only baskets with an active automatic invoice into the shared collection. The loop
         // below reads the whole collection, so it checks the same conditions again.
-        dataCollection.GenericStorableController.LoadAll<BillingBasket>(customFromWhereCondition: "NextAutoInvoice IS NOT NULL AND IntervalAutoInvoice<>-1");
+        dataCollection.GenericStorableController.LoadAll<BillingBasket>(sqlFilter: "NextAutoInvoice IS NOT NULL AND IntervalAutoInvoice<>-1");
 
         foreach (BillingBasket billingBasket in dataCollection.BillingBaskets.ToList())
         {
@@ -96,7 +96,7 @@ public class BillingBasketTurnoverForecastTask : ITask
         processesForPositionLoading.AddRange(billingBaskets.Where(b => b.Process != null).Select(b => b.Process));
         processesForPositionLoading.AddRange(billingBaskets.Where(b => b.ProcessProject != null).SelectMany(b => b.ProcessProject.Processes));
 
-        Position.LoadPositionsForProcesses(dataCollection.Configuration, dataCollection.Client, processesForPositionLoading, loadResources: true, loadMaterials: false);
+        Position.LoadPositionsForProcesses(dataCollection.Configuration, dataCollection.Client, processesForPositionLoading);
 
         foreach (BillingBasket billingBasket in billingBaskets)
         {
@@ -121,7 +121,7 @@ public class BillingBasketTurnoverForecastTask : ITask
                 // NextAutoInvoice.
                 while (nextDueDate < SpecialDate.GetEnd(null))
                 {
-                    nextDueDate = PaymentIntervalController.CalculateNextOccurrence(dueDate: dueDate, interval: billingBasket.IntervalAutoInvoice);
+                    nextDueDate = PaymentIntervalController.CalculateNextOccurrence(lastOccurrence: dueDate, interval: billingBasket.IntervalAutoInvoice);
                     if (nextDueDate <= SpecialDate.GetEnd(null))
                     {
                         dueDate = nextDueDate;
@@ -130,7 +130,7 @@ public class BillingBasketTurnoverForecastTask : ITask
 
                 // Quotes in the hashcode are doubled so the value stays inside the SQL string
                 // literal.
-                dataCollection.GenericStorableController.LoadAll<BillingBasketPosition>(customFromWhereCondition: "BillingBasketHashcode = '" + billingBasket.Hashcode?.Replace("'", "''") + "'");
+                dataCollection.GenericStorableController.LoadAll<BillingBasketPosition>(sqlFilter: "BillingBasketHashcode = '" + billingBasket.Hashcode?.Replace("'", "''") + "'");
                 List<BillingBasketPosition> bbps = dataCollection.BillingBasketPositions.Where(bbp => bbp.BillingBasket == billingBasket).ToList();
 
                 if (billingBasket.Process != null)
@@ -159,7 +159,7 @@ public class BillingBasketTurnoverForecastTask : ITask
                     List<BillingPosition> billingPositionsForForecast = PartialRuntimeController.PositionsToBillingPosition(positions, default, firstProcess.BillingType);
 
                     PartialRuntimeController.AugmentBillingBasketPositions(dataCollection, bbps, positions, billingPositionsForForecast);
-                    PartialRuntimeController.AugmentArticleDeliveryStatusHelper(dataCollection, ProcessesForForcast, billingPositionsForForecast);
+                    PartialRuntimeController.AugmentArticleDeliveryStatusHelper(dataCollection, ProcessesForForcast, billingPositionsForForecast, false);
 
                     foreach (BillingBasketPosition bbp in bbps)
                     {
@@ -170,7 +170,7 @@ public class BillingBasketTurnoverForecastTask : ITask
                         // dates are set for the whole list.
                         PartialRuntimeController.SetBillingBasketPositionBillingDayFactor(bbp, null);
                     }
-                    PartialRuntimeController.SetBillingBasketPositionFlatratesBillingEndDate(bbps);
+                    PartialRuntimeController.SetBillingBasketPositionFlatratesBillingEndDate(bbps, false);
 
                     List<Position> forecastPositions = new List<Position>();
 
@@ -230,7 +230,7 @@ public class BillingBasketTurnoverForecastTask : ITask
             {
                 // A failure in one basket is logged and skipped, so the remaining baskets still
                 // produce rows.
-                e.Log(entityForDebugging: billingBasket);
+                e.Log(billingBasket);
             }
         }
         return helpers;
@@ -249,7 +249,7 @@ public class BillingBasketTurnoverForecastTask : ITask
                                                     Where(p => p.ProcessVariation == ProcessVariation.Invoice && p.Date >= SpecialDate.GetStart() && p.Date <= SpecialDate.GetEnd()).
                                                     ToList();
 
-        Position.LoadPositionsForProcesses(dataCollection.Configuration, dataCollection.Client, processesInSpecialDate, loadResources: true);
+        Position.LoadPositionsForProcesses(dataCollection.Configuration, dataCollection.Client, processesInSpecialDate);
 
         // A single try covers all invoices, so one failure drops the rows that would have come
         // after it.

@@ -8,7 +8,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using IxriNo.DataWarehouse.Controller.Filter;
-using DynamicConfiguration = IxriNo.DataWarehouse.Models.STM.DynamicConfiguration;
 
 namespace IxriNo.DataWarehouse.Controller.STM.Tasks
 {

@@ -394,7 +394,7 @@ namespace IxriNo.DataWarehouse.Controller.STM.Tasks
         /// </summary>
         private bool SourceArticleIsRetrieved(Position position, ArticleInstance article)
         {
-            var helpers = ArticleDeliveryStatusHelper.LoadHelperForRootProcess(DataCollection.CurrentInstance.Configuration, DataCollection.CurrentInstance.Client, position.Process.RootProcessHashcode, includeArchivedProperties: false);
+            var helpers = ArticleDeliveryStatusHelper.LoadHelperForRootProcess(DataCollection.CurrentInstance.Configuration, DataCollection.CurrentInstance.Client, position.Process.RootProcessHashcode);
             var quantityRetrieved = helpers.Where(h => h.SourcePositionHashcode == position.Hashcode && h.ArticleInstanceHashcode == article.Hashcode).Sum(h => h.DeliveredQuantity);
 
             return quantityRetrieved == 0;
@@ -406,7 +406,7 @@ namespace IxriNo.DataWarehouse.Controller.STM.Tasks
         /// </summary>
         private bool TargetArticleIsDelivered(Position position, ArticleInstance article)
         {
-            var helpers = ArticleDeliveryStatusHelper.LoadHelperForRootProcess(DataCollection.CurrentInstance.Configuration, DataCollection.CurrentInstance.Client, position.Process.RootProcessHashcode, includeArchivedProperties: false);
+            var helpers = ArticleDeliveryStatusHelper.LoadHelperForRootProcess(DataCollection.CurrentInstance.Configuration, DataCollection.CurrentInstance.Client, position.Process.RootProcessHashcode);
             var quantityRetrieved = helpers.Where(h => h.SourcePositionHashcode == position.Hashcode && h.ArticleInstanceHashcode == article.Hashcode).Sum(h => h.DeliveredQuantity);
 
             return quantityRetrieved > 0;

@@ -80,7 +80,7 @@ namespace IxriNo.DataWarehouse.Controller.STM.Tasks
 
                     // Only the final invoice bills the source process in full, so billed
                     // quantities are recorded on this pass alone.
-                    var results = ArticleDeliveryController.CreateArticleDeliveryStatusHelperForSourceProcess(_dataCollection, invoiceProcess, true);
+                    var results = ArticleDeliveryController.CreateArticleDeliveryStatusHelperForSourceProcess(_dataCollection, invoiceProcess, true, false, true, true, false);
                     ArticleDeliveryController.TryFullBilling(results);
 
                     foreach (var result in results)

@@ -10,7 +10,6 @@ using CyraRex.Controller;
 using IxriNo.DataWarehouse.Controller.Filter;
 
 using System;
-using DynamicConfiguration = IxriNo.DataWarehouse.Models.STM.DynamicConfiguration;
 namespace IxriNo.DataWarehouse.Controller.STM.Tasks
 {
     ///<summary>

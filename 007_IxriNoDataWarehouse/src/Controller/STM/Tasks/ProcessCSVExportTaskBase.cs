@@ -281,11 +281,10 @@ namespace IxriNo.DataWarehouse.Controller.STM.Tasks
             var invoiceProcesses = DataCollection.CurrentInstance.Processes.Where(p => processVariations.Contains(p.ProcessVariation) && ((p.Date >= start && p.Date <= end) || (IncludeIncomingInvoices && p.ProcessVariation.In(ProcessVariation.IncomingInvoice, ProcessVariation.IncomingCreditNote, ProcessVariation.CancelledIncomingInvoice, ProcessVariation.CancelledIncomingCreditNote) && (p.ReceiptDate ?? p.Date) >= start && (p.ReceiptDate ?? p.Date) <= end)) &&
                 (!DataCollection.CurrentInstance.IxriNoSettings.UseReleaseProcessForFAExport || p.ReleasedForFAExport) && !invoiceExportedFlag.IsSet(p) && (client == null || p.Client == client)).ToList();
 
-            var cashCheck = DataCollection.CurrentInstance.BankAccounts.Any(b => b.IsCash);
             foreach (var invoiceProcess in invoiceProcesses)
             {
                 var process = invoiceProcess;
-                process.Load(withPositions: true, withPayments: true, withBankCharges: false, withAssociatedProcessRows: true, withDiscountsAndSurcharges: false, withAdditionalInformation: false, checkCashValues: cashCheck, keepPaymentRelationAfterConsolidation: false, consolidateRelated: false, withDeferredIncomeProcessesOrPositions: false, withTextModulEntries: true);
+                process.Load();
 
                 ProcessInvoiceExportHelper invoice;
 
@@ -296,7 +295,7 @@ namespace IxriNo.DataWarehouse.Controller.STM.Tasks
                 if (process.IsCancelled)
                 {
                     var correctionProcess = new Process();
-                    process.Clone(ref correctionProcess, forceCopy: false, newIdentifier: false, onlyBaseData: false, positionsOnly: true);
+                    process.Clone(ref correctionProcess, cloneImages: false, cloneDocuments: false, cloneNotices: false);
                     correctionProcess.Hashcode = process.Hashcode;
                     correctionProcess.RootProcessHashcode = process.RootProcessHashcode;
                     correctionProcess.Identifier = process.Identifier;
@@ -344,7 +343,7 @@ namespace IxriNo.DataWarehouse.Controller.STM.Tasks
 
             foreach (var process in cancelledInvoiceProcesses)
             {
-                process.Load(withPositions: true, withPayments: true, withBankCharges: false, withAssociatedProcessRows: true, withDiscountsAndSurcharges: false, withAdditionalInformation: false, withTextModulEntries: true);
+                process.Load();
 
                 ProcessInvoiceExportHelper invoice = new ProcessInvoiceExportHelper();
                 invoice.FlagType = ExportCancelledInvoiceFlagType;

@@ -9,7 +9,6 @@ using System.Collections.Generic;
 using System.Linq;
 using IxriNo.DataWarehouse.Controller.Filter;
 using IxriNo.DataWarehouse.Controller.Synchronizing;
-using DynamicConfiguration = IxriNo.DataWarehouse.Models.STM.DynamicConfiguration;
 
 namespace IxriNo.DataWarehouse.Controller.STM.Tasks
 {

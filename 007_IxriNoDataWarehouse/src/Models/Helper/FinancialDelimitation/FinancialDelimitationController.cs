@@ -1,4 +1,5 @@
 using IxriNo.Core.Storing.Controller;
+using IxriNo.DataWarehouse.Controller;
 using IxriNo.DataWarehouse.Models.Storable;
 using System;
 using System.Collections.Generic;
@@ -30,7 +31,7 @@ namespace IxriNo.DataWarehouse.Models.Helper.FinancialDelimitation
             // Loading all positions of the selected processes can bring in positions outside the
             // month, and those get a ProportionalFactor of 0. The filter further down removes
             // them.
-            Position.LoadPositionsForProcesses(DataCollection.CurrentInstance.Configuration, DataCollection.CurrentInstance.Client, processes, resolveForeignProperties: false, recalculateItems: true, onlyLoadRelevantPositions: true);
+            Position.LoadPositionsForProcesses(DataCollection.CurrentInstance.Configuration, DataCollection.CurrentInstance.Client, processes);
 
             var positions = new List<Position>();
             foreach (var p in processes)
