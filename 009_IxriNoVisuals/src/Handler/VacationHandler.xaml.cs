@@ -43,6 +43,11 @@ namespace IxriNo.Visuals.Handler
         {
         }
 
+        private void DataGridRow_MouseDoubleClick(object sender, System.Windows.Input.MouseButtonEventArgs e)
+        {
+            MouseActions.DataGridRowMouseDoubleClick(sender, e);
+        }
+
         #endregion eventhandling
     }
 }

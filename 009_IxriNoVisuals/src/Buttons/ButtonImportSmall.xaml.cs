@@ -1,0 +1,22 @@
+using System.Windows.Input;
+
+namespace IxriNo.Visuals.Buttons
+{
+    public partial class ButtonImportSmall : IButton
+    {
+        public ButtonImportSmall()
+        {
+            InitializeComponent();
+        }
+        /// <summary>
+        /// Caption lives in the TextBlock beside the image; null or empty shows the icon alone.
+        /// </summary>
+        public string Text { get => TextBlock.Text; set => TextBlock.Text = value; }
+        public string ToolTip { get => (string)Button.ToolTip; set => Button.ToolTip = value; }
+
+        /// <summary>
+        /// Clicks reach callers only through Command, since this button exposes no Click member.
+        /// </summary>
+        public ICommand Command { get => Button.Command; set => Button.Command = value; }
+    }
+}
