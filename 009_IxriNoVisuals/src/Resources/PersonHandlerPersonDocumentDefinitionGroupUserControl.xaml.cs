@@ -54,9 +54,11 @@ namespace IxriNo.Visuals.Resources
             CurrentStorable.PersonRequiredDocumentDefinitionGroups = _dataCollection.PersonRequiredDocumentDefinitionGroups
                 .Where(prddg => prddg.PersonHashcode == person.Hashcode).ToList();
 
-            PersonRequiredDocumentDefinitionGroupHelperList = _dataCollection.RequiredDocumentDefinitionGroups
-                .Where(rddg => rddg.OwnerType == OwnerType.Person).ToList()
-                .CreateSelectableObjectList(rddg => CurrentStorable.PersonRequiredDocumentDefinitionGroups.Any(prddg => prddg.RequiredDocumentDefinitionGroupHashcode == rddg.Hashcode));
+            PersonRequiredDocumentDefinitionGroupHelperList = SelectionHelper<RequiredDocumentDefinitionGroup>.CreateSelectableObjectList(
+                _dataCollection.RequiredDocumentDefinitionGroups.Where(rddg => rddg.OwnerType == OwnerType.Person).ToList(),
+                null,
+                rddg => CurrentStorable.PersonRequiredDocumentDefinitionGroups.Any(prddg => prddg.RequiredDocumentDefinitionGroupHashcode == rddg.Hashcode),
+                null, null, null);
 
             DataGrid.ItemsSource = PersonRequiredDocumentDefinitionGroupHelperList;
         }
