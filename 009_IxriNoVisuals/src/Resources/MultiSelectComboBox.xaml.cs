@@ -53,7 +53,7 @@ namespace IxriNo.Visuals.Resources
         /// The checked items in list order. Setting checks those of the given items that are in the
         /// list and unchecks all others; null unchecks all.
         /// </summary>
-        public IEnumerable SelectedItems
+        public IEnumerable<object> SelectedItems
         {
             get => ListBox.SelectedItems.Cast<object>().ToList();
             set
