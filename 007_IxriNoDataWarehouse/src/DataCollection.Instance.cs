@@ -42,8 +42,6 @@ namespace IxriNo.DataWarehouse
             // Without a separate read-only connection reads go over the read-write one.
             _clientReadOnly = clientReadOnly ?? client;
             SynchronizationContext = synchronizationContext;
-            // The UI dispatcher, when there is an application; StartUpController may replace it.
-            _mainthreadDispatcher = System.Windows.Application.Current?.Dispatcher;
 
             _storables = new SyncQueue<IStorableBase>();
             _lessImportantStorables = new SyncQueue<IStorableBase>();

@@ -7,6 +7,9 @@ using Xunit;
 
 namespace CyraRex.Tests
 {
+    // The named statements' library is one per process (MySQLDatabase._procLibraryCache); this class swaps it
+    // for its own, so it runs in turn with the data warehouse tests, which use the program's library.
+    [Collection(DataWarehouseCollection.Name)]
     public class MySqlDatabaseTests
     {
         private static string Env(string name, string fallback) => Environment.GetEnvironmentVariable(name) ?? fallback;
@@ -46,6 +49,7 @@ namespace CyraRex.Tests
                 $"<Procedure name=\"CountArticles\"><Statement>SELECT COUNT(*) FROM {table} WHERE price &gt; @minimum</Statement>" +
                 "<Parameters><Parameter name=\"minimum\" datatype=\"decimal\" /></Parameters></Procedure>" +
                 "</Procedures></ProcedureCollection>");
+            var programLibrary = MySQLDatabase._procLibraryCache;
             MySQLDatabase._procLibraryCache = null;
             var database = NewDatabase(Password, procedures);
             try
@@ -66,6 +70,7 @@ namespace CyraRex.Tests
             {
                 database.QueueDbCommand($"DROP TABLE IF EXISTS {table}", command => command.ExecuteNonQuery());
                 File.Delete(procedures);
+                MySQLDatabase._procLibraryCache = programLibrary;
             }
         }
 

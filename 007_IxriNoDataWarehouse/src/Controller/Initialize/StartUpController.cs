@@ -57,6 +57,8 @@ namespace IxriNo.DataWarehouse.Controller.Initialize
 			dataCollection = DataCollection.Instance(configuration, client, clientReadOnly, SynchronizationContext.Current);
 			if (mainDispatcher != null) {
 				dataCollection.MainThreadDispatcher = mainDispatcher;
+			} else {
+				dataCollection.MainThreadDispatcher = System.Windows.Application.Current?.Dispatcher;
 			}
 			dataCollection.CurrentUser = user;
 			dataCollection.Configuration.User = string.Format("{0} (SESSION-ID {1})", user.Username, session.Id);

@@ -1,0 +1,26 @@
+using IxriNo.DataWarehouse.Controller;
+using Xunit;
+
+namespace CyraRex.Tests
+{
+    [Collection(DataWarehouseCollection.Name)]
+    public class DataWarehouseStartUpTests
+    {
+        private readonly DataWarehouseFixture _fixture;
+
+        public DataWarehouseStartUpTests(DataWarehouseFixture fixture) => _fixture = fixture;
+
+        [Fact]
+        public void DeployOnEmptyDatabaseThenDataCollectionComesUpLoaded()
+        {
+            // The login deploys only where DatabaseMySqlIsDeployed says no: true now, so a second start skips it.
+            Assert.False(_fixture.DeployedBeforeStart);
+            Assert.True(DatabaseDeploymentController.DatabaseMySqlIsDeployed(_fixture.Client));
+            Assert.Equal(IxriNo.DataWarehouse.Models.AppDataFiles.VERSION, DatabaseDeploymentController.GetDatabaseVersion(_fixture.Client));
+
+            Assert.True(_fixture.DataCollection.IxriNoSettings.IsStored);
+            Assert.True(InitialLoading.AllLoaded);
+            Assert.Equal(string.Empty, _fixture.LoggedErrors());
+        }
+    }
+}
