@@ -1,6 +1,6 @@
 using System.Windows.Input;
 
-namespace IxriNo.Visuals
+namespace IxriNo.Visuals.Resources
 {
     public static class Commands
     {

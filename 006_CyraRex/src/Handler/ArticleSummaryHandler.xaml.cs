@@ -1702,7 +1702,7 @@ namespace CyraRex.Handler
         {
             try
             {
-                SplashScreenFactory.StopSplashScreen(doFadeOut: true);
+                SplashScreenFactory.StopSplashScreen(force: true);
                 Activate();
                 // The lock is taken on Loaded rather than in the constructor. For new articles
                 // CurrentStorable is still null, so nothing is locked until the first save.

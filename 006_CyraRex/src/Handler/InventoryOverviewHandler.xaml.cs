@@ -739,7 +739,7 @@ namespace CyraRex.Handler
             try
             {
                 // Closes the loading splash the caller showed before opening this window.
-                SplashScreenFactory.StopSplashScreen(playAnimation: true);
+                SplashScreenFactory.StopSplashScreen(force: true);
                 this.Activate();
             }
             catch (Exception ex)

@@ -307,7 +307,7 @@ namespace CyraRex.Handler
             try
             {
                 SplashScreenFactory.ShowSplashScreen(SplashScreenFactory.SplashScreenType.Information, 
-                                                     information: _dataCollection.Configuration.TranslationCollection.GetTranslation( "InfoMessageLoad") );
+                                                     infoMessage: _dataCollection.Configuration.TranslationCollection.GetTranslation( "InfoMessageLoad") );
 
                 #region Validation Errors
                 DataGridDisposal.ItemsSource = _position.ValidationErrors;

@@ -722,7 +722,7 @@ namespace CyraRex.Resources
 					PopupControls.DialogueDeleteObject(this._owner, this._dataCollection.Configuration, OwnerType.Reminder.DisplayName) == MessageBoxResult.OK)
 				{
 					SplashScreenFactory.ShowSplashScreen(SplashScreenFactory.SplashScreenType.Regular,
-						loadingMessageText: this._dataCollection.Configuration.TranslationCollection.GetTranslation("InfoMessageLoad")
+						infoMessage: this._dataCollection.Configuration.TranslationCollection.GetTranslation("InfoMessageLoad")
 					);
 
 					var reminderList = this.DataGridReminder.SelectedItems.OfType<Reminder>()
@@ -792,7 +792,7 @@ namespace CyraRex.Resources
 			{
 				// Because the handler is async void, this finally runs only after all awaited
 				// calendar deletions have finished.
-				SplashScreenFactory.StopSplashScreen(parentWindow: this._owner);
+				SplashScreenFactory.StopSplashScreen(topMostWindow: this._owner);
 			}
 		}
 

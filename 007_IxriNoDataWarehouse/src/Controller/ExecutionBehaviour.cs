@@ -7,6 +7,11 @@ namespace IxriNo.DataWarehouse.Controller
     {
         SkipAllOnError,
         SkipErroneous,
-        ExecuteAll
+        ExecuteAll,
+
+        // Other names callers use: Default is the executer's default behaviour.
+        Default = SkipAllOnError,
+        WithPopup = SkipAllOnError,
+        ExtractAllData = ExecuteAll
     }
 }

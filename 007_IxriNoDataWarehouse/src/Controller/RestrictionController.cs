@@ -23,7 +23,7 @@ namespace IxriNo.DataWarehouse.Controller
         /// Hidden is returned only when every one of the given properties is hidden for some group
         /// of the user. Visible and Readonly rules are not read here.
         /// </summary>
-        public static InterfaceRestriction EnableRestrictionChecks(FrameworkElement e, OwnerType ownerType, List<string> properties)
+        public static InterfaceRestriction EnableRestrictionChecks(this FrameworkElement e, OwnerType ownerType, List<string> properties)
         {
             List<UserInterfacePersonUserGroupRestriction> currentUserRestrictions = new List<UserInterfacePersonUserGroupRestriction>();
             List<InterfaceRestriction> currentRestrictions = new List<InterfaceRestriction>();
@@ -49,7 +49,7 @@ namespace IxriNo.DataWarehouse.Controller
             return EnableRestrictionChecks(e, currentRestrictions);
         }
 
-        public static InterfaceRestriction EnableRestrictionChecks(FrameworkElement e, OwnerType ownerType, string property)
+        public static InterfaceRestriction EnableRestrictionChecks(this FrameworkElement e, OwnerType ownerType, string property)
         {
             List<InterfaceRestriction> currentRestrictions = new List<InterfaceRestriction>();
             foreach (var group in DataCollection.CurrentInstance.CurrentUser.PersonUserGroups)

@@ -371,9 +371,9 @@ namespace IxriNo.Visuals.Commands
             }
             finally
             {
-                // The splash screen is stopped without notifying the current instance, although
-                // this path never shows one itself.
-                SplashScreenFactory.StopSplashScreen(notifyCurrentInstance: false);
+                // The splash screen is stopped without forcing, although this path never shows one
+                // itself.
+                SplashScreenFactory.StopSplashScreen(force: false);
             }
         }
 
@@ -453,7 +453,7 @@ namespace IxriNo.Visuals.Commands
             }
             finally
             {
-                SplashScreenFactory.StopSplashScreen(notifyCurrentInstance: false);
+                SplashScreenFactory.StopSplashScreen(force: false);
             }
         }
 

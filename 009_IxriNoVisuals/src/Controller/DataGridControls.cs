@@ -36,7 +36,7 @@ namespace IxriNo.Visuals.Controller
         /// </summary>
         /// <param name="dataGrid"></param>
         /// <param name="collection"></param>
-        public static void AssignDataToDataGrid(DataGrid dataGrid, IEnumerable collection)
+        public static void AssignDataToDataGrid(this DataGrid dataGrid, IEnumerable collection)
         {
             //Remove the existing sorting order
             //Otherwise there can be a crash as mentioned here http://social.msdn.microsoft.com/forums/vstudio/en-US/144bebf9-71da-4418-a659-489fba01ea5c/collectionview-do-not-support-an-empty-sort-specificationadd-at-least-one-sortdescription-to-activate
@@ -269,7 +269,7 @@ namespace IxriNo.Visuals.Controller
         /// The type of grid that this concerns. I.e. Used for "Tilgangsstyring av grid"</param>
         /// <param name="addHideUnhideContextMenu"></param>
         /// <param name="maxVisibleColumnCount"></param>
-        public static void RenderDataGridColumns(DataGrid dataGrid, List<GridColumnRepresentative> dataGridColumns, OwnerType ownerType, bool addHideUnhideContextMenu = true, int maxVisibleColumnCount = 0)
+        public static void RenderDataGridColumns(this DataGrid dataGrid, List<GridColumnRepresentative> dataGridColumns, OwnerType ownerType, bool addHideUnhideContextMenu = true, int maxVisibleColumnCount = 0)
         {       
             // The list is copied, so removing restricted columns leaves the caller's list
             // unchanged.
@@ -277,9 +277,9 @@ namespace IxriNo.Visuals.Controller
             for (int i = 0; i < dataGridColumnsWithRestriction.Count; i++)
             {
                 var restriction = RestrictionController.EnableRestrictionChecks(null, ownerType, dataGridColumnsWithRestriction[i].Binding);
-                // Only Visible and DoesNotExist keep a column. DoesNotExist means there is no rule
-                // for the binding, so the column is shown by default.
-                if (restriction != InterfaceRestriction.Visible && restriction != InterfaceRestriction.DoesNotExist)
+                // Only Visible and null keep a column. Null means there is no rule for the binding,
+                // so the column is shown by default.
+                if (restriction != InterfaceRestriction.Visible && restriction != null)
                 {
                     dataGridColumnsWithRestriction.RemoveAt(i);
                     // The index steps back after RemoveAt, so the element that moved into slot i
@@ -301,7 +301,7 @@ namespace IxriNo.Visuals.Controller
         /// <param name="dataGridColumns"></param>
         /// <param name="addHideUnhideContextMenu"></param>
         /// <param name="maxVisibleColumnCount"></param>
-        public static void RenderDataGridColumns(DataGrid dataGrid, List<GridColumnRepresentative> dataGridColumns, bool addHideUnhideContextMenu = true, int maxVisibleColumnCount = 0)
+        public static void RenderDataGridColumns(this DataGrid dataGrid, List<GridColumnRepresentative> dataGridColumns, bool addHideUnhideContextMenu = true, int maxVisibleColumnCount = 0)
         {
             if (dataGrid == null)
             {
@@ -393,7 +393,7 @@ namespace IxriNo.Visuals.Controller
                 var restriction = RestrictionController.EnableRestrictionChecks(null, ownerType,dataGridColumnsWithRestriction[i].Binding);
                 // The same rule applies here: a column is kept only when it is Visible or has no
                 // rule.
-                if(restriction != InterfaceRestriction.Visible && restriction != InterfaceRestriction.DoesNotExist)
+                if(restriction != InterfaceRestriction.Visible && restriction != null)
                 {
                     dataGridColumnsWithRestriction.RemoveAt(i);
                     // The index is stepped back after removal, so no element is skipped.

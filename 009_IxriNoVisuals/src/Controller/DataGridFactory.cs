@@ -16,7 +16,7 @@ using IxriNo.DataWarehouse.Controller;
 
 namespace IxriNo.Visuals.Controller
 {
-    public class DataGridFactory
+    public static class DataGridFactory
     {
         /// <summary>
         /// Builds a read-only date column that sorts by the raw bound property and not by the
@@ -1011,7 +1011,7 @@ namespace IxriNo.Visuals.Controller
         /// sortDirection arrow. A columnIndex outside the range throws ArgumentOutOfRangeException,
         /// which the InvalidOperationException handler does not catch.
         /// </summary>
-        public static void SortDataGrid(System.Windows.Controls.DataGrid dataGrid, int columnIndex = 0, ListSortDirection sortDirection = ListSortDirection.Ascending, string groupProperty = null, ListSortDirection groupSortDirection = ListSortDirection.Ascending)
+        public static void SortDataGrid(this System.Windows.Controls.DataGrid dataGrid, int columnIndex = 0, ListSortDirection sortDirection = ListSortDirection.Ascending, string groupProperty = null, ListSortDirection groupSortDirection = ListSortDirection.Ascending)
         {
             try
             {
@@ -1092,7 +1092,7 @@ namespace IxriNo.Visuals.Controller
         /// nothing when no column matches, including when sortProperty is null and no column has a
         /// null path.
         /// </summary>
-        public static void SortDataGrid(System.Windows.Controls.DataGrid dataGrid, string sortProperty, ListSortDirection sortDirection = ListSortDirection.Ascending, string groupProperty = null, ListSortDirection groupSortDirection = ListSortDirection.Ascending)
+        public static void SortDataGrid(this System.Windows.Controls.DataGrid dataGrid, string sortProperty, ListSortDirection sortDirection = ListSortDirection.Ascending, string groupProperty = null, ListSortDirection groupSortDirection = ListSortDirection.Ascending)
         {
             var column = dataGrid.Columns.Where(c => (c.SortMemberPath == sortProperty)).FirstOrDefault();
             if (column != null)

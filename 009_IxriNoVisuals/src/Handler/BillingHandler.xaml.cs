@@ -450,7 +450,7 @@ namespace IxriNo.Visuals.Handler
             {
                 // The splash screen shown by the caller is closed immediately once the window is
                 // up.
-                SplashScreenFactory.StopSplashScreen(immediately: true);
+                SplashScreenFactory.StopSplashScreen(force: true);
                 Activate();
 
                 // The preview width is fixed at 700, the amount the expander adds to or removes

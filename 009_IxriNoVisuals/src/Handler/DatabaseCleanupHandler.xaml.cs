@@ -65,7 +65,7 @@ namespace IxriNo.Visuals.Handler
                     ProgressBar.Value = i;
                     // The loop runs on the UI thread, so without forcing a UI update the label and
                     // progress bar would not repaint until the whole run has finished.
-                    Extensions.ForceUIUpdate();
+                    IxriNo.Visuals.Controller.Extensions.ForceUIUpdate();
                 }
 
                 // This inner try keeps a failure while refreshing statistics from skipping the

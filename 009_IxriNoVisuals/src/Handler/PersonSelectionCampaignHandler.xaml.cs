@@ -70,7 +70,7 @@ namespace IxriNo.Visuals.Handler
 
             // Columns come from the configuration and may be chosen by the user. Rows are supplied
             // separately through ReRenderDataGrid.
-            DataGridControls.RenderDataGridColumns(DataGrid, _dataCollection.Configuration.NewsletterColumns, columnSelectionEnabled: true);
+            DataGridControls.RenderDataGridColumns(DataGrid, _dataCollection.Configuration.NewsletterColumns, addHideUnhideContextMenu: true);
         }
 
         public void ReRenderDataGrid()

@@ -673,7 +673,7 @@ namespace IxriNo.Visuals.Handler
 
                 if ((input != null) && (input is FrameworkElement))
                 {
-                    DataGridRow dataGridRow = Extensions.FindAncestor<DataGridRow>((FrameworkElement)input);
+                    DataGridRow dataGridRow = IxriNo.Visuals.Controller.Extensions.FindAncestor<DataGridRow>((FrameworkElement)input);
                     if (dataGridRow != null)
                     {
                         // A double click counts only when it lands inside a row. Clicks on headers

@@ -119,7 +119,7 @@ namespace IxriNo.Visuals.Handler
         {
             try
             {
-                SplashScreenFactory.StopSplashScreen(hide:true);
+                SplashScreenFactory.StopSplashScreen(force: true);
                 this.Activate();
             }
             catch (Exception ex)

@@ -234,7 +234,7 @@ namespace IxriNo.Visuals.Handler
             }
             finally
             {
-                SplashScreenFactory.StopSplashScreen(mainWindow: this);
+                SplashScreenFactory.StopSplashScreen(topMostWindow: this);
             }
         }
 

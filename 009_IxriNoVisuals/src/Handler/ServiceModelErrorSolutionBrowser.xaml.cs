@@ -11,6 +11,7 @@ using IxriNo.DataWarehouse.Constants;
 using IxriNo.DataWarehouse.Controller;
 using IxriNo.DataWarehouse.Models.Storable;
 using IxriNo.Visuals.Controller;
+using IxriNo.Visuals.Resources;
 
 namespace IxriNo.Visuals.Handler
 {

@@ -135,8 +135,8 @@ public partial class ShortOrderLackQuantityHandler : IxrinoWindow
         CommandBindings.Add(new CommandBinding(CommandCancel, CommandCancel_Executed));
         ButtonCancel.Command = CommandCancel;
 
-        Auxiliaries.AddKeyGesture(sender: this, key: Key.Enter, modifiers: ModifierKeys.Control, command: this.CommandSave);
-        Auxiliaries.AddKeyGesture(sender: this, key: Key.Escape, modifiers: ModifierKeys.None, command: this.CommandCancel);
+        Auxiliaries.AddKeyGesture(window: this, key: Key.Enter, modifier: ModifierKeys.Control, command: this.CommandSave);
+        Auxiliaries.AddKeyGesture(window: this, key: Key.Escape, modifier: ModifierKeys.None, command: this.CommandCancel);
     }
 
     /// <summary>

@@ -195,7 +195,7 @@ namespace IxriNo.Visuals.Handler
             // Refresh.
             this.ArticleDiscount.Owner = this;
             // Only stockless articles can be chosen for booking a discount.
-            this.ArticleDiscount.PossibleArticleTypes = Extensions.SingleObjectToList(ArticleType.Stockless);
+            this.ArticleDiscount.PossibleArticleTypes = IxriNo.DataWarehouse.Controller.Extensions.SingleObjectToList(ArticleType.Stockless);
             this.ArticleDiscount.LabelWidth = 190;
             this.ArticleDiscount.TextBoxArticleNameWidth = 190;
             this.ArticleDiscount.Refresh();
@@ -208,7 +208,7 @@ namespace IxriNo.Visuals.Handler
             { this.ArticleDiscount.Value = this._dataCollection.GetArticleSummary(this._dataCollection.Configuration.ArticleSummaryHashcodeSkonto); }
 
             this.ArticleDelcredere.Owner = this;
-            this.ArticleDelcredere.PossibleArticleTypes = Extensions.SingleObjectToList(ArticleType.Stockless);
+            this.ArticleDelcredere.PossibleArticleTypes = IxriNo.DataWarehouse.Controller.Extensions.SingleObjectToList(ArticleType.Stockless);
             this.ArticleDelcredere.LabelWidth = 190;
             this.ArticleDelcredere.TextBoxArticleNameWidth = 190;
             this.ArticleDelcredere.Refresh();
@@ -220,7 +220,7 @@ namespace IxriNo.Visuals.Handler
             { this.ArticleDelcredere.Value = this._dataCollection.GetArticleSummary(this._dataCollection.Configuration.ArticleSummaryHashcodeDelcredere); }
 
             this.ArticleCentralRegulationDiscount.Owner = this;
-            this.ArticleCentralRegulationDiscount.PossibleArticleTypes = Extensions.SingleObjectToList(ArticleType.Stockless);
+            this.ArticleCentralRegulationDiscount.PossibleArticleTypes = IxriNo.DataWarehouse.Controller.Extensions.SingleObjectToList(ArticleType.Stockless);
             this.ArticleCentralRegulationDiscount.LabelWidth = 190;
             this.ArticleCentralRegulationDiscount.TextBoxArticleNameWidth = 190;
             this.ArticleCentralRegulationDiscount.Refresh();

@@ -779,7 +779,7 @@ public partial class WorkingDayHandler : Window
     {
         try
         {
-            SplashScreenFactory.StopSplashScreen(doHardClose: true);
+            SplashScreenFactory.StopSplashScreen(force: true);
 
             Activate();
         }

@@ -32,7 +32,7 @@ namespace IxriNo.Visuals.Resources
         public override void CanCreate(object sender, System.Windows.Input.CanExecuteRoutedEventArgs e)
         {
             e.CanExecute = UserRightsController.ProoveUserRight(_dataCollection.Configuration, _dataCollection.CurrentUser.CombinedRightsBitMask,
-                UserRightContainer.CancellationReasons, nameof(EditRight.CREATE));
+                UserRightContainer.CancellationReasons, nameof(UserRight.CREATE));
         }
 
         /// <summary>
@@ -42,7 +42,7 @@ namespace IxriNo.Visuals.Resources
         public override void CanDelete(object sender, System.Windows.Input.CanExecuteRoutedEventArgs e)
         {
             e.CanExecute = DataGrid.SelectedItems != null && DataGrid.SelectedItems.Count == 1 && UserRightsController.ProoveUserRight(_dataCollection.Configuration, _dataCollection.CurrentUser.CombinedRightsBitMask,
-                UserRightContainer.CancellationReasons, nameof(EditRight.DELETE));
+                UserRightContainer.CancellationReasons, nameof(UserRight.DELETE));
         }
 
         /// <summary>
@@ -52,13 +52,13 @@ namespace IxriNo.Visuals.Resources
         public override void CanDuplicate(object sender, System.Windows.Input.CanExecuteRoutedEventArgs e)
         {
             e.CanExecute = DataGrid.SelectedItems != null && DataGrid.SelectedItems.Count == 1 && UserRightsController.ProoveUserRight(_dataCollection.Configuration, _dataCollection.CurrentUser.CombinedRightsBitMask,
-                UserRightContainer.CancellationReasons, nameof(EditRight.CREATE));
+                UserRightContainer.CancellationReasons, nameof(UserRight.CREATE));
         }
 
         public override void CanEdit(object sender, System.Windows.Input.CanExecuteRoutedEventArgs e)
         {
             e.CanExecute = DataGrid.SelectedItems != null && DataGrid.SelectedItems.Count == 1 && UserRightsController.ProoveUserRight(_dataCollection.Configuration, _dataCollection.CurrentUser.CombinedRightsBitMask,
-                UserRightContainer.CancellationReasons, nameof(EditRight.EDIT));
+                UserRightContainer.CancellationReasons, nameof(UserRight.EDIT));
         }
         #endregion
 

@@ -218,7 +218,7 @@ namespace IxriNo.Visuals.Resources
             {
                 // This runs on every path, including cancel and errors, so the splash screen never
                 // stays open.
-                SplashScreenFactory.StopSplashScreen(owner: _owner);
+                SplashScreenFactory.StopSplashScreen(topMostWindow: _owner);
             }
         }
 

@@ -37,7 +37,7 @@ namespace IxriNo.Visuals.Resources
 		{
 			this._dataCollection = dataCollection;
 			this.DataGrid.Columns.Clear();
-			DataGridControls.RenderDataGridColumns(this.DataGrid, this._dataCollection.Configuration.SelectablePersonUserColumns, readOnly: true);
+			DataGridControls.RenderDataGridColumns(this.DataGrid, this._dataCollection.Configuration.SelectablePersonUserColumns, addHideUnhideContextMenu: true);
 
 			// The selection check box is inserted at index 0 after the other columns are rendered,
 			// so it is always the first column.

@@ -162,7 +162,7 @@ namespace IxriNo.Visuals.Resources
 			{
 				// Only article and service lines that have an article summary take a discount.
 				// Other position types keep whatever discount they already had.
-				if (Extensions.In(pp.PositionType, PositionType.Article, PositionType.Service) && pp.ArticleSummary != null)
+				if (IxriNo.DataWarehouse.Controller.Extensions.In(pp.PositionType, PositionType.Article, PositionType.Service) && pp.ArticleSummary != null)
 				{
 					var discount = pp.ArticleSummary.GetMaximumDiscount(p.Client);
 

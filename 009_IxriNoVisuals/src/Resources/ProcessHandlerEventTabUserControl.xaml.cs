@@ -572,7 +572,7 @@ namespace IxriNo.Visuals.Resources
         /// </summary>
         /// <param name="command">Command</param>
         /// <param name="e">Commandargs</param>
-        public void OnAfterCommandExecuted(ICommand command, Commands.CommandPostProcessorArgs e)
+        public void OnAfterCommandExecuted(ICommand command, CommandPostProcessorArgs e)
         {
             // Both selecting and creating end with a venue in the command's data context, which is
             // then copied into the form.
@@ -587,7 +587,7 @@ namespace IxriNo.Visuals.Resources
         /// </summary>
         /// <param name="command">Command</param>
         /// <param name="e">Commandargs</param>
-        public void OnBeforeCommandExecuted(ICommand command, Commands.CommandPreProcessorArgs e)
+        public void OnBeforeCommandExecuted(ICommand command, CommandPreProcessorArgs e)
         {
             // A new venue starts from what is currently typed on the tab, so the create command
             // receives the entered address and contacts as its starting data.

@@ -319,11 +319,11 @@ namespace IxriNo.Visuals.Resources
                 }
                 else
                 {
-                    Visuals.Controller.SplashScreenFactory.StopSplashScreen();
+                    SplashScreenFactory.StopSplashScreen();
 
                     PopupControls.ErrorDialogue(_owner, _dataCollection.Configuration, diagnosis);
                 }
-                Visuals.Controller.SplashScreenFactory.StopSplashScreen();
+                SplashScreenFactory.StopSplashScreen();
             }
         }
 

@@ -949,7 +949,7 @@ namespace IxriNo.Visuals.Resources
                 {
                     // Only a double-click on a list row opens the editor; clicks on headers or
                     // empty space are ignored.
-                    ListViewItem item = Extensions.FindAncestor<ListViewItem>(element);
+                    ListViewItem item = IxriNo.Visuals.Controller.Extensions.FindAncestor<ListViewItem>(element);
 
                     // Passing a null target routes the command through keyboard focus; CanExecute
                     // is checked first so the edit rights and the single-selection rule still

@@ -188,7 +188,7 @@ namespace IxriNo.Visuals.Resources
             DataGrid.Columns.Clear();
             // Columns are cleared first so a repeated Initialize does not add the configured
             // columns twice.
-            DataGridControls.RenderDataGridColumns(DataGrid, _dataCollection.Configuration.SalutationColumns, optionalColumnsAvailable: true);
+            DataGridControls.RenderDataGridColumns(DataGrid, _dataCollection.Configuration.SalutationColumns, addHideUnhideContextMenu: true);
             DataGridControls.AssignDataToDataGrid(DataGrid, _dataCollection.Salutation);
 			DataGridFactory.SortDataGrid(DataGrid, "Name", ListSortDirection.Ascending);
         }

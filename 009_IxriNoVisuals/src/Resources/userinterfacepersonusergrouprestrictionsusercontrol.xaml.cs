@@ -359,7 +359,7 @@ namespace IxriNo.Visuals.Resources
                 // CanCopy requires.
                 if (this.Ribbon.CopyButton.IsEnabled && this.DataGrid.SelectedItem != null)
                 {
-                    PopupControls.InfoMessageOnMainWindowAsSplashScreen(_dataCollection.Configuration.TranslationCollection.GetTranslation("InfoMessageDuplicate"));
+                    SplashScreenFactory.ShowSplashScreen(SplashScreenFactory.SplashScreenType.Default, _dataCollection.Configuration.TranslationCollection.GetTranslation("InfoMessageDuplicate"));
 
                     UserInterfacePersonUserGroupRestriction _sourceObject = DataGrid.SelectedItem as UserInterfacePersonUserGroupRestriction;
                     UserInterfacePersonUserGroupRestriction _clonedObject = new UserInterfacePersonUserGroupRestriction();
@@ -378,7 +378,7 @@ namespace IxriNo.Visuals.Resources
                     StoringProcessor.HandleStorable(_clonedObject);
 
                     _dataCollection.UserInterfacePersonUserGroupRestrictions.Add(_clonedObject);
-                    DataCollection.SplashScreen.IncreaseProgress();
+                    SplashScreenFactory.IncrementProgress();
                     HistoryHandlerController.CreateHistoryDuplicated(_dataCollection, IxriNo.DataWarehouse.Models.Enum.HistoryParticipatorType.UserInterfacePersonUserGroupRestriction, _sourceObject, _clonedObject);
                     this.ReRenderDataGrid();
                 }
@@ -392,7 +392,7 @@ namespace IxriNo.Visuals.Resources
 
                 // The splash message opened above is closed in finally, so it disappears even when
                 // duplication fails.
-                PopupControls.ClosePopUpMessage();
+                SplashScreenFactory.StopSplashScreen();
             }
         }
 

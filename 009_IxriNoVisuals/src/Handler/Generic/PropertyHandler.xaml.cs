@@ -606,7 +606,7 @@ namespace IxriNo.Visuals.Handler.Generic
             {
                 // The splash screen is stopped when the dialog appears, then the dialog takes the
                 // focus.
-                SplashScreenFactory.StopSplashScreen(focusMainWindow: true);
+                SplashScreenFactory.StopSplashScreen(force: true);
                 Activate();
             }
             catch (Exception ex)
