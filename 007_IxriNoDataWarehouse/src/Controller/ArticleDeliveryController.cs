@@ -845,7 +845,7 @@ namespace IxriNo.DataWarehouse.Controller
         /// helpers of the connected processes are loaded, delivery status trees are built from
         /// them, and one helper per target position is created. The list follows position order.
         /// </summary>
-        public static List<ArticleDeliveryStatusHelper> CreateArticleDeliveryStatusHelperForSourceProcess(DataCollection dataCollection, Process targetProcess, bool includeContainer, bool expandContainerChildren, bool detailedFlow, bool loadSerials, bool checkAvailability)
+        public static List<ArticleDeliveryStatusHelper> CreateArticleDeliveryStatusHelperForSourceProcess(DataCollection dataCollection, Process targetProcess, bool includeContainer = true, bool expandContainerChildren = false, bool detailedFlow = false, bool loadSerials = false, bool checkAvailability = false)
         {
             List<ArticleDeliveryStatusHelper> articleDeliveryStatusHelperList = new List<ArticleDeliveryStatusHelper>();
 

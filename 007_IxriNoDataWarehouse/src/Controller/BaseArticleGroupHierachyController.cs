@@ -7,7 +7,7 @@ using System.Windows.Controls;
 
 namespace IxriNo.DataWarehouse.Controller
 {
-    public class BaseArticleGroupHierachyController
+    public static class BaseArticleGroupHierachyController
     {
         /// <summary>
         /// Set the indentation for the given level in the ComboBox
@@ -20,7 +20,7 @@ namespace IxriNo.DataWarehouse.Controller
         /// </summary>
         /// <param name="treeView">The treeview to be augmented by the groups</param>
         /// <param name="list">The list of group</param>
-        public static void AugmentTreeViewHierachyFromGroups(TreeView treeView, List<BaseArticleGroup> list, bool showArticleTypes = false)
+        public static void AugmentTreeViewHierachyFromGroups(this TreeView treeView, List<BaseArticleGroup> list, bool showArticleTypes = false)
         {
             List<TreeViewItem> items = CreateTreeViewItemFromGroups(BaseArticleGroupController.CreateGroupTreeFromPlainGroupList(list), showArticleTypes);
 
@@ -116,7 +116,7 @@ namespace IxriNo.DataWarehouse.Controller
         /// <param name="comboBox">The ComboBox to be augmented by the groups</param>
         /// <param name="groups">The article group list</param>
         /// <param name="useHashcode">Determines, if the Hashcode or the group object should be used in the comboox item DataContext</param>
-        public static void AugmentHierachicalComboBoxByGroups(ComboBox comboBox, List<BaseArticleGroup> groups, bool useHashcode = true, bool addEmptyItem = true)
+        public static void AugmentHierachicalComboBoxByGroups(this ComboBox comboBox, List<BaseArticleGroup> groups, bool useHashcode = true, bool addEmptyItem = true)
         {
             //Remove all the items in the comboBox
             comboBox.Items.Clear();
@@ -160,7 +160,7 @@ namespace IxriNo.DataWarehouse.Controller
         /// </summary>
         /// <param name="comboBox">The ComboBox holding the groups</param>
         /// <param name="groupToSelect">The group to select</param>
-        public static void SelectComboBoxItemByGroup(ComboBox comboBox, BaseArticleGroup groupToSelect)
+        public static void SelectComboBoxItemByGroup<T>(this ComboBox comboBox, T groupToSelect) where T : BaseArticleGroup
         {
             if (comboBox != null && comboBox.Items.Count > 0 && groupToSelect != null)
             {

@@ -415,7 +415,7 @@ namespace IxriNo.DataWarehouse.Controller
             return SelectionHelper<T>.CreateSelectableObjectList(inputContent, null, isSelectedPredicate, null, null, displayNamePredicate);
         }
 
-        public static List<SelectionHelper<T>> CreateSelectableObjectList<T>(this IEnumerable<T> inputContent, Func<T, bool> isSelectedPredicate, Func<T, bool> isSelectablePredicate = null, Func<T, bool> isPreselectedPredicate = null,Func<T,String> displayNamePredicate = null)
+        public static List<SelectionHelper<T>> CreateSelectableObjectList<T>(this IEnumerable<T> inputContent, Func<T, bool> isSelectedPredicate, Func<T, bool> isSelectablePredicate, Func<T, bool> isPreselectedPredicate = null,Func<T,String> displayNamePredicate = null)
         {
             return SelectionHelper<T>.CreateSelectableObjectList(inputContent, null, isSelectedPredicate, isSelectablePredicate, isPreselectedPredicate, displayNamePredicate);
         }

@@ -8,7 +8,7 @@ namespace IxriNo.DataWarehouse.Controller
     /// <summary>
     /// A collection of static methods to reorder orderable objects.
     /// </summary>
-    public class OrderableController
+    public static class OrderableController
     {
         /// <summary>
         /// Generates a list of lists. The inner lists contain all successive objects.
@@ -64,7 +64,7 @@ namespace IxriNo.DataWarehouse.Controller
         /// Moves up the passed orderable (cannot be indiced lower than 0!)
         /// </summary>
         /// <param name="orderable">The Orderable to be moved.</param>
-        public static void MoveUp<T>(ICollection<T> orderables, T obj) where T : IOrderable
+        public static void MoveUp<T>(this ICollection<T> orderables, T obj) where T : IOrderable
         {
             MoveUp(orderables, obj.SingleObjectToList());
         }
@@ -73,7 +73,7 @@ namespace IxriNo.DataWarehouse.Controller
         /// Moves down the passed orderable.
         /// </summary>
         /// <param name="orderable">The Orderable to be moved.</param>
-        public static void MoveDown<T>(ICollection<T> orderables, T obj) where T : IOrderable
+        public static void MoveDown<T>(this ICollection<T> orderables, T obj) where T : IOrderable
         {
             MoveDown(orderables, obj.SingleObjectToList());
         }
@@ -82,7 +82,7 @@ namespace IxriNo.DataWarehouse.Controller
         /// Moves the whole block up (cannot be indiced lower than 0!)
         /// </summary>
         /// <param name="orderable">The Orderable to be moved.</param>
-        public static void MoveUp<T>(ICollection<T> orderables, ICollection<T> block) where T : IOrderable
+        public static void MoveUp<T>(this ICollection<T> orderables, ICollection<T> block) where T : IOrderable
         {
             if (block.Count > 0)
             {
@@ -144,7 +144,7 @@ namespace IxriNo.DataWarehouse.Controller
         /// </summary>
         /// <param name="orderable">The ordables.</param>
         /// <param name="block">The block.</param>
-        public static void MoveDown<T>(ICollection<T> orderables, ICollection<T> block) where T : IOrderable
+        public static void MoveDown<T>(this ICollection<T> orderables, ICollection<T> block) where T : IOrderable
         {
             if (block.Count > 0)
             {
@@ -210,7 +210,7 @@ namespace IxriNo.DataWarehouse.Controller
         /// </summary>
         /// <param name="orderables">The orderables.</param>
         /// <param name="zeroBased">Set <c>True</c> for zero based indexing. Set <c>False</c> for one based indexing.</param>
-        public static void CleanUpOrderNumbers<T>(ICollection<T> orderables, bool zeroBased = true) where T : IOrderable
+        public static void CleanUpOrderNumbers<T>(this ICollection<T> orderables, bool zeroBased = true) where T : IOrderable
         {
             // OrderBy is deferred and runs once in the foreach below; it is a stable sort, so
             // items with equal orders keep their collection order when renumbered.
@@ -236,7 +236,7 @@ namespace IxriNo.DataWarehouse.Controller
         /// <param name="orderables">The collection of orderable objects</param>
         /// <param name="newObject">The new object to be inserted in the collection</param>
         /// <param name="orderPosition">The position the new object is meant to be</param>
-        public static void AddAtPosition<T>(ICollection<T> orderables, T newObject, int orderPosition) where T : IOrderable
+        public static void AddAtPosition<T>(this ICollection<T> orderables, T newObject, int orderPosition) where T : IOrderable
         {
             AddAtPosition(orderables, newObject.SingleObjectToList(), orderPosition);
         }
@@ -247,7 +247,7 @@ namespace IxriNo.DataWarehouse.Controller
         /// <param name="orderables">The orderables.</param>
         /// <param name="newObjects">The new objects.</param>
         /// <param name="startOrderPosition">The start order position.</param>
-        public static void AddAtPosition<T>(ICollection<T> orderables, ICollection<T> newObjects, int startOrderPosition)
+        public static void AddAtPosition<T>(this ICollection<T> orderables, ICollection<T> newObjects, int startOrderPosition)
             where T : IOrderable
         {
             // Items at or after the start position are captured before the new items are appended,

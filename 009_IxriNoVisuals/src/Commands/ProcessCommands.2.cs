@@ -351,7 +351,7 @@ namespace IxriNo.Visuals.Commands
 
                             // Progress billing uses the invoice variation, with the
                             // progressBilling flag set on ConvertProcess.
-                            processCreated = ConvertProcess(owner, DataCollection.CurrentInstance, selectedProcess, ProcessVariation.Invoice, out newProcess, false, false, true, null, progressBilling: true);
+                            processCreated = ConvertProcess(owner, DataCollection.CurrentInstance, selectedProcess, ProcessVariation.Invoice, out newProcess, false, false, true, null, isProgressBilling: true);
 
                             if (processCreated)
                             {
@@ -408,7 +408,7 @@ namespace IxriNo.Visuals.Commands
         /// the PartialRuntimeInvoices setting is on, this is allowed only if the caller passes
         /// partialRuntimeCanExecute as true. A null process always yields false.
         /// </summary>
-        private static bool CanConvertToInvoiceBase(Process process, bool partialRuntimeCanExecute)
+        private static bool CanConvertToInvoiceBase(Process process, bool partialRuntimeCanExecute = false)
         {
             if (process == null || 
                 (!partialRuntimeCanExecute && DataCollection.CurrentInstance.IxriNoSettings.PartialRuntimeInvoices)
@@ -455,7 +455,7 @@ namespace IxriNo.Visuals.Commands
             return userRightOk && processSelectionOk && !processHasSinglePaymentPlan && canExecute && canBeFurtherHandled && !deliverySelectionOk;
         }
 
-        private static bool ConvertToInvoice(Window owner, Process selectedProcess, out Process targetProcess, bool fullConversion, bool silentConversion = false)
+        private static bool ConvertToInvoice(Window owner, Process selectedProcess, out Process targetProcess, bool fullConversion = false, bool silentConversion = false)
         {
             // The out value stays null unless a conversion actually runs and assigns it.
             targetProcess = null;

@@ -115,10 +115,9 @@ namespace IxriNo.Visuals.Commands
                         }
                     }
                 }
-                // The flags request history inheritance, receipt handling, creation from the
-                // source and creation over temporary data, plus the merged list of additional
-                // processes.
-                saved = ConvertProcess(owner, DataCollection.CurrentInstance, selectedProcess, ProcessVariation.ReceiptNote, out newProcess, inheritProcessHistory: true, receipt: true, fromSource: true, createOverTemporaryData: true, processes: processes);
+                // The receipt is prepared over the receiving session's temporary data, with the
+                // merged list of additional processes.
+                saved = ConvertProcess(owner, DataCollection.CurrentInstance, selectedProcess, ProcessVariation.ReceiptNote, out newProcess, additionalSourceProcesses: processes, useReceivingSession: true);
 
                 // The callback also runs when saved is false. In that case newProcess may be null.
                 ProcessCreatedCallBack(ConvertToReceiptNote, sender, newProcess, saved);

@@ -356,9 +356,7 @@ namespace IxriNo.Visuals.Commands
                     {
                         ProcessUIController.ExportProcessToTarget(GetOwner(sender), DataCollection.CurrentInstance, pCreated);
 
-                        // tabRefreshSilent is set because the dashboard was already refreshed
-                        // above.
-                        var processInstance = Di.Get<IProcessHandlerManager>().OpenProcess(GetMainWindow(), DataCollection.CurrentInstance, pCreated, tabRefreshSilent: true);
+                        var processInstance = Di.Get<IProcessHandlerManager>().OpenProcess(GetMainWindow(), DataCollection.CurrentInstance, pCreated);
                         created = true;
                     }
                 }

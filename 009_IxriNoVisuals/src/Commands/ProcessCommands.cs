@@ -394,7 +394,7 @@ namespace IxriNo.Visuals.Commands
                     else
                     {
                         success = ConvertProcess(owner, DataCollection.CurrentInstance, process,
-                            ProcessVariation.Confirmation, out processCreated, interactive: true);
+                            ProcessVariation.Confirmation, out processCreated, silentMode: false);
                     }
                 }
 
@@ -478,8 +478,7 @@ namespace IxriNo.Visuals.Commands
                 if (confirmations.Count == 1)
                 {
                     SplashScreenFactory.ShowSplashScreen(SplashScreenFactory.SplashScreenType.LoadingIndicator);
-                    // A single confirmation converts without the group number check, unlike the
-                    // batch below.
+                    // A single confirmation converts interactively, unlike the silent batch below.
                     success = ConvertToInvoice(owner, confirmations.FirstOrDefault(), out processCreated, true, false);
                 }
                 else if (confirmations.Count > 1)
@@ -493,7 +492,7 @@ namespace IxriNo.Visuals.Commands
                         // Count of Count once the loop ends so the indicator reaches full.
                         SplashScreenFactory.SetProgress(i, confirmations.Count);
                         var process = confirmations[i];
-                        success = ConvertToInvoice(owner, process, out processCreated, true, groupNumberCheck: true);
+                        success = ConvertToInvoice(owner, process, out processCreated, true, silentConversion: true);
                     }
 
 
@@ -590,7 +589,7 @@ namespace IxriNo.Visuals.Commands
             // Partial runtime invoices also accept combinations, need the setting for them
             // switched on, and are never offered for a process that is already an invoice.
             e.CanExecute = data != null && data.Count() == 1 &&
-                           (data != null && CanConvertToInvoiceBase(data.FirstOrDefault(), allowCombination: true)) &&
+                           (data != null && CanConvertToInvoiceBase(data.FirstOrDefault(), partialRuntimeCanExecute: true)) &&
                            !DataCollection.CurrentInstance.IxriNoSettings
                                .AllowDeliveryNotesWithoutAssigningDevices &&
                            DataCollection.CurrentInstance.IxriNoSettings.PartialRuntimeInvoices &&

@@ -79,7 +79,7 @@ namespace IxriNo.Visuals.Controller
         /// Drops commands and bindings from every menu item, including nested submenus. Items that
         /// are not MenuItem are skipped.
         /// </summary>
-        public static void ClearCommandsForItemCollectionRecursive(ItemCollection collection)
+        public static void ClearCommandsForItemCollectionRecursive(this ItemCollection collection)
         {
             foreach (var item in collection)
             {
@@ -98,7 +98,7 @@ namespace IxriNo.Visuals.Controller
             }
         }
 
-        public static void ClearCommandsForButton(IButton button)
+        public static void ClearCommandsForButton(this IButton button)
         {
             button.Command = null;
         }

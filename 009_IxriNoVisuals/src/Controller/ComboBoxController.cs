@@ -95,7 +95,7 @@ namespace IxriNo.Visuals.Controller
             get { return new ComboBoxItem() { Name = "", Height = 20, DataContext = null }; }
         }
 
-        public static object GetSelectedComboBoxItem(ComboBox comboBox)
+        public static object GetSelectedComboBoxItem(this ComboBox comboBox)
         {
             // This is an exact type check. Any plain ComboBoxItem counts as the null entry, and
             // subclasses are returned as they are.

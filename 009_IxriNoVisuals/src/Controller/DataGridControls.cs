@@ -21,6 +21,7 @@ using IxriNo.Visuals.Controls;
 
 namespace IxriNo.Visuals.Controller
 {
+    using ContextMenu = System.Windows.Controls.ContextMenu;
     /// <summary>
     /// Controller that holds all DataGrid Controls
     /// </summary>
@@ -324,7 +325,7 @@ namespace IxriNo.Visuals.Controller
             // Sorting by Index fixes the order in which columns are inserted. DistinctBy on
             // Hashcode keeps only the first representative for each hash, so a duplicate with a
             // higher index is dropped.
-            dataGridColumns = (from dgc in dataGridColumns orderby dgc.Index select dgc).DistinctBy(c => c.Hashcode).ToList();
+            dataGridColumns = Enumerable.DistinctBy(from dgc in dataGridColumns orderby dgc.Index select dgc, c => c.Hashcode).ToList();
 
             foreach (var rep in dataGridColumns)
             {
@@ -430,7 +431,7 @@ namespace IxriNo.Visuals.Controller
             RemoveHideUnhideContextMenuForDataGrid(dataGrid);
 
             // This has the same ordering and de-duplication as the DataGrid overload.
-            dataGridColumns = (from dgc in dataGridColumns orderby dgc.Index select dgc).DistinctBy(c => c.Hashcode).ToList();
+            dataGridColumns = Enumerable.DistinctBy(from dgc in dataGridColumns orderby dgc.Index select dgc, c => c.Hashcode).ToList();
 
             int col = 0;
 

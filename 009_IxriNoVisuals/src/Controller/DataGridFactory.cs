@@ -260,8 +260,8 @@ namespace IxriNo.Visuals.Controller
         /// enabled only through enabledBinding, and only when the column is not read-only. A null
         /// isCheckedBinding gives a binding to the row object itself.
         /// </summary>
-        public static DataGridTemplateColumn CreateCheckBoxColumn(string header = null, string isCheckedBinding = null, string visibilityBinding = null, RoutedEventHandler checkBoxCheckedHandler = null,
-                                                                  RoutedEventHandler checkBoxUncheckedHandler = null, RoutedEventHandler checkBoxClickHandler = null,
+        public static DataGridTemplateColumn CreateCheckBoxColumn(string header = null, string isCheckedBinding = null, string visibilityBinding = null, RoutedEventHandler Checked = null,
+                                                                  RoutedEventHandler Unchecked = null, RoutedEventHandler checkBoxClickHandler = null,
                                                                   bool isReadOnly = false, string name = "CheckBox", string enabledBinding = null)
         {
             DataGridTemplateColumn checkBoxTemplateColumn = new DataGridTemplateColumn()
@@ -295,13 +295,13 @@ namespace IxriNo.Visuals.Controller
                 });
             }
 
-            if (checkBoxCheckedHandler != null)
+            if (Checked != null)
             {
-                checkBoxfactory.AddHandler(CheckBox.CheckedEvent, checkBoxCheckedHandler);
+                checkBoxfactory.AddHandler(CheckBox.CheckedEvent, Checked);
             }
-            if (checkBoxUncheckedHandler != null)
+            if (Unchecked != null)
             {
-                checkBoxfactory.AddHandler(CheckBox.UncheckedEvent, checkBoxUncheckedHandler);
+                checkBoxfactory.AddHandler(CheckBox.UncheckedEvent, Unchecked);
             }
             if (checkBoxClickHandler != null)
             {
@@ -964,7 +964,7 @@ namespace IxriNo.Visuals.Controller
         /// sortable column wins. The result is empty when there are no columns or none of them can
         /// be sorted.
         /// </summary>
-        public static string GetDataGridSortColumn(System.Windows.Controls.DataGrid dataGrid)
+        public static string GetDataGridSortColumn(this System.Windows.Controls.DataGrid dataGrid)
         {
             string columnName = string.Empty;
             if (dataGrid.Columns.Count > 0)
@@ -990,7 +990,7 @@ namespace IxriNo.Visuals.Controller
         /// Returns the direction of the first column that has one. With no columns, or no sorted
         /// column, it returns Ascending, so a grid without sorting reads as ascending.
         /// </summary>
-        public static ListSortDirection GetDataGridSortDirection(System.Windows.Controls.DataGrid dataGrid)
+        public static ListSortDirection GetDataGridSortDirection(this System.Windows.Controls.DataGrid dataGrid)
         {
             if (dataGrid.Columns.Count > 0)
             {

@@ -65,7 +65,7 @@ namespace IxriNo.Visuals.Controller
             }
             if (exportables.Any())
             {
-                PdfHandler pdfHandler = new PdfHandler(dataCollection, owner, exportables, pdfPrintSelectorSelectedIndex == 1, true, true, ExportType.Pdf, refreshExport: true, checkForQuickPrint: true);
+                PdfHandler pdfHandler = new PdfHandler(dataCollection, owner, exportables, pdfPrintSelectorSelectedIndex == 1, true, true, ExportType.Pdf);
                 // The dialogue is shown only when the handler finished initializing; otherwise
                 // nothing more happens here.
                 if (pdfHandler.FullyInitialized)

@@ -11,7 +11,7 @@ namespace IxriNo.Visuals.Controller
     /// </summary>
     public static class PopupControls
     {
-        public static MessageBoxResult DialogueDeleteObject(Window owner, Configuration configuration, string objectName, string message = null)
+        public static MessageBoxResult DialogueDeleteObject(this Window owner, Configuration configuration, string objectName, string message = null)
         {
             MessageBoxResult result = MessageBoxResult.Cancel;
             // An explicit message, even an empty one, replaces the translated default. Only null

@@ -488,7 +488,7 @@ namespace IxriNo.Visuals.Handler
             }
             else
             {
-                PopupControls.ShowValidationErrorPopup(this, this._dataCollection, errorMessage,placementTargetHorizontalOffset:0,placementTargetVerticalOffset:0);
+                PopupControls.ShowValidationErrorPopup(this, this._dataCollection, errorMessage);
             }
             // Runs whether or not the form was valid or the save was cancelled, to balance the
             // splash screen shown when responsibilities are taken over.

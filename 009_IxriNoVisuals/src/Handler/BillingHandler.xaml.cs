@@ -296,13 +296,13 @@ namespace IxriNo.Visuals.Handler
 
                 // showError is true only for an explicit Apply, so automatic refreshes stay
                 // silent. A null result leaves a placeholder PDF instead of a stale one.
-                var partialRuntime = PositionsCalculationUserControl.GeneratePartialRuntimeProcess(_processProjectProcesses, processVariation, showError: showError);
+                var partialRuntime = PositionsCalculationUserControl.GeneratePartialRuntimeProcess(_processProjectProcesses, processVariation, isInvoicePreview: true, showError: showError);
                 if (partialRuntime != null)
                 {
                     var dispatchedProcesses = new List<IExportable> { partialRuntime };
                     // Rendered as a watermarked preview without confirmation, so nothing is
                     // dispatched from here.
-                    PdfPrintUserControl.RenderDispatched(dispatchedProcesses, performConfirm: false, isPreview: true, notifyNonConform: true);
+                    PdfPrintUserControl.RenderDispatched(dispatchedProcesses);
 
                 }
                 else
@@ -325,7 +325,7 @@ namespace IxriNo.Visuals.Handler
                     {
                         var invalidProcessPositions = new List<Position>();
                         var invalidDatePositions = new List<Position>();
-                        process.Load(loadAddresses: true , loadPositions: true);
+                        process.Load(definition: true, positions: true);
                         if (invalidProcessPositions.Any() || invalidDatePositions.Any())
                         {
                             var errorLog = new StringBuilder();
@@ -348,7 +348,7 @@ namespace IxriNo.Visuals.Handler
                                 // key.
                                 errorLog.AppendLine(string.Join(Environment.NewLine, invalidDatePositions.OrderBy(pos => pos.Process?.Identifier).ThenBy(pos => pos.Pos).Select(pos => $"{pos.Process?.Identifier} | {pos.Pos} | {pos.Name}")));
                             }
-                            PopupControls.ErrorDialogue(this, _dataCollection.Configuration, errorLog.ToString(), showShortInfoOnly: false);
+                            PopupControls.ErrorDialogue(this, _dataCollection.Configuration, errorLog.ToString());
                         }
 
                     }

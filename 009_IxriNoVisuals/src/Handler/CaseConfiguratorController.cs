@@ -438,23 +438,23 @@ namespace IxriNo.Visuals.Handler
                 tax: process.Tax,
                 priceGroup: process.Person?.PriceGroup,
                 pricePresentation: PricePresentation.GetPricePresentation(dataCollection.Configuration, process.IsGrossPrice),
-                referenceDate: process.Date,
-                customer: process.Person,
+                date: process.Date,
+                person: process.Person,
                 client: process.Client,
                 currency: process.Currency,
-                currencyFactor: process.CurrencyExchangeFactor,
-                priceCategories: process.Person?.Discounts,
-                articleSummaries: new List<ArticleSummary>() { articleSummary },
-                createdDate: null,
+                currencyExchangeFactor: process.CurrencyExchangeFactor,
+                discounts: process.Person?.Discounts,
+                selectedSummaries: new List<ArticleSummary>() { articleSummary },
+                plannedInstallationDate: null,
                 costCenter: process.CostCenter,
                 counterCostCenter: process.CounterCostCenter,
                 sourceWarehouse: process.SourceWarehouse,
                 positionSubGroup: null,
                 defaultDiscountForFlatRates: process.DefaultDiscountForFlatRates,
                 billingType: process.BillingType,
-                isInternalBooking: false,
-                isWorkDone: false,
-                rentalScale: dataCollection.GetRentalScale(process.Person?.RentalScaleHashcode)
+                isReference: false,
+                considerComponents: false,
+                processRentalScale: dataCollection.GetRentalScale(process.Person?.RentalScaleHashcode)
             );
 
             // Positions are numbered from 1, then the configured article itself is set back to 0

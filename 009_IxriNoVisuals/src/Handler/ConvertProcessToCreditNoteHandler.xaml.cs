@@ -199,9 +199,7 @@ public partial class ConvertProcessToCreditNoteHandler : Window
             $" `RootProcessHashcode`='{_targetProcess.RootProcessHashcode?.Replace("'", "''")}'");
         _articleStatusList =
             ArticleDeliveryController.CreateArticleDeliveryStatusHelperForSourceProcess(_dataCollection,
-                _targetProcess, creditable: true, billingToSource: false,
-                allowCreditingMoreQuantity: true,
-                checkFormerCredits: true, noCheckRootHashcode: false);
+                _targetProcess);
 
         switch (_targetProcess.ProcessVariation.Value)
         {
@@ -443,7 +441,7 @@ public partial class ConvertProcessToCreditNoteHandler : Window
             // Columns are rebuilt on every article change so the checkbox column is bound to
             // IsSelectable and locked serials cannot be ticked.
             DataGridSerials.Columns.Clear();
-            DataGridSerials.Columns.Add(DataGridFactory.CreateCheckBoxColumn(isEnabledByDefault: false, isEnabledBinding: "IsSelectable"));
+            DataGridSerials.Columns.Add(DataGridFactory.CreateCheckBoxColumn(isCheckedBinding: "IsSelected", enabledBinding: "IsSelectable"));
             DataGridControls.RenderDataGridColumns(DataGridSerials, _dataCollection.Configuration.SerialChooseColumns, true);
 
             WarehouseStoragePlaceArticle wspa = (WarehouseStoragePlaceArticle)DataGridArticles.SelectedItem;

@@ -62,7 +62,7 @@ namespace IxriNo.Visuals.Handler
 
             // The delivery status is evaluated on the target process. A fully billed result only
             // shows a notice; the window still opens and can still save.
-            _articleStatusList = ArticleDeliveryController.CreateArticleDeliveryStatusHelperForSourceProcess(_dataCollection, _targetProcess, positions: true, breakdown: false, advancedPayment: true, pattern: true, preCalculated: false);
+            _articleStatusList = ArticleDeliveryController.CreateArticleDeliveryStatusHelperForSourceProcess(_dataCollection, _targetProcess);
             FullyBilled = ArticleDeliveryController.CheckIfFullyBilled(_articleStatusList);
 
             if (FullyBilled)
@@ -175,8 +175,8 @@ namespace IxriNo.Visuals.Handler
                 DownPaymentController.SaveDownPayment(_dataCollection, downPayment);
 
                 // Book entries are not stored here; one is created for each payment in the loops
-                // below. Passing true would risk a second entry for the same payment.
-                List<ProcessPayment> processPayments = DownPaymentController.HandleDownPaymentForTargetInvoice(_dataCollection, _targetProcess, down.SingleObjectToList(), downPayment, storeBookEntry: false);
+                // below.
+                List<ProcessPayment> processPayments = DownPaymentController.HandleDownPaymentForTargetInvoice(_dataCollection, _targetProcess, down.SingleObjectToList(), downPayment);
 
                 if (_storablesToStore != null)
                 {

@@ -218,7 +218,7 @@ namespace IxriNo.Visuals.Handler
       else
       {
         // The popup lists every failed check, one per line, in the order they are tested.
-        PopupControls.ShowValidationErrorPopup(this, _dataCollection, validationErrorMessage, invertPosition: false, 0, 0);
+        PopupControls.ShowValidationErrorPopup(this, _dataCollection, validationErrorMessage, false, 0, 0);
       }
       return isSaved;
     }

@@ -1022,7 +1022,7 @@ namespace IxriNo.Visuals.Handler
 
                     if (!String.IsNullOrEmpty(errorMessage))
                     {
-                        PopupControls.ShowValidationErrorPopup(this, _dataCollection, errorMessage, moveWithWindow: false);
+                        PopupControls.ShowValidationErrorPopup(this, _dataCollection, errorMessage);
                     }
                 }
             }

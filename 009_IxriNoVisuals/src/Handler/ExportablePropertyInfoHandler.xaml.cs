@@ -16,6 +16,7 @@ using System.Windows.Input;
 
 namespace IxriNo.Visuals.Handler
 {
+    using ContextMenu = System.Windows.Controls.ContextMenu;
     public partial class ExportablePropertyInfoHandler : Window
     {
         private DataCollection _dataCollection;

@@ -479,8 +479,6 @@ namespace IxriNo.Visuals.Handler
             e.CanExecute = !IsReadOnly && AlternativeInvoiceRecipient != null;
         }
 
-        private Person _alternativeInvoiceRecipient;
-
         public Person AlternativeInvoiceRecipient
         {
             get => _alternativeInvoiceRecipient;
@@ -612,7 +610,7 @@ namespace IxriNo.Visuals.Handler
             {
                 if (PersonChooseManager != null)
                 {
-                    var handler = PersonChooseManager.CreateNewPersonChooseHandler(_dataCollection);
+                    var handler = PersonChooseManager.CreateNewPersonChooseHandler(_dataCollection, null);
                     handler.Owner = _owner;
                     handler.IncludePersonUser = true;
                     handler.ShowDialog();
@@ -685,7 +683,7 @@ namespace IxriNo.Visuals.Handler
             {
                 if (PersonChooseManager != null)
                 {
-                    var handler = PersonChooseManager.CreateNewPersonChooseHandler(_dataCollection);
+                    var handler = PersonChooseManager.CreateNewPersonChooseHandler(_dataCollection, null);
                     handler.Owner = _owner;
                     handler.ShowDialog();
 

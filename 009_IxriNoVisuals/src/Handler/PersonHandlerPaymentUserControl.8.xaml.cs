@@ -41,7 +41,7 @@ namespace IxriNo.Visuals.Handler
                             // Passing null clears the partner on existing processes, matching
                             // SetKickback2Partner(null) above. If this throws, the catch below
                             // skips StopSplashScreen.
-                            ProcessKickbackController.TransferKickbackPartnerToProcesses(_dataCollection, _person, null);
+                            ProcessKickbackController.TransferKickbackPartnerToProcesses(_dataCollection, _person, null, false);
                             SplashScreenFactory.StopSplashScreen(true, _owner);
                         }
                     }

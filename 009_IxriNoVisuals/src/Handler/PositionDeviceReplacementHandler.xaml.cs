@@ -188,7 +188,7 @@ namespace IxriNo.Visuals.Handler
                 if (ArticleDeliveryController.PositionArticleIsDelivered(this._dataCollection, this._process, this._position.Hashcode, this._article.Hashcode))
                 {
                     // article was delivered to position --> create receipt note
-                    if (!ArticleUIController.FreeArticleReceival(this, this._dataCollection, this._article, markAsDefect: markAsDefect, savePositiveAdsh: true))
+                    if (!ArticleUIController.FreeArticleReceival(this, this._dataCollection, this._article, markAsDefect: markAsDefect))
                     {
                         // Logged and abandoned with false, before any position change is made.
                         ExceptionLog.Log("Device Replacement - Couldn't convert to receipt note", this._position);

@@ -82,6 +82,9 @@ namespace IxriNo.Visuals.Handler
 
         public bool Saved { get; set; }
 
+        public object TabToOpen { get; set; }
+        public object ObjectToSelect { get; set; }
+
         /// <summary>
         /// Only records the flag. The message is not shown, and the controls are not disabled here.
         /// </summary>

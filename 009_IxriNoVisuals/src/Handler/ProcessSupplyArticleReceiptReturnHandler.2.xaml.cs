@@ -526,7 +526,7 @@ namespace IxriNo.Visuals.Handler
                 if (processWindow.Saved)
                 {
                     var process = processWindow.SelectedItem;
-                    AddProcess(process, showError:false);
+                    AddProcess(process);
                 }
             }
             catch (Exception ex)

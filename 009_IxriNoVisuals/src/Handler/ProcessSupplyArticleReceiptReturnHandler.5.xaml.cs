@@ -35,12 +35,12 @@ namespace IxriNo.Visuals.Handler
             _dataCollection.GenericStorableController.Load(session);
             // Diese beiden müssen wir noch geladen werden.
             session.PreparingArticleDeliveryStatusHelper = _dataCollection.GenericStorableController.LoadAll<PreparingArticleDeliveryStatusHelper>(
-                where: $"PreparingArticleDeliveryStatusHelperSessionHashcode='{sessionHashcode?.Replace("'", "''")}'");
+                sqlFilter: $"PreparingArticleDeliveryStatusHelperSessionHashcode='{sessionHashcode?.Replace("'", "''")}'");
 
             // Single quotes are doubled so a hashcode containing ' stays inside the string literal
             // of the where clause.
             session.PreparingArticleDeliveryStatusHelperUser = _dataCollection.GenericStorableController.LoadAll<PreparingArticleDeliveryStatusHelperUser>(
-                where: $"PreparingArticleDeliveryStatusHelperSessionHashcode='{sessionHashcode?.Replace("'", "''")}'");
+                sqlFilter: $"PreparingArticleDeliveryStatusHelperSessionHashcode='{sessionHashcode?.Replace("'", "''")}'");
 
             // Wenn die Session gemerged worden ist, wollen wir die Daten anpassen, damit immer die aktuellste Session angezeigt wird
             if(!string.IsNullOrEmpty(session.MergedIntoSessionHashcode) &&
@@ -71,10 +71,10 @@ namespace IxriNo.Visuals.Handler
                 _dataCollection.GenericStorableController.Load(session);
                 // Diese beiden müssen wir noch geladen werden.
                 session.PreparingArticleDeliveryStatusHelper = _dataCollection.GenericStorableController.LoadAll<PreparingArticleDeliveryStatusHelper>(
-                    where: $"PreparingArticleDeliveryStatusHelperSessionHashcode='{session.Hashcode?.Replace("'", "''")}'");
+                    sqlFilter: $"PreparingArticleDeliveryStatusHelperSessionHashcode='{session.Hashcode?.Replace("'", "''")}'");
 
                 session.PreparingArticleDeliveryStatusHelperUser = _dataCollection.GenericStorableController.LoadAll<PreparingArticleDeliveryStatusHelperUser>(
-                    where: $"PreparingArticleDeliveryStatusHelperSessionHashcode='{session.Hashcode?.Replace("'", "''")}'");
+                    sqlFilter: $"PreparingArticleDeliveryStatusHelperSessionHashcode='{session.Hashcode?.Replace("'", "''")}'");
             }
 
             // Distinct makes each source process load once, even when many helpers point to it.

@@ -121,13 +121,13 @@ namespace IxriNo.Visuals.Handler
         {
             DataGridPositions.Columns.Add(DataGridFactory.CreateCheckBoxColumn(
                 header: "",
-                canChangePropertyName: "IsSelected",
-                propertyName: "IsSelectable",
+                isCheckedBinding: "IsSelected",
+                visibilityBinding: "IsSelectable",
                 null,
                 null,
                 null,
                 false,
-                resourceKey: "CheckBox"));
+                name: "CheckBox"));
 
             DataGridControls.RenderDataGridColumns(
                         DataGridPositions,
@@ -249,7 +249,7 @@ namespace IxriNo.Visuals.Handler
                 // A swapped position is marked as not requestable.
                 position.IsRequestable = false;
 
-                PositionController.CopySummaryDataToPosition(position: position, reset: true, addAdlos: false, force: true);
+                PositionController.CopySummaryDataToPosition(position: position);
                 this.ChangedPositions.Add(position);
 
             }

@@ -205,18 +205,14 @@ public partial class ShortOrderLackQuantityHandler : IxrinoWindow
                         variation: ProcessVariation.Order,
                         new List<ArticleInstance>(),
                         workingDays: _process.WorkingDays,
-                        applyStartEvent: true,
-                        applyEndEvent: true,
-                        fromProcess: _process,
-                        fromPerson: null,
-                        fromProject: null,
-                        _process.Identifier + " | " + _process.EventName,
-                        forceNewProcess: false,
+                        includePrices: false,
+                        createExternalArticles: false,
+                        mainProcess: _process,
+                        alternateShippingAddress: null,
+                        project: null,
+                        eventName: _process.Identifier + " | " + _process.EventName,
                         processConnector: null,
-                        customFactory: null,
-                        doNotAddToCache: false,
-                        calculatePrices: false,
-                        costCenter);
+                        costCenter: costCenter);
 
                     foreach (var createdProcess in createdProcesses)
                     {

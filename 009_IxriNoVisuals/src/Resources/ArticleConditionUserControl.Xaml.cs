@@ -301,7 +301,9 @@ namespace IxriNo.Visuals.Resources
                 {
                     // The linked process is always opened read-only from here, whatever the form's
                     // own mode.
-                    _processHandlerManager?.OpenProcess(_owner, _dataCollection, _process, isReadOnly: true);
+                    var processHandler = _processHandlerManager?.GetProcessHandler(_owner, _dataCollection, _process);
+                    processHandler?.EnableReadOnlyForm(true, null);
+                    processHandler?.ShowDialog();
                 }
             }
             catch (Exception ex)

@@ -115,7 +115,7 @@ namespace IxriNo.Visuals.Resources
 
             DataGridControls.RenderDataGridColumns(DataGridArticles, GridColumns, true);
             // The checkbox column is bound to IsSelected, with IsSelectable as its missingValue.
-            DataGridArticles.Columns.Insert(0, DataGridFactory.CreateCheckBoxColumn("IsSelected", new RoutedEventHandler(DatagridArticles_SelectionCheckBoxChecked), new RoutedEventHandler(DatagridArticles_SelectionCheckBoxUnchecked), missingValue: "IsSelectable"));
+            DataGridArticles.Columns.Insert(0, DataGridFactory.CreateCheckBoxColumn("IsSelected", new RoutedEventHandler(DatagridArticles_SelectionCheckBoxChecked), new RoutedEventHandler(DatagridArticles_SelectionCheckBoxUnchecked), enabledBinding: "IsSelectable"));
         }
 
         void TranslateControls()

@@ -165,7 +165,7 @@ namespace IxriNo.Visuals.Resources
                     }
                     // The argument 0 selects PDF output here, while ExportPrint_Executed passes 1
                     // to the same call.
-                    ExportHandlerController.ExportPdfPrint(this._owner, this._dataCollection, processes, 0, this._enablePrintOverride, this._tabManager, this._tabIdToRefresh, isShowCheckboxEnabled: true, isShowImageInDocumentEnabled: true, isShowBidInDocumentEnabled: true, isWaitForAllDocumentsToCreate: true);
+                    ExportHandlerController.ExportPdfPrint(this._owner, this._dataCollection, processes, 0, this._enablePrintOverride, this._tabManager, this._tabIdToRefresh);
                 }
             }
             catch (Exception ex)
@@ -193,7 +193,7 @@ namespace IxriNo.Visuals.Resources
                     {
                         processes.Add(process);
                     }
-                    ExportHandlerController.ExportPdfPrint(this._owner, this._dataCollection, processes, 1, this._enablePrintOverride, this._tabManager, this._tabIdToRefresh, isShowCheckboxEnabled: true, isShowImageInDocumentEnabled: true, isShowBidInDocumentEnabled: true, isWaitForAllDocumentsToCreate: true);
+                    ExportHandlerController.ExportPdfPrint(this._owner, this._dataCollection, processes, 1, this._enablePrintOverride, this._tabManager, this._tabIdToRefresh);
                 }
             }
             catch (Exception ex)

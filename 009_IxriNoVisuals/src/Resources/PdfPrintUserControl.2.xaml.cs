@@ -158,9 +158,7 @@ namespace IxriNo.Visuals.Resources
 
                     foreach (var template in sourceTemplateList.Where(t => t.ProcessType != null &&
                                                                             processType != null &&
-                                                                            t.ProcessType.Assignable &&
-                                                                           (t.ProcessType.Hashcode == processType.Hashcode ||
-                                                                             t.ProcessType.ProcessTypeGroup != null && t.ProcessType.ProcessTypeGroup.IsContainerFor(processType))).ToList())
+                                                                            t.ProcessType.Contains(processType)).ToList())
                     {
                         if (!templateListToReturn.Contains(template))
                         {
@@ -168,24 +166,20 @@ namespace IxriNo.Visuals.Resources
                         }
                     }
 
-                    // Only exact process type matches count as best suited here; a match through a
-                    // type group is offered but not preferred. Each later tier fills
-                    // bestSuitedTemplates only while it is still empty, so the most specific
+                    // Templates listing the process type count as best suited here. Each later tier
+                    // fills bestSuitedTemplates only while it is still empty, so the most specific
                     // non-empty tier wins. For example, no exact type match but two exact
                     // variation matches gives those two as best suited.
                     if (bestSuitedTemplates.Count == 0)
                     {
                         bestSuitedTemplates.AddRange(templateListToReturn.Where(t => t.ProcessType != null &&
                                                                                      processType != null &&
-                                                                                     t.ProcessType.Assignable &&
-                                                                                     t.ProcessType.Hashcode == processType.Hashcode));
+                                                                                     t.ProcessType.Contains(processType)));
                     }
 
                     foreach (var template in sourceTemplateList.Where(t => t.ProcessVariation != null &&
                                                                             processVariation != null &&
-                                                                            t.ProcessVariation.Assignable &&
-                                                                            (t.ProcessVariation.Hashcode == processVariation.Hashcode  ||
-                                                                            t.ProcessVariation.ProcessVariationGroup != null && t.ProcessVariation.ProcessVariationGroup.IsContainerFor(processVariation))).ToList())
+                                                                            t.ProcessVariation.Contains(processVariation)).ToList())
                     {
                         if (!templateListToReturn.Contains(template))
                         {
@@ -197,8 +191,7 @@ namespace IxriNo.Visuals.Resources
                     {
                         bestSuitedTemplates.AddRange(templateListToReturn.Where(t => t.ProcessVariation != null &&
                                                                      processVariation != null &&
-                                                                     t.ProcessVariation.Assignable &&
-                                                                     t.ProcessVariation.Hashcode == processVariation.Hashcode));
+                                                                     t.ProcessVariation.Contains(processVariation)));
                     }
 
                     foreach (var template in sourceTemplateList.Where(t => t.Client != null && client != null && t.Client.Hashcode == client.Hashcode).ToList())

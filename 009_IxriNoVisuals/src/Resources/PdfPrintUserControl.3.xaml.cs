@@ -342,7 +342,10 @@ namespace IxriNo.Visuals.Resources
                                 {
                                     this.Dispatcher.Invoke(() =>
                                     {
-                                        this._owner.AddEMail(_dataCollection, (ExportablePdf)null, _exportTemplate, _listExportables, true);
+                                        // The mail client opens with the exported files attached,
+                                        // addressed to the process's person.
+                                        if (_listExportables[0] is Process mailProcess)
+                                            SendMailController.SendMapiProcessMail(_dataCollection, mailProcess, paths, null, out _, out _);
                                     });
                                 }
 

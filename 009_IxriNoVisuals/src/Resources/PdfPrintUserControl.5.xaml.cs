@@ -32,21 +32,6 @@ namespace IxriNo.Visuals.Resources
     /// </summary>
     public partial class PdfPrintUserControl : UserControl
     {
-        /// <summary>
-        /// Sets up the control and fills the language list once the dispatcher runs the queued
-        /// call, after construction has finished.
-        /// </summary>
-        public PdfPrintUserControl()
-        {
-            InitializeComponent();
-            // Deferred through the dispatcher so the language source is assigned after
-            // InitializeComponent and the current dispatcher work, not during construction.
-            this.Dispatcher.BeginInvoke(new Action(() =>
-            {
-                DocumentLanguageComboBox.ItemsSource = TradingTargetLanguage.ProcessAndTradeTargetLanguages;
-            }));
-        }
-
         private void DocumentLanguageComboBox_SelectionChanged_1(object sender, SelectionChangedEventArgs e)
         {
             // Each language combo box is stored as the Object of its ProcessSetting, so the sender
@@ -76,7 +61,7 @@ namespace IxriNo.Visuals.Resources
                     // A null sender only comes from the language change handler.
                     if (sender == null)
                     {
-                        this.UpdateVisibleExportableOptions();
+                        this.RefreshExportablePropertiesListBox();
                     }
                     ((Template)DocumentTemplateComboBox.SelectedItem).LoadRtfFile();
                     _exportTemplate = ((Template)DocumentTemplateComboBox.SelectedItem);
@@ -138,20 +123,7 @@ namespace IxriNo.Visuals.Resources
             // rebuilt after clearing the source.
             this.Dispatcher.BeginInvoke(new Action(() =>
             {
-                this.GenerateTemplatePreviewPdf();
-            }));
-        }
-
-        private void Expander_Expanded(object sender, RoutedEventArgs e)
-        {
-            Task.Run(() => TempFileController.SaveApplicationSetting(ExpandableAdditionalSettings));
-        }
-
-        private void PdfPrintSelector_SelectionChanged(object sender, SelectionChangedEventArgs e)
-        {
-            this.Dispatcher.BeginInvoke(new Action(() =>
-            {
-                this.GenerateTemplatePreviewPdf();
+                this.GeneratePdfPreview();
             }));
         }
 
@@ -159,7 +131,7 @@ namespace IxriNo.Visuals.Resources
         {
             this.Dispatcher.BeginInvoke(new Action(() =>
             {
-                this.GenerateTemplatePreviewPdf();
+                this.GeneratePdfPreview();
             }));
         }
 
@@ -167,23 +139,8 @@ namespace IxriNo.Visuals.Resources
         {
             this.Dispatcher.BeginInvoke(new Action(() =>
             {
-                this.GenerateTemplatePreviewPdf();
+                this.GeneratePdfPreview();
             }));
-        }
-
-        /// <summary>
-        /// Shows or hides the preview to match the checkbox; nothing is regenerated here.
-        /// </summary>
-        private void CheckBoxForceLivePreview_CheckedChanged(object sender, RoutedEventArgs e)
-        {
-            if (!((CheckBox)sender).IsChecked.Value)
-            {
-                PdfPreviewWindow.Visibility = Visibility.Hidden;
-            }
-            else
-            {
-                PdfPreviewWindow.Visibility = Visibility.Visible;
-            }
         }
 
         private void PrintPdfPreview()

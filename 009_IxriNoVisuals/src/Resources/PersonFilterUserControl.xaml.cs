@@ -300,8 +300,8 @@ namespace IxriNo.Visuals.Resources
             {
                 persons = CustomerSqlFilter.Filter(_dataCollection,
                                                    TextBoxFilterSearch.Text,
-                                                   sqlWhereClause: null,
-                                                   sqlOrderByClause: null,
+                                                   filterColumn: null,
+                                                   filterDetail: null,
                                                    ((PersonGroup)ComboBoxFilterGroup.SelectedItem).SingleObjectToList(),
                                                    hideBlocked,
                                                    _personVariations,
@@ -314,8 +314,8 @@ namespace IxriNo.Visuals.Resources
             {
                 persons = SupplierSqlFilter.Filter(_dataCollection,
                                                    TextBoxFilterSearch.Text,
-                                                   sqlWhereClause: null,
-                                                   sqlOrderByClause: null,
+                                                   filterColumn: null,
+                                                   filterDetail: null,
                                                    ((PersonGroup)ComboBoxFilterGroup.SelectedItem).SingleObjectToList(),
                                                    hideBlocked,
                                                    _personVariations,
@@ -328,8 +328,8 @@ namespace IxriNo.Visuals.Resources
             {
                 persons = CrewSqlFilter.Filter(_dataCollection,
                                                TextBoxFilterSearch.Text,
-                                               sqlWhereClause: null,
-                                               sqlOrderByClause: null,
+                                               filterColumn: null,
+                                               filterDetail: null,
                                                (PersonGroup)ComboBoxFilterGroup.SelectedItem,
                                                null,
                                                (CrewSkill)ComboBoxFilterSkills.SelectedItem,
@@ -342,15 +342,15 @@ namespace IxriNo.Visuals.Resources
                 // Agents are filtered by search text only; group selection is ignored here.
                 persons = PersonUserSqlFilter.Filter(_dataCollection,
                                                      TextBoxFilterSearch.Text,
-                                                     sqlWhereClause: null,
-                                                     sqlOrderByClause: null).Where((p) => _personVariations.Contains(p.PersonVariation));
+                                                     filterColumn: null,
+                                                     filterDetail: null).Where((p) => _personVariations.Contains(p.PersonVariation));
             }
             else if (_personType == null)
             {
                 persons = PersonSqlFilter.Filter(_dataCollection,
                                                  TextBoxFilterSearch.Text,
-                                                 sqlWhereClause: null,
-                                                 sqlOrderByClause: null,
+                                                 filterColumn: null,
+                                                 filterDetail: null,
                                                  (PersonGroup)ComboBoxFilterGroup.SelectedItem,
                                                  client: _dataCollection.CurrentClient).Where((p) => _personVariations.Contains(p.PersonVariation));
             }

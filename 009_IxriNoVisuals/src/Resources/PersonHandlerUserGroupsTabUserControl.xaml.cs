@@ -13,6 +13,7 @@ using System.Windows.Input;
 
 namespace IxriNo.Visuals.Resources
 {
+    using ContextMenu = System.Windows.Controls.ContextMenu;
     /// <summary>
     /// Interaktionslogik für PersonHandlerUserGroupsTabUserControl.xaml
     /// </summary>

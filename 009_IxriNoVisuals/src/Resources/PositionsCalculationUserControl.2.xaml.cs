@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Diagnostics;
+using Process = IxriNo.DataWarehouse.Models.Storable.Process;
 using System.Linq;
 using System.Linq.Expressions;
 using System.Runtime.CompilerServices;

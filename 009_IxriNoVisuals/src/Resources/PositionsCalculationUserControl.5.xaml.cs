@@ -138,7 +138,7 @@ namespace IxriNo.Visuals.Resources
                 GeneratePartialRuntimeProcess(_processes, ProcessVariation.Invoice, false, true);
                 // Delivery status is updated only after the process has been generated. Proforma
                 // invoices skip this step, so they do not change delivery status.
-                PartialRuntimeController.AugmentArticleDeliveryStatusHelper(_dataCollection, _processes, _billingPositions, isCreditNote: false);
+                PartialRuntimeController.AugmentArticleDeliveryStatusHelper(_dataCollection, _processes, _billingPositions, isCreditNoteMode: false);
                 RerenderGridBasketPositions(); // Required for CenteredPosition changed
                 // Rerenders positions after billing, because their historical need for billing may
                 // have changed.
@@ -160,7 +160,7 @@ namespace IxriNo.Visuals.Resources
             {
                 SplashScreenFactory.ShowSplashScreen(SplashScreenFactory.SplashScreenType.LoadingIndicator);
                 GeneratePartialRuntimeProcess(_processes, ProcessVariation.CreditNote, false, true);
-                PartialRuntimeController.AugmentArticleDeliveryStatusHelper(_dataCollection, _processes, _billingPositions, isCreditNote: true);
+                PartialRuntimeController.AugmentArticleDeliveryStatusHelper(_dataCollection, _processes, _billingPositions, isCreditNoteMode: true);
                 RerenderGridBasketPositions(); // Required for CenteredPosition changed
                 RerenderDataGridBillingPositions(); // Updates historical necessity of positions
             }
@@ -572,7 +572,7 @@ namespace IxriNo.Visuals.Resources
                 // Flat-rate containers are aligned to their children only after every position has
                 // its end date and day factor. Moving this into the loop would read children that
                 // are not yet updated.
-                PartialRuntimeController.SetBillingBasketPositionFlatratesBillingEndDate(_currentBillingBasketPositions, isEndDate: true);
+                PartialRuntimeController.SetBillingBasketPositionFlatratesBillingEndDate(_currentBillingBasketPositions, setDayFactor: true);
                 RerenderGridBasketPositions();
             }
             finally
@@ -596,7 +596,7 @@ namespace IxriNo.Visuals.Resources
                     PartialRuntimeController.SetBillingBasketPositionBillingStartDate(billingBasketPosition);
                     PartialRuntimeController.SetBillingBasketPositionBillingDayFactor(billingBasketPosition, dayFactor, finalInvoicing: true);
                 }
-                PartialRuntimeController.SetBillingBasketPositionFlatratesBillingEndDate(_currentBillingBasketPositions, isEndDate: true);
+                PartialRuntimeController.SetBillingBasketPositionFlatratesBillingEndDate(_currentBillingBasketPositions, setDayFactor: true);
                 RerenderGridBasketPositions();
             }
             finally
@@ -620,9 +620,9 @@ namespace IxriNo.Visuals.Resources
                     // recompute the factor for the new end date instead of keeping a user value.
                     PartialRuntimeController.SetBillingBasketPositionBillingDayFactor(billingBasketPosition, dayFactor: null, finalInvoicing: false);
                 }
-                // isEndDate is false here, unlike the max-value paths, because this sets a plan
+                // setDayFactor is false here, unlike the max-value paths, because this sets a plan
                 // date rather than a final billing end.
-                PartialRuntimeController.SetBillingBasketPositionFlatratesBillingEndDate(_currentBillingBasketPositions, isEndDate: false);
+                PartialRuntimeController.SetBillingBasketPositionFlatratesBillingEndDate(_currentBillingBasketPositions, setDayFactor: false);
                 RerenderGridBasketPositions();
             }
             finally

@@ -324,7 +324,7 @@ namespace IxriNo.Visuals.Resources
                             var parent = _currentBillingBasketPositions.FirstOrDefault(bbp => bbp.Hashcode == billingBasketPosition.ParentBillingBasketPositionHashcode);
                             parent?.ChildBasketPositions.Remove(billingBasketPosition);
                             billingBasketPosition.ParentBillingBasketPositionHashcode = null;
-                            OrderableController.MoveToPosition(_currentBillingBasketPositions, billingBasketPosition);
+                            OrderableController.MoveToPosition(_currentBillingBasketPositions, billingBasketPosition, _currentBillingBasketPositions.Count);
                         }
                     }
                     RerenderGridBasketPositions();

@@ -25,6 +25,7 @@ using Point = System.Windows.Point;
 
 namespace IxriNo.Visuals.Resources
 {
+    using ContextMenu = System.Windows.Controls.ContextMenu;
 	/// <summary>
 	/// Interaktionslogik für PositionsCalculationUserControl.xaml
 	/// </summary>

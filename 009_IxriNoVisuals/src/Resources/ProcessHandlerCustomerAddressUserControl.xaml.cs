@@ -79,8 +79,8 @@ namespace IxriNo.Visuals.Resources
                     new PopUpSuggestionEntry("FormAssigment", zc.Assignment?.Name),
                     new PopUpSuggestionEntry("FormCounty", zc.County?.Name)
                 }),
-                idField: "CodeLocation",
-                callback: OnZipCodeSelectionChanged);
+                displayMemberPath: "CodeLocation",
+                selectionChanged: OnZipCodeSelectionChanged);
 
             EnableRestrictionChecks(ownerType);
             Translate(dataCollection);

@@ -1016,8 +1016,8 @@ namespace IxriNo.Visuals.Resources
                 var salutationName = CustomerPersonUserControl.GetSalutationNameString();
 
                 // The salutation from the contact person control is passed to the editor.
-                // saveInstantly is false, so the block is only stored through this tab's Save.
-                TextBlockHandler handler = new TextBlockHandler(_dataCollection, salutationName, saveInstantly: false, saveReferencedStorables: true);
+                // saveGlobal is false, so the block is only stored through this tab's Save.
+                TextBlockHandler handler = new TextBlockHandler(_dataCollection, salutationName, saveGlobal: false);
                 handler.Exportable = CurrentStorable;
                 if (CurrentStorable != null)
                 {
@@ -1046,7 +1046,7 @@ namespace IxriNo.Visuals.Resources
             {
                 if (_preText != null)
                 {
-                    TextBlockHandler handler = new TextBlockHandler(_dataCollection, _preText, false, saveReferencedStorables: true);
+                    TextBlockHandler handler = new TextBlockHandler(_dataCollection, _preText, false);
                     handler.Exportable = CurrentStorable;
                     handler.Owner = _owner;
                     handler.ShowDialog();
@@ -1114,7 +1114,7 @@ namespace IxriNo.Visuals.Resources
         {
             try
             {
-                TextBlockHandler handler = new TextBlockHandler(_dataCollection, saveInstantly: false, saveReferencedStorables: true);
+                TextBlockHandler handler = new TextBlockHandler(_dataCollection, saveGlobal: false);
                 handler.Exportable = CurrentStorable;
                 if (CurrentStorable != null)
                 {
@@ -1141,7 +1141,7 @@ namespace IxriNo.Visuals.Resources
             {
                 if (_postText != null)
                 {
-                    TextBlockHandler handler = new TextBlockHandler(_dataCollection, _postText, false, saveReferencedStorables: true);
+                    TextBlockHandler handler = new TextBlockHandler(_dataCollection, _postText, false);
                     handler.Exportable = CurrentStorable;
                     handler.Owner = _owner;
                     handler.ShowDialog();

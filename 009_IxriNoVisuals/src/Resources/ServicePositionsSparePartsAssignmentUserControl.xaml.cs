@@ -9,10 +9,10 @@ using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Storable;
 using IxriNo.Visuals.Controller;
 using MenuItem = System.Windows.Controls.MenuItem;
-using ContextMenu = System.Windows.Controls.ContextMenu;
 
 namespace IxriNo.Visuals.Resources
 {
+    using ContextMenu = System.Windows.Controls.ContextMenu;
     /// <summary>
     /// Interaktionslogik für ServicePositionsSparePartsAssignmentUserControl.xaml
     /// </summary>

@@ -117,7 +117,7 @@ namespace IxriNo.Visuals.Resources
         {
             try
             {
-                if (PopupControls.DialogueDeleteObject(sender.GetOwner(), _dataCollection.Configuration, SelectedStorable.ToString()) == MessageBoxResult.OK)
+                if (PopupControls.DialogueDeleteObject(BaseCommands.GetOwner(sender), _dataCollection.Configuration, SelectedStorable.ToString()) == MessageBoxResult.OK)
                 {
                     // Flags are set before StoringProcessor gets the object, so it is handled as a
                     // changed, deleted record.

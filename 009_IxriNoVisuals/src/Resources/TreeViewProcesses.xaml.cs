@@ -17,6 +17,7 @@ using static IxriNo.Visuals.Controller.Extensions;
 
 namespace IxriNo.Visuals.Resources
 {
+    using ContextMenu = System.Windows.Controls.ContextMenu;
     /// <summary>
     /// Interaktionslogik für TreeViewProcesses.xaml
     /// </summary>

@@ -44,7 +44,7 @@ namespace IxriNo.DataWarehouse.Models.Export
         /// <summary>
         /// Converts GDI+ colours to WPF brushes, keeping alpha.
         /// </summary>
-        public static SolidColorBrush ConvertColorToMediaBrush(Color color)
+        public static SolidColorBrush ConvertColorToMediaBrush(this Color color)
         {
             var mediaColor = System.Windows.Media.Color.FromArgb(color.A, color.R, color.G, color.B);
             var mediaBrush = new SolidColorBrush(mediaColor);
@@ -54,7 +54,7 @@ namespace IxriNo.DataWarehouse.Models.Export
         /// <summary>
         /// Alpha 128 is about 50 % opacity and replaces the source alpha.
         /// </summary>
-        public static SolidColorBrush ConvertColorToHalfTransparentMediaBrush(Color color)
+        public static SolidColorBrush ConvertColorToHalfTransparentMediaBrush(this Color color)
         {
             var mediaColor = System.Windows.Media.Color.FromArgb(128, color.R, color.G, color.B);
             var mediaBrush = new SolidColorBrush(mediaColor);

@@ -4,11 +4,8 @@ using IxriNo.DataWarehouse.Models.Reporting;
 
 namespace IxriNo.Visuals.Resources.Reporting
 {
-	public class BaseQueries
+	public partial class BaseQueries
 	{
-        public static DataCollection DataCollection => DataCollection.CurrentInstance;
-
-
         public static ReportQuery PrepareMassArticleRevenueRawQuery()
         {
             var ret = new ReportQuery()

@@ -5,10 +5,8 @@ using System.Collections.Generic;
 
 namespace IxriNo.Visuals.Resources.Reporting
 {
-    public class BaseQueries
+    public partial class BaseQueries
     {
-        public static DataWarehouse.DataCollection DataCollection { get; }
-
         /// <summary>
         /// Prepares a report to get a forecast of sold articles, either if they are selling or rental processes
         /// </summary>
@@ -89,7 +87,7 @@ namespace IxriNo.Visuals.Resources.Reporting
                         Query = "( '{0}' IS NULL OR '{0}' = '' OR p.Date >= DATE_ADD( DATE(NOW()), INTERVAL -{0} DAY ) )",
                         IsEnabled = true,
                         UserEditable = true,
-                        Modifier = new ReportNumberFilterUserControl(DataWarehouse.DataCollection.CurrentInstance.Configuration.TranslationCollection.GetTranslation("FormFromOffset"), includeDecimals: false, allowNegativeNumbers: true),
+                        Modifier = new ReportNumberFilterUserControl(DataWarehouse.DataCollection.CurrentInstance.Configuration.TranslationCollection.GetTranslation("FormFromOffset"), allowDecimal: false, onlyPositive: false),
                     },
                      new ReportFilter
                     {

@@ -10,18 +10,8 @@ namespace IxriNo.Visuals.Resources.Reporting
     /// <summary>
     /// A class to materialize all queries. Uses the queries without further preparation.
     /// </summary>
-    public class BaseQueries
+    public partial class BaseQueries
     {
-        /// <summary>
-        /// The data collection.
-        /// </summary>
-        public static IxriNo.DataWarehouse.DataCollection DataCollection
-        {
-            get
-            {
-                return IxriNo.DataWarehouse.DataCollection.CurrentInstance;
-            }
-        }
 
         public static ReportQuery PrepareInstanceArticleRevenueQuery()
         {

@@ -10,16 +10,8 @@ using IxriNo.DataWarehouse.Models.Reporting.Basic;
 
 namespace IxriNo.Visuals.Resources.Reporting
 {
-    public class BaseQueries
+    public partial class BaseQueries
     {
-        public static DataCollection DataCollection
-        {
-            get
-            {
-                return DataCollection.CurrentInstance;
-            }
-        }
-
         public static ReportQuery PrepareArticleInstanceRevenueQuery()
         {
             ReportQuery query = new ReportQuery(){

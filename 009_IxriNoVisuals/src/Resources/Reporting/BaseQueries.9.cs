@@ -8,10 +8,8 @@ using IxriNo.DataWarehouse.Models.Reporting;
 
 namespace IxriNo.Visuals.Resources.Reporting
 {
-    public class BaseQueries
+    public partial class BaseQueries
     {
-        public static DataCollection DataCollection => DataCollection.CurrentInstance;
-
         public static ReportQuery PrepareProcessRawQuery()
         {
             ReportQuery Query = new ReportQuery() {

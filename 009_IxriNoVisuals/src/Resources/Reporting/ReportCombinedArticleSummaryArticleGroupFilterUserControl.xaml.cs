@@ -39,9 +39,9 @@ namespace IxriNo.Visuals.Resources.Reporting
                 articleGroups = dataCollection.ArticleGroups.Where(ag => filterTypes.Contains(ag.ArticleType)).ToList<BaseArticleGroup>();
             }
 
-            // showAll is false, so no catch-all entry is added here; the list is sorted by the
+            // addEmptyItem is false, so no catch-all entry is added here; the list is sorted by the
             // hierarchy controller.
-            BaseArticleGroupHierachyController.AugmentHierachicalComboBoxByGroups(ComboBoxArticleGroup, articleGroups, showAll: false, sort: true);
+            BaseArticleGroupHierachyController.AugmentHierachicalComboBoxByGroups(ComboBoxArticleGroup, articleGroups, addEmptyItem: false);
             TextLabelArticleGroup.Content =
                 dataCollection.Configuration.TranslationCollection.GetTranslation("ReportFilterFormArticleGroup");
         }
