@@ -313,6 +313,17 @@ namespace IxriNo.DataWarehouse.Controller
                 list.Add(obj);
             return list;
         }
+
+        /// <summary>
+        /// Shallow copy of any object: a new instance of the same class whose fields hold the
+        /// same values and references as the source. Callers replace what the copy must not share
+        /// (e.g. a protocol's article list). Null gives null.
+        /// </summary>
+        public static object CloneObject(this object obj)
+        {
+            return obj == null ? null : typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(obj, null);
+        }
+
         public static bool WildcardContains(this string source, string toCheck, RegexOptions options)
         {
             var wildcard = new Wildcard(toCheck,options);
@@ -494,6 +505,26 @@ namespace IxriNo.DataWarehouse.Controller
                 tempTime = tempTime.AddMinutes(30);
             }
             return tempTime;
+        }
+
+        /// <summary>
+        /// A drawing image (e.g. a rendered graph) as WPF image source: written to memory as PNG
+        /// and read back, frozen so any thread may show it.
+        /// </summary>
+        public static System.Windows.Media.Imaging.BitmapSource ToBitmapSource(this System.Drawing.Image image)
+        {
+            using (var stream = new MemoryStream())
+            {
+                image.Save(stream, System.Drawing.Imaging.ImageFormat.Png);
+                stream.Position = 0;
+                var bitmap = new System.Windows.Media.Imaging.BitmapImage();
+                bitmap.BeginInit();
+                bitmap.CacheOption = System.Windows.Media.Imaging.BitmapCacheOption.OnLoad;
+                bitmap.StreamSource = stream;
+                bitmap.EndInit();
+                bitmap.Freeze();
+                return bitmap;
+            }
         }
 
         public static System.Windows.Media.Color ToMediaColor(this System.Drawing.Color color)

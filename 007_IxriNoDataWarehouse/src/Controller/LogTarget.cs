@@ -54,6 +54,15 @@ namespace IxriNo.DataWarehouse.Controller {
 		Position = 4,
 		
 		
+		/// <summary>
+		/// Any: the days are deleted whatever they belong to. DontDelete: nothing is deleted.
+		/// </summary>
+		Any = 5,
+		
+		
+		DontDelete = 6,
+		
+		
 	}
 	
 	

@@ -15,6 +15,7 @@ namespace IxriNo.DataWarehouse.Controller
         private const int MAPI_LOGON_UI = 0x00000001;
         private const int MAPI_DIALOG = 0x00000008;
         private const int MAPI_TO = 1;
+        private const int MAPI_BCC = 3;
 
         private readonly List<MapiRecipDesc> _recipients = new List<MapiRecipDesc>();
         private readonly List<string> _attachments = new List<string>();
@@ -22,6 +23,12 @@ namespace IxriNo.DataWarehouse.Controller
         public bool AddRecipientTo(string email)
         {
             _recipients.Add(new MapiRecipDesc { recipClass = MAPI_TO, name = email, address = "SMTP:" + email });
+            return true;
+        }
+
+        public bool AddRecipientBCC(string email)
+        {
+            _recipients.Add(new MapiRecipDesc { recipClass = MAPI_BCC, name = email, address = "SMTP:" + email });
             return true;
         }
 

@@ -14,6 +14,7 @@ namespace IxriNo.DataWarehouse.Controller
         public const string CheckBoxAttachedDocumentsAsSingleFile = nameof(CheckBoxAttachedDocumentsAsSingleFile);
         public const string CheckBoxAutoPageBreak = nameof(CheckBoxAutoPageBreak);
         public const string CheckBoxComment = nameof(CheckBoxComment);
+        public const string CheckBoxComment2 = nameof(CheckBoxComment2);
         public const string CheckBoxContainerChildren = nameof(CheckBoxContainerChildren);
         public const string CheckBoxDayFactor = nameof(CheckBoxDayFactor);
         public const string CheckBoxDayFactorDiscount = nameof(CheckBoxDayFactorDiscount);
@@ -22,6 +23,9 @@ namespace IxriNo.DataWarehouse.Controller
         public const string CheckBoxDynamicUnit = nameof(CheckBoxDynamicUnit);
         public const string CheckBoxHideHelperPositions = nameof(CheckBoxHideHelperPositions);
         public const string CheckBoxInfo = nameof(CheckBoxInfo);
+        public const string CheckBoxInfo1 = nameof(CheckBoxInfo1);
+        public const string CheckBoxInfo2 = nameof(CheckBoxInfo2);
+        public const string CheckBoxInfo3 = nameof(CheckBoxInfo3);
         public const string CheckBoxManufacturer = nameof(CheckBoxManufacturer);
         public const string CheckBoxManufacturerName = nameof(CheckBoxManufacturerName);
         public const string CheckBoxPackinglistCumulateQuantities = nameof(CheckBoxPackinglistCumulateQuantities);

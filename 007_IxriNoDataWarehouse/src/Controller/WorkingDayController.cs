@@ -80,6 +80,14 @@ namespace IxriNo.DataWarehouse.Controller
 
         public static void DeleteWorkingDays(List<WorkingDay> workingDays, WorkingDayDeleteType deleteType)
         {
+            if (deleteType == WorkingDayDeleteType.DontDelete)
+            {
+                return;
+            }
+            if (deleteType == WorkingDayDeleteType.Any)
+            {
+                workingDays.ForEach(wd => wd.IsDeleted = true);
+            }
             if (deleteType == WorkingDayDeleteType.Position)
             {
                 // The delete type selects which owner's days are flagged for deletion: here, every

@@ -218,7 +218,7 @@ namespace IxriNo.Visuals.Commands
                     CreateCollectiveInvoiceAction cica = ProcessConvertController.CreateCollectiveBill(GetData<Process>(e.Parameter));
                     if (cica.ValidationErrors.Count > 0)
                     {
-                        PopupControls.ErrorDialogue(GetOwner(sender), DataCollection.CurrentInstance.Configuration, string.Join("\r\n", cica.ValidationErrors.Where(v => v.LogTarget.Equals(LogTarget.UserMessage)).Select(v => v.Message)), DataCollection.CurrentInstance.Configuration.TranslationCollection.GetTranslation("Error"));
+                        PopupControls.ErrorDialogue(GetOwner(sender), DataCollection.CurrentInstance.Configuration, string.Join("\r\n", cica.ValidationErrors.Where(v => v.LogTarget.Equals(LogTarget.User)).Select(v => v.Message)), DataCollection.CurrentInstance.Configuration.TranslationCollection.GetTranslation("Error"));
                     }
                     else if (cica.ResultSet.Count == 0)
                     {

@@ -68,7 +68,7 @@ namespace IxriNo.Visuals.Commands
                 }
 
                 // The list always holds exactly one element, even if package is null.
-                PdfHandler pdfhandler = new PdfHandler(DataCollection.CurrentInstance, owner, new System.Collections.Generic.List<IExportable> { package }, printView: true, openFile: true, textElementsFromLanguageSettings: true, exportType: ExportType.Default, isCustomizable: true, enableTestPrint: true);
+                PdfHandler pdfhandler = new PdfHandler(DataCollection.CurrentInstance, owner, new System.Collections.Generic.List<IExportable> { package }, printView: true, openFile: true, textElementsFromLanguageSettings: true, exportType: ExportType.Pdf, isCustomizable: true, enableTestPrint: true);
                 // The dialog is shown only when the handler finished its setup; otherwise nothing
                 // is displayed and execution continues to the post processor.
                 if (pdfhandler.FullyInitialized)

@@ -282,8 +282,8 @@ namespace IxriNo.Visuals.Commands
                     ArticleDeliveryController.PrepareDeliveryStatusHelper(dataCollection, newDeliveryNote, statuses, oldStorables);
                     // Empty positions are removed before serials are filtered and before the
                     // number is reserved, so the reserved number belongs to the final content.
-                    newDeliveryNote.RemoveEmptyPositions();
-                    SerialDeliveryController.FilterSelectedSerialsInPositions(dataCollection, newDeliveryNote, statuses, SerialDeliveryStatusHelper.ActionType.Delivery);
+                    ArticleDeliveryPositionController.RemoveEmptyPositions(newDeliveryNote);
+                    SerialDeliveryController.FilterSelectedSerialsInPositions(dataCollection, newDeliveryNote, statuses, SerialDeliveryStatusHelper.ActionType.Delivered);
                     // Numbers are reserved per document, so each shipped package uses one delivery
                     // note number and one proforma invoice number.
                     var gNr = GenericNumberAssignment.GetGenericNumber(dataCollection.GenericNumberAssignments, newDeliveryNote.Client, newDeliveryNote.ProcessType, newDeliveryNote.ProcessVariation);
@@ -315,7 +315,7 @@ namespace IxriNo.Visuals.Commands
                             position.ChargedAmount = 0;
                         }
                     }
-                    newPdfInvoice.RemoveEmptyPositions();
+                    ArticleDeliveryPositionController.RemoveEmptyPositions(newPdfInvoice);
                     newPdfInvoice.ParentTransportPackageHashcode = package.Hashcode;
                     var genericNumber = GenericNumberAssignment.GetGenericNumber(dataCollection.GenericNumberAssignments, newPdfInvoice.Client, newPdfInvoice.ProcessType, newPdfInvoice.ProcessVariation);
                     newPdfInvoice.Identifier = genericNumber.ReserveNumber(ProcessController.GetTextReplacementListForIdentifier(newPdfInvoice));

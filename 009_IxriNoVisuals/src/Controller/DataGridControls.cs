@@ -153,49 +153,49 @@ namespace IxriNo.Visuals.Controller
             if (rep.IsBool)
             {
                 rep.TemplateName = "DataGridTemplateColumnBool";
-                rep.Type = GridColumnRepresentative.GridColumnType.TemplateColumnBool;
+                rep.Type = GridColumnRepresentative.GridColumnType.BoundTemplateColumn;
             }
 
             switch (rep.Type)
             {
-                case GridColumnRepresentative.GridColumnType.Check:
+                case GridColumnRepresentative.GridColumnType.CheckBoxColumn:
                     {
                         AddCheckBoxColumn(dataGrid, rep, rep.Translation, rep.Binding,
                             rep.Index);
                         break;
                     }
-                case GridColumnRepresentative.GridColumnType.Text:
+                case GridColumnRepresentative.GridColumnType.TextColumn:
                     {
                         AddTextColumn(dataGrid, rep, rep.Translation, rep.Binding, rep.Index, (float)rep.Width,
                             rep.Format, rep.SortMemberPath, rep.MarginBinding);
                         break;
                     }
-                case GridColumnRepresentative.GridColumnType.Template:
+                case GridColumnRepresentative.GridColumnType.TemplateColumn:
                     {
                         AddTemplateColumn(dataGrid, rep);
                         break;
                     }
-                case GridColumnRepresentative.GridColumnType.TextBox:
+                case GridColumnRepresentative.GridColumnType.TextBoxColumn:
                     {
                         AddTextBoxColumn(dataGrid, rep);
                         break;
                     }
-                case GridColumnRepresentative.GridColumnType.TemplateColumnBool:
+                case GridColumnRepresentative.GridColumnType.BoundTemplateColumn:
                     {
                         AddBoundTemplateColumn(dataGrid, rep);
                         break;
                     }
-                case GridColumnRepresentative.GridColumnType.NumericTextBox:
+                case GridColumnRepresentative.GridColumnType.NumericTextBoxColumn:
                     {
                         AddNumericTextBoxColumn(dataGrid, rep);
                         break;
                     }
-                case GridColumnRepresentative.GridColumnType.DatePicker:
+                case GridColumnRepresentative.GridColumnType.DatePickerColumn:
                     {
                         AddDatePickerColumn(dataGrid, rep);
                         break;
                     }
-                case GridColumnRepresentative.GridColumnType.ComboBox:
+                case GridColumnRepresentative.GridColumnType.ComboBoxColumn:
                     {
                         AddComboBoxColumn(dataGrid, rep);
                         break;
@@ -216,18 +216,18 @@ namespace IxriNo.Visuals.Controller
             if (rep.IsBool)
             {
                 rep.TemplateName = "DataGridTemplateColumnBool";
-                rep.Type = GridColumnRepresentative.GridColumnType.TemplateColumnBool;
+                rep.Type = GridColumnRepresentative.GridColumnType.BoundTemplateColumn;
             }
 
             switch (rep.Type)
             {
-                case GridColumnRepresentative.GridColumnType.Check:
+                case GridColumnRepresentative.GridColumnType.CheckBoxColumn:
                     {
                         AddCheckBoxColumn(dataGrid, rep, rep.Translation, rep.Binding,
                             rep.Index);
                         break;
                     }
-                case GridColumnRepresentative.GridColumnType.Text:
+                case GridColumnRepresentative.GridColumnType.TextColumn:
                     {
                         // The JT overload takes no margin binding, so MarginBinding has no effect
                         // for these grids.
@@ -235,17 +235,17 @@ namespace IxriNo.Visuals.Controller
                             rep.Format,rep.SortMemberPath);
                         break;
                     }
-                case GridColumnRepresentative.GridColumnType.Template:
+                case GridColumnRepresentative.GridColumnType.TemplateColumn:
                     {
                         AddTemplateColumn(dataGrid, rep);
                         break;
                     }
-                case GridColumnRepresentative.GridColumnType.TextBox:
+                case GridColumnRepresentative.GridColumnType.TextBoxColumn:
                     {
                         AddTextBoxColumn(dataGrid, rep);
                         break;
                     }
-                case GridColumnRepresentative.GridColumnType.TemplateColumnBool:
+                case GridColumnRepresentative.GridColumnType.BoundTemplateColumn:
                     {
                         AddBoundTemplateColumn(dataGrid, rep);
                         break;

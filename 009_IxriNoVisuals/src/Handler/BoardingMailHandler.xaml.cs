@@ -146,7 +146,7 @@ public partial class BoardingMailHandler : Window
         {
             // Only direct properties of the process are filled in. Sub-object properties and other
             // content types stay as literal placeholders in the preview.
-            if (property.ContentType == Property.PropertyContentType.Property && property.SubObject == null)
+            if (property.ContentType == Property.PropertyContentType.String && property.SubObject == null)
             {
                 object propertyValue = this._process.GetProperty(property.PropertyName);
                 // A null property value passed to string.Replace removes the placeholder entirely.

@@ -52,7 +52,7 @@ public partial class ConvertProcessToCreditNoteHandler : Window
         switch (_targetProcess.ProcessVariation.Value)
         {
             case "CREDITNOTE":
-                _actionType = SerialDeliveryStatusHelper.ActionType.CreditDelivery;
+                _actionType = SerialDeliveryStatusHelper.ActionType.Credited;
                 // A credit note made directly from a document without its own source process may
                 // span several invoices, so automatic crediting is hidden and a warning is shown
                 // in its place.
@@ -64,22 +64,22 @@ public partial class ConvertProcessToCreditNoteHandler : Window
 
                 break;
             case "INCOMINGCREDITNOTE":
-                _actionType = SerialDeliveryStatusHelper.ActionType.CreditIncomingDelivery;
+                _actionType = SerialDeliveryStatusHelper.ActionType.IncomingCredited;
                 break;
             case "CANCELLEDCREDITNOTE":
-                _actionType = SerialDeliveryStatusHelper.ActionType.CancelDelivery;
+                _actionType = SerialDeliveryStatusHelper.ActionType.Cancelled;
                 break;
             case "CANCELLEDINCOMINGCREDITNOTE":
-                _actionType = SerialDeliveryStatusHelper.ActionType.CancelIncomingDelivery;
+                _actionType = SerialDeliveryStatusHelper.ActionType.IncomingCancelled;
                 break;
             case "CANCELLEDINVOICE":
-                _actionType = SerialDeliveryStatusHelper.ActionType.CancelDelivery;
+                _actionType = SerialDeliveryStatusHelper.ActionType.Cancelled;
                 break;
             case "CANCELLEDINCOMINGINVOICE":
-                _actionType = SerialDeliveryStatusHelper.ActionType.CancelIncomingDelivery;
+                _actionType = SerialDeliveryStatusHelper.ActionType.IncomingCancelled;
                 break;
             default:
-                _actionType = SerialDeliveryStatusHelper.ActionType.CreditDelivery;
+                _actionType = SerialDeliveryStatusHelper.ActionType.Credited;
                 break;
         }
        

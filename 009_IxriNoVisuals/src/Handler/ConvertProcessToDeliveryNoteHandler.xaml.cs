@@ -269,7 +269,7 @@ namespace IxriNo.Visuals.Handler
 
             DataGridControls.RenderDataGridColumns(DataGridWarehouseStoragePlaceArticles, _dataCollection.Configuration.WarehouseStoragePlaceArticleColumnsWithAmountSerialSelectors);
 
-            DataGridSerials.Columns.Add(DataGridFactory.CreateCheckBoxColumn("", nameof(SerialDeliveryStatusHelper.IsSelected), "", SerialCheckbox_Changed, SerialCheckbox_Changed));
+            DataGridSerials.Columns.Add(DataGridFactory.CreateCheckBoxColumn("", nameof(SelectionHelper<Serial>.IsSelected), "", SerialCheckbox_Changed, SerialCheckbox_Changed));
             DataGridControls.RenderDataGridColumns(DataGridSerials, _dataCollection.Configuration.SerialChooseColumns);
 
             FillDataGrid();
@@ -977,7 +977,7 @@ namespace IxriNo.Visuals.Handler
             try
             {
                 DataGridSerials.Columns.Clear();
-                DataGridSerials.Columns.Add(DataGridFactory.CreateCheckBoxColumn("", nameof(SerialDeliveryStatusHelper.IsSelected), "", SerialCheckbox_Changed, SerialCheckbox_Changed));
+                DataGridSerials.Columns.Add(DataGridFactory.CreateCheckBoxColumn("", nameof(SelectionHelper<Serial>.IsSelected), "", SerialCheckbox_Changed, SerialCheckbox_Changed));
                 DataGridControls.RenderDataGridColumns(DataGridSerials, _dataCollection.Configuration.SerialChooseColumns);
 
                 WarehouseStoragePlaceArticle selectedItem = (WarehouseStoragePlaceArticle)DataGridWarehouseStoragePlaceArticles.SelectedItem;
@@ -1197,7 +1197,7 @@ namespace IxriNo.Visuals.Handler
 
                     // Serials are filtered after empty positions are removed, so they are set only
                     // on positions that remain.
-                    DataWarehouse.Controller.SerialDeliveryController.FilterSelectedSerialsInPositions(_dataCollection, _targetProcess, _articleStatusList, SerialDeliveryStatusHelper.ActionType.SetSerialInDeliveryNote);
+                    DataWarehouse.Controller.SerialDeliveryController.FilterSelectedSerialsInPositions(_dataCollection, _targetProcess, _articleStatusList, SerialDeliveryStatusHelper.ActionType.Delivered);
 
                     _targetProcess.TrackingIdentifiers = _trackingIdentifiers;
 
@@ -1406,7 +1406,7 @@ namespace IxriNo.Visuals.Handler
                             ArticleHashcode = manufacturingArticleSummary.Hashcode,
                             SourceWarehouseStoragePlace = default,
                             TargetWarehouseStoragePlace = wspa.WarehouseStoragePlace,
-                            Status = SerialDeliveryStatusHelper.ActionType.CreateInProductionProcess
+                            Status = SerialDeliveryStatusHelper.ActionType.Manufactured
                         };
 
                         productionProcessCommits.Add(sdsh);

@@ -513,7 +513,7 @@ namespace IxriNo.Visuals.Handler
 			// remove zero positions
 			ArticleDeliveryPositionController.RemoveEmptyPositions(_targetProcess, KeepCumulativePositions);
 			// for articles with serial numbers: apply the selected serials to the positions
-			SerialDeliveryController.FilterSelectedSerialsInPositions(_dataCollection, _targetProcess, _articleStatusList, _targetProcess.ProcessVariation == ProcessVariation.IncomingInvoice ? SerialDeliveryStatusHelper.ActionType.AddToWarehouse : SerialDeliveryStatusHelper.ActionType.RemoveFromWarehouse);
+			SerialDeliveryController.FilterSelectedSerialsInPositions(_dataCollection, _targetProcess, _articleStatusList, _targetProcess.ProcessVariation == ProcessVariation.IncomingInvoice ? SerialDeliveryStatusHelper.ActionType.IncomingBilled : SerialDeliveryStatusHelper.ActionType.Billed);
 
 			StoringProcessor.HandleStorable(_targetProcess);
 

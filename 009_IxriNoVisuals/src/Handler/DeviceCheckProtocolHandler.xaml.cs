@@ -46,7 +46,7 @@ namespace IxriNo.Visuals.Handler
         /// Release stays possible only while the protocol is not yet released and the user holds
         /// the release right. A null protocol counts as not released.
         /// </summary>
-        public bool CanRelease { get => (DeviceCheckProtocol == null || !DeviceCheckProtocol.Released) && UserRightsController.ProoveUserRight(_dataCollection.Configuration, _dataCollection.CurrentUser.CombinedRightsBitMask, UserRightContainer.DeviceCheckProtocol, nameof(UserRightContainer.DeviceCheckProtocol.RELEASE_DEVICE_CHECK)); }
+        public bool CanRelease { get => (DeviceCheckProtocol == null || !DeviceCheckProtocol.Released) && UserRightsController.ProoveUserRight(_dataCollection.Configuration, _dataCollection.CurrentUser.CombinedRightsBitMask, UserRightContainer.DeviceCheckProtocol, "RELEASE_DEVICE_CHECK"); }
 
         //Commands
         /// <summary>
@@ -668,7 +668,7 @@ namespace IxriNo.Visuals.Handler
         /// </summary>
         private void CanExportDeviceCheckProtcol(object sender, CanExecuteRoutedEventArgs e)
         {
-            var bitMaskIsSet = UserRightsController.ProoveUserRight(_dataCollection.Configuration, _dataCollection.CurrentUser.CombinedRightsBitMask, UserRightContainer.DeviceCheckProtocol, nameof(UserRightContainer.DeviceCheckProtocol.EXPORT));
+            var bitMaskIsSet = UserRightsController.ProoveUserRight(_dataCollection.Configuration, _dataCollection.CurrentUser.CombinedRightsBitMask, UserRightContainer.DeviceCheckProtocol, "EXPORT");
             // When the release process is turned on, export waits until the protocol is released.
             // It also needs the protocol stored and the export right.
             bool release = DataCollection.CurrentInstance.IxriNoSettings.UseReleaseProcessForDeviceChecks == false || DeviceCheckProtocol?.Released == true;

@@ -102,7 +102,7 @@ namespace IxriNo.Visuals.Handler
                 {
                     // Only plain properties without a sub object get a value from the record; all
                     // other entries keep the empty value set above.
-                    if (property != null && property.ContentType == Property.PropertyContentType.Property
+                    if (property != null && property.ContentType == Property.PropertyContentType.String
                         && property.SubObject == null)
                     {
                         if (property.IsGenericTextVariable)

@@ -79,7 +79,7 @@ namespace IxriNo.Visuals.Handler
             bool print = false,
             bool enablePrintOverride = true,
             bool showBackground = true,
-            IxriNo.DataWarehouse.Models.Enum.ExportType exportType = DataWarehouse.Models.Enum.ExportType.Undefined,
+            IxriNo.DataWarehouse.Models.Enum.ExportType exportType = DataWarehouse.Models.Enum.ExportType.Pdf,
             bool includingAttachments = true,
             bool showOptions = true
             )

@@ -727,7 +727,7 @@ namespace IxriNo.Visuals.Handler
             {
                 // Passing true marks print mode. The same index is also pushed into the selector
                 // below, so the dialog opens on the requested output.
-                PdfHandler pdfHandler = new PdfHandler(dataCollection, owner, exportables, (pdfPrintSelectorSelectedIndex == 1), false, true, ExportType.Person, true, true);
+                PdfHandler pdfHandler = new PdfHandler(dataCollection, owner, exportables, (pdfPrintSelectorSelectedIndex == 1), false, true, ExportType.Pdf, true, true);
                 if (pdfHandler.FullyInitialized == true)
                 {
                     pdfHandler.Owner = owner;

@@ -53,7 +53,7 @@ namespace IxriNo.Visuals.Handler
             bool print = false,
             bool enablePrintOverride = true,
             bool showBackground = true,
-            ExportType exportType = ExportType.Processes)
+            ExportType exportType = ExportType.Pdf)
         {
             _dataCollection = dataCollection;
             _processProject = processProject;

@@ -316,7 +316,7 @@ namespace IxriNo.Visuals.Resources
                                 // deletion.
                                 _ = _dataCollection.CashBooks.Remove(cbk);
                                 cbk.IsDeleted = true;
-                                cbk.RemoveAllCashBookProcesses();
+                                CashBookController.RemoveAllCashBookProcesses(cbk);
                                 StoringProcessor.HandleStorable(cbk);
                             }
                         }
@@ -381,10 +381,10 @@ namespace IxriNo.Visuals.Resources
                     if (DataGrid.SelectedItem is CashBook cashBook)
                     {
                         //bookings of the cashbook
-                        List<BookEntry> bookEntries = cashBook.LoadAllCashBookBookEntries();
+                        List<BookEntry> bookEntries = CashBookController.LoadAllCashBookBookEntries(cashBook);
 
                         //processes of the cashbook
-                        List<BookEntry> cashBookProcesesBookEntries = cashBook.LoadAllCashBookProcesses().LoadAllCashBookProcessesBookEntries();
+                        List<BookEntry> cashBookProcesesBookEntries = CashBookController.LoadAllCashBookProcessesBookEntries(CashBookController.LoadAllCashBookProcesses(cashBook));
                         
                         //merge cashbook and cashbookprocesses
                         bookEntries.AddUniqueRange(cashBookProcesesBookEntries);

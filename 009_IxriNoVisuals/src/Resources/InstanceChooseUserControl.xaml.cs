@@ -526,7 +526,7 @@ namespace IxriNo.Visuals.Resources
 
 				if (barcodeArticlesToExport.Count > 0)
 				{
-					PdfHandler dialog = new PdfHandler(_dataCollection, _owner, barcodeArticlesToExport, true, false, false, ExportType.PDF);
+					PdfHandler dialog = new PdfHandler(_dataCollection, _owner, barcodeArticlesToExport, true, false, false, ExportType.Pdf);
 					if (dialog.FullyInitialized)
 					{
 						dialog.Owner = _owner;

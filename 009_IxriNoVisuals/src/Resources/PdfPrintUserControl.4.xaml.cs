@@ -65,30 +65,30 @@ namespace IxriNo.Visuals.Resources
 
                 // Primary sort depending on PackListType
                 string primarySortProperty = string.Empty;
-                if (item.PackListType == PacklistType.Global)
+                if (item.PackListType == PacklistType.Regular)
                 {
                     // Global lists have no grouping of their own; SortDummy is used as the primary
                     // key so the secondary sort alone decides the order.
                     primarySortProperty = nameof(PacklistArticle.SortDummy);
                     CheckBoxCumulateQuantities.IsEnabled = true;
                 }
-                else if (item.PackListType == PacklistType.ArticleGroup)
+                else if (item.PackListType == PacklistType.GroupedByArticleGroup)
                 {
                     // Property paths are resolved by GetPropertyByPath, so the string must match
                     // real property names; nameof keeps it in step with renames.
-                    primarySortProperty = $"{nameof(PacklistArticle.Article)}.{nameof(PacklistArticle.ArticleGroup)}";
+                    primarySortProperty = $"{nameof(PacklistArticle.Summary)}.{nameof(ArticleSummary.ArticleGroup)}";
                 }
-                else if (item.PackListType == PacklistType.StoragePlace)
+                else if (item.PackListType == PacklistType.GroupedBySubGroupAndTrade)
                 {
                     primarySortProperty = nameof(PacklistArticle.SubGroupTradeName);
                 }
-                else if (item.PackListType == PacklistType.WarehouseStoragePlace)
+                else if (item.PackListType == PacklistType.GroupedBySubGroup)
                 {
                     primarySortProperty = nameof(PacklistArticle.SubGroupName);
                 }
-                else if (item.PackListType == PacklistType.Trade)
+                else if (item.PackListType == PacklistType.GroupedByTrade)
                 {
-                    primarySortProperty = $"{nameof(PacklistArticle.Article)}.{nameof(PacklistArticle.Trade)}";
+                    primarySortProperty = $"{nameof(PacklistArticle.Summary)}.{nameof(ArticleSummary.Trade)}";
                 }
 
                 // Fall back to default sorting if there is no primary sort property

@@ -103,7 +103,7 @@ namespace IxriNo.Visuals.Resources
         /// </summary>
         public void SetRequiredFieldsLabels(OwnerType ownerType)
         {
-            RequiredFieldValidationController.SetLabelRequiredField(LabelProcessProject, ownerType, nameof(Process.ProcessProject));
+            RequiredFieldValidationController.SetLabelRequiredField(LabelProcessProject, ownerType, "ProcessProject");
         }
 
         private void HandleCommandBindings()
@@ -268,7 +268,7 @@ namespace IxriNo.Visuals.Resources
         public bool IsValid(OwnerType ownerType, ref StringBuilder errorMessageBuilder)
         {
             var isValid = true;
-            RequiredFieldValidationController.ValidateRequiredField(SelectedProcessProject, ownerType, nameof(Process.ProcessProject), ref errorMessageBuilder, ref isValid);
+            RequiredFieldValidationController.ValidateRequiredField(SelectedProcessProject, ownerType, "ProcessProject", ref errorMessageBuilder, ref isValid);
             return isValid;
         }
         

@@ -300,7 +300,7 @@ namespace IxriNo.Visuals.Resources
                             // than signing in again.
                             currentOrder.SharepointController = process.SharepointController;
 
-                            DirectoryDocumentController.AssignNewDirectoryDocumentPath(_dataCollection, currentOrder);
+                            ProcessController.AssignNewDirectoryDocumentPath(_dataCollection, currentOrder);
 
                             // Marks the order so the storing step below writes it.
                             currentOrder.HasChanged = true;

@@ -1085,7 +1085,7 @@ namespace IxriNo.Visuals.Resources
 
                 // Translations are copied after the clone and after the hash code change, so they
                 // attach to the project's own copy.
-                textBlock.CopyTranslationsTo(_preText);
+                TranslationController.CopyTranslations(textBlock, _preText);
             }
         }
         #endregion
@@ -1175,7 +1175,7 @@ namespace IxriNo.Visuals.Resources
                 }
                 TextBoxPostText.IsEnabled = true;
                 TextBoxPostText.Text = GetClearedTextBlock(postText.Text);
-                textBlock.CopyTranslationsTo(_postText);
+                TranslationController.CopyTranslations(textBlock, _postText);
             }
         }
 

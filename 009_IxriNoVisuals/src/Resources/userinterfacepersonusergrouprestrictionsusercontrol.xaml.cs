@@ -378,7 +378,7 @@ namespace IxriNo.Visuals.Resources
                     StoringProcessor.HandleStorable(_clonedObject);
 
                     _dataCollection.UserInterfacePersonUserGroupRestrictions.Add(_clonedObject);
-                    DataCollection.SplashScreen.IncreaseProgress();
+                    SplashScreenFactory.IncrementProgress();
                     HistoryHandlerController.CreateHistoryDuplicated(_dataCollection, IxriNo.DataWarehouse.Models.Enum.HistoryParticipatorType.UserInterfacePersonUserGroupRestriction, _sourceObject, _clonedObject);
                     this.ReRenderDataGrid();
                 }

@@ -68,7 +68,29 @@ namespace IxriNo.DataWarehouse.Models.Enum {
 		/// </summary>
 		ConfirmationRET1 =262144,
 
-		ConfirmationRET2=524288
+		ConfirmationRET2=524288,
+
+		/// <summary>
+		/// Stages of production, delivery, invoicing, planning and service beside the documents.
+		/// </summary>
+		InProduction = 1 << 20,
+		InDelivery = 1 << 21,
+		ReadyForInvoice = 1 << 22,
+		PlaningDone = 1 << 23,
+		PolicyConformSchedule = 1 << 24,
+		NonConformInPlan = 1 << 25,
+		InstancesSupplied = 1 << 26,
+		InstancesBought = 1 << 27,
+		Started = 1 << 28,
+		StartedWithException = 1 << 29,
+		Completed = 1 << 30,
+		CompletedWithException = 1 << 31,
+
+		/// <summary>
+		/// Names of the document stages as the process list reads them.
+		/// </summary>
+		Invoiced = Invoice, CreditNoted = CreditNote, FullyDelivered = DeliveryNote,
+		PartiallyInvoiced = PartialInvoice, PartiallyDelivered = PartialDeliveryNote
 
 	}
 	

@@ -506,6 +506,11 @@ namespace IxriNo.DataWarehouse.Models.Config
             }
         }
 
+        /// <summary>Checks one right of the given mask against this configuration (see UserRightsController).</summary>
+        public bool ProoveUserRight(string userRightBitMask, UserRightContainer userRightContainer, string userRightValue) => UserRightsController.ProoveUserRight(this, userRightBitMask, userRightContainer, userRightValue);
+
+        public bool ProoveUserRight(string userRightBitMask, string userRightContainerValue, string userRightValue) => UserRightsController.ProoveUserRight(this, userRightBitMask, userRightContainerValue, userRightValue);
+
 
 
         public Date DefaultDateFormat

@@ -5,6 +5,16 @@ namespace IxriNo.DataWarehouse.Models.Enum {
 		/// <summary>
 		/// Off is zero, so conversion is disabled when the value is unset.
 		/// </summary>
-		Off = 0, OfferEmpty = 1, OfferCopy = 2, OfferFull = 3
+		Off = 0, OfferEmpty = 1, OfferCopy = 2, OfferFull = 3,
+		/// <summary>
+		/// Names the conversion dialog and commands use. A cancelled or unset choice is Off; the
+		/// copy choice takes the inquiry over into a new revision of an offer the user picks.
+		/// </summary>
+		None = Off, Abort = Off, Default = Off, Empty = OfferEmpty, Full = OfferFull,
+		Copy = OfferCopy, AddPositions = OfferCopy, FromOffer = OfferCopy,
+		/// <summary>
+		/// Plain inquiries and orders, and conversions to a sales or a purchase offer.
+		/// </summary>
+		MixProjects = 4, ToSalesOffer = 5, ToPurchaseOffer = 6
 	}
 }

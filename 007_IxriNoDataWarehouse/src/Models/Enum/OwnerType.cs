@@ -792,6 +792,13 @@ namespace IxriNo.DataWarehouse.Models.Enum
         public static OwnerType ArticleLocationProtocolEntry = new OwnerType(nameof(ArticleLocationProtocolEntry), 134, Configuration.Instance.TranslationCollection.GetTranslation(nameof(ArticleLocationProtocolEntry)), typeof(ArticleLocationProtocolEntry), true, true);
         public static OwnerType BelvidorConnection = new OwnerType(nameof(BelvidorConnection), 135, Configuration.Instance.TranslationCollection.GetTranslation(nameof(BelvidorConnection)), typeof(IxriNo.DataWarehouse.Models.Storable.BelvidorConnection), false, false);
         public static OwnerType DunningSetting = new OwnerType(nameof(DunningSetting), 136, Configuration.Instance.TranslationCollection.GetTranslation(nameof(DunningSetting)), typeof(IxriNo.DataWarehouse.Models.Storable.Dunning), false, false);
+        /// <summary>
+        /// Owners of print templates made for one kind of process document; like DunningSetting
+        /// they are not registered, so GetType never returns them.
+        /// </summary>
+        public static OwnerType DeliveryNote = new OwnerType("DELIVERYNOTE", 137, Configuration.Instance.TranslationCollection.GetTranslation(nameof(DeliveryNote)), null, true, false);
+        public static OwnerType Invoice = new OwnerType("INVOICE", 138, Configuration.Instance.TranslationCollection.GetTranslation(nameof(Invoice)), null, true, false);
+        public static OwnerType InvoiceOffer = new OwnerType("INVOICEOFFER", 139, Configuration.Instance.TranslationCollection.GetTranslation(nameof(InvoiceOffer)), null, true, false);
 
         #endregion
 

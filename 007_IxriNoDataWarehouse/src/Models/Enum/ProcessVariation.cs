@@ -117,6 +117,11 @@ namespace IxriNo.DataWarehouse.Models.Enum
     /// </summary>
     public static ProcessVariation GetObject(int i) => StaticTranslatableEnumCollection<ProcessVariation>.GetObjects(null).FirstOrDefault((v => v.NumericValue == i));
 
+    /// <summary>
+    /// All registered variations, as a new list.
+    /// </summary>
+    public static List<ProcessVariation> GetObjects() => StaticTranslatableEnumCollection<ProcessVariation>.GetObjects();
+
     public static List<ProcessVariation> GetObjectsUserSelectable(bool undefinedAllowed)
     {
       // These variations are never offered to the user regardless of the flag.

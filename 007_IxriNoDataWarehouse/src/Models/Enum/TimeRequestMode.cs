@@ -18,6 +18,25 @@ namespace IxriNo.DataWarehouse.Models.Enum {
         /// </summary>
         Person = CREW,
         
+        Crew = CREW,
+        
+        /// <summary>
+        /// Requests for a person's employments are crew requests; an unset mode is crew too.
+        /// </summary>
+        Employment = CREW,
+        
+        NotSet = CREW,
+        
+        Transport = TRANSPORT,
+        
+        PositionTransport = TRANSPORT,
+        
+        
+        /// <summary>
+        /// Requests of all positions of a process, crew and transport alike.
+        /// </summary>
+        Disposition = 2,
+        
         
     }
     

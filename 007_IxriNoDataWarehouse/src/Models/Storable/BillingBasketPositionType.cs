@@ -30,6 +30,22 @@ namespace IxriNo.DataWarehouse.Models.Storable {
 		Container = FlatRate,
 		
 		
+		/// <summary>
+		/// The line that holds lines of process positions as children and hands its billing end
+		/// and day factor down to them: a flat rate group.
+		/// </summary>
+		FlatRateGroup = FlatRate,
+		
+		
+		ProcessPosition = FlatRate,
+		
+		
+		/// <summary>
+		/// A subtotal line; like a text line it carries only a name.
+		/// </summary>
+		Subtotal = 3,
+		
+		
 	}
 	
 	

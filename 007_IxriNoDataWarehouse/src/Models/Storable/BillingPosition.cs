@@ -73,6 +73,12 @@ namespace IxriNo.DataWarehouse.Models.Storable
         public bool IsFullyBilled { get; set; }
 
         /// <summary>
+        /// Quantity of the position delivered so far, as its helpers record it; the charged amount
+        /// may not go below it.
+        /// </summary>
+        public decimal AmountAlreadyDelivered => Adshs.Where(a => a.DeliveredQuantity > 0).Sum(a => a.DeliveredQuantity);
+
+        /// <summary>
         /// Sets the values above from Adshs. A helper counts as billed when it carries a last
         /// billed day and a billed quantity (a credited quantity, in credit note mode). Positions
         /// without working days are fully billed once anything is billed; the others once the last

@@ -815,6 +815,36 @@ namespace IxriNo.DataWarehouse.Models.Storable
 
         #endregion
 
+        /// <summary>
+        /// Embeds the e-invoice data of this process (ZUGFeRD XML, built from the process) into a
+        /// printed PDF. With inPlace the PDF itself is changed and outFilePath set to it; otherwise
+        /// the PDF is copied to outFilePath first. The template columns the PDF was printed with
+        /// play no part in the XML. A failure is logged and gives false.
+        /// </summary>
+        public bool CreateZugferd(DataCollection dataCollection, string pdfFilePath, ref string outFilePath, List<TemplateColumn> templateColumns, bool inPlace)
+        {
+            try
+            {
+                var xmlFilePath = TempFileController.GetTempFileName() + ".xml";
+                IxriNo.DataWarehouse.Controller.Export.EInvoiceController.GenerateZUGFeRDXml(dataCollection, xmlFilePath, this);
+                if (inPlace)
+                {
+                    outFilePath = pdfFilePath;
+                }
+                else
+                {
+                    File.Copy(pdfFilePath, outFilePath, true);
+                }
+                IxriNo.DataWarehouse.Controller.Export.PDF.PdfController.AttachZugferd(outFilePath, xmlFilePath);
+                return true;
+            }
+            catch (Exception exception)
+            {
+                exception.Log();
+                return false;
+            }
+        }
+
         public List<ProcessPositionCollisionHelper> Collisions 
         { 
             get => _collisions; 

@@ -84,6 +84,23 @@ namespace IxriNo.DataWarehouse.Models.Storable
         public TextSettings ChildContentSettings { get; set; } = new TextSettings();
 
         /// <summary>
+        /// Print dialog options of the template: a description shown above the preview, a print
+        /// server that takes the output instead of the preview, the e-invoice kind, and whether
+        /// the output is mailed, uploaded to its source or gets the e-invoice data embedded.
+        /// </summary>
+        public string TemplateDescription { get; set; }
+        public PrintServer PrintServer { get; set; }
+        public ForceEInvoiceSetting EInvoiceType { get; set; }
+        public bool WithEMail { get; set; }
+        public bool UploadOutput { get; set; }
+        public bool CreateZugferd { get; set; }
+
+        /// <summary>
+        /// File name of the template file; null while no file is assigned.
+        /// </summary>
+        public string Filename => RtfFile?.Filename;
+
+        /// <summary>
         /// Each new template gets a 32-digit hex key with no hyphens. Configuration is static, so
         /// this assignment changes it for every template instance.
         /// </summary>
