@@ -442,11 +442,11 @@ namespace CyraRex.Handler
                     // partly successful transfer is still saved.
                     StoringProcessor.HandleStorable(transferAction.StorablesToStore);
 
-                    if (transferAction.ExecutionErrors.Count(err => err.LogTarget == LogTarget.UI) > 0)
+                    if (transferAction.ExecutionErrors.Count(err => err.LogTarget == LogTarget.User) > 0)
                     {
                         var errorBuilder = new StringBuilder();
 
-                        foreach (var error in transferAction.ExecutionErrors.Where(err => err.LogTarget == LogTarget.UI))
+                        foreach (var error in transferAction.ExecutionErrors.Where(err => err.LogTarget == LogTarget.User))
                         {
                             errorBuilder.AppendLine(error.Message);
                         }

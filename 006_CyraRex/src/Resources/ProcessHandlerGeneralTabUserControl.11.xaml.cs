@@ -499,7 +499,7 @@ namespace CyraRex.Resources
 
                             if (helpers != null && helpers.Any())
                             {
-                                SerialDeliveryStatusHelper helper = helpers.FirstOrDefault(h => h.Status == SerialDeliveryStatusHelper.ActionType.YellowM);
+                                SerialDeliveryStatusHelper helper = helpers.FirstOrDefault(h => h.Status == SerialDeliveryStatusHelper.ActionType.Manufactured);
 
                                 if (helper != null)
                                 {
