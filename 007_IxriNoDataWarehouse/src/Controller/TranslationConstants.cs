@@ -11,6 +11,7 @@ namespace IxriNo.DataWarehouse.Controller
         public const string ButtonExport = nameof(ButtonExport);
         public const string ButtonRefreshPreview = nameof(ButtonRefreshPreview);
         public const string ButtonSignExport = nameof(ButtonSignExport);
+        public const string CancellationReasons = nameof(CancellationReasons);
         public const string CheckBoxAttachedDocumentsAsSingleFile = nameof(CheckBoxAttachedDocumentsAsSingleFile);
         public const string CheckBoxAutoPageBreak = nameof(CheckBoxAutoPageBreak);
         public const string CheckBoxComment = nameof(CheckBoxComment);
@@ -33,6 +34,7 @@ namespace IxriNo.DataWarehouse.Controller
         public const string ComboBoxForceLivePreview = nameof(ComboBoxForceLivePreview);
         public const string ComboBoxItemPdf = nameof(ComboBoxItemPdf);
         public const string ComboBoxItemPrint = nameof(ComboBoxItemPrint);
+        public const string Competitors = nameof(Competitors);
         public const string DownPayments = nameof(DownPayments);
         public const string ExpanderSettings = nameof(ExpanderSettings);
         public const string FormPrintOverrideType = nameof(FormPrintOverrideType);

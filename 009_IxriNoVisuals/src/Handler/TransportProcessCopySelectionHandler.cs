@@ -14,6 +14,7 @@ namespace IxriNo.Visuals.Handler
     using System.Windows.Input;
     using IxriNo.Visuals.Buttons;
     using IxriNo.Visuals.Controller;
+    using IxriNo.Visuals.Wpf.Task.Position;
 
     /// <summary>
     /// The handler transport process copy selection.

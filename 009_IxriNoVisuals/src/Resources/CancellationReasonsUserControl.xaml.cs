@@ -169,7 +169,7 @@ namespace IxriNo.Visuals.Resources
 
         public override void Translate(ControlTranslator controlTranslator)
         {
-            Ribbon.TranslateControls(_dataCollection, _dataCollection.Configuration.TranslationCollection.GetTranslation(nameof(Resource.CancellationReasons)));
+            Ribbon.TranslateControls(_dataCollection, _dataCollection.Configuration.TranslationCollection.GetTranslation(nameof(TranslationConstants.CancellationReasons)));
         }
 
         protected override void DataGridSelectionChanged(object sender, SelectionChangedEventArgs e)

@@ -165,7 +165,7 @@ namespace IxriNo.Visuals.Resources
 
         public override void Translate(ControlTranslator controlTranslator)
         {
-            Ribbon.TranslateControls(_dataCollection, _dataCollection.Configuration.TranslationCollection.GetTranslation(nameof(Resource.Competitors)));
+            Ribbon.TranslateControls(_dataCollection, _dataCollection.Configuration.TranslationCollection.GetTranslation(nameof(TranslationConstants.Competitors)));
         }
 
         protected override void DataGridSelectionChanged(object sender, SelectionChangedEventArgs e)

@@ -43,8 +43,8 @@ namespace IxriNo.Visuals.Resources.Reporting
             reportQuery.ReportFields.Add(new ReportField() { TranslationCode = "GridAmount", Query = "tbl.Amount", IsNumeric = true, ComposeMethod = ReportField.ComposeSum, Format = "N0" });
             reportQuery.ReportFields.Add(new ReportField() { TranslationCode = "GridPurchasingPrice", Query = "tbl.PurchasingPrice", ComposeMethod = ReportField.ComposeSum, IsNumeric = true, Format = "N2" });
 
-            reportQuery.ReportFilter.Add(new ReportFilter() { TranslationCode = "ReportFilterNameArticleType", Query = "( asum.ArticleType = {0} )", IsEnabled = true, UserEditable = true, Modifier = new UserControls.ReportViewerUserControls.Filters.ReportArticleTypeFilterUserControl(DataCollection) });
-            reportQuery.ReportFilter.Add(new ReportFilter() { TranslationCode = "ReportFilterWarehouse", Query = "( w.Hashcode = '{0}' )", IsEnabled = true, UserEditable = true, Modifier = new UserControls.ReportViewerUserControls.Filters.ReportWarehouseFilterUserControl(DataCollection) });
+            reportQuery.ReportFilter.Add(new ReportFilter() { TranslationCode = "ReportFilterNameArticleType", Query = "( asum.ArticleType = {0} )", IsEnabled = true, UserEditable = true, Modifier = new ReportArticleTypeFilterUserControl(DataCollection) });
+            reportQuery.ReportFilter.Add(new ReportFilter() { TranslationCode = "ReportFilterWarehouse", Query = "( w.Hashcode = '{0}' )", IsEnabled = true, UserEditable = true, Modifier = new ReportWarehouseFilterUserControl(DataCollection) });
 
             return reportQuery;
         }
@@ -116,8 +116,8 @@ namespace IxriNo.Visuals.Resources.Reporting
             reportQuery.ReportFields.Add(new ReportField() { TranslationCode = "GridAmount", Query = "tbl.Amount", IsNumeric = true, ComposeMethod = ReportField.ComposeSum, Format = "N0" });
             reportQuery.ReportFields.Add(new ReportField() { TranslationCode = "GridPurchasingPrice", Query = "tbl.PurchasingPrice", ComposeMethod = ReportField.ComposeSum, IsNumeric = true, Format = "N2" });
 
-            reportQuery.ReportFilter.Add(new ReportFilter() { TranslationCode = "ReportFilterNameArticleType", Query = "( asum.ArticleType = {0} )", IsEnabled = true, UserEditable = true, Modifier = new UserControls.ReportViewerUserControls.Filters.ReportArticleTypeFilterUserControl(DataCollection) });
-            reportQuery.ReportFilter.Add(new ReportFilter() { TranslationCode = "ReportFilterWarehouse", Query = "( w.Hashcode = '{0}' )", IsEnabled = true, UserEditable = true, Modifier = new UserControls.ReportViewerUserControls.Filters.ReportWarehouseFilterUserControl(DataCollection) });
+            reportQuery.ReportFilter.Add(new ReportFilter() { TranslationCode = "ReportFilterNameArticleType", Query = "( asum.ArticleType = {0} )", IsEnabled = true, UserEditable = true, Modifier = new ReportArticleTypeFilterUserControl(DataCollection) });
+            reportQuery.ReportFilter.Add(new ReportFilter() { TranslationCode = "ReportFilterWarehouse", Query = "( w.Hashcode = '{0}' )", IsEnabled = true, UserEditable = true, Modifier = new ReportWarehouseFilterUserControl(DataCollection) });
 
             return reportQuery;
         }
@@ -202,8 +202,8 @@ namespace IxriNo.Visuals.Resources.Reporting
             reportQuery.ReportFields.Add(new ReportField() { TranslationCode = "GridAmount", Query = "tbl.Amount", IsNumeric = true, ComposeMethod = ReportField.ComposeSum, Format = "N0" });
             reportQuery.ReportFields.Add(new ReportField() { TranslationCode = "GridAveragePurchasingPriceNormalized", Query = "tbl.AveragePurchasingPrice", ComposeMethod = ReportField.ComposeSum, IsNumeric = true, Format = "N2" });
 
-            reportQuery.ReportFilter.Add(new ReportFilter() { TranslationCode = "ReportFilterNameArticleType", Query = "( asum.ArticleType = {0} )", IsEnabled = true, UserEditable = true, Modifier = new UserControls.ReportViewerUserControls.Filters.ReportArticleTypeFilterUserControl(DataCollection) });
-            reportQuery.ReportFilter.Add(new ReportFilter() { TranslationCode = "ReportFilterWarehouse", Query = "( w.Hashcode = '{0}' )", IsEnabled = true, UserEditable = true, Modifier = new UserControls.ReportViewerUserControls.Filters.ReportWarehouseFilterUserControl(DataCollection) });
+            reportQuery.ReportFilter.Add(new ReportFilter() { TranslationCode = "ReportFilterNameArticleType", Query = "( asum.ArticleType = {0} )", IsEnabled = true, UserEditable = true, Modifier = new ReportArticleTypeFilterUserControl(DataCollection) });
+            reportQuery.ReportFilter.Add(new ReportFilter() { TranslationCode = "ReportFilterWarehouse", Query = "( w.Hashcode = '{0}' )", IsEnabled = true, UserEditable = true, Modifier = new ReportWarehouseFilterUserControl(DataCollection) });
 
             return reportQuery;
         }
