@@ -442,11 +442,11 @@ namespace CyraRex
                     // Any invoicing or delivery progress, whether partial or full, blocks
                     // deletion. This keeps documents that already have follow-ups from being
                     // removed.
-                    if(processToDelete.ProgressPrecalculated.HasFlag(IxriNo.DataWarehouse.Models.Enum.ProcessProgress.CreditNoted) ||
-                       processToDelete.ProgressPrecalculated.HasFlag(IxriNo.DataWarehouse.Models.Enum.ProcessProgress.Invoiced) ||
-                       processToDelete.ProgressPrecalculated.HasFlag(IxriNo.DataWarehouse.Models.Enum.ProcessProgress.FullyDelivered) ||
-                       processToDelete.ProgressPrecalculated.HasFlag(IxriNo.DataWarehouse.Models.Enum.ProcessProgress.PartiallyInvoiced) ||
-                       processToDelete.ProgressPrecalculated.HasFlag(IxriNo.DataWarehouse.Models.Enum.ProcessProgress.PartiallyDelivered)
+                    if(processToDelete.ProgressPrecalculated.HasFlag(IxriNo.DataWarehouse.Models.Enum.ProcessProgress.CreditNote) ||
+                       processToDelete.ProgressPrecalculated.HasFlag(IxriNo.DataWarehouse.Models.Enum.ProcessProgress.Invoice) ||
+                       processToDelete.ProgressPrecalculated.HasFlag(IxriNo.DataWarehouse.Models.Enum.ProcessProgress.DeliveryNote) ||
+                       processToDelete.ProgressPrecalculated.HasFlag(IxriNo.DataWarehouse.Models.Enum.ProcessProgress.PartialInvoice) ||
+                       processToDelete.ProgressPrecalculated.HasFlag(IxriNo.DataWarehouse.Models.Enum.ProcessProgress.PartialDeliveryNote)
                       )
                     {
                         allowed = false;

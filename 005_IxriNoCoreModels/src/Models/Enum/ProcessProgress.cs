@@ -84,13 +84,7 @@ namespace IxriNo.DataWarehouse.Models.Enum {
 		Started = 1 << 28,
 		StartedWithException = 1 << 29,
 		Completed = 1 << 30,
-		CompletedWithException = 1 << 31,
-
-		/// <summary>
-		/// Names of the document stages as the process list reads them.
-		/// </summary>
-		Invoiced = Invoice, CreditNoted = CreditNote, FullyDelivered = DeliveryNote,
-		PartiallyInvoiced = PartialInvoice, PartiallyDelivered = PartialDeliveryNote
+		CompletedWithException = 1 << 31
 
 	}
 	

@@ -8,13 +8,14 @@ namespace IxriNo.DataWarehouse.Models.Enum {
 		Off = 0, OfferEmpty = 1, OfferCopy = 2, OfferFull = 3,
 		/// <summary>
 		/// Names the conversion dialog and commands use. A cancelled or unset choice is Off; the
-		/// copy choice takes the inquiry over into a new revision of an offer the user picks.
+		/// copy choice converts an offer the user picks, linked to the inquiry.
 		/// </summary>
 		None = Off, Abort = Off, Default = Off, Empty = OfferEmpty, Full = OfferFull,
-		Copy = OfferCopy, AddPositions = OfferCopy, FromOffer = OfferCopy,
+		Copy = OfferCopy, AddPositions = OfferCopy,
 		/// <summary>
-		/// Plain inquiries and orders, and conversions to a sales or a purchase offer.
+		/// Plain inquiries and orders, conversions to a sales or a purchase offer, and from an
+		/// offer that becomes a new revision of itself.
 		/// </summary>
-		MixProjects = 4, ToSalesOffer = 5, ToPurchaseOffer = 6
+		MixProjects = 4, ToSalesOffer = 5, ToPurchaseOffer = 6, FromOffer = 7
 	}
 }
