@@ -51,6 +51,21 @@ namespace IxriNo.DataWarehouse.Controller.Import
         /// <summary>Existing objects changed by the last Import, each listed once.</summary>
         public List<IImportable> UpdatedObjects { get; } = new List<IImportable>();
 
+        /// <summary>
+        /// Tells the import dialog to store the imported and updated objects right after the
+        /// import; false leaves storing to whoever shows the dialog.
+        /// </summary>
+        public bool SaveImmediately { get; set; } = true;
+
+        /// <summary>Decides which object a row fills; isNew tells whether it is a new one.</summary>
+        public delegate IImportable GetImportableOverwrite(DataRow row, ref bool isNew);
+
+        /// <summary>
+        /// When set, it replaces the lookup by identifier columns: every row fills the object it
+        /// returns (a null result skips the row).
+        /// </summary>
+        public GetImportableOverwrite GetImportableOverwriteProp { get; set; }
+
         #region Reading the file
 
         /// <summary>
@@ -136,7 +151,25 @@ namespace IxriNo.DataWarehouse.Controller.Import
                 try
                 {
                     var assignments = CreateAssignments(row);
-                    var existing = FindExisting(row);
+                    IImportable existing;
+                    if (GetImportableOverwriteProp != null)
+                    {
+                        bool isNew = false;
+                        var target = GetImportableOverwriteProp(row, ref isNew);
+                        if (target == null)
+                            continue;
+                        if (isNew)
+                        {
+                            Apply(target, assignments);
+                            ImportedObjects.Add(target);
+                            continue;
+                        }
+                        existing = target;
+                    }
+                    else
+                    {
+                        existing = FindExisting(row);
+                    }
 
                     if (existing != null)
                     {
