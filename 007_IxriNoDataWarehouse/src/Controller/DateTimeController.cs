@@ -12,7 +12,7 @@ namespace IxriNo.DataWarehouse.Controller
         /// input unchanged. Targets are taken from Date, so the time is dropped, unless the input
         /// already falls on the target day.
         /// </summary>
-        public static DateTime ValidateDate(DateTime dateTime, SpecialDateRelativeDayOfMonth dayOfMonth)
+        public static DateTime ValidateDate(this DateTime dateTime, SpecialDateRelativeDayOfMonth dayOfMonth)
         {
             var result = dateTime;
             var helper = new RelativeWeekdayCalculator();

@@ -685,6 +685,17 @@ namespace IxriNo.DataWarehouse.Controller
             return result;
         }
 
+        /// <summary>
+        /// Adds the items one by one, so a bound view sees each of them arrive.
+        /// </summary>
+        public static void AddRange<T>(this System.Collections.ObjectModel.ObservableCollection<T> collection, IEnumerable<T> items)
+        {
+            foreach (var item in items)
+            {
+                collection.Add(item);
+            }
+        }
+
         public static void AddRange<T, S>(this Dictionary<T, S> source, Dictionary<T, S> collection)
         {
             if (collection == null)

@@ -3,13 +3,13 @@ using System;
 
 namespace IxriNo.DataWarehouse.Controller
 {
-    public class PaymentIntervalController
+    public static class PaymentIntervalController
     {
         /// <summary>
         /// Day-based intervals are not adjusted; month-based ones are passed through ValidateDate
         /// with the requested relative day of month.
         /// </summary>
-        public static DateTime CalculateNextOccurrence(DateTime lastOccurrence, PaymentInterval interval, SpecialDateRelativeDayOfMonth daysOfMonth = null)
+        public static DateTime CalculateNextOccurrence(this DateTime lastOccurrence, PaymentInterval interval, SpecialDateRelativeDayOfMonth daysOfMonth = null)
         {
             DateTime nextOccurrence = lastOccurrence;
 

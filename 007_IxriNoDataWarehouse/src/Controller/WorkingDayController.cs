@@ -12,7 +12,7 @@ using System.Text;
 
 namespace IxriNo.DataWarehouse.Controller
 {
-    public class WorkingDayController
+    public static class WorkingDayController
     {
         /// <summary>
         /// When it is true, we log occurrences of process or subgroup or position with 0 working days
@@ -524,7 +524,7 @@ namespace IxriNo.DataWarehouse.Controller
         /// <param name="list1"></param>
         /// <param name="list2"></param>
         /// <returns></returns>
-        public static bool WorkingDaysListIdentical(List<WorkingDay> list1, List<WorkingDay> list2)
+        public static bool WorkingDaysListIdentical(this List<WorkingDay> list1, List<WorkingDay> list2)
         {
             // Null and an empty list are not treated as equal here: null against a non-null list
             // is false, while two empty lists are identical.

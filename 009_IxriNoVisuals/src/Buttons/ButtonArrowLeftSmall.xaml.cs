@@ -68,7 +68,7 @@ namespace IxriNo.Visuals.Buttons
             }
         }
 
-        bool IButton.IsEnabled { set => this.IsEnabled = value; }
+        bool IButton.IsEnabled { get => this.IsEnabled; set => this.IsEnabled = value; }
         double IButton.Opacity { get => this.Opacity; set => this.Opacity = value; }
     }
 }

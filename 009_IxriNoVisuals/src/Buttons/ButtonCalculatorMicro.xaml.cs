@@ -60,7 +60,7 @@ namespace IxriNo.Visuals.Buttons
         /// <summary>
         /// Only the explicit interface members route IsEnabled and Opacity to this control.
         /// </summary>
-        bool IButton.IsEnabled { set => this.IsEnabled = value; }
+        bool IButton.IsEnabled { get => this.IsEnabled; set => this.IsEnabled = value; }
         double IButton.Opacity { get => this.Opacity; set => this.Opacity = value; }
     }
 }

@@ -57,9 +57,9 @@ namespace IxriNo.Visuals.Buttons
         }
 
         /// <summary>
-        /// IsEnabled is write-only through the interface and applies to the whole control.
+        /// IsEnabled through the interface applies to the whole control.
         /// </summary>
-        bool IButton.IsEnabled { set => this.IsEnabled = value; }
+        bool IButton.IsEnabled { get => this.IsEnabled; set => this.IsEnabled = value; }
         double IButton.Opacity { get => this.Opacity; set => this.Opacity = value; }
     }
 }

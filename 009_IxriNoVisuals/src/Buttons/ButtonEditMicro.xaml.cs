@@ -26,6 +26,7 @@ namespace IxriNo.Visuals.Buttons
 
         bool IButton.IsEnabled
         {
+            get => IsEnabled;
             set => IsEnabled = value;
         }
 

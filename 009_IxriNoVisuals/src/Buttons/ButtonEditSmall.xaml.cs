@@ -23,6 +23,7 @@ namespace IxriNo.Visuals.Buttons
 
         bool IButton.IsEnabled
         {
+            get => IsEnabled;
             set => IsEnabled = value;
         }
 

@@ -22,6 +22,7 @@ namespace IxriNo.Visuals.Buttons
 
         bool IButton.IsEnabled
         {
+            get => IsEnabled;
             set => IsEnabled = value;
         }
 

@@ -51,6 +51,7 @@ namespace IxriNo.Visuals.Buttons
 
         bool IButton.IsEnabled
         {
+            get => IsEnabled;
             set => IsEnabled = value;
         }
 

@@ -75,6 +75,7 @@ namespace IxriNo.Visuals.Buttons
         /// </summary>
         bool IButton.IsEnabled
         {
+            get => IsEnabled;
             set => IsEnabled = value;
         }
 

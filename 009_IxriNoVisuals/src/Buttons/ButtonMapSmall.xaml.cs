@@ -24,6 +24,7 @@ namespace IxriNo.Visuals.Buttons
 
         bool IButton.IsEnabled
         {
+            get => IsEnabled;
             set => IsEnabled = value;
         }
 

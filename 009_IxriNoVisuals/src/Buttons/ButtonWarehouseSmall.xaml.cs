@@ -65,7 +65,7 @@ namespace IxriNo.Visuals.Buttons
         /// <summary>
         /// 'Enables' part of ibutton, direct transferd to enabled
         /// </summary>
-        bool IButton.IsEnabled { set => this.IsEnabled = value; }
+        bool IButton.IsEnabled { get => this.IsEnabled; set => this.IsEnabled = value; }
 
         /// <summary>
         /// 'Opacity' part of ibutton, direct transferd to opacity

@@ -11,7 +11,7 @@ namespace IxriNo.Visuals.Buttons
     {
         string Text { get; set; }
 
-        bool IsEnabled { set; }
+        bool IsEnabled { get; set; }
 
         ICommand Command { get; set; }
 

@@ -219,7 +219,7 @@ namespace IxriNo.Visuals.Commands
 
                     success = ConvertProcess(owner, DataCollection.CurrentInstance, process, ProcessVariation.Offer,
                         out processCreated,
-                        interactive: true, deltaMinutesForNewProcess: deltaMinutesForNewProcess,
+                        silentMode: false, deltaMinutesForNewProcess: deltaMinutesForNewProcess,
                         incomingInquiryConversionMode: incomingInquiryConversionMode);
                 }
 

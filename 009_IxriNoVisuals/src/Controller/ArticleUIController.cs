@@ -108,7 +108,7 @@ namespace IxriNo.Visuals.Controller
                     foreach (ArticleInstance instance in convertArticleInstances)
                     {
                         pos++;
-                        Position position = ProcessController.CreateServicePositionForArticle(dataCollection, convertedProcess, instance.Summary, 1);
+                        Position position = ProcessController.CreateServicePositionForArticle(dataCollection, convertedProcess, instance.Summary, 1, null);
                         // A temporary headline text becomes its own text position placed just
                         // before the item position. It is cleared afterwards so it is not added
                         // again.

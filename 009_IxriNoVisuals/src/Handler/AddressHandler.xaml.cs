@@ -1,5 +1,6 @@
 namespace IxriNo.Visuals.Handler
 {
+    using TextBlock = System.Windows.Controls.TextBlock;
     using System;
     using IxriNo.DataWarehouse;
     using IxriNo.DataWarehouse.Controller;

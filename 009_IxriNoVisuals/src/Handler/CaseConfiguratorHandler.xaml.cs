@@ -16,6 +16,7 @@ using IxriNo.Visuals.Buttons;
 using IxriNo.Visuals.Controller;
 using IxriNo.Visuals.Models;
 using IxriNo.Visuals.Resources;
+using Image = System.Windows.Controls.Image;
 
 namespace IxriNo.Visuals.Handler
 {

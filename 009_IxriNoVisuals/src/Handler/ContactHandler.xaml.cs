@@ -317,12 +317,13 @@ namespace IxriNo.Visuals.Handler
         public bool Validate()
         {
             string errorMessage = string.Empty;
-            return PersonHandlerGeneralContactUserControl.FormIsValid(_dataCollection, out errorMessage);
+            return PersonHandlerGeneralContactUserControl.FormIsValid(_dataCollection, ref errorMessage);
         }
 
         public bool Validate(out string errorMessage)
         {
-            return PersonHandlerGeneralContactUserControl.FormIsValid(_dataCollection, out errorMessage);
+            errorMessage = string.Empty;
+            return PersonHandlerGeneralContactUserControl.FormIsValid(_dataCollection, ref errorMessage);
         }
 
         /// <summary>
@@ -436,7 +437,7 @@ namespace IxriNo.Visuals.Handler
             if (CurrentStorable != null)
             {
                 string text = null;
-                if (_syncLogDao.ObjectIsLocked(CurrentStorable, out text, false, null))
+                if (_syncLogDao.ObjectIsLocked(CurrentStorable, ref text, false, null))
                 {
                     EnableReadOnlyForm(true, string.Format("{0} ({1})", _dataCollection.Configuration.TranslationCollection.GetTranslation("InfoNoticeObjectLockedShort"), text));
                 }

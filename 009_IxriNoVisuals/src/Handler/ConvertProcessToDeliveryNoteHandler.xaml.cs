@@ -1158,7 +1158,7 @@ namespace IxriNo.Visuals.Handler
             string errorMessage = default;
             if (!error)
             {
-                error = ClientOrderController.ValidateClientOrdersForDelivery(_dataCollection, _sourceProcess, ref errorMessage);
+                error = ClientOrderController.ValidateClientOrdersForDelivery(_dataCollection, _sourceProcess, out errorMessage);
                 if (error)
                 {
                     PopupControls.ErrorDialogue(_owner, _dataCollection.Configuration, errorMessage);

@@ -7,6 +7,7 @@ using System.Windows.Input;
 
 using IxriNo.Core.Storing.Controller;
 using IxriNo.DataWarehouse;
+using IxriNo.DataWarehouse.Controller;
 using IxriNo.DataWarehouse.Models.Storable;
 using IxriNo.DataWarehouse.Models.Storable.Generator;
 using IxriNo.Visuals.Controller;

@@ -42,7 +42,7 @@ namespace IxriNo.Visuals.Handler
 
             InitializeDataGrid();
 
-            _datanormHelpers = DatanormController.GetAllDatanormHelper(_dataCollection);
+            _datanormHelpers = DatanormController.GetAllDatanormHelper(_dataCollection, false);
 
             TranslateControls(dataCollection);
 

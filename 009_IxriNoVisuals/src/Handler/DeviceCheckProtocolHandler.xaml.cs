@@ -333,7 +333,7 @@ namespace IxriNo.Visuals.Handler
             }
             catch (Exception ex)
             {
-                _ = ex.Log();
+                ex.Log();
             }
         }
 
@@ -363,7 +363,7 @@ namespace IxriNo.Visuals.Handler
             }
             catch (Exception ex)
             {
-                _ = ex.Log();
+                ex.Log();
             }
         }
 
@@ -392,7 +392,7 @@ namespace IxriNo.Visuals.Handler
             }
             catch (Exception ex)
             {
-                _ = ex.Log();
+                ex.Log();
             }
         }
 
@@ -473,7 +473,7 @@ namespace IxriNo.Visuals.Handler
             }
             catch (Exception ex)
             {
-                _ = ex.Log();
+                ex.Log();
             }
         }
 
@@ -498,7 +498,7 @@ namespace IxriNo.Visuals.Handler
             }
             catch (Exception ex)
             {
-                _ = ex.Log();
+                ex.Log();
             }
         }
 
@@ -525,7 +525,7 @@ namespace IxriNo.Visuals.Handler
             }
             catch (Exception ex)
             {
-                _ = ex.Log();
+                ex.Log();
             }
         }
 
@@ -553,7 +553,7 @@ namespace IxriNo.Visuals.Handler
             }
             catch (Exception ex)
             {
-                _ = ex.Log();
+                ex.Log();
             }
         }
         #endregion
@@ -695,7 +695,7 @@ namespace IxriNo.Visuals.Handler
             }
             catch (Exception ex)
             {
-                _ = ex.Log();
+                ex.Log();
             }
         }
 
@@ -716,7 +716,7 @@ namespace IxriNo.Visuals.Handler
             }
             catch (Exception ex)
             {
-                _ = ex.Log();
+                ex.Log();
             }
         }
 
@@ -733,7 +733,7 @@ namespace IxriNo.Visuals.Handler
             }
             catch (Exception ex)
             {
-                _ = ex.Log();
+                ex.Log();
             }
         }
 
@@ -752,7 +752,7 @@ namespace IxriNo.Visuals.Handler
             }
             catch (Exception ex)
             {
-                _ = ex.Log();
+                ex.Log();
             }
         }
 
@@ -769,7 +769,7 @@ namespace IxriNo.Visuals.Handler
             }
             catch (Exception ex)
             {
-                _ = ex.Log();
+                ex.Log();
             }
         }
 
@@ -813,7 +813,7 @@ namespace IxriNo.Visuals.Handler
             }
             catch (Exception ex)
             {
-                _ = ex.Log();
+                ex.Log();
             }
         }
         #endregion

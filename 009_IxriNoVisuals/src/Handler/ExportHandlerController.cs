@@ -423,7 +423,7 @@ namespace IxriNo.Visuals.Handler
                 var mapi = new DataWarehouse.Controller.MAPI();
                 mapi.AddAttachment(path);
                 mapi.AddRecipientTo(email);
-                mapiError = mapi.SendMailPopup(process.Identifier);
+                mapiError = mapi.SendMailPopup(process.Identifier, string.Empty);
 
                 // History is recorded regardless of the MAPI result.
                 HistoryHandlerController.CreateHistoryExportedEmail(dataCollection, process.GetHistoryParticipatorType(dataCollection.Configuration), process, true);

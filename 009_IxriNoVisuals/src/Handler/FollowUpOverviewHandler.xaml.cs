@@ -744,7 +744,7 @@ namespace IxriNo.Visuals.Handler
             foreach (var predProcess in this.PrecedingProcesses)
             {
                 predProcess.HasChanged = true;
-                predProcess.FollowUpProcessNodeNetwork = this._networkStorer.NodeNetwork;
+                predProcess.FollowUpProcessNodeNetwork = (BasicNodeNetwork<Process, ProcessNodeConnection>)this._networkStorer.NodeNetwork;
 
                 ConnectProcesses(predProcess, CurrentStorable);
 
@@ -754,7 +754,7 @@ namespace IxriNo.Visuals.Handler
             foreach (var allProcess in this.FollowingProcesses)
             {
                 allProcess.HasChanged = true;
-                allProcess.FollowUpProcessNodeNetwork = this._networkStorer.NodeNetwork;
+                allProcess.FollowUpProcessNodeNetwork = (BasicNodeNetwork<Process, ProcessNodeConnection>)this._networkStorer.NodeNetwork;
 
                 ConnectProcesses(CurrentStorable, allProcess);
 
@@ -766,7 +766,7 @@ namespace IxriNo.Visuals.Handler
             // because they are no longer in the preceding or following lists.
             foreach (var changedProcess in this.ProcessesToStore)
             {
-                changedProcess.FollowUpProcessNodeNetwork = this._networkStorer.NodeNetwork;
+                changedProcess.FollowUpProcessNodeNetwork = (BasicNodeNetwork<Process, ProcessNodeConnection>)this._networkStorer.NodeNetwork;
 
                 StoringProcessor.HandleStorable(changedProcess);
             }
@@ -775,7 +775,7 @@ namespace IxriNo.Visuals.Handler
             // itself. The network reference it carries is the same instance the linked processes
             // got above.
             CurrentStorable.HasChanged = true;
-            CurrentStorable.FollowUpProcessNodeNetwork = this._networkStorer.NodeNetwork;
+            CurrentStorable.FollowUpProcessNodeNetwork = (BasicNodeNetwork<Process, ProcessNodeConnection>)this._networkStorer.NodeNetwork;
 
             // Article disposition is filled only for the current process, after all links are
             // final and before it is stored.

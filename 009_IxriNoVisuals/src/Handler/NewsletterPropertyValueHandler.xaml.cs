@@ -14,6 +14,7 @@ using IxriNo.Visuals.Controller;
 using IxriNo.Visuals.Handler.Generic;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Import;
+using Property = IxriNo.DataWarehouse.Models.Storable.Generic.Property;
 
 namespace IxriNo.Visuals.Handler
 {

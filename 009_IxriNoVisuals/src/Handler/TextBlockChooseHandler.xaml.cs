@@ -129,7 +129,7 @@ namespace IxriNo.Visuals.Handler
             }
             catch (Exception exception)
             {
-                _ = exception.Log();
+                exception.Log();
             }
         }
 
@@ -141,7 +141,7 @@ namespace IxriNo.Visuals.Handler
             }
             catch (Exception exception)
             {
-                _ = exception.Log();
+                exception.Log();
             }
         }
 
@@ -163,7 +163,7 @@ namespace IxriNo.Visuals.Handler
             }
             catch (Exception exception)
             {
-                _ = exception.Log();
+                exception.Log();
             }
         }
 
@@ -203,7 +203,7 @@ namespace IxriNo.Visuals.Handler
             }
             catch (Exception exception)
             {
-                _ = exception.Log();
+                exception.Log();
             }
             finally
             {
@@ -253,7 +253,7 @@ namespace IxriNo.Visuals.Handler
             }
             catch (Exception exception)
             {
-                _ = exception.Log();
+                exception.Log();
             }
         }
 
@@ -266,7 +266,7 @@ namespace IxriNo.Visuals.Handler
             }
             catch (Exception exception)
             {
-                _ = exception.Log();
+                exception.Log();
             }
         }
 
@@ -291,7 +291,7 @@ namespace IxriNo.Visuals.Handler
             }
             catch (Exception exception)
             {
-                _ = exception.Log();
+                exception.Log();
             }
         }
 
@@ -305,7 +305,7 @@ namespace IxriNo.Visuals.Handler
             }
             catch (Exception exception)
             {
-                _ = exception.Log();
+                exception.Log();
             }
         }
     }

@@ -156,7 +156,7 @@ namespace IxriNo.Visuals.Handler
                     Filter = $"{_dataCollection.Configuration.TranslationCollection.GetTranslation("ImageFiles")} (*.jpg, *.jpeg, *.png, *.gif) | *.jpg; *.jpeg; *.png; *.gif"
                 };
 
-                if (d.ShowDialog() == DialogResult.OK)
+                if (d.ShowDialog() == System.Windows.Forms.DialogResult.OK)
                 {
                     var file = new System.IO.FileInfo(d.FileName);
                     // 5242880 bytes is 5 × 1024 × 1024, so the comparison is strict: a file of

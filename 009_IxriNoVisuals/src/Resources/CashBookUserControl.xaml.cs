@@ -259,7 +259,7 @@ namespace IxriNo.Visuals.Resources
                         // Locking before the dialog opens keeps other sessions out while this one
                         // edits, and the flag set next makes sure the finally block releases it
                         // even if the dialog throws.
-                        _ = _syncLogDao.LockObject(cashBook);
+                        _syncLogDao.LockObject(cashBook);
                         isCashBookLockedByMe = true;
                     }
 

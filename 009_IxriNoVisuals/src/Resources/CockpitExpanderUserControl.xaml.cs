@@ -109,12 +109,12 @@ namespace IxriNo.Visuals.Resources
                         SplashScreenFactory.ShowSplashScreen(SplashScreenFactory.SplashScreenType.LoadingIndicator);
                         // The old working-day records are deleted before the process receives its
                         // own clone of the dialog's days.
-                        WorkingDayController.DeleteWorkingDays(cockpitArticle.Process.WorkingDays);
+                        WorkingDayController.DeleteWorkingDays(cockpitArticle.Process.WorkingDays, WorkingDayDeleteType.Process);
                         cockpitArticle.Process.WorkingDays = WorkingDayController.CloneWorkingDays(window.WorkingDays);
                         cockpitArticle.Process.HasChanged = true;
                         foreach (Position position in cockpitArticle.Process.Positions)
                         {
-                            WorkingDayController.DeleteWorkingDays(position.WorkingDays);
+                            WorkingDayController.DeleteWorkingDays(position.WorkingDays, WorkingDayDeleteType.Position);
                             // Every position shares the process's working days instead of keeping
                             // its own. They are marked UseProcessWorkingDays so the factor follows
                             // the process.
@@ -128,7 +128,7 @@ namespace IxriNo.Visuals.Resources
                         }
                         // The process is stored with its changed positions before the source
                         // confirmation is touched.
-                        StoringProcessor.HandleStorable<Process>(cockpitArticle.Process);
+                        StoringProcessor.HandleStorable(cockpitArticle.Process);
 
                         Process originalProcess = cockpitArticle.Process.SourceProcessBiased;
                         // When the process comes from a confirmation, the confirmation gets the
@@ -137,19 +137,19 @@ namespace IxriNo.Visuals.Resources
                         if (originalProcess != null && originalProcess.ProcessVariation == ProcessVariation.Confirmation)
                         {
                             Position.LoadPositionsForProcess(_dataCollection.Configuration, _dataCollection.Client, originalProcess, false, false, true);
-                            WorkingDayController.DeleteWorkingDays(originalProcess.WorkingDays);
+                            WorkingDayController.DeleteWorkingDays(originalProcess.WorkingDays, WorkingDayDeleteType.Process);
                             originalProcess.WorkingDays = WorkingDayController.CloneWorkingDays(window.WorkingDays);
                             originalProcess.HasChanged = true;
                             foreach (Position position in originalProcess.Positions)
                             {
-                                WorkingDayController.DeleteWorkingDays(position.WorkingDays);
+                                WorkingDayController.DeleteWorkingDays(position.WorkingDays, WorkingDayDeleteType.Position);
                                 position.WorkingDays = originalProcess.WorkingDays;
                                 position.WorkingDaysUsageVariation = WorkingDaysUsageVariation.UseProcessWorkingDays;
                                 position.DayFactor = RentalScale.CalculateFactor(position.RentalScale, window.WorkingDays, 0);
 
                                 position.HasChanged = true;
                             }
-                            StoringProcessor.HandleStorable<Process>(originalProcess);
+                            StoringProcessor.HandleStorable(originalProcess);
                         }
 
                         // The process tab grid is refreshed so it shows the stored working days.

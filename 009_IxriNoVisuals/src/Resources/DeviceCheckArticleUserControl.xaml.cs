@@ -182,7 +182,7 @@ namespace IxriNo.Visuals.Resources
                             // number comes from CurrentClient.
                             Client client = dataCollection.Clients[dataCollection.Configuration.DefaultClientHashcode];
 
-                            Process process = ProcessController.CreateServiceProcessForArticle(dataCollection, client, dataCollection.CurrentUser, deviceCheckArticle.ArticleInstance, sb.ToString(), confirmationNumber);
+                            Process process = ProcessController.CreateServiceProcessForArticle(dataCollection, client, dataCollection.CurrentUser, deviceCheckArticle.ArticleInstance, sb.ToString(), confirmationNumber, null);
                             FlagsController.SetFlag(process, FlagType.OriginDeviceCheck);
 
                             SynchronizingLogDataAccessObject syncDAO = new SynchronizingLogDataAccessObject(dataCollection);

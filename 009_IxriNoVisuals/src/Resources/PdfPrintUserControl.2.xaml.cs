@@ -128,8 +128,8 @@ namespace IxriNo.Visuals.Resources
 
         /// <summary>
         /// Builds the list of templates offered for an owner type. For processes the list is
-        /// ordered by specificity: matching process type or type group first, then process
-        /// variation or variation group, then client, then templates bound to none of these.
+        /// ordered by specificity: matching process type first, then process variation, then
+        /// client, then templates bound to none of these.
         /// Duplicates are skipped, so a template keeps the position of its first match.
         /// </summary>
         static List<Template> GetTemplatesForOwnerType(List<Template> sourceTemplateList,

@@ -347,11 +347,11 @@ namespace IxriNo.Visuals.Resources
                 // stay selectable. With no assignments, all client templates are used.
                 if (sampleProcess.ProcessTemplates.Count > 0)
                     clientTemplates = clientTemplates.Where(t => sampleProcess.ProcessTemplates.Select(pt => pt.TemplateHashcode).Contains(t.Hashcode)).ToList();
-                templates = GetTemplatesForOwnerType(clientTemplates, sampleExportable, ownerType, out selectableTemplates);
+                templates = GetTemplatesForOwnerType(clientTemplates, sampleExportable, ownerType, ref selectableTemplates);
             }
             else
             {
-                templates = GetTemplatesForOwnerType(ClientController.GetTemplatesByPersonUser(_dataCollection.CurrentUser, true), sampleExportable, ownerType, out selectableTemplates);
+                templates = GetTemplatesForOwnerType(ClientController.GetTemplatesByPersonUser(_dataCollection.CurrentUser, true), sampleExportable, ownerType, ref selectableTemplates);
             }
 
             // Only RTF templates are offered, ordered by name.
@@ -539,11 +539,11 @@ namespace IxriNo.Visuals.Resources
                         // can print follow-up information.
                         var storer = new PositionFollowUpNodeNetworkStorer(_dataCollection.Client);
                         storer.Load(process.Positions);
-                        process.FollowUpPositionNodeNetwork = storer.NodeNetwork;
+                        process.FollowUpPositionNodeNetwork = (BasicNodeNetwork<Position, PositionFollowUpNodeConnection>)storer.NodeNetwork;
 
                         var processFollowUpnetworkStorer = new ProcessNodeNetworkStorer(_dataCollection.Client);
                         processFollowUpnetworkStorer.Load(process, ProcessNodeConnectionType.FollowUp);
-                        process.FollowUpProcessNodeNetwork = processFollowUpnetworkStorer.NodeNetwork;
+                        process.FollowUpProcessNodeNetwork = (BasicNodeNetwork<Process, ProcessNodeConnection>)processFollowUpnetworkStorer.NodeNetwork;
                     }
                     else if (exportable is ProcessProjectProcessesGroup)
                     {
@@ -554,11 +554,11 @@ namespace IxriNo.Visuals.Resources
                             {
                                 var storer = new PositionFollowUpNodeNetworkStorer(_dataCollection.Client);
                                 storer.Load(processFollow.Process.Positions);
-                                processFollow.Process.FollowUpPositionNodeNetwork = storer.NodeNetwork;
+                                processFollow.Process.FollowUpPositionNodeNetwork = (BasicNodeNetwork<Position, PositionFollowUpNodeConnection>)storer.NodeNetwork;
 
                                 var processFollowUpnetworkStorer = new ProcessNodeNetworkStorer(_dataCollection.Client);
                                 processFollowUpnetworkStorer.Load(processFollow.Process, ProcessNodeConnectionType.FollowUp);
-                                processFollow.Process.FollowUpProcessNodeNetwork = processFollowUpnetworkStorer.NodeNetwork;
+                                processFollow.Process.FollowUpProcessNodeNetwork = (BasicNodeNetwork<Process, ProcessNodeConnection>)processFollowUpnetworkStorer.NodeNetwork;
 
                             }
                         }

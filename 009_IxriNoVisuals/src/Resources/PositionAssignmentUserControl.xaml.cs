@@ -224,7 +224,7 @@ namespace IxriNo.Visuals.Resources
                             // for one combined notice, rather than a dialog per position. Only
                             // positions this control locks itself go into _lockedPositionsByMe, so
                             // ReleaseLockedPositions never frees another user's lock.
-                            if (_syncLogDao.ObjectIsLocked(selectedHelper.Content, out lockerName))
+                            if (_syncLogDao.ObjectIsLocked(selectedHelper.Content, ref lockerName))
                             {
                                 selectedHelper.IsSelected = false;
                                 string notSelectetPositionInfoStr = $"- {_dataCollection.Configuration.TranslationCollection.GetTranslation("GridPos")}: {selectedHelper.Content.Pos}" +
@@ -324,7 +324,7 @@ namespace IxriNo.Visuals.Resources
                             PopupControls.InformationDialogue(_owner, _dataCollection.Configuration, _dataCollection.Configuration.TranslationCollection.GetTranslation("InfoMessageDifferentArticleOfSelectedPositions"), _dataCollection.Configuration.TranslationCollection.GetTranslation("InfoMessageDifferentArticleOfSelectedPositionsHeadline"));
                             helper.IsSelected = false; // die position wird nicht ausgewählt, wenn es bereits ausgewählte Pos auf der Einsatzliste gibt, die einem anderen Artikel zugeordnet sind
                         }
-                        else if (_syncLogDao.ObjectIsLocked(helper.Content, out lockerName))
+                        else if (_syncLogDao.ObjectIsLocked(helper.Content, ref lockerName))
                         {
                             string notSelectetPositionInfoStr = $"- {_dataCollection.Configuration.TranslationCollection.GetTranslation("GridPos")}: {helper.Content.Pos}" +
                                 $" - {helper.Content.Name} - {helper.Content.FirstWorkingDay?.ToString(_dataCollection.Configuration.DateFormat.ShortDateFormat)}" +

@@ -603,7 +603,7 @@ namespace IxriNo.Visuals.Resources
             bool canArchiveProcess = true;
             string checkArchivePossibleMessage = String.Empty;
 
-            if (ProcessController.ArchiveOfProcessIsPossible(_dataCollection, process, ref checkArchivePossibleMessage, ref allAppendicesArchived))
+            if (ProcessController.ArchiveOfProcessIsPossible(_dataCollection, process, ref checkArchivePossibleMessage, out allAppendicesArchived))
             {
                 ProcessController.ArchiveProcess(_dataCollection, process, allAppendicesArchived);
             }

@@ -9,6 +9,7 @@ using IxriNo.Visuals.Controller;
 using IxriNo.Visuals.Handler;
 using System;
 using System.Diagnostics;
+using Process = System.Diagnostics.Process;
 using System.IO;
 using System.Windows;
 using System.Windows.Controls;

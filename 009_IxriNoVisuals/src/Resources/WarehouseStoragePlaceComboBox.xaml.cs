@@ -52,13 +52,13 @@ namespace IxriNo.Visuals.Resources
         /// <summary>
         /// The chosen storage place; setting one also chooses its warehouse.
         /// </summary>
-        public object SelectedItem
+        public WarehouseStoragePlace SelectedItem
         {
-            get => ComboBoxStoragePlaces.SelectedItem;
+            get => ComboBoxStoragePlaces.SelectedItem as WarehouseStoragePlace;
             set
             {
-                if (value is WarehouseStoragePlace storagePlace && storagePlace.Warehouse != null)
-                    ComboBoxWarehouses.SelectedItem = storagePlace.Warehouse;
+                if (value?.Warehouse != null)
+                    ComboBoxWarehouses.SelectedItem = value.Warehouse;
                 ComboBoxStoragePlaces.SelectedItem = value;
             }
         }

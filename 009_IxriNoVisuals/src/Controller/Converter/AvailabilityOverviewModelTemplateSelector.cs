@@ -12,7 +12,7 @@ namespace IxriNo.Visuals.Controller.Converter
         {
             // The item must be an AvailabilityOverviewModel, or the cast gives null and this
             // throws. Every type other than Numeric gets the Gantt template.
-            if ((item as AvailabilityOverviewModel).AvailabilityOverviewModelType == AvailabilityOverviewModelType.Numeric)
+            if ((item as AvailabilityOverviewModel).AvailabilityOverviewModelType == AvailabilityOverviewModelType.NUMERIC)
                 return NumericTemplate;
             return GanttTemplate;
         }

@@ -15,6 +15,7 @@ using IxriNo.DataWarehouse.Models.Storable.Generic;
 using IxriNo.Visuals.Handler;
 using IxriNo.Visuals.Handler.Generic;
 using IxriNo.DataWarehouse.Models;
+using TextBlock = System.Windows.Controls.TextBlock;
 
 namespace IxriNo.Visuals.Resources.Generic
 {

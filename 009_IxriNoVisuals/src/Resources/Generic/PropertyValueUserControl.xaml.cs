@@ -8,6 +8,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
+using Property = IxriNo.DataWarehouse.Models.Storable.Generic.Property;
 
 namespace IxriNo.Visuals.Resources.Generic
 {

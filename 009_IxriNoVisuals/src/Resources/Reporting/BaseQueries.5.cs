@@ -1,3 +1,4 @@
+using IxriNo.DataWarehouse;
 using IxriNo.DataWarehouse.Controller;
 using IxriNo.DataWarehouse.Controller.Reporting;
 using IxriNo.DataWarehouse.Controls.Reporting;

@@ -33,7 +33,7 @@ namespace IxriNo.Visuals.Handler.Generic.Elements
         public string Value
         {
             get => PasswordBox.Password != "☺☺☺☺"
-                ? PasswordBox.Password.EncryptString()
+                ? IxriNo.DataWarehouse.Controller.Encrypter.EncryptString(PasswordBox.Password)
                 : _value;
             set
             {
