@@ -16,7 +16,7 @@ namespace IxriNo.DataWarehouse.Controller
         /// </summary>
         /// <param name="dataCollection">The dataCollection.</param>
         /// <param name="Processes">The processes.</param>
-        public static void ExchangeRateProcessPositionsExecute(DataCollection dataCollection, IEnumerable<Process> Processes, Process mainProcess)
+        public static void ExchangeRateProcessPositionsExecute(DataCollection dataCollection, IEnumerable<Process> Processes, Process mainProcess = null)
         {
             try
             {

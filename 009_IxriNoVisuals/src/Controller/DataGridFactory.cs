@@ -939,7 +939,7 @@ namespace IxriNo.Visuals.Controller
         /// TemplateName and the optional two-way Binding are stored on DataGridBoundTemplateColumn.
         /// That column type is responsible for resolving them.
         /// </summary>
-        public static DataWarehouse.Models.DataGridBoundTemplateColumn CreateBoundTemplateColumn(string headline, string templateName, string binding, bool canUserSort = false, string sortMemberPath = null)
+        public static DataWarehouse.Models.DataGridBoundTemplateColumn CreateBoundTemplateColumn(string headline, string templateName, string binding = null, bool canUserSort = false, string sortMemberPath = null)
         {
             DataWarehouse.Models.DataGridBoundTemplateColumn boundTemplateColumn = new DataWarehouse.Models.DataGridBoundTemplateColumn();
             boundTemplateColumn.Header = headline;

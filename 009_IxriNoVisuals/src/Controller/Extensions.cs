@@ -163,6 +163,15 @@ namespace IxriNo.Visuals.Controller
         }
 
         /// <summary>
+        /// Sets the picker to the colour given as a hex code ("#AARRGGBB"); the forms use
+        /// transparent white for "no colour".
+        /// </summary>
+        public static void Reset(this Xceed.Wpf.Toolkit.ColorPicker colorPicker, string colorCode)
+        {
+            colorPicker.SelectedColor = (Color)ColorConverter.ConvertFromString(colorCode);
+        }
+
+        /// <summary>
         /// Binds the command to the key with the modifier on the element (as
         /// Auxiliaries.AddKeyGesture does).
         /// </summary>

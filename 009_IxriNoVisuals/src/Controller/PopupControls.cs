@@ -70,7 +70,7 @@ namespace IxriNo.Visuals.Controller
             return result;
         }
 
-        public static MessageBoxResult YesNoCancelDialogue(Window owner, Configuration configuration, string message, string headline, MessageBoxResult focusedButton = MessageBoxResult.None, int windowWidth = 0, string confirmationText = null)
+        public static MessageBoxResult YesNoCancelDialogue(this Window owner, Configuration configuration, string message, string headline, MessageBoxResult focusedButton = MessageBoxResult.None, int windowWidth = 0, string confirmationText = null)
         {
             var result = MessageBoxResult.Cancel;
             // owner is dereferenced here, so the later fallback to MainWindow never applies to a
@@ -286,7 +286,7 @@ namespace IxriNo.Visuals.Controller
             return result;
         }
 
-        public static void ShowValidationErrorPopup(Window owner, DataCollection dataCollection, string message, bool showSkipMessageCheckbox = false, int width = 0, int height = 0)
+        public static void ShowValidationErrorPopup(this Window owner, DataCollection dataCollection, string message, bool showSkipMessageCheckbox = false, int width = 0, int height = 0)
         {
             var popup = new PopupErrorWarningHandler(dataCollection.Configuration, message, dataCollection.Configuration.TranslationCollection.GetTranslation("TitleFormularError"))
             {

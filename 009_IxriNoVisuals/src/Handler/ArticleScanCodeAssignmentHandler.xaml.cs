@@ -59,7 +59,7 @@ namespace IxriNo.Visuals.Handler
             Initialize(articleChooseManager, singleMode);
         }
 
-        public ArticleScanCodeAssignmentHandler(IArticleChooseManager articleChooseManager, ArticleInstance article, bool singleMode)
+        public ArticleScanCodeAssignmentHandler(IArticleChooseManager articleChooseManager, ArticleInstance article, bool singleMode = false)
         {
             InitializeComponent();
             Initialize(articleChooseManager, singleMode);

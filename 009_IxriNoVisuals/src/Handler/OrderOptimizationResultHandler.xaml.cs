@@ -32,7 +32,7 @@ namespace IxriNo.Visuals.Handler
 			_dataCollection = dataCollection;
 			_controlTranslator = ControlTranslator.Instance(_dataCollection);
 
-			ProcessTabUserControl.Initialize(this, _dataCollection, tabManager);
+			ProcessTabUserControl.Initialize(this, _dataCollection, tabManager, DataWarehouse.Models.Enum.TabManagerTabs.Process.StringValue, true);
 			// The shared process tab's archive filter and variation picker are hidden here, since
 			// this window only shows the list passed to AugmentForm.
 			ProcessTabUserControl.CheckBoxHideArchivedProcesses.Visibility = Visibility.Collapsed;

@@ -149,8 +149,8 @@ namespace IxriNo.Visuals.Handler
         {
             ProcessProject processProject = this._dataCollection.ProcessProjects[this._process.ProcessProjectHashcode];
             // Candidates are limited by the process project, the position's working days, the
-            // source warehouse and the instances of the position's article summary.
-            return DisposalController.GetAvailableArticles(this._dataCollection, processProject, this._process, this._process.Positions, this._position, this._position.WorkingDays, this._process.SourceWarehouse, this._articleSummary.ArticleInstances);
+            // source warehouse and the instances of the position's article summary; only pieces\n            // physically in stock can replace a device.
+            return DisposalController.GetAvailableArticles(this._dataCollection, processProject, this._process, this._process.Positions, this._position, this._position.WorkingDays, this._process.SourceWarehouse, this._articleSummary.ArticleInstances, true);
         }
 
         private bool FormIsValid(ref string errorMessage)

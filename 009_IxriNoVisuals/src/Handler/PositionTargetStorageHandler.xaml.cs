@@ -14,6 +14,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
+using TextBlock = System.Windows.Controls.TextBlock;
 
 namespace IxriNo.Visuals.Handler
 {

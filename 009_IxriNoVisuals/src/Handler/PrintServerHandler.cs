@@ -1,4 +1,5 @@
 using IxriNo.DataWarehouse;
+using IxriNo.DataWarehouse.Controller;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Storable;
 using IxriNo.DataWarehouse.Models.Storable.Generator;
@@ -105,7 +106,7 @@ namespace IxriNo.Visuals.Handler
                 ComboBox comboBox = (ComboBox)sender;
                 // Null when nothing or a non-OwnerType item is selected, which empties the
                 // template list below.
-                OwnerType? type = comboBox.SelectedItem as OwnerType?;
+                OwnerType type = comboBox.SelectedItem as OwnerType;
 
                 if (type != null)
                 {

@@ -15,6 +15,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Input;
+using TextBlock = IxriNo.DataWarehouse.Models.Storable.TextBlock;
 
 namespace IxriNo.Visuals.Handler
 {

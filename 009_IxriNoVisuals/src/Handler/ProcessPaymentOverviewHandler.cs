@@ -413,7 +413,7 @@ namespace Ixrino.Visuals.Handler
                 }
             }
             // Runs after every save, whether or not anything was archived.
-            ProcessController.SetInvoiceReminderType(_dataCollection, _process);
+            ProcessController.SetInvoiceReminderType(_dataCollection, _process, true);
             // Every path returns true; failures end in an exception that the callers log.
             return true;
         }

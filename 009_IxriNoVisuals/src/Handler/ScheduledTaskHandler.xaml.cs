@@ -444,7 +444,7 @@ namespace IxriNo.Visuals.Handler
                     // empty one.
                     if (context.Parameter == null)
                     {
-                        context.Parameter = new DataWarehouse.Models.STM.DynamicConfiguration.Parameter("Scheduler.");
+                        context.Parameter = new DataWarehouse.Models.STM.Parameter("Scheduler.");
                         context.Parameter.Name = context.Property.Name;
                     }
 
@@ -500,7 +500,7 @@ namespace IxriNo.Visuals.Handler
                     {
                         if (context.Parameter == null)
                         {
-                            context.Parameter = new DataWarehouse.Models.STM.DynamicConfiguration.Parameter("");
+                            context.Parameter = new DataWarehouse.Models.STM.Parameter("");
                             context.Parameter.Name = context.Property.Name;
                         }
 

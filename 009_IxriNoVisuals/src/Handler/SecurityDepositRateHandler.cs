@@ -26,7 +26,7 @@ public class SecurityDepositRateHandler : GenericHandler<SecurityDepositRate>
 
         var genericElementList = new List<IGenericUserControlElement>() {
             new StringGenericUserControlElement(){BindingPath=nameof(SecurityDepositRate.Name), LabelText="FormName", IsRequired=true},
-            valueElement=new DecimalGenericUserControlElement(){BindingPath=nameof(SecurityDepositRate.Value), LabelText="FormPercentValue" },
+            (valueElement=new DecimalGenericUserControlElement(){BindingPath=nameof(SecurityDepositRate.Value), LabelText="FormPercentValue" }),
         };
 
         genericUC.BuildUI(genericElementList);

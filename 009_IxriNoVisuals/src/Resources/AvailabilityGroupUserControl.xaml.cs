@@ -157,7 +157,7 @@ namespace IxriNo.Visuals.Resources
                 // the double-click handler does, without the ribbon deciding first.
                 if (RibbonBaseArticleGroup.NewButton.IsEnabled)
                 {
-                    var availabilityGroupingHandler = new BaseArticleGroupingHandler(_owner, _dataCollection, OwnerType.AvailabilityGroup, AvailabilityGroup.AllGroups);
+                    var availabilityGroupingHandler = new BaseArticleGroupingHandler(_owner, _dataCollection, OwnerType.AvailabilityGroup, AvailabilityGroup.AllGroups, false);
                     availabilityGroupingHandler.ShowDialog();
                     RefreshTreeViewAvailabilityGroup(true);
                 }
@@ -191,7 +191,7 @@ namespace IxriNo.Visuals.Resources
                 // removed since the tree was built, opens nothing.
                 if (RibbonBaseArticleGroup.EditButton.IsEnabled && availabilityGroup != null)
                 {
-                    var availabilityGroupingHandler = new BaseArticleGroupingHandler(_owner, _dataCollection, availabilityGroup, AvailabilityGroup.AllGroups);
+                    var availabilityGroupingHandler = new BaseArticleGroupingHandler(_owner, _dataCollection, availabilityGroup, AvailabilityGroup.AllGroups, false);
 
                     // A group locked elsewhere still opens, but read-only with a notice, so two
                     // editors never write the same record at once.

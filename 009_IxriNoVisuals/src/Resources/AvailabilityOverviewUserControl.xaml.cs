@@ -228,7 +228,7 @@ namespace IxriNo.Visuals.Resources
             CheckBoxShowConfirmations.IsChecked = true;
             CheckBoxShowProcessProjects.IsChecked = true;
             CheckBoxShowArticleInstances.IsChecked = true;
-            ComboBoxFilterWarehouse.SelectedItems = ComboBoxFilterWarehouse.ItemsSource;
+            ComboBoxFilterWarehouse.SelectedItems = ComboBoxFilterWarehouse.ItemsSource.Cast<object>();
             // _isInitialized is cleared around the uncheck so the Unchecked handler does not
             // overwrite the saved auto-refresh setting. The same pattern is used in
             // EnableUserControls.
@@ -256,7 +256,7 @@ namespace IxriNo.Visuals.Resources
                      // Items then become the multi-select source.
                      var cb = new ComboBox();
                      BaseArticleGroupHierachyController.AugmentHierachicalComboBoxByGroups(cb, 
-                         this._dataCollection.AvailabilityGroups.OrderBy(o => o.Name).ToList());
+                         this._dataCollection.AvailabilityGroups.OrderBy(o => o.Name).ToList<BaseArticleGroup>());
                      ComboBoxFilterAvailabilityGroup.ItemsSource = cb.Items;
                      _resetting = false;
                  });
@@ -280,7 +280,7 @@ namespace IxriNo.Visuals.Resources
                         ComboBoxFilterArticleGroup,
                         this._dataCollection.ArticleGroups.
                             Where(a => this._allowedArticleTypes.Contains(a.ArticleType)).
-                            OrderBy(o => o.Name).ToList());
+                            OrderBy(o => o.Name).ToList<BaseArticleGroup>());
                     _resetting = false;
 
                 });
@@ -1004,16 +1004,16 @@ namespace IxriNo.Visuals.Resources
                                         var articleRow = this.RenderArticleInstances(colorNonAvailableArticles, warehouseName, articleRowGroup, articleGroup, mergeSameAmounts);
 
                                         //Render Mobile orders and projects
-                                        var articleReservation = reservationsHelperGroups[articleSummaryHashcode.Key].Where(h => h.Article != null && h.Article.Hashcode == articleGroup.Key.Hashcode 
+                                        var articleInstanceReservation = reservationsHelperGroups[articleSummaryHashcode.Key].Where(h => h.Article != null && h.Article.Hashcode == articleGroup.Key.Hashcode 
                                         && (h.ProcessProject?.SourceWarehouse?.Hashcode == helperParent.Warehouse?.Hashcode 
                                             || h.ProcessProject?.TargetWarehouse?.Hashcode == helperParent.Warehouse?.Hashcode)).ToList();
-                                        this.CreateGanttTaskForHelperNonConcurrent(processVariations, showArchived, articleReservation, articleRowGroup, articleRow);
+                                        this.CreateGanttTaskForHelperNonConcurrent(processVariations, showArchived, articleInstanceReservation, articleRowGroup, articleRow);
 
                                         //Render offers and orders
-                                        var articlePositionHelper = positionHelperGroups[articleSummaryHashcode.Key].Where(h=>h.Article!=null && h.Article.Hashcode == articleGroup.Key.Hashcode 
+                                        var articleInstancePositionHelper = positionHelperGroups[articleSummaryHashcode.Key].Where(h=>h.Article!=null && h.Article.Hashcode == articleGroup.Key.Hashcode 
                                             && (h.Process?.SourceWarehouse?.Hashcode == helperParent.Warehouse?.Hashcode 
                                                 || h.Process?.TargetWarehouse?.Hashcode == helperParent.Warehouse?.Hashcode)).ToList();
-                                        this.CreateGanttTaskForHelperNonConcurrent(processVariations, showArchived, articlePositionHelper, articleRowGroup, articleRow);
+                                        this.CreateGanttTaskForHelperNonConcurrent(processVariations, showArchived, articleInstancePositionHelper, articleRowGroup, articleRow);
                                     }
                                 }
                             }
@@ -1318,7 +1318,7 @@ namespace IxriNo.Visuals.Resources
                 
                 // This runs after the token replacement, so the personalised temp-table name is
                 // applied to the final command text. It depends on useCachedValues.
-                command.CommandText = TemporaryWarehouseAvailabilityController.PersonalizeTempTableForCommand(command.CommandText, useCachedValues);
+                command.CommandText = TemporaryWarehouseAvailabilityController.PersonalizeTempTableForCommand(command.CommandText, useCachedValues, false);
 
                 using (var reader = command.ExecuteReader())
                 {
@@ -1358,7 +1358,7 @@ namespace IxriNo.Visuals.Resources
                     command.Parameters.Add(this._dataCollection.Client.CreateParameter("@end", endTime));
                     command.CommandText = command.CommandText.Replace("@articleSummaryHashcodes", articleSummaryHashcodes);
 
-                    command.CommandText = TemporaryWarehouseAvailabilityController.PersonalizeTempTableForCommand(command.CommandText, useCachedValues);
+                    command.CommandText = TemporaryWarehouseAvailabilityController.PersonalizeTempTableForCommand(command.CommandText, useCachedValues, false);
 
                     using (var reader = command.ExecuteReader())
                     {
@@ -1984,7 +1984,7 @@ namespace IxriNo.Visuals.Resources
                                                 if (!locked)
                                                 {
                                                     var articleIsAvailable = DisposalController.ArticleIsAvailable(_dataCollection,
-                                                    helper.Process, position, article);
+                                                    helper.Process, position, article, false);
 
                                                     if (articleIsAvailable)
                                                     {

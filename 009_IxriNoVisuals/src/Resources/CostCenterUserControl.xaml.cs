@@ -312,7 +312,7 @@ namespace IxriNo.Visuals.Resources
                         copiedCostCenter.IsStored = false;
                         copiedCostCenter.HasChanged = false;
                         //add the old items!
-                        originalCostCenter.Clone<CostCenter>(ref copiedCostCenter);
+                        originalCostCenter.Clone(ref copiedCostCenter);
 
                         int x = 2;
 
