@@ -218,7 +218,7 @@ namespace IxriNo.Visuals.Commands
                     CreateCollectiveInvoiceAction cica = ProcessConvertController.CreateCollectiveBill(GetData<Process>(e.Parameter));
                     if (cica.ValidationErrors.Count > 0)
                     {
-                        PopupControls.ErrorDialogue(GetOwner(sender), DataCollection.CurrentInstance.Configuration, string.Join("\r\n", cica.ValidationErrors.Where(v => v.LogTarget.Equals(LogTarget.UserMessage)).Select(v => v.Message)), DataCollection.CurrentInstance.Configuration.TranslationCollection.GetTranslation("Error"));
+                        PopupControls.ErrorDialogue(GetOwner(sender), DataCollection.CurrentInstance.Configuration, string.Join("\r\n", cica.ValidationErrors.Where(v => v.LogTarget.Equals(LogTarget.User)).Select(v => v.Message)), DataCollection.CurrentInstance.Configuration.TranslationCollection.GetTranslation("Error"));
                     }
                     else if (cica.ResultSet.Count == 0)
                     {
@@ -371,9 +371,9 @@ namespace IxriNo.Visuals.Commands
             }
             finally
             {
-                // The splash screen is stopped without notifying the current instance, although
-                // this path never shows one itself.
-                SplashScreenFactory.StopSplashScreen(notifyCurrentInstance: false);
+                // The splash screen is stopped without forcing, although this path never shows one
+                // itself.
+                SplashScreenFactory.StopSplashScreen(force: false);
             }
         }
 
@@ -453,7 +453,7 @@ namespace IxriNo.Visuals.Commands
             }
             finally
             {
-                SplashScreenFactory.StopSplashScreen(notifyCurrentInstance: false);
+                SplashScreenFactory.StopSplashScreen(force: false);
             }
         }
 
