@@ -6,6 +6,7 @@ using IxriNo.DataWarehouse.Controller;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Storable;
 using IxriNo.Visuals.Controller;
+using IxriNo.Visuals.Resources;
 using IxriNo.Visuals.Models;
 
 namespace IxriNo.Visuals.Handler

@@ -9,6 +9,7 @@ using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Export;
 using IxriNo.DataWarehouse.Models.Storable;
 using IxriNo.Visuals.Controller;
+using IxriNo.Visuals.Resources;
 using Microsoft.Win32;
 using System;
 using System.Collections.Generic;

@@ -5,6 +5,7 @@ using IxriNo.DataWarehouse.Models;
 using IxriNo.DataWarehouse.Models.Import;
 using IxriNo.DataWarehouse.Models.Storable;
 using IxriNo.Visuals.Controller;
+using IxriNo.Visuals.Resources;
 using Microsoft.Win32;
 using System;
 using System.Collections;

@@ -5,6 +5,7 @@ using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Export;
 using IxriNo.DataWarehouse.Models.Storable;
 using IxriNo.Visuals.Controller;
+using IxriNo.Visuals.Resources;
 using System;
 using System.Collections.Generic;
 using System.IO;

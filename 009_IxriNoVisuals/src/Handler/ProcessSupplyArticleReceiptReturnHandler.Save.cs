@@ -2,6 +2,7 @@ using IxriNo.DataWarehouse.Controller;
 using IxriNo.DataWarehouse.Models;
 using IxriNo.DataWarehouse.Models.Storable;
 using IxriNo.Visuals.Controller;
+using IxriNo.Visuals.Resources;
 using System;
 using System.Collections.Generic;
 using System.Linq;
