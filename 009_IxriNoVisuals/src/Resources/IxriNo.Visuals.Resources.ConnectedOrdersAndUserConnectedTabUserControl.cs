@@ -106,7 +106,7 @@ namespace IxriNo.Visuals.Resources
             this.CheckBoxHideArchivedProcesses.IsChecked = _dataCollection.Configuration.HideArchivedProcesses;
 
 
-            this.ComboBoxProcessTypes.SetItems(ProcessType.GetObjects().OrderBy(pt => pt.DisplayName).ToList());
+            this.ComboBoxProcessTypes.SetItems(StaticTranslatableEnumCollection<ProcessType>.GetObjects().OrderBy(pt => pt.DisplayName).ToList());
 
             this.ComboBoxProcessVariations.SetItems(
                 ProcessVariation.GetObjectsUserSelectable().OrderBy(pv => pv.DisplayName).ToList());

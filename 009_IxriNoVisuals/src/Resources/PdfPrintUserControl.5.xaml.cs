@@ -123,7 +123,7 @@ namespace IxriNo.Visuals.Resources
             // rebuilt after clearing the source.
             this.Dispatcher.BeginInvoke(new Action(() =>
             {
-                this.GeneratePdfPreview();
+                this.GenerateTemplatePreviewPdf();
             }));
         }
 
@@ -131,7 +131,7 @@ namespace IxriNo.Visuals.Resources
         {
             this.Dispatcher.BeginInvoke(new Action(() =>
             {
-                this.GeneratePdfPreview();
+                this.GenerateTemplatePreviewPdf();
             }));
         }
 
@@ -139,7 +139,7 @@ namespace IxriNo.Visuals.Resources
         {
             this.Dispatcher.BeginInvoke(new Action(() =>
             {
-                this.GeneratePdfPreview();
+                this.GenerateTemplatePreviewPdf();
             }));
         }
 

@@ -44,7 +44,7 @@ namespace IxriNo.Visuals.Resources
             // Columns are cleared first so that calling Initialize again does not add a second
             // tick-box column.
             DataGridGroups.Columns.Clear();
-            DataGridGroups.Columns.Add(DataGridFactory.CreateCheckBoxColumn(true));
+            DataGridGroups.Columns.Add(DataGridFactory.CreateCheckBoxColumn(true, "", "IsSelected"));
 
 
             DataGridControls.RenderDataGridColumns(DataGridGroups,

@@ -152,12 +152,12 @@ namespace IxriNo.Visuals.Resources
 
             if (_mode == TimeRequestMode.Crew)
             {
-                string[] crewPositionSelectionColumns = _dataCollection.Configuration.CrewPositionSelectionColumns;
+                var crewPositionSelectionColumns = _dataCollection.Configuration.CrewPositionSelectionColumns;
                 DataGridControls.RenderDataGridColumns(DataGridPositions, crewPositionSelectionColumns);
             }
             else
             {
-                string[] transportPositionSelectionColumns = _dataCollection.Configuration.TransportPositionSelectionColumns;
+                var transportPositionSelectionColumns = _dataCollection.Configuration.TransportPositionSelectionColumns;
                 DataGridControls.RenderDataGridColumns(DataGridPositions, transportPositionSelectionColumns);
             }
         }
@@ -167,12 +167,12 @@ namespace IxriNo.Visuals.Resources
             DataGridAssignments.Columns.Clear();
             if (_mode == TimeRequestMode.Crew)
             {
-                string[] crewPositionAssignmentColumns = _dataCollection.Configuration.CrewPositionAssignmentColumns;
+                var crewPositionAssignmentColumns = _dataCollection.Configuration.CrewPositionAssignmentColumns;
                 DataGridControls.RenderDataGridColumns(DataGridAssignments, crewPositionAssignmentColumns);
             }
             else
             {
-                string[] transportPositionAssignmentColumns = _dataCollection.Configuration.TransportPositionAssignmentColumns;
+                var transportPositionAssignmentColumns = _dataCollection.Configuration.TransportPositionAssignmentColumns;
                 DataGridControls.RenderDataGridColumns(DataGridAssignments, transportPositionAssignmentColumns);
             }
         }
@@ -513,7 +513,7 @@ namespace IxriNo.Visuals.Resources
                     //After that the concurrentTimeRequests has to be recalculated because in the previous steps the existingTimeRequests were identified but not included in the concurrentTimeRequests to avoid double counting
                     List<TimeRequest> allConncurrentAndExistingTimeRequests = assignmentViewModels.SelectMany(vm => vm.ExistingTimeRequests).ToList();
                     allConncurrentAndExistingTimeRequests.AddRange(assignmentViewModels.SelectMany(vm => vm.ConcurrentTimeRequests).ToList());
-                    TimeRequestsController.AugmentTimeRequests(_dataCollection, allConncurrentAndExistingTimeRequests);
+                    TimeRequestsController.AugmentTimeRequests(_dataCollection, allConncurrentAndExistingTimeRequests, false);
 
                     List<AssignmentViewModel> filteredAssignmentViewModels = Filter(assignmentViewModels);
 

@@ -420,7 +420,7 @@ namespace IxriNo.Visuals.Resources
                 {
                     // After a successful login, the document path points to the SharePoint URL
                     // built by the controller.
-                    _process.DirectoryDocumentPath = _process.SharepointController.BuildSharepointUrl();
+                    _process.DirectoryDocumentPath = _process.SharepointController.BuildSharepointUrl(true);
 
                     if (_directoryDocumentsUserControl != null)
                     {

@@ -127,7 +127,7 @@ namespace IxriNo.Visuals.Resources {
             _commandCollection.Add("CommandExportMail", CommandExportMail);
 
             //Contextmenus
-            _contextMenu = new ProcessContextMenu(_dataCollection, _commandCollection);
+            _contextMenu = new ProcessContextMenu(_dataCollection, _commandCollection, null);
             System.Windows.Controls.ContextMenu proccessMenu = _contextMenu.GetContextMenuProcessSidebar(this);
             _contextMenus.Add(proccessMenu);
             DataGridProcesses.ContextMenu = proccessMenu;
@@ -181,7 +181,7 @@ namespace IxriNo.Visuals.Resources {
                 DataGridControls.RenderDataGridColumns(this.DataGridProcesses, gridColumns);
             }
             //Zusätliche Spalten einfügen (Nicht in Konfiguration enthalten)
-            DataGridControls.AddTextColumn(this.DataGridProcesses, null, dataCollection.Configuration.TranslationCollection.GetTranslation("GridAmount"), "ArticleSummaryAmountCache");
+            DataGridControls.AddTextColumn(this.DataGridProcesses, null, dataCollection.Configuration.TranslationCollection.GetTranslation("GridAmount"), "ArticleSummaryAmountCache", -1, 0);
 
             this.LabelProcessVariations.Content = _dataCollection.Configuration.TranslationCollection.GetTranslation("FormProcessVariation");
             this.LabelProcessTypes.Content = _dataCollection.Configuration.TranslationCollection.GetTranslation("FormProcessType");

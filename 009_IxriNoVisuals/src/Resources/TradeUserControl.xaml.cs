@@ -299,7 +299,7 @@ namespace IxriNo.Visuals.Resources
             Ribbon.SearchButton.Command = CommandSearch;
             _commandCollection.Add("CommandSearch", CommandSearch);
 
-            this.EnableVisibilityCommandHandling();
+            CommandController.EnableVisibilityCommandHandling(this);
         }
         
         private void CanCreate(object sender, CanExecuteRoutedEventArgs e)

@@ -6,10 +6,10 @@ using IxriNo.Visuals.Handler;
 using System.Linq;
 using System.Windows.Controls;
 using System.Windows.Input;
-using Models = IxriNo.DataWarehouse.Models;
 
 namespace IxriNo.Visuals.Resources
 {
+    using Models = IxriNo.DataWarehouse.Models;
     /// <summary>
     /// Reference-data list for transport shipment durations: commands are checked against
     /// TransportShipmentDuration rights, and every change is saved and recorded in the change

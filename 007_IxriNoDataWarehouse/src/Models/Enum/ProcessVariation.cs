@@ -122,7 +122,7 @@ namespace IxriNo.DataWarehouse.Models.Enum
     /// </summary>
     public static List<ProcessVariation> GetObjects() => StaticTranslatableEnumCollection<ProcessVariation>.GetObjects();
 
-    public static List<ProcessVariation> GetObjectsUserSelectable(bool undefinedAllowed)
+    public static List<ProcessVariation> GetObjectsUserSelectable(bool undefinedAllowed = false)
     {
       // These variations are never offered to the user regardless of the flag.
       List<ProcessVariation> forbiddenVariations = new List<ProcessVariation>()

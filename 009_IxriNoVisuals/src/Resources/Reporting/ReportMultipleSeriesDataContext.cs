@@ -87,7 +87,7 @@ namespace IxriNo.Visuals.Resources.Reporting
                 Series.Add(lineSeries);
             }
 
-            Labels = ReportGraphController.GetLabelsFromDataTable(currentDataTable);
+            Labels = ReportGraphController.GetLabelsFromDataTable(currentDataTable, false);
             // Uses the current culture, e.g. 1234.5 shows as "1,234.50" under en-US.
             Formatter = value => value.ToString("N2");
         }

@@ -1,0 +1,49 @@
+using IxriNo.DataWarehouse;
+using System.Collections.Generic;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
+
+namespace IxriNo.Visuals.ContextMenu
+{
+    /// <summary>
+    /// Builds article menus from the commands the article list registered. The items set no
+    /// IsEnabled, so each one follows its command's CanExecute against the given target.
+    /// </summary>
+    public class ArticleContextMenu
+    {
+        private DataCollection _dataCollection;
+        private Dictionary<string, RoutedCommand> _commandCollection;
+
+        public ArticleContextMenu(DataCollection dataCollection, Dictionary<string, RoutedCommand> commandCollection)
+        {
+            _dataCollection = dataCollection;
+            _commandCollection = commandCollection;
+        }
+
+        /// <summary>
+        /// The menu of the instance list: assign a scan code, mark the device as broken, print
+        /// its label and edit its mileage, labelled like the list's buttons.
+        /// </summary>
+        public System.Windows.Controls.ContextMenu GetContextMenuInstanceChooseHandler(IInputElement target)
+        {
+            System.Windows.Controls.ContextMenu contextMenu = new System.Windows.Controls.ContextMenu();
+            contextMenu.Items.Add(CreateMenuItem("ButtonAssignScanCode", "CommandAssignScanCode", target));
+            contextMenu.Items.Add(CreateMenuItem("FormIsBroken", "CommandDeviceIsBroken", target));
+            contextMenu.Items.Add(CreateMenuItem("BarcodeArticle", "CommandPdfLabel", target));
+            contextMenu.Items.Add(CreateMenuItem("ButtonEditMileage", "CommandEditMileage", target));
+            return contextMenu;
+        }
+
+        private MenuItem CreateMenuItem(string translationCode, string commandName, IInputElement target)
+        {
+            MenuItem menuItem = new MenuItem();
+            menuItem.Header = _dataCollection.Configuration.TranslationCollection.GetTranslation(translationCode);
+            menuItem.Command = _commandCollection[commandName];
+            // CommandTarget sends the routed command to the list instead of the element with
+            // keyboard focus, which a context menu would otherwise pick.
+            menuItem.CommandTarget = target;
+            return menuItem;
+        }
+    }
+}
