@@ -64,13 +64,19 @@ namespace Devart.Data.MySql
 
         protected override DbParameterCollection DbParameterCollection => _parameters;
 
+        private MySqlTransaction _transaction;
+
         /// <summary>
-        /// Transactions come from MySqlConnection.BeginTransaction, which hands out MySqlConnector's.
+        /// Transactions come from MySqlConnection.BeginTransaction; the command runs in the MySqlConnector one inside.
         /// </summary>
         protected override DbTransaction DbTransaction
         {
-            get => _inner.Transaction;
-            set => _inner.Transaction = (MySqlConnector.MySqlTransaction)value;
+            get => _transaction;
+            set
+            {
+                _transaction = (MySqlTransaction)value;
+                _inner.Transaction = _transaction?.Inner;
+            }
         }
 
         public override void Cancel()
@@ -104,7 +110,7 @@ namespace Devart.Data.MySql
 
         protected override DbDataReader ExecuteDbDataReader(CommandBehavior behavior)
         {
-            return Run(() => _inner.ExecuteReader(behavior));
+            return new MySqlDataReader(Run(() => _inner.ExecuteReader(behavior)));
         }
 
         private T Run<T>(Func<T> call)

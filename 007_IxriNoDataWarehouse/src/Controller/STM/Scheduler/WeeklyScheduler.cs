@@ -63,9 +63,8 @@ namespace IxriNo.DataWarehouse.Controller.STM.Scheduler
             if(SkipOnHolidays && returnDate.IsHoliday(DataCollection.CurrentInstance.Holidays))
             {
                 // A holiday restarts the whole search from the next day, so the weekday match and
-                // the week shift are applied again. The result goes through this method again, so
-                // the time of day is added on top of the one added here.
-                returnDate = NextExecution(returnDate.AddDays(1));
+                // the week shift are applied again; that search adds the time of day itself.
+                return NextExecution(returnDate.AddDays(1));
             }
 
             return returnDate.Add(TimeSpan);
