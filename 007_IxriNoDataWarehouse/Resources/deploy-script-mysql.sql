@@ -6102,3 +6102,37 @@ CREATE TABLE IF NOT EXISTS `zipcode` (
 ) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
 
 CREATE OR REPLACE VIEW `articles` AS SELECT * FROM `articleinstances`;
+
+-- One row per reminder setting (SettingsReminderSettingName 1 to 31), switched off; the settings dialog only updates them.
+INSERT INTO `sys_settingsremindersettings` (`Hashcode`, `SettingName`) VALUES
+('settingsremindersetting01', 1),
+('settingsremindersetting02', 2),
+('settingsremindersetting03', 3),
+('settingsremindersetting04', 4),
+('settingsremindersetting05', 5),
+('settingsremindersetting06', 6),
+('settingsremindersetting07', 7),
+('settingsremindersetting08', 8),
+('settingsremindersetting09', 9),
+('settingsremindersetting10', 10),
+('settingsremindersetting11', 11),
+('settingsremindersetting12', 12),
+('settingsremindersetting13', 13),
+('settingsremindersetting14', 14),
+('settingsremindersetting15', 15),
+('settingsremindersetting16', 16),
+('settingsremindersetting17', 17),
+('settingsremindersetting18', 18),
+('settingsremindersetting19', 19),
+('settingsremindersetting20', 20),
+('settingsremindersetting21', 21),
+('settingsremindersetting22', 22),
+('settingsremindersetting23', 23),
+('settingsremindersetting24', 24),
+('settingsremindersetting25', 25),
+('settingsremindersetting26', 26),
+('settingsremindersetting27', 27),
+('settingsremindersetting28', 28),
+('settingsremindersetting29', 29),
+('settingsremindersetting30', 30),
+('settingsremindersetting31', 31);
