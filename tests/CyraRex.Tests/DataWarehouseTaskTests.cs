@@ -195,5 +195,32 @@ namespace CyraRex.Tests
             Assert.DoesNotContain(_fixture.DataCollection.Reminders, r => r.Person == recent);
             Assert.Equal(1L, Convert.ToInt64(_fixture.Scalar($"SELECT COUNT(*) FROM reminders WHERE Hashcode = '{proposal.Hashcode}'")));
         }
+
+        [Fact]
+        public void OfferFollowUpMailListsTheOffersDueForEachAssignmentsStaff()
+        {
+            var team = new Assignment { Name = Unique("Vertrieb "), IsLoaded = true };
+            Assert.True(StoringProcessor.HandleStorable(team));
+            _fixture.DataCollection.Assignments.Add(team);
+            var seller = StaffMember();
+            seller.AssignedAssignment = team;
+            Process Offer(DateTime followUp)
+            {
+                var offer = new Process { ProcessType = ProcessType.RentalProcess, ProcessVariation = ProcessVariation.Offer, Identifier = Unique("AN-"), EventName = "Sommerfest", Date = DateTime.Today, OfferReminderDate = followUp, Assignment = team, Person = new ProcessPersonCopy { Company = "Gast GmbH" }, IsLoaded = true };
+                Assert.True(StoringProcessor.HandleStorable(offer));
+                _fixture.DataCollection.Processes.Add(offer);
+                return offer;
+            }
+            Offer(DateTime.Now.AddDays(-1));
+            Offer(DateTime.Now.AddDays(5));
+
+            Configured<OfferReminderTask>().Run();
+
+            // One mail with one line per offer due (the line's text is the OfferReminderTaskMailBody translation).
+            var mail = StmLogin.Smtp.WaitFor(seller.Email);
+            var body = _fixture.Configuration.TranslationCollection.GetTranslation("OfferReminderTaskMailBody");
+            Assert.Single(mail.TextBody.Split('\n'), line => line.StartsWith(body));
+            Assert.Single(StmLogin.Smtp.To(seller.Email));
+        }
     }
 }

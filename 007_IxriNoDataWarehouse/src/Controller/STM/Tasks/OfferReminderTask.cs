@@ -56,7 +56,7 @@ namespace IxriNo.DataWarehouse.Controller.STM.Tasks
                     if (user != null && !string.IsNullOrEmpty(user.Email) && offerFollowupPr.Count > 0)
                     {
                         // The first entry is the sender and the second the recipient.
-                        MimeMessage message = new MimeMessage(new object[] { DataCollection.CurrentInstance.IxriNoSettings.StmSmtp.MailAddress, user.Email });
+                        MimeMessage message = new MimeMessage(new[] { new MailboxAddress(string.Empty, DataCollection.CurrentInstance.IxriNoSettings.StmSmtp.MailAddress) }, new[] { new MailboxAddress(string.Empty, user.Email) }, string.Empty, null);
                         message.Subject = string.Format(DataCollection.CurrentInstance.Configuration.TranslationCollection.GetTranslation("OfferReminderTaskMailSubject"), assig.Name);
                         StringBuilder f = new StringBuilder();
                         f.AppendLine(string.Format(DataCollection.CurrentInstance.Configuration.TranslationCollection.GetTranslation("OfferReminderTaskYourOffers"), assig.Name));
