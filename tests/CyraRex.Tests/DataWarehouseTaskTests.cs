@@ -34,7 +34,8 @@ namespace CyraRex.Tests
         /// <summary>The task of a stored scheduled task, set up from its stored parameters as STMController.RunTask does.</summary>
         private static T Configured<T>(params (string Name, string Value)[] parameters) where T : ITask
         {
-            var created = DataWarehouseSchedulerTests.CreateTask(typeof(T).Name, typeof(T), typeof(IntervalScheduler), parameters, new[] { ("ExecutionInterval", "1.00:00:00") }, enabled: false);
+            // Daily at the end of the day: due later today.
+            var created = DataWarehouseSchedulerTests.CreateTask(typeof(T).Name, typeof(T), typeof(WeeklyScheduler), parameters, new[] { ("Weekdays", "0,1,2,3,4,5,6"), ("IntervalShift", "1"), ("TimeSpan", "23:59:59") }, enabled: false);
             var stored = new ScheduledTask { Hashcode = created.Hashcode };
             stored.Load();
             stored.PrepareForExecution();
@@ -58,15 +59,17 @@ namespace CyraRex.Tests
         }
 
         /// <summary>A customer number range as the number range settings set one up (if none is there yet).</summary>
-        private void CustomerNumberRange()
+        private void CustomerNumberRange() => NumberRange(GenericNumberTargetType.CustomerNumber, "K-$C$");
+
+        private void NumberRange(GenericNumberTargetType target, string pattern)
         {
-            if (GenericNumberAssignment.GetGenericNumber(_fixture.DataCollection.GenericNumberAssignments, PersonType.Customer, _fixture.DataCollection.CurrentClient) != null)
+            if (GenericNumberAssignment.GetGenericNumber(_fixture.DataCollection.GenericNumberAssignments, target) != null)
             {
                 return;
             }
-            var range = new GenericNumber { Name = "Kunden", Pattern = "K-$C$", DbCounter = 1000, IsLoaded = true };
+            var range = new GenericNumber { Name = target.ToString(), Pattern = pattern, DbCounter = 1000, IsLoaded = true };
             Assert.True(StoringProcessor.HandleStorable(range));
-            var assignment = new GenericNumberAssignment { GenericNumber = range, TargetType = GenericNumberTargetType.CustomerNumber, IsLoaded = true };
+            var assignment = new GenericNumberAssignment { GenericNumber = range, TargetType = target, IsLoaded = true };
             Assert.True(StoringProcessor.HandleStorable(assignment));
             _fixture.DataCollection.GenericNumberAssignments.Add(assignment);
         }
@@ -221,6 +224,30 @@ namespace CyraRex.Tests
             var body = _fixture.Configuration.TranslationCollection.GetTranslation("OfferReminderTaskMailBody");
             Assert.Single(mail.TextBody.Split('\n'), line => line.StartsWith(body));
             Assert.Single(StmLogin.Smtp.To(seller.Email));
+        }
+
+        [Fact]
+        public void CycleRepeatsEachOfItsProcessesAsANewOpenProcessDatedToday()
+        {
+            NumberRange(GenericNumberTargetType.RentalConfirmation, "AB-$C$");
+            var cycle = new CycleProcess { Name = Unique("Monatlich "), CycleProcessType = CycleProcessType.CycleProcess, IsLoaded = true };
+            Assert.True(StoringProcessor.HandleStorable(cycle));
+            _fixture.DataCollection.CycleProcesses.Add(cycle);
+            var customer = StoredCustomer(Unique("Stammkunde "));
+            var template = new Process { ProcessType = ProcessType.RentalProcess, ProcessVariation = ProcessVariation.Confirmation, Identifier = Unique("AB-"), EventName = "Wochenmarkt", Date = DateTime.Today.AddMonths(-1), CycleProcess = cycle, ProcessStatus = ProcessStatus.Delivered,
+                Person = new ProcessPersonCopy { SourceHashcode = customer.Hashcode, Company = customer.Company }, IsLoaded = true };
+            Assert.True(StoringProcessor.HandleStorable(template));
+            _fixture.DataCollection.Processes.Add(template);
+
+            Configured<CycleProcessTask>(("CycleProcessHashcode", cycle.Hashcode), ("DeliveryDateAddDays", "3")).Run();
+
+            var repeated = _fixture.DataCollection.Processes.Single(p => p != template && p.Person?.SourceHashcode == customer.Hashcode);
+            Assert.StartsWith("AB-", repeated.Identifier);
+            Assert.Equal(DateTime.Today, repeated.Date);
+            Assert.Equal(DateTime.Today.AddDays(3), repeated.DeliveryDate);
+            Assert.Equal(ProcessStatus.Open, repeated.ProcessStatus);
+            Assert.EndsWith(" Wochenmarkt", repeated.EventName);
+            Assert.Equal(repeated.Identifier, _fixture.Scalar($"SELECT Identifier FROM processes WHERE Hashcode = '{repeated.Hashcode}'"));
         }
     }
 }
