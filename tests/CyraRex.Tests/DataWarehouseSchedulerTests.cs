@@ -119,7 +119,15 @@ namespace CyraRex.Tests
             var task = CreateTask("Examinations", typeof(ExaminationDateTask), typeof(IntervalScheduler), new[] { ("Client", client.Hashcode) }, Hourly, enabled: false);
             _fixture.Scalar($"UPDATE scheduledtaskparameters SET Value = 'no-such-client' WHERE ScheduledTaskHashcode = '{task.Hashcode}'");
             var errorMails = StmLogin.Smtp.To(StmLogin.ErrorMail).Count;
-            typeof(STMController).GetMethod("RunTask", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { this, task });
+            // The list's "run now" command.
+            using (var finished = new System.Threading.ManualResetEventSlim())
+            {
+                EventHandler<SheduledTaskEventArgs> onFinish = (s, e) => { if (e.ScheduledTask == task) finished.Set(); };
+                STMController.TaskFinished += onFinish;
+                STMController.RunTaskBackground(this, task);
+                Assert.True(finished.Wait(10000));
+                STMController.TaskFinished -= onFinish;
+            }
             _fixture.DataCollection.WaitForQueue();
 
             var stored = Stored(task.Hashcode);
