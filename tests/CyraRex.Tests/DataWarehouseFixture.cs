@@ -65,6 +65,8 @@ namespace CyraRex.Tests
                 Configuration = ConfigurationHandler.Default;
                 Configuration.LogPath = Path.Combine(Path.GetTempPath(), DatabaseName + ".log");
                 Configuration.Instance = Configuration;
+                // App start (StartUpController.InstallAppData) keeps the language folder in place; its .lang files ship with content-files.
+                AppDataInstaller.InstallLangFilesFolder();
                 Configuration.InitializeTranslations();
                 ServiceUrlController.InitializeServiceUrl(AppDataFiles.SERVICE_URL_FILE_PATH, out var registrationServiceUrl, out var connectionServiceUrl, out var updateServiceUrl);
                 Configuration.RegistrationServiceUrl = registrationServiceUrl;
@@ -93,6 +95,8 @@ namespace CyraRex.Tests
                 // StartUpController.InitializeDataCollection without user and session and without its WPF step
                 // (Process.GenerateColorBrushes); then InitializeDataProcessors.
                 DataCollection = DataCollection.Instance(Configuration, Client, null, SynchronizationContext.Current);
+                // The start (StartUp, as UserLoginHandler after a login) hands the configuration to the models' static members.
+                StartUpController.InitializeConfigurationInModel(Configuration, DataCollection.IxriNoSettings);
                 DefaultTranslatableEnumCollectionBuilder.Build();
                 DataCollection.GenericStorableController.ReplaceGetMethod(typeof(TranslationCollection), numericValue => DataCollection.CurrentInstance.Languages.FirstOrDefault(l => l.NumericValue == (int)numericValue));
                 DataCollection.GenericStorableController.ReplaceGetMethod(typeof(Country), value => StaticTranslatableEnumCollection<Country>.GetObjects().FirstOrDefault(c => c.IsoCode == (string)value));

@@ -63,6 +63,8 @@ namespace IxriNo.DataWarehouse.Models.Storable
             OpenPayments = new List<IExportable>();
             InvoiceBookEntries = new List<IExportable>();
             OpenEquipments = new List<IExportable>();
+            // Parent, reference and group lookups on the positions (PositionController) read these indexes.
+            AddPositionListIndizes(_positions);
         }
 
         /// <summary>

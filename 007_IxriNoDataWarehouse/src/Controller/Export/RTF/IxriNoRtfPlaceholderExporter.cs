@@ -149,7 +149,7 @@ namespace IxriNo.DataWarehouse.Controller.Export.RTF
             content = RtfController.InjectDocumentColors( _rtfDocument.ColorTable, content );
             var tmpCount = _listExportables != null ? _listExportables.Count : 0;
             content = ExportableController.ReplaceSpecialProperties( content, tmpCount );
-            FileController.StoreFile( content, this._filename );
+            FileController.StoreFile( content, this._filename, false );
         }
 
         private string ReplaceLegacyTable( string content )

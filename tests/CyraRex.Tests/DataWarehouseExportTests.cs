@@ -1,0 +1,230 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text;
+using IxriNo.DataWarehouse.Controller;
+using IxriNo.DataWarehouse.Controller.Export;
+using IxriNo.DataWarehouse.Controller.Export.RTF;
+using IxriNo.DataWarehouse.Controller.Rtf.Export;
+using IxriNo.DataWarehouse.Controller.STM.Tasks;
+using IxriNo.DataWarehouse.Models.Enum;
+using IxriNo.DataWarehouse.Models.Export;
+using IxriNo.DataWarehouse.Models.Storable;
+using OfficeOpenXml;
+using Xunit;
+
+namespace CyraRex.Tests
+{
+    /// <summary>
+    /// Printing a process through an RTF template (preview and mass print to PDF), the DATEV booking export and the
+    /// address book export of the scheduler.
+    /// </summary>
+    [Collection(DataWarehouseCollection.Name)]
+    public class DataWarehouseExportTests
+    {
+        private readonly DataWarehouseFixture _fixture;
+        private readonly string _tag = Guid.NewGuid().ToString("N").Substring(0, 6);
+
+        public DataWarehouseExportTests(DataWarehouseFixture fixture)
+        {
+            _fixture = fixture;
+            // The program always runs with a logged-in user; this one holds every right (prices included).
+            fixture.DataCollection.CurrentUser ??= new PersonUser { Firstname = "Eva", Lastname = "Sommer", CombinedRightsBitMask = new string('1', 4096) };
+        }
+
+        private string NewFolder()
+        {
+            var folder = Path.Combine(Path.GetTempPath(), "cyrarex-export-" + _tag);
+            Directory.CreateDirectory(folder);
+            return folder;
+        }
+
+        private static Position NewPosition(int pos, string name, decimal amount, decimal price, Tax tax, bool charged = true)
+        {
+            var position = new Position { PositionType = PositionType.Article, Pos = pos, Name = name, ChargedAmount = amount, SinglePrice = price, IsCharged = charged };
+            position.SetTax(tax);
+            return position;
+        }
+
+        private Process NewOffer(params Position[] positions)
+        {
+            var process = new Process { IsLoaded = true, Identifier = "AN-" + _tag, ProcessType = ProcessType.SellingProcess, ProcessVariation = ProcessVariation.Offer };
+            foreach (var position in positions)
+            {
+                process.Positions.Add(position);
+            }
+            return process;
+        }
+
+        /// <summary>
+        /// The template as the print dialog finds it: its placeholders and columns stored as exportable properties, the
+        /// template stored with its RTF file and read back by another client (definition, columns and file).
+        /// </summary>
+        private Template StoredProcessTemplate(string rtf, ProcessConclusionTablePrintType conclusion = null)
+        {
+            Property Stored(string name, string placeholder = null, string subObject = null, Property.PropertyContentType type = Property.PropertyContentType.String)
+            {
+                var property = new Property { OwnerType = OwnerType.Process, PropertyName = name, RtfPlaceholder = placeholder, SubObject = subObject, ContentType = type, PropertyTranslationCode = name };
+                Assert.True(StoringProcessor.HandleStorable(property));
+                return property;
+            }
+
+            Stored("Identifier", "$Identifier" + _tag);
+            Stored("Positions", "$Positions", type: Property.PropertyContentType.Storables);
+            var template = new Template(_fixture.Configuration, _fixture.Client)
+            {
+                Name = "Angebot " + _tag, OwnerType = OwnerType.Process, TemplateType = TemplateType.Single, DefaultLanguage = _fixture.Configuration.TranslationCollection,
+                ConclusionTablePrintType = conclusion ?? ProcessConclusionTablePrintType.GetType(_fixture.Configuration, ProcessConclusionTablePrintType.NONE),
+                RtfFile = new Document { File = Encoding.Default.GetBytes(rtf.Replace("$Identifier", "$Identifier" + _tag)) },
+            };
+            var order = 0;
+            foreach (var column in new[] { "Name", "ChargedAmount", "TotalNet" })
+            {
+                template.TemplateColumns.Add(new TemplateColumn { ExportableProperty = Stored(column, subObject: "Positions"), ColumnWidth = 100, IsSelected = true, ColumnOrder = order++ });
+            }
+            Assert.True(StoringProcessor.HandleStorable(template));
+
+            var loaded = new Template(_fixture.Configuration, _fixture.Client) { Hashcode = template.Hashcode };
+            loaded.Load(true, true);
+            Assert.Equal(3, loaded.TemplateColumns.Count);
+            return loaded;
+        }
+
+        private const string OfferRtf = @"{\rtf1\ansi\deff0{\fonttbl{\f0 Arial;}}\paperw11906\paperh16838\margl1134\margr1134 Angebot $Identifier\par $Positions\par Gedruckt $SPECIAL_ITEMSCOUNT\par}";
+
+        [Fact]
+        public void ProcessIsPrintedThroughStoredTemplateToRtf()
+        {
+            var tax = new Tax { Name = "MwSt", Value = 19m };
+            var template = StoredProcessTemplate(OfferRtf, ProcessConclusionTablePrintType.GetType(_fixture.Configuration, ProcessConclusionTablePrintType.VERTICAL));
+            var process = NewOffer(NewPosition(1, "Festzelt 10x20", 2, 150m, tax), NewPosition(2, "Biertisch", 10, 8.5m, tax));
+            var file = Path.Combine(NewFolder(), "offer.rtf");
+
+            // PdfPrintUserControl.GeneratePdf: one exporter per preview, with all exportable properties of the collection.
+            new IxriNoRtfPlaceholderExporter(_fixture.Configuration, template, new List<IExportable> { process }, template.TemplateColumns, file)
+            {
+                AllExportableProperties = _fixture.DataCollection.ExportableProperties.ToList(),
+            }.Export();
+
+            var rtf = File.ReadAllText(file);
+            Assert.Contains("Angebot AN-" + _tag, rtf);
+            Assert.Contains("Gedruckt 1", rtf);
+            Assert.DoesNotContain("$", rtf);
+            // One table row per position (name, amount, net total), then the conclusion table: net, 19 % tax, gross.
+            Assert.Matches(@"Festzelt 10x20\\cell}[^}]*2\.00\\cell}[^}]*300\.00\\cell}", rtf);
+            Assert.Matches(@"Biertisch\\cell}[^}]*10\.00\\cell}[^}]*85\.00\\cell}", rtf);
+            Assert.Contains(@"385.00 \cell", rtf);
+            Assert.Contains(@"MwSt (19%)\cell}{\pard\intbl\qr 73.15 \cell", rtf);
+            Assert.Contains(@"458.15 \cell", rtf);
+            Assert.Equal(string.Empty, _fixture.LoggedErrors());
+        }
+
+        [Fact]
+        public void PositionTableLeavesOutHiddenPositionsAndBreaksThePageAtAWrap()
+        {
+            var tax = new Tax { Name = "MwSt", Value = 19m };
+            var template = StoredProcessTemplate(OfferRtf.Replace("$Positions", "$Items"));
+            var wrap = new Position { PositionType = PositionType.Wrap, Pos = 2, Name = "Umbruch" };
+            var process = NewOffer(NewPosition(1, "Festzelt", 1, 100m, tax), wrap, NewPosition(3, "Bühne", 1, 50m, tax), NewPosition(4, "Nicht berechnet", 1, 20m, tax, charged: false));
+            var file = Path.Combine(NewFolder(), "wrap.rtf");
+
+            new IxriNoRtfPlaceholderExporter(_fixture.Configuration, template, new List<IExportable> { process }, template.TemplateColumns, file)
+            {
+                AllExportableProperties = _fixture.DataCollection.ExportableProperties.ToList(),
+            }.Export();
+
+            // The legacy $Items stands for the positions of a process template.
+            var rtf = File.ReadAllText(file);
+            var first = rtf.IndexOf("Festzelt", StringComparison.Ordinal);
+            var second = rtf.IndexOf(@"B\u252?hne", StringComparison.Ordinal);
+            Assert.True(first > 0 && second > first, rtf);
+            Assert.Contains(RtfController.RtfPageBreak, rtf.Substring(first, second - first));
+            Assert.DoesNotContain("Nicht berechnet", rtf);
+            Assert.DoesNotContain("Umbruch", rtf);
+        }
+
+        [Fact]
+        public void MassPrintWritesTheProcessAsPdf()
+        {
+            var tax = new Tax { Name = "MwSt", Value = 7m };
+            var template = StoredProcessTemplate(OfferRtf, ProcessConclusionTablePrintType.GetType(_fixture.Configuration, ProcessConclusionTablePrintType.VERTICAL));
+            var process = NewOffer(NewPosition(1, "Brezel", 100, 1.5m, tax));
+            var pdf = Path.Combine(NewFolder(), "AN-" + _tag + ".pdf");
+
+            // RescueMeMassPrintHandler: one PDF per process into the chosen folder.
+            Assert.True(ExportPdfPrintController.GeneratePdf(pdf, template, process));
+
+            var text = Encoding.Latin1.GetString(File.ReadAllBytes(pdf));
+            Assert.StartsWith("%PDF", text);
+            Assert.Contains("(Angebot AN-" + _tag + ")", text);
+            Assert.Matches(@"\(Brezel\s+100\.00\s+150\.00\s*\)", text);
+            Assert.Contains("160.50", text);
+        }
+
+        [Fact]
+        public void DatevExportWritesOneBookingRowPerTaxAndSkipsExportedInvoices()
+        {
+            var tax19 = new Tax { Name = "MwSt 19", Value = 19m, TaxKey = "9" };
+            var tax7 = new Tax { Name = "MwSt 7", Value = 7m, TaxKey = "8" };
+            Assert.True(StoringProcessor.HandleStorable(tax19));
+            Assert.True(StoringProcessor.HandleStorable(tax7));
+            var customer = new Customer { Company = "Kunde " + _tag, Lastname = "Berger", AccountNumber = "D" + _tag };
+            Assert.True(StoringProcessor.HandleStorable(customer));
+            // Each run of the test books into a month of its own, so other runs' invoices stay out.
+            var date = new DateTime(2030 + Random.Shared.Next(60), Random.Shared.Next(1, 13), 14);
+            var invoice = new Process { IsLoaded = true, Identifier = "RE-" + _tag, ProcessType = ProcessType.SellingProcess, ProcessVariation = ProcessVariation.Invoice, Date = date };
+            invoice.SetPerson(customer);
+            invoice.Positions.Add(NewPosition(1, "Festzelt", 2, 150m, tax19));
+            invoice.Positions.Add(NewPosition(2, "Brezel", 10, 2m, tax7));
+            invoice.Positions.Add(NewPosition(3, "Bühne", 1, 100m, tax19));
+            Assert.True(StoringProcessor.HandleStorable(invoice));
+
+            var folder = NewFolder();
+            ProcessCSVExportTaskDatev Task() => new ProcessCSVExportTaskDatev
+            {
+                ExportPath = folder, CsvDelimiter = ";", FirstLineIsHeader = true,
+                StartDate = new DateTime(date.Year, date.Month, 1), EndDate = new DateTime(date.Year, date.Month, 28),
+            };
+            Task().Run();
+
+            var file = Directory.GetFiles(folder, "*datev.csv").Single();
+            var rows = File.ReadAllLines(file).Skip(1).Select(l => l.Split(';').Select(f => f.Trim('"')).ToArray()).OrderBy(r => r[2]).ToList();
+            // Gross amount, debit mark, tax key, receipt number, date, customer account.
+            Assert.Equal(2, rows.Count);
+            Assert.Equal(new[] { "21.40", "DebitMark", "8", "", "RE-" + _tag, date.ToString("dd.MM.yyyy"), "D" + _tag }, rows[0].Take(7));
+            Assert.Equal(new[] { "476.00", "DebitMark", "9", "", "RE-" + _tag, date.ToString("dd.MM.yyyy"), "D" + _tag }, rows[1].Take(7));
+
+            // The invoice is flagged as exported, so the next run writes the header only.
+            Task().Run();
+            var second = Directory.GetFiles(folder, "*datev(2).csv").Single();
+            Assert.Single(File.ReadAllLines(second));
+            Assert.Equal(string.Empty, _fixture.LoggedErrors());
+        }
+
+        [Fact]
+        public void AddressBookExportWritesCustomersToExcelCutToTheirColumnWidth()
+        {
+            var customer = new Customer
+            {
+                PersonVariation = PersonVariation.Company, CustomerNumber = "K" + _tag, Company = "Zeltverleih und Veranstaltungstechnik Berger " + _tag,
+                Street = "Hauptstraße 1", Zipcode = "80331", City = "München",
+            };
+            Assert.True(StoringProcessor.HandleStorable(customer));
+            // The customer dialog lists a new customer in the collection the task reads.
+            _fixture.DataCollection.AddPersonToCollection(customer);
+            var folder = NewFolder();
+
+            new DataWarehouseAddressbookExportTask { ExportPath = folder, ExportAsExcel = true, FirstLineIsHeader = true }.Run();
+
+            using var package = new ExcelPackage(new FileInfo(Directory.GetFiles(folder, "*-AdressbuchExport.xlsx").Single()));
+            var sheet = package.Workbook.Worksheets.First();
+            Assert.Equal("CustomerCode", sheet.Cells[1, 1].Text);
+            var row = Enumerable.Range(2, sheet.Dimension.End.Row - 1).Single(r => sheet.Cells[r, 1].Text == "K" + _tag);
+            // Company is cut to 40 characters; missing values take the column's default (SP0, seller SE1).
+            Assert.Equal("Zeltverleih und Veranstaltungstechnik Be", sheet.Cells[row, 3].Text);
+            Assert.Equal(new[] { "Hauptstraße 1", "80331", "München", "SP0" }, Enumerable.Range(4, 4).Select(c => sheet.Cells[row, c].Text));
+            Assert.Equal("SE1", sheet.Cells[row, 10].Text);
+        }
+    }
+}
