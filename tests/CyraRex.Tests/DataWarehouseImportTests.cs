@@ -5,6 +5,7 @@ using System.Linq;
 using System.Text;
 using IxriNo.Core.Storing;
 using IxriNo.DataWarehouse.Controller;
+using IxriNo.DataWarehouse.Controller.Export;
 using IxriNo.DataWarehouse.Controller.Import;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Import;
@@ -127,6 +128,87 @@ namespace CyraRex.Tests
             Assert.Single(subGroups);
             Assert.Equal(2, process.Positions.Count);
             Assert.Equal(62.5m, process.Positions.Sum(p => p.TotalNet));
+        }
+
+        /// <summary>A supplier's XRechnung invoice (CII, as other invoicing software writes it).</summary>
+        private string SupplierInvoiceXml() => $@"<?xml version=""1.0"" encoding=""UTF-8""?>
+<rsm:CrossIndustryInvoice xmlns:rsm=""urn:un:unece:uncefact:data:standard:CrossIndustryInvoice:100"" xmlns:ram=""urn:un:unece:uncefact:data:standard:ReusableAggregateBusinessInformationEntity:100"" xmlns:udt=""urn:un:unece:uncefact:data:standard:UnqualifiedDataType:100"">
+  <rsm:ExchangedDocumentContext><ram:GuidelineSpecifiedDocumentContextParameter><ram:ID>urn:cen.eu:en16931:2017#compliant#urn:xeinkauf.de:kosit:xrechnung_2.3</ram:ID></ram:GuidelineSpecifiedDocumentContextParameter></rsm:ExchangedDocumentContext>
+  <rsm:ExchangedDocument><ram:ID>LF-{_tag}</ram:ID><ram:TypeCode>380</ram:TypeCode><ram:IssueDateTime><udt:DateTimeString format=""102"">20310514</udt:DateTimeString></ram:IssueDateTime><ram:IncludedNote><ram:Content>Lieferung Bühnenpodeste</ram:Content></ram:IncludedNote></rsm:ExchangedDocument>
+  <rsm:SupplyChainTradeTransaction>
+    <ram:IncludedSupplyChainTradeLineItem>
+      <ram:AssociatedDocumentLineDocument><ram:LineID>2</ram:LineID></ram:AssociatedDocumentLineDocument>
+      <ram:SpecifiedTradeProduct><ram:Name>Transport</ram:Name></ram:SpecifiedTradeProduct>
+      <ram:SpecifiedLineTradeAgreement><ram:NetPriceProductTradePrice><ram:ChargeAmount>80.00</ram:ChargeAmount></ram:NetPriceProductTradePrice></ram:SpecifiedLineTradeAgreement>
+      <ram:SpecifiedLineTradeDelivery><ram:BilledQuantity unitCode=""C62"">1</ram:BilledQuantity></ram:SpecifiedLineTradeDelivery>
+      <ram:SpecifiedLineTradeSettlement><ram:ApplicableTradeTax><ram:TypeCode>VAT</ram:TypeCode><ram:CategoryCode>S</ram:CategoryCode><ram:RateApplicablePercent>19</ram:RateApplicablePercent></ram:ApplicableTradeTax><ram:SpecifiedTradeSettlementLineMonetarySummation><ram:LineTotalAmount>80.00</ram:LineTotalAmount></ram:SpecifiedTradeSettlementLineMonetarySummation></ram:SpecifiedLineTradeSettlement>
+    </ram:IncludedSupplyChainTradeLineItem>
+    <ram:IncludedSupplyChainTradeLineItem>
+      <ram:AssociatedDocumentLineDocument><ram:LineID>1</ram:LineID></ram:AssociatedDocumentLineDocument>
+      <ram:SpecifiedTradeProduct><ram:SellerAssignedID>POD-2x1</ram:SellerAssignedID><ram:Name>Bühnenpodest 2x1 m</ram:Name></ram:SpecifiedTradeProduct>
+      <ram:SpecifiedLineTradeAgreement><ram:NetPriceProductTradePrice><ram:ChargeAmount>245.50</ram:ChargeAmount></ram:NetPriceProductTradePrice></ram:SpecifiedLineTradeAgreement>
+      <ram:SpecifiedLineTradeDelivery><ram:BilledQuantity unitCode=""C62"">4</ram:BilledQuantity></ram:SpecifiedLineTradeDelivery>
+      <ram:SpecifiedLineTradeSettlement><ram:ApplicableTradeTax><ram:TypeCode>VAT</ram:TypeCode><ram:CategoryCode>S</ram:CategoryCode><ram:RateApplicablePercent>19</ram:RateApplicablePercent></ram:ApplicableTradeTax><ram:SpecifiedTradeSettlementLineMonetarySummation><ram:LineTotalAmount>982.00</ram:LineTotalAmount></ram:SpecifiedTradeSettlementLineMonetarySummation></ram:SpecifiedLineTradeSettlement>
+    </ram:IncludedSupplyChainTradeLineItem>
+    <ram:ApplicableHeaderTradeAgreement>
+      <ram:BuyerReference>BEST-{_tag}</ram:BuyerReference>
+      <ram:SellerTradeParty><ram:ID>L-77</ram:ID><ram:Name>Podestbau {_tag} GmbH</ram:Name>
+        <ram:DefinedTradeContact><ram:PersonName>Jana Roth</ram:PersonName><ram:EmailURIUniversalCommunication><ram:URIID>rechnung@podestbau.example</ram:URIID></ram:EmailURIUniversalCommunication></ram:DefinedTradeContact>
+        <ram:PostalTradeAddress><ram:PostcodeCode>04109</ram:PostcodeCode><ram:LineOne>Werkstraße 5</ram:LineOne><ram:CityName>Leipzig</ram:CityName><ram:CountryID>DE</ram:CountryID></ram:PostalTradeAddress>
+        <ram:SpecifiedTaxRegistration><ram:ID schemeID=""VA"">DE123456789</ram:ID></ram:SpecifiedTaxRegistration></ram:SellerTradeParty>
+      <ram:BuyerTradeParty><ram:Name>Zeltverleih Berger</ram:Name></ram:BuyerTradeParty>
+    </ram:ApplicableHeaderTradeAgreement>
+    <ram:ApplicableHeaderTradeDelivery><ram:ActualDeliverySupplyChainEvent><ram:OccurrenceDateTime><udt:DateTimeString format=""102"">20310510</udt:DateTimeString></ram:OccurrenceDateTime></ram:ActualDeliverySupplyChainEvent></ram:ApplicableHeaderTradeDelivery>
+    <ram:ApplicableHeaderTradeSettlement>
+      <ram:InvoiceCurrencyCode>EUR</ram:InvoiceCurrencyCode>
+      <ram:SpecifiedTradeSettlementPaymentMeans><ram:TypeCode>58</ram:TypeCode><ram:PayeePartyCreditorFinancialAccount><ram:IBANID>DE02120300000000202051</ram:IBANID></ram:PayeePartyCreditorFinancialAccount><ram:PayeeSpecifiedCreditorFinancialInstitution><ram:BICID>BYLADEM1001</ram:BICID></ram:PayeeSpecifiedCreditorFinancialInstitution></ram:SpecifiedTradeSettlementPaymentMeans>
+      <ram:ApplicableTradeTax><ram:CalculatedAmount>201.78</ram:CalculatedAmount><ram:TypeCode>VAT</ram:TypeCode><ram:BasisAmount>1062.00</ram:BasisAmount><ram:CategoryCode>S</ram:CategoryCode><ram:RateApplicablePercent>19</ram:RateApplicablePercent></ram:ApplicableTradeTax>
+      <ram:SpecifiedTradePaymentTerms><ram:Description>14 Tage netto</ram:Description><ram:DueDateDateTime><udt:DateTimeString format=""102"">20310528</udt:DateTimeString></ram:DueDateDateTime></ram:SpecifiedTradePaymentTerms>
+      <ram:SpecifiedTradeSettlementHeaderMonetarySummation><ram:LineTotalAmount>1062.00</ram:LineTotalAmount><ram:TaxBasisTotalAmount>1062.00</ram:TaxBasisTotalAmount><ram:TaxTotalAmount currencyID=""EUR"">201.78</ram:TaxTotalAmount><ram:GrandTotalAmount>1263.78</ram:GrandTotalAmount><ram:DuePayableAmount>1263.78</ram:DuePayableAmount></ram:SpecifiedTradeSettlementHeaderMonetarySummation>
+    </ram:ApplicableHeaderTradeSettlement>
+  </rsm:SupplyChainTradeTransaction>
+</rsm:CrossIndustryInvoice>";
+
+        [Fact]
+        public void EInvoiceAttachedToAPdfFillsTheIncomingInvoice()
+        {
+            // The supplier's PDF/A-3 with the invoice XML embedded, as the receipt document of an incoming invoice.
+            byte[] pdf;
+            using (var document = new PdfSharp.Pdf.PdfDocument())
+            {
+                document.AddPage();
+                document.AddEmbeddedFile("xrechnung.xml", new MemoryStream(Encoding.UTF8.GetBytes(SupplierInvoiceXml())));
+                // Embedded files are Flate-compressed, as PDF/A-3 writers store them.
+                var file = document.Internals.GetAllObjects().OfType<PdfSharp.Pdf.PdfDictionary>().Single(d => d.Elements.GetName("/Type") == "/EmbeddedFile");
+                using (var packed = new MemoryStream())
+                {
+                    using (var zlib = new System.IO.Compression.ZLibStream(packed, System.IO.Compression.CompressionLevel.Optimal, true))
+                        zlib.Write(file.Stream.Value);
+                    file.Stream.Value = packed.ToArray();
+                }
+                file.Elements["/Filter"] = new PdfSharp.Pdf.PdfName("/FlateDecode");
+                using var stream = new MemoryStream();
+                document.Save(stream);
+                pdf = stream.ToArray();
+            }
+            var receipt = new Document { File = pdf, Filename = "LF-" + _tag + ".pdf" };
+            var process = new Process { IsLoaded = true, ProcessType = ProcessType.PurchaseProcess, ProcessVariation = ProcessVariation.IncomingInvoice };
+
+            // ProcessHandlerGeneralTabUserControl.ButtonImportPdfa_Click
+            Assert.True(EInvoiceController.ConvertPdfaToIncomingInvoice(_fixture.DataCollection, receipt, process, false));
+
+            Assert.Same(receipt, process.ReceiptDocument);
+            Assert.Equal(("LF-" + _tag, new DateTime(2031, 5, 14), new DateTime(2031, 5, 10), "BEST-" + _tag), (process.ReceiptNumber, process.ReceiptDate, process.DeliveryDate, process.EventName));
+            // Lines in line order, numbered from 1, net prices with their quantity and tax rate.
+            var positions = process.Positions.OrderBy(p => p.Pos).ToList();
+            Assert.Equal(2, positions.Count);
+            Assert.Equal((1, "Bühnenpodest 2x1 m", 4m, 245.50m, 19m, "POD-2x1"), (positions[0].Pos, positions[0].Name, positions[0].ChargedAmount, positions[0].SinglePrice, positions[0].Tax.Value, positions[0].ManufacturerName));
+            Assert.Equal((2, "Transport", 1m, 80m), (positions[1].Pos, positions[1].Name, positions[1].ChargedAmount, positions[1].SinglePrice));
+            Assert.Equal("Lieferung Bühnenpodeste", process.Notices.Single().Text);
+            // The seller becomes a stored supplier with address, contact, VAT number and bank account.
+            var supplier = LoadFresh<Supplier>(process.Person.SourceHashcode ?? process.Person.Hashcode);
+            Assert.Equal(("Podestbau " + _tag + " GmbH", "Werkstraße 5", "04109", "Leipzig", "DE123456789", "DE02120300000000202051", "rechnung@podestbau.example"),
+                (supplier.Company, supplier.Street, supplier.Zipcode, supplier.City, supplier.VAT, supplier.BankIBAN, supplier.Email));
         }
     }
 }

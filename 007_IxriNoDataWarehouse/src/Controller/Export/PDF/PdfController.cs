@@ -48,7 +48,7 @@ namespace IxriNo.DataWarehouse.Controller.Export.PDF
             try
             {
                 var content = "";
-                using (var sr = new StreamReader(pdfFilePath, Encoding.Default))
+                using (var sr = new StreamReader(pdfFilePath, Encoding.Latin1))
                 {
                     content = sr.ReadToEnd();
                 }
@@ -86,7 +86,7 @@ namespace IxriNo.DataWarehouse.Controller.Export.PDF
                     pdfObjectFileReferenceStream.Type = "EmbeddedFile";
                     var pdffilereferencestream = pdfObjectFileReferenceStream.Content =
                         pdfObjectFileReferenceStream.ObjectID + " 0 obj\r\n<<\r\n/Length " + bAttachmentContentBytes.Length + "\r\n/Type /EmbeddedFile\r\n/Subtype /text#2Fxml\r\n/Params " + pdfObjectFileParams.ObjectID + " 0 R\r\n>>\r\nstream\r\n" +
-                        Encoding.Default.GetString(bAttachmentContentBytes) +
+                        Encoding.Latin1.GetString(bAttachmentContentBytes) +
                         "\r\nendstream\r\nendobj";
                     pdfObjects.Add(pdfObjectFileReferenceStream);
 
@@ -207,13 +207,13 @@ namespace IxriNo.DataWarehouse.Controller.Export.PDF
                     // The second comment line holds bytes above 127 so readers treat the file as
                     // binary.
                     var pdfHead = "%PDF-1.4\r%âãÏÓ\r\n";
-                    bw.Write(Encoding.Default.GetBytes(pdfHead));
+                    bw.Write(Encoding.Latin1.GetBytes(pdfHead));
                     var endOfHead = (int)bw.BaseStream.Length;
 
                     foreach (var c in pdfObjects.OrderBy(o => o.ObjectID))
                     {
                         c.xrefStart = endOfHead;
-                        var bytes = Encoding.Default.GetBytes("\r" + c.Content);
+                        var bytes = Encoding.Latin1.GetBytes("\r" + c.Content);
                         endOfHead += bytes.Count();
 
                         bw.Write(bytes);
@@ -240,7 +240,7 @@ namespace IxriNo.DataWarehouse.Controller.Export.PDF
                                 $"/Root 1 0 R\r>>\rstartxref\r{endOfHead + 2}" +
                                 "\r%%EOF");
 
-                    bw.Write(Encoding.Default.GetBytes(sbXref.ToString()));
+                    bw.Write(Encoding.Latin1.GetBytes(sbXref.ToString()));
 
                     bw.Close();
                     fs.Close();
@@ -305,19 +305,19 @@ namespace IxriNo.DataWarehouse.Controller.Export.PDF
                                            $"/ColorSpace /DeviceRGB/Mask [250 255 250 255 250 255]" +
                                            $"\r\n/BitsPerComponent 8\r\n/Length {jpegBytes.Length}" +
                                            $"\r\n/Filter /DCTDecode\r\n>>\r\nstream\r";
-                        byte[] imgHeaderBytes = Encoding.Default.GetBytes(imgHeader);
+                        byte[] imgHeaderBytes = Encoding.Latin1.GetBytes(imgHeader);
                         binWriter.Write(imgHeaderBytes);
                         binWriter.Write(jpegBytes);
-                        byte[] imgFooterBytes = Encoding.Default.GetBytes("endstream\rendobj\r");
+                        byte[] imgFooterBytes = Encoding.Latin1.GetBytes("endstream\rendobj\r");
                         binWriter.Write(imgFooterBytes);
                         binWriter.Flush();
                         mem.Position = 0;
                         mem.Seek(0, SeekOrigin.Begin);
                         var bytes = new byte[mem.Length];
                         mem.Read(bytes, 0, (int)mem.Length);
-                        // The JPEG bytes are turned into a string with Encoding.Default so they
+                        // The JPEG bytes are turned into a string with Encoding.Latin1 so they
                         // survive the round trip through WriteObjectsToFile unchanged.
-                        imagePdfObject.Content = Encoding.Default.GetString(bytes);
+                        imagePdfObject.Content = Encoding.Latin1.GetString(bytes);
 
 
                         pdfObjects.Add(imagePdfObject);
@@ -353,7 +353,7 @@ namespace IxriNo.DataWarehouse.Controller.Export.PDF
                     try
                     {
                         // Content that cannot be inflated stays as the raw stream text.
-                        content = Decompress(Encoding.Default.GetBytes(content));
+                        content = Decompress(Encoding.Latin1.GetBytes(content));
                     }
                     catch (Exception)
                     {
@@ -374,7 +374,7 @@ namespace IxriNo.DataWarehouse.Controller.Export.PDF
                         string content = embeddedFileMatch.Groups[2].Value;
                         try
                         {
-                            content = Decompress(Encoding.Default.GetBytes(content));
+                            content = Decompress(Encoding.Latin1.GetBytes(content));
                         }
                         catch (Exception)
                         {
@@ -404,14 +404,14 @@ namespace IxriNo.DataWarehouse.Controller.Export.PDF
                     }
                 }
                 // Inflated data is read as UTF-8 while uncompressed attachments keep the
-                // Encoding.Default text.
+                // Encoding.Latin1 text.
                 return Encoding.UTF8.GetString(output.ToArray());
             }
         }
         public static string ReadFile(string fileName)
         {
             string str;
-            using (StreamReader streamReader = new StreamReader(fileName, Encoding.Default))
+            using (StreamReader streamReader = new StreamReader(fileName, Encoding.Latin1))
                 str = streamReader.ReadToEnd();
             return str;
         }
@@ -441,15 +441,15 @@ namespace IxriNo.DataWarehouse.Controller.Export.PDF
             // The header is written without a trailing line break; each object is then written
             // prefixed with "\r", so every object starts on its own line and xrefStart points at
             // that "\r" byte.
-            binaryWriter.Write(Encoding.Default.GetBytes("%PDF-1.4\r%âãÏÓ"));
+            binaryWriter.Write(Encoding.Latin1.GetBytes("%PDF-1.4\r%âãÏÓ"));
             int xrefTableStart = (int)binaryWriter.BaseStream.Length;
             foreach (PdfObject pdfObject in objects.OrderBy(o => o.ObjectID))
             {
                 pdfObject.xrefStart = xrefTableStart;
-                // Encoding.Default is used both for reading and writing, so each byte of the
+                // Encoding.Latin1 is used both for reading and writing, so each byte of the
                 // source file maps to one char and back; the byte count of this string is the true
                 // file offset advance.
-                byte[] bytes = Encoding.Default.GetBytes("\r" + pdfObject.Content);
+                byte[] bytes = Encoding.Latin1.GetBytes("\r" + pdfObject.Content);
                 xrefTableStart += bytes.Count();
                 binaryWriter.Write(bytes);
             }
@@ -463,7 +463,7 @@ namespace IxriNo.DataWarehouse.Controller.Export.PDF
             // the "\nx" of "\nxref" into the table keyword; the root is the first object whose
             // /Type is Catalog, and First throws if there is none.
             stringBuilder.Append("trailer\n<</Size " + (objects.Count + 1).ToString() + "/Root " + objects.First(o => o.Type == "Catalog").ObjectID + " 0 R" + ">>\r\n" + "startxref\r\n" + (xrefTableStart + 2).ToString() + "\r\n" + "%%EOF");
-            binaryWriter.Write(Encoding.Default.GetBytes(stringBuilder.ToString()));
+            binaryWriter.Write(Encoding.Latin1.GetBytes(stringBuilder.ToString()));
             binaryWriter.Close();
             fileStream.Close();
         }

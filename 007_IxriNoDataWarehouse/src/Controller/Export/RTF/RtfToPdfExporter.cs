@@ -194,10 +194,10 @@ namespace IxriNo.DataWarehouse.Controller.Export.RTF
                     int pdfCatalogId = 0;
                     bool secondBackgroundImageRequired = pdfRawBackgroundSecondaryImageData != null;
 
-                    // Encoding.Default is used for both reading and writing so that each byte maps
+                    // Encoding.Latin1 is used for both reading and writing so that each byte maps
                     // to one char and back, keeping the binary stream bytes and the byte offsets
                     // in the xref table unchanged.
-                    using (StreamReader reader = new StreamReader(targetFile, Encoding.Default))
+                    using (StreamReader reader = new StreamReader(targetFile, Encoding.Latin1))
                     {
                         allContent = reader.ReadToEnd();
                     }
@@ -324,7 +324,7 @@ namespace IxriNo.DataWarehouse.Controller.Export.RTF
                     FileStream newPdfStream = new FileStream(_targetFile, FileMode.Create, FileAccess.Write);
                     BinaryWriter writer = new BinaryWriter(newPdfStream);
 
-                    writer.Write(Encoding.Default.GetBytes("%PDF-1.4\r%âãÏÓ\r\n"));
+                    writer.Write(Encoding.Latin1.GetBytes("%PDF-1.4\r%âãÏÓ\r\n"));
                     int previousSize = (int)writer.BaseStream.Length;
 
                     foreach (PdfObject currentObj in LoadedPdfObjects.OrderBy(o => o.ObjectID))
@@ -332,7 +332,7 @@ namespace IxriNo.DataWarehouse.Controller.Export.RTF
                         // Each object's byte offset goes in the xref table. It counts from the
                         // leading "\r", which comes straight before the "N 0 obj" text.
                         currentObj.xrefStart = previousSize;
-                        byte[] imageBytes = Encoding.Default.GetBytes("\r" + currentObj.Content + "\r");
+                        byte[] imageBytes = Encoding.Latin1.GetBytes("\r" + currentObj.Content + "\r");
                         previousSize += imageBytes.Count();
                         writer.Write(imageBytes);
                     }
@@ -356,12 +356,12 @@ namespace IxriNo.DataWarehouse.Controller.Export.RTF
                         ">>\r\n" +
                         "stream\r";
 
-                    byte[] imageStart = Encoding.Default.GetBytes(contentStartBytes);
+                    byte[] imageStart = Encoding.Latin1.GetBytes(contentStartBytes);
                     writer.Write(imageStart);
 
                     writer.Write(pdfRawBackgroundImageData);
 
-                    byte[] endImage = Encoding.Default.GetBytes("endstream\rendobj\r");
+                    byte[] endImage = Encoding.Latin1.GetBytes("endstream\rendobj\r");
                     writer.Write(endImage);
 
                     // previousSize follows the byte count of everything written so far, so the
@@ -388,12 +388,12 @@ namespace IxriNo.DataWarehouse.Controller.Export.RTF
                         ">>\r\n" +
                         "stream\r";
 
-                        byte[] imageStart2 = Encoding.Default.GetBytes(contentStartBytes2);
+                        byte[] imageStart2 = Encoding.Latin1.GetBytes(contentStartBytes2);
                         writer.Write(imageStart2);
 
                         writer.Write(pdfRawBackgroundSecondaryImageData);
 
-                        byte[] endImage2 = Encoding.Default.GetBytes("endstream\rendobj\r");
+                        byte[] endImage2 = Encoding.Latin1.GetBytes("endstream\rendobj\r");
                         writer.Write(endImage2);
 
                         previousSize += imageStart2.Count();
@@ -431,7 +431,7 @@ namespace IxriNo.DataWarehouse.Controller.Export.RTF
                     // The 2 added here points startxref past the bytes that come before "xref".
                     trailer.Append((previousSize + 2).ToString() + "\r");
                     trailer.Append("%%EOF\r");
-                    writer.Write(Encoding.Default.GetBytes(trailer.ToString()));
+                    writer.Write(Encoding.Latin1.GetBytes(trailer.ToString()));
 
                     // The file stays open and locked if an exception happens before this point.
                     writer.Close();
