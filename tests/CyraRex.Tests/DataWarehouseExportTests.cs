@@ -145,6 +145,68 @@ namespace CyraRex.Tests
         }
 
         [Fact]
+        public void AutoPageBreakSplitsALongPositionTableWhereThePageIsFull()
+        {
+            var tax = new Tax { Name = "MwSt", Value = 19m };
+            var template = StoredProcessTemplate(OfferRtf);
+            // The print dialog's "automatic page break" box, on for process templates.
+            template.AutoPageBreak = true;
+            var process = NewOffer(Enumerable.Range(1, 90).Select(i => NewPosition(i, "Stuhl " + i, 1, 10m, tax)).ToArray());
+            var file = Path.Combine(NewFolder(), "long.rtf");
+
+            new IxriNoRtfPlaceholderExporter(_fixture.Configuration, template, new List<IExportable> { process }, template.TemplateColumns, file)
+            {
+                AllExportableProperties = _fixture.DataCollection.ExportableProperties.ToList(),
+            }.Export();
+
+            // The table breaks once, between two rows, and each part repeats the column headers.
+            var rtf = File.ReadAllText(file);
+            var parts = rtf.Split(RtfController.RtfPageBreak);
+            Assert.Equal(2, parts.Length);
+            Assert.Contains(@"Stuhl 1\cell", parts[0]);
+            Assert.Contains(@"Stuhl 90\cell", parts[1]);
+            Assert.All(parts, p => Assert.Contains(@"ChargedAmount\cell", p));
+            Assert.Equal(90, Enumerable.Range(1, 90).Count(i => rtf.Contains("Stuhl " + i + @"\cell")));
+        }
+
+        [Fact]
+        public void CustomerListIsPrintedThroughAMultiTemplate()
+        {
+            Property Stored(string name)
+            {
+                var property = new Property { OwnerType = OwnerType.Customer, PropertyName = name, PropertyTranslationCode = name };
+                Assert.True(StoringProcessor.HandleStorable(property));
+                return property;
+            }
+
+            var template = new Template(_fixture.Configuration, _fixture.Client)
+            {
+                Name = "Kundenliste " + _tag, OwnerType = OwnerType.Customer, TemplateType = TemplateType.Multi,
+                RtfFile = new Document { File = Encoding.Default.GetBytes(@"{\rtf1\ansi\deff0{\fonttbl{\f0 Arial;}}\paperw11906\paperh16838\margl1134\margr1134 Kunden ($SPECIAL_ITEMSCOUNT)\par $Table\par}") },
+            };
+            template.TemplateColumns.Add(new TemplateColumn { ExportableProperty = Stored("Company"), ColumnWidth = 200, IsSelected = true, ColumnOrder = 0 });
+            template.TemplateColumns.Add(new TemplateColumn { ExportableProperty = Stored("City"), ColumnWidth = 100, IsSelected = true, ColumnOrder = 1 });
+            var customers = new List<IExportable>
+            {
+                new Customer { Company = "Zeltverleih Berger", City = "Augsburg" },
+                new Customer { Company = "Bühnenbau Huber", City = "Passau" },
+            };
+            var file = Path.Combine(NewFolder(), "customers.rtf");
+
+            // PdfHandler with several exportables: one template row per customer.
+            new IxriNoRtfPlaceholderExporter(_fixture.Configuration, template, customers, template.TemplateColumns, file)
+            {
+                AllExportableProperties = _fixture.DataCollection.ExportableProperties.ToList(),
+            }.Export();
+
+            var rtf = File.ReadAllText(file);
+            Assert.Contains("Kunden (2)", rtf);
+            Assert.Matches(@"Zeltverleih Berger\\cell}[^}]*Augsburg\\cell}", rtf);
+            Assert.Matches(@"B\\u252\?hnenbau Huber\\cell}[^}]*Passau\\cell}", rtf);
+            Assert.DoesNotContain("$Table", rtf);
+        }
+
+        [Fact]
         public void MassPrintWritesTheProcessAsPdf()
         {
             var tax = new Tax { Name = "MwSt", Value = 7m };
