@@ -240,12 +240,13 @@ namespace CyraRex.Tests
             invoice.Positions.Add(NewPosition(1, "Festzelt", 2, 150m, tax19));
             invoice.Positions.Add(NewPosition(2, "Brezel", 10, 2m, tax7));
             invoice.Positions.Add(NewPosition(3, "Bühne", 1, 100m, tax19));
+            invoice.ReceiptDocument = new Document { Filename = "Beleg-" + _tag + ".pdf", File = Encoding.ASCII.GetBytes("%PDF-1.4 Beleg " + _tag) };
             Assert.True(StoringProcessor.HandleStorable(invoice));
 
             var folder = NewFolder();
             ProcessCSVExportTaskDatev Task() => new ProcessCSVExportTaskDatev
             {
-                ExportPath = folder, CsvDelimiter = ";", FirstLineIsHeader = true,
+                ExportPath = folder, CsvDelimiter = ";", FirstLineIsHeader = true, UseRelativeDocumentPaths = true,
                 StartDate = new DateTime(date.Year, date.Month, 1), EndDate = new DateTime(date.Year, date.Month, 28),
             };
             Task().Run();
@@ -256,12 +257,37 @@ namespace CyraRex.Tests
             Assert.Equal(2, rows.Count);
             Assert.Equal(new[] { "21.40", "DebitMark", "8", "", "RE-" + _tag, date.ToString("dd.MM.yyyy"), "D" + _tag }, rows[0].Take(7));
             Assert.Equal(new[] { "476.00", "DebitMark", "9", "", "RE-" + _tag, date.ToString("dd.MM.yyyy"), "D" + _tag }, rows[1].Take(7));
+            // The receipt is copied beside the file, into a folder named like it; each row links its copy relatively.
+            Assert.All(rows, r => Assert.StartsWith(Path.Combine(Path.GetFileNameWithoutExtension(file), "Beleg-" + _tag), r[10]));
+            Assert.All(rows, r => Assert.Equal("%PDF-1.4 Beleg " + _tag, File.ReadAllText(Path.Combine(folder, r[10]))));
 
             // The invoice is flagged as exported, so the next run writes the header only.
             Task().Run();
             var second = Directory.GetFiles(folder, "*datev(2).csv").Single();
             Assert.Single(File.ReadAllLines(second));
             Assert.Equal(string.Empty, _fixture.LoggedErrors());
+        }
+
+        [Fact]
+        public void InvoiceListExportWritesEveryInvoiceNotYetExported()
+        {
+            var tax = new Tax { Name = "MwSt 19", Value = 19m };
+            var customer = new Customer { Company = "Kunde " + _tag, Lastname = "Berger", CustomerNumber = "K" + _tag, City = "Augsburg" };
+            Assert.True(StoringProcessor.HandleStorable(customer));
+            var invoice = new Process { IsLoaded = true, Identifier = "RE-" + _tag, ProcessType = ProcessType.SellingProcess, ProcessVariation = ProcessVariation.Invoice, Date = new DateTime(2031, 2, 3) };
+            invoice.SetPerson(customer);
+            invoice.Positions.Add(NewPosition(1, "Festzelt", 2, 150m, tax));
+            Assert.True(StoringProcessor.HandleStorable(invoice));
+            var folder = NewFolder();
+
+            // A run that cannot write its file leaves the invoices for the next run.
+            Assert.ThrowsAny<IOException>(() => new ProcessCSVExportTask { ExportPath = Path.Combine(folder, "fehlt"), CsvDelimiter = "\\t" }.Run());
+            new ProcessCSVExportTask { ExportPath = folder, CsvDelimiter = "\\t", FirstLineIsHeader = true }.Run();
+
+            var lines = File.ReadAllLines(Directory.GetFiles(folder, "*-processes.txt").Single());
+            Assert.StartsWith("GridProcessType\tGridRootIdentifier\tGridIdentifier\tGridDate\tGridCustomerNumber\tGridTotal", lines[0]);
+            var row = lines.Single(l => l.Contains("RE-" + _tag)).Split('\t');
+            Assert.Equal(("RE-" + _tag, "K" + _tag, "357.00", "Kunde " + _tag, "Augsburg"), (row[2], row[4], row[5], row[13], row[17]));
         }
 
         [Fact]

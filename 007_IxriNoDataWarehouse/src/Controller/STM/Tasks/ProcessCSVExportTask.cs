@@ -119,10 +119,6 @@ namespace IxriNo.DataWarehouse.Controller.STM.Tasks
                     csvWriter.NextRecord();
                 }
 
-                // Runs before the file is stored. If StoreFile fails, the processes are already
-                // marked as exported and will not be exported again.
-                FinishProcessExport(processesToExport);
-
                 streamWriter.Flush();
                 // The writer left the position at the end. Without rewinding, ReadToEnd returns an
                 // empty string.
@@ -130,7 +126,10 @@ namespace IxriNo.DataWarehouse.Controller.STM.Tasks
                 var cntFromStream = new StreamReader(stream: memoryStream).ReadToEnd();
                 // The text is re-encoded with the system's ANSI code page, so characters outside
                 // it are replaced.
-                ExportFileController.StoreFile(Encoding.Default.GetBytes(cntFromStream), outputFile);
+                ExportFileController.StoreFile(Encoding.Default.GetBytes(cntFromStream), outputFile, OPEN_WHEN_FINISHED);
+
+                // Only once the file is written are the processes marked as exported.
+                FinishProcessExport(processesToExport);
             }
         }
 
