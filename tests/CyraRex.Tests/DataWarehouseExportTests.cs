@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Text.RegularExpressions;
 using IxriNo.DataWarehouse.Controller;
 using IxriNo.DataWarehouse.Controller.Export;
 using IxriNo.DataWarehouse.Controller.Export.RTF;
@@ -142,6 +143,34 @@ namespace CyraRex.Tests
             Assert.Contains(RtfController.RtfPageBreak, rtf.Substring(first, second - first));
             Assert.DoesNotContain("Nicht berechnet", rtf);
             Assert.DoesNotContain("Umbruch", rtf);
+        }
+
+        [Fact]
+        public void RichPreTextKeepsItsFontAndColourInsideTheTemplate()
+        {
+            var preText = new Property { OwnerType = OwnerType.Process, PropertyName = "PreText", RtfPlaceholder = "$PreText" + _tag, ContentType = Property.PropertyContentType.RtfString, PropertyTranslationCode = "PreText" };
+            Assert.True(StoringProcessor.HandleStorable(preText));
+            var template = StoredProcessTemplate(OfferRtf.Replace("$Positions", "$PreText" + _tag));
+            var process = NewOffer();
+            // The text block as the rich text box saves it: a document of its own with font and colour tables.
+            process.PreText = new TextBlock { TextFormattedTranslated = @"{\rtf1\ansi\ansicpg1252\uc1\htautsp\deff2{\fonttbl{\f0\fcharset0 Times New Roman;}{\f2\fcharset0 Segoe UI;}}{\colortbl\red0\green0\blue0;\red255\green255\blue255;\red200\green0\blue0;}\loch\hich\dbch\pard\plain\ltrpar\itap0{\lang1031\fs18\f2\cf0 \cf0\ql{\f0 {\cf2\ltrch Vielen Dank für Ihre Anfrage}\li0\ri0\sa0\sb0\fi0\ql\par}" + "\r\n}\r\n}" };
+            var file = Path.Combine(NewFolder(), "pretext.rtf");
+
+            new IxriNoRtfPlaceholderExporter(_fixture.Configuration, template, new List<IExportable> { process }, template.TemplateColumns, file)
+            {
+                AllExportableProperties = _fixture.DataCollection.ExportableProperties.ToList(),
+            }.Export();
+
+            // One document: the text's font and colour join the template's tables and the text points at their new numbers.
+            var rtf = File.ReadAllText(file);
+            Assert.Single(Regex.Matches(rtf, @"\{\\rtf1"));
+            var font = Regex.Match(rtf, @"\{\\f(\d+)[^;{}]*Times New Roman;\}");
+            Assert.True(font.Success, rtf);
+            Assert.NotEqual("0", font.Groups[1].Value);
+            var colours = Regex.Match(rtf, @"\{\\colortbl(.*?)\}").Groups[1].Value.Split(';').ToList();
+            var red = colours.FindIndex(c => c.Contains(@"\red200\green0\blue0"));
+            Assert.True(red >= 0, rtf);
+            Assert.Contains(@"{\f" + font.Groups[1].Value + @" {\cf" + red + @"\ltrch Vielen Dank f\u252?r Ihre Anfrage}", rtf);
         }
 
         [Fact]
