@@ -262,7 +262,7 @@ namespace CyraRex.Tests
             Assert.True(StoringProcessor.HandleStorable(tax7));
             var customer = new Customer { Company = "Kunde " + _tag, Lastname = "Berger", AccountNumber = "D" + _tag };
             Assert.True(StoringProcessor.HandleStorable(customer));
-            // Each run of the test books into a month of its own, so other runs' invoices stay out.
+            // The export covers one day of its own (no other test books on a 14th), so other invoices stay out.
             var date = new DateTime(2030 + Random.Shared.Next(60), Random.Shared.Next(1, 13), 14);
             var invoice = new Process { IsLoaded = true, Identifier = "RE-" + _tag, ProcessType = ProcessType.SellingProcess, ProcessVariation = ProcessVariation.Invoice, Date = date };
             invoice.SetPerson(customer);
@@ -276,7 +276,7 @@ namespace CyraRex.Tests
             ProcessCSVExportTaskDatev Task() => new ProcessCSVExportTaskDatev
             {
                 ExportPath = folder, CsvDelimiter = ";", FirstLineIsHeader = true, UseRelativeDocumentPaths = true,
-                StartDate = new DateTime(date.Year, date.Month, 1), EndDate = new DateTime(date.Year, date.Month, 28),
+                StartDate = date, EndDate = date,
             };
             Task().Run();
 
