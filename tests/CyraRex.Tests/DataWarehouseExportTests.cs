@@ -66,6 +66,12 @@ namespace CyraRex.Tests
         {
             Property Stored(string name, string placeholder = null, string subObject = null, Property.PropertyContentType type = Property.PropertyContentType.String)
             {
+                // The catalogue holds each property once.
+                var known = _fixture.DataCollection.ExportableProperties.FirstOrDefault(p => p.OwnerType == OwnerType.Process && p.PropertyName == name && p.SubObject == subObject && p.RtfPlaceholder == placeholder);
+                if (known != null)
+                {
+                    return known;
+                }
                 var property = new Property { OwnerType = OwnerType.Process, PropertyName = name, RtfPlaceholder = placeholder, SubObject = subObject, ContentType = type, PropertyTranslationCode = name };
                 Assert.True(StoringProcessor.HandleStorable(property));
                 return property;
