@@ -350,6 +350,17 @@ namespace IxriNo.DataWarehouse
                     }
                 }
             }
+
+            // The indexed collections get the indexes their readers search by.
+            TimeRequests.Index.AddIndex(tr => tr.Process);
+            TimeRequests.Index.AddIndex(tr => tr.Person);
+            TimeRequests.Index.AddIndex(tr => tr.PositionHashcode);
+            ArticleReferences.Index.AddIndex(ar => ar.SourceArticleSummaryHashcode);
+            ArticleReferences.Index.AddIndex(ar => ar.TargetArticleSummaryHashcode);
+            ContainerArticleChildren.Index.AddIndex(cac => cac.ChildArticle);
+            ContainerArticleChildren.Index.AddIndex(cac => cac.ChildSummary);
+            SerialDeliveryStatusHelpers.Index.AddIndex(sdsh => sdsh.SourcePositionHashcode);
+            SerialDeliveryStatusHelpers.Index.AddIndex(sdsh => sdsh.ProcessHashcode);
         }
 
         #endregion

@@ -103,6 +103,7 @@ namespace CyraRex.Tests
         [Fact]
         public void ProcessIsPrintedThroughStoredTemplateToRtf()
         {
+            _fixture.ForgetLoggedErrors();
             var tax = new Tax { Name = "MwSt", Value = 19m };
             var template = StoredProcessTemplate(OfferRtf, ProcessConclusionTablePrintType.GetType(_fixture.Configuration, ProcessConclusionTablePrintType.VERTICAL));
             var process = NewOffer(NewPosition(1, "Festzelt 10x20", 2, 150m, tax), NewPosition(2, "Biertisch", 10, 8.5m, tax));
@@ -262,6 +263,7 @@ namespace CyraRex.Tests
         [Fact]
         public void DatevExportWritesOneBookingRowPerTaxAndSkipsExportedInvoices()
         {
+            _fixture.ForgetLoggedErrors();
             var tax19 = new Tax { Name = "MwSt 19", Value = 19m, TaxKey = "9" };
             var tax7 = new Tax { Name = "MwSt 7", Value = 7m, TaxKey = "8" };
             Assert.True(StoringProcessor.HandleStorable(tax19));

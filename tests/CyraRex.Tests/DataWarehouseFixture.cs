@@ -32,7 +32,9 @@ namespace CyraRex.Tests
     ///                        with StoringProcessor and SynchronizingProcessor running; no user, no session
     ///                        (a new database allows no seat);
     ///   DeployedBeforeStart  what DatabaseMySqlIsDeployed said before the deployment;
-    ///   LoggedErrors()       the run's exception log (Configuration.LogPath); empty while nothing failed;
+    ///   StartUpErrors        what the start-up logged;
+    ///   LoggedErrors()       the exception log (Configuration.LogPath) since ForgetLoggedErrors(); empty while
+    ///                        nothing failed (tests share the log: call ForgetLoggedErrors() first);
     ///   Scalar(sql)          runs SQL straight on the database, past the program's code, and gives the first value.
     /// The DataCollection is a process-wide singleton: tests share it and leave it usable.
     /// </summary>
@@ -115,6 +117,7 @@ namespace CyraRex.Tests
                 StoringProcessor.InitialLoadingAsynchronous(DataCollection, 0, false, 4);
                 SharepointController.PrepareSharepoint(DataCollection.Configuration);
                 Configuration.ABSENCE_ARTICLE_NAME = DataCollection.Configuration.TranslationCollection.GetTranslation("Absence");
+                StartUpErrors = LoggedErrors();
             }
             catch
             {
@@ -128,9 +131,12 @@ namespace CyraRex.Tests
         public Database Client { get; }
         public DataCollection DataCollection { get; }
         public bool DeployedBeforeStart { get; }
+        public string StartUpErrors { get; }
         public RegistrationServer LicenceServer { get; }
 
         public string LoggedErrors() => File.Exists(Configuration.LogPath) ? File.ReadAllText(Configuration.LogPath) : string.Empty;
+
+        public void ForgetLoggedErrors() => File.Delete(Configuration.LogPath);
 
         public object Scalar(string sql)
         {

@@ -43,6 +43,7 @@ namespace CyraRex.Tests
         [Fact]
         public void KpiCustomerReportSumsInvoicedTurnoverPerMonth()
         {
+            _fixture.ForgetLoggedErrors();
             var customer = new Customer { Company = "Kunde " + _tag, Lastname = "Berger", CustomerNumber = "K" + _tag };
             Assert.True(StoringProcessor.HandleStorable(customer));
             var year = 2030 + Random.Shared.Next(60);

@@ -20,7 +20,7 @@ namespace CyraRex.Tests
 
             Assert.True(_fixture.DataCollection.IxriNoSettings.IsStored);
             Assert.True(InitialLoading.AllLoaded);
-            Assert.Equal(string.Empty, _fixture.LoggedErrors());
+            Assert.Equal(string.Empty, _fixture.StartUpErrors);
         }
     }
 }
