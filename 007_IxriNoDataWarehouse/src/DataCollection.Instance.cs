@@ -2,6 +2,7 @@ using System;
 using System.Globalization;
 using System.Linq;
 using System.Threading;
+using IxriNo.Core.Storing.Interfaces;
 using IxriNo.DataWarehouse.Controller;
 using IxriNo.DataWarehouse.Models;
 using IxriNo.DataWarehouse.Models.Config;
@@ -51,6 +52,13 @@ namespace IxriNo.DataWarehouse
             IxriNo.Core.Storing.GenericStorableController.Current = GenericStorableController;
             ChangesLogger = new StorableChangesHistoryLogger();
             GenericStorableController.OnBeforeObjectUpdated += ChangesLogger.OnBeforeStorableUpdated;
+            // Storables that save or load their dependent records themselves hear of their own storing and loading.
+            GenericStorableController.OnBeforeObjectStored += args => (args.Storable as IStoringEventListener)?.OnBeforeObjectStored(args);
+            GenericStorableController.OnObjectStored += args => (args.Storable as IStoringEventListener)?.OnObjectStored(args);
+            GenericStorableController.OnBeforeObjectUpdated += args => (args.Storable as IStoringEventListener)?.OnBeforeObjectUpdated(args);
+            GenericStorableController.OnObjectUpdated += args => (args.Storable as IStoringEventListener)?.OnObjectUpdated(args);
+            GenericStorableController.OnObjectDeleted += args => (args.Storable as IStoringEventListener)?.OnObjectDeleted(args);
+            GenericStorableController.OnObjectLoaded += args => (args.Storable as IStoringEventListener)?.OnObjectLoaded(args);
 
             InitializeCollections();
             // The languages come first: the settings refer to them.

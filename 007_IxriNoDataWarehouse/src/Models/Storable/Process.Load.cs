@@ -32,6 +32,7 @@ namespace IxriNo.DataWarehouse.Models.Storable
         public Process()
         {
             _dbClient = DataCollection.CurrentInstance?.Client;
+            AddPositionListIndizes(_positions);
 
             _workingDays = new List<WorkingDay>();
             _timetable = new List<TimetableEntry>();

@@ -1,0 +1,196 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using IxriNo.DataWarehouse.Controller;
+using IxriNo.DataWarehouse.Controller.Actions;
+using IxriNo.DataWarehouse.Models;
+using IxriNo.DataWarehouse.Models.Enum;
+using IxriNo.DataWarehouse.Models.Storable;
+using Xunit;
+
+namespace CyraRex.Tests
+{
+    /// <summary>
+    /// Warehouses, storage places and stock, inventory counting and device movements, driven through
+    /// 007's controllers as the handlers of 006/009 call them.
+    /// </summary>
+    [Collection(DataWarehouseCollection.Name)]
+    public class DataWarehouseWarehouseTests
+    {
+        private readonly DataWarehouseFixture _fixture;
+        private readonly string _tag = Guid.NewGuid().ToString("N").Substring(0, 8);
+
+        private readonly int _logLength;
+
+        public DataWarehouseWarehouseTests(DataWarehouseFixture fixture)
+        {
+            _fixture = fixture;
+            _logLength = fixture.LoggedErrors().Length;
+        }
+
+        /// <summary>What this test added to the run's exception log.</summary>
+        private string NewErrors() => _fixture.LoggedErrors().Substring(_logLength);
+
+        private object Scalar(string sql) => _fixture.Scalar(sql);
+
+        /// <summary>A warehouse with storage places, stored and known to the data collection as the warehouse dialog leaves them.</summary>
+        private (Warehouse, WarehouseStoragePlace[]) NewWarehouse(params string[] places)
+        {
+            var dc = _fixture.DataCollection;
+            var warehouse = new Warehouse { Name = "Lager " + _tag, IsLoaded = true };
+            Assert.True(StoringProcessor.HandleStorable(warehouse));
+            dc.Warehouse.Add(warehouse);
+            var storagePlaces = places.Select(p => new WarehouseStoragePlace { Warehouse = warehouse, StoragePlace = p, IsLoaded = true }).ToArray();
+            foreach (var place in storagePlaces)
+            {
+                Assert.True(StoringProcessor.HandleStorable(place));
+                dc.WarehouseStoragePlaces.Add(place);
+            }
+            return (warehouse, storagePlaces);
+        }
+
+        private ArticleSummary NewSummary(string name, ArticleManagementType managementType)
+        {
+            var summary = new ArticleSummary { Name = name + " " + _tag, ManagementType = managementType, WarehouseStoragePlaces = new List<WarehouseStoragePlaceArticle>() };
+            _fixture.DataCollection.ArticleSummaries.Add(summary);
+            return summary;
+        }
+
+        private ArticleInstance NewInstance(ArticleSummary summary, string serial, WarehouseStoragePlace place)
+        {
+            var article = new ArticleInstance { Summary = summary, SerialNumber = serial + _tag, WarehouseStoragePlace = place, IsAvailable = true, IsLoaded = true };
+            summary.ArticleInstances.Add(article);
+            _fixture.DataCollection.ArticleInstances.Add(article);
+            return article;
+        }
+
+        /// <summary>Waits for work the controllers hand to a background thread.</summary>
+        private static void Eventually(Func<bool> condition)
+        {
+            var until = DateTime.Now.AddSeconds(10);
+            while (!condition() && DateTime.Now < until)
+            {
+                System.Threading.Thread.Sleep(50);
+            }
+            Assert.True(condition());
+        }
+
+        [Fact]
+        public void DefaultStoragePlaceIsUniquePerWarehouse()
+        {
+            var (_, places) = NewWarehouse("Halle 1", "Halle 2");
+
+            // WarehouseStoragePlaceHandler marks a place as the default of its warehouse.
+            WarehouseStoragePlace.UpdateDefaultWarehouseStoragePlace(_fixture.Client, _fixture.DataCollection.WarehouseStoragePlaces, places[0]);
+            WarehouseStoragePlace.UpdateDefaultWarehouseStoragePlace(_fixture.Client, _fixture.DataCollection.WarehouseStoragePlaces, places[1]);
+
+            Assert.False(places[0].IsDefault);
+            Assert.Equal(places[1].Hashcode, Scalar($"SELECT GROUP_CONCAT(Hashcode) FROM warehousestorageplace WHERE WarehouseHashcode = '{places[0].Warehouse.Hashcode}' AND IsDefault = 1"));
+        }
+
+        [Fact]
+        public void RunningInventoryHoldsItsArticlesInOneProcessPerWarehouseUntilFinished()
+        {
+            var dc = _fixture.DataCollection;
+            var (warehouse, places) = NewWarehouse("C-03");
+            var speakers = NewSummary("Boxen", ArticleManagementType.Instance);
+            var speaker1 = NewInstance(speakers, "BX1-", places[0]);
+            var speaker2 = NewInstance(speakers, "BX2-", places[0]);
+            var cables = NewSummary("Kabel", ArticleManagementType.MassArticle);
+            Assert.True(StoringProcessor.HandleStorable(new List<IStorableBase> { speakers, speaker1, speaker2, cables }));
+
+            var inventory = new Inventory { Name = "Inventur " + _tag, Date = DateTime.Today, EndDate = DateTime.Today.AddDays(1), IsLoaded = true, InventoryArticles = new List<InventoryArticle>() };
+            inventory.InventoryArticles.Add(new InventoryArticle { IsLoaded = true, Inventory = inventory, Article = speaker1, ArticleSummary = speakers });
+            inventory.InventoryArticles.Add(new InventoryArticle { IsLoaded = true, Inventory = inventory, Article = speaker2, ArticleSummary = speakers });
+            inventory.InventoryArticles.Add(new InventoryArticle { IsLoaded = true, Inventory = inventory, IsMassArticle = true, ArticleSummary = cables, WarehouseStoragePlaceHashcode = places[0].Hashcode, Amount = 25 });
+
+            // The program runs with a signed-in user (the process filter reads the user's clients); the fixture has none.
+            dc.CurrentUser = new PersonUser { Lastname = "Lager " + _tag };
+            dc.IxriNoSettings.InventoryArticleNotAvailable = true;
+            try
+            {
+                // InventoryHandler.Save, first save.
+                Assert.True(StoringProcessor.HandleStorable(inventory));
+                dc.InventoryArticles.AddUniqueRange(inventory.InventoryArticles);
+                dc.Inventories.Add(inventory);
+                InventoryController.CreateInventoryProcesses(dc, inventory);
+
+                Process InventoryProcess() => dc.Processes.SingleOrDefault(p => p.ProcessType == ProcessType.InventoryProcess && p.Identifier == inventory.Hashcode && !p.IsDeleted);
+                Eventually(() => InventoryProcess() != null);
+                var process = InventoryProcess();
+                Assert.Same(warehouse, process.SourceWarehouse);
+                Assert.Equal(2m, process.Positions.Single(p => p.ArticleSummary == speakers).ChargedAmount);
+                Assert.Equal(25m, process.Positions.Single(p => p.ArticleSummary == cables).ChargedAmount);
+                Assert.Equal(1L, Convert.ToInt64(Scalar($"SELECT COUNT(*) FROM processes WHERE Identifier = '{inventory.Hashcode}' AND Deleted = 0")));
+
+                // The inventory holds its articles while it runs (ConvertProcessToDeliveryNoteHandler locks them).
+                Assert.True(ArticleDeliveryInventoryController.ArticleIsInCurrentInventory(dc, new[] { speaker1 })[speaker1], Scalar($"SELECT CONCAT_WS('|', i.Date, i.EndDate, i.IsFinished, i.Deleted, ia.ArticleHashcode, NOW()) FROM inventoryarticles ia LEFT JOIN inventory i ON i.Hashcode=ia.InventoryHashcode WHERE ia.InventoryHashcode = '{inventory.Hashcode}' LIMIT 1")?.ToString() + "/" + speaker1.Hashcode + "/" + NewErrors());
+
+                // Finishing: InventoryHandler.Save with IsFinished.
+                inventory.IsFinished = true;
+                inventory.HasChanged = true;
+                Assert.True(StoringProcessor.HandleStorable(inventory));
+                InventoryController.UpdateInventoryProcesses(dc, inventory);
+                InventoryController.DeleteInventoryProcesses(dc, inventory);
+
+                Eventually(() => Convert.ToInt64(Scalar($"SELECT COUNT(*) FROM processes WHERE Identifier = '{inventory.Hashcode}' AND Deleted = 0")) == 0);
+                Assert.False(ArticleDeliveryInventoryController.ArticleIsInCurrentInventory(dc, new[] { speaker1 })[speaker1]);
+            }
+            finally
+            {
+                dc.IxriNoSettings.InventoryArticleNotAvailable = false;
+                dc.CurrentUser = null;
+            }
+            Assert.Equal(string.Empty, NewErrors());
+        }
+
+        [Fact]
+        public void PlaceholderDevicesIssuedToACustomerAreReleasedOldestFirstByReturns()
+        {
+            var dc = _fixture.DataCollection;
+            var customer = new Customer { Company = "Kunde " + _tag, IsLoaded = true };
+            Assert.True(StoringProcessor.HandleStorable(customer));
+            var radios = NewSummary("Funkgerät", ArticleManagementType.Instance);
+            Assert.True(StoringProcessor.HandleStorable(radios));
+            var group = new ReleaseGroup { Name = "Funk " + _tag, RentFreeDays = 14, IsLoaded = true };
+            Assert.True(StoringProcessor.HandleStorable(group));
+            dc.ReleaseGroups.Add(group);
+
+            DeviceMovement Movement(int amount, DateTime date)
+            {
+                // DeviceMovementHandler.Save: placeholder (dummy serial) bookings; Amount is set before Person.
+                var movement = new DeviceMovement { IsLoaded = true };
+                movement.SetArticle(null, radios);
+                movement.ReleaseGroup = group;
+                movement.Amount = amount;
+                movement.Person = customer;
+                movement.BookingDate = date;
+                movement.IsPlausible = true;
+                movement.IsDummySerial = true;
+                movement.SerialNumber = DeviceMovement.DUMMY;
+                movement.RegulateDeviceStock = true;
+                movement.BookingVariation = BookingVariation.Normal;
+                return movement;
+            }
+
+            DeviceMovementController.Book(dc, Movement(1, new DateTime(2024, 3, 1, 9, 0, 0)));
+            DeviceMovementController.Book(dc, Movement(2, new DateTime(2024, 3, 2, 9, 0, 0)));
+            Assert.Equal(3, DeviceMovementController.GroupByReleaseGroup(dc, customer.Hashcode).Single().Amount);
+
+            DeviceMovementController.Book(dc, Movement(-2, new DateTime(2024, 3, 10, 15, 0, 0)));
+
+            var issues = dc.GetDeviceMovementsForPerson(customer.Hashcode).Where(m => m.Amount > 0).OrderBy(m => m.BookingDate).ToList();
+            Assert.Equal(3, issues.Count);
+            Assert.Equal(new DateTime(2024, 3, 14), issues[0].RentFreeUntil);
+            Assert.Equal(new DateTime(2024, 3, 10), issues[0].ReleasedDate);
+            Assert.Equal(new DateTime(2024, 3, 10), issues[1].ReleasedDate);
+            Assert.Null(issues[2].ReleasedDate);
+            Assert.Equal(1, DeviceMovementController.GroupByReleaseGroup(dc, customer.Hashcode).Single().Amount);
+            var open = Assert.Single(DeviceMovementController.GroupByReleaseGroupAndDates(dc, customer.Hashcode, false, false));
+            Assert.Equal(new DateTime(2024, 3, 2), open.BookingDate);
+            Assert.Equal(5L, Convert.ToInt64(Scalar($"SELECT COUNT(*) FROM devicemovements WHERE PersonHashcode = '{customer.Hashcode}'")));
+            Assert.Equal(2L, Convert.ToInt64(Scalar($"SELECT COUNT(*) FROM devicemovements WHERE PersonHashcode = '{customer.Hashcode}' AND ReleasedDate IS NOT NULL")));
+            Assert.Equal(string.Empty, NewErrors());
+        }
+    }
+}
