@@ -686,8 +686,8 @@ namespace IxriNo.DataWarehouse
         }
 
         /// <summary>
-        /// For every article the processes in memory with a position holding it; articles
-        /// without a process are left out.
+        /// For every article the processes in memory with a position holding it; an article
+        /// without a process has an empty list.
         /// </summary>
         public Dictionary<ArticleInstance, List<Process>> GetProcessesForArticles(List<ArticleInstance> articles)
         {
@@ -716,10 +716,7 @@ namespace IxriNo.DataWarehouse
             var result = new Dictionary<ArticleInstance, List<Process>>();
             foreach (var article in articles.Where(article => article != null).Distinct())
             {
-                if (byHashcode.TryGetValue(article.Hashcode, out var list))
-                {
-                    result[article] = list;
-                }
+                result[article] = byHashcode.TryGetValue(article.Hashcode, out var list) ? list : new List<Process>();
             }
             return result;
         }

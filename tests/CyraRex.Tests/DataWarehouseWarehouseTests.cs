@@ -33,6 +33,27 @@ namespace CyraRex.Tests
 
         private object Scalar(string sql) => _fixture.Scalar(sql);
 
+        /// <summary>
+        /// The program runs with a signed-in user (number reservation, the process filter and the
+        /// handlers read it); the fixture has none, so a test signs one in for its run.
+        /// </summary>
+        private SignedIn SignIn() => new SignedIn(_fixture.DataCollection, new PersonUser { Lastname = "Lager " + _tag });
+
+        private sealed class SignedIn : IDisposable
+        {
+            private readonly IxriNo.DataWarehouse.DataCollection _dataCollection;
+            private readonly PersonUser _previous;
+
+            public SignedIn(IxriNo.DataWarehouse.DataCollection dataCollection, PersonUser user)
+            {
+                _dataCollection = dataCollection;
+                _previous = dataCollection.CurrentUser;
+                dataCollection.CurrentUser = user;
+            }
+
+            public void Dispose() => _dataCollection.CurrentUser = _previous;
+        }
+
         /// <summary>A warehouse with storage places, stored and known to the data collection as the warehouse dialog leaves them.</summary>
         private (Warehouse, WarehouseStoragePlace[]) NewWarehouse(params string[] places)
         {
@@ -104,8 +125,7 @@ namespace CyraRex.Tests
             inventory.InventoryArticles.Add(new InventoryArticle { IsLoaded = true, Inventory = inventory, Article = speaker2, ArticleSummary = speakers });
             inventory.InventoryArticles.Add(new InventoryArticle { IsLoaded = true, Inventory = inventory, IsMassArticle = true, ArticleSummary = cables, WarehouseStoragePlaceHashcode = places[0].Hashcode, Amount = 25 });
 
-            // The program runs with a signed-in user (the process filter reads the user's clients); the fixture has none.
-            dc.CurrentUser = new PersonUser { Lastname = "Lager " + _tag };
+            using var user = SignIn();
             dc.IxriNoSettings.InventoryArticleNotAvailable = true;
             try
             {
@@ -139,9 +159,8 @@ namespace CyraRex.Tests
             finally
             {
                 dc.IxriNoSettings.InventoryArticleNotAvailable = false;
-                dc.CurrentUser = null;
             }
-            Assert.Equal(string.Empty, NewErrors());
+            Assert.True(NewErrors() == string.Empty, NewErrors());
         }
 
         [Fact]
@@ -190,7 +209,62 @@ namespace CyraRex.Tests
             Assert.Equal(new DateTime(2024, 3, 2), open.BookingDate);
             Assert.Equal(5L, Convert.ToInt64(Scalar($"SELECT COUNT(*) FROM devicemovements WHERE PersonHashcode = '{customer.Hashcode}'")));
             Assert.Equal(2L, Convert.ToInt64(Scalar($"SELECT COUNT(*) FROM devicemovements WHERE PersonHashcode = '{customer.Hashcode}' AND ReleasedDate IS NOT NULL")));
-            Assert.Equal(string.Empty, NewErrors());
+            Assert.True(NewErrors() == string.Empty, NewErrors());
+        }
+
+        /// <summary>The number range of device check protocols, set up as in the settings (GenericNumberAssignmentUserControl) where missing.</summary>
+        private GenericNumber DeviceCheckProtocolNumbers()
+        {
+            var dc = _fixture.DataCollection;
+            var number = GenericNumberAssignment.GetGenericNumber(dc.GenericNumberAssignments, GenericNumberTargetType.DeviceCheckProtocol);
+            if (number == null)
+            {
+                number = new GenericNumber { Name = "Prüfprotokolle", Pattern = "PP-$C$", IsLoaded = true };
+                Assert.True(StoringProcessor.HandleStorable(number));
+                var assignment = new GenericNumberAssignment { TargetType = GenericNumberTargetType.DeviceCheckProtocol, GenericNumber = number, IsLoaded = true };
+                assignment.HandleStorable();
+                dc.GenericNumberAssignments.AddUnique(assignment);
+            }
+            return number;
+        }
+
+        [Fact]
+        public void DeviceCheckProtocolClearsTheDueCheckOfItsDevices()
+        {
+            var dc = _fixture.DataCollection;
+            using var user = SignIn();
+            var (_, places) = NewWarehouse("Prüfplatz");
+            var template = new DeviceCheckTemplate { Name = "Sicherheitsprüfung " + _tag, IsLoaded = true };
+            Assert.True(StoringProcessor.HandleStorable(template));
+            var dimmers = NewSummary("Dimmer", ArticleManagementType.Instance);
+            dimmers.ArticleType = ArticleType.Rental;
+            dimmers.ArticleVariation = ArticleVariation.Regular;
+            dimmers.ArticleSummaryDeviceCheckTemplates = new List<ArticleSummaryDeviceCheckTemplate> { new ArticleSummaryDeviceCheckTemplate { IsLoaded = true, ArticleSummary = dimmers, DeviceCheckTemplate = template, IntervalDays = 30 } };
+            var dimmer = NewInstance(dimmers, "DM-", places[0]);
+            Assert.True(StoringProcessor.HandleStorable(new List<IStorableBase> { dimmers, dimmer }));
+
+            // DeviceCheckUserControl lists the devices due for a check: never checked, so due.
+            var due = Assert.Single(DeviceCheckController.GetArticlesNeedToBeChecked(dc, new List<ArticleInstance> { dimmer }));
+            Assert.Same(dimmer, due.ArticleInstance);
+
+            // DeviceCheckProtocolHandler.Save(finish) for a new protocol: an article without readings is done.
+            var protocol = new DeviceCheckProtocol { IsLoaded = true, DateTimeStart = DateTime.Now, DeviceCheckArticles = new List<DeviceCheckArticle> { due } };
+            foreach (var article in protocol.DeviceCheckArticles.Where(a => !a.IsDone && a.DeviceCheckTemplatePropertyValues.Count == 0))
+            {
+                article.DeviceCheckProtocol = protocol;
+                article.IsDone = true;
+            }
+            protocol.IsSuccessful = true;
+            protocol.IsDone = true;
+            protocol.DateTimeEnd = DateTime.Now;
+            protocol.Identifier = DeviceCheckProtocolNumbers().ReserveNumber();
+            dc.DeviceCheckProtocols.Add(protocol);
+            Assert.True(StoringProcessor.HandleStorable(dc, new IxriNo.DataWarehouse.Controller.Synchronizing.SynchronizingLogDataAccessObject(dc), protocol));
+
+            Assert.StartsWith("PP-", protocol.Identifier);
+            Assert.Equal(protocol.Hashcode, Scalar($"SELECT DeviceCheckProtocolHashcode FROM devicecheckprotocolarticles WHERE ArticleHashcode = '{dimmer.Hashcode}' AND Deleted = 0"));
+            Assert.Empty(DeviceCheckController.GetArticlesNeedToBeChecked(dc, new List<ArticleInstance> { dimmer }));
+            Assert.True(NewErrors() == string.Empty, NewErrors());
         }
     }
 }
