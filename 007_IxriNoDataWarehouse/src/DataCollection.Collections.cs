@@ -350,6 +350,19 @@ namespace IxriNo.DataWarehouse
                     }
                 }
             }
+
+            // The keys the code looks these collections up by (Index.GetIndexed); scan codes are
+            // looked up in lower case.
+            TimeRequests.Index.AddIndex(tr => tr.PositionHashcode);
+            TimeRequests.Index.AddIndex(tr => tr.Process);
+            TimeRequests.Index.AddIndex<Person>(tr => tr.Person);
+            ArticleReferences.Index.AddIndex(ar => ar.SourceArticleSummaryHashcode);
+            ArticleReferences.Index.AddIndex(ar => ar.TargetArticleSummaryHashcode);
+            ScanCodes.Index.AddIndex(sc => sc.Code, sc => sc.Code?.ToLower());
+            ContainerArticleChildren.Index.AddIndex(cac => cac.ChildArticle);
+            ContainerArticleChildren.Index.AddIndex(cac => cac.ChildSummary);
+            SerialDeliveryStatusHelpers.Index.AddIndex(sdsh => sdsh.SourcePositionHashcode);
+            SerialDeliveryStatusHelpers.Index.AddIndex(sdsh => sdsh.ProcessHashcode);
         }
 
         #endregion
