@@ -79,6 +79,9 @@ public sealed class BelviDorServer : IAsyncDisposable
             Authorized(ctx, out var token) && _tokens.TryRemove(token, out _) ? Results.Ok() : Results.Unauthorized());
         app.MapGet("/auth/token", (HttpContext ctx) => Authorized(ctx, out _) ? Results.Ok() : Results.Unauthorized());
 
+        // The persons this database offers its partners: every person it holds.
+        app.MapGet("/person/jaasotherspersons", (HttpContext ctx) =>
+            Authorized(ctx, out _) ? Results.Json(new JsonArray(Store("person").Values.Select(i => (JsonNode)i.DeepClone()).ToArray())) : Results.Unauthorized());
         app.MapGet("/{resource}/{hashcode}", (HttpContext ctx, string resource, string hashcode) =>
         {
             if (!Authorized(ctx, out _)) return Results.Unauthorized();
