@@ -67,7 +67,7 @@ namespace Devart.Data.MySql
         private MySqlTransaction _transaction;
 
         /// <summary>
-        /// Transactions come from MySqlConnection.BeginTransaction.
+        /// Transactions come from MySqlConnection.BeginTransaction; the command runs in the MySqlConnector one inside.
         /// </summary>
         protected override DbTransaction DbTransaction
         {
@@ -110,7 +110,7 @@ namespace Devart.Data.MySql
 
         protected override DbDataReader ExecuteDbDataReader(CommandBehavior behavior)
         {
-            return Run(() => _inner.ExecuteReader(behavior));
+            return new MySqlDataReader(Run(() => _inner.ExecuteReader(behavior)));
         }
 
         private T Run<T>(Func<T> call)

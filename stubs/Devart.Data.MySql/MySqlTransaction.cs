@@ -5,8 +5,8 @@ using System.Data.Common;
 namespace Devart.Data.MySql
 {
     /// <summary>
-    /// Transaction of a MySqlConnection: its Connection is that connection, so a command can be
-    /// enlisted through transaction.Connection; commit and rollback hand on to MySqlConnector.
+    /// Transaction handing on to a MySqlConnector transaction; its Connection is the connection that began
+    /// it (null once committed or rolled back), so a command can be moved onto it.
     /// </summary>
     public class MySqlTransaction : DbTransaction
     {
@@ -20,18 +20,18 @@ namespace Devart.Data.MySql
 
         internal MySqlConnector.MySqlTransaction Inner { get; }
 
-        protected override DbConnection DbConnection => _connection;
+        protected override DbConnection DbConnection => Inner.Connection == null ? null : _connection;
 
         public override IsolationLevel IsolationLevel => Inner.IsolationLevel;
 
         public override void Commit()
         {
-            MySqlException.Translate(() => Inner.Commit());
+            MySqlException.Translate(Inner.Commit);
         }
 
         public override void Rollback()
         {
-            MySqlException.Translate(() => Inner.Rollback());
+            MySqlException.Translate(Inner.Rollback);
         }
 
         protected override void Dispose(bool disposing)
