@@ -5147,9 +5147,6 @@ CREATE TABLE IF NOT EXISTS `sys_settingsremindersettings` (
   PRIMARY KEY (`Hashcode`)
 ) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
 
--- One inactive row per reminder setting (SettingsReminderSettingName 1 to 31): the program looks each one up by name.
-INSERT INTO `sys_settingsremindersettings` (`Hashcode`, `SettingName`, `IsActive`, `DueIn`) WITH RECURSIVE names (n) AS (SELECT 1 UNION ALL SELECT n + 1 FROM names WHERE n < 31) SELECT REPLACE(UUID(), '-', ''), n, 0, 0 FROM names WHERE NOT EXISTS (SELECT 1 FROM `sys_settingsremindersettings`);
-
 CREATE TABLE IF NOT EXISTS `sys_settingsremindersettingspersonusersandgroups` (
   `Hashcode` CHAR(40) CHARACTER SET ascii NOT NULL,
   `SettingsReminderSettingsHashcode` CHAR(40) CHARACTER SET ascii NULL,
