@@ -118,7 +118,11 @@ namespace Devart.Data.MySql
             _inner.Parameters.Clear();
             foreach (MySqlParameter parameter in _parameters)
             {
-                _inner.Parameters.Add(parameter.ToMySqlConnector());
+                // dotConnect binds a name to the first parameter of that name; MySqlConnector refuses repeats.
+                if (!_inner.Parameters.Contains(parameter.ParameterName))
+                {
+                    _inner.Parameters.Add(parameter.ToMySqlConnector());
+                }
             }
             return MySqlException.Translate(call);
         }

@@ -100,35 +100,37 @@ namespace CyraRex.Tests
             Assert.True(NewErrors() == string.Empty, NewErrors());
         }
 
-        [Fact]
-        public void TimeTrackingInsideAnotherCutsItInTwo()
+        private static TimeTracking Track(Crew crew, int fromHour, int toHour) => new TimeTracking
         {
-            var dc = _fixture.DataCollection;
-            var crew = NewCrew("Zeit");
-            TimeTracking Track(int fromHour, int toHour) => new TimeTracking
-            {
-                IsLoaded = true,
-                Person = crew,
-                Start = new DateTime(2030, 3, 4, fromHour, 0, 0),
-                End = new DateTime(2030, 3, 4, toHour, 0, 0),
-            };
-            var day = Track(8, 16);
-            Assert.True(StoringProcessor.HandleStorable(day));
-            dc.TimeTrackings.Add(day);
+            IsLoaded = true,
+            Person = crew,
+            Start = new DateTime(2030, 3, 4, fromHour, 0, 0),
+            End = new DateTime(2030, 3, 4, toHour, 0, 0),
+        };
 
-            // TimeTrackingHandler.Save, answering "cut the existing entries" with yes.
-            var meeting = Track(10, 12);
-            var overlaps = TimeTrackingController.GetOverlappingTimeTrackingsForPerson(dc, meeting);
-            Assert.Equal(day.Hashcode, Assert.Single(overlaps).Hashcode);
+        private void StoreTrack(TimeTracking tracking)
+        {
+            Assert.True(StoringProcessor.HandleStorable(tracking));
+            _fixture.DataCollection.TimeTrackings.Add(tracking);
+        }
+
+        /// <summary>TimeTrackingHandler.Save, answering "cut the existing entries" with yes; the overlaps found.</summary>
+        private List<TimeTracking> SaveCuttingOverlaps(TimeTracking tracking)
+        {
+            var overlaps = TimeTrackingController.GetOverlappingTimeTrackingsForPerson(_fixture.DataCollection, tracking);
             var storables = new List<IStorableBase>();
-            TimeTrackingController.ConformOverlappingTimeTrackings(meeting, overlaps, storables);
+            TimeTrackingController.ConformOverlappingTimeTrackings(tracking, overlaps, storables);
             Assert.True(StoringProcessor.HandleStorable(storables));
-            dc.AddUniqueRange(storables);
-            Assert.True(StoringProcessor.HandleStorable(meeting));
-            dc.TimeTrackings.Add(meeting);
+            _fixture.DataCollection.AddUniqueRange(storables);
+            StoreTrack(tracking);
+            return overlaps;
+        }
 
+        /// <summary>The stored, not deleted entries of the crew member as "HH-HH", by start.</summary>
+        private List<string> StoredSpans(Crew crew)
+        {
             var spans = new List<string>();
-            _fixture.DataCollection.Client.QueueDbCommand($"SELECT Start, End FROM personcrewtimetrackings WHERE PersonHashcode = '{crew.Hashcode}' AND IsDeleted = 0 ORDER BY Start", command =>
+            _fixture.DataCollection.Client.QueueDbCommand($"SELECT Start, End FROM personcrewtimetrackings WHERE PersonHashcode = '{crew.Hashcode}' AND IsDeleted = 0 ORDER BY Start, End", command =>
             {
                 using var reader = command.ExecuteReader();
                 while (reader.Read())
@@ -136,7 +138,69 @@ namespace CyraRex.Tests
                     spans.Add(reader.GetDateTime(0).ToString("HH") + "-" + reader.GetDateTime(1).ToString("HH"));
                 }
             });
-            Assert.Equal(new[] { "08-10", "10-12", "12-16" }, spans);
+            return spans;
+        }
+
+        [Fact]
+        public void TimeTrackingInsideAnotherCutsItInTwo()
+        {
+            var crew = NewCrew("Zeit");
+            var day = Track(crew, 8, 16);
+            StoreTrack(day);
+
+            var overlaps = SaveCuttingOverlaps(Track(crew, 10, 12));
+
+            Assert.Equal(day.Hashcode, Assert.Single(overlaps).Hashcode);
+            Assert.Equal(new[] { "08-10", "10-12", "12-16" }, StoredSpans(crew));
+            Assert.True(NewErrors() == string.Empty, NewErrors());
+        }
+
+        [Fact]
+        public void TimeTrackingOverEntriesDeletesCoveredOnesAndTrimsThoseReachingIn()
+        {
+            var crew = NewCrew("Schicht");
+            foreach (var (from, to) in new[] { (6, 8), (7, 9), (8, 9), (11, 14) })
+            {
+                StoreTrack(Track(crew, from, to));
+            }
+
+            var overlaps = SaveCuttingOverlaps(Track(crew, 8, 12));
+
+            // 06-08 only touches the new entry; 08-09 lies inside it; 07-09 and 11-14 reach into it.
+            Assert.Equal(3, overlaps.Count);
+            Assert.Equal(new[] { "06-08", "07-08", "08-12", "12-14" }, StoredSpans(crew));
+            Assert.True(NewErrors() == string.Empty, NewErrors());
+        }
+
+        [Fact]
+        public void TimeTrackingOverviewSumsEachDayWithTheGapsAsBreaks()
+        {
+            var crew = NewCrew("Übersicht");
+            var morning = Track(crew, 8, 10);
+            var noon = Track(crew, 11, 12);
+            noon.MinutesBreak = 15;
+            var afternoon = Track(crew, 13, 17);
+            var nextDay = Track(crew, 9, 11);
+            nextDay.Start = nextDay.Start.Value.AddDays(1);
+            nextDay.End = nextDay.End.Value.AddDays(1);
+            foreach (var tracking in new[] { morning, noon, afternoon, nextDay })
+            {
+                tracking.MinutesToCharge = (int)(tracking.End.Value - tracking.Start.Value).TotalMinutes - tracking.MinutesBreak;
+                StoreTrack(tracking);
+            }
+
+            // TimeTrackingGrid: the person's entries of the day, grouped into daily summaries.
+            var day = new DateTime(2030, 3, 4);
+            var found = IxriNo.DataWarehouse.Controller.Filter.TimeTrackingSqlFilter.Filter(_fixture.DataCollection, null, crew.Hashcode, null, null, null, day, day, 0);
+            Assert.Equal(3, found.Count);
+            var summary = Assert.Single(TimeTrackingSummaryController.GetTimeTrackingSummaries(found));
+
+            Assert.Equal(new DateTime(2030, 3, 4, 8, 0, 0), summary.Start);
+            Assert.Equal(new DateTime(2030, 3, 4, 17, 0, 0), summary.End);
+            // Gaps of 60 minutes twice, plus the 15 minutes booked as a break.
+            Assert.Equal(135m, summary.MinutesBreak);
+            Assert.Equal(405m, summary.MinutesToCharge);
+            Assert.Same(summary, morning.TimeTrackingSummary);
             Assert.True(NewErrors() == string.Empty, NewErrors());
         }
     }

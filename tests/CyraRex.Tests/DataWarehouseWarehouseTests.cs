@@ -163,40 +163,51 @@ namespace CyraRex.Tests
             Assert.True(NewErrors() == string.Empty, NewErrors());
         }
 
-        [Fact]
-        public void PlaceholderDevicesIssuedToACustomerAreReleasedOldestFirstByReturns()
+        /// <summary>A customer, an article and a release group (14 rent-free days) for device movements.</summary>
+        private (Customer, ArticleSummary, ReleaseGroup) DeviceStock()
         {
-            var dc = _fixture.DataCollection;
             var customer = new Customer { Company = "Kunde " + _tag, IsLoaded = true };
             Assert.True(StoringProcessor.HandleStorable(customer));
             var radios = NewSummary("Funkgerät", ArticleManagementType.Instance);
             Assert.True(StoringProcessor.HandleStorable(radios));
             var group = new ReleaseGroup { Name = "Funk " + _tag, RentFreeDays = 14, IsLoaded = true };
             Assert.True(StoringProcessor.HandleStorable(group));
-            dc.ReleaseGroups.Add(group);
+            _fixture.DataCollection.ReleaseGroups.Add(group);
+            return (customer, radios, group);
+        }
 
-            DeviceMovement Movement(int amount, DateTime date)
-            {
-                // DeviceMovementHandler.Save: placeholder (dummy serial) bookings; Amount is set before Person.
-                var movement = new DeviceMovement { IsLoaded = true };
-                movement.SetArticle(null, radios);
-                movement.ReleaseGroup = group;
-                movement.Amount = amount;
-                movement.Person = customer;
-                movement.BookingDate = date;
-                movement.IsPlausible = true;
-                movement.IsDummySerial = true;
-                movement.SerialNumber = DeviceMovement.DUMMY;
-                movement.RegulateDeviceStock = true;
-                movement.BookingVariation = BookingVariation.Normal;
-                return movement;
-            }
+        /// <summary>
+        /// DeviceMovementHandler.Save for placeholder devices (dummy serial), booked as plausible:
+        /// article, group, amount (before the person, which reads it), person, date.
+        /// </summary>
+        private static DeviceMovement Placeholders(Customer customer, ArticleSummary summary, ReleaseGroup group, int amount, DateTime date, bool regulate = true, bool skipRegulation = false)
+        {
+            var movement = new DeviceMovement { IsLoaded = true };
+            movement.SetArticle(null, summary);
+            movement.ReleaseGroup = group;
+            movement.Amount = amount;
+            movement.Person = customer;
+            movement.BookingDate = date;
+            movement.IsPlausible = true;
+            movement.IsDummySerial = true;
+            movement.SerialNumber = DeviceMovement.DUMMY;
+            movement.RegulateDeviceStock = regulate;
+            movement.SkipRegulation = skipRegulation;
+            movement.BookingVariation = BookingVariation.Normal;
+            return movement;
+        }
 
-            DeviceMovementController.Book(dc, Movement(1, new DateTime(2024, 3, 1, 9, 0, 0)));
-            DeviceMovementController.Book(dc, Movement(2, new DateTime(2024, 3, 2, 9, 0, 0)));
+        [Fact]
+        public void PlaceholderDevicesIssuedToACustomerAreReleasedOldestFirstByReturns()
+        {
+            var dc = _fixture.DataCollection;
+            var (customer, radios, group) = DeviceStock();
+
+            DeviceMovementController.Book(dc, Placeholders(customer, radios, group, 1, new DateTime(2024, 3, 1, 9, 0, 0)));
+            DeviceMovementController.Book(dc, Placeholders(customer, radios, group, 2, new DateTime(2024, 3, 2, 9, 0, 0)));
             Assert.Equal(3, DeviceMovementController.GroupByReleaseGroup(dc, customer.Hashcode).Single().Amount);
 
-            DeviceMovementController.Book(dc, Movement(-2, new DateTime(2024, 3, 10, 15, 0, 0)));
+            DeviceMovementController.Book(dc, Placeholders(customer, radios, group, -2, new DateTime(2024, 3, 10, 15, 0, 0)));
 
             var issues = dc.GetDeviceMovementsForPerson(customer.Hashcode).Where(m => m.Amount > 0).OrderBy(m => m.BookingDate).ToList();
             Assert.Equal(3, issues.Count);
@@ -264,6 +275,34 @@ namespace CyraRex.Tests
             Assert.StartsWith("PP-", protocol.Identifier);
             Assert.Equal(protocol.Hashcode, Scalar($"SELECT DeviceCheckProtocolHashcode FROM devicecheckprotocolarticles WHERE ArticleHashcode = '{dimmer.Hashcode}' AND Deleted = 0"));
             Assert.Empty(DeviceCheckController.GetArticlesNeedToBeChecked(dc, new List<ArticleInstance> { dimmer }));
+            Assert.True(NewErrors() == string.Empty, NewErrors());
+        }
+
+        [Fact]
+        public void ReturnsReleaseOnlyIssuesThatRegulateTheStock()
+        {
+            var dc = _fixture.DataCollection;
+            var (customer, radios, group) = DeviceStock();
+            var unregulated = Placeholders(customer, radios, group, 1, new DateTime(2024, 4, 1));
+            unregulated.RegulateDeviceStock = false;
+            var skipped = Placeholders(customer, radios, group, 1, new DateTime(2024, 4, 2), skipRegulation: true);
+            var regulated = Placeholders(customer, radios, group, 1, new DateTime(2024, 4, 3));
+            foreach (var issue in new[] { unregulated, skipped, regulated })
+            {
+                DeviceMovementController.Book(dc, issue);
+            }
+
+            // Skipping the regulation releases the issue at once; an unregulated one never counts.
+            Assert.Equal(new DateTime(2024, 4, 2), skipped.ReleasedDate);
+            Assert.Equal(2, DeviceMovementController.GroupByReleaseGroup(dc, customer.Hashcode).Single().Amount);
+
+            DeviceMovementController.Book(dc, Placeholders(customer, radios, group, -1, new DateTime(2024, 4, 5)));
+            DeviceMovementController.Book(dc, Placeholders(customer, radios, group, -1, new DateTime(2024, 4, 6)));
+
+            Assert.Equal(new DateTime(2024, 4, 5), regulated.ReleasedDate);
+            Assert.Null(unregulated.ReleasedDate);
+            Assert.Equal(new DateTime(2024, 4, 2), skipped.ReleasedDate);
+            Assert.Equal(1L, Convert.ToInt64(Scalar($"SELECT COUNT(*) FROM devicemovements WHERE PersonHashcode = '{customer.Hashcode}' AND Amount > 0 AND ReleasedDate IS NULL")));
             Assert.True(NewErrors() == string.Empty, NewErrors());
         }
     }

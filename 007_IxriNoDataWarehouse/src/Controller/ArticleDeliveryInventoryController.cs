@@ -129,7 +129,7 @@ namespace IxriNo.DataWarehouse.Controller
                     {
                         while (reader.Read())
                         {
-                            usedSummaries.Add(new Tuple<string, string>(reader.GetString(0), reader.IsDBNull(1) ? null : reader.GetString(1)));
+                            usedSummaries.Add(new Tuple<string, string>(reader.GetString(0), reader.GetString(1)));
                         }
                     }
                 });
