@@ -1,0 +1,353 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Text.RegularExpressions;
+using IxriNo.DataWarehouse.Controller;
+using IxriNo.DataWarehouse.Controller.Export;
+using IxriNo.DataWarehouse.Controller.Export.RTF;
+using IxriNo.DataWarehouse.Controller.Rtf.Export;
+using IxriNo.DataWarehouse.Controller.STM.Tasks;
+using IxriNo.DataWarehouse.Models.Enum;
+using IxriNo.DataWarehouse.Models.Export;
+using IxriNo.DataWarehouse.Models.Storable;
+using OfficeOpenXml;
+using Xunit;
+
+namespace CyraRex.Tests
+{
+    /// <summary>
+    /// Printing a process through an RTF template (preview and mass print to PDF), the DATEV booking export and the
+    /// address book export of the scheduler.
+    /// </summary>
+    [Collection(DataWarehouseCollection.Name)]
+    public class DataWarehouseExportTests
+    {
+        private readonly DataWarehouseFixture _fixture;
+        private readonly string _tag = Guid.NewGuid().ToString("N").Substring(0, 6);
+
+        public DataWarehouseExportTests(DataWarehouseFixture fixture)
+        {
+            _fixture = fixture;
+            // The program always runs with a logged-in user; this one holds every right (prices included).
+            fixture.DataCollection.CurrentUser ??= new PersonUser { Firstname = "Eva", Lastname = "Sommer", CombinedRightsBitMask = new string('1', 4096) };
+        }
+
+        private string NewFolder()
+        {
+            var folder = Path.Combine(Path.GetTempPath(), "cyrarex-export-" + _tag);
+            Directory.CreateDirectory(folder);
+            return folder;
+        }
+
+        private static Position NewPosition(int pos, string name, decimal amount, decimal price, Tax tax, bool charged = true)
+        {
+            var position = new Position { PositionType = PositionType.Article, Pos = pos, Name = name, ChargedAmount = amount, SinglePrice = price, IsCharged = charged };
+            position.SetTax(tax);
+            return position;
+        }
+
+        private Process NewOffer(params Position[] positions)
+        {
+            var process = new Process { IsLoaded = true, Identifier = "AN-" + _tag, ProcessType = ProcessType.SellingProcess, ProcessVariation = ProcessVariation.Offer };
+            foreach (var position in positions)
+            {
+                process.Positions.Add(position);
+            }
+            return process;
+        }
+
+        /// <summary>
+        /// The template as the print dialog finds it: its placeholders and columns stored as exportable properties, the
+        /// template stored with its RTF file and read back by another client (definition, columns and file).
+        /// </summary>
+        private Template StoredProcessTemplate(string rtf, ProcessConclusionTablePrintType conclusion = null)
+        {
+            Property Stored(string name, string placeholder = null, string subObject = null, Property.PropertyContentType type = Property.PropertyContentType.String)
+            {
+                // The catalogue holds each property once.
+                var known = _fixture.DataCollection.ExportableProperties.FirstOrDefault(p => p.OwnerType == OwnerType.Process && p.PropertyName == name && p.SubObject == subObject && p.RtfPlaceholder == placeholder);
+                if (known != null)
+                {
+                    return known;
+                }
+                var property = new Property { OwnerType = OwnerType.Process, PropertyName = name, RtfPlaceholder = placeholder, SubObject = subObject, ContentType = type, PropertyTranslationCode = name };
+                Assert.True(StoringProcessor.HandleStorable(property));
+                return property;
+            }
+
+            Stored("Identifier", "$Identifier" + _tag);
+            Stored("Positions", "$Positions", type: Property.PropertyContentType.Storables);
+            var template = new Template(_fixture.Configuration, _fixture.Client)
+            {
+                Name = "Angebot " + _tag, OwnerType = OwnerType.Process, TemplateType = TemplateType.Single, DefaultLanguage = _fixture.Configuration.TranslationCollection,
+                ConclusionTablePrintType = conclusion ?? ProcessConclusionTablePrintType.GetType(_fixture.Configuration, ProcessConclusionTablePrintType.NONE),
+                RtfFile = new Document { File = Encoding.Default.GetBytes(rtf.Replace("$Identifier", "$Identifier" + _tag)) },
+            };
+            var order = 0;
+            foreach (var column in new[] { "Name", "ChargedAmount", "TotalNet" })
+            {
+                template.TemplateColumns.Add(new TemplateColumn { ExportableProperty = Stored(column, subObject: "Positions"), ColumnWidth = 100, IsSelected = true, ColumnOrder = order++ });
+            }
+            Assert.True(StoringProcessor.HandleStorable(template));
+
+            var loaded = new Template(_fixture.Configuration, _fixture.Client) { Hashcode = template.Hashcode };
+            loaded.Load(true, true);
+            Assert.Equal(3, loaded.TemplateColumns.Count);
+            return loaded;
+        }
+
+        private const string OfferRtf = @"{\rtf1\ansi\deff0{\fonttbl{\f0 Arial;}}\paperw11906\paperh16838\margl1134\margr1134 Angebot $Identifier\par $Positions\par Gedruckt $SPECIAL_ITEMSCOUNT\par}";
+
+        [Fact]
+        public void ProcessIsPrintedThroughStoredTemplateToRtf()
+        {
+            var tax = new Tax { Name = "MwSt", Value = 19m };
+            var template = StoredProcessTemplate(OfferRtf, ProcessConclusionTablePrintType.GetType(_fixture.Configuration, ProcessConclusionTablePrintType.VERTICAL));
+            var process = NewOffer(NewPosition(1, "Festzelt 10x20", 2, 150m, tax), NewPosition(2, "Biertisch", 10, 8.5m, tax));
+            var file = Path.Combine(NewFolder(), "offer.rtf");
+
+            // PdfPrintUserControl.GeneratePdf: one exporter per preview, with all exportable properties of the collection.
+            new IxriNoRtfPlaceholderExporter(_fixture.Configuration, template, new List<IExportable> { process }, template.TemplateColumns, file)
+            {
+                AllExportableProperties = _fixture.DataCollection.ExportableProperties.ToList(),
+            }.Export();
+
+            var rtf = File.ReadAllText(file);
+            Assert.Contains("Angebot AN-" + _tag, rtf);
+            Assert.Contains("Gedruckt 1", rtf);
+            Assert.DoesNotContain("$", rtf);
+            // One table row per position (name, amount, net total), then the conclusion table: net, 19 % tax, gross.
+            Assert.Matches(@"Festzelt 10x20\\cell}[^}]*2\.00\\cell}[^}]*300\.00\\cell}", rtf);
+            Assert.Matches(@"Biertisch\\cell}[^}]*10\.00\\cell}[^}]*85\.00\\cell}", rtf);
+            Assert.Contains(@"385.00 \cell", rtf);
+            Assert.Contains(@"MwSt (19%)\cell}{\pard\intbl\qr 73.15 \cell", rtf);
+            Assert.Contains(@"458.15 \cell", rtf);
+            Assert.Equal(string.Empty, _fixture.LoggedErrors());
+        }
+
+        [Fact]
+        public void PositionTableLeavesOutHiddenPositionsAndBreaksThePageAtAWrap()
+        {
+            var tax = new Tax { Name = "MwSt", Value = 19m };
+            var template = StoredProcessTemplate(OfferRtf.Replace("$Positions", "$Items"));
+            var wrap = new Position { PositionType = PositionType.Wrap, Pos = 2, Name = "Umbruch" };
+            var process = NewOffer(NewPosition(1, "Festzelt", 1, 100m, tax), wrap, NewPosition(3, "Bühne", 1, 50m, tax), NewPosition(4, "Nicht berechnet", 1, 20m, tax, charged: false));
+            var file = Path.Combine(NewFolder(), "wrap.rtf");
+
+            new IxriNoRtfPlaceholderExporter(_fixture.Configuration, template, new List<IExportable> { process }, template.TemplateColumns, file)
+            {
+                AllExportableProperties = _fixture.DataCollection.ExportableProperties.ToList(),
+            }.Export();
+
+            // The legacy $Items stands for the positions of a process template.
+            var rtf = File.ReadAllText(file);
+            var first = rtf.IndexOf("Festzelt", StringComparison.Ordinal);
+            var second = rtf.IndexOf(@"B\u252?hne", StringComparison.Ordinal);
+            Assert.True(first > 0 && second > first, rtf);
+            Assert.Contains(RtfController.RtfPageBreak, rtf.Substring(first, second - first));
+            Assert.DoesNotContain("Nicht berechnet", rtf);
+            Assert.DoesNotContain("Umbruch", rtf);
+        }
+
+        [Fact]
+        public void RichPreTextKeepsItsFontAndColourInsideTheTemplate()
+        {
+            var preText = new Property { OwnerType = OwnerType.Process, PropertyName = "PreText", RtfPlaceholder = "$PreText" + _tag, ContentType = Property.PropertyContentType.RtfString, PropertyTranslationCode = "PreText" };
+            Assert.True(StoringProcessor.HandleStorable(preText));
+            var template = StoredProcessTemplate(OfferRtf.Replace("$Positions", "$PreText" + _tag));
+            var process = NewOffer();
+            // The text block as the rich text box saves it: a document of its own with font and colour tables.
+            process.PreText = new TextBlock { TextFormattedTranslated = @"{\rtf1\ansi\ansicpg1252\uc1\htautsp\deff2{\fonttbl{\f0\fcharset0 Times New Roman;}{\f2\fcharset0 Segoe UI;}}{\colortbl\red0\green0\blue0;\red255\green255\blue255;\red200\green0\blue0;}\loch\hich\dbch\pard\plain\ltrpar\itap0{\lang1031\fs18\f2\cf0 \cf0\ql{\f0 {\cf2\ltrch Vielen Dank für Ihre Anfrage}\li0\ri0\sa0\sb0\fi0\ql\par}" + "\r\n}\r\n}" };
+            var file = Path.Combine(NewFolder(), "pretext.rtf");
+
+            new IxriNoRtfPlaceholderExporter(_fixture.Configuration, template, new List<IExportable> { process }, template.TemplateColumns, file)
+            {
+                AllExportableProperties = _fixture.DataCollection.ExportableProperties.ToList(),
+            }.Export();
+
+            // One document: the text's font and colour join the template's tables and the text points at their new numbers.
+            var rtf = File.ReadAllText(file);
+            Assert.Single(Regex.Matches(rtf, @"\{\\rtf1"));
+            var font = Regex.Match(rtf, @"\{\\f(\d+)[^;{}]*Times New Roman;\}");
+            Assert.True(font.Success, rtf);
+            Assert.NotEqual("0", font.Groups[1].Value);
+            var colours = Regex.Match(rtf, @"\{\\colortbl(.*?)\}").Groups[1].Value.Split(';').ToList();
+            var red = colours.FindIndex(c => c.Contains(@"\red200\green0\blue0"));
+            Assert.True(red >= 0, rtf);
+            Assert.Contains(@"{\f" + font.Groups[1].Value + @" {\cf" + red + @"\ltrch Vielen Dank f\u252?r Ihre Anfrage}", rtf);
+        }
+
+        [Fact]
+        public void AutoPageBreakSplitsALongPositionTableWhereThePageIsFull()
+        {
+            var tax = new Tax { Name = "MwSt", Value = 19m };
+            var template = StoredProcessTemplate(OfferRtf);
+            // The print dialog's "automatic page break" box, on for process templates.
+            template.AutoPageBreak = true;
+            var process = NewOffer(Enumerable.Range(1, 90).Select(i => NewPosition(i, "Stuhl " + i, 1, 10m, tax)).ToArray());
+            var file = Path.Combine(NewFolder(), "long.rtf");
+
+            new IxriNoRtfPlaceholderExporter(_fixture.Configuration, template, new List<IExportable> { process }, template.TemplateColumns, file)
+            {
+                AllExportableProperties = _fixture.DataCollection.ExportableProperties.ToList(),
+            }.Export();
+
+            // The table breaks once, between two rows, and each part repeats the column headers.
+            var rtf = File.ReadAllText(file);
+            var parts = rtf.Split(RtfController.RtfPageBreak);
+            Assert.Equal(2, parts.Length);
+            Assert.Contains(@"Stuhl 1\cell", parts[0]);
+            Assert.Contains(@"Stuhl 90\cell", parts[1]);
+            Assert.All(parts, p => Assert.Contains(@"ChargedAmount\cell", p));
+            Assert.Equal(90, Enumerable.Range(1, 90).Count(i => rtf.Contains("Stuhl " + i + @"\cell")));
+        }
+
+        [Fact]
+        public void CustomerListIsPrintedThroughAMultiTemplate()
+        {
+            Property Stored(string name)
+            {
+                var property = new Property { OwnerType = OwnerType.Customer, PropertyName = name, PropertyTranslationCode = name };
+                Assert.True(StoringProcessor.HandleStorable(property));
+                return property;
+            }
+
+            var template = new Template(_fixture.Configuration, _fixture.Client)
+            {
+                Name = "Kundenliste " + _tag, OwnerType = OwnerType.Customer, TemplateType = TemplateType.Multi,
+                RtfFile = new Document { File = Encoding.Default.GetBytes(@"{\rtf1\ansi\deff0{\fonttbl{\f0 Arial;}}\paperw11906\paperh16838\margl1134\margr1134 Kunden ($SPECIAL_ITEMSCOUNT)\par $Table\par}") },
+            };
+            template.TemplateColumns.Add(new TemplateColumn { ExportableProperty = Stored("Company"), ColumnWidth = 200, IsSelected = true, ColumnOrder = 0 });
+            template.TemplateColumns.Add(new TemplateColumn { ExportableProperty = Stored("City"), ColumnWidth = 100, IsSelected = true, ColumnOrder = 1 });
+            var customers = new List<IExportable>
+            {
+                new Customer { Company = "Zeltverleih Berger", City = "Augsburg" },
+                new Customer { Company = "Bühnenbau Huber", City = "Passau" },
+            };
+            var file = Path.Combine(NewFolder(), "customers.rtf");
+
+            // PdfHandler with several exportables: one template row per customer.
+            new IxriNoRtfPlaceholderExporter(_fixture.Configuration, template, customers, template.TemplateColumns, file)
+            {
+                AllExportableProperties = _fixture.DataCollection.ExportableProperties.ToList(),
+            }.Export();
+
+            var rtf = File.ReadAllText(file);
+            Assert.Contains("Kunden (2)", rtf);
+            Assert.Matches(@"Zeltverleih Berger\\cell}[^}]*Augsburg\\cell}", rtf);
+            Assert.Matches(@"B\\u252\?hnenbau Huber\\cell}[^}]*Passau\\cell}", rtf);
+            Assert.DoesNotContain("$Table", rtf);
+        }
+
+        [Fact]
+        public void MassPrintWritesTheProcessAsPdf()
+        {
+            var tax = new Tax { Name = "MwSt", Value = 7m };
+            var template = StoredProcessTemplate(OfferRtf, ProcessConclusionTablePrintType.GetType(_fixture.Configuration, ProcessConclusionTablePrintType.VERTICAL));
+            var process = NewOffer(NewPosition(1, "Brezel", 100, 1.5m, tax));
+            var pdf = Path.Combine(NewFolder(), "AN-" + _tag + ".pdf");
+
+            // RescueMeMassPrintHandler: one PDF per process into the chosen folder.
+            Assert.True(ExportPdfPrintController.GeneratePdf(pdf, template, process));
+
+            var text = Encoding.Latin1.GetString(File.ReadAllBytes(pdf));
+            Assert.StartsWith("%PDF", text);
+            Assert.Contains("(Angebot AN-" + _tag + ")", text);
+            Assert.Matches(@"\(Brezel\s+100\.00\s+150\.00\s*\)", text);
+            Assert.Contains("160.50", text);
+        }
+
+        [Fact]
+        public void DatevExportWritesOneBookingRowPerTaxAndSkipsExportedInvoices()
+        {
+            var tax19 = new Tax { Name = "MwSt 19", Value = 19m, TaxKey = "9" };
+            var tax7 = new Tax { Name = "MwSt 7", Value = 7m, TaxKey = "8" };
+            Assert.True(StoringProcessor.HandleStorable(tax19));
+            Assert.True(StoringProcessor.HandleStorable(tax7));
+            var customer = new Customer { Company = "Kunde " + _tag, Lastname = "Berger", AccountNumber = "D" + _tag };
+            Assert.True(StoringProcessor.HandleStorable(customer));
+            // The export covers one day of its own (no other test books on a 14th), so other invoices stay out.
+            var date = new DateTime(2030 + Random.Shared.Next(60), Random.Shared.Next(1, 13), 14);
+            var invoice = new Process { IsLoaded = true, Identifier = "RE-" + _tag, ProcessType = ProcessType.SellingProcess, ProcessVariation = ProcessVariation.Invoice, Date = date };
+            invoice.SetPerson(customer);
+            invoice.Positions.Add(NewPosition(1, "Festzelt", 2, 150m, tax19));
+            invoice.Positions.Add(NewPosition(2, "Brezel", 10, 2m, tax7));
+            invoice.Positions.Add(NewPosition(3, "Bühne", 1, 100m, tax19));
+            invoice.ReceiptDocument = new Document { Filename = "Beleg-" + _tag + ".pdf", File = Encoding.ASCII.GetBytes("%PDF-1.4 Beleg " + _tag) };
+            Assert.True(StoringProcessor.HandleStorable(invoice));
+
+            var folder = NewFolder();
+            ProcessCSVExportTaskDatev Task() => new ProcessCSVExportTaskDatev
+            {
+                ExportPath = folder, CsvDelimiter = ";", FirstLineIsHeader = true, UseRelativeDocumentPaths = true,
+                StartDate = date, EndDate = date,
+            };
+            Task().Run();
+
+            var file = Directory.GetFiles(folder, "*datev.csv").Single();
+            var rows = File.ReadAllLines(file).Skip(1).Select(l => l.Split(';').Select(f => f.Trim('"')).ToArray()).OrderBy(r => r[2]).ToList();
+            // Gross amount, debit mark, tax key, receipt number, date, customer account.
+            Assert.Equal(2, rows.Count);
+            Assert.Equal(new[] { "21.40", "DebitMark", "8", "", "RE-" + _tag, date.ToString("dd.MM.yyyy"), "D" + _tag }, rows[0].Take(7));
+            Assert.Equal(new[] { "476.00", "DebitMark", "9", "", "RE-" + _tag, date.ToString("dd.MM.yyyy"), "D" + _tag }, rows[1].Take(7));
+            // The receipt is copied beside the file, into a folder named like it; each row links its copy relatively.
+            Assert.All(rows, r => Assert.StartsWith(Path.Combine(Path.GetFileNameWithoutExtension(file), "Beleg-" + _tag), r[10]));
+            Assert.All(rows, r => Assert.Equal("%PDF-1.4 Beleg " + _tag, File.ReadAllText(Path.Combine(folder, r[10]))));
+
+            // The invoice is flagged as exported, so the next run writes the header only.
+            Task().Run();
+            var second = Directory.GetFiles(folder, "*datev(2).csv").Single();
+            Assert.Single(File.ReadAllLines(second));
+            Assert.Equal(string.Empty, _fixture.LoggedErrors());
+        }
+
+        [Fact]
+        public void InvoiceListExportWritesEveryInvoiceNotYetExported()
+        {
+            var tax = new Tax { Name = "MwSt 19", Value = 19m };
+            var customer = new Customer { Company = "Kunde " + _tag, Lastname = "Berger", CustomerNumber = "K" + _tag, City = "Augsburg" };
+            Assert.True(StoringProcessor.HandleStorable(customer));
+            var invoice = new Process { IsLoaded = true, Identifier = "RE-" + _tag, ProcessType = ProcessType.SellingProcess, ProcessVariation = ProcessVariation.Invoice, Date = new DateTime(2031, 2, 3) };
+            invoice.SetPerson(customer);
+            invoice.Positions.Add(NewPosition(1, "Festzelt", 2, 150m, tax));
+            Assert.True(StoringProcessor.HandleStorable(invoice));
+            var folder = NewFolder();
+
+            // A run that cannot write its file leaves the invoices for the next run.
+            Assert.ThrowsAny<IOException>(() => new ProcessCSVExportTask { ExportPath = Path.Combine(folder, "fehlt"), CsvDelimiter = "\\t" }.Run());
+            new ProcessCSVExportTask { ExportPath = folder, CsvDelimiter = "\\t", FirstLineIsHeader = true }.Run();
+
+            var lines = File.ReadAllLines(Directory.GetFiles(folder, "*-processes.txt").Single());
+            Assert.StartsWith("GridProcessType\tGridRootIdentifier\tGridIdentifier\tGridDate\tGridCustomerNumber\tGridTotal", lines[0]);
+            var row = lines.Single(l => l.Contains("RE-" + _tag)).Split('\t');
+            Assert.Equal(("RE-" + _tag, "K" + _tag, "357.00", "Kunde " + _tag, "Augsburg"), (row[2], row[4], row[5], row[13], row[17]));
+        }
+
+        [Fact]
+        public void AddressBookExportWritesCustomersToExcelCutToTheirColumnWidth()
+        {
+            var customer = new Customer
+            {
+                PersonVariation = PersonVariation.Company, CustomerNumber = "K" + _tag, Company = "Zeltverleih und Veranstaltungstechnik Berger " + _tag,
+                Street = "Hauptstraße 1", Zipcode = "80331", City = "München",
+            };
+            Assert.True(StoringProcessor.HandleStorable(customer));
+            // The customer dialog lists a new customer in the collection the task reads.
+            _fixture.DataCollection.AddPersonToCollection(customer);
+            var folder = NewFolder();
+
+            new DataWarehouseAddressbookExportTask { ExportPath = folder, ExportAsExcel = true, FirstLineIsHeader = true }.Run();
+
+            using var package = new ExcelPackage(new FileInfo(Directory.GetFiles(folder, "*-AdressbuchExport.xlsx").Single()));
+            var sheet = package.Workbook.Worksheets.First();
+            Assert.Equal("CustomerCode", sheet.Cells[1, 1].Text);
+            var row = Enumerable.Range(2, sheet.Dimension.End.Row - 1).Single(r => sheet.Cells[r, 1].Text == "K" + _tag);
+            // Company is cut to 40 characters; missing values take the column's default (SP0, seller SE1).
+            Assert.Equal("Zeltverleih und Veranstaltungstechnik Be", sheet.Cells[row, 3].Text);
+            Assert.Equal(new[] { "Hauptstraße 1", "80331", "München", "SP0" }, Enumerable.Range(4, 4).Select(c => sheet.Cells[row, c].Text));
+            Assert.Equal("SE1", sheet.Cells[row, 10].Text);
+        }
+    }
+}
