@@ -32,7 +32,9 @@ namespace CyraRex.Tests
     ///                        with StoringProcessor and SynchronizingProcessor running; no user, no session
     ///                        (a new database allows no seat);
     ///   DeployedBeforeStart  what DatabaseMySqlIsDeployed said before the deployment;
-    ///   LoggedErrors()       the run's exception log (Configuration.LogPath); empty while nothing failed;
+    ///   StartUpErrors        what the start-up logged;
+    ///   LoggedErrors()       the exception log (Configuration.LogPath) since ForgetLoggedErrors(); empty while
+    ///                        nothing failed (tests share the log: call ForgetLoggedErrors() first);
     ///   Scalar(sql)          runs SQL straight on the database, past the program's code, and gives the first value.
     /// The DataCollection is a process-wide singleton: tests share it and leave it usable.
     /// </summary>
@@ -65,6 +67,8 @@ namespace CyraRex.Tests
                 Configuration = ConfigurationHandler.Default;
                 Configuration.LogPath = Path.Combine(Path.GetTempPath(), DatabaseName + ".log");
                 Configuration.Instance = Configuration;
+                // App start (StartUpController.InstallAppData) keeps the language folder in place; its .lang files ship with content-files.
+                AppDataInstaller.InstallLangFilesFolder();
                 Configuration.InitializeTranslations();
                 ServiceUrlController.InitializeServiceUrl(AppDataFiles.SERVICE_URL_FILE_PATH, out var registrationServiceUrl, out var connectionServiceUrl, out var updateServiceUrl);
                 Configuration.RegistrationServiceUrl = registrationServiceUrl;
@@ -93,6 +97,8 @@ namespace CyraRex.Tests
                 // StartUpController.InitializeDataCollection without user and session and without its WPF step
                 // (Process.GenerateColorBrushes); then InitializeDataProcessors.
                 DataCollection = DataCollection.Instance(Configuration, Client, null, SynchronizationContext.Current);
+                // The start (StartUp, as UserLoginHandler after a login) hands the configuration to the models' static members.
+                StartUpController.InitializeConfigurationInModel(Configuration, DataCollection.IxriNoSettings);
                 DefaultTranslatableEnumCollectionBuilder.Build();
                 DataCollection.GenericStorableController.ReplaceGetMethod(typeof(TranslationCollection), numericValue => DataCollection.CurrentInstance.Languages.FirstOrDefault(l => l.NumericValue == (int)numericValue));
                 DataCollection.GenericStorableController.ReplaceGetMethod(typeof(Country), value => StaticTranslatableEnumCollection<Country>.GetObjects().FirstOrDefault(c => c.IsoCode == (string)value));
@@ -111,6 +117,7 @@ namespace CyraRex.Tests
                 StoringProcessor.InitialLoadingAsynchronous(DataCollection, 0, false, 4);
                 SharepointController.PrepareSharepoint(DataCollection.Configuration);
                 Configuration.ABSENCE_ARTICLE_NAME = DataCollection.Configuration.TranslationCollection.GetTranslation("Absence");
+                StartUpErrors = LoggedErrors();
             }
             catch
             {
@@ -124,9 +131,12 @@ namespace CyraRex.Tests
         public Database Client { get; }
         public DataCollection DataCollection { get; }
         public bool DeployedBeforeStart { get; }
+        public string StartUpErrors { get; }
         public RegistrationServer LicenceServer { get; }
 
         public string LoggedErrors() => File.Exists(Configuration.LogPath) ? File.ReadAllText(Configuration.LogPath) : string.Empty;
+
+        public void ForgetLoggedErrors() => File.Delete(Configuration.LogPath);
 
         public object Scalar(string sql)
         {

@@ -32,6 +32,7 @@ namespace IxriNo.DataWarehouse.Models.Storable
         public Process()
         {
             _dbClient = DataCollection.CurrentInstance?.Client;
+            AddPositionListIndizes(_positions);
 
             _workingDays = new List<WorkingDay>();
             _timetable = new List<TimetableEntry>();
@@ -63,6 +64,8 @@ namespace IxriNo.DataWarehouse.Models.Storable
             OpenPayments = new List<IExportable>();
             InvoiceBookEntries = new List<IExportable>();
             OpenEquipments = new List<IExportable>();
+            // Parent, reference and group lookups on the positions (PositionController) read these indexes.
+            AddPositionListIndizes(_positions);
         }
 
         /// <summary>
