@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Xml.Serialization;
+using IxriNo.DataWarehouse.Models;
 
 namespace IxriNo.DataWarehouse.Controller
 {
@@ -10,6 +12,10 @@ namespace IxriNo.DataWarehouse.Controller
         public static List<string> TempFiles = new List<string>();
 
         private const String IXRINO_TEMP_SUBFOLDER = "IxrinoTemp";
+
+        private const String EXPORT_SETTINGS_FILENAME = "export-settings.xml";
+
+        private static readonly object ExportSettingsLock = new object();
 
         /// <summary>
         /// Generates a new temp file name to open files without being blocked by an application.
@@ -59,6 +65,22 @@ namespace IxriNo.DataWarehouse.Controller
             }
 
             return tempFilePath;
+        }
+
+        /// <summary>
+        /// Writes the export settings of this computer as XML into the application folder, where
+        /// they outlast the temp files; the last saved settings replace the earlier ones.
+        /// </summary>
+        public static void SaveExportSettings<T>(T settings)
+        {
+            lock (ExportSettingsLock)
+            {
+                Directory.CreateDirectory(AppDataFiles.APPLICATION_FOLDER);
+                using (var stream = new FileStream(Path.Combine(AppDataFiles.APPLICATION_FOLDER, EXPORT_SETTINGS_FILENAME), FileMode.Create, FileAccess.Write, FileShare.None))
+                {
+                    new XmlSerializer(typeof(T)).Serialize(stream, settings);
+                }
+            }
         }
 
         /// <summary>

@@ -249,6 +249,7 @@ namespace IxriNo.Visuals.Resources
                     #endregion Print Override
                 }
 
+                _previewInformationMessage = informationMessage;
                 List<string> generatedPaths = null;
 
                 // Setting the viewer to a blank page first releases any previously shown PDF
@@ -394,8 +395,8 @@ namespace IxriNo.Visuals.Resources
                                                         System.IO.File.Move(paths[i], ppath);
                                                         if (_dataCollection.UserControlsCombined != null && _dataCollection.UserControlsCombined.Count > 0) //otherwise was called from template editor
                                                         {
-                                                            var processController = _dataCollection.UserControlsCombined.FirstOrDefault() as ProcessUserControl;
-                                                            var documentController = _dataCollection.UserControlsCombined.FirstOrDefault() as DocumentSettingUserControl;
+                                                            var processController = _dataCollection.UserControlsCombined.FirstOrDefault() as IPostPdfScriptHolder;
+                                                            var documentController = _dataCollection.UserControlsCombined.FirstOrDefault() as IPostPdfScriptHolder;
                                                             var postPDFScript = "";
                                                             if (processController != null)
                                                             {
@@ -405,9 +406,8 @@ namespace IxriNo.Visuals.Resources
                                                                 // post-PDF script.
                                                                 postPDFScript = Regex.Replace(processController.PostPDFTop.NonCachedValue, @"(^|;)(?!:)[^=;:]+(?=(;|$))", "");
                                                             }
-                                                            // If the first combined control is a
-                                                            // DocumentSettingUserControl, its script is used.
-                                                            // Only one of the two casts can succeed.
+                                                            // A process or a document settings control holds
+                                                            // the script; both casts see the same holder.
                                                             if (documentController != null)
                                                             {
                                                                 postPDFScript = Regex.Replace(documentController.PostPDFTop.NonCachedValue, @"(^|;)(?!:)[^=;:]+(?=(;|$))", "") ;

@@ -35,9 +35,10 @@ namespace IxriNo.Visuals.Resources
         private void DocumentLanguageComboBox_SelectionChanged_1(object sender, SelectionChangedEventArgs e)
         {
             // Each language combo box is stored as the Object of its ProcessSetting, so the sender
-            // identifies which template language setting changed.
+            // identifies which template language setting changed. GeneratePdfPreview calls this
+            // with a null sender, which changes no setting and only refreshes the template.
             ProcessSetting changedSetting = _preferredTemplateLanguages.FirstOrDefault(t => t.Object == sender);
-            changedSetting.LanguageCode = ((ComboBox)sender).SelectedValue.ToString();
+            changedSetting?.LanguageCode = ((ComboBox)sender).SelectedValue.ToString();
             // Re-runs the template handler with a null sender, which is the signal for it to
             // refresh the visible exportable options for the new language.
             this.Dispatcher.BeginInvoke(new Action(() =>
