@@ -2588,6 +2588,22 @@ CREATE TABLE IF NOT EXISTS `personuser` (
   PRIMARY KEY (`PersonHashcode`)
 ) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
 
+CREATE TABLE IF NOT EXISTS `personusergrouppricelists` (
+  `Hashcode` CHAR(40) CHARACTER SET ascii NOT NULL,
+  `PersonUserGroupHashcode` CHAR(40) CHARACTER SET ascii NULL,
+  `PriceListHashcode` CHAR(40) CHARACTER SET ascii NULL,
+  `IsDeleted` TINYINT(1) NOT NULL DEFAULT 0,
+  PRIMARY KEY (`Hashcode`)
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS `personusergroupremunerations` (
+  `Hashcode` CHAR(40) CHARACTER SET ascii NOT NULL,
+  `PersonUserGroupHashcode` CHAR(40) CHARACTER SET ascii NULL,
+  `RemunerationHashcode` CHAR(40) CHARACTER SET ascii NULL,
+  `IsDeleted` TINYINT(1) NOT NULL DEFAULT 0,
+  PRIMARY KEY (`Hashcode`)
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
 CREATE TABLE IF NOT EXISTS `personusergroups` (
   `Hashcode` CHAR(40) CHARACTER SET ascii NOT NULL,
   `IsDeleted` TINYINT(1) NOT NULL DEFAULT 0,
@@ -3087,6 +3103,17 @@ CREATE TABLE IF NOT EXISTS `preparingarticledeliverystatushelperusers` (
   `Changed` DATETIME(3) NULL DEFAULT CURRENT_TIMESTAMP(3),
   `PersonUserHashcode` CHAR(40) CHARACTER SET ascii NULL,
   `HasFinishedWork` TINYINT(1) NULL DEFAULT 0,
+  `CreatedByHashcode` CHAR(40) CHARACTER SET ascii NULL,
+  `LastModifiedByHashcode` CHAR(40) CHARACTER SET ascii NULL,
+  PRIMARY KEY (`Hashcode`)
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS `pricelists` (
+  `Hashcode` CHAR(40) CHARACTER SET ascii NOT NULL,
+  `IsDeleted` TINYINT(1) NOT NULL DEFAULT 0,
+  `Created` DATETIME(3) NULL DEFAULT CURRENT_TIMESTAMP(3),
+  `Changed` DATETIME(3) NULL DEFAULT CURRENT_TIMESTAMP(3),
+  `Name` MEDIUMTEXT NULL,
   `CreatedByHashcode` CHAR(40) CHARACTER SET ascii NULL,
   `LastModifiedByHashcode` CHAR(40) CHARACTER SET ascii NULL,
   PRIMARY KEY (`Hashcode`)
@@ -4174,6 +4201,17 @@ CREATE TABLE IF NOT EXISTS `reminders` (
   `CompletionCondition` INT NULL,
   `Details` MEDIUMTEXT NULL,
   `MailHashcode` CHAR(40) CHARACTER SET ascii NULL,
+  `CreatedByHashcode` CHAR(40) CHARACTER SET ascii NULL,
+  `LastModifiedByHashcode` CHAR(40) CHARACTER SET ascii NULL,
+  PRIMARY KEY (`Hashcode`)
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS `remunerations` (
+  `Hashcode` CHAR(40) CHARACTER SET ascii NOT NULL,
+  `IsDeleted` TINYINT(1) NOT NULL DEFAULT 0,
+  `Created` DATETIME(3) NULL DEFAULT CURRENT_TIMESTAMP(3),
+  `Changed` DATETIME(3) NULL DEFAULT CURRENT_TIMESTAMP(3),
+  `Name` MEDIUMTEXT NULL,
   `CreatedByHashcode` CHAR(40) CHARACTER SET ascii NULL,
   `LastModifiedByHashcode` CHAR(40) CHARACTER SET ascii NULL,
   PRIMARY KEY (`Hashcode`)

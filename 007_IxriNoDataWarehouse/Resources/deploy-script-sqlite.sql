@@ -2587,6 +2587,22 @@ CREATE TABLE IF NOT EXISTS `personuser` (
   PRIMARY KEY (`PersonHashcode`)
 );
 
+CREATE TABLE IF NOT EXISTS `personusergrouppricelists` (
+  `Hashcode` TEXT NOT NULL,
+  `PersonUserGroupHashcode` TEXT NULL,
+  `PriceListHashcode` TEXT NULL,
+  `IsDeleted` BOOLEAN NOT NULL DEFAULT 0,
+  PRIMARY KEY (`Hashcode`)
+);
+
+CREATE TABLE IF NOT EXISTS `personusergroupremunerations` (
+  `Hashcode` TEXT NOT NULL,
+  `PersonUserGroupHashcode` TEXT NULL,
+  `RemunerationHashcode` TEXT NULL,
+  `IsDeleted` BOOLEAN NOT NULL DEFAULT 0,
+  PRIMARY KEY (`Hashcode`)
+);
+
 CREATE TABLE IF NOT EXISTS `personusergroups` (
   `Hashcode` TEXT NOT NULL,
   `IsDeleted` BOOLEAN NOT NULL DEFAULT 0,
@@ -3086,6 +3102,17 @@ CREATE TABLE IF NOT EXISTS `preparingarticledeliverystatushelperusers` (
   `Changed` DATETIME NULL DEFAULT CURRENT_TIMESTAMP,
   `PersonUserHashcode` TEXT NULL,
   `HasFinishedWork` BOOLEAN NULL DEFAULT 0,
+  `CreatedByHashcode` TEXT NULL,
+  `LastModifiedByHashcode` TEXT NULL,
+  PRIMARY KEY (`Hashcode`)
+);
+
+CREATE TABLE IF NOT EXISTS `pricelists` (
+  `Hashcode` TEXT NOT NULL,
+  `IsDeleted` BOOLEAN NOT NULL DEFAULT 0,
+  `Created` DATETIME NULL DEFAULT CURRENT_TIMESTAMP,
+  `Changed` DATETIME NULL DEFAULT CURRENT_TIMESTAMP,
+  `Name` TEXT NULL,
   `CreatedByHashcode` TEXT NULL,
   `LastModifiedByHashcode` TEXT NULL,
   PRIMARY KEY (`Hashcode`)
@@ -4173,6 +4200,17 @@ CREATE TABLE IF NOT EXISTS `reminders` (
   `CompletionCondition` INTEGER NULL,
   `Details` TEXT NULL,
   `MailHashcode` TEXT NULL,
+  `CreatedByHashcode` TEXT NULL,
+  `LastModifiedByHashcode` TEXT NULL,
+  PRIMARY KEY (`Hashcode`)
+);
+
+CREATE TABLE IF NOT EXISTS `remunerations` (
+  `Hashcode` TEXT NOT NULL,
+  `IsDeleted` BOOLEAN NOT NULL DEFAULT 0,
+  `Created` DATETIME NULL DEFAULT CURRENT_TIMESTAMP,
+  `Changed` DATETIME NULL DEFAULT CURRENT_TIMESTAMP,
+  `Name` TEXT NULL,
   `CreatedByHashcode` TEXT NULL,
   `LastModifiedByHashcode` TEXT NULL,
   PRIMARY KEY (`Hashcode`)

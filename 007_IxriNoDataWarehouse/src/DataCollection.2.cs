@@ -439,6 +439,10 @@ namespace IxriNo.DataWarehouse
                     GenericTextVariables.Add(storable as GenericTextVariable);
                 else if (storable is PrintServer)
                     PrintServer.Add(storable as PrintServer);
+                else if (storable is PriceList)
+                    PriceLists.Add(storable as PriceList);
+                else if (storable is Remuneration)
+                    Remunerations.Add(storable as Remuneration);
                 else if (storable is TimeTrackingPreset)
                     TimeTrackingPresets.Add(storable as TimeTrackingPreset);
                 else if (storable is SubGroupTemplateSubGroup)

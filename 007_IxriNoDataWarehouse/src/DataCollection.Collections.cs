@@ -114,6 +114,8 @@ namespace IxriNo.DataWarehouse
         public StorableDictionary<TransportShipment> TransportShipments { get; } = new StorableDictionary<TransportShipment>();
         public StorableDictionary<UserInterfacePersonUserGroupRestriction> UserInterfacePersonUserGroupRestrictions { get; } = new StorableDictionary<UserInterfacePersonUserGroupRestriction>();
         public StorableDictionary<PersonUserGroup> PersonUserGroups { get; } = new StorableDictionary<PersonUserGroup>();
+        public StorableDictionary<PriceList> PriceLists { get; } = new StorableDictionary<PriceList>();
+        public StorableDictionary<Remuneration> Remunerations { get; } = new StorableDictionary<Remuneration>();
         public StorableDictionary<NewsletterBlacklistEntry> NewsletterBlacklist { get; } = new StorableDictionary<NewsletterBlacklistEntry>();
         public StorableDictionary<NewsletterCampaign> NewsletterCampaigns { get; } = new StorableDictionary<NewsletterCampaign>();
         public StorableDictionary<ServiceModelErrorSolution> ServiceModelErrorSolutions { get; } = new StorableDictionary<ServiceModelErrorSolution>();

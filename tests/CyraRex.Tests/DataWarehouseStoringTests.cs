@@ -42,5 +42,27 @@ namespace CyraRex.Tests
             IxriNo.DataWarehouse.Controller.Synchronizing.SynchronizingProcessor.Instance(_fixture.DataCollection, null).DoSave();
             Assert.Equal(3L, System.Convert.ToInt64(_fixture.Scalar($"SELECT COUNT(*) FROM synchronizinglog WHERE Hashcode = '{customer.Hashcode}'")));
         }
+
+        [Fact]
+        public void DuplicatedUserGroupIsStoredWithTheAuthorizedPriceListsAndRemunerations()
+        {
+            var priceList = new PriceList { Name = "Händler" };
+            var remuneration = new Remuneration { Name = "Tagessatz" };
+            var group = new PersonUserGroup { Name = "Disposition", AuthorizedPriceLists = { priceList }, AuthorizedRemunerations = { remuneration } };
+            Assert.True(StoringProcessor.HandleStorable(new IxriNo.DataWarehouse.Models.IStorableBase[] { priceList, remuneration, group }));
+
+            // PersonUserGroupUserControl.DuplicateExecuted: a new group filled by Clone.
+            var duplicated = new PersonUserGroup { IsLoaded = true };
+            group.Clone(ref duplicated);
+            Assert.True(StoringProcessor.HandleStorable(duplicated));
+
+            // Read back by a controller of its own whose price lists and remunerations are those of the DataCollection, as the start-up resolves them.
+            var controller = new GenericStorableController { CommandProvider = _fixture.DataCollection.GenericStorableController.CommandProvider };
+            controller.ReplaceIdentityMap(typeof(PriceList), _fixture.DataCollection.PriceLists);
+            controller.ReplaceIdentityMap(typeof(Remuneration), _fixture.DataCollection.Remunerations);
+            var stored = controller.LoadAll<PersonUserGroup>(null, g => g.Hashcode == duplicated.Hashcode).Single();
+            Assert.Equal(priceList.Hashcode, Assert.Single(stored.AuthorizedPriceLists).Hashcode);
+            Assert.Equal("Tagessatz", Assert.Single(stored.AuthorizedRemunerations).Name);
+        }
     }
 }

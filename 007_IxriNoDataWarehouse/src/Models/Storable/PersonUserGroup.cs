@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using IxriNo.Core.Storing.Attributes;
 using IxriNo.DataWarehouse.Interfaces;
 using IxriNo.DataWarehouse.Models.Storable.Generator;
@@ -37,14 +39,29 @@ namespace IxriNo.DataWarehouse.Models.Storable
 		}
 
 		/// <summary>
-		/// Copies name and both rights masks into the existing target group; the masks are copied
-		/// as they are.
+		/// The price lists the group's users may use, linked in personusergrouppricelists.
+		/// </summary>
+		[StorableProperty(CollectionType = StorableProperty.CollectionDataType.ReferenceCollection, TableName = "personusergrouppricelists", Type = StorableProperty.StorableType.Reference)]
+		public List<PriceList> AuthorizedPriceLists { get; set; } = new List<PriceList>();
+
+		/// <summary>
+		/// The remunerations the group's users may use, linked in personusergroupremunerations.
+		/// </summary>
+		[StorableProperty(CollectionType = StorableProperty.CollectionDataType.ReferenceCollection, TableName = "personusergroupremunerations", Type = StorableProperty.StorableType.Reference)]
+		public List<Remuneration> AuthorizedRemunerations { get; set; } = new List<Remuneration>();
+
+		/// <summary>
+		/// Copies name, both rights masks and the authorized price lists and remunerations into
+		/// the existing target group; the masks are copied as they are, the lists as new lists of
+		/// the same entries.
 		/// </summary>
 		public void Clone(ref PersonUserGroup clonedGroup)
 		{
 			clonedGroup.Name = Name;
 			clonedGroup.RightsBitMask = RightsBitMask;
 			clonedGroup.AdditionalRightsBitMask = AdditionalRightsBitMask;
+			clonedGroup.AuthorizedPriceLists = AuthorizedPriceLists.ToList();
+			clonedGroup.AuthorizedRemunerations = AuthorizedRemunerations.ToList();
 		}
 
 		public override string ToString()
