@@ -53,6 +53,9 @@ namespace IxriNo.DataWarehouse
             GenericStorableController.OnBeforeObjectUpdated += ChangesLogger.OnBeforeStorableUpdated;
 
             InitializeCollections();
+            // Process and position lookups read the time requests through these indexes.
+            TimeRequests.Index.AddIndex(tr => tr.Process);
+            TimeRequests.Index.AddIndex(tr => tr.PositionHashcode);
             // The languages come first: the settings refer to them.
             try
             {

@@ -61,12 +61,13 @@ namespace IxriNo.DataWarehouse
         }
 
         /// <summary>
-        /// The person of any type. With withFullPerson a person whose details are not loaded yet
-        /// is loaded completely first.
+        /// The person of any type, also one added to its type's collection since AllPersons was
+        /// loaded. With withFullPerson a person whose details are not loaded yet is loaded
+        /// completely first.
         /// </summary>
         public Person GetPerson(string hashcode, bool withFullPerson = false)
         {
-            var person = Lookup(AllPersons, hashcode);
+            var person = Lookup(AllPersons, hashcode) ?? Lookup(PersonCustomer, hashcode) ?? Lookup(PersonSupplier, hashcode) ?? Lookup(PersonCrew, hashcode) ?? (Person)Lookup(PersonUser, hashcode);
             if (person != null && withFullPerson && !person.IsLoaded)
             {
                 person.Load();

@@ -64,13 +64,19 @@ namespace Devart.Data.MySql
 
         protected override DbParameterCollection DbParameterCollection => _parameters;
 
+        private MySqlTransaction _transaction;
+
         /// <summary>
-        /// Transactions come from MySqlConnection.BeginTransaction, which hands out MySqlConnector's.
+        /// Transactions come from MySqlConnection.BeginTransaction; MySqlConnector's runs the command.
         /// </summary>
         protected override DbTransaction DbTransaction
         {
-            get => _inner.Transaction;
-            set => _inner.Transaction = (MySqlConnector.MySqlTransaction)value;
+            get => _transaction;
+            set
+            {
+                _transaction = (MySqlTransaction)value;
+                _inner.Transaction = _transaction?.Inner;
+            }
         }
 
         public override void Cancel()

@@ -129,7 +129,7 @@ namespace Devart.Data.MySql
 
         protected override DbTransaction BeginDbTransaction(IsolationLevel isolationLevel)
         {
-            return MySqlException.Translate(() => _inner.BeginTransaction(isolationLevel));
+            return new MySqlTransaction(this, MySqlException.Translate(() => _inner.BeginTransaction(isolationLevel)));
         }
 
         protected override DbCommand CreateDbCommand()

@@ -25,9 +25,9 @@ namespace IxriNo.DataWarehouse.Controller
                 sb.AppendLine("<Item type='" + type.FullName + "'>");
                 foreach (var prop in type.GetProperties(BindingFlags.Instance | BindingFlags.Public))
                 {
-                    // A property is dumped unless it carries DoNotLog. A NotMapped property is
-                    // dumped only when its attribute's type name equals MarkLoggedAttribute.Name.
-                    if (!prop.AttributeIsDefined("DoNotLog") && ((prop.GetCustomAttribute(typeof(NotMappedAttribute)) == null) || prop.GetCustomAttribute(typeof(NotMappedAttribute)) != null && prop.GetCustomAttribute(typeof(NotMappedAttribute)).GetType().Name == MarkLoggedAttribute.Name))
+                    // A property is dumped unless it carries DoNotLog or is an indexer. A NotMapped
+                    // property is dumped only when its attribute's type name equals MarkLoggedAttribute.Name.
+                    if (!prop.AttributeIsDefined("DoNotLog") && prop.GetIndexParameters().Length == 0 && ((prop.GetCustomAttribute(typeof(NotMappedAttribute)) == null) || prop.GetCustomAttribute(typeof(NotMappedAttribute)) != null && prop.GetCustomAttribute(typeof(NotMappedAttribute)).GetType().Name == MarkLoggedAttribute.Name))
                         sb.AppendLine(String.Format("<{0}>{1}</{0}>", prop.Name, prop.GetValue(item, null)));
                 }
                 sb.AppendLine("</Item>");

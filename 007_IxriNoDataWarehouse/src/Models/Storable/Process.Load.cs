@@ -33,6 +33,13 @@ namespace IxriNo.DataWarehouse.Models.Storable
         {
             _dbClient = DataCollection.CurrentInstance?.Client;
 
+            // The lookups of PositionController and PositionSubGroup read the positions through these indexes.
+            _positions.Index.AddPrecompiledIndex<string>(nameof(Position.SubGroupHashcode), p => p.SubGroupHashcode);
+            _positions.Index.AddPrecompiledIndex<string>(nameof(Position.ParentPositionHashcode), p => p.ParentPositionHashcode);
+            _positions.Index.AddPrecompiledIndex<string>(nameof(Position.ReferenceParentPositionHashcode), p => p.ReferenceParentPositionHashcode);
+            _positions.Index.AddPrecompiledIndex<string>(nameof(Position.AlternativeParentPositionHashcode), p => p.AlternativeParentPositionHashcode);
+            _positions.Index.AddPrecompiledIndex<string>(nameof(Position.ParentPlanningPositionHashcode), p => p.ParentPlanningPositionHashcode);
+
             _workingDays = new List<WorkingDay>();
             _timetable = new List<TimetableEntry>();
             _removedTimetable = new List<TimetableEntry>();
@@ -59,6 +66,7 @@ namespace IxriNo.DataWarehouse.Models.Storable
             _processRequiredDocumentDefinitionGroups = new List<ProcessRequiredDocumentDefinitionGroup>();
 
             PositionSubGroups = new List<PositionSubGroup>();
+            RemovedPositionSubGroups = new List<PositionSubGroup>();
             PropertyValues = new List<PropertyValue>();
             OpenPayments = new List<IExportable>();
             InvoiceBookEntries = new List<IExportable>();

@@ -1,0 +1,161 @@
+using System;
+using System.Linq;
+using IxriNo.DataWarehouse;
+using IxriNo.DataWarehouse.Controller;
+using IxriNo.DataWarehouse.Controller.Initialize;
+using IxriNo.DataWarehouse.Models;
+using IxriNo.DataWarehouse.Models.Enum;
+using IxriNo.DataWarehouse.Models.Storable;
+using Xunit;
+
+namespace CyraRex.Tests
+{
+    /// <summary>
+    /// Invoices for the payment, dunning and SEPA tests, made the way the program makes them: a user and a
+    /// client with bank data, number ranges, a 19 % tax and a 14-day payment term (what the settings dialogs
+    /// store), a customer, a confirmation from ProcessController.CreateDefaultProcess with one priced position,
+    /// converted with CreateTargetProcessBaseForConversion and numbered as ProcessUIController.ConvertProcess does.
+    /// </summary>
+    internal static class DataWarehouseInvoices
+    {
+        public static string Unique(string prefix) => prefix + Guid.NewGuid().ToString("N").Substring(0, 8);
+
+        public static void EnsureMasterData(DataCollection dc)
+        {
+            if (dc.CurrentUser == null)
+            {
+                var user = new PersonUser { Firstname = "Test", Lastname = "Buchhaltung" };
+                Assert.True(StoringProcessor.HandleStorable(user));
+                dc.PersonUser.Add(user);
+                dc.CurrentUser = user;
+            }
+            // UserLoginHandler: a signed-in user hands the configuration to the models.
+            StartUpController.InitializeConfigurationInModel(dc.Configuration, dc.IxriNoSettings);
+            if (dc.CurrentClient == null)
+            {
+                var client = new Client { Company = "Zeltverleih Berger GmbH", BankIBAN = "DE02120300000000202051", BankBIC = "BYLADEM1001", BankSEPAIdentifier = "DE98ZZZ09999999999" };
+                Assert.True(StoringProcessor.HandleStorable(client));
+                dc.Clients.Add(client);
+                dc.CurrentUser.DefaultClient = client;
+            }
+            if (!ClientController.GetClientsByPersonUser(dc.CurrentUser).Contains(dc.CurrentClient))
+            {
+                // PersonHandlerClientSelectionUserControl: the user may see the client's processes.
+                var personClient = new PersonClient { Client = dc.CurrentClient, Person = dc.CurrentUser, IsLoaded = true };
+                Assert.True(StoringProcessor.HandleStorable(personClient));
+                dc.PersonClients.Add(personClient);
+                dc.CurrentUser.PersonClients.Add(personClient);
+            }
+            if (dc.IxriNoSettings.DefaultTax == null)
+            {
+                var tax = new Tax { Value = 19m, TaxKey = "19" };
+                Assert.True(StoringProcessor.HandleStorable(tax));
+                dc.TaxCollection.Add(tax);
+                dc.IxriNoSettings.DefaultTax = tax;
+            }
+            dc.IxriNoSettings.DefaultCurrency ??= Currency.Eur;
+            foreach (var (type, pattern) in new[]
+            {
+                (GenericNumberTargetType.SellingConfirmation, "AB-$C$"), (GenericNumberTargetType.SellingInvoice, "RE-$C$"),
+                (GenericNumberTargetType.SellingReminder, "MA-$C$"), (GenericNumberTargetType.PurchaseInquiry, "BA-$C$"),
+                (GenericNumberTargetType.PurchaseIncomingInvoice, "ER-$C$"),
+            })
+            {
+                if (GenericNumberAssignment.GetGenericNumber(dc.GenericNumberAssignments, type, null) == null)
+                {
+                    var number = new GenericNumber { Name = type.ToString(), Pattern = Unique(pattern + "-") };
+                    Assert.True(StoringProcessor.HandleStorable(number));
+                    var assignment = new GenericNumberAssignment { GenericNumber = number, TargetType = type };
+                    Assert.True(StoringProcessor.HandleStorable(assignment));
+                    dc.GenericNumberAssignments.Add(assignment);
+                }
+            }
+        }
+
+        public static Payment NewPaymentTerm(DataCollection dc, int days, bool isCash = false)
+        {
+            var payment = new Payment { Name = Unique("Zahlung "), Value = days, IsCash = isCash };
+            Assert.True(StoringProcessor.HandleStorable(payment));
+            dc.PaymentCollection.Add(payment);
+            return payment;
+        }
+
+        public static Customer NewCustomer(DataCollection dc, bool withMandate = true)
+        {
+            EnsureMasterData(dc);
+            var customer = new Customer
+            {
+                Company = Unique("Kunde "), PersonVariation = PersonVariation.Company, AccountNumber = Unique("D"),
+                BankIBAN = "DE89370400440532013000", BankBIC = "COBADEFFXXX",
+                BankSEPAMandateNumber = withMandate ? Unique("MANDAT-") : null, BankSEPAMandateDate = withMandate ? new DateTime(2024, 1, 15) : null,
+            };
+            Assert.True(StoringProcessor.HandleStorable(customer));
+            dc.PersonCustomer.Add(customer);
+            return customer;
+        }
+
+        public static Supplier NewSupplier(DataCollection dc)
+        {
+            EnsureMasterData(dc);
+            var supplier = new Supplier { Company = Unique("Lieferant "), PersonVariation = PersonVariation.Company, AccountNumber = Unique("K"), BankIBAN = "DE75512108001245126199", BankBIC = "SOGEDEFFXXX" };
+            Assert.True(StoringProcessor.HandleStorable(supplier));
+            dc.PersonSupplier.Add(supplier);
+            return supplier;
+        }
+
+        /// <summary>An invoice over the given net amounts (19 % tax on top), dated <paramref name="date"/>, payable in <paramref name="days"/>.</summary>
+        public static Process NewInvoice(DataCollection dc, Person customer, DateTime date, int days = 14, bool isCash = false, params decimal[] net)
+        {
+            var source = NewSource(dc, ProcessType.SellingProcess, ProcessVariation.Confirmation, customer, days, isCash, net);
+            return Convert(dc, source, ProcessVariation.Invoice, date);
+        }
+
+        public static Process NewIncomingInvoice(DataCollection dc, Person supplier, DateTime date, params decimal[] net)
+        {
+            var source = NewSource(dc, ProcessType.PurchaseProcess, ProcessVariation.Undefined, supplier, 14, false, net);
+            var invoice = Convert(dc, source, ProcessVariation.IncomingInvoice, date);
+            invoice.ReceiptDate = date;
+            Assert.True(StoringProcessor.HandleStorable(invoice));
+            return invoice;
+        }
+
+        public static Process NewSource(DataCollection dc, ProcessType type, ProcessVariation variation, Person person, int days, bool isCash, params decimal[] net)
+        {
+            EnsureMasterData(dc);
+            var process = ProcessController.CreateDefaultProcess(dc, type, variation);
+            process.SetPerson(person);
+            ProcessController.SetAuxiliariesForProcess(dc, type, process.ProcessVariation, process, person);
+            process.SetPayment(NewPaymentTerm(dc, days, isCash));
+            process.EventName = Unique("Sommerfest ");
+            process.PositionsLoaded = true;
+            foreach (var value in net)
+            {
+                var position = DunningController.CreateBlankFeePosition(dc, process, null, PositionType.Article);
+                position.Name = "Zelt 8 x 12 m";
+                position.SinglePrice = value;
+                position.Process = process;
+                process.Positions.Add(position);
+            }
+            dc.Processes.Add(process);
+            Assert.True(StoringProcessor.HandleStorable(process));
+            return process;
+        }
+
+        public static Process Convert(DataCollection dc, Process source, ProcessVariation targetVariation, DateTime date)
+        {
+            var target = ProcessController.CreateTargetProcessBaseForConversion(dc, source, targetVariation);
+            dc.Processes.Add(target);
+            var number = GenericNumberAssignment.GetGenericNumber(dc.GenericNumberAssignments, target.Client, target.ProcessType, target.ProcessVariation);
+            target.Identifier = ProcessController.GetTextReplacementListForRevision(target).Replace(number.ReserveNumber(ProcessController.GetTextReplacementListForIdentifier(target)));
+            Assert.False(string.IsNullOrEmpty(target.Identifier));
+            target.Date = date;
+            if (target.ProcessVariation.In(ProcessVariation.Invoice, ProcessVariation.ReLi))
+            {
+                ProcessOpenPaymentHelperController.HandleCashInvoice(dc, target);
+            }
+            source.HasChanged = true;
+            Assert.True(StoringProcessor.HandleStorable(new System.Collections.Generic.List<Process> { source, target }));
+            return target;
+        }
+    }
+}
