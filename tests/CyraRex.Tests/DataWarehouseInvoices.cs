@@ -57,7 +57,7 @@ namespace CyraRex.Tests
             foreach (var (type, pattern) in new[]
             {
                 (GenericNumberTargetType.SellingConfirmation, "AB-$C$"), (GenericNumberTargetType.SellingInvoice, "RE-$C$"),
-                (GenericNumberTargetType.SellingReminder, "MA-$C$"), (GenericNumberTargetType.PurchaseInquiry, "BA-$C$"),
+                (GenericNumberTargetType.SellingReminder, "MA-$C$"), (GenericNumberTargetType.SellingCreditNote, "GS-$C$"), (GenericNumberTargetType.PurchaseInquiry, "BA-$C$"),
                 (GenericNumberTargetType.PurchaseIncomingInvoice, "ER-$C$"),
             })
             {
