@@ -67,7 +67,7 @@ namespace Devart.Data.MySql
         private MySqlTransaction _transaction;
 
         /// <summary>
-        /// Transactions come from MySqlConnection.BeginTransaction; MySqlConnector's runs the command.
+        /// Transactions come from MySqlConnection.BeginTransaction; the command runs in the MySqlConnector one inside.
         /// </summary>
         protected override DbTransaction DbTransaction
         {
@@ -110,7 +110,7 @@ namespace Devart.Data.MySql
 
         protected override DbDataReader ExecuteDbDataReader(CommandBehavior behavior)
         {
-            return Run(() => _inner.ExecuteReader(behavior));
+            return new MySqlDataReader(Run(() => _inner.ExecuteReader(behavior)));
         }
 
         private T Run<T>(Func<T> call)
@@ -118,7 +118,11 @@ namespace Devart.Data.MySql
             _inner.Parameters.Clear();
             foreach (MySqlParameter parameter in _parameters)
             {
-                _inner.Parameters.Add(parameter.ToMySqlConnector());
+                // dotConnect binds a name to the first parameter of that name; MySqlConnector refuses repeats.
+                if (!_inner.Parameters.Contains(parameter.ParameterName))
+                {
+                    _inner.Parameters.Add(parameter.ToMySqlConnector());
+                }
             }
             return MySqlException.Translate(call);
         }

@@ -5,8 +5,8 @@ using System.Data.Common;
 namespace Devart.Data.MySql
 {
     /// <summary>
-    /// Transaction of a MySqlConnection: its Connection is that connection, so a command can be
-    /// given transaction.Connection; commit and rollback hand on to MySqlConnector's transaction.
+    /// Transaction handing on to a MySqlConnector transaction; its Connection is the connection that began
+    /// it (null once committed or rolled back), so a command can be moved onto it.
     /// </summary>
     public class MySqlTransaction : DbTransaction
     {
@@ -20,9 +20,9 @@ namespace Devart.Data.MySql
 
         internal MySqlConnector.MySqlTransaction Inner { get; }
 
-        public override IsolationLevel IsolationLevel => Inner.IsolationLevel;
-
         protected override DbConnection DbConnection => Inner.Connection == null ? null : _connection;
+
+        public override IsolationLevel IsolationLevel => Inner.IsolationLevel;
 
         public override void Commit()
         {

@@ -11,12 +11,25 @@ using Xunit;
 namespace CyraRex.Tests
 {
     [Collection(DataWarehouseCollection.Name)]
-    public class DataWarehouseDunningTests
+    public class DataWarehouseDunningTests : IDisposable
     {
         private readonly DataWarehouseFixture _fixture;
         private DataCollection Dc => _fixture.DataCollection;
 
-        public DataWarehouseDunningTests(DataWarehouseFixture fixture) => _fixture = fixture;
+        private readonly IDisposable _signedIn;
+        private readonly int _logLength;
+
+        public DataWarehouseDunningTests(DataWarehouseFixture fixture)
+        {
+            _fixture = fixture;
+            _signedIn = DataWarehouseInvoices.SignIn(Dc);
+            _logLength = _fixture.LoggedErrors().Length;
+        }
+
+        public void Dispose() => _signedIn.Dispose();
+
+        /// <summary>What this test added to the run's exception log.</summary>
+        private string NewErrors() => _fixture.LoggedErrors().Substring(_logLength);
 
         /// <summary>A dunning level as the settings dialog stores it into DataCollection.DunningSettings.</summary>
         private Dunning NewDunning(InvoiceReminderType type, decimal charge, decimal baseRate = 0m)
@@ -66,6 +79,7 @@ namespace CyraRex.Tests
             Assert.Equal(2, RemindersOf(overdue).Count);
             Assert.Contains(RemindersOf(overdue), r => r.ProcessVariation == ProcessVariation.Reminder2);
             Assert.Equal(InvoiceReminderType.Reminder2, overdue.InvoiceReminderType);
+            Assert.Empty(NewErrors());
         }
         [Fact]
         public void ReminderOfAPartlyPaidInvoiceDeductsThePaymentAndChargesFeeAndInterest()
@@ -90,6 +104,7 @@ namespace CyraRex.Tests
             Assert.Equal(9.12m, interest.FeePercentageValue);
             Assert.Equal(7.5m, invoice.LatePaymentFeesValue);
             Assert.Equal(interest.SinglePrice, invoice.LatePaymentInterestValue);
+            Assert.Empty(NewErrors());
         }
 
         [Fact]

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using IxriNo.DataWarehouse;
 using IxriNo.DataWarehouse.Controller;
-using IxriNo.DataWarehouse.Controller.Initialize;
 using IxriNo.DataWarehouse.Models;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Storable;
@@ -11,8 +10,8 @@ using Xunit;
 namespace CyraRex.Tests
 {
     /// <summary>
-    /// Invoices for the payment, dunning and SEPA tests, made the way the program makes them: a user and a
-    /// client with bank data, number ranges, a 19 % tax and a 14-day payment term (what the settings dialogs
+    /// Invoices for the payment, dunning and SEPA tests, made the way the program makes them: a signed-in user
+    /// of a client with bank data (SignIn), number ranges, a 19 % tax and a 14-day payment term (what the settings dialogs
     /// store), a customer, a confirmation from ProcessController.CreateDefaultProcess with one priced position,
     /// converted with CreateTargetProcessBaseForConversion and numbered as ProcessUIController.ConvertProcess does.
     /// </summary>
@@ -20,32 +19,48 @@ namespace CyraRex.Tests
     {
         public static string Unique(string prefix) => prefix + Guid.NewGuid().ToString("N").Substring(0, 8);
 
-        public static void EnsureMasterData(DataCollection dc)
+        private static PersonUser _user;
+        private static Client _client;
+
+        /// <summary>
+        /// Signs the book-keeping user in for a test (the fixture has no user; number reservation, the process filter
+        /// and the handlers read it) and sets up what the invoices need; Dispose signs the previous user in again.
+        /// </summary>
+        public static IDisposable SignIn(DataCollection dc)
         {
-            if (dc.CurrentUser == null)
-            {
-                var user = new PersonUser { Firstname = "Test", Lastname = "Buchhaltung" };
-                Assert.True(StoringProcessor.HandleStorable(user));
-                dc.PersonUser.Add(user);
-                dc.CurrentUser = user;
-            }
-            // UserLoginHandler: a signed-in user hands the configuration to the models.
-            StartUpController.InitializeConfigurationInModel(dc.Configuration, dc.IxriNoSettings);
-            if (dc.CurrentClient == null)
+            var previous = dc.CurrentUser;
+            if (_user == null)
             {
                 var client = new Client { Company = "Zeltverleih Berger GmbH", BankIBAN = "DE02120300000000202051", BankBIC = "BYLADEM1001", BankSEPAIdentifier = "DE98ZZZ09999999999" };
                 Assert.True(StoringProcessor.HandleStorable(client));
                 dc.Clients.Add(client);
-                dc.CurrentUser.DefaultClient = client;
-            }
-            if (!ClientController.GetClientsByPersonUser(dc.CurrentUser).Contains(dc.CurrentClient))
-            {
+                var user = new PersonUser { Firstname = "Test", Lastname = "Buchhaltung", DefaultClient = client };
+                Assert.True(StoringProcessor.HandleStorable(user));
+                dc.PersonUser.Add(user);
                 // PersonHandlerClientSelectionUserControl: the user may see the client's processes.
-                var personClient = new PersonClient { Client = dc.CurrentClient, Person = dc.CurrentUser, IsLoaded = true };
+                var personClient = new PersonClient { Client = client, Person = user, IsLoaded = true };
                 Assert.True(StoringProcessor.HandleStorable(personClient));
                 dc.PersonClients.Add(personClient);
-                dc.CurrentUser.PersonClients.Add(personClient);
+                user.PersonClients.Add(personClient);
+                (_user, _client) = (user, client);
             }
+            // Person.Load resolves the default client from a hashcode the person definition does not store.
+            _user.DefaultClient = _client;
+            dc.CurrentUser = _user;
+            EnsureMasterData(dc);
+            return new SignedIn(dc, previous);
+        }
+
+        private sealed class SignedIn : IDisposable
+        {
+            private readonly DataCollection _dc;
+            private readonly PersonUser _previous;
+            public SignedIn(DataCollection dc, PersonUser previous) => (_dc, _previous) = (dc, previous);
+            public void Dispose() => _dc.CurrentUser = _previous;
+        }
+
+        private static void EnsureMasterData(DataCollection dc)
+        {
             if (dc.IxriNoSettings.DefaultTax == null)
             {
                 var tax = new Tax { Value = 19m, TaxKey = "19" };
@@ -82,7 +97,6 @@ namespace CyraRex.Tests
 
         public static Customer NewCustomer(DataCollection dc, bool withMandate = true)
         {
-            EnsureMasterData(dc);
             var customer = new Customer
             {
                 Company = Unique("Kunde "), PersonVariation = PersonVariation.Company, AccountNumber = Unique("D"),
@@ -96,7 +110,6 @@ namespace CyraRex.Tests
 
         public static Supplier NewSupplier(DataCollection dc)
         {
-            EnsureMasterData(dc);
             var supplier = new Supplier { Company = Unique("Lieferant "), PersonVariation = PersonVariation.Company, AccountNumber = Unique("K"), BankIBAN = "DE75512108001245126199", BankBIC = "SOGEDEFFXXX" };
             Assert.True(StoringProcessor.HandleStorable(supplier));
             dc.PersonSupplier.Add(supplier);
@@ -121,7 +134,6 @@ namespace CyraRex.Tests
 
         public static Process NewSource(DataCollection dc, ProcessType type, ProcessVariation variation, Person person, int days, bool isCash, params decimal[] net)
         {
-            EnsureMasterData(dc);
             var process = ProcessController.CreateDefaultProcess(dc, type, variation);
             process.SetPerson(person);
             ProcessController.SetAuxiliariesForProcess(dc, type, process.ProcessVariation, process, person);

@@ -10,12 +10,25 @@ using Xunit;
 namespace CyraRex.Tests
 {
     [Collection(DataWarehouseCollection.Name)]
-    public class DataWarehousePaymentTests
+    public class DataWarehousePaymentTests : IDisposable
     {
         private readonly DataWarehouseFixture _fixture;
         private DataCollection Dc => _fixture.DataCollection;
 
-        public DataWarehousePaymentTests(DataWarehouseFixture fixture) => _fixture = fixture;
+        private readonly IDisposable _signedIn;
+        private readonly int _logLength;
+
+        public DataWarehousePaymentTests(DataWarehouseFixture fixture)
+        {
+            _fixture = fixture;
+            _signedIn = DataWarehouseInvoices.SignIn(Dc);
+            _logLength = _fixture.LoggedErrors().Length;
+        }
+
+        public void Dispose() => _signedIn.Dispose();
+
+        /// <summary>What this test added to the run's exception log.</summary>
+        private string NewErrors() => _fixture.LoggedErrors().Substring(_logLength);
 
         private decimal Stored(string sql) => System.Convert.ToDecimal(_fixture.Scalar(sql));
 
@@ -55,6 +68,7 @@ namespace CyraRex.Tests
             Assert.True(invoice.FullyPaid);
             Assert.Equal(1L, System.Convert.ToInt64(_fixture.Scalar($"SELECT FullyPaid FROM processes WHERE Hashcode = '{invoice.Hashcode}'")));
             Assert.Equal(119m, Stored($"SELECT SUM(Value) FROM processpayments WHERE ProcessHashcode = '{invoice.Hashcode}' AND Deleted = 0"));
+            Assert.Empty(NewErrors());
         }
         [Fact]
         public void DeletedPaymentReopensTheInvoice()
@@ -119,6 +133,7 @@ namespace CyraRex.Tests
             // Recalculating again (another payment screen saved) gives the same split, not a second set of payments.
             ProcessController.UpdateProcessPaidStatus(Dc, new List<Process> { newer });
             Assert.Equal(300m, Stored($"SELECT SUM(Value) FROM processpayments WHERE BookEntryHashcode = '{bookEntry.Hashcode}' AND Deleted = 0"));
+            Assert.Empty(NewErrors());
         }
 
         [Fact]
@@ -201,6 +216,7 @@ namespace CyraRex.Tests
             Assert.True(invoice.FullyPaid);
             Assert.Equal(-20m + 59.50m, CashBookController.CalculateBalance(cashBook));
             Assert.Equal(39.50m, Stored($"SELECT Balance FROM cashbooks WHERE Hashcode = '{cashBook.Hashcode}'"));
+            Assert.Empty(NewErrors());
         }
 
         [Fact]
@@ -251,6 +267,7 @@ namespace CyraRex.Tests
             Assert.Equal(0m, creditNote.OpenCredits);
             Assert.Equal(119m, Stored($"SELECT SUM(Value) FROM processpayments WHERE ProcessHashcode = '{creditNote.Hashcode}' AND Deleted = 0"));
             Assert.Equal(119m, Stored($"SELECT SUM(Value) FROM processpayments WHERE ProcessHashcode = '{invoice.Hashcode}' AND Deleted = 0"));
+            Assert.Empty(NewErrors());
         }
 
         [Fact]
@@ -321,6 +338,7 @@ namespace CyraRex.Tests
             Assert.Single(Instalments(confirmation));
             // (The last instalment also books the billed quantities through ArticleDeliveryStatusHelper, whose WPF
             // brushes cannot be made here.)
+            Assert.Empty(NewErrors());
         }
         [Fact]
         public void SpecialPaymentConditionsCheckDueDateDeductionsAndPaidAmount()

@@ -19,12 +19,13 @@ namespace CyraRex.Tests
 
         private readonly DataWarehouseFixture _fixture;
         private readonly string _file = Path.Combine(Path.GetTempPath(), DataWarehouseInvoices.Unique("sepa-") + ".xml");
+        private readonly IDisposable _signedIn;
         private DataCollection Dc => _fixture.DataCollection;
 
         public SepaExportTests(DataWarehouseFixture fixture)
         {
             _fixture = fixture;
-            DataWarehouseInvoices.EnsureMasterData(Dc);
+            _signedIn = DataWarehouseInvoices.SignIn(Dc);
             // Settings dialog: the reason of each transaction, with the invoice number filled in.
             Dc.IxriNoSettings.SEPAReasonFormat = "Rechnung $Identifier";
             if (!Dc.ExportableProperties.Any(p => p.RtfPlaceholder == "$Identifier"))
@@ -39,6 +40,7 @@ namespace CyraRex.Tests
         {
             File.Delete(_file);
             Dc.IxriNoSettings.GroupSEPAData = false;
+            _signedIn.Dispose();
         }
 
         private static decimal Amount(XElement e) => decimal.Parse(e.Value, System.Globalization.CultureInfo.InvariantCulture);

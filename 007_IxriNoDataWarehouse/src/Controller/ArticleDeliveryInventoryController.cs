@@ -42,7 +42,7 @@ namespace IxriNo.DataWarehouse.Controller
                     {
                         while (reader.Read())
                         {
-                            usedInstances.Add(reader.GetString(0));
+                            usedInstances.Add(reader.IsDBNull(0) ? null : reader.GetString(0));
                         }
                     }
                 });

@@ -32,13 +32,7 @@ namespace IxriNo.DataWarehouse.Models.Storable
         public Process()
         {
             _dbClient = DataCollection.CurrentInstance?.Client;
-
-            // The lookups of PositionController and PositionSubGroup read the positions through these indexes.
-            _positions.Index.AddPrecompiledIndex<string>(nameof(Position.SubGroupHashcode), p => p.SubGroupHashcode);
-            _positions.Index.AddPrecompiledIndex<string>(nameof(Position.ParentPositionHashcode), p => p.ParentPositionHashcode);
-            _positions.Index.AddPrecompiledIndex<string>(nameof(Position.ReferenceParentPositionHashcode), p => p.ReferenceParentPositionHashcode);
-            _positions.Index.AddPrecompiledIndex<string>(nameof(Position.AlternativeParentPositionHashcode), p => p.AlternativeParentPositionHashcode);
-            _positions.Index.AddPrecompiledIndex<string>(nameof(Position.ParentPlanningPositionHashcode), p => p.ParentPlanningPositionHashcode);
+            AddPositionListIndizes(_positions);
 
             _workingDays = new List<WorkingDay>();
             _timetable = new List<TimetableEntry>();
@@ -71,6 +65,8 @@ namespace IxriNo.DataWarehouse.Models.Storable
             OpenPayments = new List<IExportable>();
             InvoiceBookEntries = new List<IExportable>();
             OpenEquipments = new List<IExportable>();
+            // Parent, reference and group lookups on the positions (PositionController) read these indexes.
+            AddPositionListIndizes(_positions);
         }
 
         /// <summary>

@@ -1,0 +1,308 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using IxriNo.DataWarehouse.Controller;
+using IxriNo.DataWarehouse.Models;
+using IxriNo.DataWarehouse.Models.Enum;
+using IxriNo.DataWarehouse.Models.Storable;
+using Xunit;
+
+namespace CyraRex.Tests
+{
+    /// <summary>
+    /// Warehouses, storage places and stock, inventory counting and device movements, driven through
+    /// 007's controllers as the handlers of 006/009 call them.
+    /// </summary>
+    [Collection(DataWarehouseCollection.Name)]
+    public class DataWarehouseWarehouseTests
+    {
+        private readonly DataWarehouseFixture _fixture;
+        private readonly string _tag = Guid.NewGuid().ToString("N").Substring(0, 8);
+
+        private readonly int _logLength;
+
+        public DataWarehouseWarehouseTests(DataWarehouseFixture fixture)
+        {
+            _fixture = fixture;
+            _logLength = fixture.LoggedErrors().Length;
+        }
+
+        /// <summary>What this test added to the run's exception log.</summary>
+        private string NewErrors() => _fixture.LoggedErrors().Substring(_logLength);
+
+        private object Scalar(string sql) => _fixture.Scalar(sql);
+
+        /// <summary>
+        /// The program runs with a signed-in user (number reservation, the process filter and the
+        /// handlers read it); the fixture has none, so a test signs one in for its run.
+        /// </summary>
+        private SignedIn SignIn() => new SignedIn(_fixture.DataCollection, new PersonUser { Lastname = "Lager " + _tag });
+
+        private sealed class SignedIn : IDisposable
+        {
+            private readonly IxriNo.DataWarehouse.DataCollection _dataCollection;
+            private readonly PersonUser _previous;
+
+            public SignedIn(IxriNo.DataWarehouse.DataCollection dataCollection, PersonUser user)
+            {
+                _dataCollection = dataCollection;
+                _previous = dataCollection.CurrentUser;
+                dataCollection.CurrentUser = user;
+            }
+
+            public void Dispose() => _dataCollection.CurrentUser = _previous;
+        }
+
+        /// <summary>A warehouse with storage places, stored and known to the data collection as the warehouse dialog leaves them.</summary>
+        private (Warehouse, WarehouseStoragePlace[]) NewWarehouse(params string[] places)
+        {
+            var dc = _fixture.DataCollection;
+            var warehouse = new Warehouse { Name = "Lager " + _tag, IsLoaded = true };
+            Assert.True(StoringProcessor.HandleStorable(warehouse));
+            dc.Warehouse.Add(warehouse);
+            var storagePlaces = places.Select(p => new WarehouseStoragePlace { Warehouse = warehouse, StoragePlace = p, IsLoaded = true }).ToArray();
+            foreach (var place in storagePlaces)
+            {
+                Assert.True(StoringProcessor.HandleStorable(place));
+                dc.WarehouseStoragePlaces.Add(place);
+            }
+            return (warehouse, storagePlaces);
+        }
+
+        private ArticleSummary NewSummary(string name, ArticleManagementType managementType)
+        {
+            var summary = new ArticleSummary { Name = name + " " + _tag, ManagementType = managementType, WarehouseStoragePlaces = new List<WarehouseStoragePlaceArticle>() };
+            _fixture.DataCollection.ArticleSummaries.Add(summary);
+            return summary;
+        }
+
+        private ArticleInstance NewInstance(ArticleSummary summary, string serial, WarehouseStoragePlace place)
+        {
+            var article = new ArticleInstance { Summary = summary, SerialNumber = serial + _tag, WarehouseStoragePlace = place, IsAvailable = true, IsLoaded = true };
+            summary.ArticleInstances.Add(article);
+            _fixture.DataCollection.ArticleInstances.Add(article);
+            return article;
+        }
+
+        /// <summary>Waits for work the controllers hand to a background thread.</summary>
+        private static void Eventually(Func<bool> condition)
+        {
+            var until = DateTime.Now.AddSeconds(10);
+            while (!condition() && DateTime.Now < until)
+            {
+                System.Threading.Thread.Sleep(50);
+            }
+            Assert.True(condition());
+        }
+
+        [Fact]
+        public void DefaultStoragePlaceIsUniquePerWarehouse()
+        {
+            var (_, places) = NewWarehouse("Halle 1", "Halle 2");
+
+            // WarehouseStoragePlaceHandler marks a place as the default of its warehouse.
+            WarehouseStoragePlace.UpdateDefaultWarehouseStoragePlace(_fixture.Client, _fixture.DataCollection.WarehouseStoragePlaces, places[0]);
+            WarehouseStoragePlace.UpdateDefaultWarehouseStoragePlace(_fixture.Client, _fixture.DataCollection.WarehouseStoragePlaces, places[1]);
+
+            Assert.False(places[0].IsDefault);
+            Assert.Equal(places[1].Hashcode, Scalar($"SELECT GROUP_CONCAT(Hashcode) FROM warehousestorageplace WHERE WarehouseHashcode = '{places[0].Warehouse.Hashcode}' AND IsDefault = 1"));
+        }
+
+        [Fact]
+        public void RunningInventoryHoldsItsArticlesInOneProcessPerWarehouseUntilFinished()
+        {
+            var dc = _fixture.DataCollection;
+            var (warehouse, places) = NewWarehouse("C-03");
+            var speakers = NewSummary("Boxen", ArticleManagementType.Instance);
+            var speaker1 = NewInstance(speakers, "BX1-", places[0]);
+            var speaker2 = NewInstance(speakers, "BX2-", places[0]);
+            var cables = NewSummary("Kabel", ArticleManagementType.MassArticle);
+            Assert.True(StoringProcessor.HandleStorable(new List<IStorableBase> { speakers, speaker1, speaker2, cables }));
+
+            var inventory = new Inventory { Name = "Inventur " + _tag, Date = DateTime.Today, EndDate = DateTime.Today.AddDays(1), IsLoaded = true, InventoryArticles = new List<InventoryArticle>() };
+            inventory.InventoryArticles.Add(new InventoryArticle { IsLoaded = true, Inventory = inventory, Article = speaker1, ArticleSummary = speakers });
+            inventory.InventoryArticles.Add(new InventoryArticle { IsLoaded = true, Inventory = inventory, Article = speaker2, ArticleSummary = speakers });
+            inventory.InventoryArticles.Add(new InventoryArticle { IsLoaded = true, Inventory = inventory, IsMassArticle = true, ArticleSummary = cables, WarehouseStoragePlaceHashcode = places[0].Hashcode, Amount = 25 });
+
+            using var user = SignIn();
+            dc.IxriNoSettings.InventoryArticleNotAvailable = true;
+            try
+            {
+                // InventoryHandler.Save, first save.
+                Assert.True(StoringProcessor.HandleStorable(inventory));
+                dc.InventoryArticles.AddUniqueRange(inventory.InventoryArticles);
+                dc.Inventories.Add(inventory);
+                InventoryController.CreateInventoryProcesses(dc, inventory);
+
+                Process InventoryProcess() => dc.Processes.SingleOrDefault(p => p.ProcessType == ProcessType.InventoryProcess && p.Identifier == inventory.Hashcode && !p.IsDeleted);
+                Eventually(() => InventoryProcess() != null);
+                var process = InventoryProcess();
+                Assert.Same(warehouse, process.SourceWarehouse);
+                Assert.Equal(2m, process.Positions.Single(p => p.ArticleSummary == speakers).ChargedAmount);
+                Assert.Equal(25m, process.Positions.Single(p => p.ArticleSummary == cables).ChargedAmount);
+                Assert.Equal(1L, Convert.ToInt64(Scalar($"SELECT COUNT(*) FROM processes WHERE Identifier = '{inventory.Hashcode}' AND Deleted = 0")));
+
+                // The inventory holds its articles while it runs (ConvertProcessToDeliveryNoteHandler locks them).
+                Assert.True(ArticleDeliveryInventoryController.ArticleIsInCurrentInventory(dc, new[] { speaker1 })[speaker1], Scalar($"SELECT CONCAT_WS('|', i.Date, i.EndDate, i.IsFinished, i.Deleted, ia.ArticleHashcode, NOW()) FROM inventoryarticles ia LEFT JOIN inventory i ON i.Hashcode=ia.InventoryHashcode WHERE ia.InventoryHashcode = '{inventory.Hashcode}' LIMIT 1")?.ToString() + "/" + speaker1.Hashcode + "/" + NewErrors());
+
+                // Finishing: InventoryHandler.Save with IsFinished.
+                inventory.IsFinished = true;
+                inventory.HasChanged = true;
+                Assert.True(StoringProcessor.HandleStorable(inventory));
+                InventoryController.UpdateInventoryProcesses(dc, inventory);
+                InventoryController.DeleteInventoryProcesses(dc, inventory);
+
+                Eventually(() => Convert.ToInt64(Scalar($"SELECT COUNT(*) FROM processes WHERE Identifier = '{inventory.Hashcode}' AND Deleted = 0")) == 0);
+                Assert.False(ArticleDeliveryInventoryController.ArticleIsInCurrentInventory(dc, new[] { speaker1 })[speaker1]);
+            }
+            finally
+            {
+                dc.IxriNoSettings.InventoryArticleNotAvailable = false;
+            }
+            Assert.True(NewErrors() == string.Empty, NewErrors());
+        }
+
+        /// <summary>A customer, an article and a release group (14 rent-free days) for device movements.</summary>
+        private (Customer, ArticleSummary, ReleaseGroup) DeviceStock()
+        {
+            var customer = new Customer { Company = "Kunde " + _tag, IsLoaded = true };
+            Assert.True(StoringProcessor.HandleStorable(customer));
+            var radios = NewSummary("Funkgerät", ArticleManagementType.Instance);
+            Assert.True(StoringProcessor.HandleStorable(radios));
+            var group = new ReleaseGroup { Name = "Funk " + _tag, RentFreeDays = 14, IsLoaded = true };
+            Assert.True(StoringProcessor.HandleStorable(group));
+            _fixture.DataCollection.ReleaseGroups.Add(group);
+            return (customer, radios, group);
+        }
+
+        /// <summary>
+        /// DeviceMovementHandler.Save for placeholder devices (dummy serial), booked as plausible:
+        /// article, group, amount (before the person, which reads it), person, date.
+        /// </summary>
+        private static DeviceMovement Placeholders(Customer customer, ArticleSummary summary, ReleaseGroup group, int amount, DateTime date, bool regulate = true, bool skipRegulation = false)
+        {
+            var movement = new DeviceMovement { IsLoaded = true };
+            movement.SetArticle(null, summary);
+            movement.ReleaseGroup = group;
+            movement.Amount = amount;
+            movement.Person = customer;
+            movement.BookingDate = date;
+            movement.IsPlausible = true;
+            movement.IsDummySerial = true;
+            movement.SerialNumber = DeviceMovement.DUMMY;
+            movement.RegulateDeviceStock = regulate;
+            movement.SkipRegulation = skipRegulation;
+            movement.BookingVariation = BookingVariation.Normal;
+            return movement;
+        }
+
+        [Fact]
+        public void PlaceholderDevicesIssuedToACustomerAreReleasedOldestFirstByReturns()
+        {
+            var dc = _fixture.DataCollection;
+            var (customer, radios, group) = DeviceStock();
+
+            DeviceMovementController.Book(dc, Placeholders(customer, radios, group, 1, new DateTime(2024, 3, 1, 9, 0, 0)));
+            DeviceMovementController.Book(dc, Placeholders(customer, radios, group, 2, new DateTime(2024, 3, 2, 9, 0, 0)));
+            Assert.Equal(3, DeviceMovementController.GroupByReleaseGroup(dc, customer.Hashcode).Single().Amount);
+
+            DeviceMovementController.Book(dc, Placeholders(customer, radios, group, -2, new DateTime(2024, 3, 10, 15, 0, 0)));
+
+            var issues = dc.GetDeviceMovementsForPerson(customer.Hashcode).Where(m => m.Amount > 0).OrderBy(m => m.BookingDate).ToList();
+            Assert.Equal(3, issues.Count);
+            Assert.Equal(new DateTime(2024, 3, 14), issues[0].RentFreeUntil);
+            Assert.Equal(new DateTime(2024, 3, 10), issues[0].ReleasedDate);
+            Assert.Equal(new DateTime(2024, 3, 10), issues[1].ReleasedDate);
+            Assert.Null(issues[2].ReleasedDate);
+            Assert.Equal(1, DeviceMovementController.GroupByReleaseGroup(dc, customer.Hashcode).Single().Amount);
+            var open = Assert.Single(DeviceMovementController.GroupByReleaseGroupAndDates(dc, customer.Hashcode, false, false));
+            Assert.Equal(new DateTime(2024, 3, 2), open.BookingDate);
+            Assert.Equal(5L, Convert.ToInt64(Scalar($"SELECT COUNT(*) FROM devicemovements WHERE PersonHashcode = '{customer.Hashcode}'")));
+            Assert.Equal(2L, Convert.ToInt64(Scalar($"SELECT COUNT(*) FROM devicemovements WHERE PersonHashcode = '{customer.Hashcode}' AND ReleasedDate IS NOT NULL")));
+            Assert.True(NewErrors() == string.Empty, NewErrors());
+        }
+
+        /// <summary>The number range of device check protocols, set up as in the settings (GenericNumberAssignmentUserControl) where missing.</summary>
+        private GenericNumber DeviceCheckProtocolNumbers()
+        {
+            var dc = _fixture.DataCollection;
+            var number = GenericNumberAssignment.GetGenericNumber(dc.GenericNumberAssignments, GenericNumberTargetType.DeviceCheckProtocol);
+            if (number == null)
+            {
+                number = new GenericNumber { Name = "Prüfprotokolle", Pattern = "PP-$C$", IsLoaded = true };
+                Assert.True(StoringProcessor.HandleStorable(number));
+                var assignment = new GenericNumberAssignment { TargetType = GenericNumberTargetType.DeviceCheckProtocol, GenericNumber = number, IsLoaded = true };
+                assignment.HandleStorable();
+                dc.GenericNumberAssignments.AddUnique(assignment);
+            }
+            return number;
+        }
+
+        [Fact]
+        public void DeviceCheckProtocolClearsTheDueCheckOfItsDevices()
+        {
+            var dc = _fixture.DataCollection;
+            using var user = SignIn();
+            var (_, places) = NewWarehouse("Prüfplatz");
+            var template = new DeviceCheckTemplate { Name = "Sicherheitsprüfung " + _tag, IsLoaded = true };
+            Assert.True(StoringProcessor.HandleStorable(template));
+            var dimmers = NewSummary("Dimmer", ArticleManagementType.Instance);
+            dimmers.ArticleType = ArticleType.Rental;
+            dimmers.ArticleVariation = ArticleVariation.Regular;
+            dimmers.ArticleSummaryDeviceCheckTemplates = new List<ArticleSummaryDeviceCheckTemplate> { new ArticleSummaryDeviceCheckTemplate { IsLoaded = true, ArticleSummary = dimmers, DeviceCheckTemplate = template, IntervalDays = 30 } };
+            var dimmer = NewInstance(dimmers, "DM-", places[0]);
+            Assert.True(StoringProcessor.HandleStorable(new List<IStorableBase> { dimmers, dimmer }));
+
+            // DeviceCheckUserControl lists the devices due for a check: never checked, so due.
+            var due = Assert.Single(DeviceCheckController.GetArticlesNeedToBeChecked(dc, new List<ArticleInstance> { dimmer }));
+            Assert.Same(dimmer, due.ArticleInstance);
+
+            // DeviceCheckProtocolHandler.Save(finish) for a new protocol: an article without readings is done.
+            var protocol = new DeviceCheckProtocol { IsLoaded = true, DateTimeStart = DateTime.Now, DeviceCheckArticles = new List<DeviceCheckArticle> { due } };
+            foreach (var article in protocol.DeviceCheckArticles.Where(a => !a.IsDone && a.DeviceCheckTemplatePropertyValues.Count == 0))
+            {
+                article.DeviceCheckProtocol = protocol;
+                article.IsDone = true;
+            }
+            protocol.IsSuccessful = true;
+            protocol.IsDone = true;
+            protocol.DateTimeEnd = DateTime.Now;
+            protocol.Identifier = DeviceCheckProtocolNumbers().ReserveNumber();
+            dc.DeviceCheckProtocols.Add(protocol);
+            Assert.True(StoringProcessor.HandleStorable(dc, new IxriNo.DataWarehouse.Controller.Synchronizing.SynchronizingLogDataAccessObject(dc), protocol));
+
+            Assert.StartsWith("PP-", protocol.Identifier);
+            Assert.Equal(protocol.Hashcode, Scalar($"SELECT DeviceCheckProtocolHashcode FROM devicecheckprotocolarticles WHERE ArticleHashcode = '{dimmer.Hashcode}' AND Deleted = 0"));
+            Assert.Empty(DeviceCheckController.GetArticlesNeedToBeChecked(dc, new List<ArticleInstance> { dimmer }));
+            Assert.True(NewErrors() == string.Empty, NewErrors());
+        }
+
+        [Fact]
+        public void ReturnsReleaseOnlyIssuesThatRegulateTheStock()
+        {
+            var dc = _fixture.DataCollection;
+            var (customer, radios, group) = DeviceStock();
+            var unregulated = Placeholders(customer, radios, group, 1, new DateTime(2024, 4, 1));
+            unregulated.RegulateDeviceStock = false;
+            var skipped = Placeholders(customer, radios, group, 1, new DateTime(2024, 4, 2), skipRegulation: true);
+            var regulated = Placeholders(customer, radios, group, 1, new DateTime(2024, 4, 3));
+            foreach (var issue in new[] { unregulated, skipped, regulated })
+            {
+                DeviceMovementController.Book(dc, issue);
+            }
+
+            // Skipping the regulation releases the issue at once; an unregulated one never counts.
+            Assert.Equal(new DateTime(2024, 4, 2), skipped.ReleasedDate);
+            Assert.Equal(2, DeviceMovementController.GroupByReleaseGroup(dc, customer.Hashcode).Single().Amount);
+
+            DeviceMovementController.Book(dc, Placeholders(customer, radios, group, -1, new DateTime(2024, 4, 5)));
+            DeviceMovementController.Book(dc, Placeholders(customer, radios, group, -1, new DateTime(2024, 4, 6)));
+
+            Assert.Equal(new DateTime(2024, 4, 5), regulated.ReleasedDate);
+            Assert.Null(unregulated.ReleasedDate);
+            Assert.Equal(new DateTime(2024, 4, 2), skipped.ReleasedDate);
+            Assert.Equal(1L, Convert.ToInt64(Scalar($"SELECT COUNT(*) FROM devicemovements WHERE PersonHashcode = '{customer.Hashcode}' AND Amount > 0 AND ReleasedDate IS NULL")));
+            Assert.True(NewErrors() == string.Empty, NewErrors());
+        }
+    }
+}
