@@ -370,5 +370,19 @@ namespace CyraRex.Tests
             Assert.False(BookEntryPaymentCalculator.CheckSpecialPaymentConditions(Dc, line, out _, out _, out _, out _, out _, out var dateCheck, out _, out _, out _, out _, out _));
             Assert.False(dateCheck);
         }
+        [Fact]
+        public void InstalmentAndIntervalDatesFollowTheMonthEnd()
+        {
+            var endOfJanuary = new DateTime(2025, 1, 31);
+            // Instalments count from the first date, so a short month does not shift the later ones.
+            Assert.Equal(new DateTime(2025, 2, 28), PaymentPlanController.CalculateDateForInstallments(2, PaymentInterval.Monthly, endOfJanuary, SpecialDateRelativeDayOfMonth.Immediately));
+            Assert.Equal(new DateTime(2025, 3, 31), PaymentPlanController.CalculateDateForInstallments(3, PaymentInterval.Monthly, endOfJanuary, SpecialDateRelativeDayOfMonth.Immediately));
+            Assert.Equal(new DateTime(2025, 7, 1), PaymentPlanController.CalculateDateForInstallments(3, PaymentInterval.Quarterly, new DateTime(2025, 1, 20), SpecialDateRelativeDayOfMonth.FirstDay));
+            Assert.Equal(new DateTime(2025, 2, 14), PaymentPlanController.CalculateDateForInstallments(3, PaymentInterval.Weekly, endOfJanuary, SpecialDateRelativeDayOfMonth.LastDay));
+            // The next occurrence of an interval steps from the last one.
+            Assert.Equal(new DateTime(2025, 2, 28), PaymentIntervalController.CalculateNextOccurrence(endOfJanuary, PaymentInterval.Monthly));
+            Assert.Equal(new DateTime(2025, 3, 31), PaymentIntervalController.CalculateNextOccurrence(new DateTime(2025, 2, 28), PaymentInterval.Monthly, SpecialDateRelativeDayOfMonth.LastDay));
+            Assert.Equal(new DateTime(2025, 2, 14), PaymentIntervalController.CalculateNextOccurrence(endOfJanuary, PaymentInterval.BiWeekly, SpecialDateRelativeDayOfMonth.LastDay));
+        }
     }
 }

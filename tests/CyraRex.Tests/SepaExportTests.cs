@@ -65,6 +65,12 @@ namespace CyraRex.Tests
             Assert.Equal("Zeltverleih Berger GmbH", header.Element(Pain008 + "InitgPty").Element(Pain008 + "Nm").Value);
             var blocks = document.Descendants(Pain008 + "PmtInf").ToList();
             Assert.Equal(2, blocks.Count);
+            // Elements in the order the pain.008.001.02 schema prescribes.
+            Assert.Equal(new[] { "MsgId", "CreDtTm", "NbOfTxs", "CtrlSum", "InitgPty" }, header.Elements().Select(e => e.Name.LocalName));
+            Assert.Equal(new[] { "PmtInfId", "PmtMtd", "BtchBookg", "NbOfTxs", "CtrlSum", "PmtTpInf", "ReqdColltnDt", "Cdtr", "CdtrAcct", "CdtrAgt", "ChrgBr", "CdtrSchmeId", "DrctDbtTxInf" },
+                blocks[0].Elements().Select(e => e.Name.LocalName));
+            Assert.Equal(new[] { "PmtId", "InstdAmt", "DrctDbtTx", "DbtrAgt", "Dbtr", "DbtrAcct", "RmtInf" }, blocks[0].Element(Pain008 + "DrctDbtTxInf").Elements().Select(e => e.Name.LocalName));
+            Assert.Equal(new[] { "SEPA", "CORE", "RCUR" }, blocks[0].Element(Pain008 + "PmtTpInf").Descendants().Where(e => !e.HasElements).Select(e => e.Value));
             foreach (var (block, invoice) in blocks.Zip(invoices))
             {
                 Assert.Equal("DD", block.Element(Pain008 + "PmtMtd").Value);
@@ -104,6 +110,9 @@ namespace CyraRex.Tests
             Assert.Equal("1", initiation.Element(Pain001 + "GrpHdr").Element(Pain001 + "NbOfTxs").Value);
             Assert.Equal(95.20m, Amount(initiation.Element(Pain001 + "GrpHdr").Element(Pain001 + "CtrlSum")));
             var block = Assert.Single(initiation.Elements(Pain001 + "PmtInf"));
+            // Elements in the order the pain.001.001.03 schema prescribes.
+            Assert.Equal(new[] { "PmtInfId", "PmtMtd", "BtchBookg", "NbOfTxs", "CtrlSum", "PmtTpInf", "ReqdExctnDt", "Dbtr", "DbtrAcct", "DbtrAgt", "ChrgBr", "CdtTrfTxInf" }, block.Elements().Select(e => e.Name.LocalName));
+            Assert.Equal(new[] { "PmtId", "Amt", "CdtrAgt", "Cdtr", "CdtrAcct", "RmtInf" }, block.Element(Pain001 + "CdtTrfTxInf").Elements().Select(e => e.Name.LocalName));
             Assert.Equal("TRF", block.Element(Pain001 + "PmtMtd").Value);
             Assert.Equal(95.20m, Amount(block.Element(Pain001 + "CtrlSum")));
             Assert.Equal("DE02120300000000202051", block.Element(Pain001 + "DbtrAcct").Element(Pain001 + "Id").Element(Pain001 + "IBAN").Value);
@@ -128,7 +137,7 @@ namespace CyraRex.Tests
             var block = Assert.Single(export.Payments);
             Assert.Equal(3, block.Transactions.Count);
             Assert.Equal(11.90m + 23.80m + 35.71m, block.CheckSum);
-            var document = XDocument.Parse(SEPAController.SerializeToString(export).TrimStart('\uFEFF')).Root;
+            var document = XDocument.Parse(SEPAController.SerializeToString(export)).Root;
             Assert.Equal("3", document.Descendants(Pain008 + "NbOfTxs").First().Value);
             Assert.Equal("71.41", document.Descendants(Pain008 + "PmtInf").Single().Element(Pain008 + "CtrlSum").Value);
         }
