@@ -60,6 +60,7 @@ namespace IxriNo.DataWarehouse.Models.Storable
             _processRequiredDocumentDefinitionGroups = new List<ProcessRequiredDocumentDefinitionGroup>();
 
             PositionSubGroups = new List<PositionSubGroup>();
+            RemovedPositionSubGroups = new List<PositionSubGroup>();
             PropertyValues = new List<PropertyValue>();
             OpenPayments = new List<IExportable>();
             InvoiceBookEntries = new List<IExportable>();
