@@ -10,11 +10,9 @@ namespace IxriNo.Visuals
     using IxriNo.DataWarehouse.Models;
     using IxriNo.DataWarehouse.Models.Enum;
     using IxriNo.DataWarehouse.Models.Storable;
-    using IxriNo.DataWarehouse.Models.Storable.Filters;
     using IxriNo.DataWarehouse.Models.Synchronizing;
     using IxriNo.Visuals.ContextMenu;
     using IxriNo.Visuals.Controller;
-    using IxriNo.Visuals.Model;
 
     public partial class ReportResultPanelUserControl : UserControl, ITabUserControl
     {

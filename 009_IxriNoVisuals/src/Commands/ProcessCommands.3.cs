@@ -1,21 +1,14 @@
 using IxriNo.DataWarehouse;
 using IxriNo.DataWarehouse.Controller;
-using IxriNo.DataWarehouse.CoreComponents;
-using IxriNo.DataWarehouse.Models.Code;
 using IxriNo.DataWarehouse.Models.Enum;
-using IxriNo.DataWarehouse.Models.Linking;
-using IxriNo.DataWarehouse.Models.Settings;
 using IxriNo.DataWarehouse.Models.Storable;
 using IxriNo.Visuals.Controller;
-using IxriNo.Visuals.Windows;
 using IxriNo.Visuals.Resources;
-using IxriNo.Visuals.Windows.BaseWindows;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using System.Windows.Input;
-using IxriNo.Visuals.Controller.CustomerProcessUIControllers;
 
 namespace IxriNo.Visuals.Commands
 {

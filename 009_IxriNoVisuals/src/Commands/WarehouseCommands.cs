@@ -1,6 +1,5 @@
 using IxriNo.DataWarehouse;
 using IxriNo.DataWarehouse.Controller;
-using IxriNo.DataWarehouse.Models.Cached;
 using IxriNo.DataWarehouse.Models.Storable;
 using IxriNo.Visuals.Handler;
 using System.Linq;

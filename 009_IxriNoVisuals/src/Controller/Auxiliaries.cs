@@ -1,5 +1,4 @@
 using IxriNo.Visuals.Buttons;
-using IxriNo.Visuals.Forms.CustomForms;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;

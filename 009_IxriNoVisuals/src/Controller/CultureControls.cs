@@ -2,8 +2,6 @@ using System.Globalization;
 using IxriNo.DataWarehouse;
 using IxriNo.DataWarehouse.Models.Config;
 using IxriNo.DataWarehouse.Models.Translation;
-using IxriNo.DataWarehouse.Extensions;
-using IxriNo.DataWarehouse.Controller.Config;
 using System.Threading;
 
 namespace IxriNo.Visuals.Controller

@@ -1,8 +1,6 @@
 namespace IxriNo.Visuals.Controller
 {
     using IxriNo.DataWarehouse;
-    using IxriNo.DataWarehouse.Models.ConfigurationClasses;
-    using IxriNo.DataWarehouse.Models.Query;
     using IxriNo.DataWarehouse.Models.Export;
     using IxriNo.DataWarehouse.Models.Storable;
     using IxriNo.DataWarehouse.Controller;
@@ -12,7 +10,6 @@ namespace IxriNo.Visuals.Controller
     using System.Linq;
     using System.Windows;
     using IxriNo.Visuals.Handler;
-    using IxriNo.Visuals.Entities;
     using IxriNo.Core.Storing;
 
     /// <summary>

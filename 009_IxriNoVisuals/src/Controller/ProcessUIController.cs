@@ -2,15 +2,12 @@ using AvalonDock;
 using IxriNo.Core.Storing.Models;
 using IxriNo.DataWarehouse;
 using IxriNo.DataWarehouse.Controller;
-using IxriNo.DataWarehouse.Controller.Calendar;
 using IxriNo.DataWarehouse.Controller.Export;
 using IxriNo.DataWarehouse.Controller.Filter;
-using IxriNo.DataWarehouse.Controller.Log;
 using IxriNo.DataWarehouse.Models;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Storable;
 using IxriNo.DataWarehouse.Models.Storable.Generator;
-using IxriNo.Visuals.Dialogue;
 using IxriNo.Visuals.Handler;
 using IxriNo.Visuals.Models;
 using IxriNo.Visuals.Resources;
@@ -25,12 +22,7 @@ using System.Windows.Controls;
 using _WorkingDay = IxriNo.DataWarehouse.Models.Storable.WorkingDay;
 using WorkingDayController = IxriNo.DataWarehouse.Controller.WorkingDayController; 
 using System.Text.RegularExpressions;
-using IxriNo.Visuals.Models.Nodes;
-using IxriNo.DataWarehouse.Controller.TimeTracking;
 using Extensions = IxriNo.DataWarehouse.Controller.Extensions;
-using DayFactorController = IxriNo.DataWarehouse.Controller.DayFactorController;
-using IxriNo.DataWarehouse.Controller.Collisions;
-using IxriNo.DataWarehouse.Model.HelperObjects;
 
 namespace IxriNo.Visuals.Controller
 {

@@ -1,7 +1,5 @@
 using IxriNo.DataWarehouse;
 using IxriNo.DataWarehouse.Controller;
-using IxriNo.DataWarehouse.Controller.FileProtocol;
-using IxriNo.DataWarehouse.Models.BusinessLogic;
 using IxriNo.DataWarehouse.Models;
 using IxriNo.DataWarehouse.Models.Storable;
 using IxriNo.Visuals.Buttons;
@@ -14,8 +12,6 @@ using System.Windows.Input;
 using DataGrid = System.Windows.Controls.DataGrid;
 using TextBox = System.Windows.Controls.TextBox;
 using IxriNo.DataWarehouse.Models.Enum;
-using IxriNo.DataWarehouse.Data.Charts;
-using IxriNo.DataWarehouse.Data.Database;
 
 namespace IxriNo.Visuals.Handler
 {

@@ -8,7 +8,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using IxriNo.Visuals.Controller;
-using IxriNo.DataWarehouse.Models.Enums;
 
 namespace IxriNo.Visuals.Handler
 {

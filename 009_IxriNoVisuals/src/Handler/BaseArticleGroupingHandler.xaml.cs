@@ -17,7 +17,6 @@ namespace IxriNo.Visuals.Handler
     using System.ComponentModel;
     using System.Drawing.Imaging;
     using System.IO;
-    using System.Runtime.Remoting.Lifetime;
     using System.Runtime.Remoting;
     using IxriNo.DataWarehouse;
     using IxriNo.DataWarehouse.Controller;
@@ -25,7 +24,6 @@ namespace IxriNo.Visuals.Handler
     using IxriNo.DataWarehouse.Models.Enum;
     using IxriNo.DataWarehouse.Models.Storable;
     using IxriNo.Visuals.Controller;
-    using IxriNo.DataWarehouse.Extensions;
     using System.Windows.Controls;
 
     /// <summary>

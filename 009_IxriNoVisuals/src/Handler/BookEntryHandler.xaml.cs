@@ -1,7 +1,6 @@
 using IxriNo.Core.Storing;
 using IxriNo.DataWarehouse;
 using IxriNo.DataWarehouse.Controller;
-using IxriNo.DataWarehouse.Controller.Connector;
 using IxriNo.DataWarehouse.Controller.Filter;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Storable;

@@ -14,7 +14,6 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Input;
 using Microsoft.Win32;
-using IxriNo.DataWarehouse.Models.Storable.Material;
 using IxriNo.Visuals.Models;
 using System.Collections.Generic;
 

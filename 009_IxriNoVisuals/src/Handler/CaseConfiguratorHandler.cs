@@ -1,9 +1,7 @@
 using IxriNo.DataWarehouse;
 using IxriNo.DataWarehouse.Controller;
 using IxriNo.DataWarehouse.Models;
-using IxriNo.DataWarehouse.Models.Stackable;
 using IxriNo.DataWarehouse.Models.Storable;
-using IxriNo.DataWarehouse.Tools;
 using IxriNo.Visuals.Buttons;
 using IxriNo.Visuals.Handler.Generic;
 using IxriNo.Visuals.Handler.Generic.Elements;

@@ -13,11 +13,8 @@ using System.ComponentModel;
 using IxriNo.DataWarehouse;
 using IxriNo.DataWarehouse.Controller;
 using IxriNo.DataWarehouse.Models;
-using IxriNo.DataWarehouse.Models.DataTransfer;
-using IxriNo.DataWarehouse.Models.Storable.Base;
 using IxriNo.Visuals.Controller;
 using IxriNo.Visuals.Resources;
-using IxriNo.Visuals.Upload;
 
 using IxriNo.Visuals.Models;
 using IxriNo.DataWarehouse.Models.Storable;

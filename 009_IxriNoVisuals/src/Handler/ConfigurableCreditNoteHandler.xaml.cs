@@ -7,7 +7,6 @@ using System.Windows.Input;
 using IxriNo.DataWarehouse;
 using IxriNo.Visuals.Buttons;
 using IxriNo.Visuals.Controller;
-using IxriNo.Visuals.Examples;
 using IxriNo.Visuals.Models;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Controller;

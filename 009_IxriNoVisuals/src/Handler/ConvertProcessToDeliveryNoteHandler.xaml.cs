@@ -9,7 +9,6 @@ namespace IxriNo.Visuals.Handler
     using IxriNo.Visuals.Buttons;
     using IxriNo.Visuals.Controller;
     using IxriNo.Visuals.Resources;
-    using IxriNo.Visuals.UserControls;
     using System;
     using System.Collections.Generic;
     using System.ComponentModel;

@@ -10,7 +10,6 @@ using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Storable;
 using IxriNo.Visuals.Buttons;
 using IxriNo.Visuals.Controller;
-using IxriNo.Visuals.Handler.Interfaces;
 using IxriNo.Visuals.Resources;
 
 namespace IxriNo.Visuals.Handler

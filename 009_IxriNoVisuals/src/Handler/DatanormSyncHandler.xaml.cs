@@ -1,13 +1,11 @@
 using IxriNo.DataWarehouse;
 using IxriNo.DataWarehouse.Controller;
-using IxriNo.DataWarehouse.Controller.Auxillaries;
 using IxriNo.DataWarehouse.Controller.Import;
 using IxriNo.DataWarehouse.Models;
 using IxriNo.Visuals.Buttons;
 using IxriNo.Visuals.Controller;
 using IxriNo.Visuals.Properties;
 using IxriNo.Visuals.Resources;
-using RenreTra.DataBaseProcessing;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -8,7 +8,6 @@ using IxriNo.Visuals.Models;
 using System.Windows.Input;
 using IxriNo.Visuals.Resources;
 using IxriNo.DataWarehouse.Controller;
-using IxriNo.DataWarehouse.Enums;
 
 namespace IxriNo.Visuals.Handler
 {

@@ -1,9 +1,7 @@
 using System.Collections.Generic;
 using IxriNo.DataWarehouse;
 using IxriNo.DataWarehouse.Controller;
-using IxriNo.DataWarehouse.Extensions;
 using IxriNo.DataWarehouse.Models;
-using IxriNo.DataWarehouse.Models.Controller;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Storable;
 using IxriNo.Visuals.Handler.Generic;

@@ -4,7 +4,6 @@ using IxriNo.DataWarehouse.Models.Storable;
 using IxriNo.Visuals.Buttons;
 using IxriNo.Visuals.Controller;
 using IxriNo.Visuals.Resources;
-using IxriNo.Visuals.Windows;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -5,7 +5,6 @@ using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Export;
 using IxriNo.DataWarehouse.Models.Storable;
 using IxriNo.DataWarehouse.Models.Storable.Generator;
-using IxriNo.DataWarehouse.Models.Transfer;
 using IxriNo.Visuals.Controller;
 using IxriNo.Visuals.Handler;
 using IxriNo.Visuals.Models;
@@ -18,7 +17,6 @@ using System.Windows.Input;
 using System.Windows.Controls;
 using IxriNo.DataWarehouse.Controller.Synchronizing;
 using IxriNo.Visuals.Resources;
-using IxriNo.DataWarehouse.Controller.Enum;
 
 namespace IxriNo.Visuals.Handler
 {

@@ -5,7 +5,6 @@ using System.Windows.Controls;
 using IxriNo.Visuals.Handler.Generic;
 using IxriNo.Visuals.Handler.Generic.Elements;
 using IxriNo.DataWarehouse.Models.Storable;
-using IxriNo.DataWarehouse.DataCollection_Partials;
 using IxriNo.Visuals.Controller;
 using IxriNo.DataWarehouse.Controller;
 using IxriNo.DataWarehouse.Models.Enum;

@@ -7,15 +7,8 @@ using System.Windows.Documents;
 using System.Windows.Input;
 using IxriNo.DataWarehouse;
 using IxriNo.DataWarehouse.Controller;
-using IxriNo.DataWarehouse.Loggings;
-using IxriNo.DataWarehouse.Models.Storables;
-using IxriNo.DataWarehouse.Models.STM.Configuration;
 using IxriNo.DataWarehouse.Models.STM.DynamicConfiguration;
-using IxriNo.DataWarehouse.Models.STM.Interactions.Output;
-using IxriNo.Visuals.Components.PrimaryComponents;
-using IxriNo.Visuals.Components.Size;
 using IxriNo.Visuals.Controller;
-using IxriNo.Visuals.Windows;
 
 namespace IxriNo.Visuals.Handler
 {

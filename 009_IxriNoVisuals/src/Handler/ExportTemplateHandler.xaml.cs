@@ -4,16 +4,12 @@ using System.Windows;
 using System.Windows.Input;
 using IxriNo.DataWarehouse;
 using IxriNo.DataWarehouse.Controller;
-using IxriNo.DataWarehouse.Controller.Databank.Querys;
 using IxriNo.DataWarehouse.Models;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Storable;
-using IxriNo.DataWarehouse.Models.Storable.Constants;
 using IxriNo.DataWarehouse.Models.Storable.Generator;
 using IxriNo.Visuals.Buttons;
-using IxriNo.Visuals.Windows;
 using IxriNo.Visuals.Controller;
-using IxriNo.DataWarehouse.Controller.Databank;
 using IxriNo.Visuals.Resources;
 using ControlTranslator = IxriNo.Visuals.Controller.ControlTranslator;
 

@@ -9,7 +9,6 @@ using System.Windows.Input;
 using IxriNo.DataWarehouse;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Export;
-using IxriNo.DataWarehouse.Models.Persistent;
 using IxriNo.DataWarehouse.Models.Storable;
 using IxriNo.DataWarehouse.Models.Storable.Generator;
 using IxriNo.Visuals.Buttons;

@@ -8,7 +8,6 @@ using IxriNo.DataWarehouse.Models.Storable;
 using IxriNo.DataWarehouse.Models.Storable.Generator;
 using IxriNo.Visuals.Buttons;
 using IxriNo.Visuals.Controller;
-using IxriNo.Visuals.Interfaces;
 using IxriNo.Visuals.Models;
 using IxriNo.Visuals.Resources;
 using Microsoft.Extensions.DependencyInjection;

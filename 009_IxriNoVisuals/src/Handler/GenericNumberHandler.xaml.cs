@@ -5,7 +5,6 @@ using IxriNo.DataWarehouse.Controller;
 using IxriNo.DataWarehouse.Models;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Storable;
-using IxriNo.Visuals.View;
 using System;
 using System.Text;
 using System.Windows;

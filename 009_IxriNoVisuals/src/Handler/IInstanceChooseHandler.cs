@@ -8,7 +8,6 @@ using IxriNo.Visuals.Controller;
 using IxriNo.DataWarehouse.Models.Storable;
 using IxriNo.Visuals.Models;
 using IxriNo.DataWarehouse.Models.Enum;
-using IxriNo.DataWarehouse.Models.Properties;
 
 namespace IxriNo.Visuals.Handler
 {

@@ -9,7 +9,6 @@ using IxriNo.Visuals.Handler.Generic;
 using IxriNo.Visuals.Handler.Generic.Elements;
 using IxriNo.Visuals.Resources;
 
-using static IxriNo.DataWarehouse.Controller.TranslationCollection;
 
 namespace IxriNo.Visuals.Handler
 {

@@ -1,7 +1,6 @@
 using IxriNo.DataWarehouse;
 using IxriNo.DataWarehouse.Controller;
 using IxriNo.DataWarehouse.Models.Storable;
-using IxriNo.DataWarehouse.Repositories.Contractual;
 using IxriNo.Visuals.Handler.Generic;
 using IxriNo.Visuals.Handler.Generic.Elements;
 

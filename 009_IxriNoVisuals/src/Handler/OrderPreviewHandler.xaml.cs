@@ -9,7 +9,6 @@ using IxriNo.Visuals.Buttons;
 using IxriNo.Visuals.Controller;
 using IxriNo.Visuals.Models;
 using IxriNo.Visuals.Resources;
-using IxriNo.Visuals.Resources.ViewModel;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

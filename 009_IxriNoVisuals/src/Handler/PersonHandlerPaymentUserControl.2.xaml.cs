@@ -8,8 +8,6 @@ using IxriNo.DataWarehouse;
 using IxriNo.DataWarehouse.Controller;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Storable;
-using IxriNo.Visuals.OverlayWindows;
-using IxriNo.Visuals.SelectionControls;
 
 namespace IxriNo.Visuals.Handler
 {

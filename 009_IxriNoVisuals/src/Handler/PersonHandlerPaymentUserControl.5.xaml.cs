@@ -4,16 +4,10 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
 using IxriNo.DataWarehouse.Controller;
-using IxriNo.DataWarehouse.Logic.Persons;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Storable;
-using IxriNo.DataWarehouse.Models.Storable.Sets;
 using IxriNo.DataWarehouse.Models.Storable.Generator;
 using IxriNo.DataWarehouse;
-using IxriNo.Visuals.Lists;
-using IxriNo.Visuals.Lists.PersonPresentation;
-using ListViewExtendedHeaders;
-using IxriNo.Utilities;
 
 namespace IxriNo.Visuals.Handler
 {

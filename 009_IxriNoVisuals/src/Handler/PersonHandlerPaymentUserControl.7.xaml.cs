@@ -8,7 +8,6 @@ using System.Windows.Input;
 using IxriNo.DataWarehouse.Controller;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Storable;
-using IxriNo.DataWarehouse.Models.TransferModels;
 using IxriNo.Visuals.Controller;
 using IxriNo.Visuals.Models;
 using IxriNo.Visuals.Resources;

@@ -1,8 +1,6 @@
 using IxriNo.Visuals.Buttons;
-using IxriNo.Visuals.Dialogs;
 using IxriNo.Visuals.Functions;
 using IxriNo.Visuals.Resources;
-using RenreTra.Functions;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Web.WebView2.Core;
 using System.Windows;

@@ -1,16 +1,8 @@
 using IxriNo.DataWarehouse;
-using IxriNo.DataWarehouse.Collections;
 using IxriNo.DataWarehouse.Controller;
-using IxriNo.DataWarehouse.Models.Configuration.Base;
-using IxriNo.DataWarehouse.Models.Manager;
-using IxriNo.DataWarehouse.Models.Manager.Abstract;
 using IxriNo.DataWarehouse.Models.Storable;
-using IxriNo.Visuals.DataAccess;
-using IxriNo.Visuals.GeneralComponents;
 using IxriNo.Visuals.Models;
-using IxriNo.Visuals.Orders;
 using IxriNo.Visuals.Resources;
-using IxriNo.Visuals.Windows;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;

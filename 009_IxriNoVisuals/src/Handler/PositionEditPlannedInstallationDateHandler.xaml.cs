@@ -7,7 +7,6 @@ using System.Windows.Controls;
 using IxriNo.DataWarehouse;
 using IxriNo.Visuals.Controller;
 using IxriNo.DataWarehouse.Models.Storable;
-using static IxriNo.DataWarehouse.Controller.TranslationCollection;
 using static IxriNo.Visuals.Controller.Auxiliaries;
 using IxriNo.DataWarehouse.Controller;
 

@@ -5,12 +5,10 @@ using System.Windows.Controls;
 using IxriNo.DataWarehouse;
 using IxriNo.DataWarehouse.Controller;
 using IxriNo.DataWarehouse.Models;
-using IxriNo.DataWarehouse.Models.Configuration;
 using IxriNo.DataWarehouse.Models.Storable;
 using IxriNo.Visuals.Controller;
 using IxriNo.Visuals.Models;
 using IxriNo.DataWarehouse.Models.Enum;
-using IxriNo.DataWarehouse.Models.Export.Forms;
 
 namespace IxriNo.Visuals.Handler
 {

@@ -1,9 +1,7 @@
 using IxriNo.DataWarehouse.Controller;
-using IxriNo.DataWarehouse.Exporting.Qcm;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Storable;
 using IxriNo.Visuals.Controller;
-using IxriNo.Visuals.Helper;
 using IxriNo.Visuals.Models;
 using IxriNo.Visuals.Ribbon.Resources;
 using System;

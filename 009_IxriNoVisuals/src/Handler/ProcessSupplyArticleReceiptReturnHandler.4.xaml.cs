@@ -1,15 +1,10 @@
 using IxriNo.Core.Storing.Models;
 using IxriNo.DataWarehouse;
 using IxriNo.DataWarehouse.Controller;
-using IxriNo.DataWarehouse.Controller.Finetuning;
 using IxriNo.DataWarehouse.Models;
-using IxriNo.DataWarehouse.Models.Commands;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Storable;
 using IxriNo.Visuals.Controller;
-using IxriNo.Visuals.Handler.Controls;
-using IxriNo.Visuals.Math;
-using IxriNo.Visuals.StorableConstants;
 using System;
 using System.Collections.Generic;
 using System.Globalization;

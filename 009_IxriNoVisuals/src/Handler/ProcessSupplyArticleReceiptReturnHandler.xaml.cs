@@ -1,19 +1,10 @@
 using IxriNo.DataWarehouse;
 using IxriNo.DataWarehouse.Models;
-using IxriNo.DataWarehouse.Models.ConcurrentModels;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Storable;
 using IxriNo.DataWarehouse.Models.Storable.Generator;
-using IxriNo.DataWarehouse.Models.Tree;
-using IxriNo.DataWarehouse.Models.Validation;
-using IxriNo.DataWarehouse.Utilities;
-using IxriNo.Utilities.Extensions;
 using IxriNo.Visuals.Buttons;
 using IxriNo.Visuals.Controller;
-using IxriNo.Visuals.DataGridHandling;
-using IxriNo.Visuals.Dialogues;
-using IxriNo.Visuals.Helper;
-using IxriNo.Visuals.LockSelectionManagement;
 using IxriNo.Visuals.Ribbon.Resources;
 using System;
 using System.Collections.Generic;
@@ -24,8 +15,6 @@ using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Threading;
 using Microsoft.Extensions.DependencyInjection;
-using IxriNo.Visuals.Logging;
-using IxriNo.DataWarehouse.Logger;
 
 namespace IxriNo.Visuals.Handler {
     /// <summary>

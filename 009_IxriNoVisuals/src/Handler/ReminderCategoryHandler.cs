@@ -1,9 +1,6 @@
 using IxriNo.DataWarehouse;
 using IxriNo.DataWarehouse.Controller;
-using IxriNo.DataWarehouse.Models.Exceptions;
-using IxriNo.DataWarehouse.Models.Exceptions.Category;
 using IxriNo.DataWarehouse.Models.Storable;
-using IxriNo.DataWarehouse.Repositories.Contractual;
 using IxriNo.Visuals.Controller;
 using IxriNo.Visuals.Handler.Generic;
 using IxriNo.Visuals.Handler.Generic.Elements;
@@ -14,8 +11,6 @@ using System.Text;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
-using IxriNo.Settings.Mapping;
-using IxriNo.Visuals.Dashboard.DashboardProperties;
 
 namespace IxriNo.Visuals.Handler
 {

@@ -1,21 +1,17 @@
 using IxriNo.DataWarehouse;
 using IxriNo.DataWarehouse.Controller;
-using IxriNo.DataWarehouse.Infrastructure.FileStream;
 using IxriNo.DataWarehouse.Models;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Export;
 using IxriNo.DataWarehouse.Models.Storable;
-using IxriNo.DataWarehouse.Models.Storable.MasterData;
 using System;
 using System.Linq;
 using System.Text;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using IxriNo.DataWarehouse.Security;
 using IxriNo.Visuals.Models;
 using IxriNo.Visuals.Controller;
-using IxriNo.DataWarehouse.Controller.Auditing;
 using IxriNo.Visuals.Resources;
 
 namespace IxriNo.Visuals.Handler

@@ -7,7 +7,6 @@ using IxriNo.DataWarehouse.Models.Storable.Generator;
 using IxriNo.Visuals.Controller;
 using IxriNo.Visuals.Models;
 using IxriNo.Visuals.Resources;
-using IxriNo.Visuals.UserManagement;
 using System;
 using System.Collections;
 using System.Collections.Generic;

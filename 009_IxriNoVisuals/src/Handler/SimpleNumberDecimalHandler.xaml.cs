@@ -5,7 +5,6 @@ using IxriNo.Visuals.Controller;
 using IxriNo.DataWarehouse;
 using IxriNo.DataWarehouse.Controller;
 using IxriNo.DataWarehouse.Models;
-using IxriNo.DataWarehouse.Utilities;
 using IxriNo.Visuals.Buttons;
 using System.Windows.Controls;
 using IxriNo.Visuals.Resources;

@@ -1,7 +1,5 @@
-using DotNetProjects.Framework.Controls.Extended;
 using IxriNo.DataWarehouse;
 using IxriNo.DataWarehouse.Controller;
-using IxriNo.DataWarehouse.Enums;
 using IxriNo.DataWarehouse.Models;
 using IxriNo.DataWarehouse.Models.Storable;
 using IxriNo.DataWarehouse.Models.Storable.Generator;

@@ -6,7 +6,6 @@ using IxriNo.DataWarehouse;
 using IxriNo.DataWarehouse.Controller;
 using IxriNo.DataWarehouse.Controller.Filter;
 using IxriNo.DataWarehouse.Controller.Synchronizing;
-using IxriNo.DataWarehouse.Controller.UserRights;
 using IxriNo.DataWarehouse.Models.Storable;
 using IxriNo.Visuals.ContextMenu;
 using IxriNo.Visuals.Controller;

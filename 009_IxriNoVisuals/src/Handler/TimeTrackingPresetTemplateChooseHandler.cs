@@ -1,10 +1,8 @@
 using IxriNo.DataWarehouse;
 using IxriNo.DataWarehouse.Controller;
-using IxriNo.DataWarehouse.Controller.Helpers.Navigation;
 using IxriNo.DataWarehouse.Models.Storable;
 using IxriNo.DataWarehouse.Models.Translation;
 using IxriNo.Visuals.Controller;
-using IxriNo.Visuals.Modules;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;

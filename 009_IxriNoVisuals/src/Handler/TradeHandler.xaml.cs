@@ -1,12 +1,9 @@
 using IxriNo.DataWarehouse;
 using IxriNo.DataWarehouse.Controller;
-using IxriNo.DataWarehouse.Controller.Networking;
 using IxriNo.DataWarehouse.Models;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Storable;
-using IxriNo.DataWarehouse.Networking;
 using IxriNo.Visuals.Controller;
-using IxriNo.Visuals.Dialogue;
 using IxriNo.Visuals.Models;
 using IxriNo.Visuals.Resources;
 using System;

@@ -4,7 +4,6 @@ using IxriNo.DataWarehouse.Models.Storable;
 using IxriNo.DataWarehouse.Models;
 using IxriNo.DataWarehouse.Controller;
 using IxriNo.Visuals.Controller;
-using static IxriNo.DataWarehouse.Controller.TranslationCollection;
 
 namespace IxriNo.Visuals.Handler
 {

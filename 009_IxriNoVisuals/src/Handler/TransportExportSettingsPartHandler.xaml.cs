@@ -2,7 +2,6 @@ using IxriNo.DataWarehouse;
 using IxriNo.DataWarehouse.Controller;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.Visuals.Buttons;
-using IxriNo.Visuals.Computing;
 using IxriNo.Visuals.Controller;
 using IxriNo.Visuals.Resources;
 using System;

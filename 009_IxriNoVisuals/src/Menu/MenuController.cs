@@ -1,8 +1,6 @@
 using IxriNo.DataWarehouse;
 using IxriNo.DataWarehouse.Controller;
-using IxriNo.DataWarehouse.LocalData;
 using IxriNo.DataWarehouse.Models;
-using IxriNo.Visuals.EventArg;
 using IxriNo.Visuals.Handler;
 using System;
 using System.Diagnostics;

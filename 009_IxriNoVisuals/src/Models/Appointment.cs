@@ -1,4 +1,3 @@
-using IxriNo.Visuals.Pages.Partnering;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -5,7 +5,6 @@ using System.Windows.Controls;
 using IxriNo.DataWarehouse;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Storable;
-using IxriNo.DataWarehouse.Models.Properties;
 
 namespace IxriNo.Visuals.Models
 {

@@ -4,7 +4,6 @@ using IxriNo.DataWarehouse.Controller.Filter;
 using IxriNo.DataWarehouse.Controller.Synchronizing;
 using IxriNo.DataWarehouse.Models;
 using IxriNo.DataWarehouse.Models.Enum;
-using IxriNo.DataWarehouse.Models.SynchronizingLocks;
 using IxriNo.DataWarehouse.Models.Storable;
 using IxriNo.Visuals.ContextMenu;
 using IxriNo.Visuals.Controller;

@@ -7,7 +7,6 @@ using System.Windows.Input;
 using IxriNo.DataWarehouse.Controller;
 using IxriNo.DataWarehouse.Models.Storable;
 using IxriNo.Visuals.Controller;
-using IxriNo.DataWarehouse.Extensions;
 
 namespace IxriNo.Visuals.Resources
 {

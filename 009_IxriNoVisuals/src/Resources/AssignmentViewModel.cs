@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using IxriNo.DataWarehouse.Controller;
 using IxriNo.DataWarehouse.Models.Enum;
-using IxriNo.DataWarehouse.Models.Localization;
 using IxriNo.DataWarehouse.Models.Storable;
-using IxriNo.DataWarehouse.Visitor;
 
 namespace IxriNo.Visuals.Resources
 {

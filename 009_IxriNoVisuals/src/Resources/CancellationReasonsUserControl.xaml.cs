@@ -7,8 +7,6 @@ using System.Windows.Input;
 using IxriNo.DataWarehouse.Controller;
 using IxriNo.DataWarehouse.Models.Storable;
 using IxriNo.Visuals.Handler;
-using IxriNo.DataWarehouse.Global;
-using IxriNo.Visuals.Core;
 using IxriNo.DataWarehouse.Models;
 using IxriNo.Visuals.Controller;
 using IxriNo.Visuals.Models;

@@ -16,7 +16,6 @@ namespace IxriNo.Visuals.Resources
     using IxriNo.DataWarehouse.Models.Storable;
     using IxriNo.Visuals.ContextMenu;
     using IxriNo.Visuals.Controller;
-    using IxriNo.Visuals.Enum;
     using IxriNo.Visuals.Handler;
     using IxriNo.Visuals.Models;
 

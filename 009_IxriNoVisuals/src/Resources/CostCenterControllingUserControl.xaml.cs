@@ -1,8 +1,6 @@
 using IxriNo.DataWarehouse;
 using IxriNo.DataWarehouse.Models;
 using IxriNo.DataWarehouse.Models.Storable;
-using IxriNo.DataWarehouse.VirtualModels;
-using IxriNo.Visuals.Colors;
 using IxriNo.Visuals.Controller;
 using LiveCharts;
 using LiveCharts.Wpf;

@@ -1,13 +1,9 @@
 using IxriNo.DataWarehouse;
 using IxriNo.DataWarehouse.Controller;
-using IxriNo.DataWarehouse.Controller.Collectors;
 using IxriNo.DataWarehouse.Controller.Filter;
-using IxriNo.DataWarehouse.Controller.Storing;
 using IxriNo.DataWarehouse.Controller.Synchronizing;
-using IxriNo.DataWarehouse.Controller.UndoRedo.Controller;
 using IxriNo.DataWarehouse.Models;
 using IxriNo.DataWarehouse.Models.Enum;
-using IxriNo.DataWarehouse.Models.Resources;
 using IxriNo.DataWarehouse.Models.Storable;
 using IxriNo.Visuals.Controller;
 using IxriNo.Visuals.Ribbon;
@@ -18,7 +14,6 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using IxriNo.DataWarehouse.Configuration;
 
 namespace IxriNo.Visuals.Resources
 {

@@ -12,9 +12,7 @@ using System.Windows.Input;
 using System.Windows.Markup;
 using IxriNo.Visuals.Handler;
 using IxriNo.Visuals.Controller;
-using IxriNo.Visuals.Replacement;
 using IxriNo.Visuals.Buttons;
-using IxriNo.Visuals.Common;
 
 namespace IxriNo.Visuals.Resources
 {

@@ -10,7 +10,6 @@ using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Storable;
 using IxriNo.Visuals.Controller;
 using IxriNo.Visuals.Models;
-using TreeViewEx;
 
 namespace IxriNo.Visuals.Resources
 {

@@ -1,13 +1,10 @@
 using IxriNo.DataWarehouse;
 using IxriNo.DataWarehouse.Controller;
 using IxriNo.DataWarehouse.Models;
-using IxriNo.DataWarehouse.Models.Attribute;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Export;
 using IxriNo.DataWarehouse.Models.Storable;
 using IxriNo.DataWarehouse.Models.Storable.Generator;
-using IxriNo.DataWarehouse.Resources;
-using IxriNo.Visuals.Auxiliary;
 using IxriNo.Visuals.Buttons;
 using IxriNo.Visuals.ContextMenu;
 using IxriNo.Visuals.Controller;

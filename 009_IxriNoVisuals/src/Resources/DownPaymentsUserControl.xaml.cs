@@ -11,7 +11,6 @@ using IxriNo.DataWarehouse.Models.Storable.Generator;
 using IxriNo.Visuals.Buttons;
 using IxriNo.Visuals.Controller;
 using IxriNo.Visuals.Handler;
-using IxriNo.Visuals.Views;
 
 namespace IxriNo.Visuals.Resources
 {

@@ -1,13 +1,9 @@
 #pragma warning disable CS1591 // Suppress warnings for missing docs for public members (Project-wide XML docs disabled)
 using IxriNo.DataWarehouse;
-using IxriNo.DataWarehouse.Client;
 using IxriNo.DataWarehouse.Controller;
-using IxriNo.DataWarehouse.Controller.Common;
 using IxriNo.DataWarehouse.Controller.Synchronizing;
-using IxriNo.DataWarehouse.Controller.TransferModels;
 using IxriNo.DataWarehouse.Models;
 using IxriNo.Visuals.Controller;
-using IxriNo.Visuals.Dialogs;
 using System;
 using System.Collections.Generic;
 using System.Windows;

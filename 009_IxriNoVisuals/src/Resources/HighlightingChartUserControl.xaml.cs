@@ -1,9 +1,7 @@
 using IxriNo.DataWarehouse;
 using IxriNo.DataWarehouse.Models;
-using IxriNo.Visuals.Colors;
 using IxriNo.Visuals.Controller;
 using System.Windows.Controls;
-using IxriNo.DataWarehouse.VirtualModels;
 using LiveCharts;
 using LiveCharts.Wpf;
 

@@ -7,7 +7,6 @@ using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Storable;
 using IxriNo.Visuals.ContextMenu;
 using IxriNo.Visuals.Controller;
-using IxriNo.Visuals.Controller.Auxiliary_Classes;
 using IxriNo.Visuals.Handler;
 using System;
 using System.Collections.Generic;

@@ -1,6 +1,5 @@
 using IxriNo.DataWarehouse;
 using IxriNo.DataWarehouse.Controller;
-using IxriNo.DataWarehouse.Controller.Storing;
 using IxriNo.DataWarehouse.Models.Events;
 using System;
 using System.Windows.Controls;

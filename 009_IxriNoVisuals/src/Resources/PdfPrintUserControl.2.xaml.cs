@@ -1,16 +1,11 @@
-using IxriNo.DataWarehouse.Collection;
 using IxriNo.DataWarehouse.Controller;
 using IxriNo.DataWarehouse.Models;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Export;
 using IxriNo.DataWarehouse.Models.Storable;
 using IxriNo.DataWarehouse.Models.Storable.Generator;
-using IxriNo.DataWarehouse.Models.Upload;
-using IxriNo.Utilities.ExtendedlistBox;
 using IxriNo.Visuals.Buttons;
 using IxriNo.Visuals.Controller;
-using IxriNo.Visuals.LanguageHandling.GenericMessages;
-using IxriNo.Visuals.Pages;
 using Microsoft.Win32;
 using System;
 using System.Collections.Generic;
@@ -20,14 +15,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Input;
-using IxriNo.DataWarehouse.Models.Event;
-using IxriNo.Visuals.EventHandling.EventArguments;
-using IxriNo.Creation.ObjectCreationHandling;
-using IxriNo.Visuals.LanguageHandling.StandardMessages;
-using IxriNo.Visuals.LanguageHandling;
-using IxriNo.Creation.Configuration;
 using System.Security.Cryptography.X509Certificates;
-using IxriNo.Visuals.Wizards.ProcessWizard;
 
 namespace IxriNo.Visuals.Resources
 {

@@ -1,5 +1,4 @@
 using IxriNo.DataWarehouse.Controller;
-using IxriNo.DataWarehouse.Controller.Api;
 using IxriNo.DataWarehouse.Controller.Export;
 using IxriNo.DataWarehouse.Controller.Export.PDF;
 using IxriNo.DataWarehouse.Controller.Export.RTF;
@@ -8,7 +7,6 @@ using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Export;
 using IxriNo.DataWarehouse.Models.Storable;
 using IxriNo.DataWarehouse.Models.Translation;
-using IxriNo.Visuals.Common;
 using IxriNo.Visuals.Resources.UserSettings;
 using Microsoft.Web.WebView2.Core;
 using System;

@@ -1,5 +1,4 @@
 using IxriNo.DataWarehouse.Controller;
-using IxriNo.DataWarehouse.Models.Base;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Storable;
 using IxriNo.Visuals.Buttons;

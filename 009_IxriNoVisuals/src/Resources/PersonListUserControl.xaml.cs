@@ -8,23 +8,17 @@ using System.Windows.Input;
 
 using IxriNo.DataWarehouse;
 using IxriNo.DataWarehouse.Controller;
-using IxriNo.DataWarehouse.Logging;
 using IxriNo.DataWarehouse.Models;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Storable;
 using IxriNo.DataWarehouse.Models.Storable.Generator;
-using IxriNo.DataWarehouse.Models.Storable.VariationObjects;
 using IxriNo.DataWarehouse.Models.Translation;
 using IxriNo.Visuals;
 using IxriNo.Visuals.Buttons;
 using IxriNo.Visuals.ContextMenu;
 using IxriNo.Visuals.Controller;
-using IxriNo.Visuals.Controller.Lambda;
-using IxriNo.Visuals.Enum;
-using IxriNo.Visuals.Enum.Command;
 using IxriNo.Visuals.Handler;
 using IxriNo.Visuals.Models;
-using IxriNo.Visuals.Windows;
 
 namespace IxriNo.Visuals.Resources
 {

@@ -16,7 +16,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using IxriNo.Visuals.Handler;
-using IxriNo.Visuals.Views;
 
 namespace IxriNo.Visuals.Resources
 {

@@ -7,7 +7,6 @@ using IxriNo.DataWarehouse.Models.Storable.Generator;
 using IxriNo.Visuals.Buttons;
 using IxriNo.Visuals.Controller;
 using IxriNo.Visuals.ContextMenu;
-using IxriNo.Visuals.Dialogues;
 using IxriNo.Visuals.Handler;
 using System;
 using System.Collections.Generic;

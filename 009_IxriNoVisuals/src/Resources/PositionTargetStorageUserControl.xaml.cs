@@ -14,11 +14,6 @@ using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Storable;
 using IxriNo.Visuals.Controller;
 using IxriNo.Visuals.Ribbon;
-using Databrain.Models;
-using Databrain.Helpers.Translation;
-using Databrain;
-using IxriNo.Visuals.Helpers;
-using IxriNo.Visuals.ViewModels.Resources;
 
 namespace IxriNo.Visuals.Resources
 {

@@ -4,13 +4,8 @@ using IxriNo.DataWarehouse.Models;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Events;
 using IxriNo.DataWarehouse.Models.Storable;
-using IxriNo.Visuals.Controls.TreeViewProject;
-using IxriNo.Visuals.Controls.TreeViewProcess;
 using IxriNo.Visuals.Controller;
 using IxriNo.Visuals.Handler;
-using IxriNo.Visuals.Models.UIModels;
-using IxriNo.Visuals.Windows.MainWindow;
-using DotNetProjects.Wpf.Extended.Toolkit.Chart.Converter;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -19,9 +14,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Input;
-using IxriNo.Visuals.Controls.Timetracking;
 using LiveCharts.Wpf;
-using IxriNo.DataWarehouse.Internals.Interface;
 using IxriNo.Visuals.Resources;
 
 namespace IxriNo.Visuals.Resources

@@ -4,13 +4,8 @@ namespace IxriNo.Visuals.Resources
     using IxriNo.DataWarehouse.Controller;
     using IxriNo.DataWarehouse.Models;
     using IxriNo.DataWarehouse.Models.Enum;
-    using IxriNo.DataWarehouse.Models.ExchangeInfos;
     using IxriNo.DataWarehouse.Models.Storable;
-    using IxriNo.DataWarehouse.Models.Structs;
     using IxriNo.Visuals.Controller;
-    using IxriNo.Visuals.Documents;
-    using IxriNo.Visuals.Documents.Invoice;
-    using IxriNo.Visuals.Documents.ProformaInvoice;
     using RenreTra.TransferModels;
     using Microsoft.Win32;
     using System;

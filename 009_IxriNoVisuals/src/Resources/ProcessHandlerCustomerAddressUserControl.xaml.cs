@@ -4,7 +4,6 @@ using IxriNo.DataWarehouse.Models;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Events;
 using IxriNo.DataWarehouse.Models.Storable;
-using IxriNo.DataWarehouse.Models.Storable.Base;
 using IxriNo.DataWarehouse.Models.Storable.Generator;
 using System.Windows;
 using System.Windows.Controls;

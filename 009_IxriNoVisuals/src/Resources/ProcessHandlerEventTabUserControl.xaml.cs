@@ -1,15 +1,12 @@
 using IxriNo.Core.Storing;
 using IxriNo.DataWarehouse;
 using IxriNo.DataWarehouse.Controller;
-using IxriNo.DataWarehouse.Extension;
 using IxriNo.DataWarehouse.Models;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Events;
 using IxriNo.DataWarehouse.Models.Storable;
 using IxriNo.Visuals.Buttons;
 using IxriNo.Visuals.Commands;
-using IxriNo.Visuals.CustomUserControls;
-using IxriNo.Visuals.Pages.Event;
 using System;
 using System.Collections.Generic;
 using System.Linq;

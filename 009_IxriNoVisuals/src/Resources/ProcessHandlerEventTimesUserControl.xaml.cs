@@ -6,23 +6,16 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Shapes;
 using IxriNo.DataWarehouse;
-using IxriNo.DataWarehouse.Client.Adapter;
 using IxriNo.DataWarehouse.Controller;
-using IxriNo.DataWarehouse.Controller.Charting;
 using IxriNo.DataWarehouse.Models;
 using IxriNo.DataWarehouse.Models.Enum;
-using IxriNo.DataWarehouse.Models.Localization;
-using IxriNo.DataWarehouse.Models.TransferModels;
 using IxriNo.DataWarehouse.Models.Storable;
 using IxriNo.Visuals.Controller;
-using IxriNo.Visuals.Windows;
 using Xceed.Wpf.Toolkit;
 using System.Windows.Media.Animation;
 using IxriNo.Visuals.Models;
-using Xceed.Wpf.Toolkit.Primitives;
 using System.IO;
 using Path = System.Windows.Shapes.Path;
-using IxriNo.DataWarehouse.Client;
 using IxriNo.Visuals.Buttons;
 
 namespace IxriNo.Visuals.Resources

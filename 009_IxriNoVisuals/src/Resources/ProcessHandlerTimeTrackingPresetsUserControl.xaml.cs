@@ -1,5 +1,4 @@
 using IxriNo.DataWarehouse;
-using IxriNo.DataWarehouse.Comparer;
 using IxriNo.DataWarehouse.Controller;
 using IxriNo.DataWarehouse.Models;
 using IxriNo.DataWarehouse.Models.Storable;

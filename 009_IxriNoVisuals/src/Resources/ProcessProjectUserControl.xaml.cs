@@ -8,7 +8,6 @@ namespace IxriNo.Visuals.Resources
     using IxriNo.Visuals.Controller;
     using IxriNo.DataWarehouse.Models;
     using IxriNo.DataWarehouse.Models.Storable;
-    using IxriNo.DataWarehouse.Models.Storable.Document;
     using IxriNo.Visuals.Handler;
     using IxriNo.Visuals.Models;
     using System;
@@ -21,12 +20,9 @@ namespace IxriNo.Visuals.Resources
     using System.Windows.Input;
     using System.Windows;
     using IxriNo.DataWarehouse.Models.Export;
-    using IxriNo.Visuals.Containers;
     using IxriNo.DataWarehouse.Controller.Synchronizing;
     using IxriNo.Core.Storing.Models;
     using IxriNo.DataWarehouse.Models.Enum;
-    using IxriNo.DataWarehouse.Models.TemplatePrint;
-    using IxriNo.Visuals.Popup;
 
     /// <summary>
     /// Interaction logic for ProcessProjectUserControl.xaml

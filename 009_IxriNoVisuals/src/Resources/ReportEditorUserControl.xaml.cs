@@ -1,15 +1,10 @@
 using IxriNo.DataWarehouse;
 using IxriNo.DataWarehouse.Controller;
-using IxriNo.DataWarehouse.DataAccess;
-using IxriNo.DataWarehouse.Misc;
 using IxriNo.DataWarehouse.Models.Reporting;
 using IxriNo.DataWarehouse.Models.Storable;
 using IxriNo.DataWarehouse.Models.Storable.Generator;
-using IxriNo.DataWarehouse.Reporting.Filtering;
 using IxriNo.Visuals.Controller;
-using IxriNo.Visuals.CustomUiBindings;
 using IxriNo.Visuals.Resources.Reporting;
-using IxriNo.Visuals.Resources.Reporting.Filtering;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -11,7 +11,6 @@ using IxriNo.DataWarehouse.Controller;
 using IxriNo.DataWarehouse.Models;
 using IxriNo.DataWarehouse;
 using IxriNo.DataWarehouse.Models.Enum;
-using IxriNo.DataWarehouse.Models.Interface;
 using IxriNo.Visuals.ContextMenu;
 using IxriNo.Visuals.Controller;
 using IxriNo.Visuals.Handler;

@@ -1,16 +1,12 @@
 using IxriNo.DataWarehouse;
 using IxriNo.DataWarehouse.Controller;
 using IxriNo.DataWarehouse.Controller.Filter;
-using IxriNo.DataWarehouse.Controller.HistoryHandler;
 using IxriNo.DataWarehouse.Controller.Synchronizing;
-using IxriNo.DataWarehouse.Loggers;
 using IxriNo.DataWarehouse.Models;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Storable;
-using IxriNo.DataWarehouse.Models.Storable.User;
 using IxriNo.Visuals.Controller;
 using IxriNo.Visuals.ContextMenu;
-using IxriNo.Visuals.Frames;
 using IxriNo.Visuals.Handler;
 using System;
 using System.Collections.Generic;

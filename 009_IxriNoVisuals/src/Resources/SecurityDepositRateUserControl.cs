@@ -8,7 +8,6 @@ using IxriNo.DataWarehouse.Controller;
 using IxriNo.DataWarehouse.Models;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Storable;
-using IxriNo.DataWarehouse.Models.Storable.Calculation;
 using IxriNo.DataWarehouse.Models.Storable.Generator;
 using IxriNo.Visuals.Controller;
 using IxriNo.Visuals.Handler;

@@ -4,7 +4,6 @@ using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Storable;
 using IxriNo.Visuals.Controller;
 using IxriNo.Visuals.Handler;
-using IxriNo.Visuals.RichContent.Ribbons;
 using System;
 using System.Linq;
 using System.Windows;

@@ -5,7 +5,6 @@ using IxriNo.DataWarehouse.Controller.Synchronizing;
 using IxriNo.DataWarehouse.Models;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Storable;
-using IxriNo.DataWarehouse.Models.View;
 using IxriNo.Visuals.ContextMenu;
 using IxriNo.Visuals.Controller;
 using IxriNo.Visuals.Handler;

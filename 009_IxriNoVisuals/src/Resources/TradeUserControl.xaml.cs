@@ -12,14 +12,9 @@ using IxriNo.DataWarehouse.Controller.Synchronizing;
 using IxriNo.DataWarehouse.Models;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Storable;
-using IxriNo.Visuals.ComponentDataTemplate;
 using IxriNo.Visuals.Controller;
-using IxriNo.Visuals.Helpers;
 using IxriNo.Visuals.Handler;
 using IxriNo.Visuals.Ribbon;
-using IxriNo.Visuals.ViewModels.Dataprofiles;
-using Databrain.Helpers.Translation;
-using ListExtension = Databrain.Extensions.ListExtension;
 
 namespace IxriNo.Visuals.Resources
 {

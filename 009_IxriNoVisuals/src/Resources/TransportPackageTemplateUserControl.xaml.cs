@@ -10,7 +10,6 @@ using IxriNo.Visuals.Controller;
 using IxriNo.Visuals.Handler;
 using System.Windows;
 using System.Linq;
-using IxriNo.DataWarehouse.Helpers.ToStringConversion;
 
 
 namespace IxriNo.Visuals.Resources {

@@ -11,7 +11,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Input;
-using Xceed.Wpf.Toolkit.Primitives;
 
 namespace IxriNo.Visuals.Resources
 {

@@ -17,7 +17,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Markup;
-using IxriNo.DataWarehouse.Extensions;
 using Key = System.Windows.Input.Key;
 using TextBox = System.Windows.Controls.TextBox;
 

@@ -15,7 +15,6 @@ using IxriNo.DataWarehouse.Models.Import;
 using IxriNo.DataWarehouse.Models.Storable;
 using IxriNo.Visuals.Handler;
 using IxriNo.Visuals.ContextMenu;
-using IxriNo.Visuals.UserControls.Rendering_Controls.Desings.DGWithButtons;
 using IxriNo.DataWarehouse.Controller;
 using IxriNo.DataWarehouse.Controller.Filter;
 using IxriNo.DataWarehouse.Controller.Synchronizing;

@@ -5,9 +5,7 @@ using System.Windows.Documents;
 using IxriNo.DataWarehouse;
 using IxriNo.Visuals.Buttons;
 using IxriNo.Visuals.Controller;
-using IxriNo.Visuals.EventArg;
 using IxriNo.Visuals.Handler;
-using IxriNo.Visuals.Modification;
 using IxriNo.Visuals.Ribbon.Resources;
 
 namespace IxriNo.Visuals.Ribbon

@@ -3,10 +3,6 @@ using IxriNo.DataWarehouse;
 using System.Collections.Generic;
 using IxriNo.Visuals.Buttons;
 using IxriNo.Visuals.Controller;
-using IxriNo.Visuals.Dialogs;
-using IxriNo.Visuals.Interlocking;
-using IxriNo.Visuals.Interlocking.Drags;
-using IxriNo.Visuals.UserControls.Elements;
 
 namespace IxriNo.Visuals.Ribbon
 {

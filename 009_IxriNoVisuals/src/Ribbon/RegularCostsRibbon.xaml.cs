@@ -2,13 +2,8 @@ using System.Windows.Controls;
 using IxriNo.DataWarehouse;
 using System.Collections.Generic;
 using System.Windows;
-using IxriNo.DataWarehouse.Expressions;
 using IxriNo.Visuals.Buttons;
 using IxriNo.Visuals.Controller;
-using IxriNo.Visuals.Dialogs;
-using IxriNo.Visuals.Enumerations;
-using IxriNo.Visuals.Triggerings;
-using IxriNo.Visuals.UserControls.Elements;
 
 namespace IxriNo.Visuals.Ribbon
 {

@@ -6,7 +6,6 @@ using IxriNo.Visuals.Buttons;
 using IxriNo.Visuals.Controller;
 using IxriNo.Visuals.Resources;
 using IxriNo.Visuals.Ribbon.Resources;
-using IxriNo.Visuals.UserControls.Elements;
 
 namespace IxriNo.Visuals.Ribbon
 {

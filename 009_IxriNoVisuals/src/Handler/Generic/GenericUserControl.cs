@@ -1,5 +1,4 @@
 using IxriNo.DataWarehouse;
-using IxriNo.DataWarehouse.Models.Assistents;
 using IxriNo.Visuals.Controller;
 using IxriNo.Visuals.Models;
 using System;

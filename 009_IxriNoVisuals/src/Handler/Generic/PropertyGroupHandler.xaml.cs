@@ -6,15 +6,10 @@ using System.Windows.Input;
 using System.Windows.Markup;
 using IxriNo.Visuals.Controller;
 using IxriNo.DataWarehouse.Controller;
-using IxriNo.DataWarehouse.Models.Storable.Employee;
 using IxriNo.Visuals.Resources;
 using IxriNo.DataWarehouse;
 using IxriNo.DataWarehouse.Models;
 using IxriNo.DataWarehouse.Models.Enum;
-using IxriNo.DataWarehouse.Models.Compare;
-using IxriNo.DataWarehouse.Models.Auxiliary;
-using IxriNo.Visuals.Assistents;
-using IxriNo.DataWarehouse.Models.Storable.Fitting;
 using IxriNo.DataWarehouse.Models.Storable.Generic;
 
 namespace IxriNo.Visuals.Handler.Generic

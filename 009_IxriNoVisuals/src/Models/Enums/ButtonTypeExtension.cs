@@ -1,11 +1,6 @@
 using IxriNo.DataWarehouse;
 using IxriNo.DataWarehouse.Controller;
-using IxriNo.DataWarehouse.Helper;
 using IxriNo.DataWarehouse.Models.Storable;
-using IxriNo.DataWarehouse.Utility;
-using IxriNo.DataWarehouse.ViewAugmentations;
-using IxriNo.Visuals.Helper;
-using IxriNo.Visuals.Pages.Services;
 using System;
 using System.IO;
 using System.Windows.Controls;

@@ -1,5 +1,4 @@
 using IxriNo.DataWarehouse;
-using IxriNo.DataWarehouse.Utils;
 using IxriNo.DataWarehouse.Models.Enum;
 using System;
 using System.ComponentModel;

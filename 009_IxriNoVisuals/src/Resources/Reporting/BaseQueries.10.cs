@@ -1,11 +1,7 @@
-using AvalonDock.Themes;
 using LiveCharts;
 using LiveCharts.Wpf;
 using IxriNo.DataWarehouse;
-using IxriNo.DataWarehouse.Content.PlanManager;
-using IxriNo.DataWarehouse.Controller.LocalData.Editors;
 using IxriNo.DataWarehouse.Controller.Reporting;
-using IxriNo.DataWarehouse.LocalData.DataModels;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Reporting;
 using System.Windows;

@@ -3,7 +3,6 @@ using IxriNo.DataWarehouse.Controller.Reporting;
 using IxriNo.DataWarehouse.Models;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Reporting;
-using IxriNo.Visuals.Resources.Localizations;
 using System.Collections.Generic;
 using System.Windows.Controls;
 

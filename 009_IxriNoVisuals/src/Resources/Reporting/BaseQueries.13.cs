@@ -1,12 +1,7 @@
 using IxriNo.DataWarehouse.Controller.Reporting;
 using IxriNo.DataWarehouse.Models.Reporting;
 using IxriNo.DataWarehouse;
-using IxriNo.DataWarehouse.Acl;
-using IxriNo.DataWarehouse.Models.Admin;
-using IxriNo.DataWarehouse.Models.References;
-using IxriNo.DataWarehouse.Models.Setting;
 using IxriNo.Visuals.Resources.Reporting;
-using IxriNo.Visuals.ViewModels.DataWarehouse.Reporting;
 using CsvHelper;
 
 namespace IxriNo.Visuals.Resources.Reporting

@@ -1,7 +1,6 @@
 using IxriNo.DataWarehouse;
 using IxriNo.DataWarehouse.Controller.Reporting;
 using IxriNo.DataWarehouse.Models.Reporting;
-using IxriNo.DataWarehouse.Logging;
 
 namespace IxriNo.Visuals.Resources.Reporting
 {

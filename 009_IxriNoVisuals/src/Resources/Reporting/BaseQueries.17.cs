@@ -1,6 +1,5 @@
 using IxriNo.DataWarehouse;
 using IxriNo.DataWarehouse.Models.Reporting;
-using IxriNo.Visuals.DataAccess;
 
 namespace IxriNo.Visuals.Resources.Reporting
 {

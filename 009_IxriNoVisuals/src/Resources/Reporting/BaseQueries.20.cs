@@ -1,8 +1,5 @@
 using IxriNo.DataWarehouse;
-using IxriNo.DataWarehouse.Controller.DatabaseAccess;
 using IxriNo.DataWarehouse.Controller.Reporting;
-using IxriNo.DataWarehouse.Models.All;
-using IxriNo.DataWarehouse.Models.Constants;
 using IxriNo.DataWarehouse.Models.Reporting;
 
 namespace IxriNo.Visuals.Resources.Reporting

@@ -2,10 +2,8 @@ using IxriNo.DataWarehouse;
 using IxriNo.DataWarehouse.Models.Reporting;
 using IxriNo.DataWarehouse.Controller;
 using IxriNo.DataWarehouse.Controller.Reporting;
-using IxriNo.DataWarehouse.Controller.Reporting.QueryObjects;
 using IxriNo.DataWarehouse.Models;
 using IxriNo.Visuals.Resources.Reporting;
-using IxriNo.DataWarehouse.Controller.Reporting.AbstractClasses;
 
 namespace IxriNo.Visuals.Resources.Reporting
 {

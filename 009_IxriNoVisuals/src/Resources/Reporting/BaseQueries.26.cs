@@ -2,18 +2,10 @@ using System;
 using IxriNo.DataWarehouse;
 
 using IxriNo.DataWarehouse.Models.Reporting;
-using IxriNo.DataWarehouse.Resources.Reporting;
 using IxriNo.DataWarehouse.Models.Enum;
 using System.Windows.Controls;
 using System.Windows;
-using IxriNo.DataWarehouse.WindowControls;
-using IxriNo.DataWarehouse.Models.Web;
-using IxriNo.DataWarehouse.Models.DataTransfer;
-using IxriNo.DataWarehouse.ExtensionMethods;
 using IxriNo.DataWarehouse.Models;
-using IxriNo.Visuals.WindowControls.Expenditure;
-using IxriNo.Core.StoringHelperClasses;
-using IxriNo.DataWarehouse.Models.Core;
 
 namespace IxriNo.Visuals.Resources.Reporting
 {

@@ -1,12 +1,8 @@
 using IxriNo.DataWarehouse;
 using IxriNo.DataWarehouse.Models.Reporting;
 using IxriNo.DataWarehouse.Controller.Reporting;
-using IxriNo.DataWarehouse.Models.Currency;
-using IxriNo.ExceptionHandling;
 using System.Collections.Generic;
-using IxriNo.DataWarehouse.Models.LocalizedText;
 using IxriNo.DataWarehouse.Models.Enum;
-using IxriNo.DataWarehouse.Models.Reporting.Basic;
 
 namespace IxriNo.Visuals.Resources.Reporting
 {

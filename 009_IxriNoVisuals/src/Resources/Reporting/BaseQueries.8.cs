@@ -1,6 +1,5 @@
 using IxriNo.DataWarehouse;
 using IxriNo.DataWarehouse.Controller.Reporting;
-using IxriNo.DataWarehouse.Data;
 using IxriNo.DataWarehouse.Models.Reporting;
 
 namespace IxriNo.Visuals.Resources.Reporting

@@ -8,20 +8,13 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using IxriNo.DataWarehouse;
 using IxriNo.DataWarehouse.Controller.Reporting;
-using IxriNo.DataWarehouse.Enums;
-using IxriNo.DataWarehouse.Models.Dynamic;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Export;
 using IxriNo.DataWarehouse.Models.Reporting;
 using IxriNo.DataWarehouse.Models.Storable;
-using IxriNo.DataWarehouse.Models.Storable.Export;
-using IxriNo.DataWarehouse.Models.Storable.Helper;
 using IxriNo.DataWarehouse.Models.Storable.Generator;
-using IxriNo.DataWarehouse.Models.Storable.Helper;
 using IxriNo.DataWarehouse.Controller;
 using IxriNo.DataWarehouse.Controller.Reporting;
-using IxriNo.DataWarehouse.Enums;
-using IxriNo.DataWarehouse.Models.Dynamic;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Export;
 using IxriNo.DataWarehouse.Models.Reporting;
@@ -29,7 +22,6 @@ using System.Data;
 using IxriNo.DataWarehouse.Models.Storable;
 using LiveCharts;
 using LiveCharts.Wpf;
-using LiveCharts.Helpers;
 using IxriNo.DataWarehouse.Controller;
 
 namespace IxriNo.Visuals.Resources.Reporting

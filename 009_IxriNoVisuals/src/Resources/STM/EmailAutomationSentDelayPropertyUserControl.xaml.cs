@@ -1,23 +1,17 @@
 using IxriNo.DataWarehouse;
 using IxriNo.DataWarehouse.Controller;
 using IxriNo.DataWarehouse.Controller.STM;
-using IxriNo.DataWarehouse.Interoperation;
 using IxriNo.DataWarehouse.Models;
 using IxriNo.DataWarehouse.Models.STM;
 using IxriNo.DataWarehouse.Models.STM.DynamicConfiguration;
 using IxriNo.DataWarehouse.Models.Storable;
-using IxriNo.Interoperation.STM;
 using IxriNo.Visuals.Models;
 using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
 using System.Linq;
-using IxriNo.DataWarehouse.Controller.Report;
 using IxriNo.Visuals.Controller;
-using IxriNo.Translation;
-using IxriNo.Models.Report;
-using IxriNo.DataWarehouse.Models.STM.ApplicationTasks;
 using System.Collections.Generic;
 using STM_Context = IxriNo.DataWarehouse.Models.STM.DynamicConfiguration.Context;
 

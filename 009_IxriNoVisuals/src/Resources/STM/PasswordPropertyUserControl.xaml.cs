@@ -2,8 +2,6 @@ using IxriNo.DataWarehouse;
 using IxriNo.DataWarehouse.Models.STM;
 using IxriNo.DataWarehouse.Models.STM.DynamicConfiguration;
 using IxriNo.DataWarehouse.Models.Storable;
-using IxriNo.Interoperation.STM;
-using IxriNo.Translation;
 using IxriNo.Visuals.Controller;
 using IxriNo.Visuals.Models;
 using System.Windows.Controls;

@@ -5,18 +5,11 @@ using IxriNo.DataWarehouse;
 using System;
 using System.Windows.Controls;
 using System.Linq;
-using IxriNo.DataWarehouse.Models.STM.ApplicationTasks;
 using System.Collections.Generic;
-using IxriNo.Controller;
-using IxriNo.Models.Storable;
 using IxriNo.Visuals.Models;
-using IxriNo.Translation;
 using System.Windows;
-using IxriNo.Interoperation.STM;
 using IxriNo.Visuals.Controller;
 using IxriNo.DataWarehouse.Controller;
-using IxriNo.Resources.Report;
-using IxriNo.DataWarehouse.Models.STM.ApplicationTasks.Task;
 using IxriNo.DataWarehouse.Models;
 using STM_Context = IxriNo.DataWarehouse.Models.STM.DynamicConfiguration.Context;
 

@@ -1,7 +1,6 @@
 using IxriNo.DataWarehouse;
 using IxriNo.DataWarehouse.Controller;
 using IxriNo.DataWarehouse.Models.Enum;
-using IxriNo.DataWarehouse.Models.Management;
 using IxriNo.DataWarehouse.Models.Storable;
 using System;
 using System.Collections.Generic;
