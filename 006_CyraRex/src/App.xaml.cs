@@ -1,10 +1,8 @@
 using IxriNo.Core.Storing.Controller;
 using IxriNo.DataWarehouse.Controller;
-using IxriNo.DataWarehouse.Controller.Alarms;
 using IxriNo.DataWarehouse.Models;
 using IxriNo.Visuals.Controller;
 using IxriNo.Visuals.Resources;
-using Printing;
 using CyraRex.Properties;
 using System;
 using System.Collections.Generic;

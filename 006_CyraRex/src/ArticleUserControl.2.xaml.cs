@@ -1,16 +1,13 @@
 using IxriNo.DataWarehouse;
 using IxriNo.DataWarehouse.Controller;
 using IxriNo.DataWarehouse.Models;
-using IxriNo.DataWarehouse.Models.Controller;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Storable;
 using IxriNo.Visuals;
 using IxriNo.Visuals.Controller;
 using IxriNo.Visuals.Controls;
-using IxriNo.Visuals.Controls.ItemsControls.OverlayDecorator;
 using IxriNo.Visuals.Handler;
 using IxriNo.Visuals.Resources;
-using IxriNo.Visuals.TabManagement;
 using CyraRex.Handler;
 using System;
 using System.Collections.Generic;

@@ -1,16 +1,11 @@
 using IxriNo.DataWarehouse;
-using IxriNo.DataWarehouse.Comparer;
 using IxriNo.DataWarehouse.Models;
 using IxriNo.DataWarehouse.Models.Enum;
-using IxriNo.DataWarehouse.Models.Printable;
 using IxriNo.DataWarehouse.Models.Storable;
 using IxriNo.Visuals;
 using IxriNo.Visuals.Buttons;
 using IxriNo.Visuals.Controller;
-using IxriNo.Visuals.Pages;
 using IxriNo.Visuals.Resources;
-using IxriNo.Visuals.Tabs;
-using IxriNo.Visuals.Userinterface;
 using Microsoft.Win32;
 using CyraRex.Handler;
 using System;
@@ -23,9 +18,6 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using IxriNo.DataWarehouse.Controller;
 using IxriNo.DataWarehouse.Controller.Synchronizing;
-using IxriNo.DataWarehouse.Models.Event;
-using IxriNo.DataWarehouse.Models.Interface;
-using IxriNo.Visuals.Comparer;
 using System.Media;
 
 namespace CyraRex

@@ -10,7 +10,6 @@ using IxriNo.Visuals.Controller;
 using IxriNo.Visuals.Sidebar;
 using CyraRex.Controller;
 using CyraRex.Sidebar;
-using CyraRex.View;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using AvalonDock.Controls;
 using IxriNo.DataWarehouse;
 using IxriNo.DataWarehouse.Controller;
 using IxriNo.DataWarehouse.Models;

@@ -5,16 +5,13 @@ namespace CyraRex
   using IxriNo.DataWarehouse.Controller.Filter;
   using IxriNo.DataWarehouse.Controller.Import;
   using IxriNo.DataWarehouse.Controller.Synchronizing;
-  using IxriNo.DataWarehouse.Input;
   using IxriNo.DataWarehouse.Models;
   using IxriNo.DataWarehouse.Models.Enum;
   using IxriNo.DataWarehouse.Models.Export;
-  using IxriNo.DataWarehouse.Models.Interface;
   using IxriNo.DataWarehouse.Models.Storable;
   using IxriNo.DataWarehouse.Models.Storable.Generator;
   using IxriNo.Visuals;
   using IxriNo.Visuals.Controller;
-  using IxriNo.Visuals.Handler.Dashboard;
   using IxriNo.Visuals.Resources;
   using IxriNo.Visuals.Buttons;
   using IxriNo.Visuals.ContextMenu;

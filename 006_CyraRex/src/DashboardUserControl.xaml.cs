@@ -13,7 +13,6 @@ using IxriNo.DataWarehouse.Models;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Controller.Filter;
 using IxriNo.DataWarehouse.Models.Storable;
-using IxriNo.DataWarehouse.Controller.Reports;
 using IxriNo.DataWarehouse.Controller.Synchronizing;
 
 using CyraRex.Handler;

@@ -8,7 +8,6 @@ using System.Windows.Input;
 using IxriNo.Visuals.Controller;
 using System.Threading.Tasks;
 using IxriNo.Visuals;
-using IxriNo.DataWarehouse.Extensions;
 using IxriNo.DataWarehouse.Models.Helper.FinancialDelimitation;
 using IxriNo.DataWarehouse.Controller;
 using IxriNo.DataWarehouse.Models;

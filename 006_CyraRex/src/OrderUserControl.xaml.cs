@@ -1,4 +1,3 @@
-using CyraRex.Export;
 using CyraRex.Ribbon;
 using IxriNo.DataWarehouse;
 using IxriNo.DataWarehouse.Controller;
@@ -12,7 +11,6 @@ using IxriNo.Visuals.Controller;
 using IxriNo.Visuals.Handler;
 using IxriNo.Visuals.Models;
 using IxriNo.Visuals.Resources;
-using nGantt.Controller;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

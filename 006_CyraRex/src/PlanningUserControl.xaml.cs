@@ -3,17 +3,12 @@
 using IxriNo.DataWarehouse;
 using IxriNo.DataWarehouse.Controller;
 using IxriNo.DataWarehouse.Controller.Filter;
-using IxriNo.DataWarehouse.Controller.PdfCreation;
-using IxriNo.DataWarehouse.Controller.RouteCalculation;
-using IxriNo.DataWarehouse.Controller.Security;
 using IxriNo.DataWarehouse.Interfaces;
 using IxriNo.DataWarehouse.Models;
 using IxriNo.DataWarehouse.Models.Enum;
-using IxriNo.DataWarehouse.Models.Misc;
 using IxriNo.DataWarehouse.Models.Storable;
 using IxriNo.Visuals;
 using IxriNo.Visuals.Controller;
-using IxriNo.Visuals.Enum;
 using IxriNo.Visuals.Handler;
 using IxriNo.Visuals.Models;
 using IxriNo.Visuals.Resources;

@@ -2,13 +2,9 @@ using IxriNo.DataWarehouse.Controller;
 using IxriNo.DataWarehouse.Interfaces;
 using IxriNo.DataWarehouse.Models;
 using IxriNo.DataWarehouse.Models.Enum;
-using IxriNo.DataWarehouse.Models.Grids;
-using IxriNo.DataWarehouse.Models.User_Settings;
 using IxriNo.DataWarehouse.Models.Storable;
-using IxriNo.Visuals.ColumnTemplateSelection.Processes;
 using IxriNo.Visuals.Commands;
 using IxriNo.Visuals.Controller;
-using IxriNo.Visuals.Interfaces;
 using IxriNo.Visuals.Resources;
 using System;
 using System.Collections;
@@ -20,21 +16,9 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using IxriNo.Visuals;
-using IxriNo.Core.Storing.Events;
-using IxriNo.Core.ArchiveElements.Process;
-using IxriNo.DataWarehouse.Models.Storable.DataModels;
-using RenreTra.LocalDataClient.Converters;
 using RenreTra.TransferModels;
 using System.Windows.Shell;
-using RenreTra.LocalDataClient;
 using Microsoft.Extensions.DependencyInjection;
-using IxriNo.DataWarehouse.Services;
-using IxriNo.Core.Wpf.Controls.Backup;
-using IxriNo.Core.Wpf.Controls.Notes;
-using IxriNo.Core.Wpf.Controls.ProcessContains;
-using IxriNo.Core.Wpf.Controls.ProcessContains.Overview;
-using IxriNo.Core.Wpf.Controls.CollectionLoaderAndAutoSaver;
-using IxriNo.Core.Wpf.Controls.GridProcessPermissions;
 
 namespace CyraRex
 {

@@ -1,5 +1,4 @@
 using IxriNo.DataWarehouse;
-using IxriNo.DataWarehouse.Builder.DataBaseLinking;
 using IxriNo.DataWarehouse.Controller;
 using IxriNo.DataWarehouse.Controller.Filter;
 using IxriNo.DataWarehouse.Models;
@@ -8,7 +7,6 @@ using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.Visuals;
 using IxriNo.Visuals.Controller;
 using IxriNo.Visuals.Resources;
-using IxriNo.Visuals.CyraRexV2.Guard;
 using CyraRex.Handler;
 using CyraRex.Models;
 using System;
@@ -21,7 +19,6 @@ using System.Windows.Input;
 using static CyraRex.LiveMonitor;
 using DataGrid = System.Windows.Controls.DataGrid;
 using MultiSelectComboBox = IxriNo.Visuals.Resources.MultiSelectComboBox;
-using CyraRex.Models.Enum;
 using IxriNo.DataWarehouse.Models.Storable;
 using System.Windows.Threading;
 

@@ -1,4 +1,3 @@
-using IxriNo.Core.Storing.StorageTransferService;
 using IxriNo.DataWarehouse;
 using IxriNo.DataWarehouse.Controller;
 using IxriNo.DataWarehouse.Models;

@@ -11,24 +11,17 @@ using System.Windows.Input;
 using IxriNo.Core.Storing;
 using IxriNo.DataWarehouse.Controller;
 using IxriNo.DataWarehouse.Controller.Filter;
-using IxriNo.DataWarehouse.Events;
 using IxriNo.DataWarehouse.Models;
-using IxriNo.DataWarehouse.Models.Configuration;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Storable;
 using IxriNo.Visuals;
-using IxriNo.Visuals.Attributes;
 using IxriNo.Visuals.Commands;
 using IxriNo.Visuals.Controller;
 using IxriNo.Visuals.Handler;
-using IxriNo.Visuals.Helper;
 using IxriNo.Visuals.Resources;
 using Microsoft.Win32;
-using CyraRex.Books.Xml;
-using CyraRex.Controls.Menu;
 using CyraRex.Handler;
 using CyraRex.Ribbon;
-using CyraRex.ViewModels;
 #pragma warning restore CS1591
 
 namespace CyraRex

@@ -1,4 +1,3 @@
-using IxriNo.Core.Enums;
 using IxriNo.DataWarehouse.Controller;
 using IxriNo.Visuals;
 using IxriNo.Visuals.Commands;
@@ -15,14 +14,9 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using Button = System.Windows.Controls.Button;
 using Image = System.Windows.Controls.Image;
-using IxriNo.DataWarehouse.Controller.Interfaces;
 using DataTable = System.Data.DataTable;
-using IxriNo.DataWarehouse.Controller.Entities.Model;
-using IxriNo.Visuals.Commands.CommandParameter;
 using DataGrid = System.Windows.Controls.DataGrid;
 using System.Windows.Data;
-using IxriNo.Visuals.EntryForm;
-using IxriNo.DataWarehouse.Controller.Entities.Model.Util;
 
 namespace CyraRex
 {

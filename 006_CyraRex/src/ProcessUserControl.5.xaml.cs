@@ -1,39 +1,23 @@
 using IxriNo.DataWarehouse;
 using IxriNo.DataWarehouse.Controller;
 using IxriNo.DataWarehouse.Controller.NodeNetwork;
-using IxriNo.DataWarehouse.DataFormatAugmentation;
-using IxriNo.DataWarehouse.DataImportExport;
 using IxriNo.DataWarehouse.Models;
-using IxriNo.DataWarehouse.Models.Base;
 using IxriNo.DataWarehouse.Models.Enum;
-using IxriNo.DataWarehouse.Models.ExportActionPipes;
 using IxriNo.DataWarehouse.Models.Export;
-using IxriNo.DataWarehouse.Models.FilterContainer;
-using IxriNo.DataWarehouse.Models.FilterExpressions;
-using IxriNo.DataWarehouse.Models.History;
 using IxriNo.DataWarehouse.Models.Import;
 using IxriNo.DataWarehouse.Models.Storable;
-using IxriNo.DataWarehouse.Services;
 using IxriNo.Visuals;
 using IxriNo.Visuals.Commands;
 using IxriNo.Visuals.Controller;
-using IxriNo.Visuals.Controller.Settings;
 using IxriNo.Visuals.Handler;
 using IxriNo.Visuals.Models;
 using IxriNo.Visuals.Resources;
-using IxriNo.Visuals.Resources.ContentFilter;
-using IxriNo.Visuals.Resources.ControlTemplates;
-using IxriNo.Visuals.Resources.UserControls;
-using IxriNo.Visuals.TypedEventArgs;
 
 
 using Microsoft.Extensions.DependencyInjection;
-using nGantt.WPF.Models;
-using nGantt.WPF.Templates;
 
 using CyraRex.Handler;
 using CyraRex.Ribbon;
-using CyraRex.UserControls;
 
 using PositionSubGroup = IxriNo.DataWarehouse.Models.Storable.PositionSubGroup;
 
@@ -52,10 +36,6 @@ using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Media.Effects;
 using AvalonDock.Layout;
-using IxriNo.DataWarehouse.Models.Attribute;
-using IxriNo.Visuals.Handler.Dialogue;
-using IxriNo.Visuals.Resources.BindingConverter;
-using CyraRex.FilterModel;
 using Button = System.Windows.Controls.Button;
 using Clipboard = System.Windows.Clipboard;
 using ComboBox = System.Windows.Controls.ComboBox;

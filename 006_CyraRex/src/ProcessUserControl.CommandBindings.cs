@@ -1,21 +1,12 @@
 using IxriNo;
 using IxriNo.DataWarehouse;
 using IxriNo.DataWarehouse.Controller;
-using IxriNo.DataWarehouse.Migrations;
 using IxriNo.DataWarehouse.Models;
 using IxriNo.DataWarehouse.Models.Enum;
-using IxriNo.DataWarehouse.Models.DisplayModels;
 using IxriNo.DataWarehouse.Models.Storable;
-using IxriNo.DataWarehouse.Models.Storable.Base;
-using IxriNo.DataWarehouse.Services;
-using IxriNo.DataWarehouse.Storable.Legacy;
-using IxriNo.DataWarehouse.Storable.Operative.TimingProtocol;
-using IxriNo.DataWarehouse.utils;
 using IxriNo.Visuals;
 using IxriNo.Visuals.Commands;
 using IxriNo.Visuals.Controls;
-using IxriNo.Visuals.View;
-using IxriNo.Web;
 using nGantt;
 using System;
 using System.ComponentModel;
@@ -29,7 +20,6 @@ using System.Windows.Input;
 using System.Windows.Media.Effects;
 using System.Windows.Threading;
 using System.Windows.Media.Animation;
-using IxriNo.Windows.Common;
 using Models = IxriNo.DataWarehouse.Models;
 
 namespace CyraRex

@@ -12,20 +12,14 @@ using IxriNo.DataWarehouse.Controller;
 using IxriNo.DataWarehouse.Models;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Storable;
-using IxriNo.Utilities;
 using IxriNo.Visuals;
 using IxriNo.Visuals.Buttons;
 using IxriNo.Visuals.Commands;
 using IxriNo.Visuals.Controller;
 using IxriNo.Visuals.ContextMenu;
-using IxriNo.Visuals.FadingHoverButton;
-using IxriNo.Visuals.LiveCharts;
 using IxriNo.Visuals.Resources;
 using IxriNo.Visuals.Ribbon;
 using IxriNo.Visuals.Sidebar;
-using IxriNo.Visuals.ViewControllers;
-using IxriNo.Visuals.ViewModels;
-using IxriNo.Visuals.ViewModels.Filter;
 
 namespace CyraRex
 {

@@ -1,6 +1,5 @@
 using System.Windows;
 using IxriNo.Visuals;
-using IxriNo.Visuals.Helpers;
 using IxriNo.Visuals.Resources;
 using System.Windows.Controls;
 using IxriNo.Visuals.ContextMenu;
@@ -11,13 +10,9 @@ using IxriNo.DataWarehouse.Models;
 using IxriNo.DataWarehouse.Controller.Synchronizing;
 using IxriNo.Core;
 using static IxriNo.DataWarehouse.DataCollection;
-using IxriNo.Visuals.Resources.CmloDialogs.AssignmentDialogs;
-using IxriNo.Visuals.Resources.CmloDialogs.Assignment;
 using CyraRex.Controls;
 using IxriNo.DataWarehouse.Webservice;
 using IxriNo.DataWarehouse.Controller;
-using IxriNo.Visuals.Resources.CmloDialogs.ArticleCondition;
-using IxriNo.Visuals.Menues;
 using IxriNo.Visuals.Sidebar;
 using IxriNo.Visuals.Buttons;
 

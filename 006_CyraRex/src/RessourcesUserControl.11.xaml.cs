@@ -18,7 +18,6 @@ using IxriNo.Visuals.Handler;
 using IxriNo.Visuals.Resources;
 using CyraRex.Controller;
 using CyraRex.Handler;
-using CyraRex.Pages;
 using Ribbon = CyraRex.Ribbon;
 using TextBlock = IxriNo.DataWarehouse.Models.Storable.TextBlock;
 

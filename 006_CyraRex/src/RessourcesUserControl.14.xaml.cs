@@ -1,7 +1,5 @@
 using IxriNo.DataWarehouse;
 using IxriNo.DataWarehouse.Controller;
-using IxriNo.DataWarehouse.Controller.Calculating;
-using IxriNo.DataWarehouse.Controller.Exporting;
 using IxriNo.DataWarehouse.Controller.Filter;
 using IxriNo.DataWarehouse.Controller.Synchronizing;
 using IxriNo.DataWarehouse.Models;
@@ -11,7 +9,6 @@ using IxriNo.DataWarehouse.Models.Storable;
 using IxriNo.Visuals;
 using IxriNo.Visuals.Controller;
 using IxriNo.Visuals.Handler;
-using IxriNo.Visuals.Model;
 using IxriNo.Visuals.Resources;
 using CyraRex.Controller;
 using CyraRex.Handler;

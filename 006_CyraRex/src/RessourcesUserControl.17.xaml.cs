@@ -1,9 +1,6 @@
 using IxriNo.DataWarehouse.Models.Storable;
 using IxriNo.Visuals;
-using IxriNo.WebApi;
-using IxriNo.WebApi.Models.FrontServer;
 using RenreTra.TransferModels;
-using CyraRex.ModificationWindows;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;

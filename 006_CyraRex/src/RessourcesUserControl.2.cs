@@ -2,15 +2,9 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using IxriNo.DataWarehouse.Controller;
-using IxriNo.DataWarehouse.Model;
-using IxriNo.DataWarehouse.Properties;
-using IxriNo.Taskbar.Controller;
-using IxriNo.Taskbar.UserInterface;
 using IxriNo.Visuals;
 using IxriNo.Visuals.Controller;
-using IxriNo.Visuals.UserInterface;
 using CyraRex.ContextMenu;
-using CyraRex.UserInterface.SettingsWindow;
 
 namespace CyraRex
 {

@@ -4,17 +4,8 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
-using IxriNo.DataWarehouse.Data;
-using IxriNo.DataWarehouse.Service.Translation;
 using IxriNo.DataWarehouse.Controller;
-using IxriNo.DataWarehouse.Service;
-using IxriNo.DataWarehouse.Service.Logging;
-using IxriNo.DataWarehouse.Service.PrintServer;
-using IxriNo.DataWarehouse.WebService;
 using IxriNo.Visuals;
-using IxriNo.Visuals.RibbonClasses;
-using CyraRex.Classes;
-using IxriNo.DataWarehouse.Misc;
 
 #endregion << Usings >>
 

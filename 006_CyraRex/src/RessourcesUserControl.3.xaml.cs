@@ -2,7 +2,6 @@ using IxriNo.DataWarehouse;
 using IxriNo.DataWarehouse.Controller;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.Visuals;
-using IxriNo.Visuals.DataWarehouse.CRUD;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;

@@ -11,11 +11,9 @@ using IxriNo.DataWarehouse.Controller.Filter;
 using IxriNo.DataWarehouse.Models;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Storable;
-using IxriNo.Print;
 using IxriNo.Visuals;
 using IxriNo.Visuals.Controller;
 using IxriNo.Visuals.Handler;
-using IxriNo.Visuals.Handler.Converter;
 using IxriNo.Visuals.Resources;
 
 namespace CyraRex {

@@ -8,7 +8,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Threading;
-using IxriNo.Visuals.Components.DetailEditComponents;
 using System.Windows.Media.Effects;
 using IxriNo.Visuals.Controller;
 

@@ -1,47 +1,15 @@
 using IxriNo.DataWarehouse;
 using IxriNo.Visuals;
 using nGantt;
-using CyraRex.BusinessLogic;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using IxriNo.DataWarehouse.Models;
 using IxriNo.DataWarehouse.Models.Storable;
 using IxriNo.DataWarehouse.Controller;
-using IxriNo.DataWarehouse.View;
-using IxriNo.DataWarehouse.Exception;
-using IxriNo.DataWarehouse.DataManagement.Backup.BackupService;
-using IxriNo.DataWarehouse.DataManagement.ImportExport;
-using IxriNo.DataWarehouse.DataManagement.ImportExport.ReportImportExport;
-using IxriNo.DataWarehouse.DataManagement.LanguageManagement;
-using IxriNo.DataWarehouse.DataManagement.NotificationManagement.TableTrackManagement;
-using IxriNo.DataWarehouse.DataManagement.ProcessExportConfigurationManagement;
-using IxriNo.DataWarehouse.DataManagement.ProductionModelExportQuerying;
-using IxriNo.DataWarehouse.DataManagement.ProjectReporting;
-using IxriNo.DataWarehouse.DataManagement.PurchaseOrderExportQuerying;
-using IxriNo.DataWarehouse.DataManagement.PurchaseOrderManagement.PurchaseOrderCreation;
-using IxriNo.DataWarehouse.DataManagement.AssignmentPlanningNotificationManagement;
-using IxriNo.DataWarehouse.DataManagement.PurchaseOrderPosReceiptManagement;
-using IxriNo.DataWarehouse.DataManagement.PurchaseOrderPosValueUpdating;
-using IxriNo.DataWarehouse.DataManagement.RequisitionPosTransferManagement;
-using IxriNo.DataWarehouse.DataManagement.ServiceContractManagement;
-using IxriNo.DataWarehouse.DataManagement.TransportManagement.ShippingPreparationManagement;
-using IxriNo.DataWarehouse.DataManagement.TransportManagement.TransportExportSettingsAccess;
-using IxriNo.DataWarehouse.DataManagement.TransportManagement.TransportPackageCreation;
-using IxriNo.DataWarehouse.DataManagement.TransportManagement.TransportShipmentDurationAccess;
-using IxriNo.DataWarehouse.DataManagement.UnitSilosManagement.UnitSilosInventory;
-using IxriNo.DataWarehouse.DataManagement.UserCentralManagement;
 using Microsoft.Win32;
 using DataGrid = System.Windows.Controls.DataGrid;
 using HorizontalAlignment = System.Windows.HorizontalAlignment;
-using IxriNo.DataWarehouse.DataManagement.ImportExport.DataTransporation;
-using IxriNo.DataWarehouse.Helpers;
-using IxriNo.DataWarehouse.Misc;
-using IxriNo.DataWarehouse.Models.CustomTypes;
-using IxriNo.DataWarehouse.Models.MetaDataInformation;
-using IxriNo.DataWarehouse.Models.Queries;
-using IxriNo.DataWarehouse.View.ProductionManagement.ProductionModelUpdating.Model.ProductionModelUpdating;
-using IxriNo.DataWarehouse.View.ProductionManagement.ProductionModelUpdating.UnitPutAway;
 
 namespace CyraRex
 {

@@ -9,10 +9,8 @@ using IxriNo.DataWarehouse.Controller;
 using IxriNo.DataWarehouse.Models;
 using IxriNo.Visuals;
 using IxriNo.Visuals.Buttons;
-using CyraRex.Binding.ModelngO;
 using ExpanderButton=IxriNo.Visuals.Buttons.ExpanderButton;
 using CyraRex.Controller;
-using IxriNo.Core.Extensions;
 
 namespace CyraRex
 {

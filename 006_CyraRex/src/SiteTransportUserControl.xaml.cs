@@ -4,7 +4,6 @@ using IxriNo.DataWarehouse.Interfaces;
 using IxriNo.DataWarehouse.Models;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Storable;
-using IxriNo.DataWarehouse.Models.UtilityModels;
 using IxriNo.Visuals.Commands;
 using IxriNo.Visuals.Controller;
 using IxriNo.Visuals.Ribbon;
@@ -16,7 +15,6 @@ using System.Windows;
 using System.Windows.Data;
 using System.Windows.Input;
 using System.Windows.Controls;
-using IxriNo.Extensions;
 using IxriNo.DataWarehouse.Models.Storable.Generator;
 using IxriNo.Visuals;
 

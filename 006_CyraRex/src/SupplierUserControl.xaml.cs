@@ -18,7 +18,6 @@ using IxriNo.DataWarehouse.Controller;
 using IxriNo.DataWarehouse.Controller.Filter;
 using IxriNo.DataWarehouse.Controller.Synchronizing;
 using IxriNo.DataWarehouse.Models;
-using IxriNo.DataWarehouse.Models.Constants;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Export;
 using IxriNo.DataWarehouse.Models.Storable;

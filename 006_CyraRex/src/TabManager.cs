@@ -4,7 +4,6 @@ using IxriNo.DataWarehouse.Controller;
 using IxriNo.DataWarehouse.Models;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Storable;
-using IxriNo.DataWarehouse.Webservice.Common.Models.Controller;
 using IxriNo.Visuals.Controller;
 using IxriNo.Visuals.Handler;
 using IxriNo.Visuals.Models;

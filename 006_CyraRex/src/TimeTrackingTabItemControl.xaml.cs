@@ -1,5 +1,4 @@
 using IxriNo.DataWarehouse;
-using IxriNo.DataWarehouse.Controller.Misc;
 using IxriNo.DataWarehouse.Controller.Synchronizing;
 using IxriNo.DataWarehouse.Models.Storable;
 using System.Windows;

@@ -1,4 +1,3 @@
-using IxriNo.Utilities;
 using IxriNo.Visuals.Buttons;
 using System.Windows;
 using System.Windows.Controls;

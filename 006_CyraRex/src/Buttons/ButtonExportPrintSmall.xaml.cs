@@ -1,6 +1,5 @@
 using System.Windows.Controls;
 using System.Windows.Input;
-using Ixrino.Resources.Localization;
 using IxriNo.Visuals.Buttons;
 
 namespace CyraRex.Buttons

@@ -2,7 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media.Effects;
-using Ixrino.Resources.Localization;
 using IxriNo.Visuals.Buttons;
 
 namespace CyraRex.Buttons

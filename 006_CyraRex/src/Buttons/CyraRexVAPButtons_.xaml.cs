@@ -13,46 +13,15 @@ using System;
 using System.Windows;
 
 using IxriNo.Visuals.Buttons;
-using IxriNo.Visuals.Converters;
 using IxriNo.Visuals.Controls;
 using IxriNo.Visuals.Controller;
-using IxriNo.Visuals.Helper;
 using IxriNo.Visuals.Models;
-using IxriNo.Visuals.Panes;
-using IxriNo.Visuals.Pdf;
-using IxriNo.Visuals.Preview;
-using IxriNo.Visuals.Selection;
-using IxriNo.Visuals.Windows;
-using IxriNo.Visuals.Windows.ChangeLog;
-using IxriNo.Visuals.Windows.Documents;
-using IxriNo.Visuals.Windows.Interfaces;
-using IxriNo.Visuals.Windows.Measurement;
-using IxriNo.Visuals.Windows.SelectView;
-using IxriNo.Visuals.Windows.ServiceInstallController;
 
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models;
-using IxriNo.Core.Storing.Models.Configuration;
 using IxriNo.DataWarehouse;
-using IxriNo.DataWarehouse.ExportImportCSV;
-using IxriNo.DataWarehouse.ExportImportVp;
-using IxriNo.DataWarehouse.ExportImportVp.Verifications;
-using IxriNo.DataWarehouse.Helpers;
-using IxriNo.DataWarehouse.LogService;
-using IxriNo.DataWarehouse.Messaging;
-using IxriNo.DataWarehouse.Process;
-using IxriNo.DataWarehouse.Reports;
-using IxriNo.DataWarehouse.ServiceBus;
-using IxriNo.DataWarehouse.SqlScripts;
-using IxriNo.DataWarehouse.UpdateAndMaintenance.Crawlers;
-using IxriNo.DataWarehouse.UpdateAndMaintenance.Crawlers.MaintenanceCrawler06;
-using IxriNo.DataWarehouse.UpdateAndMaintenance.ScriptCrawler;
-using IxriNo.DataWarehouse.UpdateAndMaintenance;
-using IxriNo.DataWarehouse.UpdateAndMaintenance.Crawlers.StartupCrawler;
-using IxriNo.DataWarehouse.UpdateAndMaintenance.Data.MaintenanceCrawler06;
 using IxriNo.DataWarehouse.Webservice;
 using IxriNo.Visuals;
-using IxriNo.Visuals.ExportService;
 
 namespace CyraRex.Buttons
 {

@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using Ixrino.Resources.Localization;
 using IxriNo.Visuals.Buttons;
 
 namespace CyraRex.Buttons

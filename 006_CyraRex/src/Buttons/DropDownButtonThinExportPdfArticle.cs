@@ -1,8 +1,6 @@
-using IxriNo.DataWarehouse.Windows.Commands;
 using IxriNo.Visuals;
 using IxriNo.Visuals.Buttons;
 using System;
-using CyraRex.WindowElements;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;

@@ -5,8 +5,6 @@ using IxriNo.DataWarehouse.Models;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.Visuals.Buttons;
 using IxriNo.Visuals.Controller;
-using IxriNo.Visuals.ViewModels;
-using CyraRex.ViewModels;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;

@@ -1,6 +1,4 @@
-using IxriNo.Core.Enum;
 using IxriNo.DataWarehouse;
-using IxriNo.DataWarehouse.Business.Synchronization.Public.V1;
 using IxriNo.DataWarehouse.Controller;
 using IxriNo.DataWarehouse.Models.Enum;
 using System;

@@ -1,10 +1,7 @@
 using IxriNo.Core.Storing.Attributes;
 using IxriNo.Core.Storing.Controller;
-using IxriNo.Core.Storing.Models.Connection;
-using IxriNo.Core.Storing.Models.Enums;
 using IxriNo.DataWarehouse;
 using IxriNo.DataWarehouse.Controller;
-using IxriNo.DataWarehouse.Controller.Client;
 using IxriNo.DataWarehouse.Models;
 using IxriNo.DataWarehouse.Models.Config;
 using IxriNo.DataWarehouse.Models.Enum;

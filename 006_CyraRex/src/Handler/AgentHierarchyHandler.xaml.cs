@@ -5,7 +5,6 @@ using IxriNo.DataWarehouse.Models.Storable;
 using IxriNo.DataWarehouse.Webservice;
 using IxriNo.Visuals.Buttons;
 using IxriNo.Visuals.Controller;
-using IxriNo.Visuals.Controller.Documents;
 using IxriNo.Visuals.Resources;
 using System;
 using System.Collections.Generic;

@@ -1,16 +1,13 @@
 using System;
 using System.Linq;
 using System.Windows;
-using CyraRex.FormControls;
 using IxriNo.DataWarehouse.Models;
 using IxriNo.DataWarehouse;
 using IxriNo.Visuals.Controller;
-using IxriNo.DataWarehouse.Models.Storable.Additional;
 using System.Windows.Input;
 using IxriNo.DataWarehouse.Controller;
 using IxriNo.Visuals.Resources;
 using IxriNo.DataWarehouse.Models.Storable;
-using IxriNo.DataWarehouse.Models.LinkTables;
 using IxriNo.DataWarehouse.Models.Enum;
 using System.Windows.Media.Effects;
 using IxriNo.DataWarehouse.Models.Storable.Generator;

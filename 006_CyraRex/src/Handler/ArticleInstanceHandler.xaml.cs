@@ -1,10 +1,8 @@
 using IxriNo.DataWarehouse;
 using IxriNo.DataWarehouse.Controller;
-using IxriNo.DataWarehouse.Controller.FilterControl;
 using IxriNo.DataWarehouse.Controller.Synchronizing;
 using IxriNo.DataWarehouse.Models;
 using IxriNo.DataWarehouse.Models.Config;
-using IxriNo.DataWarehouse.Models.Config.Json;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Storable;
 using IxriNo.DataWarehouse.Models.Storable.Generator;

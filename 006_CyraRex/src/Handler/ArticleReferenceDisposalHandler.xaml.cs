@@ -8,7 +8,6 @@ using IxriNo.Visuals.Buttons;
 using IxriNo.Visuals.Controller;
 using IxriNo.Visuals.Models;
 using IxriNo.Visuals.Resources;
-using IxriNo.Visuals.Windows;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

@@ -8,10 +8,7 @@ using System.Windows.Input;
 using IxriNo.DataWarehouse;
 using IxriNo.DataWarehouse.Controller;
 using IxriNo.DataWarehouse.Models.Enum;
-using IxriNo.DataWarehouse.Models.EV;
 using IxriNo.DataWarehouse.Models.Storable;
-using IxriNo.DataWarehouse.Models.StorableSummary;
-using IxriNo.DataWarehouse.Models.StorableVM;
 using IxriNo.Visuals.Controller;
 using IxriNo.Visuals.Resources;
 

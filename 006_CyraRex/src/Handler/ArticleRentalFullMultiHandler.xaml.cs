@@ -14,12 +14,10 @@ using IxriNo.DataWarehouse;
 using IxriNo.DataWarehouse.Models;
 using IxriNo.DataWarehouse.Models.Storable;
 using IxriNo.DataWarehouse.Models.Enum;
-using IxriNo.DataWarehouse.Models.Report;
 using IxriNo.DataWarehouse.Controller;
 using IxriNo.DataWarehouse.Models.Config;
 using IxriNo.DataWarehouse.Models.Translation;
 using IxriNo.DataWarehouse.Controller.Synchronizing;
-using IxriNo.DataWarehouse.Controller.Sharepoint.Online;
 
 using IxriNo.Visuals.Buttons;
 using IxriNo.Visuals.Models;

@@ -9,7 +9,6 @@ using System.Windows.Input;
 using IxriNo.DataWarehouse.Controller;
 using IxriNo.DataWarehouse.Controller.Synchronizing;
 using IxriNo.DataWarehouse.Models.Enum;
-using IxriNo.DataWarehouse.Models.Pagination.Reporting;
 using IxriNo.DataWarehouse.Models.Storable;
 using IxriNo.DataWarehouse.Models.Translation;
 using IxriNo.Visuals.Controller;
@@ -19,9 +18,7 @@ using IxriNo.Visuals.Resources.Generic;
 using IxriNo.Visuals.Resources.Reporting;
 using CyraRex.Models;
 using IxriNo.DataWarehouse;
-using IxriNo.DataWarehouse.Controller.ExtensionsForRenreTra;
 using IxriNo.DataWarehouse.Models;
-using IxriNo.Visuals.Extensions;
 
 namespace CyraRex.Handler
 {

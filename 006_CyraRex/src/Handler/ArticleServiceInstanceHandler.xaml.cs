@@ -14,7 +14,6 @@ using IxriNo.Visuals.Resources.Generic;
 using Microsoft.Win32;
 using CyraRex.Buttons;
 using CyraRex.Resources;
-using CyraRex.Templates;
 using System;
 using System.ComponentModel;
 using System.Data;

@@ -11,7 +11,6 @@ using IxriNo.DataWarehouse.Models.Storable;
 using IxriNo.DataWarehouse.Models.Translation;
 using IxriNo.Visuals.Buttons;
 using IxriNo.Visuals.Controller;
-using IxriNo.Visuals.Controller.Komponenten.ImportExport.RoutingData;
 using IxriNo.Visuals.Models;
 using IxriNo.Visuals.Resources;
 using CyraRex.Models;

@@ -8,7 +8,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using DatabaseApi.Adapter;
-using DatabaseApi.Connector;
 using IxriNo.Core.Storing;
 using IxriNo.DataWarehouse;
 using IxriNo.DataWarehouse.Controller;

@@ -3,7 +3,6 @@ using IxriNo.DataWarehouse.Controller;
 using IxriNo.DataWarehouse.Controller.Synchronizing;
 using IxriNo.DataWarehouse.Models;
 using IxriNo.DataWarehouse.Models.Config;
-using IxriNo.DataWarehouse.Models.Config.Translations;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Storable;
 using IxriNo.DataWarehouse.Models.Storable.Generator;

@@ -1,6 +1,5 @@
 using IxriNo.DataWarehouse;
 using IxriNo.DataWarehouse.Controller;
-using IxriNo.DataWarehouse.Resource;
 using IxriNo.Visuals.Controller;
 using IxriNo.Visuals.Resources;
 using CyraRex.Controller;

@@ -7,7 +7,6 @@ namespace CyraRex.Handler
 {
     using IxriNo.DataWarehouse;
     using IxriNo.DataWarehouse.Controller;
-    using IxriNo.DataWarehouse.Models.Collectable;
     using IxriNo.Visuals.Controller;
     using IxriNo.Visuals.Resources;
 

@@ -11,17 +11,12 @@ using System.ComponentModel;
 using IxriNo.DataWarehouse;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Storable;
-using IxriNo.DataWarehouse.Models.Storable.Charts;
 using IxriNo.DataWarehouse.Models.Storable.Generator;
 using IxriNo.Visuals.Resources;
 using CyraRex.Buttons;
-using CyraRex.ChartView;
-using CyraRex.Election;
-using CyraRex.Taskbar;
 using IxriNo.Visuals.Buttons;
 using IxriNo.Visuals.ContextMenu;
 using IxriNo.Visuals.Controller;
-using IxriNo.Visuals.DragDrop;
 
 using Button = System.Windows.Controls.Button;
 

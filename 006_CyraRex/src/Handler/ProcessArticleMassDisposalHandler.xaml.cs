@@ -16,17 +16,13 @@ using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Controller;
 using IxriNo.DataWarehouse.Models.Storable;
 using IxriNo.DataWarehouse.Controller.Filter;
-using IxriNo.Visuals.Controller.Bar;
 using IxriNo.Visuals.Models;
 using System.Runtime.CompilerServices;
-using IxriNo.Visuals.Controller.ContextMenu;
-using IxriNo.Visuals.Controller.ContextMenu.Helper;
 using IxriNo.Visuals.ContextMenu;
 using CyraRex.Models;
 using IxriNo.DataWarehouse.Models.Storable.Generator;
 using CyraRex.Controller;
 using IxriNo.Visuals.Handler;
-using IxriNo.Visuals.Controller.Bar.Factory;
 
 namespace CyraRex.Handler
 {

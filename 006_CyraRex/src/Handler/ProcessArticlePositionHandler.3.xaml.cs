@@ -1,19 +1,11 @@
 using AvalonDock.Layout;
 using IxriNo.DataWarehouse.Controller;
 using IxriNo.DataWarehouse.Models.Enum;
-using IxriNo.Visuals.BasicWpfControls;
-using IxriNo.Visuals.CostCenter;
-using IxriNo.Visuals.ExchangeFactor;
-using IxriNo.Visuals.Model;
 using IxriNo.Visuals.Models;
-using IxriNo.Visuals.MotherClasses;
-using IxriNo.Visuals.UserControls;
-using IxriNo.Visuals.Utilities;
 using CyraRex.Models;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
-using CyraRex.PopupWindow;
 using static IxriNo.Visuals.Model.DWObject;
 using FormCollection = System.Windows.Forms.FormCollection;
 

@@ -2,30 +2,17 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using IxriNo.Visuals.Controller;
-using IxriNo.Core.Models.Collection;
 using IxriNo.DataWarehouse;
 using IxriNo.DataWarehouse.Controller;
-using IxriNo.DataWarehouse.Webservice.DTO;
 using IxriNo.DataWarehouse.Models;
-using IxriNo.DataWarehouse.Models.Dto.Article;
-using IxriNo.DataWarehouse.Models.Dto.Position;
 using IxriNo.DataWarehouse.Models.Enum;
-using IxriNo.DataWarehouse.Models.IsAuditableStorables;
 using IxriNo.DataWarehouse.Models.Storable;
 using IxriNo.DataWarehouse.Models.Storable.Generator;
-using IxriNo.Resources.Localization;
-using IxriNo.Shared.ArticleSupplierCommissionHelper;
-using IxriNo.Shared.PercentagePriceHelper;
 using IxriNo.Visuals.Handler;
-using IxriNo.Visuals.Helper;
 using IxriNo.Visuals.Models;
 using System.Windows;
-using IxriNo.Shared;
 using IxriNo.Visuals.Properties;
 using static IxriNo.Shared.BusinessValidation;
-using IxriNo.Visuals.Helper.CostCenter;
-using IxriNo.Visuals.Controller.PositionHelper;
-using IxriNo.DataWarehouse.Controller.SubscriptionHelper;
 using IxriNo.Core.Models;
 using static IxriNo.Visuals.Handler.GeneralLedgerAccountingHandler;
 
@@ -39,17 +26,7 @@ using Application = System.Windows.Application;
 using ToolTip = System.Windows.Controls.ToolTip;
 using System.Collections;
 using System.Dynamic;
-using IxriNo.Resources.Localization.Culture;
-using IxriNo.DataWarehouse.Controller.MailHelper;
-using IxriNo.DataWarehouse.Controller.StockOverviewSummaryHelper;
-using IxriNo.Core.Storing.ObjectStorage;
-using IxriNo.DataWarehouse.Controller.CostCenterHelper;
 using System.Windows.Controls;
-using IxriNo.DataWarehouse.Controller.TemplateHelper;
-using IxriNo.Visuals.Controller.MailHelper;
-using IxriNo.DataWarehouse.Models.Collection;
-using IxriNo.TextLayout;
-using IxriNo.TextLayout.Models;
 
 namespace CyraRex.Handler {
     /// <summary>

@@ -12,15 +12,11 @@ using IxriNo.DataWarehouse;
 using IxriNo.DataWarehouse.Controller;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Events;
-using IxriNo.DataWarehouse.Models.Link;
-using IxriNo.DataWarehouse.Models.RentalScaleDefinition;
 using IxriNo.DataWarehouse.Models.Storable;
 using IxriNo.DataWarehouse.Models.Storable.Generator;
 using IxriNo.Visuals.Controller;
 using IxriNo.Visuals.Models;
-using Resources;
 using CyraRex.Models;
-using CyraRex.Tapi;
 using EventRouter = IxriNo.DataWarehouse.Models.Events.EventRouter;
 
 namespace CyraRex.Handler

@@ -1,17 +1,12 @@
 using IxriNo.DataWarehouse;
 using IxriNo.DataWarehouse.Controller;
 using IxriNo.DataWarehouse.Controller.Synchronizing;
-using IxriNo.DataWarehouse.Dto;
-using IxriNo.DataWarehouse.Exceptions;
-using IxriNo.DataWarehouse.Models.Collections;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Storable;
 using IxriNo.Visuals.Buttons;
-using IxriNo.Visuals.Extensions;
 using IxriNo.Visuals.Models;
 using IxriNo.Visuals.Resources;
 using Microsoft.Win32;
-using Resource;
 using CyraRex.Models;
 using System;
 using System.Collections.Generic;

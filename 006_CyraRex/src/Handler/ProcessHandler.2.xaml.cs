@@ -3,33 +3,17 @@ using IxriNo.DataWarehouse.Controller;
 using IxriNo.DataWarehouse.Models;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Events;
-using IxriNo.DataWarehouse.Models.Query;
-using IxriNo.DataWarehouse.Models.Query.Generator;
 using IxriNo.DataWarehouse.Models.Storable;
-using IxriNo.DataWarehouse.Models.Storable.Enum;
-using IxriNo.DataWarehouse.Models.Transition;
-using IxriNo.DataWarehouse.Models.Transition.Warehouse;
-using IxriNo.DataWarehouse.Models.Transition.Warehouse.Xrm;
-using IxriNo.DataWarehouse.Models.UTLResult;
 using IxriNo.Visuals.Commands;
 using IxriNo.Visuals.Controller;
-using IxriNo.Visuals.Extensions;
 using IxriNo.Visuals.Models;
-using IxriNo.Visuals.Resources.DatatableSource.Collection;
-using nGantt.WPF.Models;
 using CyraRex.Controller;
-using CyraRex.Models.Enum;
-using CyraRex.Models.Query;
-using CyraRex.Models.Storable;
-using CyraRex.Models.Storable.Generic.Base;
-using CyraRex.Models.Util;
 using System;
 using System.Collections.Concurrent;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
-using IxriNo.DataWarehouse.Models.Storable.Activity;
 
 namespace CyraRex.Handler
 {

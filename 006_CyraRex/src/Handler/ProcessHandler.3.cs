@@ -1,27 +1,10 @@
 using IxriNo.DataWarehouse.Controller;
-using IxriNo.DataWarehouse.Controller.Bookings;
-using IxriNo.DataWarehouse.Controller.Documents;
-using IxriNo.DataWarehouse.Controller.Documents.LineItems;
 using IxriNo.DataWarehouse.Controller.Extensions.DataGridExtensions;
-using IxriNo.DataWarehouse.Data.ViewModels;
-using IxriNo.DataWarehouse.Extensions;
-using IxriNo.DataWarehouse.Filters;
-using IxriNo.DataWarehouse.Models.BaseTypes;
-using IxriNo.DataWarehouse.Models.Extensions;
 using IxriNo.DataWarehouse.Models.Storable;
-using IxriNo.DataWarehouse.Store;
 using IxriNo.Visuals;
 using IxriNo.Visuals.Commands;
 using IxriNo.Visuals.Models;
-using IxriNo.Visuals.UserControls.ProcessControl;
-using IxriNo.Visuals.UserControls.ProcessControl.PDF;
-using IxriNo.Visuals.UserControls.ProcessControl.PositionControl;
-using IxriNo.Visuals.UserControls.ProcessControl.PriceCalculation;
-using IxriNo.Visuals.UserControls.ProcessControl.Revision;
-using IxriNo.Visuals.Visualization.Documents;
 using Microsoft.Win32;
-using Torrotix.Cosmetix.Controller.Suppliers;
-using Syncfusion.XlsIO;
 using System;
 using System.Diagnostics;
 using System.Windows;
@@ -30,7 +13,6 @@ using System.Windows.Input;
 using static IxriNo.DataWarehouse.Models.BaseTypes.EnumPlus;
 using Binding = System.Windows.Data.Binding;
 using RenreTra.TransferModels;
-using RenreTra.LocalData.Logic;
 using Microsoft.Extensions.DependencyInjection;
 
 

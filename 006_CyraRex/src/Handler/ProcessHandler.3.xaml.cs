@@ -1,6 +1,5 @@
 using IxriNo.DataWarehouse;
 using IxriNo.DataWarehouse.Controller;
-using IxriNo.DataWarehouse.DerivedViewModels;
 using IxriNo.DataWarehouse.Models;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Storable;
@@ -9,10 +8,7 @@ using IxriNo.DataWarehouse.Models.ViewModels;
 using IxriNo.Visuals.Commands;
 using IxriNo.Visuals.Controller;
 using IxriNo.Visuals.Models;
-using IxriNo.Visuals.Process;
 using IxriNo.Visuals.Resources;
-using CyraRex.Handler.ProcessComponents;
-using CyraRex.Handler.ProcessComponents.TabItems;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -6,21 +6,12 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using IxriNo.DataWarehouse.Controller;
-using IxriNo.DataWarehouse.Controller.Mail;
-using IxriNo.DataWarehouse.Controller.Sharepoint;
-using IxriNo.DataWarehouse.Controller.Storage;
-using IxriNo.DataWarehouse.Controller.TimeTracking;
 using IxriNo.DataWarehouse.Models;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Events;
-using IxriNo.DataWarehouse.Models.EventService;
-using IxriNo.DataWarehouse.Models.Exceptions;
 using IxriNo.DataWarehouse.Models.Storable;
-using IxriNo.DataWarehouse.Models.Storable.Contacts;
-using IxriNo.DataWarehouse.Models.Storable.Events;
 using IxriNo.DataWarehouse.Models.Storable.Generator;
 using IxriNo.DataWarehouse.Models.Storable.Generic;
-using IxriNo.DataWarehouse.Models.Storable.Mail;
 using IxriNo.Visuals;
 using IxriNo.Visuals.Commands;
 using IxriNo.Visuals.Models;
@@ -28,8 +19,6 @@ using IxriNo.Visuals.Resources;
 using ListExtension = IxriNo.DataWarehouse.Controller.ListExtension;
 using ProcessController = IxriNo.DataWarehouse.Controller.ProcessController;
 using CyraRex.Controls;
-using CyraRex.Controls.TabUserControl;
-using CyraRex.Popup;
 
 namespace CyraRex.Handler
 {

@@ -1,7 +1,5 @@
 using IxriNo.DataWarehouse.Controller.Rtf.Export;
-using IxriNo.DataWarehouse.Controller.UndoStack;
 using IxriNo.DataWarehouse.Models.Enum;
-using IxriNo.DataWarehouse.Models.Interface;
 using IxriNo.DataWarehouse.Models.Storable;
 using IxriNo.Visuals.Handler;
 using IxriNo.Visuals.Models;

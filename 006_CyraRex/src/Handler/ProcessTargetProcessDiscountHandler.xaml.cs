@@ -1,6 +1,5 @@
 using IxriNo.DataWarehouse;
 using IxriNo.DataWarehouse.Controller;
-using IxriNo.Resources.Resources_IxrinoVisuals_Controller;
 using IxriNo.Visuals;
 using IxriNo.Visuals.Buttons;
 using IxriNo.Visuals.Controller;

@@ -2,7 +2,6 @@ using IxriNo.DataWarehouse;
 using IxriNo.DataWarehouse.Controller;
 using IxriNo.DataWarehouse.Models.Storable;
 using IxriNo.Visuals.Controller;
-using IxriNo.Visuals.Controller.Colors;
 using IxriNo.Visuals.ContextMenu;
 using IxriNo.Visuals.Resources;
 using System;

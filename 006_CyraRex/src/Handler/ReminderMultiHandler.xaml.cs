@@ -14,7 +14,6 @@ using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Storable;
 using IxriNo.Visuals.Controller;
 using DatabaseApi.Adapter;
-using IxriNo.Visuals.Enum;
 
 namespace CyraRex.Handler
 {

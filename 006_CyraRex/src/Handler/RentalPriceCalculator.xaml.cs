@@ -14,7 +14,6 @@ using IxriNo.Resources.Localization.IxriNoUsa.Views;
 #elif ZALNONOR
 using IxriNo.Resources.Localization.ZALNONOR.Views;
 #else
-using IxriNo.Resources.Localization;
 #endif
 
 namespace CyraRex.Handler

@@ -1,26 +1,13 @@
 using IxriNo.DataWarehouse.Models;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Storable;
-using IxriNo.DataWarehouse.Models.Visuals.MetaInformation;
-using IxriNo.DataWarehouse.TransferModels.Sepa;
-using IxriNo.DataWarehouse.Visuals.Comboboxes;
-using IxriNo.DataWarehouse.Visuals.Convert;
-using IxriNo.DataWarehouse.Webservice.Sepa;
 using IxriNo.Visuals;
 using System;
 using System.Diagnostics;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
-using IxriNo.DataWarehouse.Calculation;
-using IxriNo.DataWarehouse.Visuals.Comboboxes.CustomDataTemplates;
-using IxriNo.Visuals.Campaigns;
-using IxriNo.DataWarehouse.Models.Visuals.MetaInformation.CustomDataTemplates;
-using IxriNo.DataWarehouse.Visuals.Metadata;
 using IxriNo.Core.Storing;
-using IxriNo.Visuals.CustomerAssistant;
-using RenreTra.Transfer;
-using IxriNo.DataWarehouse.Models.Enum.MetaData;
 using RenreTra.TransferModels.Enum;
 
 namespace CyraRex.Handler

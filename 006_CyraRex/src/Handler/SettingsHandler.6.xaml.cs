@@ -10,20 +10,16 @@ using System.Windows.Input;
 using System.Windows.Threading;
 using IxriNo.DataWarehouse;
 using IxriNo.DataWarehouse.Controller;
-using IxriNo.DataWarehouse.Controller.Logic.PopupHandler;
 using IxriNo.DataWarehouse.Models;
 using IxriNo.DataWarehouse.Models.Config;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Helper;
-using IxriNo.DataWarehouse.Models.Logic;
 using IxriNo.DataWarehouse.Models.Storable;
-using IxriNo.DataWarehouse.Resources;
 using IxriNo.Visuals;
 using IxriNo.Visuals.Controller;
 using IxriNo.Visuals.Handler;
 using IxriNo.Visuals.Resources;
 using AvalonDock.Layout;
-using IxriNo.DataWarehouse.Models.Interface;
 
 namespace CyraRex.Handler
 {

@@ -1,22 +1,11 @@
-using IxriNo.DataWarehouse.AccountingControl;
 using Hardcodet.Wpf.TaskbarNotification;
 using IxriNo.DataWarehouse.Controller;
 using IxriNo.DataWarehouse.Controller.Synchronizing;
-using IxriNo.DataWarehouse.Languages;
 using IxriNo.DataWarehouse.Models;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Storable;
-using IxriNo.DataWarehouse.Properties;
-using IxriNo.DataWarehouse.Models.Visuals;
-using IxriNo.DataWarehouse.Visuals.Tables;
-using IxriNo.DataWarehouse.ServiceControl;
-using IxriNo.DataWarehouse.WPF;
 using IxriNo.Visuals.Controller;
 using IxriNo.Visuals.Resources;
-using IxriNo.Visuals.StandardsDisplay;
-using IxriNo.Visuals.TableImport;
-using IxriNo.Visuals.TelephonyControl;
-using IxriNo.Visuals.TimeControl;
 using System.Configuration;
 using System;
 using System.Collections.Generic;
@@ -26,10 +15,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Data;
-using IxriNo.Visuals.WarehouseControl;
 using IxriNo;
-using IxriNo.Visuals.ServiceControl;
-using IxriNo.DataWarehouse.DatabaseControl;
 
 namespace CyraRex.Handler
 {

@@ -8,7 +8,6 @@ using IxriNo.DataWarehouse;
 using IxriNo.DataWarehouse.Controller;
 using IxriNo.DataWarehouse.Controller.Synchronizing;
 using IxriNo.DataWarehouse.Models;
-using IxriNo.DataWarehouse.Dao;
 using IxriNo.Visuals.Resources;
 
 namespace CyraRex.Handler

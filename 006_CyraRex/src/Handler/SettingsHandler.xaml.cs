@@ -5,20 +5,14 @@ using System.IO.Ports;
 using System.Net.NetworkInformation;
 using System.Windows;
 using System.Windows.Controls;
-using DotNetProjects.Wpf.Extended.Toolkit.Both.Controls.Capturing;
-using DotNetProjects.Wpf.Extended.Toolkit.Util;
 using GoogleMaps.LocationServices;
 using IxriNo.DataWarehouse.Controller;
 using IxriNo.DataWarehouse.Models;
-using IxriNo.DataWarehouse.Models.Enums;
 using IxriNo.DataWarehouse.Webservice;
 using IxriNo.Visuals;
 using IxriNo.Visuals.Buttons;
 using IxriNo.Visuals.Controller;
 using Microsoft.Win32;
-using CyraRex.MessageHandlers;
-using CyraRex.Templates;
-using CyraRex.Uc;
 
 #endregion
 

@@ -4,21 +4,15 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Input;
-using CyraRex.Containers;
 using IxriNo.DataWarehouse;
 using IxriNo.Visuals.Controller;
 using IxriNo.Visuals.Buttons;
 using IxriNo.Visuals.Models;
 using IxriNo.Visuals.Resources;
 using IxriNo.DataWarehouse.Controller;
-using IxriNo.DataWarehouse.Controller.Printing;
-using IxriNo.DataWarehouse.Controller.Helper;
 using IxriNo.DataWarehouse.Models.Storable;
 using IxriNo.DataWarehouse.Models.Storable.Generator;
 using IxriNo.DataWarehouse.Models.Enum;
-using IxriNo.Visuals.Buttons.Special;
-using IxriNo.DataWarehouse.Controller.TapiAdapter;
-using IxriNo.DataWarehouse.Controller.TapiAdapter.Helpers;
 
 namespace CyraRex.Handler
 {

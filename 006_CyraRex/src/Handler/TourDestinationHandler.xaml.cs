@@ -1,7 +1,6 @@
 using IxriNo.DataWarehouse;
 using IxriNo.DataWarehouse.Controller;
 using IxriNo.DataWarehouse.Models.Enum;
-using IxriNo.DataWarehouse.Models.Extensions;
 using IxriNo.DataWarehouse.Models.Storable;
 using IxriNo.Visuals.Controller;
 using IxriNo.Visuals.Handler;

@@ -8,10 +8,8 @@ using IxriNo.DataWarehouse.Models;
 using IxriNo.DataWarehouse.Models.Config;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Storable;
-using IxriNo.DataWarehouse.Models.Storable.Data;
 using IxriNo.Visuals.Commands;
 using IxriNo.Visuals.Controller;
-using IxriNo.Visuals.Display;
 using IxriNo.Visuals.Models;
 using IxriNo.Visuals.Resources;
 

@@ -17,7 +17,6 @@ using IxriNo.DataWarehouse.Models.Storable;
 using IxriNo.Visuals.ContextMenu;
 using IxriNo.Visuals.Controller;
 using IxriNo.Visuals.Models;
-using IxriNo.Visuals.Universal.ColorPicker;
 
 namespace CyraRex.Handler
 {

@@ -1,4 +1,3 @@
-using Ixrino.Properties;
 using IxriNo.DataWarehouse;
 using IxriNo.DataWarehouse.Controller;
 using IxriNo.DataWarehouse.Interfaces;
@@ -6,13 +5,11 @@ using IxriNo.DataWarehouse.Models;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Export;
 using IxriNo.DataWarehouse.Models.Helper;
-using IxriNo.DataWarehouse.Models.Queries;
 using IxriNo.DataWarehouse.Models.Storable;
 using IxriNo.DataWarehouse.Models.Storable.Generator;
 using IxriNo.Visuals.Buttons;
 using IxriNo.Visuals.Commands;
 using IxriNo.Visuals.Controller;
-using IxriNo.Visuals.Controller.DataGridConfiguration;
 using IxriNo.Visuals.Handler;
 using IxriNo.Visuals.Models;
 using IxriNo.Visuals.Resources;

@@ -3,15 +3,12 @@ using IxriNo.DataWarehouse.Controller;
 using IxriNo.DataWarehouse.Models;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Export;
-using IxriNo.DataWarehouse.Models.Printing;
-using IxriNo.DataWarehouse.Models.Search;
 using IxriNo.DataWarehouse.Models.Storable;
 using IxriNo.Visuals;
 using IxriNo.Visuals.Buttons;
 using IxriNo.Visuals.Commands;
 using IxriNo.Visuals.Controller;
 using IxriNo.Visuals.ContextMenu;
-using IxriNo.Visuals.Converter;
 using IxriNo.Visuals.Handler;
 using IxriNo.Visuals.Models;
 using IxriNo.Visuals.Resources;
@@ -24,7 +21,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Input;
-using IxriNo.Visuals.Models.Translation;
 using System.Collections;
 
 namespace CyraRex.Handler

@@ -7,7 +7,6 @@ using IxriNo.DataWarehouse.Models.Storable;
 using IxriNo.DataWarehouse.Models.Translation;
 using IxriNo.Visuals;
 using IxriNo.Visuals.Controller;
-using IxriNo.Visuals.Editor;
 using IxriNo.Visuals.Handler;
 using IxriNo.Visuals.Models;
 using IxriNo.Visuals.Resources;

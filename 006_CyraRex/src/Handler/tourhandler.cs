@@ -10,7 +10,6 @@ using IxriNo.DataWarehouse;
 using IxriNo.DataWarehouse.Models;
 using IxriNo.DataWarehouse.Models.Export;
 using IxriNo.DataWarehouse.Models.Storable;
-using IxriNo.DataWarehouse.Models.Storable.Options;
 using IxriNo.DataWarehouse.Controller;
 using IxriNo.Visuals;
 using IxriNo.Visuals.Buttons;
@@ -18,9 +17,7 @@ using IxriNo.Visuals.Controller;
 using IxriNo.Visuals.Resources;
 using System.Drawing.Printing;
 using IxriNo.Visuals.Handler;
-using IxriNo.DataWarehouse.Models.Storable.Options.Layouts;
 using IxriNo.DataWarehouse.Models.Enum;
-using IxriNo.DataWarehouse.Controller.Sorting;
 
 #endregion
 

@@ -21,7 +21,6 @@ using IxriNo.Visuals.Resources;
 using SqliteApi.Adapter;
 using CyraRex.Buttons;
 using CyraRex.Initialize.Controller;
-using IxriNo.Visuals.Extensions;
 using System.Windows.Input;
 using DevartMySqlApi.Models;
 using System.Security.Principal;

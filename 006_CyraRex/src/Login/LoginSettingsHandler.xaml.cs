@@ -1,13 +1,11 @@
 using DatabaseApi.Adapter;
 using DevartMySqlApi.Adapter;
 using IxriNo.DataWarehouse.Controller;
-using IxriNo.DataWarehouse.Encryption;
 using IxriNo.DataWarehouse.Models;
 using IxriNo.DataWarehouse.Models.Config;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Storable;
 using IxriNo.DataWarehouse.Models.Translation;
-using IxriNo.DataWarehouse.Security;
 using IxriNo.DataWarehouse.Webservice.Controller;
 using IxriNo.Visuals.Controller;
 using IxriNo.Visuals.Resources;

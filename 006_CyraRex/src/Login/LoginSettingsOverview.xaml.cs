@@ -1,8 +1,6 @@
 using IxriNo.DataWarehouse.Controller;
 using IxriNo.DataWarehouse.Models;
-using IxriNo.DataWarehouse.Models.AppSettings;
 using IxriNo.DataWarehouse.Models.Config;
-using IxriNo.DataWarehouse.Models.Controller.Exceptions;
 using IxriNo.DataWarehouse.Models.Storable;
 using IxriNo.DataWarehouse.Models.Translation;
 using IxriNo.Visuals.Controller;

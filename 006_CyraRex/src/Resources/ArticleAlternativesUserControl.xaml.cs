@@ -1,15 +1,12 @@
 using IxriNo.DataWarehouse;
 using IxriNo.DataWarehouse.Controller;
-using IxriNo.DataWarehouse.Controller.Auxilary;
 using IxriNo.DataWarehouse.Controller.Synchronizing;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Storable;
 using IxriNo.Visuals.Buttons;
 using IxriNo.Visuals.Controller;
 using IxriNo.Visuals.ContextMenu;
-using IxriNo.Visuals.DataGrids;
 using IxriNo.Visuals.Handler;
-using IxriNo.Visuals.Singletons;
 using CyraRex.Handler;
 using System;
 using System.Collections.Generic;

@@ -7,16 +7,12 @@ using IxriNo.DataWarehouse.Controller;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Storable;
 using Utils = IxriNo.DataWarehouse.Utils;
-using IxriNo.DataWarehouse.Controller.Cache;
 using IxriNo.Visuals.Buttons;
 using IxriNo.Visuals.Controller;
 using IxriNo.Visuals.Handler;
-using IxriNo.Visuals.Points;
 using IxriNo.Visuals.Resources;
 using CyraRex.Handler;
-using CyraRex.Points;
 using IxriNo.DataWarehouse.Models;
-using IxriNo.DataWarehouse.Controller.Restrictions;
 
 namespace CyraRex.Resources
 {

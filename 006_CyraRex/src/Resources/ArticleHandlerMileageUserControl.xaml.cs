@@ -1,10 +1,8 @@
 using IxriNo.DataWarehouse;
 using IxriNo.DataWarehouse.Controller;
-using IxriNo.DataWarehouse.Models.Debug;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Storable;
 using IxriNo.Visuals.Controller;
-using CyraRex.Windows;
 using System;
 using System.Windows;
 using System.Windows.Controls;

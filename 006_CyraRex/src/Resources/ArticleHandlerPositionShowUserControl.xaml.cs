@@ -1,6 +1,5 @@
 using IxriNo.DataWarehouse;
 using IxriNo.DataWarehouse.Controller;
-using IxriNo.DataWarehouse.Controller.Auxilary;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Storable;
 using IxriNo.Visuals.Controller;

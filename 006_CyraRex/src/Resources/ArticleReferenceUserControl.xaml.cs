@@ -4,7 +4,6 @@ using IxriNo.DataWarehouse.Models;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Storable;
 using IxriNo.DataWarehouse.Models.Storable.Generator;
-using IxriNo.DataWarehouse.Models.Synchronization;
 using IxriNo.DataWarehouse.Controller.Synchronizing;
 using IxriNo.Visuals.Buttons;
 using IxriNo.Visuals.Controller;

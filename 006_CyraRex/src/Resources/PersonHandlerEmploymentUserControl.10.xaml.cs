@@ -1,14 +1,10 @@
 using IxriNo;
-using IxriNo.Commandability;
-using IxriNo.Controls;
 using IxriNo.DataWarehouse;
-using IxriNo.DataWarehouse.Common;
 using IxriNo.DataWarehouse.Controller;
 using IxriNo.DataWarehouse.Models;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Storable;
 using IxriNo.DataWarehouse.Models.Storable.Generator;
-using IxriNo.Exceptions;
 using nGantt.GanttChart;
 using System;
 using System.Collections.Generic;

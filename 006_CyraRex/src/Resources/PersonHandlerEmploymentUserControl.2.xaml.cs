@@ -1,7 +1,5 @@
-using nGantt.DataProvider;
 using IxriNo.DataWarehouse;
 using IxriNo.DataWarehouse.Controller;
-using IxriNo.DataWarehouse.Handler;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Storable;
 using IxriNo.Visuals.Controller;
@@ -14,15 +12,9 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Shapes;
-using IxriNo.DataWarehouse.Handler.Filter;
 using System.IO;
 using IxriNo.Visuals.Handler;
-using IxriNo.Visuals.Handler.Processes;
 using IxriNo.DataWarehouse.Controller.Export.TechnicianDeployment;
-using IxriNo.DataWarehouse.Models.Enum.Tracking;
-using IxriNo.DataWarehouse.Models.Tracking;
-using IxriNo.DataWarehouse.Services;
-using IxriNo.Visuals.Resources.Pdf;
 
 namespace CyraRex.Resources
 {

@@ -1,11 +1,7 @@
-using IxriNo.Core.Shared.BusinessLogic;
 using IxriNo.DataWarehouse.Controller;
-using IxriNo.DataWarehouse.Messages.GeneralMessages;
 using IxriNo.DataWarehouse.Models;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Storable;
-using IxriNo.DataWarehouse.Models.Utilities;
-using IxriNo.DataWarehouse.Shared.BusinessLogic;
 using IxriNo.Visuals.Controller;
 using IxriNo.Visuals.Models;
 using IxriNo.Visuals.Resources;

@@ -1,16 +1,7 @@
 namespace CyraRex.Resources
 {
 	using IxriNo.DataWarehouse;
-	using IxriNo.DataWarehouse.Extensions;
 	using IxriNo.DataWarehouse.Models.Storable;
-	using IxriNo.DataWarehouse.Properties;
-	using IxriNo.General;
-	using IxriNo.Menus;
-	using IxriNo.UserControls;
-	using IxriNo.Windows.Entry.MainEntry.NotificationHandler;
-	using IxriNo.Windows.Entry.MainEntry.Selectors;
-	using IxriNo.Windows.TagControl;
-	using IxriNo.Windows.Tagging;
 	using nGantt;
 	using nGantt.GanttChart;
 	using System;

@@ -6,24 +6,14 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
-using IxriNo.Core.Storing.History;
 using IxriNo.DataWarehouse;
 using IxriNo.DataWarehouse.Models.Enum;
-using IxriNo.DataWarehouse.Models.Row;
 using IxriNo.DataWarehouse.Models.Storable;
-using IxriNo.DataWarehouse.Search;
 using IxriNo.DataWarehouse.Webservice;
-using IxriNo.DataWarehouse.Webservice.RequestResponse.Request;
-using IxriNo.DataWarehouse.Webservice.RequestResponse.Response;
-using IxriNo.DataWarehouse.Webservice.Task;
 using nGantt;
 using nGantt.GanttChart;
-using nGantt.GanttColumns;
 using CyraRex.Buttons;
-using CyraRex.Forms;
 using CyraRex.Resources;
-using CyraRex.Utilities;
-using SystemHelper;
 
 namespace CyraRex.Resources
 {

@@ -1,4 +1,3 @@
-using IxriNo.Core.Storing.Exceptions;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -6,7 +6,6 @@ using System.Windows.Controls.Primitives;
 using IxriNo.DataWarehouse;
 using IxriNo.DataWarehouse.Controller;
 using IxriNo.DataWarehouse.Controller.Export;
-using IxriNo.DataWarehouse.Languages.Language;
 using IxriNo.DataWarehouse.Models;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Storable;

@@ -7,21 +7,15 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
 
-using AddTapi;
-using CyraRex.Dialogs;
 
 using IxriNo.Core.Storing.Controller;
 using IxriNo.DataWarehouse;
 using IxriNo.DataWarehouse.Controller;
 using IxriNo.DataWarehouse.Controller.Filter;
-using IxriNo.DataWarehouse.Controller.Storable;
 using IxriNo.DataWarehouse.Models;
 using IxriNo.DataWarehouse.Models.Enum;
-using IxriNo.DataWarehouse.Models.EventArgs;
 using IxriNo.DataWarehouse.Models.Storable;
 using IxriNo.DataWarehouse.Models.Storable.Generator;
-using IxriNo.DataWarehouse.Models.Storable.Structs;
-using IxriNo.DataWarehouse.Views;
 using IxriNo.Visuals.Resources;
 
 using Microsoft.Extensions.DependencyInjection;

@@ -6,10 +6,8 @@ using System.Windows.Controls;
 using IxriNo.DataWarehouse.Models;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Storable;
-using IxriNo.Visuals.Admin.TranslationEditor;
 using IxriNo.Visuals.Controller;
 using IxriNo.Visuals.Handler;
-using IxriNo.Visuals.ControlWorkPlace;
 using CyraRex.Handler;
 
 namespace CyraRex.Resources

@@ -1,36 +1,19 @@
 namespace CyraRex.Resources
 {
-    using AddressWizard.Classes.IxriNo;
-    using AddressWizard.Resources;
-    using Avalonstudio;
     using IxriNo.Core;
     using IxriNo.Core.Storing;
-    using IxriNo.Core.Tapi;
     using IxriNo.DataWarehouse;
     using IxriNo.DataWarehouse.Controller;
-    using IxriNo.DataWarehouse.Cron.Dto;
     using IxriNo.DataWarehouse.Models.Enum;
-    using IxriNo.DataWarehouse.Models.GoogleMaps;
-    using IxriNo.DataWarehouse.Models.Localization;
-    using IxriNo.DataWarehouse.Models.Modulation;
-    using IxriNo.DataWarehouse.Models.Password;
     using IxriNo.DataWarehouse.Models.Storable;
     using IxriNo.DataWarehouse.Models.Translation;
-    using IxriNo.DataWarehouse.Models.Web;
-    using IxriNo.DataWarehouse.Resources;
     using IxriNo.DataWarehouse.Webservice;
-    using IxriNo.Resources.UserControls;
     using IxriNo.Visuals.Controller;
     using IxriNo.Visuals.Models;
     using IxriNo.Visuals.Resources;
-    using IxriNo.Visuals.Windows;
     using Microsoft.Extensions.DependencyInjection;
-    using Models.IxriNo;
-    using Resources.UserControls;
-    using SeaShell;
     using CyraRex.Controller;
     using CyraRex.Handler;
-    using CyraRex.Resources.LinkObjects;
     using System;
     using System.Collections.Concurrent;
     using System.Collections.Generic;
@@ -54,9 +37,7 @@ namespace CyraRex.Resources
     using Warehouse = IxriNo.DataWarehouse.Models.Storable.Warehouse;
     using AutoUpdate = IxriNo.Resources.AutoUpdate;
     using System.Windows.Threading;
-    using IxriNo.Visuals.Resources.UserControls;
     using System.Reflection.Emit;
-    using IxriNo.DataWarehouse.Models.Modulation.Obsoleted;
 
     /// <summary>
     /// Interaction logic for ProcessHandlerGeneralTabUserControl.xaml

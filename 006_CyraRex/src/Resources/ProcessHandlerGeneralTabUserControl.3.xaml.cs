@@ -3,7 +3,6 @@ using IxriNo.DataWarehouse.Controller;
 using IxriNo.DataWarehouse.Models;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Storable;
-using IxriNo.DataWarehouse.Utilities.Control;
 using System.Windows.Controls;
 
 namespace CyraRex.Resources

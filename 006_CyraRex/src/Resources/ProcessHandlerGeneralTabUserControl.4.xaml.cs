@@ -5,9 +5,6 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Threading;
 using IxriNo.DataWarehouse.Models;
 using IxriNo.DataWarehouse.Models.Enum;
-using IxriNo.DataWarehouse.Storage;
-using IxriNo.DataWarehouse.Tools;
-using CyraRex.Interface;
 using Controller = IxriNo.DataWarehouse.Controller;
 
 namespace CyraRex.Resources {

@@ -1,29 +1,18 @@
 using System;
 using IxriNo.DataWarehouse;
 using IxriNo.DataWarehouse.Controller;
-using IxriNo.Visuals.Dialogs.MessageBox;
-using IxriNo.Visuals.Dialogs.YesNo;
 using IxriNo.DataWarehouse.Models;
-using IxriNo.DataWarehouse.Models.Transient;
 using IxriNo.DataWarehouse.Models.Storable;
 using System.Windows.Threading;
-using IxriNo.Visuals.Tools;
 using IxriNo.DataWarehouse.Models.Enum;
 using System.Windows;
 using System.Windows.Data;
-using IxriNo.Visuals.Dialogs.Information;
 using Microsoft.Win32;
 using System.Windows.Input;
-using CyraRex.Dialogs.NewProcess;
-using IxriNo.DataWarehouse.Models.Transient.ParallelDataLoader;
 using System.Windows.Controls;
 using System.Diagnostics;
-using CyraRex.Dialogs.NewDevice;
-using IxriNo.DataWarehouse.Models.Transient.Font;
 using System.Collections.Generic;
 using IxriNo.DataWarehouse.Webservice;
-using IxriNo.Visuals.Enum;
-using IxriNo.DataWarehouse.Models.Transient.CashDiscounts;
 
 namespace CyraRex.Resources
 {

@@ -11,8 +11,6 @@ using System.Text;
 using System.Windows;
 using System.Windows.Controls;
 using IxriNo.Visuals.Controller;
-using IxriNo.DataWarehouse.Documents;
-using IxriNo.DataWarehouse.Models.Configuration;
 using IxriNo.DataWarehouse.Models.Enum;
 
 namespace CyraRex.Resources

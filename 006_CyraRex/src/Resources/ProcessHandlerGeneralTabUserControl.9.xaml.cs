@@ -4,18 +4,9 @@ using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Storable;
 using IxriNo.DataWarehouse.Models.Storable.Generator;
 using IxriNo.DataWarehouse.Models.Storable.Generic;
-using IxriNo.DataWarehouse.Models.Storable.Restriction;
-using IxriNo.DataWarehouse.Models.Storable.StorableDate;
-using IxriNo.DataWarehouse.Models.Storable.StorableDate.Event;
 using IxriNo.DataWarehouse.Models.Translation;
-using IxriNo.DataWarehouse.Models.Dialog;
-using IxriNo.Extern.Double.MySql;
-using IxriNo.LocalData;
 using IxriNo.Visuals.Controller;
 using IxriNo.Visuals.Resources;
-using IxriNo.Visuals.Resources.COntrols;
-using IxriNo.Visuals.ViewModels;
-using IxriNo.Visuals.Windows;
 using Microsoft.Win32;
 using CyraRex.Controller;
 using CyraRex.Handler;
@@ -29,11 +20,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Threading;
-using IxriNo.DataWarehouse.Models.Project.Process;
 
-using IxriNo.DataWarehouse.Models.Storable.StorableDate.CostObject;
-using IxriNo.DataWarehouse.Models.Storable.StorableDate.CostObject.Event;
-using IxriNo.Visuals.ViewModels.StorableDate;
 
 namespace CyraRex.Resources
 {

@@ -4,7 +4,6 @@ using IxriNo.DataWarehouse.Models;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Storable;
 using IxriNo.Visuals.Handler;
-using IxriNo.Visuals.Resources.Controls.Controller;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,19 +1,15 @@
 namespace CyraRex.Resources {
     using IxriNo.DataWarehouse;
     using IxriNo.DataWarehouse.Controller;
-    using IxriNo.DataWarehouse.Controller.EventArg;
     using IxriNo.DataWarehouse.Models;
     using IxriNo.DataWarehouse.Models.Enum;
     using IxriNo.DataWarehouse.Models.Storable;
     using IxriNo.DataWarehouse.Models.Storable.Generator;
-    using IxriNo.DataWarehouse.Models.Storable.Impl;
-    using IxriNo.DataWarehouse.Utils;
     using IxriNo.Visuals;
     using IxriNo.Visuals.Commands;
     using IxriNo.Visuals.Controller;
     using IxriNo.Visuals.Resources;
     using CyraRex.Handler;
-    using CyraRex.Windows;
     using System;
     using System.Collections.Generic;
     using System.ComponentModel;
@@ -22,7 +18,6 @@ namespace CyraRex.Resources {
     using System.Windows;
     using System.Windows.Controls;
     using System.Windows.Input;
-    using IxriNo.DataWarehouse.Controller.Reports;
     using System.Windows.Media.Effects;
 
     /// <summary>

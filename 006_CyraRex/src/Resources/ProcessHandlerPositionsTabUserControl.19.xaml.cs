@@ -10,25 +10,16 @@ using System.Windows.Documents;
 using System.Windows.Input;
 using IxriNo.Core.Storing;
 using IxriNo.Core.Storing.Controller;
-using IxriNo.DataWarehouse.Computation.Controller;
 using IxriNo.DataWarehouse.Controller;
-using IxriNo.DataWarehouse.Localisation;
 using IxriNo.DataWarehouse.Models;
-using IxriNo.DataWarehouse.Models.ExpressionLightLib;
 using IxriNo.DataWarehouse.Models.Storable;
 using IxriNo.DataWarehouse.Models.Storable.Generator;
-using IxriNo.DataWarehouse.Models.SystemDescriptions;
-using IxriNo.DataWarehouse.Utils;
 using IxriNo.Visuals.Commands;
 using IxriNo.Visuals.Controller;
-using IxriNo.Visuals.Exports;
 using IxriNo.Visuals.Handler;
-using IxriNo.Visuals.Imports;
 using Microsoft.Win32;
-using Visuals.Localisation.Controller;
 using IxriNo.Visuals.Models;
 using CyraRex.Handler;
-using CyraRex.Paintable.Plugin;
 using CyraRex.Resources;
 
 namespace CyraRex.Resources

@@ -11,13 +11,7 @@ namespace CyraRex.Resources
     using IxriNo.DataWarehouse.Models;
     using IxriNo.DataWarehouse.Models.Enum;
     using IxriNo.DataWarehouse.Models.Storable;
-    using IxriNo.Resources;
-    using IxriNo.Settings;
     using IxriNo.Visuals.Commands;
-    using IxriNo.Windows;
-    using NX.Configuration;
-    using CyraRex.FormWindow;
-    using CyraRex.Utilities;
 
     /// <summary>
     /// Interaktionslogik für ProcessHandlerPositionsTabUserControl.xaml

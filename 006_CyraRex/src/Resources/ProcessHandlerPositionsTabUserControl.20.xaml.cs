@@ -8,21 +8,12 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using IxriNo.DataWarehouse.Controller;
-using IxriNo.DataWarehouse.Controller.ControllerData;
-using IxriNo.DataWarehouse.Controller.Purchasing;
 using IxriNo.DataWarehouse.Models;
-using IxriNo.DataWarehouse.Models.DataQuery;
-using IxriNo.DataWarehouse.Models.RelationalPropertyModel;
 using IxriNo.DataWarehouse.Models.Storable;
-using IxriNo.DataWarehouse.Models.Storable.Base;
-using IxriNo.DataWarehouse.Resources;
 using IxriNo.Visuals.Buttons;
 using IxriNo.Visuals.Commands;
 using IxriNo.Visuals.Controls;
-using IxriNo.Visuals.Extensions;
-using IxriNo.Visuals.Generic;
 using IxriNo.Visuals.Handler;
-using IxriNo.Visuals.ViewModels;
 
 namespace CyraRex.Resources
 {

@@ -9,12 +9,6 @@ namespace CyraRex.Resources
     using System.Windows.Controls;
     using System.Windows.Controls.Primitives;
     using Controller;
-    using Database;
-    using Extensions;
-    using Helper;
-    using IxriNo.Base.Controls;
-    using IxriNo.Base.Extensions;
-    using IxriNo.Base.Workspaces;
     using IxriNo.DataWarehouse;
     using IxriNo.DataWarehouse.Controller;
     using IxriNo.DataWarehouse.Models;
@@ -22,17 +16,10 @@ namespace CyraRex.Resources
     using IxriNo.DataWarehouse.Models.Enum;
     using IxriNo.DataWarehouse.Models.Storable;
     using IxriNo.DataWarehouse.Models.Storable.Generator;
-    using IxriNo.DataWarehouse.Models.StorableQuery;
     using IxriNo.Visuals;
-    using IxriNo.Visuals.ArticleType;
-    using IxriNo.Visuals.Calculation;
     using IxriNo.Visuals.Commands;
     using IxriNo.Visuals.Controller;
     using IxriNo.Visuals.Controls;
-    using IxriNo.Visuals.DragDrop;
-    using IxriNo.Visuals.Filter;
-    using IxriNo.Visuals.WindowHandler;
-    using WelneriaCore.Extensions;
 
     public partial class ProcessHandlerPositionsTabUserControl : UserControl, INotifyPropertyChanged, ICommandPostProcessor
     {

@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 using IxriNo.DataWarehouse;
 using IxriNo.DataWarehouse.Controller;
-using IxriNo.DataWarehouse.Converters;
 using IxriNo.DataWarehouse.Models;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Storable;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Windows.Controls;
 using IxriNo.DataWarehouse;
-using IxriNo.DataWarehouse.Object;
 using IxriNo.Visuals.Buttons;
 using IxriNo.Visuals.Controller;
 using IxriNo.Visuals.Ribbon.Resources;

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Windows;
 using IxriNo.DataWarehouse;
 using IxriNo.DataWarehouse.Controller;
-using IxriNo.DataWarehouse.InterfaceCollection;
 using IxriNo.DataWarehouse.Models.Storable;
 using IxriNo.Visuals.Controller;
 using IxriNo.DataWarehouse.Models.Enum;

@@ -6,12 +6,9 @@ using IxriNo.DataWarehouse;
 using IxriNo.DataWarehouse.Controller;
 using IxriNo.DataWarehouse.Models;
 using IxriNo.DataWarehouse.Models.Enum;
-using IxriNo.DataWarehouse.Storing;
 using IxriNo.Visuals.Buttons;
-using IxriNo.Visuals.Client;
 using IxriNo.Visuals.Commands;
 using IxriNo.Visuals.Ribbon;
-using Ixrino.Visuals.Ribbon;
 using IxriNo.Visuals.Controller;
 
 #endregion

@@ -5,7 +5,6 @@ using System.Windows.Documents;
 using IxriNo.DataWarehouse;
 using IxriNo.Visuals.Buttons;
 using IxriNo.Visuals.Controller;
-using IxriNo.Visuals.Ribbon.WindowManagement;
 
 namespace CyraRex.Ribbon
 {

@@ -1,7 +1,6 @@
 using IxriNo.DataWarehouse;
 using IxriNo.Visuals.Buttons;
 using IxriNo.Visuals.Controller;
-using IxriNo.Visuals.Ribbon.WindowManagement;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;

@@ -6,7 +6,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using IxriNo.DataWarehouse;
 using IxriNo.DataWarehouse.Controller;
-using IxriNo.DataWarehouse.Enumeration;
 using IxriNo.DataWarehouse.Models;
 using IxriNo.DataWarehouse.Models.Storable;
 using IxriNo.Visuals.Controller;

@@ -1,7 +1,6 @@
 using System.Windows.Controls;
 using IxriNo.DataWarehouse;
 using IxriNo.DataWarehouse.Controller;
-using IxriNo.DataWarehouse.Enumeration;
 using IxriNo.DataWarehouse.Models;
 using IxriNo.DataWarehouse.Models.Storable;
 using IxriNo.Visuals.Controller;

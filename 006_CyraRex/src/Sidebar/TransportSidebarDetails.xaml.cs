@@ -1,9 +1,7 @@
 using IxriNo.DataWarehouse;
 using IxriNo.DataWarehouse.Models;
 using IxriNo.DataWarehouse.Models.Storable;
-using IxriNo.Utils;
 using IxriNo.Visuals.Controller;
-using CyraRex.Popup;
 using System.Windows.Controls;
 using System.Windows.Input;
 

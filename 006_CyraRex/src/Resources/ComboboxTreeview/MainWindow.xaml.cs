@@ -1,4 +1,3 @@
-using CyraRex.Resources.DataTemplates;
 using System.Windows;
 
 namespace CyraRex.Resources.ComboboxTreeview
