@@ -2,6 +2,7 @@
 using System;
 using System.Data;
 using System.Data.Common;
+using System.Text.RegularExpressions;
 
 namespace Devart.Data.MySql
 {
@@ -16,6 +17,8 @@ namespace Devart.Data.MySql
 
         private MySqlConnection _connection;
 
+        private string _commandText;
+
         public MySqlCommand(string commandText, MySqlConnection connection)
         {
             CommandText = commandText;
@@ -24,8 +27,8 @@ namespace Devart.Data.MySql
 
         public override string CommandText
         {
-            get => _inner.CommandText;
-            set => _inner.CommandText = value;
+            get => _commandText;
+            set => _commandText = value;
         }
 
         public override int CommandTimeout
@@ -116,14 +119,26 @@ namespace Devart.Data.MySql
         private T Run<T>(Func<T> call)
         {
             _inner.Parameters.Clear();
+            var commandText = _commandText;
+            var names = new System.Collections.Generic.HashSet<string>(StringComparer.Ordinal);
             foreach (MySqlParameter parameter in _parameters)
             {
                 // dotConnect binds a name to the first parameter of that name; MySqlConnector refuses repeats.
-                if (!_inner.Parameters.Contains(parameter.ParameterName))
+                var name = parameter.ParameterName?.TrimStart('@', '?');
+                if (names.Add(name))
                 {
-                    _inner.Parameters.Add(parameter.ToMySqlConnector());
+                    var inner = parameter.ToMySqlConnector();
+                    // Names that differ in case only (@identifier, @Identifier) are two parameters to dotConnect but one
+                    // to MySqlConnector: the later one goes over under a name of its own, in the SQL text as well.
+                    if (_inner.Parameters.Contains(name))
+                    {
+                        inner.ParameterName = "@p" + names.Count + "_" + name;
+                        commandText = Regex.Replace(commandText, @"(?<![\w@?])[@?]" + Regex.Escape(name) + @"(?!\w)", inner.ParameterName);
+                    }
+                    _inner.Parameters.Add(inner);
                 }
             }
+            _inner.CommandText = commandText;
             return MySqlException.Translate(call);
         }
 
