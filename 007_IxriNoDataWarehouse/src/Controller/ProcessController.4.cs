@@ -616,6 +616,7 @@ namespace IxriNo.DataWarehouse.Controller
                 {
                     process.SetPayment(payment);
                 }
+                process.Valuta = customer.GetValutaForProcessType(processType, processVariation) ?? process.Valuta;
 
                 Shipping shipping = customer.GetShippingForProcessType(processType, processVariation);
                 if (shipping != null)
