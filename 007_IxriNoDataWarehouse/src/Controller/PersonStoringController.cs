@@ -163,6 +163,7 @@ namespace IxriNo.DataWarehouse.Controller
     {
       if (person != null)
       {
+        dataCollection.AllPersons.Remove(person);
         if (person.PersonType == IxriNo.DataWarehouse.Models.Enum.PersonType.Customer) dataCollection.PersonCustomer.Remove(person as Customer);
         else if (person.PersonType == IxriNo.DataWarehouse.Models.Enum.PersonType.Supplier) dataCollection.PersonSupplier.Remove(person as Supplier);
         else if (person.PersonType == IxriNo.DataWarehouse.Models.Enum.PersonType.Crew) dataCollection.PersonCrew.Remove(person as Crew);
@@ -183,6 +184,7 @@ namespace IxriNo.DataWarehouse.Controller
         else if (personType == IxriNo.DataWarehouse.Models.Enum.PersonType.Supplier) dataCollection.PersonSupplier.Add(person as Supplier);
         else if (personType == IxriNo.DataWarehouse.Models.Enum.PersonType.Crew) dataCollection.PersonCrew.Add(person as Crew);
         else if (personType == IxriNo.DataWarehouse.Models.Enum.PersonType.User) dataCollection.PersonUser.Add(person as PersonUser);
+        dataCollection.AllPersons.AddUnique(person);
       }
 
       StoringProcessor.HandleStorable((IStorable)person);

@@ -356,6 +356,7 @@ namespace IxriNo.DataWarehouse.Models.Storable
                 // The definition row is queued for deletion first. The related objects below are
                 // removed after it, in the order written.
                 DeleteDefinition();
+                DataCollection.CurrentInstance?.AllPersons.Remove(this);
                 // Each attached certificate is deleted only when present. A null slot is skipped.
                 if (RegisterExtract != null)
                 {
