@@ -26,6 +26,7 @@ namespace IxriNo.DataWarehouse.Controller {
         private const int MARGIN_BOTTOM = 20;
         private const int MARGIN_LEFT = 20;
         private const int LINE_HEIGHT = 12;
+        private static PdfSharp.Fonts.IFontResolver _fontResolver = PdfSharp.Fonts.GlobalFontSettings.FontResolver ??= new Export.TimeTrackingExcel.CarlitoFontResolver(System.IO.Path.Combine(Models.AppDataFiles.CONTENT_FILES_FOLDER, "fonts"));
         private static XFont _font = new XFont("Carlito", 10);
         private static XFont _fontBold = new XFont("Carlito", 10, XFontStyleEx.Bold);
         private static XFont _fontTitle = new XFont("Carlito", 14, XFontStyleEx.Bold);
