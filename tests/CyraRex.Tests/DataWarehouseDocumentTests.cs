@@ -1,0 +1,87 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using IxriNo.DataWarehouse;
+using IxriNo.DataWarehouse.Controller;
+using IxriNo.DataWarehouse.Models;
+using IxriNo.DataWarehouse.Models.Enum;
+using IxriNo.DataWarehouse.Models.Storable;
+using Xunit;
+
+namespace CyraRex.Tests
+{
+    /// <summary>
+    /// An invoice converted from a customer's confirmation, a customer typed in twice, a time-tracking PDF.
+    /// </summary>
+    [Collection(DataWarehouseCollection.Name)]
+    public class DataWarehouseDocumentTests : IDisposable
+    {
+        private readonly DataWarehouseFixture _fixture;
+        private DataCollection Dc => _fixture.DataCollection;
+        private readonly IDisposable _signedIn;
+
+        public DataWarehouseDocumentTests(DataWarehouseFixture fixture)
+        {
+            _fixture = fixture;
+            _signedIn = DataWarehouseInvoices.SignIn(Dc);
+        }
+
+        public void Dispose() => _signedIn.Dispose();
+
+        [Fact]
+        public void ConvertedInvoiceKeepsItsNumberAndIsDueAfterItsTerms()
+        {
+            var customer = DataWarehouseInvoices.NewCustomer(Dc);
+            customer.SellingValuta = SpecialDateRelativeDayOfMonth.Immediately;
+            customer.HasChanged = true;
+            Assert.True(StoringProcessor.HandleStorable(customer));
+            var confirmation = DataWarehouseInvoices.NewSource(Dc, ProcessType.SellingProcess, ProcessVariation.Confirmation, customer, 10, false, 100m);
+
+            // ProcessUIController.ConvertProcess (009; its dialogs and splash screen need WPF's windows), step by step:
+            // the source read again, the invoice built and stored by the conversion dialog (ConvertProcessToInvoiceHandler),
+            // then numbered and stored again, its valuta dated from its date.
+            confirmation.Load();
+            var invoice = ProcessController.CreateTargetProcessBaseForConversion(Dc, confirmation, ProcessVariation.Invoice);
+            Dc.Processes.Add(invoice);
+            Assert.True(StoringProcessor.HandleStorable(invoice));
+            var number = GenericNumberAssignment.GetGenericNumber(Dc.GenericNumberAssignments, invoice.Client, invoice.ProcessType, invoice.ProcessVariation);
+            invoice.Identifier = ProcessController.GetTextReplacementListForRevision(invoice).Replace(number.ReserveNumber(ProcessController.GetTextReplacementListForIdentifier(invoice)));
+            invoice.HasChanged = true;
+            Assert.True(StoringProcessor.HandleStorable(invoice));
+            invoice.ValutaDate = DateTimeController.ValidateDate(invoice.Date.Value, invoice.Valuta);
+
+            Assert.Equal(invoice.Identifier, _fixture.Scalar($"SELECT Identifier FROM processes WHERE Hashcode = '{invoice.Hashcode}'"));
+            Assert.Equal(invoice.Date.Value.AddDays(10), invoice.InvoiceDueDate);
+        }
+
+        [Fact]
+        public void SecondIdenticalCustomerIsFoundAsDuplicate()
+        {
+            // PersonHandler: Save of a new customer, then the duplicate check of the same customer typed in again.
+            // (Taking a person out of the collections again needs WPF's Application, which does not start here.)
+            var company = DataWarehouseInvoices.Unique("Kunde ");
+            var first = new Customer { Company = company, PersonVariation = PersonVariation.Company, IsLoaded = true };
+            PersonStoringController.Enqueue(Dc, EditMode.New, PersonType.Customer, first);
+            var second = new Customer { Company = company, PersonVariation = PersonVariation.Company, IsLoaded = true };
+            Assert.Equal(first, Assert.Single(DeduplicationController.PersonDeduplication(Dc, second)));
+        }
+
+        [Fact]
+        public void TimeTrackingExportWritesAPdf()
+        {
+            var start = new DateTime(2030, 3, 4, 8, 0, 0);
+            var tracking = new TimeTracking { IsLoaded = true, Start = start, End = start.AddHours(9), Commentary = "Aufbau" };
+            // TimeTrackingExportController.Export writes the document, then opens it in Windows' PDF viewer (not here).
+            var path = Path.Combine(Path.GetTempPath(), TimeTrackingExportController.GetFilename("Gast GmbH", DataWarehouseInvoices.Unique("AB-")));
+            try
+            {
+                TimeTrackingExportController.CreatePdfDocumentTimeTrackings(new List<TimeTracking> { tracking }, "Gast GmbH", start, start.AddHours(9), "AB-1", "Sommerfest").Save(path);
+                Assert.StartsWith("%PDF", File.ReadAllText(path));
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+        }
+    }
+}
