@@ -42,7 +42,7 @@ namespace CyraRex.Buttons
         /// <summary>
         /// Disables the whole UserControl, which also disables the inner Button.
         /// </summary>
-        bool IButton.IsEnabled { set => IsEnabled = value; }
+        bool IButton.IsEnabled { get => IsEnabled; set => IsEnabled = value; }
         double IButton.Opacity { get => this.Opacity; set => this.Opacity = value; }
     }
 }

@@ -49,7 +49,7 @@ namespace CyraRex.Buttons
         /// <summary>
         /// Disabling the UserControl also stops Click handlers and the command on the inner Button.
         /// </summary>
-        bool IButton.IsEnabled { set => IsEnabled = value; }
+        bool IButton.IsEnabled { get => IsEnabled; set => IsEnabled = value; }
         double IButton.Opacity { get => this.Opacity; set => this.Opacity = value; }
     }
 }

@@ -44,6 +44,7 @@ namespace CyraRex.Buttons
         /// </summary>
         bool IButton.IsEnabled
         {
+            get => IsEnabled;
             set { IsEnabled = value; }
         }
         #endregion

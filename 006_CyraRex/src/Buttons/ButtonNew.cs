@@ -41,7 +41,7 @@ namespace CyraRex.Buttons
         /// <summary>
         /// Enabling or disabling the UserControl also covers the contained Button.
         /// </summary>
-        bool IButton.IsEnabled { set => IsEnabled = value; }
+        bool IButton.IsEnabled { get => IsEnabled; set => IsEnabled = value; }
         double IButton.Opacity { get => this.Opacity; set => this.Opacity = value; }
     }
 }

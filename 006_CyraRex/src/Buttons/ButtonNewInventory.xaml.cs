@@ -43,6 +43,7 @@ namespace CyraRex.Buttons
         /// </summary>
         bool IButton.IsEnabled
         {
+            get => this.IsEnabled;
             set => this.IsEnabled = value;
         }
 

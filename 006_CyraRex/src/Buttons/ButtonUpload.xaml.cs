@@ -42,6 +42,7 @@ namespace CyraRex.Buttons
         /// </summary>
         bool IButton.IsEnabled
         {
+            get => IsEnabled;
             set { IsEnabled = value; }
         }
 

@@ -79,6 +79,7 @@ namespace CyraRex.Buttons
 
         bool IxriNo.Visuals.Buttons.IButton.IsEnabled
         {
+            get => this.IsEnabled;
             set
             {
                 this.IsEnabled = value;

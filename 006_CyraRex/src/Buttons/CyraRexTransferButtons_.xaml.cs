@@ -70,6 +70,7 @@ namespace CyraRex.Buttons
 
         bool IxriNo.Visuals.Buttons.IButton.IsEnabled
         {
+            get => this.IsEnabled;
             set
             {
                 this.IsEnabled = value;

@@ -42,6 +42,7 @@ namespace CyraRex.Buttons
 
         bool IButton.IsEnabled
         {
+            get => IsEnabled;
             set { IsEnabled = value; }
         }
 

@@ -52,7 +52,7 @@ namespace CyraRex.Buttons
         /// Write-only through the interface; disabling the whole control also blocks access to the
         /// drop-down items.
         /// </summary>
-        bool IButton.IsEnabled { set => IsEnabled = value; }
+        bool IButton.IsEnabled { get => IsEnabled; set => IsEnabled = value; }
         double IButton.Opacity { get => this.Opacity; set => this.Opacity = value; }
 
     }

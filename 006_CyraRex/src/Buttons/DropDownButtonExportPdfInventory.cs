@@ -52,7 +52,7 @@ namespace CyraRex.Buttons
         /// Interface setter only; disabling the whole control also disables the items in the
         /// drop-down list.
         /// </summary>
-        bool IButton.IsEnabled { set => IsEnabled = value; }
+        bool IButton.IsEnabled { get => IsEnabled; set => IsEnabled = value; }
         double IButton.Opacity { get => this.Opacity; set => this.Opacity = value; }
 
     }

@@ -51,7 +51,7 @@ namespace CyraRex.Buttons
         /// Setting this disables the drop-down items along with the button, because they live
         /// inside this control.
         /// </summary>
-        bool IButton.IsEnabled { set => IsEnabled = value; }
+        bool IButton.IsEnabled { get => IsEnabled; set => IsEnabled = value; }
         double IButton.Opacity { get => this.Opacity; set => this.Opacity = value; }
 
     }

@@ -50,7 +50,7 @@ namespace CyraRex.Buttons
         /// Setting false through the interface greys out the button and its drop-down items
         /// together.
         /// </summary>
-        bool IButton.IsEnabled { set => IsEnabled = value; }
+        bool IButton.IsEnabled { get => IsEnabled; set => IsEnabled = value; }
         double IButton.Opacity { get => this.Opacity; set => this.Opacity = value; }
 
     }

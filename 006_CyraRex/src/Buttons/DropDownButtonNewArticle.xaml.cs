@@ -45,6 +45,7 @@ namespace CyraRex.Buttons
 
         bool IButton.IsEnabled
         {
+            get => this.IsEnabled;
             set => this.IsEnabled = value;
         }
 

@@ -51,7 +51,7 @@ namespace CyraRex.Buttons
         /// Disabling through the interface also makes all quick-invoice items in the list
         /// unreachable.
         /// </summary>
-        bool IButton.IsEnabled { set => IsEnabled = value; }
+        bool IButton.IsEnabled { get => IsEnabled; set => IsEnabled = value; }
         double IButton.Opacity { get => this.Opacity; set => this.Opacity = value; }
 
     }

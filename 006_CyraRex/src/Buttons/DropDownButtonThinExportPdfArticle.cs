@@ -50,7 +50,7 @@ namespace CyraRex.Buttons
         /// <summary>
         /// Disabling the whole control also blocks the public article and label export items.
         /// </summary>
-        bool IButton.IsEnabled { set => IsEnabled = value; }
+        bool IButton.IsEnabled { get => IsEnabled; set => IsEnabled = value; }
         double IButton.Opacity { get => this.Opacity; set => this.Opacity = value; }
 
     }

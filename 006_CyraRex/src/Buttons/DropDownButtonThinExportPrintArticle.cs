@@ -51,7 +51,7 @@ namespace CyraRex.Buttons
         /// Also disables the print items in the drop-down list, since they are children of this
         /// control.
         /// </summary>
-        bool IButton.IsEnabled { set => IsEnabled = value; }
+        bool IButton.IsEnabled { get => IsEnabled; set => IsEnabled = value; }
         double IButton.Opacity { get => this.Opacity; set => this.Opacity = value; }
 
     }
