@@ -40,7 +40,7 @@ namespace CyraRex.Buttons
 
 
         /// <summary>
-        /// Only a setter is given; IsEnabled is read through the inherited UserControl property.
+        /// Reads and sets the inherited UserControl property.
         /// </summary>
         bool IButton.IsEnabled
         {

@@ -49,7 +49,7 @@ namespace CyraRex.Buttons
         }
 
         /// <summary>
-        /// Write-only through the interface; disabling the whole control also blocks access to the
+        /// Disabling the whole control also blocks access to the
         /// drop-down items.
         /// </summary>
         bool IButton.IsEnabled { get => IsEnabled; set => IsEnabled = value; }

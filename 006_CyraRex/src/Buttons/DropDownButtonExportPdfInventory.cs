@@ -49,7 +49,7 @@ namespace CyraRex.Buttons
         }
 
         /// <summary>
-        /// Interface setter only; disabling the whole control also disables the items in the
+        /// Disabling the whole control also disables the items in the
         /// drop-down list.
         /// </summary>
         bool IButton.IsEnabled { get => IsEnabled; set => IsEnabled = value; }
