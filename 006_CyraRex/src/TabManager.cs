@@ -16,6 +16,7 @@ using System.Windows;
 using System.Windows.Media.Imaging;
 using System.Windows.Threading;
 using CyraRex.Handler;
+using IxriNo.Visuals;
 
 namespace CyraRex
 {
