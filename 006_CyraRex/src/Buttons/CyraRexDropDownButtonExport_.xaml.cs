@@ -42,8 +42,8 @@ namespace CyraRex.Buttons
 
         private void Render(IxriNo.DataWarehouse.Models.Enum.ExportType exportType)
         {
-            if (exportType == IxriNo.DataWarehouse.Models.Enum.ExportType.ProcessPDFMapiAddition
-                || exportType == IxriNo.DataWarehouse.Models.Enum.ExportType.ProcessPDFDirectMailAddition)
+            if (exportType == IxriNo.DataWarehouse.Models.Enum.ExportType.Mail_Mapi
+                || exportType == IxriNo.DataWarehouse.Models.Enum.ExportType.Mail_Direct)
             {
                 ((System.Windows.Controls.Image)((System.Windows.Controls.Grid)Button.Content)
                 .Children[0]).Visibility = System.Windows.Visibility.Collapsed;
@@ -58,11 +58,11 @@ namespace CyraRex.Buttons
             var translator = ControlTranslator.Instance(IxriNo.DataWarehouse.DataCollection.CurrentInstance);
 
             string addition = "";
-            if (exportType == IxriNo.DataWarehouse.Models.Enum.ExportType.ProcessPDFDirectMailAddition)
+            if (exportType == IxriNo.DataWarehouse.Models.Enum.ExportType.Mail_Direct)
             {
                 addition = translator.TranslateCode("ContextMenuDirectMailAddition");
             }
-            else if (exportType == IxriNo.DataWarehouse.Models.Enum.ExportType.ProcessPDFMapiAddition)
+            else if (exportType == IxriNo.DataWarehouse.Models.Enum.ExportType.Mail_Mapi)
             {
                 addition = translator.TranslateCode("ContextMenuMapiAddition");
             }

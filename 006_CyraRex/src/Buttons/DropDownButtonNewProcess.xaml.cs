@@ -13,6 +13,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Input;
+using TextBlock = System.Windows.Controls.TextBlock;
 
 namespace CyraRex.Buttons
 {

@@ -126,9 +126,9 @@ namespace CyraRex.Buttons
             controlTranlate.TranslateToolTipOfButton(this.ButtonExportPrint.ExportPrintDeviceChecksButton, "ToolTipProcessPrintDeviceChecksButton");
 
             controlTranlate.TranslateButton(this.ButtonExportEmailMapi, "RibbonExportMapi", "ToolTipExportMapi");
-            this.ButtonExportEmailMapi.Initialize(ExportType.EmailMapi);
+            this.ButtonExportEmailMapi.Initialize(ExportType.Mail_Mapi);
             controlTranlate.TranslateButton(this.ButtonExportEmailDirect, "RibbonExportDirectMail", "ToolTipExportDirectMail");
-            this.ButtonExportEmailDirect.Initialize(ExportType.EmailDirect);
+            this.ButtonExportEmailDirect.Initialize(ExportType.Mail_Direct);
             this.ButtonConvertToLetter.Text = controlTranlate.TranslateCode("RibbonLargeLetter");
             controlTranlate.TranslateToolTipOfButton(this.ButtonConvertToLetter, "ToolTipProcessConvertToLetterButton");
         }

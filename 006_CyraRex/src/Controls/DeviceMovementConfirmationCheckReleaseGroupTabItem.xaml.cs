@@ -141,7 +141,7 @@ namespace CyraRex.Controls
                             // article. For example, expected 10 and counted 7 gives 3; later
                             // expected dummy rows for the same article add their amounts to this
                             // clone.
-                            var dummySerial = DeviceMovementController.Clone(movement, true);
+                            var dummySerial = DeviceMovementController.Clone(movement, true, false);
                             dummySerial.Amount -= dataCollectionDeviceMovementsForThisProcessAndReleaseGroup.Where(d => d.IsDummySerial && d.Article != null && d.Article.SummaryHashcode == movement.Article.SummaryHashcode).Sum(d => d.Amount);
                             missingMovements.Add(dummySerial);
                         }
@@ -168,7 +168,7 @@ namespace CyraRex.Controls
                         {
                             // For example, counted 12 and expected 10 for one article gives a row
                             // of 2.
-                            var dummySerial = DeviceMovementController.Clone(movement, true);
+                            var dummySerial = DeviceMovementController.Clone(movement, true, false);
                             dummySerial.Amount -= movements.Where(d => d.IsDummySerial && d.Article != null && d.Article.SummaryHashcode == movement.Article.SummaryHashcode).Sum(d => d.Amount);
                             additionalMovements.Add(dummySerial);
                         }

@@ -243,9 +243,9 @@ namespace CyraRex.Login
                                 TextBoxUserName.Text,
                                 TextBoxUserPassword.Password,
                                 privilegesRequired,
-                                allowUserToLogin: true,
-                                updateRequired: existingDatabase,
-                                majorToThirdDigit: majorToThirdDigit);
+                                true,
+                                existingDatabase,
+                                majorToThirdDigit);
 
                             if (User != null)
                             {
@@ -356,7 +356,7 @@ namespace CyraRex.Login
             string connServiceUrl = string.Empty;
             string updateServiceUrl = string.Empty; 
 
-            ServiceUrlController.InitializeServiceUrl(AppDataFiles.SERVICE_URL_FILE_PATH, ref regServiceUrl, ref connServiceUrl, ref updateServiceUrl);
+            ServiceUrlController.InitializeServiceUrl(AppDataFiles.SERVICE_URL_FILE_PATH, out regServiceUrl, out connServiceUrl, out updateServiceUrl);
 
             configuration.RegistrationServiceUrl = regServiceUrl;
             configuration.ConnectionServiceUrl = connServiceUrl;

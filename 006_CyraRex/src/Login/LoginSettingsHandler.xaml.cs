@@ -205,7 +205,7 @@ namespace CyraRex.Login
                         var connectionServerUrl = string.Empty;
                         var updateServerUrl = string.Empty;
 
-                        ServiceUrlController.InitializeServiceUrl(AppDataFiles.SERVICE_URL_FILE_PATH, ref registrationServerUrl, ref connectionServerUrl, ref updateServerUrl);
+                        ServiceUrlController.InitializeServiceUrl(AppDataFiles.SERVICE_URL_FILE_PATH, out registrationServerUrl, out connectionServerUrl, out updateServerUrl);
 
                         Configuration.RegistrationServiceUrl = registrationServerUrl;
                         Configuration.ConnectionServiceUrl = connectionServerUrl;

@@ -25,11 +25,11 @@ namespace CyraRex.Ribbon {
             FilterTemplateUserControl.Initialize(DataCollection.CurrentInstance.Configuration.ProcessFilterData, LoadFilterTemplate, SaveFilterTemplate);
 
             // Export
-            ExportPDFButton.Initialize(ExportType.PDF);
+            ExportPDFButton.Initialize(ExportType.Pdf);
             // Each export button learns its export type here, before any text is set. Their labels
             // and tooltips are applied in TranslateControls.
-            ExportDirectMail.Initialize(ExportType.DirectMail);
-            ExportMapi.Initialize(ExportType.Mapi);
+            ExportDirectMail.Initialize(ExportType.Mail_Direct);
+            ExportMapi.Initialize(ExportType.Mail_Mapi);
         }
 
         /// <summary>

@@ -97,7 +97,7 @@ namespace CyraRex.Sidebar
 
 				if (DataGridArticles.Columns.Count == 0)
 				{
-					DataGridControls.RenderDataGridColumns(DataGridArticles, dataCollection.Configuration.ShortPositionColumns, renderCheckboxColumn: true);
+					DataGridControls.RenderDataGridColumns(DataGridArticles, dataCollection.Configuration.ShortPositionColumns);
 				}
 
 				// Clearing the source first makes the grid rebind even if the previous list had

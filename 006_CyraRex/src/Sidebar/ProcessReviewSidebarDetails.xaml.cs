@@ -83,7 +83,7 @@ namespace CyraRex.Sidebar
 			if (DataGridValidations.Columns.Count == 0)
 			{
 				DataGridValidations.Columns.Clear();
-				DataGridControls.RenderDataGridColumns(DataGridValidations, dataCollection.Configuration.ValidationColumns, renderCheckboxColumn: true);
+				DataGridControls.RenderDataGridColumns(DataGridValidations, dataCollection.Configuration.ValidationColumns);
 			}
 
 			// Setting ItemsSource to the same list instance would not change the view on its own.

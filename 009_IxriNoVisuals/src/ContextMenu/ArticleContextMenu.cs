@@ -22,6 +22,14 @@ namespace IxriNo.Visuals.ContextMenu
         }
 
         /// <summary>
+        /// The article list hands its bindings too; the menus need only the commands.
+        /// </summary>
+        public ArticleContextMenu(DataCollection dataCollection, Dictionary<string, RoutedCommand> commandCollection, Dictionary<string, System.Windows.Data.Binding> bindingCollection)
+            : this(dataCollection, commandCollection)
+        {
+        }
+
+        /// <summary>
         /// The menu of the instance list: assign a scan code, mark the device as broken, print
         /// its label and edit its mileage, labelled like the list's buttons.
         /// </summary>
@@ -32,6 +40,17 @@ namespace IxriNo.Visuals.ContextMenu
             contextMenu.Items.Add(CreateMenuItem("FormIsBroken", "CommandDeviceIsBroken", target));
             contextMenu.Items.Add(CreateMenuItem("BarcodeArticle", "CommandPdfLabel", target));
             contextMenu.Items.Add(CreateMenuItem("ButtonEditMileage", "CommandEditMileage", target));
+            return contextMenu;
+        }
+
+        /// <summary>
+        /// The menu of the stock sidebar: show the article in the article tab and edit it.
+        /// </summary>
+        public System.Windows.Controls.ContextMenu GetContextMenuArticleStockSidebar(IInputElement target)
+        {
+            System.Windows.Controls.ContextMenu contextMenu = new System.Windows.Controls.ContextMenu();
+            contextMenu.Items.Add(CreateMenuItem("ContextMenuSelect", "CommandSelectArticle", target));
+            contextMenu.Items.Add(CreateMenuItem("ContextMenuEdit", "CommandEditArticle", target));
             return contextMenu;
         }
 
