@@ -48,7 +48,7 @@ namespace CyraRex
             if (ConfigurationHandler.LanguageFileExists())
             {
                 string isoCode = ConfigurationHandler.ReadLanguageFile();
-                translationCollection = translationCollections.FirstOrDefault(t => t.IsoCode == isoCode);
+                translationCollection = translationCollections.FirstOrDefault(t => t != null && t.IsoCode == isoCode);
             }
             if (translationCollection == null)
             {
