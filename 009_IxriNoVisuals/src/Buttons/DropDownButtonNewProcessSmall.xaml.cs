@@ -13,13 +13,16 @@ namespace IxriNo.Visuals.Buttons
 {
     /// <summary>
     /// Small drop-down that opens a new process editor of the chosen type, tied to the process
-    /// project given by AugmentForm. Editors come from the registered IProcessHandlerManager.
+    /// project given by AugmentForm or to the person given by Augment. Editors come from the
+    /// registered IProcessHandlerManager. Once a new process is saved and its editor closed,
+    /// OnProcessCreated is raised with the process as sender.
     /// </summary>
     public partial class DropDownButtonNewProcessSmall : UserControl, IButton
     {
         private Window _owner;
         private DataCollection _dataCollection;
         private ProcessProject _processProject;
+        private Person _person;
 
         public DropDownButtonNewProcessSmall()
         {
@@ -34,6 +37,8 @@ namespace IxriNo.Visuals.Buttons
         /// True opens the editor modally, false opens it beside its owner.
         /// </summary>
         public bool ShowDialog { get; set; } = true;
+
+        public RoutedEventHandler OnProcessCreated { get; set; }
 
         public void Initialize(Window owner, DataCollection dataCollection)
         {
@@ -65,6 +70,14 @@ namespace IxriNo.Visuals.Buttons
         }
 
         /// <summary>
+        /// New processes are created for this person.
+        /// </summary>
+        public void Augment(Person person)
+        {
+            _person = person;
+        }
+
+        /// <summary>
         /// A null process type stands for the quick sale: a selling confirmation for the current
         /// client.
         /// </summary>
@@ -88,7 +101,14 @@ namespace IxriNo.Visuals.Buttons
                 var manager = Di.Get<IProcessHandlerManager>();
                 var handler = processType == null
                     ? manager.NewShortProcessHandler(_owner, _dataCollection, ProcessType.SellingProcess, ProcessVariation.Confirmation, _dataCollection.CurrentClient)
-                    : manager.NewProcessHandler(_owner, _dataCollection, processType, processProject: _processProject);
+                    : _person != null
+                        ? manager.NewProcessHandler(_owner, _dataCollection, processType, _person)
+                        : manager.NewProcessHandler(_owner, _dataCollection, processType, processProject: _processProject);
+                handler.Closed += (sender, e) =>
+                {
+                    if (handler.Saved)
+                        OnProcessCreated?.Invoke(handler.CurrentStorable, new RoutedEventArgs());
+                };
                 handler.Owner = _owner;
                 if (ShowDialog)
                     handler.ShowDialog();
