@@ -6,6 +6,12 @@ namespace CyraRex.Models
     public enum ProcessHandlerSaveBehaviour
     {
         DEFAULT,
-        WITHOUT_RESERVATION
+        WITHOUT_RESERVATION,
+
+        // The names the process handler uses: the default save reserves the positions when the
+        // settings ask for automatic reserving, the standard one does not.
+        SaveProcessReserveArticles = DEFAULT,
+        OnExit = DEFAULT,
+        Standard = WITHOUT_RESERVATION
     }
 }
