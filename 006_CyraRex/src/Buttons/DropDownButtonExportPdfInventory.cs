@@ -49,10 +49,10 @@ namespace CyraRex.Buttons
         }
 
         /// <summary>
-        /// Interface setter only; disabling the whole control also disables the items in the
+        /// Disabling the whole control also disables the items in the
         /// drop-down list.
         /// </summary>
-        bool IButton.IsEnabled { set => IsEnabled = value; }
+        bool IButton.IsEnabled { get => IsEnabled; set => IsEnabled = value; }
         double IButton.Opacity { get => this.Opacity; set => this.Opacity = value; }
 
     }

@@ -7,6 +7,7 @@ using IxriNo.DataWarehouse.Models;
 using IxriNo.DataWarehouse.Models.Storable;
 using IxriNo.Visuals.Controller;
 using IxriNo.Visuals.Resources;
+using ValidationError = IxriNo.DataWarehouse.Models.ValidationError;
 
 namespace CyraRex.Sidebar
 {
@@ -82,7 +83,7 @@ namespace CyraRex.Sidebar
 			if (DataGridValidations.Columns.Count == 0)
 			{
 				DataGridValidations.Columns.Clear();
-				DataGridControls.RenderDataGridColumns(DataGridValidations, dataCollection.Configuration.ValidationColumns, renderCheckboxColumn: true);
+				DataGridControls.RenderDataGridColumns(DataGridValidations, dataCollection.Configuration.ValidationColumns);
 			}
 
 			// Setting ItemsSource to the same list instance would not change the view on its own.
