@@ -22,6 +22,7 @@ using IxriNo.Visuals.Buttons;
 using IxriNo.Visuals.Controller;
 using IxriNo.Visuals.Models;
 using CyraRex.Controller;
+using Process = IxriNo.DataWarehouse.Models.Storable.Process;
 
 namespace CyraRex.Handler
 {

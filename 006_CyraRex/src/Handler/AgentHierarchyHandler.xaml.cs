@@ -14,7 +14,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using Brushes = System.Windows.Media.Brushes;
-using static IxriNo.Visuals.Controller.ControllerCommands;
 
 namespace CyraRex.Handler
 {

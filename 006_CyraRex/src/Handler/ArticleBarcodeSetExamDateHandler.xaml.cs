@@ -24,7 +24,7 @@ namespace CyraRex.Handler
         public RoutedCommand CommandSave = new RoutedCommand();
         public RoutedCommand CommandCancel = new RoutedCommand();
         public RoutedCommand CommandDelete = new RoutedCommand();
-        private List<ContextMenu> _contextMenus = new List<ContextMenu>();
+        private List<System.Windows.Controls.ContextMenu> _contextMenus = new List<System.Windows.Controls.ContextMenu>();
         private DataCollection _dataCollection;
         private bool _isInitialized;
 

@@ -82,7 +82,7 @@ namespace CyraRex.Handler
         public RoutedCommand CommandCancel = new RoutedCommand();
 
 
-        private List<ContextMenu> _contextMenus = new List<ContextMenu>();
+        private List<System.Windows.Controls.ContextMenu> _contextMenus = new List<System.Windows.Controls.ContextMenu>();
 
         /// <summary>
         /// Opens the dialog limited to the given article types and, when the list is non-empty, to

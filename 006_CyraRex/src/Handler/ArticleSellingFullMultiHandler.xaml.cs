@@ -864,7 +864,7 @@ namespace CyraRex.Handler
             ImageUserControl.DefaultImageChangedEvent += this.ImageUserControl_DefaultImageChangedEvent;
         }
 
-        private void ImageUserControl_DefaultImageChangedEvent(Image image)
+        private void ImageUserControl_DefaultImageChangedEvent(IxriNo.DataWarehouse.Models.Storable.Image image)
         {
             try
             {

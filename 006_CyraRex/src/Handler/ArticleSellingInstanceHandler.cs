@@ -560,7 +560,7 @@ namespace CyraRex.Handler
 			this.ImageUserControl.DefaultImageChangedEvent += new ImagesUserControl.DefaultImageChangedHandler(ImageUserControl_DefaultImageChangedEvent);
 		}
 
-		void ImageUserControl_DefaultImageChangedEvent(Image image)
+		void ImageUserControl_DefaultImageChangedEvent(IxriNo.DataWarehouse.Models.Storable.Image image)
 		{
 			try
 			{

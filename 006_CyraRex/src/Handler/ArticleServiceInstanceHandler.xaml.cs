@@ -25,10 +25,10 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 
-using DataWarehouse = IxriNo.DataWarehouse;
-
 namespace CyraRex.Handler
 {
+    using DataWarehouse = IxriNo.DataWarehouse;
+
     public partial class ArticleServiceInstanceHandler : Window, IStorableHandlerUserControl<DataWarehouse.Models.Storable.ArticleInstance>, IStorableHandlerUserControl, IResizableWindow
     {
         private DataCollection _dataCollection = null;

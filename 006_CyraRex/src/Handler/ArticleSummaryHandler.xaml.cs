@@ -1237,7 +1237,7 @@ namespace CyraRex.Handler
         /// Befüllt das Tab "Images" mit den Images des Artikels
         /// </summary>
         /// <param name="images">Die Bilder</param>
-        private void AugmentFormImages(List<Image> images)
+        private void AugmentFormImages(List<IxriNo.DataWarehouse.Models.Storable.Image> images)
         {
             ImageUserControl.Images = images;
         }

@@ -633,7 +633,7 @@ namespace CyraRex.Handler
             ImageUserControl.DefaultImageChangedEvent += new ImagesUserControl.DefaultImageChangedHandler(ImageUserControl_DefaultImageChangedEvent);
         }
 
-        private void ImageUserControl_DefaultImageChangedEvent(Image image)
+        private void ImageUserControl_DefaultImageChangedEvent(IxriNo.DataWarehouse.Models.Storable.Image image)
         {
             try
             {

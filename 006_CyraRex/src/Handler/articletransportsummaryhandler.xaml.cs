@@ -225,6 +225,8 @@ namespace CyraRex.Handler
         #endregion
 
         public Boolean IsReadOnly { get; private set; }
+        public Object TabToOpen { get; set; }
+        public Object ObjectToSelect { get; set; }
 
         public void EnableReadOnlyForm(Boolean isReadOnly, String readOnlyMessage = null)
         {
