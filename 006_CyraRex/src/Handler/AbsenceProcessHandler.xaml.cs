@@ -23,6 +23,7 @@ using IxriNo.Visuals.Controller;
 using IxriNo.Visuals.Models;
 using CyraRex.Controller;
 using Process = IxriNo.DataWarehouse.Models.Storable.Process;
+using ValidationError = IxriNo.DataWarehouse.Models.ValidationError;
 
 namespace CyraRex.Handler
 {

@@ -334,7 +334,7 @@ namespace CyraRex.Handler
 
         public void CleanUpGarbage()
         {
-            foreach (ContextMenu contextMenu in _contextMenus)
+            foreach (System.Windows.Controls.ContextMenu contextMenu in _contextMenus)
             {
                 IxriNo.Visuals.Controller.Auxiliaries.ClearCommandsForItemCollectionRecursive(contextMenu.Items);
             }

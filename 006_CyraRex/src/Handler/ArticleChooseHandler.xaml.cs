@@ -703,7 +703,7 @@ namespace CyraRex.Handler
             // columns, this branch and the save path must always agree on the flag.
             if (SummarizeArticles == true)
             {
-                var articles = ArticleSummarySqlFilter.Filter(_dataCollection, TextBoxFilterSearchMaterial.Text, group, null, ((ArticleType)ComboBoxFilterType.SelectedItem).SingleObjectToList(), null, null, null, false, (Trade)ComboBoxFilterTrade.SelectedItem);
+                var articles = ArticleSummarySqlFilter.Filter(_dataCollection, TextBoxFilterSearchMaterial.Text, group, null, ((ArticleType)ComboBoxFilterType.SelectedItem).SingleObjectToList(), null, null, null, false, (Trade)ComboBoxFilterTrade.SelectedItem, null);
                 // The article-type restriction from the constructor is only enforced while no
                 // group is picked. Once a group is selected, the rows are limited by that group
                 // instead of by the allowed types.

@@ -330,7 +330,7 @@ namespace CyraRex.Handler
 			{
 				// Contains uses the list's equality, so preselection works only for instances that
 				// match the summary's own instances under that comparison.
-				input.ArticleSelectors = SelectionHelper<ArticleInstance>.CreateSelectableObjectList(summary.ArticleInstances.Where(a => !a.IsArchived), a => articles.Contains(a));
+				input.ArticleSelectors = SelectionHelper<ArticleInstance>.CreateSelectableObjectList(summary.ArticleInstances.Where(a => !a.IsArchived), a => articles.Contains(a), isSelectablePredicate: null);
 			}
 			else
 			{
@@ -898,8 +898,8 @@ namespace CyraRex.Handler
 
 				var column = DataGridFactory.CreateTextBoxColumn(
 					header: _dataCollection.Configuration.TranslationCollection.GetTranslation("GridSelectedQuantity"),
-					bindingPath: "SelectedQuantity",
-					lostFocusEventHandler: this.QuantityLostFocusInput);
+					binding: "SelectedQuantity",
+					lostFocusHandler: this.QuantityLostFocusInput);
 
 				this.DataGridInputArticleWspas.Columns.Add(column);
 
@@ -952,7 +952,7 @@ namespace CyraRex.Handler
 			{
 				this.DataGridInputArticleSerials.Columns.Clear();
 
-				this.DataGridInputArticleSerials.Columns.Add(DataGridFactory.CreateCheckBoxColumn(true));
+				this.DataGridInputArticleSerials.Columns.Add(DataGridFactory.CreateCheckBoxColumn(true, string.Empty, nameof(SelectionHelper<Serial>.IsSelected)));
 
 				DataGridControls.RenderDataGridColumns(DataGridInputArticleSerials, _dataCollection.Configuration.SerialChooseColumns, true);
 
@@ -972,7 +972,7 @@ namespace CyraRex.Handler
 			{
 				this.DataGridInputArticleInstances.Columns.Clear();
 
-				this.DataGridInputArticleInstances.Columns.Add(DataGridFactory.CreateCheckBoxColumn(true));
+				this.DataGridInputArticleInstances.Columns.Add(DataGridFactory.CreateCheckBoxColumn(true, string.Empty, nameof(SelectionHelper<ArticleInstance>.IsSelected)));
 
 				DataGridControls.RenderDataGridColumns(DataGridInputArticleInstances, _dataCollection.Configuration.SelectorArticleColumns, true);
 

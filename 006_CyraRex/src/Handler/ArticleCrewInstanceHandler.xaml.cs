@@ -295,7 +295,7 @@ namespace CyraRex.Handler
             {
                 ArticleHandlerDefinitionUserControl.Save(article.Summary);
                 ArticleHandlerIdentificationUserControl.Save(article);
-                ArticleHandlerCrewPurchasingUserControl.Save(article);
+                ArticleHandlerCrewPurchasingUserControl.Save(article, false);
                 return isValid;
             }
             else

@@ -913,7 +913,7 @@ namespace CyraRex.Handler
             if (_article != null)
             {
                 string lockedBy = null;
-                if (_syncLogDao.ObjectIsLocked(_article, out lockedBy))
+                if (_syncLogDao.ObjectIsLocked(_article, ref lockedBy))
                 {
                     this.EnableReadOnlyForm(true, string.Format("{0} ({1})", _dataCollection.Configuration.TranslationCollection.GetTranslation("InfoNoticeObjectLocked"), lockedBy));
                     _windowIsLocked = true;

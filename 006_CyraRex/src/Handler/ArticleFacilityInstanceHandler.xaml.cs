@@ -490,7 +490,7 @@ namespace CyraRex.Handler
             string sharepointDocumentStoragePath = string.Empty;
             // The root folder returned here is the folder before this save; the out value is the
             // storage path, which is replaced below when a SharePoint controller is present.
-            string formerDocumentStoragePath = DirectoryDocumentController.GetRootFolderForStorable(this._dataCollection, article, out sharepointDocumentStoragePath);
+            string formerDocumentStoragePath = DirectoryDocumentController.GetRootFolderForStorable(this._dataCollection, article, ref sharepointDocumentStoragePath);
 
             // Folder documents are merged into the article's list by Hashcode, so a document
             // already in the list is never added twice and the Documents tab's copy keeps its
@@ -829,7 +829,7 @@ namespace CyraRex.Handler
                 string lockedBy = null;
                 // If someone else holds the lock, the form becomes read-only and shows who holds
                 // it, and no lock of our own is taken.
-                if (this._syncLogDao.ObjectIsLocked(this._article, out lockedBy))
+                if (this._syncLogDao.ObjectIsLocked(this._article, ref lockedBy))
                 {
                     this.EnableReadOnlyForm(true, string.Format("{0} ({1})", this._dataCollection.Configuration.TranslationCollection.GetTranslation("InfoNoticeObjectLocked"), lockedBy));
                     this._windowIsLocked = true;

@@ -683,7 +683,7 @@ namespace CyraRex.Handler
             try
             {
                 // disable minimize button
-                Extensions.HideMinimizeButton(this);
+                IxriNo.Visuals.Controller.Extensions.HideMinimizeButton(this);
             }
             catch (Exception exc)
             {

@@ -309,7 +309,7 @@ namespace CyraRex.Handler
             // This is set again in the constructor after AugmentForm. Either place is enough to
             // keep the variation fixed while the instance is edited.
             ArticleHandlerDefinitionUserControl.ArticleVariationComboBox.IsEnabled = false;
-            ArticleHandlerIdentificationUserControl.Initialize(this, _dataCollection, _type, editmode: EditMode.Edit);
+            ArticleHandlerIdentificationUserControl.Initialize(this, _dataCollection, _type, editMode: EditMode.Edit);
             ArticleHandlerWarehouseStoragePlaceUserControl.Initialize(this, _dataCollection, _type, true);
             ArticleHandlerMileageUserControl.Initialize(this, _dataCollection, _type, true);
             ArticleHandlerPurchasingUserControl.Initialize(this, _dataCollection, _type, true);

@@ -467,7 +467,8 @@ namespace CyraRex.Handler
                     null,
                     null,
                     false,
-                    (Trade)ComboBoxFilterTrade.SelectedItem));
+                    (Trade)ComboBoxFilterTrade.SelectedItem,
+                    null));
 
             // A reference stays visible only when its target summary's hashcode appears in the
             // filtered summaries. The selected quantities live in _referenceSelectionHelper, so

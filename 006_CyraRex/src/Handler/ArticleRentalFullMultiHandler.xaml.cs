@@ -1239,7 +1239,7 @@ namespace CyraRex.Handler
                 // If another session already holds the lock, the form becomes read-only and
                 // _lockedByMe stays false. ReleaseWindow will then leave the other session's lock
                 // alone.
-                if (_syncLogDao.ObjectIsLocked(this._summary, out lockMessage))
+                if (_syncLogDao.ObjectIsLocked(this._summary, ref lockMessage))
                 {
                     this.EnableReadOnlyForm(true, $"{this._dataCollection.Configuration.TranslationCollection.GetTranslation("InfoNoticeObjectLocked")} ({lockMessage})");
                     this._windowIsLocked = true;

@@ -1501,7 +1501,7 @@ namespace CyraRex.Handler
             if (_currentStorable != null)
             {
                 string lockedBy = null;
-                if (_syncLogDao.ObjectIsLocked(_currentStorable, out lockedBy))
+                if (_syncLogDao.ObjectIsLocked(_currentStorable, ref lockedBy))
                 {
                     this.EnableReadOnlyForm(true, $"{_dataCollection.Configuration.TranslationCollection.GetTranslation("InfoNoticeObjectLocked")} ({lockedBy})");
                     _windowIsLocked = true;

@@ -953,8 +953,8 @@ namespace CyraRex.Handler
         {
             if (_article != null)
             {
-                string userName;
-                if (_syncLogDao.ObjectIsLocked(_article, out userName))
+                string userName = null;
+                if (_syncLogDao.ObjectIsLocked(_article, ref userName))
                 {
                     EnableReadOnlyForm(true, string.Format("{0} ({1})", _dataCollection.Configuration.TranslationCollection.GetTranslation("InfoNoticeObjectLocked"), userName));
                     _windowIsLocked = true;

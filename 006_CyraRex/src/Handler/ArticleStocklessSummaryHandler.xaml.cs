@@ -1077,7 +1077,7 @@ namespace CyraRex.Handler
             if (_currentStorable != null)
             {
                 string lockedBy = null;
-                if (_syncLogDao.ObjectIsLocked(_currentStorable, out lockedBy))
+                if (_syncLogDao.ObjectIsLocked(_currentStorable, ref lockedBy))
                 {
                     EnableReadOnlyForm(true, $"{_dataCollection.Configuration.TranslationCollection.GetTranslation("InfoNoticeObjectLocked")} ({lockedBy})");
                     _windowIsLocked = true;

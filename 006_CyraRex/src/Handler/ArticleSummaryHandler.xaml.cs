@@ -1167,7 +1167,7 @@ namespace CyraRex.Handler
         {
             string path = string.Empty;
             // get rootfolder
-            var rootPath = DirectoryDocumentController.GetRootFolderForStorable(_dataCollection, articleSummary, out path);
+            var rootPath = DirectoryDocumentController.GetRootFolderForStorable(_dataCollection, articleSummary, ref path);
 
             foreach (var doc in DirectoryDocumentsUserControl.Documents)
             {
@@ -1635,7 +1635,7 @@ namespace CyraRex.Handler
 
                 // If another user holds the lock, the window opens read-only and the lock owner is
                 // shown. Otherwise this window takes the lock and must release it on close.
-                if (_syncLogDao.ObjectIsLocked(this.CurrentStorable, out lockProperty))
+                if (_syncLogDao.ObjectIsLocked(this.CurrentStorable, ref lockProperty))
                 {
                     // Formular im Read Only Modus darstellen
                     this.EnableReadOnlyForm(true, $"{_dataCollection.Configuration.TranslationCollection.GetTranslation("InfoNoticeObjectLocked")} ({lockProperty})");

@@ -251,7 +251,7 @@ namespace CyraRex.Handler
             e.CanExecute = UserRightsController.ProoveUserRight(_dataCollection.Configuration, _dataCollection.CurrentUser.CombinedRightsBitMask, UserRightContainer.Property, "CREATE");
         }
 
-        private void RenderUiForProperty(Generic.Property property, bool visible, bool overWrite)
+        private void RenderUiForProperty(IxriNo.DataWarehouse.Models.Storable.Generic.Property property, bool visible, bool overWrite)
         {
             if (property != null)
             {
@@ -278,7 +278,7 @@ namespace CyraRex.Handler
             }
         }
 
-        private void RenderUiForComparisonProperty(Generic.Property property, decimal maxDiff)
+        private void RenderUiForComparisonProperty(IxriNo.DataWarehouse.Models.Storable.Generic.Property property, decimal maxDiff)
         {
             if (property != null)
             {

@@ -920,7 +920,7 @@ namespace CyraRex.Handler
                 string lockedBy = null;
                 // If another holder has locked the process, the form becomes read-only and the
                 // notice names the holder. The return value is true only in that case.
-                if (_processLockObjectHelper.ObjectIsLocked(CurrentStorable, out lockedBy))
+                if (_processLockObjectHelper.ObjectIsLocked(CurrentStorable, ref lockedBy))
                 {
                     EnableReadOnlyForm(true, $"{_dataCollection.Configuration.TranslationCollection.GetTranslation("InfoNoticeObjectLocked")} ({lockedBy})");
                     return true;

@@ -1902,7 +1902,7 @@ namespace CyraRex.Handler
             if (CurrentReminder != null)
             {
                 String userLocking = null;
-                if (_syncLogDao.ObjectIsLocked(CurrentReminder, out userLocking))
+                if (_syncLogDao.ObjectIsLocked(CurrentReminder, ref userLocking))
                 {
                     EnableReadOnlyForm(true, String.Format("{0} ({1})", _dataCollection.Configuration.TranslationCollection.GetTranslation("InfoNoticeObjectLocked"), userLocking));
                     _lockedByMe = false;

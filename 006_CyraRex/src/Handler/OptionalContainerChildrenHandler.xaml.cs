@@ -97,8 +97,8 @@ namespace CyraRex.Handler
             DataGrid.Columns.Insert(0, DataGridFactory.CreateTextBoxColumn(
                 _dataCollection.Configuration.TranslationCollection.GetTranslation("TableColumnAmount"), 
                 "ChargedAmount", 
-                sourceFieldName: "Name",
-                eventHandlerGotFocus: TextBoxSummaryAmount_Loaded));
+                uidBinding: "Name",
+                gotFocusHandler: TextBoxSummaryAmount_Loaded));
 
             DataGrid.PreviewKeyDown += DataGridFactory.Grid_PreviewKeyDown;
         }

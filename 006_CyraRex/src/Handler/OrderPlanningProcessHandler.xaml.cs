@@ -2382,7 +2382,7 @@ namespace CyraRex.Handler
 
                 // A lock held by someone else turns the form read-only and shows that user's name.
                 // Otherwise the lock is taken, unless positions-only editing is active.
-                if (_syncLogDao.ObjectIsLocked(_process, out lockedByUserName))
+                if (_syncLogDao.ObjectIsLocked(_process, ref lockedByUserName))
                 {
                     EnableReadOnlyForm(true, string.Format("{0} ({1})",
                         _dataCollection.Configuration.TranslationCollection.GetTranslation("InfoNoticeObjectLocked"),

@@ -1082,6 +1082,15 @@ namespace IxriNo.DataWarehouse.Controller
         }
 
         /// <summary>
+        /// Writes the quantity changes of a mass article: always the status helper, the history
+        /// entry where the settings ask for object change histories or the caller forces it.
+        /// </summary>
+        public static void ArticleWriteQuantityChanges(DataCollection dataCollection, ArticleSummary article, bool forceWrite = false)
+        {
+            ArticleWriteQuantityChanges(dataCollection, article, true, forceWrite || dataCollection.IxriNoSettings.WriteObjectChangesHistory);
+        }
+
+        /// <summary>
         /// Mass articles only. Compares the stored amounts from the database with the in-memory
         /// amounts for each storage place, and writes a status helper and/or a history entry for
         /// every place where they differ.

@@ -35,6 +35,23 @@ namespace IxriNo.Visuals.ContextMenu
             return contextMenu;
         }
 
+        /// <summary>
+        /// The menu of the article choice: a new article of each kind its drop-down offers, and
+        /// Choose, labelled like the window's buttons.
+        /// </summary>
+        public System.Windows.Controls.ContextMenu GetContextArticleChooseHandler(IInputElement target)
+        {
+            System.Windows.Controls.ContextMenu contextMenu = new System.Windows.Controls.ContextMenu();
+            contextMenu.Items.Add(CreateMenuItem("RibbonMediumRental", "CommandNewRentalArticle", target));
+            contextMenu.Items.Add(CreateMenuItem("RibbonMediumSelling", "CommandNewSellingArticle", target));
+            contextMenu.Items.Add(CreateMenuItem("RibbonMediumCrew", "CommandNewCrewArticle", target));
+            contextMenu.Items.Add(CreateMenuItem("RibbonMediumTransport", "CommandNewTransportArticle", target));
+            contextMenu.Items.Add(CreateMenuItem("RibbonMediumConsumable", "CommandNewConsumableArticle", target));
+            contextMenu.Items.Add(CreateMenuItem("RibbonMediumStockless", "CommandNewStocklessArticle", target));
+            contextMenu.Items.Add(CreateMenuItem("ButtonChoose", "CommandSave", target));
+            return contextMenu;
+        }
+
         private MenuItem CreateMenuItem(string translationCode, string commandName, IInputElement target)
         {
             MenuItem menuItem = new MenuItem();

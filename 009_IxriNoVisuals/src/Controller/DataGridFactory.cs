@@ -556,7 +556,7 @@ namespace IxriNo.Visuals.Controller
         /// </summary>
         public static DataGridTemplateColumn CreateTextBoxColumn(string header = null, string binding = null, RoutedEventHandler lostFocusHandler = null, string isEnabledBinding = null,
                                                                  RoutedEventHandler loadedHandler = null, IValueConverter bindingConverter = null, TextChangedEventHandler textChangedHandler = null, KeyEventHandler keyUpHandler = null,
-                                                                 string uidBinding = null, UpdateSourceTrigger updateSourceTrigger = UpdateSourceTrigger.Default, bool isEnabled = true, string tooltip = "")
+                                                                 string uidBinding = null, UpdateSourceTrigger updateSourceTrigger = UpdateSourceTrigger.Default, bool isEnabled = true, string tooltip = "", RoutedEventHandler gotFocusHandler = null)
         {
             DataGridTemplateColumn textBoxTemplateColumn = new DataGridTemplateColumn()
             {
@@ -617,6 +617,10 @@ namespace IxriNo.Visuals.Controller
             if (loadedHandler != null)
             {
                 textFactory.AddHandler(TextBox.LoadedEvent, loadedHandler);
+            }
+            if (gotFocusHandler != null)
+            {
+                textFactory.AddHandler(TextBox.GotFocusEvent, gotFocusHandler);
             }
 
             if (textChangedHandler != null)

@@ -214,6 +214,14 @@ namespace IxriNo.Visuals.Resources
             this.DataGrid.Items.Clear();
         }
 
+        /// <summary>
+        /// Shows the given working days for the revision the control was initialized with.
+        /// </summary>
+        public void DisplayData(DataCollection dataCollection, ArticleSummary articleSummary, decimal amountData, List<WorkingDay> workingDays, bool forceCalculation = false)
+        {
+            DisplayData(dataCollection, articleSummary, amountData, workingDays, this.RevisionBaseName, this.Revision, forceCalculation);
+        }
+
         public void DisplayData(DataCollection dataCollection, ArticleSummary articleSummary, decimal amountData, List<WorkingDay> workingDays, string revisionBaseName, int revision, bool forceCalculation = false)
         {
             // Reloads the summary by its Hashcode, so the calculation works on the collection's
