@@ -113,12 +113,12 @@ namespace CyraRex.Handler
             _possibleArticleVariations.Add(ArticleVariation.Regular);
             _possibleArticleVariations.Add(ArticleVariation.Container);
 
-            ArticleSelectionUserControlSourceArticle.Initialize(this, dataCollection);
+            ArticleSelectionUserControlSourceArticle.Initialize(this, dataCollection, null, null);
             // The source article is fixed by the caller and cannot be changed in this dialog.
             ArticleSelectionUserControlSourceArticle.LockSelection = true;
             ArticleSelectionUserControlSourceArticle.SummarizeArticle = true;
 
-            ArticleSelectionUserControlTargetArticle.Initialize(this, dataCollection, _possibleArticleVariations);
+            ArticleSelectionUserControlTargetArticle.Initialize(this, dataCollection, _possibleArticleVariations, null);
             ArticleSelectionUserControlTargetArticle.SummarizeArticle = true;
 
             if (sourceArticleSummary != null)

@@ -363,7 +363,7 @@ namespace CyraRex.Handler
 
         public void AugmentForm(ArticleSummary summary)
         {
-            this.Title = summary.GetWindowTitle();
+            this.Title = ArticleSummaryController.GetWindowTitle(summary);
 
             AugmentFormGeneral(summary);
             AugmentFormSellingStock(summary);

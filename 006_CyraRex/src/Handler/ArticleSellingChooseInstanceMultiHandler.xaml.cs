@@ -117,7 +117,7 @@ namespace CyraRex.Handler
                 if (instanceRestrictionResult == InterfaceRestriction.Hidden)
                 {
                     //check multi order visible
-                    if (massRestrictionResult == InterfaceRestriction.Visible || massRestrictionResult == InterfaceRestriction.Enabled)
+                    if (massRestrictionResult == InterfaceRestriction.Visible || massRestrictionResult == null)
                     {
                         // Only the mass choice is available, so its dialog opens right away
                         // without showing this chooser; the return skips the check for the
@@ -128,7 +128,7 @@ namespace CyraRex.Handler
                 }
 
                 //check single order visible
-                if (instanceRestrictionResult == InterfaceRestriction.Visible || instanceRestrictionResult == InterfaceRestriction.Enabled)
+                if (instanceRestrictionResult == InterfaceRestriction.Visible || instanceRestrictionResult == null)
                     //check multi order hidden
                     if (massRestrictionResult == InterfaceRestriction.Hidden)
                     {

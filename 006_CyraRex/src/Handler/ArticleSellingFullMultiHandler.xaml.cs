@@ -756,7 +756,7 @@ namespace CyraRex.Handler
         private void InitializeTabDirectoryDocuments(SharepointController sharepointController)
         {
             DirectoryDocumentsUserControl.Initialize(_dataCollection, this,
-                editMode: UserRightsController.ProoveUserRight(_dataCollection.Configuration,
+                enableSelectButton: UserRightsController.ProoveUserRight(_dataCollection.Configuration,
                                                                _dataCollection.CurrentUser.CombinedRightsBitMask, "ARTICLE", "EDIT"));
             DirectoryDocumentsUserControl.SharepointController = sharepointController;
         }

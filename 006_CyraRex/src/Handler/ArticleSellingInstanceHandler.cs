@@ -380,7 +380,7 @@ namespace CyraRex.Handler
 
 			if (article != null && TabItemPieces.Visibility == Visibility.Visible)
 			{
-				ArticleHandlerPiecesUserControl.Initialize(this, this._dataCollection, this._type);
+				ArticleHandlerPiecesUserControl.Initialize(this, this._dataCollection, this._type, false);
 				ArticleHandlerPiecesUserControl.AugmentForm(article);
 			}
 		}
@@ -591,10 +591,10 @@ namespace CyraRex.Handler
 			ProcessUserControl.Initialize(
 				owner: this,
 				_dataCollection,
-				instantiatedTabManager: TabManager.GetInstantiatedTabManager(),
-				tabManagerType: TabManagerTabs.Process.StringValue,
-				isReadOnly: true,
-				gridRepresentatives: null);
+				tabManager: TabManager.GetInstantiatedTabManager(),
+				tabIdToRefresh: TabManagerTabs.Process.StringValue,
+				enablePrintOverride: true,
+				gridColumns: null);
 		}
 
 		private void AugmentFormProcesses(ArticleInstance article)

@@ -121,7 +121,7 @@ namespace CyraRex.Handler
             ArticleHandlerIdentificationUserControl.ImageGetArticleNumber.Visibility = Visibility.Collapsed;
             // The article is told it has been loaded before the form reads it, so the controls
             // show its loaded state.
-            _article.OnObjectLoaded(null);
+            _article.OnObjectLoaded(new());
             AugmentForm(article);
         }
 

@@ -234,7 +234,7 @@ namespace CyraRex.Handler
             Translate(dataCollection);
             InitializeTabGeneral();
             InitializeTabInfo();
-            DetailsPopupUserControl.Initialize(this, _dataCollection, showSetToNullButton: true);
+            DetailsPopupUserControl.Initialize(this, _dataCollection, saveDetails: true);
             InitializeTabSpecialPrices();
             ClientOverridesUserControl.Initialize(_dataCollection, this);
             InitializeTabArticleReferences();
@@ -248,7 +248,7 @@ namespace CyraRex.Handler
             InitializeTabDirectoryDocuments(sharepointController);
             InitializeTabImages();
             InitializeTabProcesses();
-            ArticleSummaryEmploymentUserControl.Initialize(this, _dataCollection, parentTabUserControl: (ITabManager)TabManager.GetInstantiatedTabManager(), employmentDefault: "", fixedColumns: 0);
+            ArticleSummaryEmploymentUserControl.Initialize(this, _dataCollection, tabManager: (ITabManager)TabManager.GetInstantiatedTabManager(), revisionBaseName: "", revision: 0);
             ArticleHandlerStatisticUserControl.Initialize(_dataCollection, this);
             ArticlePropertyValueUserControl.Initialize(_dataCollection, this);
             ArticleHandlerPositionPresetUserControl.Initialize(this, _dataCollection, _type, false);
@@ -384,8 +384,8 @@ namespace CyraRex.Handler
             ArticleHandlerDimensionsUserControl.EnableReadOnlyForm(isReadOnly);
             ArticleHandlerInfoUserControl.EnableReadOnlyForm(isReadOnly);
             ArticleHandlerPricesUserControl.EnableReadOnlyForm(isReadOnly);
-            // The stock control is always passed readOnly: true, whatever the value of isReadOnly.
-            ArticleHandlerStockUserControl.EnableReadOnlyForm(isReadOnly, readOnly: true, readOnlyMessage);
+            // The stock control is always passed enableEditButton: true, whatever the value of isReadOnly.
+            ArticleHandlerStockUserControl.EnableReadOnlyForm(isReadOnly, enableEditButton: true, readOnlyMessage);
             SpecialPricesUserControl.EnableReadOnlyForm(isReadOnly);
             ClientOverridesUserControl.EnableReadOnlyForm(isReadOnly);
             ArticleReferenceUserControl.EnableReadOnlyForm(isReadOnly);
@@ -534,20 +534,20 @@ namespace CyraRex.Handler
         /// </summary>
         private void InitializeTabGeneral()
         {
-            ArticleHandlerDefinitionUserControl.Initialize(handler: this, dataCollection: _dataCollection, articleType: _type, showMaterialGroupWarning: true);
+            ArticleHandlerDefinitionUserControl.Initialize(owner: this, dataCollection: _dataCollection, type: _type);
 
             // Article variation
             ArticleHandlerDefinitionUserControl.OnArticleVariationChanged += new EventHandler<ArticleVariation>(ArticleHandlerDefinitionUserControl_OnArticleVariationChanged);
 
-            ArticleHandlerIdentificationUserControl.Initialize(handler: this, dataCollection: _dataCollection, articleType: _type, editMode: _editMode);
-            ArticleHandlerDimensionsUserControl.Initialize(handler: this, dataCollection: _dataCollection, articleType: _type, isEditable: true);
+            ArticleHandlerIdentificationUserControl.Initialize(owner: this, dataCollection: _dataCollection, type: _type, editMode: _editMode);
+            ArticleHandlerDimensionsUserControl.Initialize(owner: this, dataCollection: _dataCollection, type: _type, isEnabled: true);
             ArticleHandlerDimensionsUserControl.CheckBoxIsBlueprintContainer.Checked += new RoutedEventHandler(CommandCheckBoxIsBluePrintContainerChanged_Executed);
             ArticleHandlerDimensionsUserControl.CheckBoxIsBlueprintContainer.Unchecked += new RoutedEventHandler(CommandCheckBoxIsBluePrintContainerChanged_Executed);
             ArticleHandlerDimensionsUserControl.CheckBoxUseContainerDimensions.Checked += new RoutedEventHandler(CommandCheckBoxUseContainerDimensionsChecked_Executed);
-            ArticleHandlerAdditionalInformationUserControl.Initialize(handler: this, dataCollection: _dataCollection, articleType: _type, isEditable: true);
-            ArticleHandlerRealizzerUserControl.Initialize(handler: this, dataCollection: _dataCollection, articleType: _type);
-            ArticleHandlerPricesUserControl.Initialize(handler: this, dataCollection: _dataCollection, articleType: _type, editMode: default(EditMode), isEditable: true);
-            ArticleHandlerDangerousGoodsInformationUserControl.Initialize(handler: this, dataCollection: _dataCollection, articleType: _type, isEditable: true);
+            ArticleHandlerAdditionalInformationUserControl.Initialize(owner: this, dataCollection: _dataCollection, type: _type, isEnabled: true);
+            ArticleHandlerRealizzerUserControl.Initialize(owner: this, dataCollection: _dataCollection, type: _type);
+            ArticleHandlerPricesUserControl.Initialize(owner: this, dataCollection: _dataCollection, type: _type, editMode: default(EditMode), isEnabled: true);
+            ArticleHandlerDangerousGoodsInformationUserControl.Initialize(owner: this, dataCollection: _dataCollection, type: _type, isEnabled: true);
         }
 
         /// <summary>
@@ -644,7 +644,7 @@ namespace CyraRex.Handler
             StringBuilder errorField = new StringBuilder(errorMessage);
             bool isSummaryValid = true;
 
-            if (!ArticleHandlerDefinitionUserControl.IsValid(errorField, showBlueprintContainer: true))
+            if (!ArticleHandlerDefinitionUserControl.IsValid(errorField, isSummary: true))
             {
                 isSummaryValid = false;
             }
@@ -1537,7 +1537,7 @@ namespace CyraRex.Handler
                                     this.ArticleHandlerPricesUserControl.AccountSelector.AugmentForm(
                                     nationalAccount: articleGroup.NationalIncomeAccount,
                                     internationalAccount: articleGroup.InternationalIncomeAccount,
-                                    europeanAccount: articleGroup.EconomicUnionIncomeAccount,
+                                    economicUnionAccount: articleGroup.EconomicUnionIncomeAccount,
                                     fiscalUnityAccount: articleGroup.FiscalUnityIncomeAccount);
                                 }
                             }
@@ -1729,7 +1729,7 @@ namespace CyraRex.Handler
                     if (this.Saved)
                     {
                         // The owner's article list is refreshed only if something was saved.
-                        TabManager.Instance(Owner, storingPeriod: null, dataCollection: _dataCollection).RefreshDataGrid(TabManagerTabs.Article);
+                        TabManager.Instance(Owner, threadUtilities: null, dataCollection: _dataCollection).RefreshDataGrid(TabManagerTabs.Article);
                     }
 
                     Owner.Activate();
@@ -1891,7 +1891,7 @@ namespace CyraRex.Handler
                     {
                         // The availability overview is rendered only when its tab is opened, so
                         // its cost is paid on demand rather than at load.
-                        SummaryAvailabilitiesUserControl.RenderData(isNew: true);
+                        SummaryAvailabilitiesUserControl.RenderData(showSplashscreen: true);
                     }
 
                     // Marked handled so the bubbled tab switch does not reach any parent selector.

@@ -353,7 +353,7 @@ namespace CyraRex.Handler
                     });
                 }
 
-                DeviceMovementUserControlBalance.AugmentForm(_person);
+                DeviceMovementUserControlBalance.AugmentForm(_person, false, false);
                 DeviceMovementUserControlBalance.RefreshDataGrid();
                 DataGridPositions.ItemsSource = articlePositions;
             }

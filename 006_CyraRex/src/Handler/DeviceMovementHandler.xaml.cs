@@ -1032,7 +1032,7 @@ namespace CyraRex.Handler
                     // Single quotes in the hashcode are doubled so the value stays inside its SQL
                     // string literal.
                     string whereClause = string.Format("ArticleHashcode IS NOT NULL AND ArticleHashcode = '{0}' AND IsPlausible = 1", _selectedArticle.Hashcode?.Replace("'", "''"));
-                    _dataCollection.GenericStorableController.LoadAll<DeviceMovement>(whereClause: whereClause);
+                    _dataCollection.GenericStorableController.LoadAll<DeviceMovement>(sqlFilter: whereClause);
                     List<DeviceMovement> results = _dataCollection.DeviceMovements.Where(d => d.Article != null && d.Article.Hashcode == _selectedArticle.Hashcode && d.IsPlausible && !d.IsDeleted).OrderByDescending(s => s.BookingDate).ToList();
                     if (results.Count > 0)
                     {

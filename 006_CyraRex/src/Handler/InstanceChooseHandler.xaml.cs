@@ -108,8 +108,8 @@ namespace CyraRex.Handler
         private void InitializeDataGridColumns()
         {
             DataGridPositions.Columns.Clear();
-            DataGridControls.RenderDataGridColumns(DataGridPositions, _dataCollection.Configuration.InstanceChooseColumns, showEditingControl: true, readOnlyFromIndex: 0);
-            DataGridFactory.SortDataGrid(DataGridPositions, firstSortColumnIndex: 0, firstDirection: ListSortDirection.Ascending);
+            DataGridControls.RenderDataGridColumns(DataGridPositions, _dataCollection.Configuration.InstanceChooseColumns, addHideUnhideContextMenu: true, maxVisibleColumnCount: 0);
+            DataGridFactory.SortDataGrid(DataGridPositions, columnIndex: 0, sortDirection: ListSortDirection.Ascending);
             DataGridPositions.PreviewKeyDown += DataGridFactory.Grid_PreviewKeyDown;
         }
 
@@ -147,7 +147,7 @@ namespace CyraRex.Handler
             var mandatoryCount = default(decimal);
             var progress_percentage = default(decimal);
             if (CurrentPositions != null)
-                ProcessController.CalculateDispositionProgress(CurrentPositions, ref currentProgress, ref mandatoryCount, ref progress_percentage);
+                ProcessController.CalculateDispositionProgress(CurrentPositions, currentAmount: out currentProgress, totalAmount: out mandatoryCount, currentPercent: out progress_percentage);
             // Format arguments are, in order, the percentage with two decimals, the mandatory
             // count and the current progress. With no positions all three stay 0.
             LabelProgressBarDisposalProgress.Content = string.Format(DataCollection.CurrentInstance.GetTranslation("ProgressBarNOfMPercent"), progress_percentage.ToString("N2"), mandatoryCount, currentProgress);
@@ -300,7 +300,7 @@ namespace CyraRex.Handler
         {
             CurrentStorable = currentProcess;
             _articleTypes = articleTypes;
-            InstanceChooseUserControl.AugmentForm(CurrentStorable);
+            InstanceChooseUserControl.AugmentForm(CurrentStorable, null);
             // Display indexes are calculated over all positions before filtering, so numbering
             // does not depend on what is shown.
             Position.CalculatePositionDisplayIndex(_dataCollection.Configuration, CurrentStorable.Positions);
@@ -657,13 +657,14 @@ namespace CyraRex.Handler
                     CurrentStorable.CurrencyExchangeFactor,
                     _dataCollection.GetPerson(CurrentStorable.Person?.SourceHashcode, true).Discounts,
                     new List<ArticleSummary> { summary },
-                    costCenterSource: CurrentStorable.CostCenter,
-                    counterCostCenterSource: CurrentStorable.CounterCostCenter,
+                    plannedInstallationDate: null,
+                    costCenter: CurrentStorable.CostCenter,
+                    counterCostCenter: CurrentStorable.CounterCostCenter,
                     sourceWarehouse: CurrentStorable.SourceWarehouse,
                     positionSubGroup: subGroup,
                     defaultDiscountForFlatRates: CurrentStorable.DefaultDiscountForFlatRates,
                     billingType: CurrentStorable.BillingType,
-                    overwriteClient: _dataCollection.GetRentalScale(CurrentStorable.Person?.RentalScaleHashcode));
+                    processRentalScale: _dataCollection.GetRentalScale(CurrentStorable.Person?.RentalScaleHashcode));
             }
             catch (Exception ex)
             {

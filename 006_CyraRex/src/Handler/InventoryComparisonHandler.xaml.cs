@@ -239,7 +239,7 @@ namespace CyraRex.Handler
                         exportableArrangements.Add(caEntry);
                     }
 
-                    var handler = new PdfHandler(this._dataCollection, this, exportableArrangements, pdfPrintSelectorSelectedIndex == 1, true, true, ExportType.Default, true, true);
+                    var handler = new PdfHandler(this._dataCollection, this, exportableArrangements, pdfPrintSelectorSelectedIndex == 1, true, true, ExportType.Pdf, true, true);
                     if (handler.FullyInitialized)
                     {
                         // The PDF dialog is owned by this window's owner, not by this window.

@@ -1274,7 +1274,7 @@ namespace CyraRex.Handler
                     inventoryToExport.InventoryArticles.AddRange(_lastViewnList.OfType<InventoryArticle>().ToList());
                 }
 
-                PdfHandler pdfHandler = new PdfHandler(_dataCollection, this, new List<IExportable> { inventoryToExport }, false, true, true, ExportType.PdfList, true, true);
+                PdfHandler pdfHandler = new PdfHandler(_dataCollection, this, new List<IExportable> { inventoryToExport }, false, true, true, ExportType.Pdf, true, true);
                 if (pdfHandler.FullyInitialized)
                 {
                     pdfHandler.Owner = Owner;

@@ -22,6 +22,8 @@ using System.Text;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
+using AccessEditorEnum = IxriNo.DataWarehouse.Models.UserRightContainer;
+using AccessRightEditorEnum = IxriNo.DataWarehouse.Models.UserRight;
 
 namespace CyraRex.Handler
 {
@@ -365,7 +367,7 @@ namespace CyraRex.Handler
                     List<InventoryArticle> inventoryArticleListToTransfer = selectedInventory.InventoryArticles.ToList();
 
                     // some articles have been transferred already: leave them out unless the user confirms
-                    if (!(inventoryArticleListToTransfer.All(i => !i.IsTransferredToWarehouseStoragePlace) || PopupControls.YesNoDialogue(this, DataCollection.CurrentInstance.Configuration, DataCollection.CurrentInstance.Configuration.TranslationCollection.GetTranslation("InfoMessageInventoryHasTransferredItems")) == MessageBoxResult.Yes))
+                    if (!(inventoryArticleListToTransfer.All(i => !i.IsTransferredToWarehouseStoragePlace) || PopupControls.YesNoDialogue(this, DataCollection.CurrentInstance.Configuration, DataCollection.CurrentInstance.Configuration.TranslationCollection.GetTranslation("InfoMessageInventoryHasTransferredItems"), DataCollection.CurrentInstance.Configuration.TranslationCollection.GetTranslation("TitleWarning")) == MessageBoxResult.Yes))
                     {
                         // Without confirmation, articles already moved to a storage place are
                         // dropped, so only untransferred ones are sent; on Yes the whole list is
@@ -582,7 +584,7 @@ namespace CyraRex.Handler
         {
             // The bool selects print mode when the index is 1; the dialog is shown only if the
             // handler finished setting itself up, otherwise nothing happens.
-            var handler = new PdfHandler(_dataCollection, this, new List<IExportable>() { inventory }, pdfPrintSelectorSelectedIndex == 1, printMode: true, resetStandardBlank: true);
+            var handler = new PdfHandler(_dataCollection, this, new List<IExportable>() { inventory }, pdfPrintSelectorSelectedIndex == 1, enablePrintOverride: true, showBackground: true);
             if (handler.FullyInitialized)
             {
                 // The dialog's owner is this window's owner, not this window.

@@ -52,6 +52,7 @@ namespace IxriNo.Visuals.Models.Enums
         Calculator,
         Pdf,
         Directory,
-        ProcessPayment
+        ProcessPayment,
+        OrangeBlack
     }
 }

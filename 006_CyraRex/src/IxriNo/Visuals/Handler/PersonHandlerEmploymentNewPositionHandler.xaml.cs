@@ -239,7 +239,7 @@ namespace IxriNo.Visuals.Handler
             else
             {
                 // On invalid input the dialog stays open and Save returns false.
-                PopupControls.ShowValidationErrorPopup(this, _dataCollection, errorMessage, false, completeX: 0, completeY: 0);
+                PopupControls.ShowValidationErrorPopup(this, _dataCollection, errorMessage, false, width: 0, height: 0);
             }
 
             return returnValue;
