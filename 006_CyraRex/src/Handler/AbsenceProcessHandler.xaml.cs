@@ -22,6 +22,8 @@ using IxriNo.Visuals.Buttons;
 using IxriNo.Visuals.Controller;
 using IxriNo.Visuals.Models;
 using CyraRex.Controller;
+using Process = IxriNo.DataWarehouse.Models.Storable.Process;
+using ValidationError = IxriNo.DataWarehouse.Models.ValidationError;
 
 namespace CyraRex.Handler
 {

@@ -24,7 +24,7 @@ namespace CyraRex.Handler
         public RoutedCommand CommandSave = new RoutedCommand();
         public RoutedCommand CommandCancel = new RoutedCommand();
         public RoutedCommand CommandDelete = new RoutedCommand();
-        private List<ContextMenu> _contextMenus = new List<ContextMenu>();
+        private List<System.Windows.Controls.ContextMenu> _contextMenus = new List<System.Windows.Controls.ContextMenu>();
         private DataCollection _dataCollection;
         private bool _isInitialized;
 
@@ -334,7 +334,7 @@ namespace CyraRex.Handler
 
         public void CleanUpGarbage()
         {
-            foreach (ContextMenu contextMenu in _contextMenus)
+            foreach (System.Windows.Controls.ContextMenu contextMenu in _contextMenus)
             {
                 IxriNo.Visuals.Controller.Auxiliaries.ClearCommandsForItemCollectionRecursive(contextMenu.Items);
             }

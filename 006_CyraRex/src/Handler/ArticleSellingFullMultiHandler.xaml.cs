@@ -756,7 +756,7 @@ namespace CyraRex.Handler
         private void InitializeTabDirectoryDocuments(SharepointController sharepointController)
         {
             DirectoryDocumentsUserControl.Initialize(_dataCollection, this,
-                editMode: UserRightsController.ProoveUserRight(_dataCollection.Configuration,
+                enableSelectButton: UserRightsController.ProoveUserRight(_dataCollection.Configuration,
                                                                _dataCollection.CurrentUser.CombinedRightsBitMask, "ARTICLE", "EDIT"));
             DirectoryDocumentsUserControl.SharepointController = sharepointController;
         }
@@ -864,7 +864,7 @@ namespace CyraRex.Handler
             ImageUserControl.DefaultImageChangedEvent += this.ImageUserControl_DefaultImageChangedEvent;
         }
 
-        private void ImageUserControl_DefaultImageChangedEvent(Image image)
+        private void ImageUserControl_DefaultImageChangedEvent(IxriNo.DataWarehouse.Models.Storable.Image image)
         {
             try
             {
@@ -1501,7 +1501,7 @@ namespace CyraRex.Handler
             if (_currentStorable != null)
             {
                 string lockedBy = null;
-                if (_syncLogDao.ObjectIsLocked(_currentStorable, out lockedBy))
+                if (_syncLogDao.ObjectIsLocked(_currentStorable, ref lockedBy))
                 {
                     this.EnableReadOnlyForm(true, $"{_dataCollection.Configuration.TranslationCollection.GetTranslation("InfoNoticeObjectLocked")} ({lockedBy})");
                     _windowIsLocked = true;

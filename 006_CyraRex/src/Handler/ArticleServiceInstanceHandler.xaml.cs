@@ -25,10 +25,10 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 
-using DataWarehouse = IxriNo.DataWarehouse;
-
 namespace CyraRex.Handler
 {
+    using DataWarehouse = IxriNo.DataWarehouse;
+
     public partial class ArticleServiceInstanceHandler : Window, IStorableHandlerUserControl<DataWarehouse.Models.Storable.ArticleInstance>, IStorableHandlerUserControl, IResizableWindow
     {
         private DataCollection _dataCollection = null;
@@ -121,7 +121,7 @@ namespace CyraRex.Handler
             ArticleHandlerIdentificationUserControl.ImageGetArticleNumber.Visibility = Visibility.Collapsed;
             // The article is told it has been loaded before the form reads it, so the controls
             // show its loaded state.
-            _article.OnObjectLoaded(null);
+            _article.OnObjectLoaded(new());
             AugmentForm(article);
         }
 
@@ -953,8 +953,8 @@ namespace CyraRex.Handler
         {
             if (_article != null)
             {
-                string userName;
-                if (_syncLogDao.ObjectIsLocked(_article, out userName))
+                string userName = null;
+                if (_syncLogDao.ObjectIsLocked(_article, ref userName))
                 {
                     EnableReadOnlyForm(true, string.Format("{0} ({1})", _dataCollection.Configuration.TranslationCollection.GetTranslation("InfoNoticeObjectLocked"), userName));
                     _windowIsLocked = true;
