@@ -24,6 +24,7 @@ using System.Text;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
+using Image = IxriNo.DataWarehouse.Models.Storable.Image;
 
 namespace CyraRex.Handler
 {

@@ -9,6 +9,7 @@ using System.Windows.Controls;
 using System.Windows;
 using IxriNo.DataWarehouse.Models.Enum;
 using System.Windows.Media;
+using TextBlock = System.Windows.Controls.TextBlock;
 
 namespace CyraRex.Handler
 {

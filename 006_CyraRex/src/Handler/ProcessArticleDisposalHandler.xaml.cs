@@ -23,6 +23,7 @@ using Button = System.Windows.Controls.Button;
 
 namespace CyraRex.Handler
 {
+    using ContextMenu = System.Windows.Controls.ContextMenu;
     /// <summary>
     ///     Disposal of Articles for process
     /// </summary>

@@ -26,6 +26,7 @@ using IxriNo.Visuals.Handler;
 
 namespace CyraRex.Handler
 {
+    using ContextMenu = System.Windows.Controls.ContextMenu;
     /// <summary>
     /// Auswahlfenster für Artikel
     /// </summary>

@@ -10,7 +10,6 @@ using Microsoft.Extensions.DependencyInjection;
 using CyraRex.Buttons;
 using CyraRex.Models;
 using CyraRex.Resources;
-using ObservableResultItemCustomerArticlePriceHistory = RenreTra.TransferModels.Result.ObservableResultItemCustomerArticlePriceHistory;
 using Window = System.Windows.Window;
 using WpfControls = System.Windows.Controls;
 

@@ -10,7 +10,6 @@ namespace CyraRex.Handler
     /// </summary>
     public partial class ProcessArticlePositionHandler : Window, INotificationWindow, IResizableWindow
     {
-        private Position _position;
         /// <summary>
         /// Read-only; this window keeps the order line it handles.
         /// </summary>

@@ -17,75 +17,11 @@ using IxriNo.DataWarehouse.Models.Storable.Generator;
 using IxriNo.Visuals.Controller;
 using IxriNo.Visuals.Models;
 using CyraRex.Models;
-using EventRouter = IxriNo.DataWarehouse.Models.Events.EventRouter;
 
 namespace CyraRex.Handler
 {
     public partial class ProcessArticlePositionHandler : Window, INotificationWindow, IResizableWindow
     {
-        #region private
-
-        private DataCollection _dataCollection;
-        private bool _isInitialized;
-
-        private DateTime? _date;
-        private Person _customer;
-        private ProcessVariation _processVariation;
-        private List<CalculationBase> _bases;
-
-        private readonly Position _position;
-
-        private Dictionary<ArticleType, decimal> _discounts;
-        private decimal _currencyExchangefactor;
-        private List<WorkingDay> _workingDays;
-        private decimal? _defaultDiscountForFlatRates;
-        private bool _addPriceToBasePosition;
-        private bool _isOptionalPosition;
-        private bool _isAccountFromArticle;
-
-        private decimal _chargedAmount;
-        private decimal _amountMissing;
-        private RentalScale _rentalScale;
-        private decimal _dayFactor;
-        private PositionDayFactorType _dayFactorType;
-        private decimal _dayFactorOverrideValue;
-        private decimal _dynamicAmount;
-        private Unit _dynamicUnit;
-
-        private bool _refreshingComboBoxCalculationBase;
-        private decimal _singlePrice;
-        private decimal _exchangePrice;
-        private BillingType _billingType;
-        private decimal _dailyFlatRate;
-        private decimal _exchangeDailyFlatRate;
-        private decimal _subtotal;
-        private decimal _discount;
-        private decimal _subtotalDiscounted;
-        private decimal _taxValue;
-        private Tax _defaultTax;
-        private CostCenter _defaultCostCenter;
-        private CostCenter _defaultCounterCostCenter;
-        private Warehouse _defaultSourceWarehouse;
-
-        private ArticleSummary _anonymousSummaryArticle;
-        private bool _useTargetMargin;
-        private Process _process;
-        private bool? _exchangePriceChanged;
-        private bool? _exchangeDailyFlatRateChanged;
-        private bool _isCharged;
-        private decimal _amountAvailableTotal;
-        private decimal _amountBookedTotal;
-        private bool _dayFactorArticleVisibility;
-        #endregion
-
-        #region public
-        public Position Position
-        {
-            get { return _position; }
-        }
-
-        #endregion
-
         #region private
 
         private void RenderArticleForm(ArticleSummary anonymousSummaryArticle, bool resetAmount = true)

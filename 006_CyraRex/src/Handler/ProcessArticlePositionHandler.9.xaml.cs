@@ -9,7 +9,6 @@ using IxriNo.DataWarehouse.Controller.Synchronizing;
 using IxriNo.DataWarehouse.Models.Storable;
 using IxriNo.Visuals.Controller;
 using IxriNo.Visuals.Resources;
-using Logging = IxriNo.DataWarehouse.Controller.Logging;
 using CyraRex.Buttons;
 using CyraRex.Handler;
 

@@ -14,6 +14,7 @@ using CyraRex.Models;
 
 namespace CyraRex.Handler
 {
+	using ContextMenu = System.Windows.Controls.ContextMenu;
 	// Token: 0x02000064 RID: 100
 	public partial class ProcessArticlePositionHandler : Window, INotificationWindow, IResizableWindow
 	{

@@ -14,6 +14,7 @@ using System.Diagnostics;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
+using Process = IxriNo.DataWarehouse.Models.Storable.Process;
 
 
 namespace CyraRex.Handler
@@ -29,14 +30,6 @@ namespace CyraRex.Handler
 
         public string InfoMessage { get; set; }
 
-
-        public Position Position
-        {
-            get
-            {
-                return _position;
-            }
-        }
         private DataCollection _dataCollection;
         bool _isInitialized = false;
         private bool _saved = false;

@@ -25,6 +25,7 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using Traysoft.AddTapi;
+using Process = IxriNo.DataWarehouse.Models.Storable.Process;
 
 namespace CyraRex.Handler
 {

@@ -21,6 +21,7 @@ using Microsoft.Extensions.DependencyInjection;
 using nGantt;
 using Clipboard = System.Windows.Clipboard;
 using DataGridColumn = System.Windows.Controls.DataGridColumn;
+using Process = IxriNo.DataWarehouse.Models.Storable.Process;
 
 namespace CyraRex.Handler
 {

@@ -5,8 +5,6 @@ using System.Windows.Forms;
 using IxriNo.DataWarehouse.Controller;
 using IxriNo.DataWarehouse.Models;
 using IxriNo.DataWarehouse.Models.Storable;
-using UserRight = IxriNo.DataWarehouse.Models.Embedded.UserRight;
-using IxriNoUserControlBars = IxriNo.Visuals.Utilities.Ressources.UserControlBars;
 using diagram = nGantt;
 using IxriNo.Core.Storing;
 using IxriNo.Visuals.Commands;
@@ -22,8 +20,6 @@ using System.Windows.Resources;
 using DrawingImage = System.Drawing.Image;
 using Button = System.Windows.Controls.Button;
 using MessageBoxResult = System.Windows.MessageBoxResult;
-using InterfaceType = IxriNo.DataWarehouse.Models.Storable.InterfaceType;
-using UserRights = IxriNo.General.UserControl.Processes.UserRights;
 
 namespace CyraRex.Handler
 {

@@ -14,6 +14,7 @@ using static IxriNo.DataWarehouse.Models.BaseTypes.EnumPlus;
 using Binding = System.Windows.Data.Binding;
 using RenreTra.TransferModels;
 using Microsoft.Extensions.DependencyInjection;
+using Process = IxriNo.DataWarehouse.Models.Storable.Process;
 
 
 /// <summary>

@@ -16,7 +16,6 @@ using IxriNo.Visuals;
 using IxriNo.Visuals.Commands;
 using IxriNo.Visuals.Models;
 using IxriNo.Visuals.Resources;
-using ListExtension = IxriNo.DataWarehouse.Controller.ListExtension;
 using ProcessController = IxriNo.DataWarehouse.Controller.ProcessController;
 using CyraRex.Controls;
 

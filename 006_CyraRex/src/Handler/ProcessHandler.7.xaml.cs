@@ -21,7 +21,6 @@ using Control = System.Windows.Controls.Control;
 using ListView = System.Windows.Controls.ListView;
 using MessageBox = System.Windows.MessageBox;
 using Person = IxriNo.DataWarehouse.Models.Storable.Person;
-using User = IxriNo.DataWarehouse.Models.Storable.User;
 
 namespace CyraRex.Handler
 {

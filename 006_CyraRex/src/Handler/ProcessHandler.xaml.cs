@@ -27,6 +27,8 @@ using System.Windows.Markup;
 
 namespace CyraRex.Handler
 {
+    using Models = IxriNo.DataWarehouse.Models;
+
     /// <summary>
     /// Interaktionslogik für ProcessHandler.xaml
     /// </summary>
@@ -67,7 +69,6 @@ namespace CyraRex.Handler
         private SynchronizingLogDataAccessObject _syncLogDao;
         private bool _lockedByMe;
         public bool IsRendered;
-        public List<WorkingDay> WorkingDays { get; set; }
       
         public Models.Storable.Process CurrentStorable
         {

@@ -18,6 +18,7 @@ using System.Windows.Input;
 using System.Windows.Controls;
 using IxriNo.DataWarehouse.Models.Enum;
 using Microsoft.Win32;
+using TextBlock = System.Windows.Controls.TextBlock;
 
 namespace CyraRex.Handler
 {
