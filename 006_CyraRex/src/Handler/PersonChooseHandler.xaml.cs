@@ -623,17 +623,17 @@ namespace CyraRex.Handler
 
             if (_personType == PersonType.Customer)
             {
-                persons = ((List<Customer>)CustomerSqlFilter.Filter(_dataCollection, TextBoxFilterSearchMaterial.Text, columnName, detailText, ((PersonGroup)ComboBoxFilterGroup.SelectedItem).SingleObjectToList(), blockFilter , _personVariations, _client: ForClient, skip: 0, totalCount: out totalCount)).ToList<Customer>();
+                persons = ((List<Customer>)CustomerSqlFilter.Filter(_dataCollection, TextBoxFilterSearchMaterial.Text, columnName, detailText, ((PersonGroup)ComboBoxFilterGroup.SelectedItem).SingleObjectToList(), blockFilter , _personVariations, assignments: null, client: ForClient, limit: 0, resultCount: out totalCount)).ToList<Customer>();
                 persons = AddMatchingContactRelations(persons.ToList(), this._personType, columnName, detailText);
             }
             else if (_personType == PersonType.Supplier)
             {
-                persons = ((List<Supplier>)SupplierSqlFilter.Filter(_dataCollection, TextBoxFilterSearchMaterial.Text, columnName, detailText, ((PersonGroup)ComboBoxFilterGroup.SelectedItem).SingleObjectToList(), blockFilter , _personVariations, _client: ForClient, skip: 0, totalCount: out totalCount)).ToList<Supplier>();
+                persons = ((List<Supplier>)SupplierSqlFilter.Filter(_dataCollection, TextBoxFilterSearchMaterial.Text, columnName, detailText, ((PersonGroup)ComboBoxFilterGroup.SelectedItem).SingleObjectToList(), blockFilter , _personVariations, assignments: null, client: ForClient, limit: 0, resultCount: out totalCount)).ToList<Supplier>();
                 persons = AddMatchingContactRelations(persons.ToList(), this._personType, columnName, detailText);
             }
             else if (_personType == PersonType.Crew)
             {
-                persons = ((List<Crew>)CrewSqlFilter.Filter(_dataCollection, TextBoxFilterSearchMaterial.Text, columnName, detailText, _personGroup: this.ComboBoxFilterGroup.SelectedItem as PersonGroup, skill: this.ComboBoxFilterSkills.SelectedItem as CrewSkill)).ToList<Crew>().Where(p => this._personVariations.Contains(p.PersonVariation));
+                persons = ((List<Crew>)CrewSqlFilter.Filter(_dataCollection, TextBoxFilterSearchMaterial.Text, columnName, detailText, group: this.ComboBoxFilterGroup.SelectedItem as PersonGroup, hireStatus: null, skill: this.ComboBoxFilterSkills.SelectedItem as CrewSkill, workingDay: null, availableStatus: null)).ToList<Crew>().Where(p => this._personVariations.Contains(p.PersonVariation));
             }
             else if (_personType == PersonType.User)
             {
@@ -816,7 +816,7 @@ namespace CyraRex.Handler
                     {
                         // Address relations are loaded before they are read below. Contact
                         // relations come from whatever the person already holds.
-                        selectedPerson.Load(flagLoadPersonAddressRelations: true, flagLoadPersonContactRelations: false, flagLoadPersonDefaultAddresses: false, flagLoadPersonContactDetails: false, flagLoadPersonAddressDetails: false );
+                        selectedPerson.PersonAddressRelations = PersonAddressRelation.LoadPersonAddressRelationsForOwner(selectedPerson.Hashcode);
                         var personDefaultAddress = PersonDefaultAddress.GetForProcess( selectedPerson.PersonDefaultAddresses, this.ForProcessType, ForProcessVariation );
 
                         this.CompanyGrid.Visibility = Visibility.Visible;

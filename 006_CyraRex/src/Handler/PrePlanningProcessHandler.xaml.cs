@@ -677,7 +677,7 @@ namespace CyraRex.Handler
                 _dataCollection.WaitForQueue();
                 if (result && _process != null)
                 {
-                    ProcessUserControl.ExportPdfPrint(this, _dataCollection, _process.ToList(), 0, true, true, false, IxriNo.DataWarehouse.Models.Enum.ExportType.NoFilter);
+                    ProcessUserControl.ExportPdfPrint(this, _dataCollection, _process.ToList(), 0, true, true, false, IxriNo.DataWarehouse.Models.Enum.ExportType.Pdf);
                 }
             }
             catch (Exception ex)
@@ -696,7 +696,7 @@ namespace CyraRex.Handler
                     {
                         // Print does not wait for the queue. Apart from that, it differs from the
                         // PDF export only in the fourth argument.
-                        ProcessUserControl.ExportPdfPrint(this, _dataCollection, _process.ToList(), 1, true, true, false, IxriNo.DataWarehouse.Models.Enum.ExportType.NoFilter);
+                        ProcessUserControl.ExportPdfPrint(this, _dataCollection, _process.ToList(), 1, true, true, false, IxriNo.DataWarehouse.Models.Enum.ExportType.Pdf);
                     }
                 }
             }
@@ -720,7 +720,7 @@ namespace CyraRex.Handler
                 }
                 else if (result && _process != null && !string.IsNullOrEmpty(to))
                 {
-                    string pdfFile = ProcessUserControl.ExportPdfPrint(this, _dataCollection, _process.ToList(), 0, true, true, false, IxriNo.DataWarehouse.Models.Enum.ExportType.NoFilter);
+                    string pdfFile = ProcessUserControl.ExportPdfPrint(this, _dataCollection, _process.ToList(), 0, true, true, false, IxriNo.DataWarehouse.Models.Enum.ExportType.Pdf);
 
                     if (!string.IsNullOrEmpty(pdfFile))
                     {

@@ -229,12 +229,12 @@ namespace CyraRex.Handler
 
                 // The second ObjectIsLocked argument is null and the third is false. An existing
                 // lock or another open instance makes the form read-only and shows who holds it.
-                if (_syncLogDao.ObjectIsLocked(_process, out lockedBy, false))
+                if (_syncLogDao.ObjectIsLocked(_process, ref lockedBy, false))
                 {
                     EnableReadOnlyForm(true, string.Format("{0} ({1})", _dataCollection.Configuration.TranslationCollection.GetTranslation("InfoNoticeObjectLocked"), lockedBy));
 
                 }
-                else if (_syncLogDao.ObjectIsOpen(_process, out lockedBy))
+                else if (_syncLogDao.ObjectIsOpen(_process, ref lockedBy))
                 {
                     EnableReadOnlyForm(true, string.Format("{0} ({1})", _dataCollection.Configuration.TranslationCollection.GetTranslation("InfoNoticeObjectLocked"), lockedBy));
                 }
@@ -250,7 +250,7 @@ namespace CyraRex.Handler
 
                 // The clear-lock panel is for administrators viewing a record they do not lock
                 // themselves, unless _forceClearLockVisibilityCollapsed hides it.
-                if (!_lockedByMe && !_forceClearLockVisibilityCollapsed && UserRightsController.ProoveUserRight(_dataCollection.Configuration, _dataCollection.CurrentUser.CombinedRightsBitMask, UserRightContainer.Administration, UserRight.Administrate))
+                if (!_lockedByMe && !_forceClearLockVisibilityCollapsed && UserRightsController.ProoveUserRight(_dataCollection.Configuration, _dataCollection.CurrentUser.CombinedRightsBitMask, UserRightContainer.Administration, UserRight.ADMINISTRATE))
                 {
                     GridClearLock.Visibility = Visibility.Visible;
                 }
@@ -476,8 +476,8 @@ namespace CyraRex.Handler
                                 //Assigned-User
                                 if (!_process.ProcessUser.Select(pu => pu.User?.Hashcode).Any(puh => puh == _dataCollection.CurrentUser.Hashcode))
                                 {
-                                    EnableReadOnlyForm(forceReadOnlyMode: true,
-                                        message: _dataCollection.GetTranslation("InfoNoticeProcessAcessDenied"));
+                                    EnableReadOnlyForm(isReadOnly: true,
+                                        readOnlyMessage: _dataCollection.GetTranslation("InfoNoticeProcessAcessDenied"));
 
                                     GridRequestAccess.Visibility = Visibility.Visible;
                                 }

@@ -58,7 +58,7 @@ namespace CyraRex.Handler
 
                     // The process list is refreshed after every successful command, whatever the
                     // variation.
-                    TabManager.Instance(Owner: Owner, dataCollection: _dataCollection).RefreshDataGrid(TabManagerTabs.Process);
+                    TabManager.Instance(Owner, null, _dataCollection).RefreshDataGrid(TabManagerTabs.Process);
                 }
                 else
                     ProcessHandlerManager.Instance.OpenProcess(Application.Current.MainWindow, _dataCollection, _process);

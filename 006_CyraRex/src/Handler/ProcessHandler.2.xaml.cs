@@ -699,7 +699,7 @@ namespace CyraRex.Handler
                     }
                 }
 
-                RerenderFormRequiredDocuments(_process);
+                RerenderFormRequiredDocuments(_process, false);
 
                 // For a new process switched to Offer, rental information is cancelled and all
                 // positions are removed. This happens only when delivery notes without assigned

@@ -1,5 +1,4 @@
 using IxriNo.DataWarehouse.Controller;
-using IxriNo.DataWarehouse.Controller.Extensions.DataGridExtensions;
 using IxriNo.DataWarehouse.Models.Storable;
 using IxriNo.Visuals;
 using IxriNo.Visuals.Commands;
@@ -10,7 +9,6 @@ using System.Diagnostics;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using static IxriNo.DataWarehouse.Models.BaseTypes.EnumPlus;
 using Binding = System.Windows.Data.Binding;
 using RenreTra.TransferModels;
 using Microsoft.Extensions.DependencyInjection;

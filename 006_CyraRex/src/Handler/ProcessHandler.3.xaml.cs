@@ -144,7 +144,7 @@ namespace CyraRex.Handler
             ExpendituresUserControl.PersonChooseManager = PersonChooseManager.Instance;
             ProcessDisposalCollisionUserControl.Initialize(this, dataCollection);
             ProcessHandlerPaymentPlanTabUserControl.Initialize(this, dataCollection, 12);
-            ProcessHandlerTimeTrackingTabItemControl.Initialize(this, dataCollection);
+            ProcessHandlerTimeTrackingTabItemControl.Initialize(this, dataCollection, null);
             ProcessHandlerTimeTrackingTabItemControl.GridTimeTracking.TimeTrackingsChanged += GridTimeTracking_TimeTrackingsChanged;
             ProcessHandlerTimeTrackingPresetsTabItemControl.Initialize(this, dataCollection);
             ProcessRequiredDocumentDefinitionGroupUserControl.Initialize(_dataCollection);
@@ -249,7 +249,7 @@ namespace CyraRex.Handler
             }
             catch (Exception ex)
             {
-                _ = ex.Log();
+                ex.Log();
             }
         }
 
@@ -435,11 +435,10 @@ namespace CyraRex.Handler
                             CurrentStorable.CostCenter,
                             CurrentStorable.CounterCostCenter,
                             CurrentStorable.SourceWarehouse,
-                            defaultDiscountsForFlatRates: CurrentStorable.DefaultDiscountForFlatRates,
+                            positionSubGroup: null, defaultDiscountForFlatRates: CurrentStorable.DefaultDiscountForFlatRates,
                             billingType: CurrentStorable.BillingType,
-                            showMessageBoxOnUnknownCurrencyExchangeRate: false,
-                            excludeXorComponents: true,
-                            applicableRentalScale: _dataCollection.GetRentalScale(CurrentStorable.Person?.RentalScaleHashcode));
+                            considerComponents: true,
+                            processRentalScale: _dataCollection.GetRentalScale(CurrentStorable.Person?.RentalScaleHashcode));
 
                         // Keep only the component positions and detach them from their parent
                         newPositions = newPositions.Where(p => !string.IsNullOrEmpty(p.ParentPositionHashcode)).ToList();

@@ -306,12 +306,12 @@ namespace CyraRex.Handler
                 int totalCount;
                 // The result of this call is not kept, and totalCount is not used. The call only
                 // matters for the processes it loads.
-                ProcessSqlFilter.Filter(DataCollection.CurrentInstance, progressAction: null, loadPositions: false, loadArchived: false, loadUserArchived: false,
-                    loadProcessDocumentDefinitionGroups: false, personUsers: null, person: null, processTypes: null, processVariations: null, reportType: null, fromDate: null,
-                    toDate: null, dateSearchMode: null, searchString: null, priority: null, warehouseSources: null,
-                    warehouseTargets: null, productionType: null, suchtProcessesContainingArticleTypeStatus: null, clients: null, statusses: null, timeTrackingSelectionType: 0, projects: null,
-                    bookmarkTag: null, personGroup: null, assignment: null, rootProcessHashcodes: new List<string>() { process.RootProcessHashcode },
-                    eventIds: null, userHashcode: null, take: null, totalCount: out totalCount);
+                ProcessSqlFilter.Filter(DataCollection.CurrentInstance, text: null, hideClosed: true, hideCancelled: false, hideExported: false,
+                    onlyComing: false, agents: null, target: null, types: null, variations: null, reportType: null, startDate: null,
+                    endDate: null, dateSearchMode: null, project: null, priority: null, sourceWarehouses: null,
+                    targetWarehouses: null, productionType: null, processContainsArticleTypeStatus: null, clients: null, processStatus: null, processProbability: 0, processProjects: null,
+                    customerName: null, customerGroup: null, assignment: null, rootProcessHashcodes: new List<string>() { process.RootProcessHashcode },
+                    sourceProcessHashcodes: null, revisionBaseNames: null, limit: null, resultCount: out totalCount);
             }
 
             // Processes with an empty root hashcode are excluded, so processes without a root are
@@ -383,7 +383,7 @@ namespace CyraRex.Handler
 
                 if (person != null)
                 {
-                    person.Load(loadRoles: false, loadNotices: false, loadContacts: false, loadContactPersons: true, loadLicences: false);
+                    person.Load(definition: true, documents: false, images: false, notices: false, propertyValues: false);
                     NoticeUserControlPerson.Notices = person.Notices;
                     NoticeUserControlPerson.RefreshDataGrid();
                 }
@@ -564,7 +564,7 @@ namespace CyraRex.Handler
         /// </summary>
         private void OnCustomerEdited(object sender, Person person)
         {
-            CustomerChanged(sender: sender, person: person, isCopied: false);
+            CustomerChanged(sender: sender, person: person, selectionChanged: false);
         }
 
         /// <summary>
@@ -572,7 +572,7 @@ namespace CyraRex.Handler
         /// </summary>
         private void OnCustomerChanged(object sender, Person person)
         {
-            CustomerChanged(sender: sender, person: person, isCopied: true);
+            CustomerChanged(sender: sender, person: person, selectionChanged: true);
         }
 
         #endregion

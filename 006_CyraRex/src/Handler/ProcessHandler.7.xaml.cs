@@ -227,7 +227,7 @@ namespace CyraRex.Handler
             // Existing process templates are discarded, including manual choices. The list is
             // replaced, not merged.
             _process.ProcessTemplates = new List<ProcessTemplate>();
-            List<Template> allowedTemplates = ClientController.GetTemplatesByClient(client);
+            List<Template> allowedTemplates = ClientController.GetTemplatesByClient(client, true);
             foreach (ProcessTemplate thisProcessTemplate in customer.ProcessTemplates.Where(pt => allowedTemplates.Any(ct => ct.Hashcode == pt.TemplateHashcode)))
             {
                 ProcessTemplate newProcessTemplate = new ProcessTemplate();
@@ -330,7 +330,7 @@ namespace CyraRex.Handler
                 if (!process.IsStored)
                 {
                     process.ProcessRequiredDocumentDefinitionGroups.Clear();
-                    RequiredDocumentController.SetDefaultRequiredDocumentDefinitionGroupsForProcess(_dataCollection, process);
+                    RequiredDocumentController.SetDefaultRequiredDocumentDefinitionGroupsForProcess(_dataCollection, process, false);
                 }
 
                 ProcessRequiredDocumentDefinitionGroupUserControl.AugmentForm(process, process.IsStored);
@@ -458,7 +458,7 @@ namespace CyraRex.Handler
                 _dataCollection.WaitForQueue();
                 if (saveResult && _process != null)
                 {
-                    ProcessUserControl.ExportPdfPrint(this, _dataCollection, _process.ToList(), 0, true, true, false, ExportType.DirectMail);
+                    ProcessUserControl.ExportPdfPrint(this, _dataCollection, _process.ToList(), 0, true, true, false, ExportType.Mail_Direct);
                 }
             }
             catch (Exception ex)
@@ -476,7 +476,7 @@ namespace CyraRex.Handler
                 _dataCollection.WaitForQueue();
                 if (saveResult && _process != null)
                 {
-                    ProcessUserControl.ExportPdfPrint(this, _dataCollection, _process.ToList(), 0, true, true, false, ExportType.Mapi);
+                    ProcessUserControl.ExportPdfPrint(this, _dataCollection, _process.ToList(), 0, true, true, false, ExportType.Mail_Mapi);
                 }
             }
             catch (Exception ex)
@@ -523,7 +523,7 @@ namespace CyraRex.Handler
                 _dataCollection.WaitForQueue();
                 if (saveResult && _process != null)
                 {
-                    ProcessUserControl.ExportPdfPrint(this, _dataCollection, _process.ToList(), 0, true, true, false, ExportType.DirectMail, null, false);
+                    ProcessUserControl.ExportPdfPrint(this, _dataCollection, _process.ToList(), 0, true, true, false, ExportType.Mail_Direct, null, false);
                 }
             }
             catch (Exception ex)
@@ -541,7 +541,7 @@ namespace CyraRex.Handler
                 _dataCollection.WaitForQueue();
                 if (saveResult && _process != null)
                 {
-                    ProcessUserControl.ExportPdfPrint(this, _dataCollection, _process.ToList(), 0, true, true, false, ExportType.Mapi, null, false);
+                    ProcessUserControl.ExportPdfPrint(this, _dataCollection, _process.ToList(), 0, true, true, false, ExportType.Mail_Mapi, null, false);
                 }
             }
             catch (Exception ex)
@@ -572,7 +572,7 @@ namespace CyraRex.Handler
                 // and the export type vary between these handlers.
                 if (Save() && _process != null)
                 {
-                    ProcessUserControl.PackingListExportPdfPrintExecuted(this, _dataCollection, CurrentStorable, 0, PacklistType.Standard);
+                    ProcessUserControl.PackingListExportPdfPrintExecuted(this, _dataCollection, CurrentStorable, 0, PacklistType.GroupedBySubGroup, true);
                 }
             }
             catch (Exception ex)
@@ -586,7 +586,7 @@ namespace CyraRex.Handler
             {
                 if (Save() && _process != null)
                 {
-                    ProcessUserControl.PackingListExportPdfPrintExecuted(this, _dataCollection, CurrentStorable, 0, PacklistType.Standard, true, ExportType.DirectMail);
+                    ProcessUserControl.PackingListExportPdfPrintExecuted(this, _dataCollection, CurrentStorable, 0, PacklistType.GroupedBySubGroup, true, ExportType.Mail_Direct);
                 }
             }
             catch (Exception ex)
@@ -600,7 +600,7 @@ namespace CyraRex.Handler
             {
                 if (Save() && _process != null)
                 {
-                    ProcessUserControl.PackingListExportPdfPrintExecuted(this, _dataCollection, CurrentStorable, 0, PacklistType.Standard, true, ExportType.Mapi);
+                    ProcessUserControl.PackingListExportPdfPrintExecuted(this, _dataCollection, CurrentStorable, 0, PacklistType.GroupedBySubGroup, true, ExportType.Mail_Mapi);
                 }
             }
             catch (Exception ex)
@@ -615,7 +615,7 @@ namespace CyraRex.Handler
             {
                 if (Save() && _process != null)
                 {
-                    ProcessUserControl.PackingListExportPdfPrintExecuted(this, _dataCollection, CurrentStorable, 0, PacklistType.Summarized);
+                    ProcessUserControl.PackingListExportPdfPrintExecuted(this, _dataCollection, CurrentStorable, 0, PacklistType.GroupedByArticleGroup, true);
                 }
             }
             catch (Exception ex)
@@ -629,7 +629,7 @@ namespace CyraRex.Handler
             {
                 if (Save() && _process != null)
                 {
-                    ProcessUserControl.PackingListExportPdfPrintExecuted(this, _dataCollection, CurrentStorable, 0, PacklistType.Summarized, true, ExportType.DirectMail);
+                    ProcessUserControl.PackingListExportPdfPrintExecuted(this, _dataCollection, CurrentStorable, 0, PacklistType.GroupedByArticleGroup, true, ExportType.Mail_Direct);
                 }
             }
             catch (Exception ex)
@@ -643,7 +643,7 @@ namespace CyraRex.Handler
             {
                 if (Save() && _process != null)
                 {
-                    ProcessUserControl.PackingListExportPdfPrintExecuted(this, _dataCollection, CurrentStorable, 0, PacklistType.Summarized, true, ExportType.Mapi);
+                    ProcessUserControl.PackingListExportPdfPrintExecuted(this, _dataCollection, CurrentStorable, 0, PacklistType.GroupedByArticleGroup, true, ExportType.Mail_Mapi);
                 }
             }
             catch (Exception ex)
@@ -658,7 +658,7 @@ namespace CyraRex.Handler
             {
                 if (Save() && _process != null)
                 {
-                    ProcessUserControl.PackingListExportPdfPrintExecuted(this, _dataCollection, CurrentStorable, 0, PacklistType.GroupedBySubgroupAndTrade);
+                    ProcessUserControl.PackingListExportPdfPrintExecuted(this, _dataCollection, CurrentStorable, 0, PacklistType.GroupedBySubGroupAndTrade, true);
                 }
             }
             catch (Exception ex)
@@ -672,7 +672,7 @@ namespace CyraRex.Handler
             {
                 if (Save() && _process != null)
                 {
-                    ProcessUserControl.PackingListExportPdfPrintExecuted(this, _dataCollection, CurrentStorable, 0, PacklistType.GroupedBySubgroupAndTrade, true, ExportType.DirectMail);
+                    ProcessUserControl.PackingListExportPdfPrintExecuted(this, _dataCollection, CurrentStorable, 0, PacklistType.GroupedBySubGroupAndTrade, true, ExportType.Mail_Direct);
                 }
             }
             catch (Exception ex)
@@ -686,7 +686,7 @@ namespace CyraRex.Handler
             {
                 if (Save() && _process != null)
                 {
-                    ProcessUserControl.PackingListExportPdfPrintExecuted(this, _dataCollection, CurrentStorable, 0, PacklistType.GroupedBySubgroupAndTrade, true, ExportType.Mapi);
+                    ProcessUserControl.PackingListExportPdfPrintExecuted(this, _dataCollection, CurrentStorable, 0, PacklistType.GroupedBySubGroupAndTrade, true, ExportType.Mail_Mapi);
                 }
             }
             catch (Exception ex)
@@ -700,7 +700,7 @@ namespace CyraRex.Handler
             {
                 if (Save() && _process != null)
                 {
-                    ProcessUserControl.PackingListExportPdfPrintExecuted(this, _dataCollection, CurrentStorable, 0, PacklistType.GroupedByTrade);
+                    ProcessUserControl.PackingListExportPdfPrintExecuted(this, _dataCollection, CurrentStorable, 0, PacklistType.GroupedByTrade, true);
                 }
             }
             catch (Exception ex)

@@ -42,7 +42,7 @@ namespace CyraRex.Handler
                 {
                     if (_process != null)
                     {
-                        ProcessUserControl.PackingListExportPdfPrintExecuted(this, _dataCollection, CurrentStorable, 0, PacklistType.GroupedByTrade, true, ExportType.EMail);
+                        ProcessUserControl.PackingListExportPdfPrintExecuted(this, _dataCollection, CurrentStorable, 0, PacklistType.GroupedByTrade, true, ExportType.Mail_Direct);
                     }
                 }
             }
@@ -59,7 +59,7 @@ namespace CyraRex.Handler
                 {
                     if (_process != null)
                     {
-                        ProcessUserControl.PackingListExportPdfPrintExecuted(this, _dataCollection, CurrentStorable, 0, PacklistType.GroupedByTrade, true, ExportType.Mapi);
+                        ProcessUserControl.PackingListExportPdfPrintExecuted(this, _dataCollection, CurrentStorable, 0, PacklistType.GroupedByTrade, true, ExportType.Mail_Mapi);
                     }
                 }
             }
@@ -76,7 +76,7 @@ namespace CyraRex.Handler
                 if (Save())
                 {
                     if (_process != null)
-                        ProcessUserControl.PackingListExportPdfPrintExecuted(this, _dataCollection, CurrentStorable, 0, PacklistType.NonGrouped);
+                        ProcessUserControl.PackingListExportPdfPrintExecuted(this, _dataCollection, CurrentStorable, 0, PacklistType.Regular, true);
                 }
             }
             catch (Exception exception)
@@ -93,7 +93,7 @@ namespace CyraRex.Handler
                 {
                     if (_process != null)
                     {
-                        ProcessUserControl.PackingListExportPdfPrintExecuted(this, _dataCollection, CurrentStorable, 0, PacklistType.NonGrouped, true, ExportType.EMail);
+                        ProcessUserControl.PackingListExportPdfPrintExecuted(this, _dataCollection, CurrentStorable, 0, PacklistType.Regular, true, ExportType.Mail_Direct);
                     }
                 }
             }
@@ -110,7 +110,7 @@ namespace CyraRex.Handler
                 {
                     if (_process != null)
                     {
-                        ProcessUserControl.PackingListExportPdfPrintExecuted(this, _dataCollection, CurrentStorable, 0, PacklistType.NonGrouped, true, ExportType.Mapi);
+                        ProcessUserControl.PackingListExportPdfPrintExecuted(this, _dataCollection, CurrentStorable, 0, PacklistType.Regular, true, ExportType.Mail_Mapi);
                     }
                 }
             }
@@ -128,7 +128,7 @@ namespace CyraRex.Handler
                 {
                     if (_process != null)
                     {
-                        ProcessUserControl.RapportExportPdfPrintExecuted(this, _dataCollection, CurrentStorable, lastSelectedIndexPdfPreviewTypesUserControl: 0);
+                        ProcessUserControl.RapportExportPdfPrintExecuted(this, _dataCollection, CurrentStorable, pdfPrintSelectorSelectedIndex: 0);
                     }
                 }
             }
@@ -145,7 +145,7 @@ namespace CyraRex.Handler
                 {
                     if (_process != null)
                     {
-                        ProcessUserControl.DeviceChecksExportPdfPrintExecuted(this, _dataCollection, CurrentStorable, lastSelectedIndexPdfPreviewTypesUserControl: 0);
+                        ProcessUserControl.DeviceChecksExportPdfPrintExecuted(this, _dataCollection, CurrentStorable, pdfPrintSelectorSelectedIndex: 0);
                     }
                 }
             }
@@ -192,7 +192,7 @@ namespace CyraRex.Handler
                 {
                     if (_process != null)
                     {
-                        ProcessUserControl.RapportExportPdfPrintExecuted(this, _dataCollection, CurrentStorable, lastSelectedIndexPdfPreviewTypesUserControl: 0, exportAsPdf: true, ExportType.EMail);
+                        ProcessUserControl.RapportExportPdfPrintExecuted(this, _dataCollection, CurrentStorable, pdfPrintSelectorSelectedIndex: 0, showOptions: true, ExportType.Mail_Direct);
                     }
                 }
             }
@@ -209,7 +209,7 @@ namespace CyraRex.Handler
                 {
                     if (_process != null)
                     {
-                        ProcessUserControl.RapportExportPdfPrintExecuted(this, _dataCollection, CurrentStorable, lastSelectedIndexPdfPreviewTypesUserControl: 0, exportAsPdf: true, ExportType.Mapi);
+                        ProcessUserControl.RapportExportPdfPrintExecuted(this, _dataCollection, CurrentStorable, pdfPrintSelectorSelectedIndex: 0, showOptions: true, ExportType.Mail_Mapi);
                     }
                 }
             }
@@ -230,7 +230,7 @@ namespace CyraRex.Handler
                 if (Save())
                 {
                     if (_process != null)
-                        ProcessUserControl.PackingListExportPdfPrintExecuted(this, _dataCollection, CurrentStorable);
+                        ProcessUserControl.PackingListExportPdfPrintExecuted(this, _dataCollection, CurrentStorable, 1, PacklistType.GroupedBySubGroup, true);
                 }
             }
             catch (Exception exception)
@@ -246,7 +246,7 @@ namespace CyraRex.Handler
                 if (Save())
                 {
                     if (_process != null)
-                        ProcessUserControl.PackingListExportPdfPrintExecuted(this, _dataCollection, CurrentStorable, 1, PacklistType.Summarized);
+                        ProcessUserControl.PackingListExportPdfPrintExecuted(this, _dataCollection, CurrentStorable, 1, PacklistType.GroupedByArticleGroup, true);
                 }
             }
             catch (Exception exception)
@@ -261,7 +261,7 @@ namespace CyraRex.Handler
                 if (Save())
                 {
                     if (_process != null)
-                        ProcessUserControl.PackingListExportPdfPrintExecuted(this, _dataCollection, CurrentStorable, 1, PacklistType.GroupedBySubGroupAndTrade);
+                        ProcessUserControl.PackingListExportPdfPrintExecuted(this, _dataCollection, CurrentStorable, 1, PacklistType.GroupedBySubGroupAndTrade, true);
                 }
             }
             catch (Exception exception)
@@ -277,7 +277,7 @@ namespace CyraRex.Handler
                 if (Save())
                 {
                     if (_process != null)
-                        ProcessUserControl.PackingListExportPdfPrintExecuted(this, _dataCollection, CurrentStorable, 1, PacklistType.GroupedByTrade);
+                        ProcessUserControl.PackingListExportPdfPrintExecuted(this, _dataCollection, CurrentStorable, 1, PacklistType.GroupedByTrade, true);
                 }
             }
             catch (Exception exception)
@@ -294,7 +294,7 @@ namespace CyraRex.Handler
                 {
 
                     if (_process != null)
-                        ProcessUserControl.PackingListExportPdfPrintExecuted(this, _dataCollection, CurrentStorable, 1, PacklistType.NonGrouped);
+                        ProcessUserControl.PackingListExportPdfPrintExecuted(this, _dataCollection, CurrentStorable, 1, PacklistType.Regular, true);
                 }
             }
             catch (Exception exception)
@@ -311,7 +311,7 @@ namespace CyraRex.Handler
                 if (Save())
                 {
                     if (_process != null)
-                        ProcessUserControl.RapportExportPdfPrintExecuted(this, _dataCollection, CurrentStorable, 1);
+                        ProcessUserControl.RapportExportPdfPrintExecuted(this, _dataCollection, CurrentStorable, 1, true);
                 }
             }
             catch (Exception exception)
@@ -581,7 +581,7 @@ namespace CyraRex.Handler
                 }
                 else
                 {
-                    PdfPrintUserControl.RenderDispatched(new List<IExportable> { process }, live: false, default_rendering: true, forceNewRenderer: _applyExecuting);
+                    PdfPrintUserControl.RenderDispatched(new List<IExportable> { process }, print: false, enablePrintOverride: true, keepLanguage: _applyExecuting);
                 }
             }
         }
