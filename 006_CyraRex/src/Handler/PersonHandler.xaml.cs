@@ -1953,7 +1953,7 @@ namespace CyraRex.Handler
             bool calcCalendar = true;
             TimeRequestsController.AugmentTimeRequests(_dataCollection, timeRequests, calcCalendar, true, true);
             timeRequests = timeRequests.Where(tr => tr.Position != null && tr.Process != null).ToList();
-            TimeRequestsUserControl.AugmentForm(timeRequests);
+            TimeRequestsUserControl.AugmentForm(timeRequests, null);
         }
 
         /// <summary>

@@ -481,7 +481,8 @@ namespace CyraRex.Handler
 				// If another user holds the lock, the form opens read-only and names that user.
 				// Otherwise any earlier open entry for this process is closed before a new one is
 				// opened, so the same user does not end up with duplicate open entries.
-				if (_syncLog.ObjectIsLocked((IStorableBase)process, out string lockingUser))
+				string lockingUser = null;
+				if (_syncLog.ObjectIsLocked((IStorableBase)process, ref lockingUser))
 				{
 					EnableReadOnlyForm(isReadOnly: true, $"{_dataCollection.Configuration.TranslationCollection.GetTranslation("InfoNoticeObjectLocked")} ({lockingUser})");
 				}
@@ -755,7 +756,7 @@ namespace CyraRex.Handler
 				});
 				// From here on _process refers to the revision, so the positions grid is rebound
 				// to it before the positions are saved.
-				_process = ProcessController.CreateProcessRevision(_dataCollection, process, ProcessHandlerPositionsTabUserControl.Positions, null, append: false, null, createOffer: false);
+				_process = ProcessController.CreateProcessRevision(_dataCollection, process, ProcessHandlerPositionsTabUserControl.Positions, null, skipSourceProcessReload: false, null, skipStoring: false);
 				ProcessHandlerPositionsTabUserControl.AugmentForm(_process);
 				process.Load();
 			}
@@ -765,7 +766,7 @@ namespace CyraRex.Handler
 			{
 				return false;
 			}
-			ProcessUIController.ExportProcessToTarget(this, _dataCollection, _process, onlyDelete: false);
+			ProcessUIController.ExportProcessToTarget(this, _dataCollection, _process, isConversion: false);
 			List<History> histories = new List<History>();
 			// A process that was never stored is added to the collection as new with the current
 			// user as creator; an existing one is marked as changed so the storing layer updates
@@ -792,7 +793,7 @@ namespace CyraRex.Handler
 				SplashScreenFactory.SetCurrentStateInfo(_dataCollection.Configuration.TranslationCollection.GetTranslation("InfoMessageSave"));
 				ArticleDeliveryController.CheckRentalArticleReturnCountsForProcessTimeless(IxriNo.DataWarehouse.DataCollection.CurrentInstance.Configuration, IxriNo.DataWarehouse.DataCollection.CurrentInstance.Client, _process);
 				FollowUpController.FillArticleDisposition(_dataCollection, _process);
-				FollowUpController.FillFollowUpWorkingDays(_dataCollection, _process, ignoreExisting: true);
+				FollowUpController.FillFollowUpWorkingDays(_dataCollection, _process, store: true);
 				StoringProcessor.HandleStorable((IStorable)_process);
 				History history = null;
 				history = ProcessController.CreateHistoryForProcess(_dataCollection, _process, HistoryAction.GetAction(_dataCollection.Configuration, "EDITED"));
@@ -810,7 +811,7 @@ namespace CyraRex.Handler
 					SplashScreenFactory.StopSplashScreen(false);
 					if (PopupControls.YesNoDialogue(this, _dataCollection.Configuration, _dataCollection.Configuration.TranslationCollection.GetTranslation("QuestionArchiveOldRevisions"), _dataCollection.Configuration.TranslationCollection.GetTranslation("QuestionArchiveHeadline"), MessageBoxResult.None) == MessageBoxResult.Yes)
 					{
-						ProcessController.ArchiveOldRevisions(_dataCollection, process, onlyRevisions: false);
+						ProcessController.ArchiveOldRevisions(_dataCollection, process, archiveLastRevision: false);
 					}
 				}
 				// Whichever way the method leaves, the finally block stops the splash screen,
@@ -863,7 +864,7 @@ namespace CyraRex.Handler
 
 		public static void ExportProcessToTarget(Window owner, DataCollection dataCollection, Process process)
 		{
-			if (!ProcessController.ExportProcessToTarget(dataCollection, process, onlyDelete: false))
+			if (!ProcessController.ExportProcessToTarget(dataCollection, process, isConversion: false))
 			{
 				PopupControls.ShowValidationErrorPopup(owner, dataCollection, dataCollection.Configuration.TranslationCollection.GetTranslation("ErrorMessageErrorExportingToGoogleCalendar"));
 			}

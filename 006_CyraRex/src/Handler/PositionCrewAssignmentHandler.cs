@@ -35,7 +35,7 @@ namespace CyraRex.Handler
             // initialized, so Escape and the close button share the one CommandClose handler.
             HandleCommandBindings();
             TranslateControls();
-            PositionAssignmentUserControl.Initialize(this, dataCollection, TabManager.GetInstantiatedTabManager());
+            PositionAssignmentUserControl.Initialize(this, dataCollection, TabManager.GetInstantiatedTabManager(), IxriNo.DataWarehouse.Models.Enum.TimeRequestMode.Crew);
         }
 
         private void TranslateControls()

@@ -675,7 +675,7 @@ namespace CyraRex.Handler
                         // out of the list.
                         List<ArticleInstance> instances = articleSummaries.SelectMany(s => s.ArticleInstances).ToList();
 
-                        instances = IxriNo.DataWarehouse.Controller.DisposalController.GetAvailableArticles(_dataCollection.Configuration, _dataCollection.Client, instances, _workingDays, BookedSearchStatus.BookedAndReserved, null, false);
+                        instances = IxriNo.DataWarehouse.Controller.DisposalController.GetAvailableArticles(_dataCollection.Configuration, _dataCollection.Client, instances, _workingDays, BookedSearchStatus.Both, null, false);
 
                         articleSummaries = instances.Select(a => a.Summary).Distinct().ToList();
                     }

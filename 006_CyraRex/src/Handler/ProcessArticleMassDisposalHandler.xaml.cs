@@ -1377,7 +1377,7 @@ namespace CyraRex.Handler
                         (_processVariation == ProcessVariation.Offer && (_dataCollection.IxriNoSettings.CalculateArticleAvailabilityType == CalculateArticleAvailabilityType.Offer || _dataCollection.IxriNoSettings.CalculateArticleAvailabilityType == CalculateArticleAvailabilityType.OfferAndConfirmation)))
                     {
                         List<ArticleInstance> articles = filteredArticleSummaries.SelectMany(s => s.ArticleInstances).ToList();
-                        articles = DisposalController.GetAvailableArticles(_dataCollection.Configuration, _dataCollection.Client, articles, _workingDays, BookedSearchStatus.IgnoreSummariesWithZeroTotalAmount);
+                        articles = DisposalController.GetAvailableArticles(_dataCollection.Configuration, _dataCollection.Client, articles, _workingDays, BookedSearchStatus.Both);
                         filteredArticleSummaries = articles.Select(a => a.Summary).Distinct().ToList();
                     }
                 }
@@ -1664,11 +1664,11 @@ namespace CyraRex.Handler
         {
             if (onlyAvailablePieces)
             {
-                availableArticles = DisposalController.GetAvailableArticles(dataCollection.Configuration, dataCollection.Client, articlesToCheck, workingDays, BookedSearchStatus.IgnoreSummariesWithZeroTotalAmount, null, false);
+                availableArticles = DisposalController.GetAvailableArticles(dataCollection.Configuration, dataCollection.Client, articlesToCheck, workingDays, BookedSearchStatus.Both, null, false);
             }
             else
             {
-                availableArticles = DisposalController.GetAvailableArticles(dataCollection.Configuration, dataCollection.Client, articlesToCheck, workingDays, BookedSearchStatus.IgnoreSummariesWithZeroTotalAmount, null, true);
+                availableArticles = DisposalController.GetAvailableArticles(dataCollection.Configuration, dataCollection.Client, articlesToCheck, workingDays, BookedSearchStatus.Both, null, true);
             }
 
             if (articlesToHide != null)

@@ -380,7 +380,7 @@ namespace CyraRex.Handler
         internal WpfControls.Label LabelArticleImage = new WpfControls.Label();
         internal IxriNo.Visuals.Resources.ImagesUserControl ImagesUserControl = new IxriNo.Visuals.Resources.ImagesUserControl();
         internal WpfControls.TabItem TabItemConnectedOrders = new WpfControls.TabItem();
-        internal CyraRex.Buttons.ButtonSelectSmall ButtonSelectConnectedPosition = new CyraRex.Buttons.ButtonSelectSmall();
+        internal IxriNo.Visuals.Buttons.ButtonSelectSmall ButtonSelectConnectedPosition = new IxriNo.Visuals.Buttons.ButtonSelectSmall();
         /// <summary>
         /// IsVisibleChanged is wired through a cast to UIElement, so the handler runs when the tab
         /// is shown or hidden.

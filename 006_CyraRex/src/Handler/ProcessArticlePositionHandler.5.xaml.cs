@@ -8,6 +8,7 @@ using IxriNo.DataWarehouse.Models.Storable;
 using IxriNo.DataWarehouse.Models.Storable.Generator;
 using IxriNo.Visuals;
 using IxriNo.Visuals.Controller;
+using IxriNo.Visuals.Handler;
 using IxriNo.Visuals.Models;
 using CyraRex;
 using CyraRex.Controller;

@@ -12,9 +12,7 @@ using IxriNo.Visuals.Handler;
 using IxriNo.Visuals.Models;
 using System.Windows;
 using IxriNo.Visuals.Properties;
-using static IxriNo.Shared.BusinessValidation;
 using IxriNo.Core.Models;
-using static IxriNo.Visuals.Handler.GeneralLedgerAccountingHandler;
 
 using CyraRex.Models;
 using Array = System.Array;
@@ -471,7 +469,7 @@ namespace CyraRex.Handler {
                     // back the matching override value.
                     if (_position != null && _dayFactorType != PositionDayFactorType.Default && PopupControls.ResetFactorOverride(this, _dataCollection)) {
                         decimal dummy = 0;
-                        ComboBoxDayFactorType.SelectedItem = PositionDayFactorType.GetDayFactorType(_position, out dummy);
+                        ComboBoxDayFactorType.SelectedItem = PositionDayFactorType.GetDayFactorType(_position, ref dummy);
                         _dayFactorOverrideValue = dummy;
 
                         if (_position.IsCrewPosition) {

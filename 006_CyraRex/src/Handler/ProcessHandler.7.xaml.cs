@@ -507,7 +507,7 @@ namespace CyraRex.Handler
                 _dataCollection.WaitForQueue();
                 if (saveResult && _process != null)
                 {
-                    ProcessUserControl.ExportPdfPrint(this, _dataCollection, _process.ToList(), 0, true, true, false, ExportType.Standard, null, false);
+                    ProcessUserControl.ExportPdfPrint(this, _dataCollection, _process.ToList(), 0, true, true, false, ExportType.Pdf, null, false);
                 }
             }
             catch (Exception ex)
@@ -556,7 +556,7 @@ namespace CyraRex.Handler
             {
                 if (Save() && _process != null)
                 {
-                    ProcessUserControl.ExportPdfPrint(this, _dataCollection, _process.ToList(), 1, true, true, false, ExportType.Standard, null, false);
+                    ProcessUserControl.ExportPdfPrint(this, _dataCollection, _process.ToList(), 1, true, true, false, ExportType.Pdf, null, false);
                 }
             }
             catch (Exception ex)

@@ -25,7 +25,6 @@ using System.Windows.Input;
 using System.Xml.Serialization;
 using MessageBox = System.Windows.MessageBox;
 using UserControl = System.Windows.Controls.UserControl;
-using IxriNo.DataWarehouse.Models.Storable.Project.Resources;
 using GroupBox = System.Windows.Controls.GroupBox;
 using KeyEventArgs = System.Windows.Input.KeyEventArgs;
 using MouseEventArgs = System.Windows.Input.MouseEventArgs;
@@ -348,7 +347,7 @@ namespace CyraRex.Handler
 						TabManager.Instance(Owner, null, _dataCollection).RefreshDataGrid(TabManagerTabs.Process);
 					else
 					{
-						((DataGrid)TabManager.Instance(Owner, null, _dataCollection).ProcessUserControlInstance.DataGridProcesses).Items.Refresh();
+						((ListView)TabManager.Instance(Owner, null, _dataCollection).ProcessUserControlInstance.DataGridProcesses).Items.Refresh();
 					}
 				}
 				catch (Exception ex)
@@ -402,7 +401,7 @@ namespace CyraRex.Handler
 				var errorMessage = String.Empty;
 				// Validation runs in print preview mode. On failure the error popup is shown and
 				// nothing is written.
-				var valid = ProcessHandlerGeneralTabUserControl.TabProcessIsValid(ref errorMessage, printPreview: true);
+				var valid = ProcessHandlerGeneralTabUserControl.TabProcessIsValid(ref errorMessage, postPrintValidation: true);
 				if (!valid)
 				{
 					PopupControls.ShowValidationErrorPopup(this, _dataCollection, errorMessage, false);

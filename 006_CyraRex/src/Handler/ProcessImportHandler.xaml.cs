@@ -728,7 +728,7 @@ namespace CyraRex.Handler
                             // Pytha, easyRaum, LiNear and SketchUp parsers set. A Realizzer import
                             // into an existing process passes whatever an earlier parse left
                             // there, or null.
-                            ProcessImportController.CreatePositions(_dataCollection, _processImportType, _importHelpers, process, ref _createdPositions, ref _createdSubGroups, Path.GetFileName(_filePath));
+                            ProcessImportController.CreatePositions(_dataCollection, _processImportType, _importHelpers, process, out _createdPositions, out _createdSubGroups, Path.GetFileName(_filePath));
                         }
 
                         for (int i = 0; i < _importHelpers.Count; i++)

@@ -1455,7 +1455,7 @@ namespace CyraRex.Handler
                 _isOptional,
                 ComboBoxTax.SelectedItem as Tax,
                 (PricePresentation)ComboBoxNetGross.SelectedItem,
-                ref _exchangePrice, ref price, ref _dayFactor, ref _subtotal, ref _subtotalDiscounted, ref _taxValue,
+                out _exchangePrice, out price, out _dayFactor, out _subtotal, out _subtotalDiscounted, out _taxValue,
                 positionType);
             // Restores the stored factor so Save and later recalculations keep the value passed in
             // by the caller and not the inverse.

@@ -133,7 +133,7 @@ namespace IxriNo.DataWarehouse.Controller
         /// <summary>
         /// Queries by the single hashcode and then checks the returned set for it.
         /// </summary>
-        public static bool IsFlagged(IStorableBase storable, FlagType flag, string customValue = null)
+        public static bool IsFlagged(this IStorableBase storable, FlagType flag, string customValue = null)
         {
             var flags = GetFlags(storable.SingleObjectToList(), flag, customValue);
             return flags.IsSet(storable.Hashcode);

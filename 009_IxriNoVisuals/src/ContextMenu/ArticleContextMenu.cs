@@ -35,6 +35,24 @@ namespace IxriNo.Visuals.ContextMenu
             return contextMenu;
         }
 
+        /// <summary>
+        /// The menu of the article list in the disposal windows: a new article of each kind their
+        /// drop-down offers, and Edit, labelled like the windows' buttons.
+        /// </summary>
+        public System.Windows.Controls.ContextMenu GetContextDisposalHandler(IInputElement target)
+        {
+            System.Windows.Controls.ContextMenu contextMenu = new System.Windows.Controls.ContextMenu();
+            contextMenu.Items.Add(CreateMenuItem("RibbonMediumRental", "CommandNewRentalArticle", target));
+            contextMenu.Items.Add(CreateMenuItem("RibbonMediumSelling", "CommandNewSellingArticle", target));
+            contextMenu.Items.Add(CreateMenuItem("RibbonMediumCrew", "CommandNewCrewArticle", target));
+            contextMenu.Items.Add(CreateMenuItem("RibbonMediumTransport", "CommandNewTransportArticle", target));
+            contextMenu.Items.Add(CreateMenuItem("RibbonMediumConsumable", "CommandNewConsumableArticle", target));
+            contextMenu.Items.Add(CreateMenuItem("RibbonMediumStockless", "CommandNewStocklessArticle", target));
+            contextMenu.Items.Add(CreateMenuItem("RibbonMediumService", "CommandNewServiceArticle", target));
+            contextMenu.Items.Add(CreateMenuItem("ButtonEdit", "Edit", target));
+            return contextMenu;
+        }
+
         private MenuItem CreateMenuItem(string translationCode, string commandName, IInputElement target)
         {
             MenuItem menuItem = new MenuItem();

@@ -87,7 +87,7 @@ namespace IxriNo.Visuals.Handler
         internal Label LabelDiscountServiceP;
         internal Border BorderDiscord;
         internal Label LabelTargetMargin;
-        internal NumericUpDownDecimal NumericUpDownTargetMargin;
+        public NumericUpDownDecimal NumericUpDownTargetMargin;
         internal Label LabelTargetMarginP;
         internal Border BorderTargetMargin;
         internal Label LabelDelcredere;

@@ -265,7 +265,7 @@ namespace IxriNo.Visuals.Resources
         /// Initialize everything which must not be called by every AugmentForm() funtion call.
         /// </summary>
         /// <param name="dataCollection"></param>
-        public void Initialize(Window owner, DataCollection dataCollection, ITabManager tabManager, string tabIdToRefresh, bool enablePrintOverride, List<GridColumnRepresentative> gridColumns = null)
+        public void Initialize(Window owner, DataCollection dataCollection, ITabManager tabManager, string tabIdToRefresh, bool enablePrintOverride = true, List<GridColumnRepresentative> gridColumns = null)
         {
             // Clearing the flag first keeps the selection and checkbox handlers silent while the
             // checkbox and combo boxes are filled below; otherwise they would re-render with a

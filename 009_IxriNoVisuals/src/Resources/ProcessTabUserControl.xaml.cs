@@ -151,7 +151,7 @@ namespace IxriNo.Visuals.Resources {
         /// every handler reads _dataCollection. When gridColumns is given, it replaces the
         /// configured process columns.
         /// </summary>
-        public void Initialize(Window owner, DataCollection dataCollection, ITabManager tabManager, string tabIdToRefresh, bool enablePrintOverride, List<GridColumnRepresentative> gridColumns = null) {
+        public void Initialize(Window owner, DataCollection dataCollection, ITabManager tabManager, string tabIdToRefresh, bool enablePrintOverride = true, List<GridColumnRepresentative> gridColumns = null) {
             _dataCollection = dataCollection;
             _owner = owner;
             _tabManager = tabManager;
