@@ -128,7 +128,7 @@ namespace CyraRex.Handler
                 {
                     if (_process != null)
                     {
-                        ProcessUserControl.RapportExportPdfPrintExecuted(this, _dataCollection, CurrentStorable, pdfPrintSelectorSelectedIndex: 0);
+                        ProcessUserControl.RapportExportPdfPrintExecuted(this, _dataCollection, CurrentStorable, pdfPrintSelectorSelectedIndex: 0, showOptions: true);
                     }
                 }
             }
