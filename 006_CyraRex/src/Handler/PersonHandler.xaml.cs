@@ -24,6 +24,7 @@ using System.Text;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
+using Image = IxriNo.DataWarehouse.Models.Storable.Image;
 
 namespace CyraRex.Handler
 {
@@ -1952,7 +1953,7 @@ namespace CyraRex.Handler
             bool calcCalendar = true;
             TimeRequestsController.AugmentTimeRequests(_dataCollection, timeRequests, calcCalendar, true, true);
             timeRequests = timeRequests.Where(tr => tr.Position != null && tr.Process != null).ToList();
-            TimeRequestsUserControl.AugmentForm(timeRequests);
+            TimeRequestsUserControl.AugmentForm(timeRequests, null);
         }
 
         /// <summary>

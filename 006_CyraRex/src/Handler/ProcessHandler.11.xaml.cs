@@ -21,6 +21,7 @@ using Microsoft.Extensions.DependencyInjection;
 using nGantt;
 using Clipboard = System.Windows.Clipboard;
 using DataGridColumn = System.Windows.Controls.DataGridColumn;
+using Process = IxriNo.DataWarehouse.Models.Storable.Process;
 
 namespace CyraRex.Handler
 {
@@ -57,7 +58,7 @@ namespace CyraRex.Handler
 
                     // The process list is refreshed after every successful command, whatever the
                     // variation.
-                    TabManager.Instance(Owner: Owner, dataCollection: _dataCollection).RefreshDataGrid(TabManagerTabs.Process);
+                    TabManager.Instance(Owner, null, _dataCollection).RefreshDataGrid(TabManagerTabs.Process);
                 }
                 else
                     ProcessHandlerManager.Instance.OpenProcess(Application.Current.MainWindow, _dataCollection, _process);
