@@ -8,7 +8,6 @@ using AvalonDock;
 using IxriNo.DataWarehouse.Controller;
 using IxriNo.Visuals.Controller;
 using nGantt;
-using static IxriNo.Visuals.Settings.SettingsUtils;
 
 namespace CyraRex.Handler
 {

@@ -15,7 +15,6 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using SettingsHelper = IxriNo.DataWarehouse.Settings.SettingsHelper;
 
 #endregion
 

@@ -10,7 +10,7 @@ using ComboBox = System.Windows.Controls.ComboBox;
 
 namespace CyraRex.Handler
 {
-    public partial class SettingsHandler : Windows.Window
+    public partial class SettingsHandler : System.Windows.Window
     {
         /// <summary>
         /// Fills the fourteen default and counter cost centre boxes, one per process type, and
@@ -193,7 +193,7 @@ namespace CyraRex.Handler
             SettingsReminderSettings settingsReminderSettings = this._dataCollection.SettingsReminderSettings.FirstOrDefault<SettingsReminderSettings>((Func<SettingsReminderSettings, bool>)(s => s.SettingName == settingName));
             this.SettingsReminderArticleUsedAsPosition.Initialize(this._dataCollection, settingName);
             // The picker only offers stockless articles.
-            this.ArticleSelectionArticleUsedAsPosition.Initialize((Windows.Window)this, this._dataCollection, (List<ArticleVariation>)null, new List<ArticleType>()
+            this.ArticleSelectionArticleUsedAsPosition.Initialize((System.Windows.Window)this, this._dataCollection, (List<ArticleVariation>)null, new List<ArticleType>()
       {
         ArticleType.Stockless
       });

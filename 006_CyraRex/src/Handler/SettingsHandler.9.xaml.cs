@@ -107,11 +107,6 @@ namespace CyraRex.Handler
 			return panel;
 		}
 
-		internal Button ButtonWelcome, ButtonGeneralSettings, ButtonClients, ButtonBankAccounts, ButtonGenericNumbers, ButtonWorkflow,
-			ButtonRequiredFields, ButtonReminders, ButtonExportSettings, ButtonNetworkPathSettings, ButtonSharepoint, ButtonTimeRequests,
-			ButtonTemplates, ButtonTelephony, ButtonSTM, ButtonCashRegister, ButtonProcessScreens, ButtonOfficeScreens,
-			ButtonScreenAutomation, ButtonInterfaces;
-
 		/// <summary>
 		/// Navigation buttons are stacked in the order created here. The order is independent of
 		/// the page add order in InitializeComponent; for example, Sharepoint comes before
@@ -142,9 +137,6 @@ namespace CyraRex.Handler
 			ButtonInterfaces = Add<Button>(navigation, nameof(ButtonInterfaces));
 		}
 
-		internal Grid GridWelcome;
-		internal TextBlock TextBlockWelcomeHeadline, TextBlockWelcomeIntro;
-
 		private void BuildWelcome(Panel pages)
 		{
 			GridWelcome = Add<Grid>(pages, nameof(GridWelcome));
@@ -152,15 +144,6 @@ namespace CyraRex.Handler
 			TextBlockWelcomeHeadline = Add<TextBlock>(panel, nameof(TextBlockWelcomeHeadline));
 			TextBlockWelcomeIntro = Add<TextBlock>(panel, nameof(TextBlockWelcomeIntro));
 		}
-
-		internal Grid GridLocalization;
-		internal TextBlock TextBlockLocalizationHeadline;
-		internal Label LabelLanguage, LabelUILanguage, LabelDateFormat, LabelUnitFormat, LabelCurrency, LabelDecimals, LabelCountry,
-			LabelPricePresentation, LabelGlobalScanTimeout, LabelBusinessYearStart;
-		internal ComboBox ComboBoxLanguage, ComboBoxUILanguage, ComboBoxDateFormat, ComboBoxUnitFormat, ComboBoxCurrency, ComboBoxCountry,
-			ComboBoxPricePresentation;
-		internal NumericUpDownInt NumericUpDownDecimals, NumericUpDownGlobalScanTimeout;
-		internal DatePicker DatePickerBusinessYearStart;
 
 		private void BuildLocalization(Panel pages)
 		{
@@ -211,10 +194,6 @@ namespace CyraRex.Handler
 			DatePickerBusinessYearStart = Add<DatePicker>(row, nameof(DatePickerBusinessYearStart));
 		}
 
-		internal Grid GridClients;
-		internal TextBlock TextBlockClients;
-		internal ClientsUserControl ClientsUserControl;
-
 		private void BuildClients(Panel pages)
 		{
 			GridClients = Add<Grid>(pages, nameof(GridClients));
@@ -222,14 +201,6 @@ namespace CyraRex.Handler
 			TextBlockClients = Add<TextBlock>(panel, nameof(TextBlockClients));
 			ClientsUserControl = Add<ClientsUserControl>(panel, nameof(ClientsUserControl));
 		}
-
-		internal Grid GridBankAccounts;
-		internal TextBlock TextBlockBankAccountsHeadline;
-		internal DataGrid DataGridBankAccounts;
-		internal ButtonNewSmall ButtonBankAccountNew;
-		internal ButtonEditSmall ButtonBankAccountEdit;
-		internal ButtonCopySmall ButtonBankAccountCopy;
-		internal ButtonDeleteSmall ButtonBankAccountDelete;
 
 		private void BuildBankAccounts(Panel pages)
 		{
@@ -252,35 +223,6 @@ namespace CyraRex.Handler
 			ButtonBankAccountCopy = Add<ButtonCopySmall>(row, nameof(ButtonBankAccountCopy));
 			ButtonBankAccountDelete = Add<ButtonDeleteSmall>(row, nameof(ButtonBankAccountDelete));
 		}
-
-		internal Grid GridGenericNumbers;
-		internal TextBlock TextBlockGenericNumberHeadline, TextBlockGenericNumberHeadlineGeneral, TextBlockGenericNumberHeadlineArticle,
-			TextBlockGenericNumberHeadlineArticleBarcodeGenericNumbers, TextBlockGenericNumberHeadlineStorageBarcodeGenericNumbers;
-		internal TabItem TabItemGenericNumbersGeneral, TabItemGenericNumbersProcess, TabItemGenericNumbersArticleNumber,
-			TabItemGenericNumbersArticleBarcode, TabItemGenericNumbersStorageBarcode;
-		internal Label LabelGenericNumberCustomerNumber, LabelGenericNumberSupplierNumber, LabelGenericNumberEmployeeNumber,
-			LabelGenericNumberDebtorNumber, LabelGenericNumberCreditorNumber, LabelGenericNumberProject, LabelGenericNumberDeviceCheckProtocol,
-			LabelGenericNumberTransportProcess, LabelGenericNumberTransportShipment, LabelGenericNumberTransportPackage,
-			LabelGenericNumberCashBook, LabelGenericNumberArticleLocationProtocol, LabelGenericNumberRentalArticle,
-			LabelGenericNumberSellingArticle, LabelGenericNumberCrewArticle, LabelGenericNumberTransportArticle,
-			LabelGenericNumberConsumableArticle, LabelGenericNumberInventoryArticle, LabelGenericNumberServiceArticle,
-			LabelGenericNumberStocklessArticle;
-		internal ComboBox ComboBoxGenericNumberCustomerNumber, ComboBoxGenericNumberSupplierNumber, ComboBoxGenericNumberEmployeeNumber,
-			ComboBoxGenericNumberDebtorNumber, ComboBoxGenericNumberCreditorNumber, ComboBoxGenericNumberProject,
-			ComboBoxGenericNumberDeviceCheckProtocol, ComboBoxGenericNumberTransportProcess, ComboBoxGenericNumberTransportShipment,
-			ComboBoxGenericNumberTransportPackage, ComboBoxGenericNumberCashBook, ComboBoxGenericNumberArticleLocationProtocol,
-			ComboBoxGenericNumberRentalArticle, ComboBoxGenericNumberSellingArticle, ComboBoxGenericNumberCrewArticle,
-			ComboBoxGenericNumberTransportArticle, ComboBoxGenericNumberConsumableArticle, ComboBoxGenericNumberInventoryArticle,
-			ComboBoxGenericNumberServiceArticle, ComboBoxGenericNumberStocklessArticle;
-		internal ButtonEditMicro ButtonEditGenericNumberCustomerNumber, ButtonEditGenericNumberSupplierNumber,
-			ButtonEditGenericNumberEmployeeNumber, ButtonEditGenericNumberDebtorNumber, ButtonEditGenericNumberCreditorNumber,
-			ButtonEditGenericNumberProject, ButtonEditGenericNumberDeviceCheckProtocol, ButtonEditGenericNumberTransportProcess,
-			ButtonEditGenericNumberTransportShipment, ButtonEditGenericNumberTransportPackage, ButtonEditGenericNumberCashBook,
-			ButtonEditGenericNumberArticleLocationProtocol, ButtonEditGenericNumberRentalArticle, ButtonEditGenericNumberSellingArticle,
-			ButtonEditGenericNumberCrewArticle, ButtonEditGenericNumberTransportArticle, ButtonEditGenericNumberConsumableArticle,
-			ButtonEditGenericNumberInventoryArticle, ButtonEditGenericNumberServiceArticle, ButtonEditGenericNumberStocklessArticle;
-		internal GenericNumberProcessAssignmentsUserControl GenericNumberProcessAssignmentsUserControl;
-		internal ArticleBarcodeGenericNumberUserControl ArticleBarcodeGenericNumberUserControl, StorageBarcodeGenericNumberUserControl;
 
 		private void BuildGenericNumbers(Panel pages)
 		{
@@ -398,10 +340,6 @@ namespace CyraRex.Handler
 			StorageBarcodeGenericNumberUserControl = Add<ArticleBarcodeGenericNumberUserControl>(storageBarcode, nameof(StorageBarcodeGenericNumberUserControl));
 		}
 
-		internal Grid GridWorkflow;
-		internal IxriNo.Visuals.Ribbon.Resources.SearchTextBoxUserControl TextBoxSearchUserControl;
-		internal StackPanel WorkflowStackPanel;
-
 		private void BuildWorkflow(Panel pages)
 		{
 			GridWorkflow = Add<Grid>(pages, nameof(GridWorkflow));
@@ -425,23 +363,6 @@ namespace CyraRex.Handler
 			BuildWorkflowPersons(WorkflowStackPanel);
 			BuildWorkflowAccounting(WorkflowStackPanel);
 		}
-
-		internal TextBlock TextBlockProcessesHeadline, TextBlockProcessDefaultsHeadline;
-		internal Label LabelDefaultProcessVariation, LabelProcessAutoCommission, LabelWorkingDaysDefaultStartTime, LabelWorkingDaysDefaultEndTime,
-			LabelWorkingDaysDefaultStartPackingDays, LabelWorkingDaysDefaultEndPackingDays, LabelAskWorkingDaysOnProcessCopy,
-			LabelWorkingDaysEqualsExpectedInvoiceDate, LabelWorkingDaysEqualsDeliveryDate, LabelWriteDeliveryDateWithSupplyArticleDeliverytime,
-			LabelAutoSetDeliveryDate, LabelAutoSetDeliveryDateDays, LabelProjectManagerAsCommissionPartner, LabelDefaultBillingType,
-			LabelInvoiceBackdating;
-		internal ComboBox ComboBoxDefaultProcessVariation, ComboBoxWorkingDaysDefaultStartTimeHours, ComboBoxWorkingDaysDefaultStartTimeMinutes,
-			ComboBoxWorkingDaysDefaultEndTimeHours, ComboBoxWorkingDaysDefaultEndTimeMinutes, ComboboxWorkingDaysInvoiceDate,
-			ComboboxWorkingDaysDeliveryDate, ComboBoxDefaultBillingType;
-		internal CheckBox CheckBoxProcessAutoCommission, CheckBoxAskWorkingDaysOnProcessCopy, CheckBoxWriteDeliveryDateWithSupplyArticleDeliveryTime,
-			CheckBoxProjectManagerAsCommissionPartner;
-		internal Image ImageInfoNoticeProcessAutoCommission, ImageInfoNoticeWriteDeliveryDateWithSupplyArticleDeliverytime,
-			ImageInfoNoticeProjectManagerAsCommissionPartner;
-		internal NumericUpDownInt NumericUpdownWorkingDaysDefaultStartPackingDays, NumericUpdownWorkingDaysDefaultEndPackingDays,
-			NumericAutoSetDeliveryDate;
-		internal DatePicker DateInvoiceBackdating;
 
 		/// <summary>
 		/// Process defaults section. Start and end times are each split into an hours box and a
@@ -504,22 +425,6 @@ namespace CyraRex.Handler
 			LabelInvoiceBackdating = Add<Label>(row, nameof(LabelInvoiceBackdating));
 			DateInvoiceBackdating = Add<DatePicker>(row, nameof(DateInvoiceBackdating));
 		}
-
-		internal TextBlock TextBlockProcessReleaseProcessesHeadline, TextBlockProcessConversionHeadline, TextBlockProcessPositionsHeadline;
-		internal Label LabelUseReleaseProcessForConfirmation, LabelUseReleaseProcessForOrder, LabelUseReleaseProcessForInvoice,
-			LabelIncomingInvoiceAutomaticlyRelease, LabelUseReleaseProcessForFAExport, LabelUseReleaseProcessForDispo,
-			LabelUseReleaseProcessForDeviceChecks, LabelSetDefaultUserOnProcessCreation, LabelUpdateProcessDateOnCopy,
-			LabelArchiveSourceProcessAutomatically, LabelOverwriteAgentOnConversion, LabelRestrictPositionsToSubGroupEndPoint,
-			LabelRestrictCrewPositionsToSinglePerson, LabelAllowEditPositionAccount, LabelRemoveEmptyPositionSubGroupsInDeliveryNote,
-			LabelAdditionalInstancesSelectable, LabelPositionSyncDataIncludePrices, LabelPurchasingPriceSyncToOrderDefaultValue;
-		internal CheckBox CheckBoxUseReleaseProcessForConfirmation, CheckBoxUseReleaseProcessForOrder, CheckBoxUseReleaseProcessForInvoice,
-			IncomingInvoiceAutomaticlyRelease, CheckBoxUseReleaseProcessForFAExport, CheckBoxUseReleaseProcessForDispo,
-			CheckBoxUseReleaseProcessForDeviceCheck, CheckBoxSetDefaultUserOnProcessCreation, CheckBoxUpdateProcessDateOnCopy,
-			CheckBoxArchiveSourceProcessAutomatically, CheckBoxOverwriteAgentOnConversion, CheckBoxRestrictPositionsToSubGroupEndPoint,
-			CheckBoxRestrictCrewPositionsToSinglePerson, CheckBoxAllowEditPositionAccount, CheckBoxRemoveEmptyPositionSubGroupsInDeliveryNote,
-			CheckBoxAdditionalInstancesSelectable, CheckBoxPositionSyncDataIncludePrices, CheckBoxPurchasingPriceSyncToOrderDefaultValue;
-		internal Image ImageArchiveSourceProcessAutomatically, ImageOverwriteAgentOnConversion, ImageInfoNoticeRemoveEmptyPositionSubGroupsInDeliveryNote,
-			ImageAdditionalInstancesSelectable;
 
 		/// <summary>
 		/// Builds three sections: release processes, conversion, and position settings.
@@ -593,18 +498,6 @@ namespace CyraRex.Handler
 			CheckBoxPurchasingPriceSyncToOrderDefaultValue = Add<CheckBox>(row, nameof(CheckBoxPurchasingPriceSyncToOrderDefaultValue));
 		}
 
-		internal TextBlock TextBlockProcessOfferHeadline, TextBlockProcessOrdersHeadline, ImageInfoClientOrderTextBlock, TextBlockProcessReceiptNotesHeadline;
-		internal Label LabelOfferValidity, LabelWeeks, LabelCancellationReasonOffer, LabelEnableReservationForOffers, LabelEnablePacklistExportForOffers,
-			LabelAutoGenerateFoldersOnOfferCreation, LabelAllowOrderingOffer, LabelResetOrderPositionPricesForQuickIncomingInvoice, LabelClientOrder,
-			LabelArchiveExternalArticles, LabelReceiptWithMultipleUser, LabelReceiptInfoOnPosition, LabelReturnArticlesOnCommission,
-			LabelUseAutomaticLackQuantityStockMovement;
-		internal ComboBox ComboBoxOfferValidity;
-		internal CheckBox CheckBoxCancellationReasonOffer, CheckBoxEnableReservationForOffers, CheckBoxEnablePacklistExportForOffers,
-			CheckBoxAllowOrderingOffer, CheckBoxResetOrderPositionPricesForQuickIncomingInvoice, CheckBoxClientOrder, CheckBoxArchiveExternalArticles,
-			CheckBoxReceiptWithMultipleUser, CheckBoxReceiptInfoOnPosition, CheckBoxReturnArticlesOnCommission, CheckBoxUseAutomaticLackQuantityStockMovement;
-		internal Image ImageInfoNoticeCancellationReasonOffer, ImageInfoClientOrder, ImageInfoReturnArticlesOnCommission;
-		internal TextBox TextBoxAutoGenerateFoldersOnOfferCreation;
-
 		/// <summary>
 		/// Builds three sections: offers, orders, and receipt notes.
 		/// </summary>
@@ -672,19 +565,6 @@ namespace CyraRex.Handler
 			CheckBoxUseAutomaticLackQuantityStockMovement = Add<CheckBox>(row, nameof(CheckBoxUseAutomaticLackQuantityStockMovement));
 		}
 
-		internal TextBlock TextBlockProcessInvoicesHeadline, TextBlockProcessAutomateHeadline, TextBlockProcessTimetrackingHeadline;
-		internal Label LabelValidateBillingInformationForOrders, LabelGroupCollectiveInvoice, LabelCollectiveInvoiceDelivery, LabelPartialRuntimeInvoices,
-			LabelDownPaymentsReduceInvoiceAmount, LabelForceEInvoice, LabelAutomateOfferReminder, LabelAutomaticReservingOfPositions,
-			LabelAutomaticCommissionCalculation, LabelAutomaticSetCustomerInvoiceEmailOnProcess, LabelTimeTrackingRoundToQuarterHours,
-			LabelTimeTrackingAutoGenerateTtps;
-		internal ComboBox ComboBoxCollectiveInvoiceDeliveryDate, ComboBoxForceEInvoice;
-		internal CheckBox CheckBoxValidateBillingInformationForOrders, CheckBoxGroupCollectiveInvoice, CheckBoxPartialRuntimeInvoices,
-			CheckBoxDownPaymentsReduceInvoiceAmount, CheckBoxAutomateOfferReminder, CheckBoxAutomaticReservingOfPositions,
-			CheckBoxAutomaticCommissionCalculation, CheckBoxAutomaticSetCustomerInvoiceEmailOnProcess, CheckBoxTimeTrackingRoundToQuarterHours,
-			CheckBoxTimeTrackingAutoGenerateTtps;
-		internal Image ImageInfoPartialRuntimeInvoices, ImageInfoNoticeAutomaticCommissionCalculation, ImageInfoAutomaticSetCustomerInvoiceEmailOnProcess,
-			ImageInfoTimeTrackingRoundToQuarterHours, ImageInfoTimeTrackingAutoGenerateTtps;
-
 		/// <summary>
 		/// Builds three sections: invoices, automation, and time tracking.
 		/// </summary>
@@ -743,19 +623,6 @@ namespace CyraRex.Handler
 			ImageInfoTimeTrackingAutoGenerateTtps = Add<Image>(row, nameof(ImageInfoTimeTrackingAutoGenerateTtps));
 		}
 
-		internal TextBlock TextBlockProcessMiscHeadline;
-		internal Label LabelDefaultConfigurablePositionDayFactor, LabelInstallationdatesAcceptionWorkflow, LabelUseSerialAddendum,
-			LabelSerialAddendumMaxLength, LabelDefaultHandlerForSellingProcesses, LabelAllowDeliveryNotesWithoutAssigningDevices,
-			LabelRentalWithoutWorkingDays, LabelRestrictTransportPlanning, LabelSupplierArticlePositionAutoUpdate, LabelShowColorBarInProcessHandler,
-			LabelKeepNonOverwrittenBaseDataOnContactChange, LabelKeepNonOverwrittenBaseDataOnAddressChange, LabelProcessShowCustomerBalance;
-		internal NumericUpDownDecimal NumericUpDownDefaultConfigurablePositionDayFactor;
-		internal NumericUpDownInt NumericUpDownSerialAddendumMaxLength;
-		internal CheckBox CheckBoxInstallationdatesAcceptionWorkflow, CheckBoxUseSerialAddendum, UseShortHandlerSellingProcesses,
-			CheckBoxAllowDeliveryNotesWithoutAssigningDevices, CheckBoxRentalWithoutWorkingDays, CheckBoxRestrictTransportPlanning,
-			CheckBoxSupplierArticlePositionAutoUpdate, CheckBoxShowColorBarInProcessHandler, CheckBoxKeepNonOverwrittenBaseDataOnContactChange,
-			CheckBoxKeepNonOverwrittenBaseDataOnAddressChange, CheckBoxProcessShowCustomerBalance;
-		internal Image ImageInfoNoticeInstallationdatesAcceptionWorkflow, ImageSupplierArticlePositionAutoUpdate;
-
 		/// <summary>
 		/// Miscellaneous process settings. The day factor uses a decimal spinner, while the serial
 		/// addendum length uses an integer spinner.
@@ -807,23 +674,6 @@ namespace CyraRex.Handler
 			LabelProcessShowCustomerBalance = Add<Label>(row, nameof(LabelProcessShowCustomerBalance));
 			CheckBoxProcessShowCustomerBalance = Add<CheckBox>(row, nameof(CheckBoxProcessShowCustomerBalance));
 		}
-
-		internal TextBlock TextBlockProcessAvailabilityValidation, TextBlockSEPAHeadline, TextBlockProcessAutomationHeadline;
-		internal Label LabelAutomateProcessValidation, LabelEnableTemporaryWarehouseAvailabilityCalculation, LabelCalculateTemporaryWarehouseAvailability,
-			LabelAvailabilityOverviewIncludeOffersWithProbability, LabelAutomateCalculateCollisionsOffer, LabelAutomateCalculateCollisionsConfirmation,
-			LabelGroupSEPAData, LabelSEPAReasonFormat, LabelSEPABatchBooking, LabelSEPABlockWarnings, LabelSetProcessStatus,
-			LabelProcessStatusAfterPartialInvoice, LabelProcessStatusAfterInvoice, LabelProcessStatusAfterDeliveryNote,
-			LabelProcessStatusAfterPartialDeliveryNote, LabelProcessStatusAfterArchive, LabelProcessStatusAfterCancel;
-		internal CheckBox CheckBoxAutomateProcessValidation, CheckBoxEnableTemporaryWarehouseAvailabilityCalculation,
-			CheckBoxCalculateTemporaryWarehouseAvailability, CheckBoxAutomateCalculateCollisionsOffer, CheckBoxAutomateCalculateCollisionsConfirmation,
-			CheckBoxGroupSEPAData, CheckBoxSEPABatchBooking, CheckBoxSEPABlockWarnings, CheckBoxProcessStatus;
-		internal Image ImageInfoNoticeAutomateProcessValidation, ImageInfoNoticeEnableTemporaryWarehouseAvailabilityCalculation,
-			ImageInfoNoticeCalculateTemporaryWarehouseAvailability, ImageInfoAvailabilityOverviewIncludeOffersWithProbability,
-			ImageInfoNoticeGroupSEPAData, ImageInfoNoticeSEPAReasonFormat, ImageInfoNoticeSEPABlockWarnings, ImageInfoNoticeProcessAutomation;
-		internal NumericUpDownInt NumericUpDownAvailabilityOverviewIncludeOffersWithProbability;
-		internal TextBox TextBoxSEPAReasonFormat;
-		internal ComboBox ComboBoxProcessStatusAfterPartialInvoice, ComboBoxProcessStatusAfterInvoice, ComboBoxProcessStatusAfterDeliveryNote,
-			ComboBoxProcessStatusAfterPartialDeliveryNote, ComboBoxProcessStatusAfterArchive, ComboBoxProcessStatusAfterCancel;
 
 		/// <summary>
 		/// Builds three sections: availability validation, SEPA, and process status automation.
@@ -902,28 +752,6 @@ namespace CyraRex.Handler
 			LabelProcessStatusAfterCancel = Add<Label>(row, nameof(LabelProcessStatusAfterCancel));
 			ComboBoxProcessStatusAfterCancel = Add<ComboBox>(row, nameof(ComboBoxProcessStatusAfterCancel));
 		}
-
-		internal TextBlock TextBlockExportValidationHeadline, TextBlockPositionValidationHeadline, TextBlockPersonValidationHeadline, TextBlockDimensions;
-		internal Label LabelAllowProcessExportDespiteValidationErrors, LabelAllowProcessExportDespiteValidationErrorsOffersInquiries,
-			LabelAllowProcessExportDespiteValidationErrorsConfirmationsOrders, LabelShowValidationMessageOnExport, LabelLockDeleteExportedConfirmations,
-			LabelReminderEscalationWorkflow, LabelValidatePostionHasAccount, LabelValidatePostionHasCostCenter, LabelValidatePaymentTerms,
-			LabelValidateIsBlocked, LabelValidateReminder, LabelTemporaryLockCustomer, LabelValidateCreditLimit, LabelValidateDrivers,
-			LabelValidatePersonInstances, LabelValidatePersonUserLimits, LabelCrewConfirmationStatusChanged, LabelValidateDimensionsWeight,
-			LabelValidateDimensionsLength, LabelValidateDimensionsVolume;
-		internal CheckBox CheckBoxAllowProcessExportDespiteValidationErrors, CheckBoxAllowProcessExportDespiteValidationErrorsOffersInquiries,
-			CheckBoxAllowProcessExportDespiteValidationErrorsConfirmationsOrders, CheckBoxShowValidationMessageOnExport,
-			CheckBoxLockDeleteExportedConfirmations, CheckBoxReminderEscalationWorkflow, CheckBoxValidatePostionHasAccount,
-			CheckBoxValidatePostionHasCostCenter, CheckBoxValidatePaymentTerms, CheckBoxValidateIsBlocked, CheckBoxValidateReminder,
-			CheckBoxTemporaryLockCustomer, CheckBoxValidateCreditLimit, CheckBoxValidateDrivers, CheckBoxValidatePersonInstances,
-			CheckBoxValidatePersonUserLimits, CheckBoxCrewConfirmationStatusChanged, CheckBoxValidateDimensionsWeight,
-			CheckBoxValidateDimensionsLength, CheckBoxValidateDimensionsVolume;
-		internal Image ImageInfoNoticeAllowProcessExportDespiteValidationErrors, ImageInfoNoticeAllowProcessExportDespiteValidationErrorsOffersInquiries,
-			ImageInfoNoticeAllowProcessExportDespiteValidationErrorsConfirmationsOrders, ImageInfoNoticeShowValidationMessageOnExport,
-			ImageInfoNoticeLockDeleteExportedConfirmations, ImageInfoNoticeReminderEscalationWorkflow, ImageInfoNoticeValidatePaymentTerms,
-			ImageInfoNoticeValidateIsBlocked, ImageInfoNoticeValidateReminder, ImageInfoNoticeTemporaryLockCustomer, ImageInfoNoticeValidateCreditLimit,
-			ImageInfoNoticeValidateDrivers, ImageInfoNoticeValidatePersonInstances, ImageInfoNoticeValidatePersonUserLimits,
-			ImageInfoNoticeCrewConfirmationStatusChanged, ImageInfoNoticeValidateDimensionsWeight, ImageInfoNoticeValidateDimensionsLength,
-			ImageInfoNoticeValidateDimensionsVolume;
 
 		/// <summary>
 		/// Builds four sections: export validation, position validation, person validation, and
@@ -1019,27 +847,6 @@ namespace CyraRex.Handler
 			ImageInfoNoticeValidateDimensionsVolume = Add<Image>(row, nameof(ImageInfoNoticeValidateDimensionsVolume));
 		}
 
-		internal TextBlock TextBlockInstances, TextBlockInstancesAssignment;
-		internal Label LabelValidateMinimumMargin, LabelValidateInstancesDeviceCheckDuringRuntime, LabelValidateInstancesBroken,
-			LabelValidateInstancesRentalFullyReturned, LabelValidateInstancesMultipleArticleBooking, LabelValidateInstancesTemporaryArticles,
-			LabelValidateInstancesExternalArticles, LabelValidateInstancesArchivedArticles, LabelValidateFullyTranslatedArticles,
-			LabelValidateInstancesAssignmentForOverbooking, LabelValidateInstancesAssignmentForOverreservation,
-			LabelValidateInstancesAssignmentForUnderbooking, LabelValidateSummariesForOverbooking, LabelEnableDispositionFiFo,
-			LabelReservationsIgnoreOverbookings, LabelValidateIncludeOfferAmount, LabelDoNotValidateSellingAmount;
-		internal CheckBox CheckBoxValidateMinimumMargin, CheckBoxValidateInstancesDeviceCheckDuringRuntime, CheckBoxValidateInstancesBroken,
-			CheckBoxValidateInstancesRentalFullyReturned, CheckBoxValidateInstancesMultipleArticleBooking, CheckBoxValidateInstancesTemporaryArticles,
-			CheckBoxValidateInstancesExternalArticles, CheckBoxValidateInstancesArchivedArticles, CheckBoxValidateFullyTranslatedArticles,
-			CheckBoxValidateInstancesAssignmentForOverbooking, CheckBoxValidateInstancesAssignmentForOverreservation,
-			CheckBoxValidateInstancesAssignmentForUnderbooking, CheckBoxValidateSummariesForOverbooking, CheckBoxEnableDispositionFiFo,
-			CheckBoxReservationsIgnoreOverbookings, CheckBoxValidateIncludeOfferAmount, CheckBoxDoNotValidateSellingAmount;
-		internal Image ImageInfoNoticeValidateMinimumMargin, ImageInfoNoticeValidateInstancesDeviceCheckDuringRuntime, ImageInfoNoticeValidateInstancesBroken,
-			ImageInfoNoticeValidateInstancesRentalFullyReturned, ImageInfoNoticeValidateInstancesMultipleArticleBooking,
-			ImageInfoNoticeValidateInstancesTemporaryArticles, ImageInfoNoticeValidateInstancesExternalArticles,
-			ImageInfoNoticeValidateInstancesArchivedArticles, ImageInfoNoticeValidateFullyTranslatedArticles,
-			ImageInfoNoticeValidateInstancesAssignmentForOverbooking, ImageInfoNoticeValidateInstancesAssignmentForOverreservation,
-			ImageInfoNoticeValidateInstancesAssignmentForUnderbooking, ImageInfoNoticeValidateSummariesForOverbooking, ImageEnableDispositionFiFo,
-			ImageReservationsIgnoreOverbookings, ImageInfoNoticeValidateIncludeOfferAmount, ImageInfoNoticeDoNotValidateSellingAmount;
-
 		/// <summary>
 		/// Builds two sections: instance validation and instance assignment.
 		/// </summary>
@@ -1118,31 +925,6 @@ namespace CyraRex.Handler
 			CheckBoxDoNotValidateSellingAmount = Add<CheckBox>(row, nameof(CheckBoxDoNotValidateSellingAmount));
 			ImageInfoNoticeDoNotValidateSellingAmount = Add<Image>(row, nameof(ImageInfoNoticeDoNotValidateSellingAmount));
 		}
-
-		internal TextBlock TextBlockValidateRequiredDocuments, TextBlockValidateSupplies, TextBlockLackQuantities, TextBlockOrderChecking;
-		internal Label LabelValidateRequiredDocumentProcess, LabelValidateRequiredDocumentDuringProcessValidation, LabelValidateRequiredDocumentAtArticleSave,
-			LabelValidateRequiredDocumentPerson, LabelValidateRequiredDocumentProcessProject, LabelValidateSuppliesMinimumOrderAmountForSellingRental,
-			LabelValidateSuppliesMinimumOrderAmountForPurchaseCharter, LabelValidateSuppliesMaximumOrderAmount, LabelLackQuantitiesProcessDays,
-			LabelLackQuantitiesProcessDayFactor, LabelLackQuantitiesProcessCommission, LabelRequireTechnicalCheckInConversion,
-			LabelRequireFinancialCheckInConversion, LabelRequireTechnicalCheckInOverview, LabelRequireFinancialCheckInOverview,
-			LabelPreventMoreToOrderThanUsed, LabelPreventDirectOrder, LabelEnableOrderRelease, LabelSupplyPositionFurtherDataRequired,
-			LabelEnableOrderChange, LabelTransportPackageVolumeBuffer, LabelTransportPackageWeightBuffer;
-		internal CheckBox CheckBoxValidateRequiredDocumentProcess, CheckBoxValidateRequiredDocumentDuringProcessValidation,
-			CheckBoxValidateRequiredDocumentAtArticleSave, CheckBoxValidateRequiredDocumentPerson, CheckBoxValidateRequiredDocumentProcessProject,
-			CheckBoxValidateSuppliesMinimumOrderAmountForSellingRental, CheckBoxValidateSuppliesMinimumOrderAmountForPurchaseCharter,
-			CheckBoxValidateSuppliesMaximumOrderAmount, CheckBoxRequireTechnicalCheckInConversion, CheckBoxRequireFinancialCheckInConversion,
-			CheckBoxRequireTechnicalCheckInOverview, CheckBoxRequireFinancialCheckInOverview, CheckBoxPreventMoreToOrderThanUsed,
-			CheckBoxPreventDirectOrder, CheckboxEnableOrderRelease, CheckboxEnableSupplyPositionFurtherDataRequired, CheckboxEnableOrderChange;
-		internal Image ImageInfoNoticeValidateRequiredDocumentDuringProcessValidation, ImageInfoNoticeValidateSuppliesMinimumOrderAmountForSellingRental,
-			ImageInfoNoticeValidateSuppliesMinimumOrderAmountForPurchaseCharter, ImageInfoNoticeValidateSuppliesMaximumOrderAmount,
-			ImageInfoNoticeRequireTechnicalCheckInConversion, ImageInfoNoticeRequireFinancialCheckInConversion,
-			ImageInfoNoticeRequireTechnicalCheckInOverview, ImageInfoNoticeRequireFinancialCheckInOverview, ImageInfoNoticePreventMoreToOrderThanUsed,
-			ImageInfoPreventDirectOrder, ImageInfoEnableSupplyPositionFurtherDataRequired;
-		internal NumericUpDownInt NumericUpDownLackQuantitiesProcessDays;
-		internal NumericUpDownDecimal NumericUpDownLackQuantitiesProcessDayFactor, NumericUpDownTransportPackageVolumeBuffer,
-			NumericUpDownTransportPackageWeightBuffer;
-		internal TextBox TextBoxLackQuantitiesProcessCommission;
-		internal ButtonDefaultSmall ButtonDefaultExportValidationProperties;
 
 		/// <summary>
 		/// Builds four sections: required documents, supplies, lack quantities, and order checking.
@@ -1239,25 +1021,6 @@ namespace CyraRex.Handler
 			ButtonDefaultExportValidationProperties = Add<ButtonDefaultSmall>(panel, nameof(ButtonDefaultExportValidationProperties));
 		}
 
-		internal TextBlock TextBlockArticleHeadline, TextBlockInventoryHeadline;
-		internal Label LabelCalculateArticleAvailabilityType, LabelUniqueSellingSerialReservation, LabelIgnoreSerialsValidationForInvoices, LabelScanRequired,
-			LabelIsDiscountable, LabelIsSkontoable, LabelArticleIsGeneralKickbackableByDefault, LabelIsInsured, LabelShowArticleTranslations,
-			LabelMarkArticleDefectOnReturn, LabelWorkingDayReductionEarlyAcceptedArticles, LabelConnectOptionalReferenceWithParent,
-			LabelValidateSerialsType, LabelOptionalContainerPartsRemainOptional, LabelClientSpecificArticleSeparation,
-			LabelInventoryInstanceScanRequired, LabelInventoryInstanceScanDirectTransfer, LabelInventorySingleTransfer,
-			LabelInventoryTransferOnlyPossibleAfterFinish, LabelInventoryForceUniformManagementType, LabelInventoryCheckBarcodeInputTimer,
-			LabelInventoryArticleNotAvailable, LabelInventoryCreateEmptyEntries, LabelInventoryAutomaticSave, LabelInventoryLockArticleMovement,
-			LabelInventoryEnforceInstanceView, LabelInventoryDisableInstanceSummarySearch, LabelInventoryGreenOnAny;
-		internal ComboBox ComboBoxCalculateArticleAvailabilityType, ComboBoxValidateSerialsType;
-		internal CheckBox CheckBoxUniqueSellingSerialReservation, CheckBoxIgnoreSerialsValidationForInvoices, CheckBoxScanRequired, CheckBoxIsDiscountable,
-			CheckBoxIsSkontoable, CheckBoxArticleIsGeneralKickbackableByDefault, CheckBoxIsInsured, CheckBoxShowArticleTranslations,
-			CheckBoxMarkArticleDefectOnReturn, CheckBoxWorkingDayReductionEarlyAcceptedArticles, CheckBoxConnectOptionalReferenceWithParent,
-			CheckBoxOptionalContainerPartsRemainOptional, CheckBoxClientSpecificArticleSeparation, CheckBoxInventoryInstanceScanRequired,
-			CheckBoxInventoryInstanceScanDirectTransfer, CheckBoxInventorySingleTransfer, CheckBoxInventoryTransferOnlyPossibleAfterFinish,
-			CheckBoxInventoryForceUniformManagementType, CheckBoxInventoryCheckBarcodeInputTimer, CheckBoxInventoryArticleNotAvailable,
-			CheckBoxInventoryCreateEmptyEntries, CheckBoxInventoryAutomaticSave, CheckBoxInventoryLockArticleMovement,
-			CheckBoxInventoryEnforceInstanceView, CheckBoxInventoryDisableInstanceSummarySearch, CheckBoxInventoryGreenOnAny;
-
 		/// <summary>
 		/// Builds two sections: article settings and inventory settings.
 		/// </summary>
@@ -1352,28 +1115,6 @@ namespace CyraRex.Handler
 			LabelInventoryGreenOnAny = Add<Label>(row, nameof(LabelInventoryGreenOnAny));
 			CheckBoxInventoryGreenOnAny = Add<CheckBox>(row, nameof(CheckBoxInventoryGreenOnAny));
 		}
-
-		internal TextBlock TextBlockPersonHeadline, TextBlockRevisionHeadline, TextBlockEditNotesHeadline, TextBlockHistoryHeadline;
-		internal Label LabelRequireAccountNumber, LabelSetAccountNumberEqualToCustomerNumber, LabelUseGenericAccountNumber, LabelCheckAccountNumberDuplication,
-			LabelAdvancedPersonValidation, LabelFillEmptyPersonNumber, LabelCheckPersonNumberDuplication, LabelOnlyNextPersonNumberButton,
-			LabelBlockPersonNumberChange, LabelAskForPersonSplit, LabelShowPersonPopUps, LabelShowPopupOnConversion, LabelReminderToNotice,
-			LabelCreditLimitCheckWeeks, LabelCreditLimitCheckWeeksWeeks, LabelAllowedLoginAttemps, LabelHideBlockedCustomers,
-			LabelEnforceSinglePersonClient, LabelAutomaticOfferRevisioning, LabelRevisionSuffix, LabelForceEditNoteForServiceProcesses,
-			LabelForceEditNoteForSellingProcesses, LabelForceEditNoteForRentalProcesses, LabelForceEditNoteForCharterProcesses,
-			LabelForceEditNoteForPurchaseProcesses, LabelForceEditNoteForInstallationProcesses, LabelForceEditNoteForManufacturingProcesses,
-			LabelEnableHistory, LabelWriteObjectChangesHistory;
-		internal CheckBox CheckBoxRequireAccountNumber, CheckBoxSetAccountNumberEqualToCustomerNumber, CheckBoxUseGenericAccountNumber,
-			CheckBoxCheckAccountNumberDuplication, CheckBoxAdvancedPersonValidation, CheckBoxFillEmptyPersonNumber, CheckBoxCheckPersonNumberDuplication,
-			CheckBoxOnlyNextPersonNumberButton, CheckBoxBlockPersonNumberChange, CheckBoxAskForPersonSplit, CheckBoxShowPersonPopUps,
-			CheckBoxShowPopupOnConversion, CheckBoxReminderToNotice, CheckBoxHideBlockedCustomers, CheckBoxEnforceSinglePersonClient,
-			CheckBoxAutomaticOfferRevisioning, CheckBoxForceEditNoteForServiceProcesses, CheckBoxForceEditNoteForSellingProcesses,
-			CheckBoxForceEditNoteForRentalProcesses, CheckBoxForceEditNoteForCharterProcesses, CheckBoxForceEditNoteForPurchaseProcesses,
-			CheckBoxForceEditNoteForInstallationProcesses, CheckBoxForceEditNoteForManufacturingProcesses, CheckBoxEnableHistory,
-			CheckBoxWriteObjectChangesHistory;
-		internal Image ImageInfoNoticeBlockPersonNumberChange, ImageInfoNoticeRevisionSuffix;
-		internal ComboBox ComboBoxCreditLimitCheckWeeks;
-		internal NumericUpDownInt NumericAllowedLoginAttempts;
-		internal TextBox TextBoxRevisionSuffix;
 
 		/// <summary>
 		/// Builds four sections: person settings, revision, edit notes, and history.
@@ -1478,25 +1219,6 @@ namespace CyraRex.Handler
 			CheckBoxWriteObjectChangesHistory = Add<CheckBox>(row, nameof(CheckBoxWriteObjectChangesHistory));
 		}
 
-		internal TextBlock TextBlockProcessProjectHeadline, TextBlockCostCenterHeadline, LabelCostCenter, LabelCounterCostCenter, TextBlockAccountsHeadline,
-			TextBlockSpecialWorkflows, TextBlockMiscHeadline;
-		internal Label LabelProcessProjectNumberEditable, LabelCostCenterStandardRentalProcess, LabelCostCenterStandardSellingProcess,
-			LabelCostCenterStandardCharterProcess, LabelCostCenterStandardPurchaseProcess, LabelCostCenterStandardServiceProcess,
-			LabelCostCenterStandardInstallationProcess, LabelCostCenterStandardManufacturingProcess, LabelCounterCostCenterStandardRentalProcess,
-			LabelCounterCostCenterStandardSellingProcess, LabelCounterCostCenterStandardCharterProcess, LabelCounterCostCenterStandardPurchaseProcess,
-			LabelCounterCostCenterStandardServiceProcess, LabelCounterCostCenterStandardInstallationProcess,
-			LabelCounterCostCenterStandardManufacturingProcess, LabelAccountStandardCollectivePayment, LabelCaseConfigurator, LabelTentConfigurator,
-			LabelDataWarehouseExport, LabelTranslationUseDefaultValueFallback, LabelMAPIHTMLExport, LabelExportHighlightMode;
-		internal ComboBox ComboBoxCostCenterStandardRentalProcess, ComboBoxCostCenterStandardSellingProcess, ComboBoxCostCenterStandardCharterProcess,
-			ComboBoxCostCenterStandardPurchaseProcess, ComboBoxCostCenterStandardServiceProcess, ComboBoxCostCenterStandardInstallationProcess,
-			ComboBoxCostCenterStandardManufacturingProcess, ComboBoxCounterCostCenterStandardRentalProcess, ComboBoxCounterCostCenterStandardSellingProcess,
-			ComboBoxCounterCostCenterStandardCharterProcess, ComboBoxCounterCostCenterStandardPurchaseProcess,
-			ComboBoxCounterCostCenterStandardServiceProcess, ComboBoxCounterCostCenterStandardInstallationProcess,
-			ComboBoxCounterCostCenterStandardManufacturingProcess, ComboBoxAccountStandardCollectivePayment, ComboBoxExportHighlightMode;
-		internal CheckBox CheckBoxProcessProjectNumberEditable, CheckBoxCaseConfigurator, CheckBoxTentConfigurator, CheckBoxDataWarehouseExport,
-			CheckBoxTranslationUseDefaultValueFallback, CheckBoxMAPIHTMLExport;
-		internal Image ImageInfoExportHighlightMode;
-
 		/// <summary>
 		/// Builds the project, cost centre, counter cost centre, account, special workflow and
 		/// miscellaneous sections.
@@ -1587,9 +1309,6 @@ namespace CyraRex.Handler
 			ImageInfoExportHighlightMode = Add<Image>(row, nameof(ImageInfoExportHighlightMode));
 		}
 
-		internal Grid GridRequiredFields;
-		internal RequiredObjectPropertiesUserControl RequiredObjectPropertiesUserControl;
-
 		/// <summary>
 		/// The required fields page holds only the one user control.
 		/// </summary>
@@ -1599,19 +1318,6 @@ namespace CyraRex.Handler
 			StackPanel panel = Page(GridRequiredFields);
 			RequiredObjectPropertiesUserControl = Add<RequiredObjectPropertiesUserControl>(panel, nameof(RequiredObjectPropertiesUserControl));
 		}
-
-		internal Grid GridReminders;
-		internal TextBlock TextBlockRemindersHeadline;
-		internal SettingsReminderUserControl SettingsReminderOrdersWithoutConfirmations, SettingsReminderArticleTranslation, SettingsReminderReleaseStatusChanged,
-			SettingsReminderOrderChanged, SettingsReminderDeliveryDateSupplyPositionChanged, SettingsReminderTransportPackageStatusChanged,
-			SettingsReminderTransportTimelineChanged, SettingsReminderPositionIsRequestable, SettingsReminderAmountChangeRequestedPosition,
-			SettingsReminderOpenReminderTimeTracking, SettingsReminderCrewPositionCreatedUpdated, SettingsReminderTransportPositionCreatedUpdated,
-			SettingsReminderDispositionError, SettingsReminderCrewTransportRequestAnswer, SettingsReminderArticleUsedAsPosition,
-			SettingsReminderCheckMinimumStocks, SettingsReminderPersonArchiveProposal, SettingsReminderRestrictedArticleDisposed,
-			SettingsReminderConfirmationCancellation, SettingsReminderOfferToConfirmationConversion, SettingsReminderProcessAccessRequest,
-			SettingsReminderProcessReturnDeliveryOverdureAutomation, SettingsReminderProcessOrderExpiringAutomation;
-		internal Label LabelArticleUsedAsPosition;
-		internal ArticleSelectionUserControl ArticleSelectionArticleUsedAsPosition;
 
 		/// <summary>
 		/// Each reminder is its own SettingsReminderUserControl instance, stacked in this order.
@@ -1651,10 +1357,6 @@ namespace CyraRex.Handler
 			SettingsReminderProcessOrderExpiringAutomation = Add<SettingsReminderUserControl>(panel, nameof(SettingsReminderProcessOrderExpiringAutomation));
 		}
 
-		internal Grid GridExportSettings;
-		internal FileExportSettingsUserControl FileExportSettingsUserControl;
-		internal ProcessTermsExportSettingsUserControl ProcessTermsExportSettingsUserControl;
-
 		/// <summary>
 		/// Export settings page: file export above process terms export.
 		/// </summary>
@@ -1666,9 +1368,6 @@ namespace CyraRex.Handler
 			ProcessTermsExportSettingsUserControl = Add<ProcessTermsExportSettingsUserControl>(panel, nameof(ProcessTermsExportSettingsUserControl));
 		}
 
-		internal Grid GridNetworkPathSettings;
-		internal NetworkPathSettingsUserControl NetworkPathSettingsUserControl;
-
 		private void BuildNetworkPathSettings(Panel pages)
 		{
 			GridNetworkPathSettings = Add<Grid>(pages, nameof(GridNetworkPathSettings));
@@ -1676,32 +1375,12 @@ namespace CyraRex.Handler
 			NetworkPathSettingsUserControl = Add<NetworkPathSettingsUserControl>(panel, nameof(NetworkPathSettingsUserControl));
 		}
 
-		internal Grid GridTimeRequests;
-		internal TimeRequestsSettingsUserControl TimeRequestsSettingsUserControl;
-
 		private void BuildTimeRequests(Panel pages)
 		{
 			GridTimeRequests = Add<Grid>(pages, nameof(GridTimeRequests));
 			StackPanel panel = Page(GridTimeRequests);
 			TimeRequestsSettingsUserControl = Add<TimeRequestsSettingsUserControl>(panel, nameof(TimeRequestsSettingsUserControl));
 		}
-
-		internal Grid GridSharepoint;
-		internal TextBlock TextBlockSharepointHeadline, TextBlockSharepointArticleHeadline, TextBlockSupplierHeadline, TextBlockLogisticDocumentsHeadline,
-			TextBlockConstructionReportsHeadline, TextBlockExportsHeadline;
-		internal Label LabelSharepointActivate, LabelSharepointUrl, LabelSharepointSiteArticle, LabelSharepointArticleRequiredDocumentsPath,
-			LabelSharepointSupplierPath, LabelSharepointSupplierInquiryFolder, LabelSharepointSupplierOfferFolder, LabelSharepointSupplierOrderFolder,
-			LabelSharepointSupplierOrderConfirmationFolder, LabelSharepointLogisticDocumentsPath, LabelSharepointDeliveryNoteFolder,
-			LabelSharepointProformaFolder, LabelSharepointRequiredDocumentsFolder, LabelSharepointConstructionReportsPath,
-			LabelSharepointConstructionReportDailyFolder, LabelSharepointConstructionReportWeeklyFolder, LabelSharepointConstructionReportMonthlyFolder,
-			LabelSharepointConstructionReportDelayFolder, LabelSharepointPositionlistPath, LabelSharepointMsProjectPath;
-		internal CheckBox CheckBoxSharepointActivate;
-		internal TextBox TextBoxSharepointUrl, TextBoxSharepointSiteArticle, TextBoxSharepointArticleRequiredDocumentsPath, TextBoxSharepointSupplierPath,
-			TextBoxSharepointSupplierInquiryFolder, TextBoxSharepointSupplierOfferFolder, TextBoxSharepointSupplierOrderFolder,
-			TextBoxSharepointSupplierOrderConfirmationFolder, TextBoxSharepointLogisticDocumentsPath, TextBoxSharepointDeliveryNoteFolder,
-			TextBoxSharepointProformaFolder, TextBoxSharepointRequiredDocumentsFolder, TextBoxSharepointConstructionReportsPath,
-			TextBoxSharepointConstructionReportDailyFolder, TextBoxSharepointConstructionReportWeeklyFolder, TextBoxSharepointConstructionReportMonthlyFolder,
-			TextBoxSharepointConstructionReportDelayFolder, TextBoxSharepointPositionlistPath, TextBoxSharepointMsProjectPath;
 
 		/// <summary>
 		/// Builds the document storage page: activation and URL, then folder paths grouped by
@@ -1785,23 +1464,6 @@ namespace CyraRex.Handler
 			TextBoxSharepointMsProjectPath = Add<TextBox>(row, nameof(TextBoxSharepointMsProjectPath));
 		}
 
-		internal Grid GridTemplates;
-		internal TextBlock TextBlockTemplateHeadline;
-		internal Label LabelGeneralFont, LabelHeadlineFont, LabelSubtotalFont, LabelDefaultHeadlineCreateEmptyRowStart, LabelDefaultHeadlineCreateEmptyRowEnd,
-			LabelDefaultSubtotalCreateEmptyRowStart, LabelDefaultSubtotalCreateEmptyRowEnd, LabelDefaultSubtotalValueIsBold, LabelDefaultResetSubtotal,
-			LabelDefaultSubtotalCreateLineAfter, LabelDefaultSubtotalCreatePagebreakAfter, LabelDefaultSubGroupCreatePosition, LabelEmbedFontsInPdf;
-		internal RtfToolbarUserControl DefaultFontToolbar, DefaultHeadlineFontToolbar, DefaultSubtotalFontToolbar;
-		internal CheckBox CheckBoxDefaultHeadlineCreateEmptyRowStart, CheckBoxDefaultHeadlineCreateEmptyRowEnd, CheckBoxDefaultSubtotalCreateEmptyRowStart,
-			CheckBoxDefaultSubtotalCreateEmptyRowEnd, CheckBoxDefaultSubtotalValueIsBold, CheckBoxDefaultResetSubtotal, CheckBoxDefaultSubtotalCreateLineAfter,
-			CheckBoxDefaultSubtotalCreatePagebreakAfter, CheckBoxDefaultSubGroupCreatePosition, CheckBoxEmbedFontsInPdf, CheckBoxHideArchivedTemplates;
-		internal DataGrid DataGridTemplates;
-		internal ButtonNewSmall ButtonTemplateNew;
-		internal ButtonEditSmall ButtonTemplateEdit;
-		internal ButtonCopySmall ButtonTemplateCopy;
-		internal ButtonFinishSmall ButtonTemplateArchive;
-		internal ButtonUnfinishSmall ButtonTemplateUnArchive;
-		internal ButtonDeleteSmall ButtonTemplateDelete;
-
 		/// <summary>
 		/// Builds the print template page: the font toolbars and default flags, followed by the
 		/// template grid and its buttons.
@@ -1872,15 +1534,6 @@ namespace CyraRex.Handler
 			CheckBoxHideArchivedTemplates.Unchecked += CheckBoxHideArchivedTemplates_Unchecked;
 		}
 
-		internal Grid GridTelephony;
-		internal TextBlock TextBlockTelephonyHeadline;
-		internal Label LabelUseTapi, LabelInternationalDialingCodeLabel, LabelPhoneSystemIpAddress, LabelLine, LabelPrefixIncomingNumbers,
-			LabelPrefixOutgoingNumbers, LabelExtensionNumber, LabelPauseCallingHandler, LabelCloseCallingHandlerIntervall, LabelCloseCallingHandlerIntervallUnit;
-		internal CheckBox CheckboxUseTapi, CheckBoxAheadInternationalDialingCode, CheckBoxPauseCallManager;
-		internal TextBox TextBoxInternationalDialingCode, TextBoxPhoneSystemIpAddress, TextBoxPrefixIncomingNumbers, TextBoxPrefixOutgoingNumbers,
-			TextBoxExtensionNumber;
-		internal ComboBox ComboBoxTapiLines, ComboBoxCloseCallingHandler;
-
 		/// <summary>
 		/// Builds the telephony page.
 		/// </summary>
@@ -1927,13 +1580,6 @@ namespace CyraRex.Handler
 			LabelCloseCallingHandlerIntervallUnit = Add<Label>(row, nameof(LabelCloseCallingHandlerIntervallUnit));
 		}
 
-		internal Grid GridSTM;
-		internal TextBlock TextBlockSTMHeadline;
-		internal Label LabelRunSTM, LabelStmSmtp, LabelStmErrorMail;
-		internal CheckBox CheckBoxRunSTM;
-		internal ComboBox ComboBoxStmSmtp;
-		internal TextBox TextBoxStmErrorMail;
-
 		private void BuildSTM(Panel pages)
 		{
 			GridSTM = Add<Grid>(pages, nameof(GridSTM));
@@ -1950,16 +1596,6 @@ namespace CyraRex.Handler
 			LabelStmErrorMail = Add<Label>(row, nameof(LabelStmErrorMail));
 			TextBoxStmErrorMail = Add<TextBox>(row, nameof(TextBoxStmErrorMail));
 		}
-
-		internal Grid GridCashRegister;
-		internal TextBlock TextBlockCashRegisterHeadline;
-		internal Label LabelCashRegisterActivate, LabelCashRegisterId, LabelCashRegisterURL, LabelCashRegisterUsername, LabelCashRegisterPassword,
-			LabelCashRegisterAesKey, LabelCashRegisterInvoiceCounter, LabelCashRegisterTurnoverCounter;
-		internal CheckBox CheckBoxCashRegisterActivate;
-		internal Image InfoCashRegisterActivate;
-		internal TextBox TextBoxCashRegisterId, TextBoxCashRegisterURL, TextBoxCashRegisterUsername, TextBoxCashRegisterAesKey,
-			TextBoxCashRegisterInvoiceCounter, TextBoxCashRegisterTurnoverCounter;
-		internal PasswordBox PasswordBoxCashRegisterPassword;
 
 		/// <summary>
 		/// Builds the cash register page. The password goes into a PasswordBox; the other fields
@@ -1997,30 +1633,6 @@ namespace CyraRex.Handler
 			LabelCashRegisterTurnoverCounter = Add<Label>(row, nameof(LabelCashRegisterTurnoverCounter));
 			TextBoxCashRegisterTurnoverCounter = Add<TextBox>(row, nameof(TextBoxCashRegisterTurnoverCounter));
 		}
-
-		internal Grid GridProcessScreens;
-		internal TextBlock TextBlockProcessScreensHeadline, TextBlockProcessScreensRentalHeadline, TextBlockProcessScreensRentalArticleReturnHeadline,
-			TextBlockProcessScreensSellingHeadline, TextBlockProcessScreensTransportHeadline, TextBlockProcessScreensServiceHeadline,
-			TextBlockProcessScreensDeviceCheckHeadline, TextBlockProcessScreensProductionHeadline, TextBlockProcessScreensEmploymentHeadline,
-			TextBlockProcessScreensInstallationHeadline;
-		internal Label LabelProcessScreensRentalAmountItems, LabelProcessScreensRentalSecondsTick, LabelProcessScreensDisplayNextWorkingDay,
-			LabelProcessScreensRentalArticleReturnAmountItems, LabelProcessScreensRentalArticleReturnSecondsTick, LabelProcessScreensSellingAmountItems,
-			LabelProcessScreensSellingSecondsTick, LabelProcessScreensTransportSecondsTick, LabelProcessScreensServiceAmountItems,
-			LabelProcessScreensServiceSecondsTick, LabelProcessScreensServiceToDoDays, LabelProcessScreensServiceOfferNoChangeDays,
-			LabelProcessScreensDeviceCheckAmountItems, LabelProcessScreensDeviceCheckSecondsTick, LabelProcessScreensProductionAmountItems,
-			LabelProcessScreensProductionSecondsTick, LabelProcessScreensEmploymentSecondsTick, LabelProcessScreensInstallationAmountItems,
-			LabelProcessScreensInstallationSecondsTick, LabelProcessScreensInstallationCostCenter;
-		internal NumericUpDownInt NumericUpDownProcessScreensRentalAmountItems, NumericUpDownProcessScreensRentalSecondsTick,
-			NumericUpDownProcessScreensRentalArticleReturnAmountItems, NumericUpDownProcessScreensRentalArticleReturnSecondsTick,
-			NumericUpDownProcessScreensSellingAmountItems, NumericUpDownProcessScreensSellingSecondsTick, NumericUpDownProcessScreensTransportSecondsTick,
-			NumericUpDownProcessScreensServiceAmountItems, NumericUpDownProcessScreensServiceSecondsTick, NumericUpDownProcessScreensServiceToDoDays,
-			NumericUpDownProcessScreensServiceOfferNoChangeDays, NumericUpDownProcessScreensDeviceCheckAmountItems,
-			NumericUpDownProcessScreensDeviceCheckSecondsTick, NumericUpDownProcessScreensProductionAmountItems,
-			NumericUpDownProcessScreensProductionSecondsTick, NumericUpDownProcessScreensEmploymentSecondsTick,
-			NumericUpDownProcessScreensInstallationAmountItems, NumericUpDownProcessScreensInstallationSecondsTick;
-		internal CheckBox CheckboxProcessScreensDisplayNextWorkingDay;
-		internal Image InfoImageServiceToDoDays, InfoImageServiceOfferNoChangeDays;
-		internal ComboBox ComboBoxProcessScreensInstallationCostCenter;
 
 		/// <summary>
 		/// Builds the process screen page: one headline per screen type, each followed by its item
@@ -2115,14 +1727,6 @@ namespace CyraRex.Handler
 			ComboBoxProcessScreensInstallationCostCenter = Add<ComboBox>(row, nameof(ComboBoxProcessScreensInstallationCostCenter));
 		}
 
-		internal Grid GridOfficeScreens;
-		internal TextBlock TextBlockOfficeScreensHeadline, TextBlockOfficeScreensControllingHeadline, TextBlockOfficeScreensBrowserHeadline;
-		internal Label LabelOfficeScreensControllingSecondsTick, LabelOfficeScreensControllingOfferProbability, LabelOfficeScreensBrowserPath,
-			LabelOfficeScreensBrowserSecondsTick;
-		internal NumericUpDownInt NumericUpDownOfficeScreensControllingSecondsTick, NumericUpDownOfficeScreensControllingOfferProbability,
-			NumericUpDownOfficeScreensBrowserSecondsTick;
-		internal TextBox TextBoxOfficeScreensBrowserPath;
-
 		/// <summary>
 		/// Builds the office screen page: the controlling screen settings, followed by the browser
 		/// screen settings.
@@ -2149,14 +1753,6 @@ namespace CyraRex.Handler
 			NumericUpDownOfficeScreensBrowserSecondsTick = Add<NumericUpDownInt>(row, nameof(NumericUpDownOfficeScreensBrowserSecondsTick));
 		}
 
-		internal Grid GridScreenAutomation;
-		internal TextBlock TextBlocScreenAutomationHeadline, TextBlockScreenAutomationProcessScreens, TextBlockScreenAutomationOfficeScreens;
-		internal Label LabelScreenAutomationSecondsTick;
-		internal NumericUpDownInt NumericUpDownScreenAutomationSecondsTick;
-		internal CheckBox CheckBoxScreenAutomationProcessScreensSelling, CheckBoxScreenAutomationProcessScreensRentalShort,
-			CheckBoxScreenAutomationProcessScreensRental, CheckBoxScreenAutomationProcessScreensService, CheckBoxScreenAutomationProcessScreensDeviceCheck,
-			CheckBoxScreenAutomationProcessScreensProduction, CheckBoxScreenAutomationOfficeScreensControlling, CheckBoxScreenAutomationOfficeScreensBrowser;
-
 		/// <summary>
 		/// Builds the screen automation page. The per-screen checkboxes go straight into the panel,
 		/// one per line, with no separate labels.
@@ -2180,17 +1776,6 @@ namespace CyraRex.Handler
 			CheckBoxScreenAutomationOfficeScreensControlling = Add<CheckBox>(panel, nameof(CheckBoxScreenAutomationOfficeScreensControlling));
 			CheckBoxScreenAutomationOfficeScreensBrowser = Add<CheckBox>(panel, nameof(CheckBoxScreenAutomationOfficeScreensBrowser));
 		}
-
-		internal Grid GridInterfaces;
-		internal TextBlock TextBlockInterfacesHeadline, TextBlockHeadlineGoogle, TextBlockHeadlineCrewBrain;
-		internal TabItem TabItemWebservice, TabItemGoogle, TabItemCrewBrain;
-		internal WebServiceSettingsUserControl WebServiceSettingsUserControl;
-		internal Label LabelGoogleMapsApiKey, LabelCrewBrainActive, LabelCrewBrainUrl, LabelCrewBrainUsername, LabelCrewBrainPassword, LabelCrewBrainProjectTypeId;
-		internal TextBox TextBoxGoogleMapsApiKey, TextBoxCrewBrainUrl, TextBoxCrewBrainUsername, TextBoxCrewBrainProjectTypeId;
-		internal Image ImageInfoCrewBrain;
-		internal CheckBox CheckBoxCrewBrainActive;
-		internal PasswordBox PasswordBoxCrewBrainPassword;
-		internal Button ButtonCrewBrainTest;
 
 		/// <summary>
 		/// Builds the interface page with three tabs in the order web service, Google, CrewBrain.
@@ -2244,11 +1829,6 @@ namespace CyraRex.Handler
 			ButtonCrewBrainTest = Add<Button>(crewBrain, nameof(ButtonCrewBrainTest));
 			ButtonCrewBrainTest.Click += ButtonCrewBrainTest_Click;
 		}
-
-		internal Grid GridPrevNext, GridSave, GridInfoNotice, GridClearLock;
-		internal IxriNo.Visuals.Buttons.ButtonGenericSmall ButtonPrev, ButtonNext, ButtonSave2, ButtonSave, ButtonCancel;
-		internal Label LabelInfoNotice;
-		internal ButtonResetSmall ButtonClearLock;
 
 		/// <summary>
 		/// Builds the footer: the previous, next and second save buttons, then save and cancel,

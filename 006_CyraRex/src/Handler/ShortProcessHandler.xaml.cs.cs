@@ -2502,6 +2502,18 @@ namespace CyraRex.Handler
         public object TabToOpen { get; set; }
 
         public object ObjectToSelect { get; set; }
+
+        /// <summary>
+        /// Checks the typed identifier for duplicates in its number range, as saving does. A new
+        /// process still showing the placeholder has no identifier to check.
+        /// </summary>
+        public Boolean Validate()
+        {
+            String validationMessage = String.Empty;
+            Boolean isNew = _process == null || !_process.IsStored;
+            Boolean checkIdentifier = !isNew || TextBoxIdentifier.Text != _dataCollection.Configuration.TranslationCollection.GetTranslation("InfoMessageNumberWillBeGenerated");
+            return TabGeneralIsValid(ref validationMessage, _processVariation, _client, checkIdentifier);
+        }
         #endregion IStorableHandlerUserControl
 
         /// <summary>

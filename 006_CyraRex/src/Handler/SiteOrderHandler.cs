@@ -35,6 +35,8 @@ namespace CyraRex.Handler
         public Process CurrentStorable { get; set; }
         public bool Saved { get; set; }
         public bool IsReadOnly { get; set; }
+        public object TabToOpen { get; set; }
+        public object ObjectToSelect { get; set; }
 
         private List<IStorableBase> StorablesToStore = new List<IStorableBase>();
 

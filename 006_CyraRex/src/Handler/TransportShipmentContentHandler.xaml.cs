@@ -51,6 +51,8 @@ namespace CyraRex.Handler
         public TransportShipment CurrentStorable { get; set; }
         public bool Saved { get; set; }
         public bool IsReadOnly { get; set; }
+        public object TabToOpen { get; set; }
+        public object ObjectToSelect { get; set; }
         public List<TransportPackage> TransportPackages
         {
             get { return _transportPackages; }
