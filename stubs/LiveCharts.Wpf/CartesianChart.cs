@@ -88,6 +88,10 @@ namespace LiveCharts.Wpf
             set => SetValue(SeriesColorsProperty, value);
         }
 
+        /// <summary>Sets the left edge of the plot area; the stand-in keeps it, as it draws nothing.</summary>
+        public void SetDrawMarginLeft(double value) => _drawMarginLeft = value;
+        private double _drawMarginLeft;
+
         public ObservableCollection<Axis> AxisX { get; } = new ObservableCollection<Axis>();
         public ObservableCollection<Axis> AxisY { get; } = new ObservableCollection<Axis>();
 

@@ -564,11 +564,11 @@ namespace CyraRex.Handler
                 {
                     try
                     {
-                        decimal totalNetWeight, totalGrossWeight, totalNetVolume, totalGrossVolume;
+                        decimal totalNetWeight = 0, totalGrossWeight = 0, totalNetVolume = 0, totalGrossVolume = 0;
                         // The out parameters come in the order net weight, net volume, gross
                         // weight, gross volume, which differs from the order the values are
                         // assigned below.
-                        ArticleSummaryController.CalculateTotalWeightsVolumes(item, out totalNetWeight, out totalNetVolume, out totalGrossWeight, out totalGrossVolume);
+                        ArticleSummaryController.CalculateTotalWeightsVolumes(item, ref totalNetWeight, ref totalNetVolume, ref totalGrossWeight, ref totalGrossVolume);
                         item.TotalNetWeight = totalNetWeight;
                         item.TotalGrossWeight = totalGrossWeight;
                         item.TotalNetVolume = totalNetVolume;
@@ -605,7 +605,7 @@ namespace CyraRex.Handler
                 List<Process> processes = null;
                 // Yes checks all active processes that can have working days; No asks for a single
                 // process hashcode; Cancel leaves processes null, so nothing is done.
-                var result = PopupControls.YesNoCancelDialogue(this, DataCollection.CurrentInstance.Configuration, "ALLE Vorgänge überprüfen?");
+                var result = PopupControls.YesNoCancelDialogue(this, DataCollection.CurrentInstance.Configuration, "ALLE Vorgänge überprüfen?", "Apply patch");
                 if (result == MessageBoxResult.Yes)
                 {
                     DataCollection.CurrentInstance.AppendProcesses(null, null, null);
@@ -862,7 +862,7 @@ namespace CyraRex.Handler
                     var relativePath = string.Empty;
                     // GetRootFolderForStorable returns the root and fills relativePath; both go
                     // into the stored document path.
-                    var root = DirectoryDocumentController.GetRootFolderForStorable(_dataCollection, article, out relativePath);
+                    var root = DirectoryDocumentController.GetRootFolderForStorable(_dataCollection, article, ref relativePath);
 
                     article.DirectoryDocumentPath = DirectoryDocumentController.GetDirectoryDocumentPath(_dataCollection, relativePath, root, String.Empty);
 
@@ -882,7 +882,7 @@ namespace CyraRex.Handler
                 foreach (var articleInstance in articleInstances)
                 {
                     var relativePath = string.Empty;
-                    var root = DirectoryDocumentController.GetRootFolderForStorable(_dataCollection, articleInstance, out relativePath);
+                    var root = DirectoryDocumentController.GetRootFolderForStorable(_dataCollection, articleInstance, ref relativePath);
 
                     articleInstance.DirectoryDocumentPath = DirectoryDocumentController.GetDirectoryDocumentPath(_dataCollection, relativePath, root, String.Empty);
 

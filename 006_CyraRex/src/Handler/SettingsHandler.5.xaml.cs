@@ -300,9 +300,9 @@ namespace CyraRex.Handler
             // next lines.
             settings.ForceEInvoice = (ForceEInvoiceSetting)ComboBoxForceEInvoice.SelectedItem;
             settings.MAPIHTMLExport = CheckBoxMAPIHTMLExport.IsChecked.GetValueOrDefault(false);
-            // The "as" conversion to a nullable enum yields null when nothing is selected or the
+            // The "as" conversion yields null when nothing is selected or the
             // item is not an ExportHighlightMode, so the setting can be stored as "no mode".
-            settings.ExportHighlightMode = ComboBoxExportHighlightMode.SelectedItem as ExportHighlightMode?;
+            settings.ExportHighlightMode = ComboBoxExportHighlightMode.SelectedItem as ExportHighlightMode;
             // This is a hard cast, so a selection is required.
             settings.ValidateSerialsType = (ValidateSerialsType)ComboBoxValidateSerialsType.SelectedItem;
             settings.ShowPopupOnConversion = CheckBoxShowPopupOnConversion.IsChecked.GetValueOrDefault(false);

@@ -50,7 +50,7 @@ namespace CyraRex.Handler
 
             // Without the single-price right the sale price is shown but cannot be edited, and
             // Save still writes back its displayed value.
-            if (!UserRightsController.ProoveUserRight(DataCollection.CurrentInstance.Configuration, DataCollection.CurrentInstance.CurrentUser.CombinedRightsBitMask, "PROCESS", nameof(ProcessRights.EDITPOSITION_SINGLEPRICE)))
+            if (!UserRightsController.ProoveUserRight(DataCollection.CurrentInstance.Configuration, DataCollection.CurrentInstance.CurrentUser.CombinedRightsBitMask, "PROCESS", nameof(IxriNo.DataWarehouse.Models.UserRight.EDITPOSITION_SINGLEPRICE)))
             {
                 TextBoxSellingPrice.IsEnabled = false;
             }

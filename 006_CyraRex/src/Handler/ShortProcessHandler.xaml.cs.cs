@@ -286,7 +286,7 @@ namespace CyraRex.Handler
             // show the placeholder texts.
             _controlTranslator = ControlTranslator.Instance(_dataCollection);
 
-            ButtonExportPdf.Initialize(ExportType.Export);
+            ButtonExportPdf.Initialize(ExportType.Pdf);
 
             TranslateControls();
             HandleCommandBindings();
@@ -313,11 +313,11 @@ namespace CyraRex.Handler
 
             AddItemsForComboBox(ComboBoxDriver, _dataCollection.PersonUser.OrderBy(o => o.Name).ToList());
             AddItemsForComboBox(ComboBoxStatus, ProcessStatus.GetStati());
-            AddItemsForComboBox(ComboBoxShippingStatus, ProcessShippingStatus.GetObjects());
+            AddItemsForComboBox(ComboBoxShippingStatus, StaticTranslatableEnumCollection<ProcessShippingStatus>.GetObjects());
             DocumentUserControl.Initialize(_dataCollection, this, OwnerType.Process, _process);
             ImageUserControl.Initialize(_dataCollection, this, OwnerType.Process);
-            ConnectedProcessesUserControl.Initialize(this, _dataCollection);
-            ConnectedOrdersTabUserControl.Initialize(this, _dataCollection);
+            ConnectedProcessesUserControl.Initialize(this, _dataCollection, TabManager.GetInstantiatedTabManager(), TabManagerTabs.Process.StringValue, true);
+            ConnectedOrdersTabUserControl.Initialize(this, _dataCollection, TabManager.GetInstantiatedTabManager(), TabManagerTabs.Process.StringValue, true);
 
 
 
@@ -824,11 +824,11 @@ namespace CyraRex.Handler
             {
                 if (_customer != null)
                 {
-                    var addressChoose = new PersonChooseHandler(_dataCollection, personVariation: new List<PersonVariation> { PersonVariation.CompanyAddress });
+                    var addressChoose = new PersonChooseHandler(_dataCollection, personVariations: new List<PersonVariation> { PersonVariation.CompanyAddress });
                     addressChoose.Owner = this;
                     // A new entry cannot be created from this chooser. The unloading chooser
                     // allows it.
-                    addressChoose.ButtonNew.IsEnabled = false;
+                    addressChoose.DropDownButtonThinNewPerson.IsEnabled = false;
                     addressChoose.ShowDialog();
                     if (addressChoose.Saved)
                     {
@@ -867,7 +867,7 @@ namespace CyraRex.Handler
             {
                 if (_customer != null)
                 {
-                    var addressChoose = new PersonChooseHandler(_dataCollection, personVariation: new List<PersonVariation> { PersonVariation.CompanyAddress });
+                    var addressChoose = new PersonChooseHandler(_dataCollection, personVariations: new List<PersonVariation> { PersonVariation.CompanyAddress });
                     addressChoose.Owner = this;
                     addressChoose.ShowDialog();
                     if (addressChoose.Saved)
@@ -1068,7 +1068,14 @@ namespace CyraRex.Handler
                     defaultTax,
                     workingDays,
                     _process.DayFactorType,
-                    _process.OverwrittenDayFactor);
+                    _process.OverwrittenDayFactor,
+                    _process.LastPlannedInstallationDate,
+                    _process.CostCenter,
+                    _process.CounterCostCenter,
+                    _process.SourceWarehouse,
+                    null,
+                    _process.DefaultDiscountForFlatRates,
+                    _process.BillingType);
 
                 //administration
                 ((Window)massDisposalPart).Owner = this;
@@ -1421,7 +1428,7 @@ namespace CyraRex.Handler
             {
                 if (Save() && _process != null)
                 {
-                    ProcessUserControl.PackingListExportPdfPrintExecuted(this, _dataCollection, CurrentStorable, 0, PacklistType.Packlist);
+                    ProcessUserControl.PackingListExportPdfPrintExecuted(this, _dataCollection, CurrentStorable, 0, PacklistType.Regular, true);
                 }
             }
             catch (Exception ex)
@@ -1436,7 +1443,7 @@ namespace CyraRex.Handler
             {
                 if (Save() && _process != null)
                 {
-                    ProcessUserControl.PackingListExportPdfPrintExecuted(this, _dataCollection, CurrentStorable, 0, PacklistType.SummarizedPacklist);
+                    ProcessUserControl.PackingListExportPdfPrintExecuted(this, _dataCollection, CurrentStorable, 0, PacklistType.Regular, true);
                 }
             }
             catch (Exception ex)
@@ -1451,7 +1458,7 @@ namespace CyraRex.Handler
             {
                 if (Save() && _process != null)
                 {
-                    ProcessUserControl.PackingListExportPdfPrintExecuted(this, _dataCollection, CurrentStorable, 0, PacklistType.GroupedBySubGroupAndTrade);
+                    ProcessUserControl.PackingListExportPdfPrintExecuted(this, _dataCollection, CurrentStorable, 0, PacklistType.GroupedBySubGroupAndTrade, true);
                 }
             }
             catch (Exception ex)
@@ -1466,7 +1473,7 @@ namespace CyraRex.Handler
             {
                 if (Save() && _process != null)
                 {
-                    ProcessUserControl.PackingListExportPdfPrintExecuted(this, _dataCollection, CurrentStorable, 0, PacklistType.GroupedByTrade);
+                    ProcessUserControl.PackingListExportPdfPrintExecuted(this, _dataCollection, CurrentStorable, 0, PacklistType.GroupedByTrade, true);
                 }
             }
             catch (Exception ex)
@@ -1481,7 +1488,7 @@ namespace CyraRex.Handler
             {
                 if (Save() && _process != null)
                 {
-                    ProcessUserControl.PackingListExportPdfPrintExecuted(this, _dataCollection, CurrentStorable, 0, PacklistType.None);
+                    ProcessUserControl.PackingListExportPdfPrintExecuted(this, _dataCollection, CurrentStorable, 0, PacklistType.Regular, true);
                 }
             }
             catch (Exception ex)
@@ -1496,7 +1503,7 @@ namespace CyraRex.Handler
             {
                 if (Save() && _process != null)
                 {
-                    ProcessUserControl.RapportExportPdfPrintExecuted(this, _dataCollection, CurrentStorable, 0);
+                    ProcessUserControl.RapportExportPdfPrintExecuted(this, _dataCollection, CurrentStorable, 0, true);
                 }
             }
             catch (Exception ex)
@@ -1526,7 +1533,7 @@ namespace CyraRex.Handler
             {
                 if (Save() && _process != null)
                 {
-                    ProcessUserControl.PackingListExportPdfPrintExecuted(this, _dataCollection, CurrentStorable, 1, PacklistType.Packlist);
+                    ProcessUserControl.PackingListExportPdfPrintExecuted(this, _dataCollection, CurrentStorable, 1, PacklistType.Regular, true);
                 }
             }
             catch (Exception ex)
@@ -1541,7 +1548,7 @@ namespace CyraRex.Handler
             {
                 if (Save() && _process != null)
                 {
-                    ProcessUserControl.PackingListExportPdfPrintExecuted(this, _dataCollection, CurrentStorable, 1, PacklistType.SummarizedPacklist);
+                    ProcessUserControl.PackingListExportPdfPrintExecuted(this, _dataCollection, CurrentStorable, 1, PacklistType.Regular, true);
                 }
             }
             catch (Exception ex)
@@ -1556,7 +1563,7 @@ namespace CyraRex.Handler
             {
                 if (Save() && _process != null)
                 {
-                    ProcessUserControl.PackingListExportPdfPrintExecuted(this, _dataCollection, CurrentStorable, 1, PacklistType.GroupedBySubGroupAndTrade);
+                    ProcessUserControl.PackingListExportPdfPrintExecuted(this, _dataCollection, CurrentStorable, 1, PacklistType.GroupedBySubGroupAndTrade, true);
                 }
             }
             catch (Exception ex)
@@ -1571,7 +1578,7 @@ namespace CyraRex.Handler
             {
                 if (Save() && _process != null)
                 {
-                    ProcessUserControl.PackingListExportPdfPrintExecuted(this, _dataCollection, CurrentStorable, 1, PacklistType.GroupedByTrade);
+                    ProcessUserControl.PackingListExportPdfPrintExecuted(this, _dataCollection, CurrentStorable, 1, PacklistType.GroupedByTrade, true);
                 }
             }
             catch (Exception ex)
@@ -1586,7 +1593,7 @@ namespace CyraRex.Handler
             {
                 if (Save() && _process != null)
                 {
-                    ProcessUserControl.PackingListExportPdfPrintExecuted(this, _dataCollection, CurrentStorable, 1, PacklistType.None);
+                    ProcessUserControl.PackingListExportPdfPrintExecuted(this, _dataCollection, CurrentStorable, 1, PacklistType.Regular, true);
                 }
             }
             catch (Exception ex)
@@ -1601,7 +1608,7 @@ namespace CyraRex.Handler
             {
                 if (Save() && _process != null)
                 {
-                    ProcessUserControl.RapportExportPdfPrintExecuted(this, _dataCollection, CurrentStorable, 1);
+                    ProcessUserControl.RapportExportPdfPrintExecuted(this, _dataCollection, CurrentStorable, 1, true);
                 }
             }
             catch (Exception ex)
@@ -1884,7 +1891,7 @@ namespace CyraRex.Handler
                 // Renaming a stored process needs the ChangeProcessIdentifier right. Invoices,
                 // ReLi, delivery notes and incoming invoices cannot be renamed here. If either
                 // rule fails, the old identifier stays and the text box change is ignored.
-                if (process.Identifier != TextBoxIdentifier.Text && UserRightsController.ProoveUserRight(dataCollection.Configuration, dataCollection.CurrentUser.CombinedRightsBitMask, UserRightContainer.Process, UserRightValue.ChangeProcessIdentifier)
+                if (process.Identifier != TextBoxIdentifier.Text && UserRightsController.ProoveUserRight(dataCollection.Configuration, dataCollection.CurrentUser.CombinedRightsBitMask, UserRightContainer.Process, UserRight.CHANGEPROCESSIDENTIFIER)
                     && process.ProcessVariation != ProcessVariation.Invoice && process.ProcessVariation != ProcessVariation.ReLi && process.ProcessVariation != ProcessVariation.DeliveryNote && process.ProcessVariation != ProcessVariation.IncomingInvoice
                     && !isNew && process.Identifier != TextBoxIdentifier.Text)
                 {
@@ -2681,7 +2688,7 @@ namespace CyraRex.Handler
             if (_process != null)
             {
                 String lockOwner = null;
-                if (_syncLogDao.ObjectIsLocked(_process, out lockOwner, false, null))
+                if (_syncLogDao.ObjectIsLocked(_process, ref lockOwner, false, null))
                 {
                     EnableReadOnlyForm(true, String.Format("{0} ({1})", _dataCollection.Configuration.TranslationCollection.GetTranslation("InfoNoticeObjectLocked"), lockOwner));
                 }

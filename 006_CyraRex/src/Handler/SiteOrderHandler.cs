@@ -96,7 +96,7 @@ namespace CyraRex.Handler
                 {
                     // The display text is the sub-group's path within the process's own
                     // sub-groups, so nested groups are told apart.
-                    var tuple = new Tuple<PositionSubGroup, string>(psg, psg.GetPositionSubGroupPath(CurrentStorable.PositionSubGroups));
+                    var tuple = new Tuple<PositionSubGroup, string>(psg, PositionController.GetPositionSubGroupPath(psg, CurrentStorable.PositionSubGroups));
                     psgTupleList.Add(tuple);
                 }
             }

@@ -1340,7 +1340,7 @@ namespace CyraRex.Handler {
             && ParentArticleSummary != null
             && ParentArticleSummary.ArticleVariation.In(ArticleVariation.Regular)
             && ParentArticleSummary.ArticleType.In(ArticleType.Rental)) {
-          persons = _dataCollection.Clients.Where(c => c.Supplier != null).Select(c => c.Supplier).ToList();
+          persons = _dataCollection.Clients.Where(c => c.Supplier != null).Select(c => c.Supplier).ToList<Person>();
         }
 
         PersonChooseHandler contactChooseHandler = new PersonChooseHandler(_dataCollection, PersonType.Supplier, showInactive: true, filteredList: persons);

@@ -82,7 +82,7 @@ namespace CyraRex.Handler
             // Indicators are recomputed on every augment, including each refresh triggered by
             // TimeRequestsChanged.
             TimeRequestsController.AugmentTimeRequests(_dataCollection, timeRequests, updateIndicators);
-            TimeRequestsUserControl.AugmentForm(timeRequests);
+            TimeRequestsUserControl.AugmentForm(timeRequests, null);
         }
 
         #endregion

@@ -496,7 +496,7 @@ namespace CyraRex.Handler
         {
             try
             {
-                var processChooseHandler = new ProcessChooseHandler(_dataCollection, useArchive:true);
+                var processChooseHandler = new ProcessChooseHandler(_dataCollection, hideClosed:false);
                 processChooseHandler.Owner = this;
                 processChooseHandler.ShowDialog();
                 if (processChooseHandler.Saved)
@@ -895,7 +895,7 @@ namespace CyraRex.Handler
                     if (PopupControls.YesNoDialogue(this, _dataCollection.Configuration, String.Format(_dataCollection.Configuration.TranslationCollection.GetTranslation("NotifyTimeTrackingOpenReminders"), Reminder.GetReadyReminders(_dataCollection.Reminders, _dataCollection.CurrentUser, GetEndDateTimeValue().Value).Count), _dataCollection.Configuration.TranslationCollection.GetTranslation("TitleFormularWarning")) == MessageBoxResult.Yes)
                     {
                         // Reminder erstellen, dass diese angebrochen wurden
-                        ReminderController.CreateAndStoreReminderForReminderSettings(_dataCollection, ReminderType.Notification, _dataCollection.Configuration.TranslationCollection.GetTranslation("TimeTracking"), null, String.Format(_dataCollection.Configuration.TranslationCollection.GetTranslation("LeftWithOpenReminders"), _dataCollection.CurrentUser.FirstnameLastname, Reminder.GetReadyReminders(_dataCollection.Reminders, _dataCollection.CurrentUser, GetEndDateTimeValue().Value).Count), DataCollection.CurrentInstance.SettingsReminderSettings.FirstOrDefault(srs => srs.SettingName.NumericValue == (int)ReminderSetting.TranslationLiterals.TimeTrackingOpenReminders).SettingName);
+                        ReminderController.CreateAndStoreReminderForReminderSettings(_dataCollection, ReminderType.Notification, _dataCollection.Configuration.TranslationCollection.GetTranslation("TimeTracking"), null, String.Format(_dataCollection.Configuration.TranslationCollection.GetTranslation("LeftWithOpenReminders"), _dataCollection.CurrentUser.FirstnameLastname, Reminder.GetReadyReminders(_dataCollection.Reminders, _dataCollection.CurrentUser, GetEndDateTimeValue().Value).Count), DataCollection.CurrentInstance.SettingsReminderSettings.FirstOrDefault(srs => srs.SettingName.NumericValue == SettingsReminderSettingName.OpenReminderTimeTracking.NumericValue).SettingName);
 
                         // Ereignis in der History erstellen
                         HistoryHandlerController.CreateHistory(_dataCollection, "CONFIRMED", HistoryParticipatorType.Agent, _dataCollection.CurrentUser, HistoryParticipatorType.TimeTracking, TimeTracking, true);

@@ -253,7 +253,7 @@ namespace CyraRex.Handler
                         exportables.Add(tour);
 
                     // The print flag is true only for index 1.
-                    IxriNo.Visuals.Handler.PdfHandler pdfhandler = new IxriNo.Visuals.Handler.PdfHandler(_dataCollection, this, exportables, pdfPrintSelectorSelectedIndex == 1, true, false, ExportType.Compact, true, true);
+                    IxriNo.Visuals.Handler.PdfHandler pdfhandler = new IxriNo.Visuals.Handler.PdfHandler(_dataCollection, this, exportables, pdfPrintSelectorSelectedIndex == 1, true, false, ExportType.Pdf, true, true);
                     // The dialog is shown or the export run only when the handler reports full
                     // initialization; otherwise nothing happens.
                     if (pdfhandler.FullyInitialized)

@@ -114,7 +114,7 @@ namespace CyraRex.Handler
             _editMode = EditMode.Edit;
 
             /* Load lazy loaded properties */
-            transport.OnObjectLoaded();
+            transport.OnObjectLoaded(new());
             _currentTransport = transport;
 
             // _editMode is set before Initialize because RenderPropertiesContainerControl fills
@@ -1001,7 +1001,7 @@ namespace CyraRex.Handler
         {
             try
             {
-                SplashScreenFactory.StopSplashScreen();
+                IxriNo.Visuals.Resources.SplashScreenFactory.StopSplashScreen();
                 Activate();
             }
             catch (Exception ex)

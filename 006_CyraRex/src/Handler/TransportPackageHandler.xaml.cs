@@ -9,6 +9,7 @@ using IxriNo.Visuals.Models;
 using System;
 using System.Windows;
 using System.Windows.Input;
+using Extensions = IxriNo.DataWarehouse.Controller.Extensions;
 
 namespace CyraRex.Handler
 {

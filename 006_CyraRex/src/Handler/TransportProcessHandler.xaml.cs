@@ -95,7 +95,7 @@ namespace CyraRex.Handler
 
             // Initialize runs HandleCommandBindings before the grids exist with columns and before
             // the combos are filled. The context menus are attached at that point.
-            ProcessTabUserControl.Initialize(this, _dataCollection, TabManager.GetInstantiatedTabManager(), TabManagerTabs.Process.StringValue);
+            ProcessTabUserControl.Initialize(this, _dataCollection, TabManager.GetInstantiatedTabManager(), TabManagerTabs.Process.StringValue, true);
         }
 
         private void InitializeDataGridProcesses()

@@ -1307,7 +1307,7 @@ namespace CyraRex.Handler
                 SettingsReminderSettingName reminderName = SettingsReminderSettingName.TransportPackageStatusChanged;
                 string headline = _dataCollection.Configuration.TranslationCollection.GetTranslation("ReminderTransportPackageStatusChangedHeadline");
                 string content = _dataCollection.Configuration.TranslationCollection.GetTranslation("ReminderTransportPackageStatusChangedContent");
-                var result = CyraRex.Controller.ReminderController.CreateAndStoreReminderForReminderSettings(DataCollection.CurrentInstance, ReminderType.Notification, headline, null, content, reminderName);
+                CyraRex.Controller.ReminderController.CreateAndStoreReminderForReminderSettings(DataCollection.CurrentInstance, ReminderType.Notification, headline, null, content, reminderName);
             }
 
             var explicitPositionForProcess = transportPackage.Positions.FirstOrDefault(tp => tp.SourcePositionHashcode == sourcePosition.Hashcode && !tp.IsDeleted);

@@ -171,7 +171,7 @@ namespace CyraRex.Handler
                     {
                         // Entries read as process identifier, then the subgroup path joined with
                         // arrows.
-                        var ComboBoxTuple = new Tuple<PositionSubGroup, string>(subGroup, string.Format("{0}->{1}", proc.Identifier, subGroup.GetPositionSubGroupPath(proc.PositionSubGroups, " -> ")));
+                        var ComboBoxTuple = new Tuple<PositionSubGroup, string>(subGroup, string.Format("{0}->{1}", proc.Identifier, PositionController.GetPositionSubGroupPath(subGroup, proc.PositionSubGroups, " -> ")));
                         positionSubGroups.Add(ComboBoxTuple);
                     }
                 }
@@ -701,8 +701,8 @@ namespace CyraRex.Handler
                     AddressController.TransferPersonDataToProcess(this.CurrentStorable, newPosList);
                     var packingListExportable = new PacklistExportable();
                     packingListExportable.Process = newPosList;
-                    packingListExportable.PackListType = PacklistType.Normal;
-                    packingListExportable.SourcePacklistArticles = ProcessPacklistController.CreateGroupedPacklistArticlesForProcess(_dataCollection, newPosList, PacklistType.Normal, null);
+                    packingListExportable.PackListType = PacklistType.Regular;
+                    packingListExportable.SourcePacklistArticles = ProcessPacklistController.CreateGroupedPacklistArticlesForProcess(_dataCollection, newPosList, PacklistType.Regular, null);
                     PdfHandler printHandler = new PdfHandler(_dataCollection, this, new List<IExportable> { packingListExportable }, true);
                     if (printHandler.FullyInitialized)
                     {
@@ -737,7 +737,7 @@ namespace CyraRex.Handler
                         var reminderType = SettingsReminderSettingName.TransportPackageStatusChanged;
                         var reminderHeadline = _dataCollection.Configuration.TranslationCollection.GetTranslation("ReminderTransportPackageStatusChangedHeadline");
                         var reminderContent = _dataCollection.Configuration.TranslationCollection.GetTranslation("ReminderTransportPackageStatusChangeContent");
-                        ReminderController.CreateAndStoreReminderForReminderSettings(DataCollection.CurrentInstance, ReminderType.Notification, reminderHeadline, content: reminderContent, settingsReminderSettingName: reminderType);
+                        ReminderController.CreateAndStoreReminderForReminderSettings(DataCollection.CurrentInstance, ReminderType.Notification, reminderHeadline, null, reminderContent, reminderType);
                     }
                     //Remove Amount
                     sourceTransportPosition.ChargedAmount -= ts.ChargedAmount;
@@ -803,7 +803,7 @@ namespace CyraRex.Handler
                         var reminderType = SettingsReminderSettingName.TransportPackageStatusChanged;
                         var reminderHeadline = _dataCollection.Configuration.TranslationCollection.GetTranslation("ReminderTransportPackageStatusChangedHeadline");
                         var reminderContent = _dataCollection.Configuration.TranslationCollection.GetTranslation("ReminderTransportPackageStatusChangedContent");
-                        ReminderController.CreateAndStoreReminderForReminderSettings(DataCollection.CurrentInstance, ReminderType.Notification, reminderHeadline, content: reminderContent, settingsReminderSettingName: reminderType);
+                        ReminderController.CreateAndStoreReminderForReminderSettings(DataCollection.CurrentInstance, ReminderType.Notification, reminderHeadline, null, reminderContent, reminderType);
                     }
 
                     // Moving the same source position twice into a package adds to the existing

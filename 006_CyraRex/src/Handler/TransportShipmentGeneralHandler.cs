@@ -564,7 +564,7 @@ namespace CyraRex.Handler
                   new List<IExportable>
                   {
                     CurrentStorable.TransportExportSettings
-                  }, true, true, true, ExportType.Custom);
+                  }, true, true, true, ExportType.Pdf);
 
                 // The PDF window is shown only when it finished initializing; otherwise nothing
                 // opens.

@@ -96,7 +96,7 @@ namespace CyraRex.Handler
 
             // The stored place is selected only when the combo box offers it. Otherwise nothing is
             // selected and validation will reject the save.
-            if (warehouseStoragePlaceArticle.WarehouseStoragePlace != null && ArticleHandlerWarehouseStoragePlaceUserControl.ComboBoxWarehouseStoragePlace.ItemsSource.Contains(warehouseStoragePlaceArticle.WarehouseStoragePlace))
+            if (warehouseStoragePlaceArticle.WarehouseStoragePlace != null && ArticleHandlerWarehouseStoragePlaceUserControl.ComboBoxWarehouseStoragePlace.ItemsSource.OfType<WarehouseStoragePlace>().Contains(warehouseStoragePlaceArticle.WarehouseStoragePlace))
                 ArticleHandlerWarehouseStoragePlaceUserControl.ComboBoxWarehouseStoragePlace.SelectedItem = warehouseStoragePlaceArticle.WarehouseStoragePlace;
             ArticleHandlerWarehouseStoragePlaceUserControl.CheckBoxIsBroken.IsChecked = warehouseStoragePlaceArticle.IsBroken;
             

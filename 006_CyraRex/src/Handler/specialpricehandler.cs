@@ -278,7 +278,7 @@ namespace CyraRex.Handler
                 // With client orders active, only customers that are linked to a client can be
                 // chosen. Otherwise restrictedTo stays null and the chooser is unrestricted.
                 if (_dataCollection.IxriNoSettings.ActivateClientOrder)
-                    restrictedTo = _dataCollection.Clients.Where(c => c.Customer != null).Select(c => c.Customer).ToList();
+                    restrictedTo = _dataCollection.Clients.Where(c => c.Customer != null).Select(c => c.Customer).ToList<Person>();
 
                 PersonChooseHandler perChoose = new PersonChooseHandler(_dataCollection, PersonType.Customer, null, null, null, false, null, null, restrictedTo);
                 perChoose.Owner = this;

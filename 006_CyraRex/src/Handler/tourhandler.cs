@@ -561,7 +561,7 @@ namespace CyraRex.Handler
             pdfPrintSelectorSelectedIndex == 1, // 1 print, 0 pdf
             true,
             true,
-            ExportType.BookReportCollection,
+            ExportType.Pdf,
             true,
             true);
 

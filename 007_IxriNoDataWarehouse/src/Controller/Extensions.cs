@@ -597,7 +597,7 @@ namespace IxriNo.DataWarehouse.Controller
             }
         }
 
-        public static string EncryptPassword(string password)
+        public static string EncryptPassword(this string password)
         {
             if (password == null)
                 return null;

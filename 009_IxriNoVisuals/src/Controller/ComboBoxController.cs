@@ -77,7 +77,7 @@ namespace IxriNo.Visuals.Controller
         /// The empty item comes first so the user can choose "nothing". GetSelectedComboBoxItem
         /// maps it back to null.
         /// </summary>
-        public static IEnumerable CreateNullableSource(IEnumerable list)
+        public static IEnumerable CreateNullableSource(this IEnumerable list)
         {
             return new CompositeCollection()
             {

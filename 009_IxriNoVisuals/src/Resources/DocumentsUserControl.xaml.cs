@@ -109,7 +109,7 @@ namespace IxriNo.Visuals.Resources
         /// Must run before the control is used. Calling it again clears and re-renders the columns
         /// and adds a new set of command bindings and a new context menu.
         /// </summary>
-        public void Initialize(DataCollection dataCollection, Window owner, OwnerType documentOwnerType, IStorableBase documentOwner, SharepointController sharepointController = null)
+        public void Initialize(DataCollection dataCollection, Window owner, OwnerType documentOwnerType, IStorableBase documentOwner = null, SharepointController sharepointController = null)
         {
             _isInitialized = false;
             _dataCollection = dataCollection;

@@ -32,6 +32,58 @@ namespace IxriNo.Visuals.Resources
             ComboBoxFontSize.ItemsSource = new double[] { 8, 9, 10, 11, 12, 14, 16, 18, 20, 24, 28, 36, 48, 72 };
         }
 
+        /// <summary>
+        /// The font chosen in the font box.
+        /// </summary>
+        public string FontName
+        {
+            get => ComboBoxFontFamily.SelectedItem as string;
+            set => ComboBoxFontFamily.SelectedItem = value;
+        }
+
+        /// <summary>
+        /// The size in the size box (not the control's own font size); a text that is no positive
+        /// number reads as the size last set.
+        /// </summary>
+        public new double FontSize
+        {
+            get => double.TryParse(ComboBoxFontSize.Text, NumberStyles.Number, CultureInfo.CurrentCulture, out var fontSize) && fontSize > 0 ? fontSize : _fontSize;
+            set
+            {
+                _fontSize = value;
+                ComboBoxFontSize.Text = value.ToString(CultureInfo.CurrentCulture);
+            }
+        }
+        private double _fontSize;
+
+        /// <summary>
+        /// The checked alignment button; with none checked, the alignment last set.
+        /// </summary>
+        public TemplateColumn.Alignment Alignment
+        {
+            get
+            {
+                if (ButtonAlignmentLeft.IsChecked == true)
+                    return TemplateColumn.Alignment.Left;
+                if (ButtonAlignmentCenter.IsChecked == true)
+                    return TemplateColumn.Alignment.Center;
+                if (ButtonAlignmentRight.IsChecked == true)
+                    return TemplateColumn.Alignment.Right;
+                if (ButtonAlignmentJustify.IsChecked == true)
+                    return TemplateColumn.Alignment.Stretch;
+                return _alignment;
+            }
+            set
+            {
+                _alignment = value;
+                ButtonAlignmentLeft.IsChecked = value == TemplateColumn.Alignment.Left;
+                ButtonAlignmentCenter.IsChecked = value == TemplateColumn.Alignment.Center;
+                ButtonAlignmentRight.IsChecked = value == TemplateColumn.Alignment.Right;
+                ButtonAlignmentJustify.IsChecked = value == TemplateColumn.Alignment.Stretch;
+            }
+        }
+        private TemplateColumn.Alignment _alignment;
+
         public void AugmentForm(TextSettings textSettings)
         {
             ComboBoxFontFamily.SelectedItem = textSettings.FontName;
