@@ -565,7 +565,7 @@ namespace CyraRex.Handler
                     try
                     {
                         decimal totalNetWeight = 0, totalGrossWeight = 0, totalNetVolume = 0, totalGrossVolume = 0;
-                        // The out parameters come in the order net weight, net volume, gross
+                        // The ref parameters come in the order net weight, net volume, gross
                         // weight, gross volume, which differs from the order the values are
                         // assigned below.
                         ArticleSummaryController.CalculateTotalWeightsVolumes(item, ref totalNetWeight, ref totalNetVolume, ref totalGrossWeight, ref totalGrossVolume);
