@@ -35,6 +35,8 @@ namespace CyraRex.Handler
         public Process CurrentStorable { get; set; }
         public bool Saved { get; set; }
         public bool IsReadOnly { get; set; }
+        public object TabToOpen { get; set; }
+        public object ObjectToSelect { get; set; }
 
         private List<IStorableBase> StorablesToStore = new List<IStorableBase>();
 
@@ -94,7 +96,7 @@ namespace CyraRex.Handler
                 {
                     // The display text is the sub-group's path within the process's own
                     // sub-groups, so nested groups are told apart.
-                    var tuple = new Tuple<PositionSubGroup, string>(psg, psg.GetPositionSubGroupPath(CurrentStorable.PositionSubGroups));
+                    var tuple = new Tuple<PositionSubGroup, string>(psg, PositionController.GetPositionSubGroupPath(psg, CurrentStorable.PositionSubGroups));
                     psgTupleList.Add(tuple);
                 }
             }
