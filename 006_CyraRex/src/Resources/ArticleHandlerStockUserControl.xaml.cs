@@ -68,7 +68,7 @@ namespace CyraRex.Resources
         public RoutedCommand CommandOpenWhereIsProcess = new RoutedCommand();
         public RoutedCommand CommandOpenLastAssignedProcess = new RoutedCommand();
         public Dictionary<string, RoutedCommand> _commandCollection = new Dictionary<string, RoutedCommand>();
-        public List<ContextMenu> _contextMenus = new List<ContextMenu>();
+        public List<System.Windows.Controls.ContextMenu> _contextMenus = new List<System.Windows.Controls.ContextMenu>();
         #endregion
 
         #region properties
@@ -1297,7 +1297,7 @@ namespace CyraRex.Resources
             //Context Menu
 
             this._contextMenu = new ArticleContextMenu(this._dataCollection, this._commandCollection);
-            ContextMenu contextMenu = this._contextMenu.GetContextMenuStockTab(this);
+            System.Windows.Controls.ContextMenu contextMenu = this._contextMenu.GetContextMenuStockTab(this);
             this._contextMenus.Add(contextMenu);
             this.DataGridStock.ContextMenu = contextMenu;
         }
@@ -1351,7 +1351,7 @@ namespace CyraRex.Resources
         public void CleanUpGarbage()
         {
             //ContextMenuGarbageCollector
-            foreach (ContextMenu contextMenu in this._contextMenus)
+            foreach (System.Windows.Controls.ContextMenu contextMenu in this._contextMenus)
             {
                 // Drops the command references held by menu items so the menus no longer keep this
                 // control alive.

@@ -15,6 +15,7 @@ using IxriNo.Visuals.ContextMenu;
 using IxriNo.Visuals.Controller;
 using IxriNo.Visuals.Resources;
 using CyraRex.Handler;
+using TextBlock = System.Windows.Controls.TextBlock;
 
 namespace CyraRex.Resources
 {

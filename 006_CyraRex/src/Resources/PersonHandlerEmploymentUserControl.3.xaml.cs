@@ -18,7 +18,6 @@ using System.Windows.Media.Animation;
 using System.Diagnostics.CodeAnalysis;
 using System.Data.SqlClient;
 using System.Data;
-using Joborder = IxriNo.DataWarehouse.Controller.Storing.Joborder;
 using ProcessType = IxriNo.DataWarehouse.Models.Enum.ProcessType;
 using Process = IxriNo.DataWarehouse.Models.Storable.Process;
 using System.Windows.Media.TextFormatting;

@@ -84,7 +84,7 @@ namespace CyraRex.Resources
 		private ObservableCollection<ContextMenuItem> _ganttTaskContextMenuItems = new ObservableCollection<ContextMenuItem>();
 		private ObservableCollection<SelectionContextMenuItem> _selectionContextMenuItems = new ObservableCollection<SelectionContextMenuItem>();
 		private ObservableCollection<GroupContextMenuItem> _groupContextMenuItems = new ObservableCollection<GroupContextMenuItem>();
-		public List<ContextMenu> _contextMenus = new List<ContextMenu>();
+		public List<System.Windows.Controls.ContextMenu> _contextMenus = new List<System.Windows.Controls.ContextMenu>();
 
 		private DateTime? _currentStartDateTime;
 		private DateTime? _currentEndDateTime;

@@ -162,7 +162,7 @@ namespace CyraRex.Resources
 
         #endregion
 
-        public List<ContextMenu> _contextMenus = new List<ContextMenu>();
+        public List<System.Windows.Controls.ContextMenu> _contextMenus = new List<System.Windows.Controls.ContextMenu>();
 
         #region Event Handling
 

@@ -11,6 +11,7 @@ using System.Drawing;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
+using Process = IxriNo.DataWarehouse.Models.Storable.Process;
 
 namespace CyraRex.Resources
 {

@@ -30,12 +30,8 @@ namespace CyraRex.Resources
     using UserControl = System.Windows.Controls.UserControl;
     using Button = System.Windows.Controls.Button;
     using TextBox = System.Windows.Controls.TextBox;
-    using MessageBox = IxriNo.Visuals.Windows.MessageBox;
     using TranslationCollection = IxriNo.DataWarehouse.Models.Translation.TranslationCollection;
-    using PageOrientation = IxriNo.Visuals.CustomPrinting.PageOrientation;
-    using CheckBox = IxriNo.Visuals.Controller.CheckBox;
     using Warehouse = IxriNo.DataWarehouse.Models.Storable.Warehouse;
-    using AutoUpdate = IxriNo.Resources.AutoUpdate;
     using System.Windows.Threading;
     using System.Reflection.Emit;
 

@@ -26,7 +26,6 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using System.Windows.Markup;
-using Toolkit = DotNetProjects.Wpf.Extended.Toolkit;
 
 namespace CyraRex.Resources
 {

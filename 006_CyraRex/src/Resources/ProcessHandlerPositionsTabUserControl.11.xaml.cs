@@ -18,6 +18,7 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Documents;
 using System.Windows.Input;
 using Xceed.Wpf.Toolkit;
+using static IxriNo.DataWarehouse.Controller.Extensions;
 
 namespace CyraRex.Resources
 {

@@ -20,7 +20,6 @@ using CyraRex.Handler;
 using CyraRex.Models;
 using CyraRex.Properties;
 using static IxriNo.DataWarehouse.Controller.DispositionController;
-using static IxriNo.DataWarehouse.Controller.QualificationController;
 using static IxriNo.Visuals.Controller.PositionUIController;
 
 namespace CyraRex.Resources

@@ -36,7 +36,6 @@ using IxriNo.Visuals;
 using IxriNo.DataWarehouse.Models.Storable.Generator;
 using System.Data;
 using DataGridColumn = System.Windows.Controls.DataGridColumn;
-using DataGridColumns = IxriNo.DataWarehouse.Models.ModelDefinitions.DataGridColumns;
 
 namespace CyraRex.Resources
 {

@@ -27,7 +27,6 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Media;
-using Color = IxriNo.DataWarehouse.Models.Storable.Color;
 using Extensions = IxriNo.DataWarehouse.Controller.Extensions;
 using ListSortDirection = System.ComponentModel.ListSortDirection;
 using MessageBox = System.Windows.MessageBox;

@@ -50,7 +50,7 @@ namespace CyraRex.Resources
         private ObservableCollection<ContextMenuItem> _ganttTaskContextMenuItems = new ObservableCollection<ContextMenuItem>();
         private ObservableCollection<GroupContextMenuItem> _groupContextMenuItems = new ObservableCollection<GroupContextMenuItem>();
         private const string NO_REMINDER_CATEGORY_HASHCODE = "noremindercategory";
-        public List<ContextMenu> _contextMenus = new List<ContextMenu>();
+        public List<System.Windows.Controls.ContextMenu> _contextMenus = new List<System.Windows.Controls.ContextMenu>();
         private ReminderCategory _noReminderCategory;
 
         private const string NO_REGION_HASHCODE = "noregion";

@@ -18,6 +18,7 @@ namespace CyraRex.Resources
     using System.Windows.Controls.Primitives;
     using System.Windows.Input;
     using static IxriNo.Visuals.Controller.Extensions;
+    using ValidationError = IxriNo.DataWarehouse.Models.ValidationError;
 
     public partial class ProcessHandlerReviewTabUserControl : UserControl
     {
