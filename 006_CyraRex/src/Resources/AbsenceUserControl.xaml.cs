@@ -332,17 +332,17 @@ namespace CyraRex.Resources
                 endDateFilter = DatePickerEnd.SelectedDate;
                 int amountOfRecords = 0;
 
-                List<Process> result = ProcessSqlFilter.Filter(_dataCollectionVertragswesen: _dataCollection, filterText: filterText, containsReferences: true,
-                                                               containsPersonUsers: false, containsCosts: false, containsChargedHours: false,
-                                                               personUsers: null, person: null, types: new List<ProcessType>() { type },
-                                                               variations: null, reportProcessType: null, dateStart: dateFilter, dateEnd: endDateFilter,
-                                                               dateFilterFilterMode: ProcessFilterDateSearchMode.WorkingDays,
-                                                               identifier: null, priority: null,
-                                                               warehouseIncomings: null, warehouseOutgoings: null, productionType: null,
-                                                               containsArticleTypes: null, clients: null,
-                                                               statuses: null, launchModus: 0, processProjects: null,
-                                                               processNumber: null, personGroup: null, assignment: null, visibilityGroups: null,
-                                                               costCenters: null, costCarriers: null, null, out amountOfRecords, null);
+                List<Process> result = ProcessSqlFilter.Filter(_dataCollection, filterText, true,
+                                                               false, false, false,
+                                                               null, null, new List<ProcessType>() { type },
+                                                               null, null, dateFilter, endDateFilter,
+                                                               ProcessFilterDateSearchMode.WorkingDays,
+                                                               null, null,
+                                                               null, null, null,
+                                                               null, null,
+                                                               null, 0, null,
+                                                               null, null, null, null,
+                                                               null, null, null, out amountOfRecords, null);
 
                 // The database result only narrows the list; processes outside Processes are never
                 // shown, even when the query returns them.

@@ -127,7 +127,7 @@ namespace CyraRex.Resources
             RestrictionController.EnableRestrictionChecks(this.TabItemGeneralDimensionsCase, OwnerType.ArticleSummary, new System.Collections.Generic.List<string> { nameof(ArticleSummary.CaseHeight), nameof(ArticleSummary.CaseLength), nameof(ArticleSummary.CaseWidth), nameof(ArticleSummary.CaseVolume), nameof(ArticleSummary.CaseWeight) });
             RestrictionController.EnableRestrictionChecks(this.TabItemGeneralDimensionsArticle, OwnerType.ArticleSummary, new System.Collections.Generic.List<string> { nameof(ArticleSummary.Height), nameof(ArticleSummary.Length), nameof(ArticleSummary.Width), nameof(ArticleSummary.Volume), nameof(ArticleSummary.Weight), nameof(ArticleSummary.CaseHeight), nameof(ArticleSummary.CaseLength), nameof(ArticleSummary.CaseWidth), nameof(ArticleSummary.CaseVolume), nameof(ArticleSummary.CaseWeight) });
             // The whole totals grid follows the single TotalValue restriction.
-            RestrictionController.EnableRestrictionChecks(this.TotalValueGrid, OwnerType.ArticleSummary, nameof(ArticleSummary.TotalValue));
+            RestrictionController.EnableRestrictionChecks(this.TotalValueGrid, OwnerType.ArticleSummary, "TotalValue");
         }
 
         /// <summary>

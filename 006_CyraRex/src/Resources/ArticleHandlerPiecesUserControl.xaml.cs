@@ -294,7 +294,7 @@ namespace CyraRex.Resources
                 RentalScale.DisplayIndex = i;
                 i++;
 
-                DataGridTemplateColumn TagInfo = IxriNo.Visuals.Controller.DataGridFactory.CreateTextBoxColumn(_dataCollection.Configuration.TranslationCollection.GetTranslation("Info"), "Info", TextBoxInfo_LostFocus, SummaryHashcode: "SummaryHashcode", tooltip: _dataCollection.Configuration.TranslationCollection.GetTranslation("Info"), readOnly: _summaryMode);
+                DataGridTemplateColumn TagInfo = IxriNo.Visuals.Controller.DataGridFactory.CreateTextBoxColumn(_dataCollection.Configuration.TranslationCollection.GetTranslation("Info"), "Info", TextBoxInfo_LostFocus, uidBinding: "SummaryHashcode", tooltip: _dataCollection.Configuration.TranslationCollection.GetTranslation("Info"), isEnabled: !_summaryMode);
                 DataGridArticleSummaries.Columns.Insert(i, TagInfo);
                 TagInfo.DisplayIndex = i;
                 i++;
@@ -303,7 +303,7 @@ namespace CyraRex.Resources
                 // setting is on.
                 if (_dataCollection.IxriNoSettings.CaseConfigurator)
                 {
-                    DataGridTemplateColumn TagAmountFormula = DataGridFactory.CreateTextBoxColumn(_dataCollection.Configuration.TranslationCollection.GetTranslation("AmountFormulaShort"), "AmountFormula", TextBoxAmountFormula_LostFocus, SummaryHashcode: "SummaryHashcode", tooltip: _dataCollection.Configuration.TranslationCollection.GetTranslation("AmountFormulaToolTip"), readOnly: _summaryMode);
+                    DataGridTemplateColumn TagAmountFormula = DataGridFactory.CreateTextBoxColumn(_dataCollection.Configuration.TranslationCollection.GetTranslation("AmountFormulaShort"), "AmountFormula", TextBoxAmountFormula_LostFocus, uidBinding: "SummaryHashcode", tooltip: _dataCollection.Configuration.TranslationCollection.GetTranslation("AmountFormulaToolTip"), isEnabled: !_summaryMode);
                     DataGridArticleSummaries.Columns.Insert(i, TagAmountFormula);
                     TagAmountFormula.DisplayIndex = i;
                     i++;

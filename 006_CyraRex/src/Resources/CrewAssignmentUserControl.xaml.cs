@@ -448,7 +448,7 @@ namespace CyraRex.Resources
                     // day factor type and override value.
                     var resetDayFactor = PopupControls.ResetFactorOverride(_owner, _dataCollection);
 
-                    decimal dayFactorOverrideValue;
+                    decimal dayFactorOverrideValue = 0;
                     // Working days with a PositionHashcode are deleted from the old list, so this
                     // must run before the list is replaced with the dialog's days.
                     _dataCollection.GenericStorableController.Delete(CurrentStorable.WorkingDays.Where(wd => !string.IsNullOrEmpty(wd.PositionHashcode)));
@@ -456,7 +456,7 @@ namespace CyraRex.Resources
 
                     if (resetDayFactor)
                     {
-                        CurrentStorable.DayFactorType = PositionDayFactorType.GetDayFactorType(CurrentStorable, out dayFactorOverrideValue);
+                        CurrentStorable.DayFactorType = PositionDayFactorType.GetDayFactorType(CurrentStorable, ref dayFactorOverrideValue);
                         CurrentStorable.DayFactorOverrideValue = dayFactorOverrideValue; 
                     }
 

@@ -16,6 +16,7 @@ using IxriNo.Visuals.Controller;
 using IxriNo.Visuals.Resources;
 using CyraRex.Handler;
 using TextBlock = System.Windows.Controls.TextBlock;
+using Filter = IxriNo.DataWarehouse.Controller.Filter;
 
 namespace CyraRex.Resources
 {

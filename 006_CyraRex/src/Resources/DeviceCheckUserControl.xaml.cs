@@ -58,7 +58,7 @@ namespace CyraRex.Resources
             InitializeDataGridDeviceCheckTemplates();
 
             // render DataGridDeviceCheckProtocols columns as they are configured
-            DataGridControls.RenderDataGridColumns(DataGridDeviceCheckProtocols, _dataCollection.Configuration.DeviceCheckProtocolColumns, showGeneralFunctions: true);
+            DataGridControls.RenderDataGridColumns(DataGridDeviceCheckProtocols, _dataCollection.Configuration.DeviceCheckProtocolColumns, addHideUnhideContextMenu: true);
 
             // Restriction checks run after command bindings and grid setup so they apply to
             // controls that are already configured.
@@ -141,7 +141,7 @@ namespace CyraRex.Resources
         {
             this.DataGridDeviceCheckTemplates.Columns.Clear();
 
-            DataGridControls.RenderDataGridColumns(DataGridDeviceCheckTemplates, _dataCollection.Configuration.ArticleSummaryDeviceCheckTemplateColumns, showGeneralFunctions: true);
+            DataGridControls.RenderDataGridColumns(DataGridDeviceCheckTemplates, _dataCollection.Configuration.ArticleSummaryDeviceCheckTemplateColumns, addHideUnhideContextMenu: true);
         }
 
 

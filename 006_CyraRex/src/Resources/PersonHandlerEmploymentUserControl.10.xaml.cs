@@ -36,7 +36,7 @@ namespace CyraRex.Resources
             {
                 // Planung Position
                 var timeRequests = DataCollection.CurrentInstance.TimeRequests.Index.GetIndexed(tr => tr.PositionHashcode, pos.Hashcode)
-                    .Where(tr => tr.BookingConfirmationStatus != IxriNo.DataWarehouse.Models.BookingConfirmationStatus.Declined)
+                    .Where(tr => tr.BookingConfirmationStatus != IxriNo.DataWarehouse.Models.Enum.BookingConfirmationStatus.Declined)
                     .OrderBy(tr => tr.CrewConfirmationStatus)
                     .ThenBy(tr => tr.Person?.LastnameFirstname).ToList();
                 bool showPosition = false;
@@ -66,8 +66,8 @@ namespace CyraRex.Resources
                     // Crew positions with an open or confirmed request start out blue. The article
                     // and request branches below overwrite this colour whenever they apply.
                     if (pos.ArticleSummary?.ArticleType == ArticleType.Crew &&
-                        timeRequests.Any(tr => tr.CrewConfirmationStatus == IxriNo.DataWarehouse.Models.BookingConfirmationStatus.Open ||
-                        tr.CrewConfirmationStatus == IxriNo.DataWarehouse.Models.BookingConfirmationStatus.Confirmed))
+                        timeRequests.Any(tr => tr.CrewConfirmationStatus == IxriNo.DataWarehouse.Models.Enum.BookingConfirmationStatus.Open ||
+                        tr.CrewConfirmationStatus == IxriNo.DataWarehouse.Models.Enum.BookingConfirmationStatus.Confirmed))
                     {
                         // blue
                         positionBackgroundBrush = _purpleblueBrush;
@@ -198,7 +198,7 @@ namespace CyraRex.Resources
 
                     // Requests with an Undefined crew status are left out of the tooltip, but they
                     // still took part in colouring and naming above.
-                    var toolTipForTimeRequestsExisting = GetToolTipForTimeRequests(pos, timeRequests.Where(tr => tr.CrewConfirmationStatus != IxriNo.DataWarehouse.Models.BookingConfirmationStatus.Undefined).ToList());
+                    var toolTipForTimeRequestsExisting = GetToolTipForTimeRequests(pos, timeRequests.Where(tr => tr.CrewConfirmationStatus != IxriNo.DataWarehouse.Models.Enum.BookingConfirmationStatus.Undefined).ToList());
                     if (!string.IsNullOrEmpty(toolTipForTimeRequestsExisting))
                     {
                         positionToolTip = string.Format("{0}{1}{2}{3}", positionToolTip, Environment.NewLine, Environment.NewLine, toolTipForTimeRequestsExisting);

@@ -23,13 +23,6 @@ namespace CyraRex.Resources
     /// </summary>
     public partial class PersonHandlerEmploymentUserControl : UserControl
     {
-        #region Private fields
-
-        private DataCollection _dataCollection;
-        private Window _owner;
-
-        #endregion Private fields
-
         #region Private methods
 
         /// <summary>
@@ -69,7 +62,7 @@ namespace CyraRex.Resources
                     // inserting and unsaved positions already in memory are not reloaded.
                     if (!process.PositionsLoaded)
                     {
-                        process.Load(storageArea: true, position: true, numbers: false, timeconfirmations: false, businessJournal: false, impediments: false, loggingRecords: false, hotlinks: false, communications: false, articles: false, isFastLoad: false);
+                        process.Load(true, true, false, false, false, false, false, false, false, false, false);
                     }
                     foreach (Position position in posProcessgroups)
                     {
@@ -130,7 +123,7 @@ namespace CyraRex.Resources
                             // The job is reloaded and augmented every time, so the split works on
                             // current positions and resolved references rather than on what the
                             // chart shows.
-                            process.Load(storageArea: true, position: true, numbers: false, timeconfirmations: false, businessJournal: false, impediments: false, loggingRecords: false, hotlinks: false, communications: false, articles: false, isFastLoad: true);
+                            process.Load(true, true, false, false, false, false, false, false, false, false, true);
                             process.AugmentAll(_dataCollection);
 
                             List<Position> positions = new List<Position>();
@@ -239,7 +232,7 @@ namespace CyraRex.Resources
                             // position of the job, not only the selected ones.
                             if (!process.PositionsLoaded)
                             {
-                                process.Load(storageArea: true, position: true, numbers: false, timeconfirmations: false, businessJournal: false, impediments: false, loggingRecords: false, hotlinks: false, communications: false, articles: false, isFastLoad: false);
+                                process.Load(true, true, false, false, false, false, false, false, false, false, false);
                             }
 
                             // Crew or transport positions that already have articles assigned
@@ -421,7 +414,7 @@ namespace CyraRex.Resources
                         // happens.
                         if (!string.IsNullOrEmpty(ganttTask[0].PositionHashcode))
                         {
-                            process.Load(storageArea: true, position: true, numbers: false, timeconfirmations: false, businessJournal: false, impediments: false, loggingRecords: false, hotlinks:false, communications: false, articles: false, isFastLoad: true);
+                            process.Load(true, true, false, false, false, false, false, false, false, false, true);
                             process.AugmentAll(_dataCollection);
                             // The splash screen is closed before the modal dialog so it does not
                             // cover the dialog.

@@ -46,40 +46,40 @@ namespace CyraRex.Resources
 
             int totalRecords = 0;
             List<Process> processes = IxriNo.DataWarehouse.Controller.Filter.ProcessSqlFilter.Filter(this._dataCollection,
-                                        filterText: _filterText,
-                                        filterOnlyReadyForUse: !_showArchived,
-                                        filterWithoutCanceled: !_showCancelled,
-                                        filterOnlyServicesWithoutPerson: false,
-                                        filterOnlyServicesWithPerson: false,
-                                        processManager: null,
-                                        processEntriesPerson: null,
-                                        processTypes: processTypes,
-                                        workingStatus: _processVariations,
-                                        processLogType: null,
-                                        beginDate: null,
-                                        endDate: null,
-                                        searchFilterDate: ProcessFilterDateSearchMode.WorkingDays,
-                                        municipal: null,
-                                        priority: null,
-                                        origins: null,
-                                        destinations: null,
-                                        productionType: null,
-                                        processContainsArticleTypeStatus: null,
-                                        clientList: null,
-                                        processStatuses: null,
-                                        page: 0,
-                                        processProjectList: null,
-                                        processIdentifier: null,
-                                        personGroup: null,
-                                        assignment: null,
-                                        priorities: null,
-                                        usageTypes: null,
-                                        articleTypeIdentifiers: null,
-                                        totalRecords: out totalRecords,
-                                        customerManager: null);
+                                        _filterText,
+                                        !_showArchived,
+                                        !_showCancelled,
+                                        false,
+                                        false,
+                                        null,
+                                        null,
+                                        processTypes,
+                                        _processVariations,
+                                        null,
+                                        null,
+                                        null,
+                                        ProcessFilterDateSearchMode.WorkingDays,
+                                        null,
+                                        null,
+                                        null,
+                                        null,
+                                        null,
+                                        null,
+                                        null,
+                                        null,
+                                        0,
+                                        null,
+                                        null,
+                                        null,
+                                        null,
+                                        null,
+                                        null,
+                                        null,
+                                        null, out totalRecords,
+                                        null);
             if (_selectedProcessContainsArticleTypeStatus != null && _selectedProcessContainsArticleTypeStatus.Count > 0)
             {
-                processes = CyraRex.Resources.ProcessScreenRentalUserControl.FilterForProcessContainsArticleTypeStatus(processes, _selectedProcessContainsArticleTypeStatus);
+                processes = CyraRex.ProcessScreenRentalUserControl.FilterForProcessContainsArticleTypeStatus(processes, _selectedProcessContainsArticleTypeStatus);
             }
 
             if (_selectedProductionTypes != null && _selectedProductionTypes.Count > 0)
@@ -147,7 +147,7 @@ namespace CyraRex.Resources
                 Position.LoadPositionsForProcesses(
                     DataCollection.CurrentInstance.Configuration,
                     DataCollection.CurrentInstance.Client,
-                    processes.ToList(), loadAdditionalRates: false, loadArticles: false, loadPositionTypes: true);
+                    processes.ToList(), false, false, true);
 
                 RefreshTimeRequests(processes);
             }
@@ -202,7 +202,7 @@ namespace CyraRex.Resources
                 {
                     // Concurrent bookings are not assigned here, even though they were calculated
                     // above.
-                    TimeRequestsController.AugmentTimeRequest(_dataCollection, position.Process, position, tr, assignConcurrentBookings: false);
+                    TimeRequestsController.AugmentTimeRequest(_dataCollection, position.Process, position, tr, false);
                 }
             }
         }

@@ -9,6 +9,7 @@ namespace CyraRex.Resources
 	using System.Linq;
 	using System.Windows.Controls;
 	using System.Windows.Media;
+	using IxriNo.DataWarehouse.Models.Enum;
 
 	/// <summary>
 	/// Interaction logic for PersonHandlerEmploymentUserControl.xaml

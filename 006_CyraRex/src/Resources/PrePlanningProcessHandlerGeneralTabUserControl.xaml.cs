@@ -840,7 +840,7 @@ namespace CyraRex.Resources
       }
       else
       {
-        PopupControls.ShowValidationErrorPopup(_owner, _dataCollection, errorMessage, useAggregated: false);
+        PopupControls.ShowValidationErrorPopup(_owner, _dataCollection, errorMessage);
       }
 
       return validationResult;

@@ -206,7 +206,7 @@ namespace CyraRex.Resources
                     ProcessVariationComboBox.SelectedItem as ProcessVariation, _workingDays,
                     DatePickerDate.SelectedDate, DatePickerReceiptDate.SelectedDate,
                     DatePickerInvoiceDueDateOverwritten.SelectedDate, ComboBoxPayment.SelectedItem as Payment,
-                    offerValidityDays, DatePickerValuta.SelectedDate, overwriteReminderDateIfPresent:false);
+                    offerValidityDays, DatePickerValuta.SelectedDate, false);
 
                 // A null result leaves the current reminder date unchanged; it is never cleared
                 // here.

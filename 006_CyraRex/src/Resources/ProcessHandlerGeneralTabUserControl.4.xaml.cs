@@ -5,9 +5,9 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Threading;
 using IxriNo.DataWarehouse.Models;
 using IxriNo.DataWarehouse.Models.Enum;
-using Controller = IxriNo.DataWarehouse.Controller;
 
 namespace CyraRex.Resources {
+    using Controller = IxriNo.DataWarehouse.Controller;
     /// <summary>
     /// Interaktionslogik für ProcessHandlerGeneralTabUserControl.xaml
     /// </summary>

@@ -329,7 +329,7 @@ namespace CyraRex.Resources
                     // only when Saved is true, so cancelling keeps the previous address.
                     if (_alternateShippingAddress != null)
                     {
-                        addressHandler = new AddressHandler(_dataCollection, storablePersonUpToDate.PersonType, PersonChooseManager.Instance, _alternateShippingAddress as Address, true, false, null, CurrentClient);
+                        addressHandler = new AddressHandler(_dataCollection, storablePersonUpToDate.PersonType, PersonChooseManager.Instance, _alternateShippingAddress, true, false, null, CurrentClient);
                     }
                     else
                     {
@@ -377,7 +377,7 @@ namespace CyraRex.Resources
             {
                 // Passing false skips the confirmation and treats the call as confirmed. This lets
                 // code remove the address without asking the user.
-                var msgRes = showDeleteDialog ? PopupControls.DialogueDeleteObject(_owner, _dataCollection.Configuration, _dataCollection.Configuration.TranslationCollection.GetTranslation(nameof(Translation.AlternateAddress))) : MessageBoxResult.OK;
+                var msgRes = showDeleteDialog ? PopupControls.DialogueDeleteObject(_owner, _dataCollection.Configuration, _dataCollection.Configuration.TranslationCollection.GetTranslation("AlternateAddress")) : MessageBoxResult.OK;
                 if (msgRes == MessageBoxResult.OK)
                 {
                     // The address being removed is kept in _removedAlternateShippingAddress before
@@ -409,7 +409,7 @@ namespace CyraRex.Resources
                     if (_alternateReturnShippingAddress != null)
                     {
                         // Unlike the shipping address dialog, CurrentClient is not passed here.
-                        addressHandler = new AddressHandler(_dataCollection, storablePersonUpToDate.PersonType, PersonChooseManager.Instance, _alternateReturnShippingAddress as Address, true, false);
+                        addressHandler = new AddressHandler(_dataCollection, storablePersonUpToDate.PersonType, PersonChooseManager.Instance, _alternateReturnShippingAddress, true, false);
                     }
                     else
                     {
@@ -453,7 +453,7 @@ namespace CyraRex.Resources
             {
                 if (_alternateReturnShippingAddress != null)
                 {
-                    var msgRes = showDeleteDialog ? PopupControls.DialogueDeleteObject(_owner, _dataCollection.Configuration, _dataCollection.Configuration.TranslationCollection.GetTranslation(nameof(Translation.AlternateReturnAddress))) : MessageBoxResult.OK;
+                    var msgRes = showDeleteDialog ? PopupControls.DialogueDeleteObject(_owner, _dataCollection.Configuration, _dataCollection.Configuration.TranslationCollection.GetTranslation("AlternateReturnAddress")) : MessageBoxResult.OK;
                     if (msgRes == MessageBoxResult.OK)
                     {
                         // As with the shipping address, the removed return address is kept before
@@ -548,7 +548,7 @@ namespace CyraRex.Resources
                     }
                     if (projectChooseHandler.CurrentProject != null && !string.IsNullOrEmpty(projectChooseHandler.CurrentProject.PopUp))
                     {
-                        PopupControls.OkDialogue(_owner, _dataCollection.Configuration, projectChooseHandler.CurrentProject.PopUp, _dataCollection.Configuration.TranslationCollection.GetTranslation(nameof(Translation.PopupHeaderNotification)));
+                        PopupControls.OkDialogue(_owner, _dataCollection.Configuration, projectChooseHandler.CurrentProject.PopUp, _dataCollection.Configuration.TranslationCollection.GetTranslation("PopupHeaderNotification"));
                     }
                 }
             }

@@ -37,9 +37,9 @@ namespace CyraRex.Resources
                 object selectedItem1 = this.ComboBoxCounterCostCenter.SelectedItem;
                 // Both cost center lists hold the same set: cost centers without a warehouse,
                 // ordered by Number.
-                this.AddItemsForComboBox(this.ComboBoxCounterCostCenter, (IEnumerable<StorableBase>)this._dataCollection.CostCenters.Where<CostCenter>((Func<CostCenter, bool>)(c => c.Warehouse == null)).OrderBy<CostCenter, string>((Func<CostCenter, string>)(c => c.Number)).ToList<CostCenter>(), true);
+                this.AddItemsForComboBox(this.ComboBoxCounterCostCenter, this._dataCollection.CostCenters.Where<CostCenter>((Func<CostCenter, bool>)(c => c.Warehouse == null)).OrderBy<CostCenter, string>((Func<CostCenter, string>)(c => c.Number)).ToList<CostCenter>(), true);
                 this.ComboBoxCounterCostCenter.SelectedItem = selectedItem1;
-                this.AddItemsForComboBox(this.ComboBoxCostCenter, (IEnumerable<StorableBase>)this._dataCollection.CostCenters.Where<CostCenter>((Func<CostCenter, bool>)(c => c.Warehouse == null)).OrderBy<CostCenter, string>((Func<CostCenter, string>)(c => c.Number)).ToList<CostCenter>(), true);
+                this.AddItemsForComboBox(this.ComboBoxCostCenter, this._dataCollection.CostCenters.Where<CostCenter>((Func<CostCenter, bool>)(c => c.Warehouse == null)).OrderBy<CostCenter, string>((Func<CostCenter, string>)(c => c.Number)).ToList<CostCenter>(), true);
                 // The new cost center is selected only if it passed the filter (no Warehouse);
                 // otherwise the previous selection in this box is left as the refill leaves it.
                 if (!this.ComboBoxCostCenter.Items.Contains((object)handler.CurrentStorable))
@@ -65,9 +65,9 @@ namespace CyraRex.Resources
                 // Same as the cost center handler with the two combo boxes swapped: the other box
                 // keeps its selection, this one gets the new entry.
                 object selectedItem1 = (object)this.ComboBoxCostCenter.SelectedItem;
-                this.AddItemsForComboBox(this.ComboBoxCostCenter, (IEnumerable<StorableBase>)this._dataCollection.CostCenters.Where<CostCenter>((Func<CostCenter, bool>)(c => c.Warehouse == null)).OrderBy<CostCenter, string>((Func<CostCenter, string>)(c => c.Number)).ToList<CostCenter>(), true);
+                this.AddItemsForComboBox(this.ComboBoxCostCenter, this._dataCollection.CostCenters.Where<CostCenter>((Func<CostCenter, bool>)(c => c.Warehouse == null)).OrderBy<CostCenter, string>((Func<CostCenter, string>)(c => c.Number)).ToList<CostCenter>(), true);
                 this.ComboBoxCostCenter.SelectedItem = selectedItem1;
-                this.AddItemsForComboBox(this.ComboBoxCounterCostCenter, (IEnumerable<StorableBase>)this._dataCollection.CostCenters.Where<CostCenter>((Func<CostCenter, bool>)(c => c.Warehouse == null)).OrderBy<CostCenter, string>((Func<CostCenter, string>)(c => c.Number)).ToList<CostCenter>(), true);
+                this.AddItemsForComboBox(this.ComboBoxCounterCostCenter, this._dataCollection.CostCenters.Where<CostCenter>((Func<CostCenter, bool>)(c => c.Warehouse == null)).OrderBy<CostCenter, string>((Func<CostCenter, string>)(c => c.Number)).ToList<CostCenter>(), true);
                 if (!this.ComboBoxCounterCostCenter.Items.Contains((object)handler.CurrentStorable))
                     return;
                 this.ComboBoxCounterCostCenter.SelectedItem = (object)handler.CurrentStorable;
@@ -88,7 +88,7 @@ namespace CyraRex.Resources
                 cashBookHandler.ShowDialog();
                 if (!cashBookHandler.Saved)
                     return;
-                this.AddItemsForComboBox(this.ComboBoxCashBook, (IEnumerable<StorableBase>)this._dataCollection.CashBooks.OrderBy<CashBook, string>((Func<CashBook, string>)(o => o.Name)).ToList<CashBook>(), true);
+                this.AddItemsForComboBox(this.ComboBoxCashBook, this._dataCollection.CashBooks.OrderBy<CashBook, string>((Func<CashBook, string>)(o => o.Name)).ToList<CashBook>(), true);
                 // The new cash book is selected only when it appears in the refreshed list.
                 if (!this.ComboBoxCashBook.Items.Contains((object)cashBookHandler.CurrentStorable))
                     return;
@@ -328,7 +328,7 @@ namespace CyraRex.Resources
                 this.CalculateDeliveryDate();
                 // Copying the event to a local prevents a race if a handler unsubscribes between
                 // the null check and the call.
-                EventHandler<List<WorkingDay>> workingDaysChanged = this.WorkingDaysChanged;
+                var workingDaysChanged = this.WorkingDaysChanged;
                 if (workingDaysChanged != null)
                     workingDaysChanged(sender, newWorkingDays);
                 // Day factor type and factor are read back from the child control after the

@@ -400,7 +400,7 @@ namespace CyraRex.Resources
                 CheckConfirmationOfDeliveryReminder();
 
                 // The invoice reminder type is set last, after all other fields have been copied.
-                ProcessController.SetInvoiceReminderType(_dataCollection, process, selectedIsEncashment: CheckBoxIsEncashment.IsChecked.GetValueOrDefault());
+                ProcessController.SetInvoiceReminderType(_dataCollection, process, false, CheckBoxIsEncashment.IsChecked.GetValueOrDefault());
             }
             else
             {

@@ -321,8 +321,8 @@ namespace CyraRex.Resources
                             CurrentTax, CurrentPriceGroup, CurrentPricePresentation, CurrentDate, CurrentCustomer,
                             CurrentProcess.Client, CurrentCurrency, CurrencyExchangeFactor, discounts,
                             summaries, null, CurrentCostCenter, CurrentCounterCostCenter, CurrentSourceWarehouse, positionSubGroup
-                            , CurrentDefaultDiscountForFlatRates: CurrentDefaultDiscountForFlatRates, CurrentBillingType: CurrentBillingType,
-                            rentalScale: _dataCollection.GetRentalScale(_process.Person?.RentalScaleHashcode));
+                            , defaultDiscountForFlatRates: CurrentDefaultDiscountForFlatRates, billingType: CurrentBillingType,
+                            processRentalScale: _dataCollection.GetRentalScale(_process.Person?.RentalScaleHashcode));
                         newPositions.ForEach(p =>
                         {
                             // Selling and consumable articles keep their computed day factor. For

@@ -289,7 +289,7 @@ namespace CyraRex.Resources
                                 position.WorkingDays = workingDayHandler.WorkingDays.CloneWorkingDays();
                                 if (factorOverride)
                                 {
-                                    position.DayFactorType = PositionDayFactorType.GetDayFactorType(position, out dayFactor);
+                                    position.DayFactorType = PositionDayFactorType.GetDayFactorType(position, ref dayFactor);
                                     position.DayFactorOverrideValue = dayFactor;
 
                                     if (position.IsCrewPosition)

@@ -127,7 +127,7 @@ namespace CyraRex.Resources
                         // The handler stays null when construction failed above.
                         if (articlePositonHandler != null)
                         {
-                            if (IsReadOnly || positionEditIsFocussed || !_fullEdit || (position.PositionType == PositionType.DroppedArticle)) (articlePositonHandler as ProcessArticlePositionHandler).EnableReadOnlyForm();
+                            if (IsReadOnly || positionEditIsFocussed || !_fullEdit || (position.PositionType == PositionType.DroppedArticle)) (articlePositonHandler as ProcessArticlePositionHandler).EnableReadOnlyForm(true);
                         }
                         // Project fees are shown with prices disabled.
                         if (position.PositionType == PositionType.ProjectFee) (articlePositonHandler as ProcessArticlePositionHandler).DisablePrices();
@@ -159,7 +159,7 @@ namespace CyraRex.Resources
                             articleReceiptLock = true;
                         }
 
-                        if (IsReadOnly || positionEditIsFocussed || !_fullEdit || articleReceiptLock) (articlePositonHandler as ProcessSupplyArticlePositionHandler).EnableReadOnlyForm();
+                        if (IsReadOnly || positionEditIsFocussed || !_fullEdit || articleReceiptLock) (articlePositonHandler as ProcessSupplyArticlePositionHandler).EnableReadOnlyForm(true);
                         if (_orderMode) (articlePositonHandler as ProcessSupplyArticlePositionHandler).EnableOrderMode();
                         if (!offerReminderNotAsked && !string.IsNullOrEmpty(position.FileSystemOfferPath))
                         {
@@ -168,7 +168,7 @@ namespace CyraRex.Resources
                             string reminderTitel = _dataCollection.Configuration.TranslationCollection.GetTranslation("ReminderReleaseStatusChanged");
                             string reminderText = _dataCollection.Configuration.TranslationCollection.GetTranslation("ReminderReleaseStatusChangedContent");
                             StorableDictionary<IxriNo.DataWarehouse.Models.Storable.PersonUser> targetUsers = _dataCollection.PersonUser.Where(pu => ProcessController.AuthorisedForProcess(_dataCollection, CurrentProcess, pu, "USEPLANNINGTAB")).ToStorableDictionary();
-                            Controller.ReminderController.CreateAndStoreReminder(_dataCollection, IxriNo.DataWarehouse.Models.Enum.ReminderType.Notification, reminderTitel, DateTime.Now, reminderText, targetUsers, processArticle: CurrentProcess, settingsReminderSettings: settings);
+                            Controller.ReminderController.CreateAndStoreReminder(_dataCollection, IxriNo.DataWarehouse.Models.Enum.ReminderType.Notification, reminderTitel, DateTime.Now, reminderText, targetUsers, process: CurrentProcess, settings: settings);
                         }
                     }
                     ((Window)articlePositonHandler).Owner = _owner;
@@ -470,7 +470,7 @@ namespace CyraRex.Resources
         /// Assigns a subgroup. When requested and the subgroup has its own non-empty working days,
         /// the position switches to those days. Its previous days are recorded as removed.
         /// </summary>
-        private void PositionSetSubGroup(Position position, PositionSubGroup subGroup, bool overwriteWorkingDays)
+        private void PositionSetSubGroup(Position position, PositionSubGroup subGroup, bool overwriteWorkingDays = false)
         {
             if (subGroup != null && position != null)
             {

@@ -175,7 +175,8 @@ namespace CyraRex.Resources
                 {
                     // Each subgroup's net values are recalculated and the group is marked changed,
                     // so stored totals match the current positions.
-                    PositionSubGroup.GetSubtotalRecursive(positionSubGroup, out decimal netValue, out decimal netValueUndiscounted);
+                    decimal netValue = 0, netValueUndiscounted = 0;
+                    PositionSubGroup.GetSubtotalRecursive(positionSubGroup, ref netValue, ref netValueUndiscounted);
 
                     positionSubGroup.NetValue = netValue;
                     positionSubGroup.NetValueUndiscounted = netValueUndiscounted;

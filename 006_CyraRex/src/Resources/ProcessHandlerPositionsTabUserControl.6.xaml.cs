@@ -20,6 +20,7 @@ using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
+using Storable = IxriNo.DataWarehouse.Models.Storable;
 
 namespace CyraRex.Resources
 {

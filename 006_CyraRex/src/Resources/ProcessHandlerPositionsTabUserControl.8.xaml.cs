@@ -314,7 +314,7 @@ namespace CyraRex.Resources
             this.PositionSubGroupItemUserControl.OnBillingTypeChanged += PositionSubGroupItemUserControl_OnBillingTypeChanged;
 
             NumCounterQuickDayFactor.Decimals = _dataCollection.IxriNoSettings.DefaultDecimals;
-            EnableInfoCheckBoxes(false);
+            EnableInfoCheckBoxes(false, null);
 
             HandleCommandBindings();
 

@@ -189,9 +189,8 @@ public partial class ProcessHandlerPositionsTabUserControl : UserControl, System
                             this.PositionSubGroups.Remove(subGroup);
                             this.RemovedPositionSubGroups.Add(subGroup);
 
-                            // The group's items go through DeletePositions with delete set to
-                            // false.
-                            this.DeletePositions(subGroupPositions, delete: false);
+                            // The group's items go through DeletePositions.
+                            this.DeletePositions(subGroupPositions);
 
                             this.SelectedSubGroups.Remove(subGroup);
                         }

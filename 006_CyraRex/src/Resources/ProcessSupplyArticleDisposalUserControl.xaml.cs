@@ -320,7 +320,7 @@ namespace CyraRex.Resources
                     DataGridSupply.ItemsSource = FilteredSupplies.ToList();
                 else if (_orderOptions == OrderOptions.Purchase)
                     DataGridSupply.ItemsSource = FilteredSupplies.Where(supply => supply.IsPurchase).ToList();
-                else if (_orderOptions == OrderOptions.Charter)
+                else if (_orderOptions == OrderOptions.Renting)
                     DataGridSupply.ItemsSource = FilteredSupplies.Where(supply => !supply.IsPurchase).ToList();
 
                 // Re-selects the row that was selected before the refresh by matching hash codes,

@@ -19,6 +19,7 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Documents;
 using System.Windows.Input;
+using TextBlock = System.Windows.Controls.TextBlock;
 
 namespace CyraRex.Resources
 {
@@ -440,7 +441,7 @@ namespace CyraRex.Resources
 				// This runs before the reminders are read from the collection. The loop below then
 				// applies the same status, type, category, assignment, user and group rules in
 				// memory to whatever the collection holds afterwards.
-				ReminderSqlFilter.Filter(this._dataCollection, statusFilter: statusFilter, typeFilter: typeFilter, categoryFilter: categoryFilter, assignmentFilter: assignmentFilter, userFilter: userFilter, userGroupFilter: userGroupFilter);
+				ReminderSqlFilter.Filter(this._dataCollection, null, statusFilter, typeFilter, categoryFilter, assignmentFilter, userFilter, userGroupFilter);
 				this._reminders = this.GetPreFilteredReminders();
 
 				Client clientFilter = this.ComboBoxReminderFilterClient.SelectedItem as Client;
@@ -585,7 +586,7 @@ namespace CyraRex.Resources
 			{
 				NewReminderHandler reminderHandler = new NewReminderHandler(this._owner, this._dataCollection, ReminderType.Reminder, this._parentReminder, this.Mail);
 				reminderHandler.Owner = this._owner;
-				reminderHandler.DateTimePickerReminder.SetDateTime(datetime: DateTime.Now);
+				reminderHandler.DateTimePickerReminder.SetDateTime(dateTime: DateTime.Now);
 
 				// Process values take precedence when the control is pinned to both a process and
 				// a person. Notifications created below never get these prefills.
@@ -622,7 +623,7 @@ namespace CyraRex.Resources
 			{
 				NewReminderHandler reminderHandler = new NewReminderHandler(this._owner, this._dataCollection, ReminderType.Notification, this._parentReminder, this.Mail);
 				reminderHandler.Owner = this._owner;
-				reminderHandler.DateTimePickerReminder.SetDateTime(datetime: DateTime.Now);
+				reminderHandler.DateTimePickerReminder.SetDateTime(dateTime: DateTime.Now);
 				reminderHandler.ShowDialog();
 
 				if (reminderHandler.Saved)

@@ -661,7 +661,7 @@ namespace CyraRex.Resources
           {
             foreach (var position in selectedTimeRequest.SelectedPositions)
             {
-              var timeRequests = TimeRequestsController.CreateAddRemoveTimeRequestsForPosition(_dataCollection, position, createAddRemoveTimeRequestForTransportPosition: true, _mode);
+              var timeRequests = TimeRequestsController.CreateAddRemoveTimeRequestsForPosition(_dataCollection, position, true, _mode);
               //Show corresponding transport time requests in TimeRequestsDataGrids children.
               if (_mode == TimeRequestMode.Person)
               {

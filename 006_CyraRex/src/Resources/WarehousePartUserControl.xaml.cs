@@ -634,7 +634,7 @@ namespace CyraRex.Resources
                 // Cast throws; the exception is logged here.
                 List<IExportable> objectsForExport = (DataGrid.ItemsSource as IEnumerable).Cast<IExportable>().ToList();
 
-                PdfHandler pdfHandler = new PdfHandler(_dataCollection, _owner, objectsForExport, pdfPrintSelectorSelectedIndex == 1, exportToSmartPath: false, openExportedFile: true, exportType: ExportType.Pdf, specifyPagesPerSheetPrint: true, exportEntireDescriptions: true);
+                PdfHandler pdfHandler = new PdfHandler(_dataCollection, _owner, objectsForExport, pdfPrintSelectorSelectedIndex == 1, false, true, ExportType.Pdf, true, true);
 
                 if (pdfHandler.FullyInitialized == true)
                 {

@@ -696,6 +696,17 @@ namespace IxriNo.DataWarehouse.Controller
             }
         }
 
+        /// <summary>
+        /// Removes the items one by one, so a bound view sees each of them go.
+        /// </summary>
+        public static void RemoveAll<T>(this System.Collections.ObjectModel.ObservableCollection<T> collection, IEnumerable<T> items)
+        {
+            foreach (var item in items.ToList())
+            {
+                collection.Remove(item);
+            }
+        }
+
         public static void AddRange<T, S>(this Dictionary<T, S> source, Dictionary<T, S> collection)
         {
             if (collection == null)

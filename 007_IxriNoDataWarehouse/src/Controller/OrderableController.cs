@@ -27,7 +27,7 @@ namespace IxriNo.DataWarehouse.Controller
         /// </summary>
         /// <param name="orderables">The list of all orderable Items.</param>
         /// <returns></returns>
-        public static List<List<T>> GenerateSequentialBlocks<T>(ICollection<T> orderables) where T : IOrderable
+        public static List<List<T>> GenerateSequentialBlocks<T>(this ICollection<T> orderables) where T : IOrderable
         {
             var result = new List<List<T>>();
 
@@ -117,7 +117,7 @@ namespace IxriNo.DataWarehouse.Controller
         /// <param name="orderables">The orderables.</param>
         /// <param name="block">The block.</param>
         /// <returns></returns>
-        public static T LastObjectBeforeBlock<T>(ICollection<T> orderables, ICollection<T> block) where T : IOrderable
+        public static T LastObjectBeforeBlock<T>(this ICollection<T> orderables, ICollection<T> block) where T : IOrderable
         {
             var lowestMovingObject = block.OrderBy(p => (p).Order).FirstOrDefault();
 
@@ -131,7 +131,7 @@ namespace IxriNo.DataWarehouse.Controller
         /// <param name="orderables">The orderables.</param>
         /// <param name="block">The block.</param>
         /// <returns></returns>
-        public static T FirstObjectAfterBlock<T>(ICollection<T> orderables, ICollection<T> block) where T : IOrderable
+        public static T FirstObjectAfterBlock<T>(this ICollection<T> orderables, ICollection<T> block) where T : IOrderable
         {
             var highestMovingObject = block.OrderBy(p => (p).Order).LastOrDefault();
 

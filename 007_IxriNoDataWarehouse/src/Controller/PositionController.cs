@@ -18,7 +18,7 @@ using IxriNo.Core.Storing.Controller;
 
 namespace IxriNo.DataWarehouse.Controller
 {
-    public class PositionController
+    public static class PositionController
     {
 
         //Does not work if several persons are used with different ingoing_result
@@ -565,7 +565,7 @@ namespace IxriNo.DataWarehouse.Controller
 
         }
 
-        public static List<Position> GetConnectedPositions(Models.Storable.Process process, Models.Storable.Position position, ProcessNodeConnectionType processConnectionType = null, PositionNodeConnectionType positionConnectionType = null)
+        public static List<Position> GetConnectedPositions(this Models.Storable.Process process, Models.Storable.Position position, ProcessNodeConnectionType processConnectionType = null, PositionNodeConnectionType positionConnectionType = null)
         {
             // When no connection types are given, Order is used for both the process network and
             // the position network.
@@ -1072,7 +1072,7 @@ namespace IxriNo.DataWarehouse.Controller
         /// <summary>
         /// the highest scope of one position
         /// </summary>
-        public static Position GetTopPosition(IndexedStorableDictionary<Models.Storable.Position> positions, Position position)
+        public static Position GetTopPosition(this IndexedStorableDictionary<Models.Storable.Position> positions, Position position)
         {
             if (position == null)
                 return null;

@@ -33,8 +33,8 @@ namespace IxriNo.DataWarehouse.Controller
 
         public static List<TimeRequest> CreateAddRemoveTimeRequestsForPosition(DataCollection dataCollection
             , Position position
-            , bool forceCalculation
-            , TimeRequestMode mode
+            , bool forceCalculation = false
+            , TimeRequestMode mode = TimeRequestMode.CREW
             )
         {
             ArticleSummary articleSummary = position.ArticleSummary;

@@ -517,7 +517,7 @@ namespace IxriNo.DataWarehouse.Controller
             }
         }
 
-        public static void CopyTranslations(TextBlock source, TextBlock target)
+        public static void CopyTranslations(this TextBlock source, TextBlock target)
         {
             if (source != null && target != null)
             {

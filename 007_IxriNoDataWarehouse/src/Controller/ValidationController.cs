@@ -178,7 +178,7 @@ namespace IxriNo.DataWarehouse.Controller
             SetDefaultValueForTextBoxValidation(textBox, textBox.Text);
         }
 
-        public static void EnableTextBoxValidationPositiveNumeric(TextBox textBox)
+        public static void EnableTextBoxValidationPositiveNumeric(this TextBox textBox)
         {
             textBox.PreviewTextInput += TextBoxValidationPositiveNumeric;
             textBox.LostFocus += TextBoxValidationNumericLostFocus;
@@ -288,7 +288,7 @@ namespace IxriNo.DataWarehouse.Controller
             SetMinMaxValueForTextBoxValidation(textBox, minValue, maxValue);
         }
 
-        public static void EnableTextBoxValidationDecimalN5(TextBox textBox)
+        public static void EnableTextBoxValidationDecimalN5(this TextBox textBox)
         {
             textBox.PreviewTextInput += TextBoxValidationDecimal;
             textBox.LostFocus += TextBoxValidationDecimalLostFocusN5;

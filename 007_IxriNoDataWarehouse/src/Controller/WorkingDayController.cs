@@ -57,7 +57,7 @@ namespace IxriNo.DataWarehouse.Controller
         /// </summary>
         /// <param name="workingDays"></param>
         /// <returns>clone of working days</returns>
-        public static List<WorkingDay> CloneWorkingDays(List<WorkingDay> workingDays, WorkingDayDeleteType? deleteType = null)
+        public static List<WorkingDay> CloneWorkingDays(this List<WorkingDay> workingDays, WorkingDayDeleteType? deleteType = null)
         {
             List<WorkingDay> newwds = new List<WorkingDay>();
             for (int i = 0; i < workingDays.Count; i++)
@@ -713,7 +713,7 @@ namespace IxriNo.DataWarehouse.Controller
         /// </summary>
         /// <param name="positions"></param>
         /// <returns></returns>
-        public static List<WorkingDay> CollectWorkingDaysForPositions(List<Position> positions)
+        public static List<WorkingDay> CollectWorkingDaysForPositions(this List<Position> positions)
         {
             List<WorkingDay> result = new List<WorkingDay>();
             for (int p = 0; p < positions.Count; p++)

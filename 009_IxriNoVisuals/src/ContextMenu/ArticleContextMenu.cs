@@ -35,6 +35,31 @@ namespace IxriNo.Visuals.ContextMenu
             return contextMenu;
         }
 
+        /// <summary>
+        /// The menu of the stock list of an article: the list's buttons (new, edit, delete,
+        /// archive, unarchive), the broken flag and the transfer, the processes the selected
+        /// instance is in or was last assigned to, and its label as PDF or print.
+        /// </summary>
+        public System.Windows.Controls.ContextMenu GetContextMenuStockTab(IInputElement target)
+        {
+            System.Windows.Controls.ContextMenu contextMenu = new System.Windows.Controls.ContextMenu();
+            contextMenu.Items.Add(CreateMenuItem("ButtonNew", "CommandNewStock", target));
+            contextMenu.Items.Add(CreateMenuItem("ButtonEdit", "CommandEditStock", target));
+            contextMenu.Items.Add(CreateMenuItem("ButtonDelete", "CommandDeleteStock", target));
+            contextMenu.Items.Add(new Separator());
+            contextMenu.Items.Add(CreateMenuItem("RibbonLargeArchive", "CommandArchiveStock", target));
+            contextMenu.Items.Add(CreateMenuItem("RibbonLargeUnarchive", "CommandUnarchiveStock", target));
+            contextMenu.Items.Add(CreateMenuItem("FormIsBroken", "CommandToggleIsBroken", target));
+            contextMenu.Items.Add(CreateMenuItem("ContextMenuTransfer", "Transfer", target));
+            contextMenu.Items.Add(new Separator());
+            contextMenu.Items.Add(CreateMenuItem("GridWhereIsProcess", "CommandOpenWhereIsProcess", target));
+            contextMenu.Items.Add(CreateMenuItem("GridLastAssignedProcess", "CommandOpenLastAssignedProcess", target));
+            contextMenu.Items.Add(new Separator());
+            contextMenu.Items.Add(CreateMenuItem("BarcodeArticle", "CommandExportPdfBarcode", target));
+            contextMenu.Items.Add(CreateMenuItem("RibbonLargePrint", "CommandExportPrintBarcode", target));
+            return contextMenu;
+        }
+
         private MenuItem CreateMenuItem(string translationCode, string commandName, IInputElement target)
         {
             MenuItem menuItem = new MenuItem();

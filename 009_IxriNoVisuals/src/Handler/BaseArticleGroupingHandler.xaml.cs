@@ -65,7 +65,7 @@ namespace IxriNo.Visuals.Handler
         /// ArticleGroup, AvailabilityGroup or WebShopGroup leaves _currentGroup null, and Save
         /// would then fail on the null group.
         /// </summary>
-        public BaseArticleGroupingHandler(Window owner, DataCollection dataCollection, OwnerType ownerType,  List<BaseArticleGroup> allGroups, bool allowChangeType)
+        public BaseArticleGroupingHandler(Window owner, DataCollection dataCollection, OwnerType ownerType,  List<BaseArticleGroup> allGroups, bool allowChangeType = false)
         {
             Initialize(owner, dataCollection, allGroups, allowChangeType);
 

@@ -77,7 +77,7 @@ namespace IxriNo.Visuals.Handler
         /// Converts sourceValue from sourceCurrency to targetCurrency, for example 100 at factor
         /// 1.1 gives 110.
         /// </summary>
-        public CurrencyCalculator(DataCollection dataCollection, Currency sourceCurrency, Currency targetCurrency, decimal currencyExchangeFactor, decimal sourceValue, string ownerHashcode)
+        public CurrencyCalculator(DataCollection dataCollection, Currency sourceCurrency, Currency targetCurrency, decimal currencyExchangeFactor, decimal sourceValue, string ownerHashcode = null)
         {
             InitializeComponent();
 

@@ -134,7 +134,7 @@ namespace IxriNo.Visuals.Resources
 
 		}
 
-		public void AugmentForm(Process process, Position position)
+		public void AugmentForm(Process process, Position position = null)
 		{
 			AugmentForm(_dataCollection.ProcessProjects[process.ProcessProjectHashcode], process, process.UsePositionSubGroups, process.PositionSubGroups, process.WorkingDays, process.Positions, process.SourceWarehouse, position);
 		}

@@ -17,7 +17,7 @@ namespace IxriNo.DataWarehouse.Controller.Filter
         /// Every criterion is optional: a null or empty argument adds no condition, so passing only
         /// nulls returns every reminder not marked deleted.
         /// </summary>
-        public static List<Reminder> Filter(DataCollection dataCollection, string text, ReminderStatus status, ReminderType type, ReminderCategory category, Assignment assignment, PersonUser personUser, PersonUserGroup personUserGroup)
+        public static List<Reminder> Filter(DataCollection dataCollection, string text = null, ReminderStatus status = null, ReminderType type = null, ReminderCategory category = null, Assignment assignment = null, PersonUser personUser = null, PersonUserGroup personUserGroup = null)
         {
             var hashcodesResult = new List<string>();
 

@@ -18,6 +18,11 @@ public class PositionFilter : TranslatableEnum {
     return StaticTranslatableEnumCollection<PositionFilter>.GetObjects(null).Where(pt => numValues.Contains(pt.NumericValue)).ToList();
   }
 
+  /// <summary>
+  /// All registered filters, as a new list.
+  /// </summary>
+  public static List<PositionFilter> GetObjects() => StaticTranslatableEnumCollection<PositionFilter>.GetObjects();
+
   public PositionFilter() { }
 
   public static PositionFilter HideChildren = new() { NumericValue = 0, TranslationKey = "CheckboxHideChildren" };

@@ -72,6 +72,11 @@ namespace IxriNo.DataWarehouse.Models.Enum
         {
             return StaticTranslatableEnumCollection<SpecialDateRelativeDayOfMonth>.GetObject(numericValue);
         }
+
+        /// <summary>
+        /// All registered day-of-month rules, Immediately included, as a new list.
+        /// </summary>
+        public static List<SpecialDateRelativeDayOfMonth> GetObjects() => StaticTranslatableEnumCollection<SpecialDateRelativeDayOfMonth>.GetObjects();
     }
 
     /// <summary>

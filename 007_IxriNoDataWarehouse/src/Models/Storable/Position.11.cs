@@ -206,7 +206,7 @@ namespace IxriNo.DataWarehouse.Models.Storable
         #endregion
 
         #region Calculations
-        public static decimal CalculateTaxValue(decimal subtotalDiscounted, PricePresentation pricePresentation, Tax tax, bool isCharged, bool isOptional)
+        public static decimal CalculateTaxValue(decimal subtotalDiscounted, PricePresentation pricePresentation, Tax tax, bool isCharged = true, bool isOptional = false)
         {
             // Starts at 0 so that uncharged, optional and untaxed positions yield no tax.
             decimal taxValue = new decimal();
@@ -234,7 +234,7 @@ namespace IxriNo.DataWarehouse.Models.Storable
             return decimal.Round(taxValue, 2);
         }
 
-        public static decimal CalculateTotalValueNet(decimal subtotalDiscounted, decimal taxValue, PricePresentation pricePresentation, bool isCharged, bool isOptional)
+        public static decimal CalculateTotalValueNet(decimal subtotalDiscounted, decimal taxValue, PricePresentation pricePresentation, bool isCharged = true, bool isOptional = false)
         {
             // Uncharged and optional positions contribute a net total of 0.
             decimal totalValue = new decimal();
@@ -319,7 +319,7 @@ namespace IxriNo.DataWarehouse.Models.Storable
             return decimal.Round(subtotalnet, 2);
         }
 
-        public static decimal CalculateTotalValueGross(decimal subtotalDiscounted, decimal taxValue, PricePresentation pricePresentation, bool isCharged, bool isOptional )
+        public static decimal CalculateTotalValueGross(decimal subtotalDiscounted, decimal taxValue, PricePresentation pricePresentation, bool isCharged = true, bool isOptional = false )
         {
             decimal totalValue = new decimal();
             if (isCharged && !isOptional)
