@@ -210,7 +210,7 @@ public partial class ArticleHandlerWarehouseStoragePlaceUserControl : UserContro
         // Only a place present in the rendered list is selected, so a null or unlisted place
         // leaves the combo box selection as it is.
         if (article.WarehouseStoragePlace != null 
-            && ComboBoxWarehouseStoragePlace.Items.Contains(article.WarehouseStoragePlace))
+            && ComboBoxWarehouseStoragePlace.ItemsSource.Cast<object>().Contains(article.WarehouseStoragePlace))
         {
             ComboBoxWarehouseStoragePlace.SelectedItem = article.WarehouseStoragePlace;
 
