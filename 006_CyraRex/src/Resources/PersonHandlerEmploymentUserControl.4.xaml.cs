@@ -415,8 +415,8 @@ namespace CyraRex.Resources
 
                     // A process type matching neither branch leaves editor null; the resulting
                     // exception is logged and the lock is still released.
-                    editor.Owner = _owner;
-                    editor.ShowDialog();
+                    ((Window)editor).Owner = _owner;
+                    ((Window)editor).ShowDialog();
                     if (editor.Saved)
                     {
                         selectedPosition.HasChanged = true;

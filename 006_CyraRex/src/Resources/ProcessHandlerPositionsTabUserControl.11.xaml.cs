@@ -416,7 +416,7 @@ namespace CyraRex.Resources
                             CurrentCostCenter,
                             CurrentCounterCostCenter,
                             CurrentSourceWarehouse,
-                            rentalScale: _dataCollection.GetRentalScale(_process.Person?.RentalScaleHashcode));
+                            processRentalScale: _dataCollection.GetRentalScale(_process.Person?.RentalScaleHashcode));
 
                         if (IsReadOnly == true)
                         {
