@@ -20,6 +20,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Threading;
+using Process = IxriNo.DataWarehouse.Models.Storable.Process;
 
 
 namespace CyraRex.Resources
@@ -399,7 +400,7 @@ namespace CyraRex.Resources
                 CheckConfirmationOfDeliveryReminder();
 
                 // The invoice reminder type is set last, after all other fields have been copied.
-                ProcessController.SetInvoiceReminderType(_dataCollection, process, selectedIsEncashment: CheckBoxIsEncashment.IsChecked.GetValueOrDefault());
+                ProcessController.SetInvoiceReminderType(_dataCollection, process, false, CheckBoxIsEncashment.IsChecked.GetValueOrDefault());
             }
             else
             {

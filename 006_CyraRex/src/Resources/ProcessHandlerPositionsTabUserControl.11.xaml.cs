@@ -18,6 +18,7 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Documents;
 using System.Windows.Input;
 using Xceed.Wpf.Toolkit;
+using static IxriNo.DataWarehouse.Controller.Extensions;
 
 namespace CyraRex.Resources
 {
@@ -320,8 +321,8 @@ namespace CyraRex.Resources
                             CurrentTax, CurrentPriceGroup, CurrentPricePresentation, CurrentDate, CurrentCustomer,
                             CurrentProcess.Client, CurrentCurrency, CurrencyExchangeFactor, discounts,
                             summaries, null, CurrentCostCenter, CurrentCounterCostCenter, CurrentSourceWarehouse, positionSubGroup
-                            , CurrentDefaultDiscountForFlatRates: CurrentDefaultDiscountForFlatRates, CurrentBillingType: CurrentBillingType,
-                            rentalScale: _dataCollection.GetRentalScale(_process.Person?.RentalScaleHashcode));
+                            , defaultDiscountForFlatRates: CurrentDefaultDiscountForFlatRates, billingType: CurrentBillingType,
+                            processRentalScale: _dataCollection.GetRentalScale(_process.Person?.RentalScaleHashcode));
                         newPositions.ForEach(p =>
                         {
                             // Selling and consumable articles keep their computed day factor. For
@@ -415,7 +416,7 @@ namespace CyraRex.Resources
                             CurrentCostCenter,
                             CurrentCounterCostCenter,
                             CurrentSourceWarehouse,
-                            rentalScale: _dataCollection.GetRentalScale(_process.Person?.RentalScaleHashcode));
+                            processRentalScale: _dataCollection.GetRentalScale(_process.Person?.RentalScaleHashcode));
 
                         if (IsReadOnly == true)
                         {
