@@ -18,7 +18,6 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Documents;
 using System.Windows.Input;
-using static IxriNo.DataWarehouse.Models.Storable.ArticleInstanceBarcode;
 
 namespace CyraRex
 {

@@ -21,7 +21,6 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using static IxriNo.Visuals.Handler.HistoryHandler;
 
 namespace CyraRex
 {

@@ -18,7 +18,6 @@ using IxriNo.Visuals.Controls;
 using System.Printing;
 using System.Windows.Input;
 using Microsoft.Extensions.DependencyInjection;
-using ActionHandler = IxriNo.Visuals.Data.ActionHandler;
 using System.Drawing.Printing;
 
 namespace CyraRex

@@ -283,7 +283,7 @@ namespace CyraRex
 
         #region initialization
 
-        private List<ContextMenu> _contextMenus = new List<ContextMenu>();
+        private List<System.Windows.Controls.ContextMenu> _contextMenus = new List<System.Windows.Controls.ContextMenu>();
 
         /// <summary>
         /// Public constructor.

@@ -17,7 +17,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using nControl = System.Windows.Controls;
-using ToolTip = IxriNo.Visuals.Controls.ToolTip;
+using IxriNo.Visuals;
 
 namespace CyraRex {
     /// <summary>

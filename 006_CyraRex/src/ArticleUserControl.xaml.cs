@@ -17,19 +17,15 @@ using IxriNo.DataWarehouse.Models;
 using IxriNo.Visuals;
 using IxriNo.Visuals.Buttons;
 using IxriNo.Visuals.Controller;
-using IxriNo.Visuals.Controller.Auxiliaries.Datagrid;
-using IxriNo.Visuals.Controller.Auxiliaries.Datagrid.Templating;
 using IxriNo.Visuals.ContextMenu;
 using IxriNo.Visuals.Controls;
 using IxriNo.Visuals.Resources;
 using IxriNo.Visuals.Sidebar;
-using static IxriNo.Visuals.Controller.Auxiliaries.IxrinoBasics;
 using Color = System.Windows.Media.Color;
 using Application = System.Windows.Application;
 using Binding = System.Windows.Data.Binding;
 using ContextMenu = System.Windows.Controls.ContextMenu;
 using Screen = System.Windows.Forms.Screen;
-using MessageBox = IxriNo.Visuals.Dialog.MessageBox;
 using Point = System.Windows.Point;
 
 namespace CyraRex

@@ -23,6 +23,7 @@ using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Input;
 using System.Windows.Threading;
+using TextBlock = System.Windows.Controls.TextBlock;
 
 namespace CyraRex
 {
@@ -967,7 +968,7 @@ namespace CyraRex
             }
             // The print flag switches between sending to the printer (true) and creating a PDF
             // (false).
-            var pdfHandler                                                              = new PdfHandler(_dataCollection, _owner, protocols.Cast<IExportable>().ToList(), print, true, true, ExportType.IXRINO, true, true);
+            var pdfHandler                                                              = new PdfHandler(_dataCollection, _owner, protocols.Cast<IExportable>().ToList(), print, true, true, ExportType.Pdf, true, true);
             // The dialog is shown only if the handler finished its setup.
             if (pdfHandler.FullyInitialized)
             {

@@ -44,7 +44,7 @@ namespace CyraRex
 
         private System.Collections.Generic.Dictionary<string, RoutedCommand> _commandCollection = new System.Collections.Generic.Dictionary<string, RoutedCommand>();
 
-        public System.Collections.Generic.List<ContextMenu> _contextMenus = new System.Collections.Generic.List<ContextMenu>();
+        public System.Collections.Generic.List<System.Windows.Controls.ContextMenu> _contextMenus = new System.Collections.Generic.List<System.Windows.Controls.ContextMenu>();
 
         #endregion Command declarations
 
@@ -400,7 +400,7 @@ namespace CyraRex
         {
             // Each context menu's commands are cleared recursively before the list itself is
             // emptied.
-            foreach (ContextMenu contextMenu in this._contextMenus)
+            foreach (System.Windows.Controls.ContextMenu contextMenu in this._contextMenus)
             {
                 Auxiliaries.ClearCommandsForItemCollectionRecursive(contextMenu.Items);
             }

@@ -21,7 +21,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Input;
-using static IxriNo.DataWarehouse.Models.Storable.Generator.EmailConfigurationHelper;
 
 #endregion Using directives
 

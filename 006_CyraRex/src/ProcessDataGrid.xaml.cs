@@ -19,6 +19,7 @@ using IxriNo.Visuals;
 using RenreTra.TransferModels;
 using System.Windows.Shell;
 using Microsoft.Extensions.DependencyInjection;
+using Process = IxriNo.DataWarehouse.Models.Storable.Process;
 
 namespace CyraRex
 {

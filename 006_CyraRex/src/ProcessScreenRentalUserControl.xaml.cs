@@ -16,7 +16,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Input;
-using static CyraRex.LiveMonitor;
 using DataGrid = System.Windows.Controls.DataGrid;
 using MultiSelectComboBox = IxriNo.Visuals.Resources.MultiSelectComboBox;
 using IxriNo.DataWarehouse.Models.Storable;

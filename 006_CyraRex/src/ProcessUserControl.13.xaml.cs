@@ -23,6 +23,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
+using Process = IxriNo.DataWarehouse.Models.Storable.Process;
 
 namespace CyraRex
 {
@@ -186,7 +187,7 @@ namespace CyraRex
         /// occurred. Other exception types pass through to the caller, though the splash screen is
         /// still closed.
         /// </summary>
-        public static string ExportPdfPrint(Window owner, DataCollection dataCollection, IList processList, int printPdfIndex, bool invokedByEditor = false, bool showOptions = true, bool loadProcess = true, ExportType exportType = ExportType.Standard, ExportPdfType exportPdfType = null, bool includingAttachments = true)
+        public static string ExportPdfPrint(Window owner, DataCollection dataCollection, IList processList, int printPdfIndex, bool invokedByEditor = false, bool showOptions = true, bool loadProcess = true, ExportType exportType = ExportType.Pdf, ExportPdfType exportPdfType = null, bool includingAttachments = true)
         {
             string printedPdfPath = string.Empty;
             SplashScreenFactory.ShowSplashScreen(SplashScreenFactory.SplashScreenType.Validating);

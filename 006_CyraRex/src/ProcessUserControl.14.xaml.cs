@@ -20,6 +20,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using CyraRex.Ribbon;
+using Process = IxriNo.DataWarehouse.Models.Storable.Process;
 
 #endregion
 

@@ -19,16 +19,6 @@ namespace CyraRex
     /// </summary>
     public partial class ProcessUserControl : UserControl, INotifyPropertyChanged, ITabUserControl, ICommandPostProcessor
     {
-        #region Variables
-
-        private DataCollection _dataCollection;
-
-        private object _selectedMainGridProcess;
-        private object _rootProcessForConnectedProcesses;
-        private object _selectedItem;
-        private IList _selectedItems;
-        public IList SelectedItems => _selectedItems;
-        #endregion
         /// <summary>
         /// Final gate applied after each command's own checks. Every selected process must either
         /// allow the current user by assignment or lie in one of the user's warehouses. A false

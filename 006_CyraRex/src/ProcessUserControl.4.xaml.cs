@@ -28,7 +28,6 @@ using DataGridColumn = System.Windows.Controls.DataGridColumn;
 using DataGridRow = System.Windows.Controls.DataGridRow;
 using DataGridTextColumn = System.Windows.Controls.DataGridTextColumn;
 using MessageBox = System.Windows.MessageBox;
-using Task = IxriNo.DataWarehouse.Models.Storable.Task;
 using UserControl = System.Windows.Controls.UserControl;
 
 namespace CyraRex
@@ -528,12 +527,12 @@ namespace CyraRex
         private void PdfDirectMailExportPackingListExecuted(object sender, ExecutedRoutedEventArgs e)
         {
             // DirectMail sends the exported PDF by mail; Outlook hands it to Outlook instead.
-            PackingListExportPdfPrintExecuted(0, PacklistType.PackingList, true, ExportType.DirectMail);
+            PackingListExportPdfPrintExecuted(0, PacklistType.PackingList, true, ExportType.Mail_Direct);
         }
 
         private void PdfMapiExportPackingListExecuted(object sender, ExecutedRoutedEventArgs e)
         {
-            PackingListExportPdfPrintExecuted(0, PacklistType.PackingList, true, ExportType.Outlook);
+            PackingListExportPdfPrintExecuted(0, PacklistType.PackingList, true, ExportType.Mail_Mapi);
         }
 
         private void ExportPrintSummarizedPackingListExecuted(object sender, ExecutedRoutedEventArgs e)
@@ -548,12 +547,12 @@ namespace CyraRex
 
         private void PdfDirectMailExportSummarizedPackingListExecuted(object sender, ExecutedRoutedEventArgs e)
         {
-            PackingListExportPdfPrintExecuted(0, PacklistType.SummarizedPackingList, true, ExportType.DirectMail);
+            PackingListExportPdfPrintExecuted(0, PacklistType.SummarizedPackingList, true, ExportType.Mail_Direct);
         }
 
         private void PdfMapiExportSummarizedPackingListExecuted(object sender, ExecutedRoutedEventArgs e)
         {
-            PackingListExportPdfPrintExecuted(0, PacklistType.SummarizedPackingList, true, ExportType.Outlook);
+            PackingListExportPdfPrintExecuted(0, PacklistType.SummarizedPackingList, true, ExportType.Mail_Mapi);
         }
 
         private void ExportPrintGroupedBySubGroupAndTradePackingListExecuted(object sender, ExecutedRoutedEventArgs e)
@@ -569,13 +568,13 @@ namespace CyraRex
         private void PdfDirectMailExportGroupedBySubGroupAndTradePackingListExecuted(object sender,
             ExecutedRoutedEventArgs e)
         {
-            PackingListExportPdfPrintExecuted(0, PacklistType.PackingListGroupedBySubGroupAndTrade, true, ExportType.DirectMail);
+            PackingListExportPdfPrintExecuted(0, PacklistType.PackingListGroupedBySubGroupAndTrade, true, ExportType.Mail_Direct);
         }
 
         private void PdfMapiExportGroupedBySubGroupAndTradePackingListExecuted(object sender,
             ExecutedRoutedEventArgs e)
         {
-            PackingListExportPdfPrintExecuted(0, PacklistType.PackingListGroupedBySubGroupAndTrade, true, ExportType.Outlook);
+            PackingListExportPdfPrintExecuted(0, PacklistType.PackingListGroupedBySubGroupAndTrade, true, ExportType.Mail_Mapi);
         }
 
         private void ExportPrintGroupedByTradePackingListExecuted(object sender, ExecutedRoutedEventArgs e)
@@ -590,12 +589,12 @@ namespace CyraRex
 
         private void PdfDirectMailExportGroupedByTradePackingListExecuted(object sender, ExecutedRoutedEventArgs e)
         {
-            PackingListExportPdfPrintExecuted(0, PacklistType.PackingListGroupedByTrade, true, ExportType.DirectMail);
+            PackingListExportPdfPrintExecuted(0, PacklistType.PackingListGroupedByTrade, true, ExportType.Mail_Direct);
         }
 
         private void PdfMapiExportGroupedByTradePackingListExecuted(object sender, ExecutedRoutedEventArgs e)
         {
-            PackingListExportPdfPrintExecuted(0, PacklistType.PackingListGroupedByTrade, true, ExportType.Outlook);
+            PackingListExportPdfPrintExecuted(0, PacklistType.PackingListGroupedByTrade, true, ExportType.Mail_Mapi);
         }
 
 
@@ -610,12 +609,12 @@ namespace CyraRex
 
         private void CommandExportPdfDirectMailNonGroupedPackingListExecuted(object sender, ExecutedRoutedEventArgs e)
         {
-            PackingListExportPdfPrintExecuted(0, PacklistType.NonGroupedPackingList, true, ExportType.DirectMail);
+            PackingListExportPdfPrintExecuted(0, PacklistType.NonGroupedPackingList, true, ExportType.Mail_Direct);
         }
 
         private void CommandExportPdfMapiNonGroupedPackingListExecuted(object sender, ExecutedRoutedEventArgs e)
         {
-            PackingListExportPdfPrintExecuted(0, PacklistType.NonGroupedPackingList, true, ExportType.Outlook);
+            PackingListExportPdfPrintExecuted(0, PacklistType.NonGroupedPackingList, true, ExportType.Mail_Mapi);
         }
 
 
@@ -641,7 +640,7 @@ namespace CyraRex
         /// when nothing or a non-process is selected, and the overload must handle that.
         /// </summary>
         private void PackingListExportPdfPrintExecuted(int pdfPrintSelectorSelectedIndex,
-            PacklistType packlistType, bool showOptions, ExportType type = ExportType.UndefinedExportType)
+            PacklistType packlistType, bool showOptions, ExportType type = ExportType.Pdf)
         {
             PackingListExportPdfPrintExecuted(_owner, _dataCollection,
                 _selectedItem as IxriNo.DataWarehouse.Models.Storable.Process, pdfPrintSelectorSelectedIndex,

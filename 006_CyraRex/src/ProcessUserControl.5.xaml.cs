@@ -60,7 +60,7 @@ namespace CyraRex
         /// </summary>
         public static void PackingListExportPdfPrintExecuted(Window owner, DataCollection dataCollection,
             Process process, int pdfPrintSelectorSelectedIndex, PacklistType packlistType, bool showOptions,
-            ExportType exportType = ExportType.AsPdf, List<Position> filteredPositions = null)
+            ExportType exportType = ExportType.Pdf, List<Position> filteredPositions = null)
         {
             try
             {
@@ -176,7 +176,7 @@ namespace CyraRex
                         // that saves background and printer choices, writes history, or marks the
                         // packing list printed. Mail exports go through PdfMultiHandler and do
                         // none of these.
-                        if (exportType == ExportType.AsPdf)
+                        if (exportType == ExportType.Pdf)
                         {
                             var pdfHandler = new PdfHandler(dataCollection, owner, exportables,
                                 pdfPrintSelectorSelectedIndex == 1, true, showBackgroundImage, exportType);
@@ -302,13 +302,13 @@ namespace CyraRex
         private void CommandExportPdfDirectMailRapportExecuted(object sender, ExecutedRoutedEventArgs e)
         {
             RapportExportPdfPrintExecuted(_owner, _dataCollection, _selectedItem as Process, 0, true,
-                ExportType.DirectMail);
+                ExportType.Mail_Direct);
         }
 
         private void CommandExportPdfMapiRapportExecuted(object sender, ExecutedRoutedEventArgs e)
         {
             RapportExportPdfPrintExecuted(_owner, _dataCollection, _selectedItem as Process, 0, true,
-                ExportType.Mapi);
+                ExportType.Mail_Mapi);
         }
 
 
@@ -419,7 +419,7 @@ namespace CyraRex
         /// </summary>
         public static void RapportExportPdfPrintExecuted(Window owner, DataCollection dataCollection,
             Process process,
-            int pdfPrintSelectorSelectedIndex, bool showOptions, ExportType exportType = ExportType.AsPdf)
+            int pdfPrintSelectorSelectedIndex, bool showOptions, ExportType exportType = ExportType.Pdf)
         {
             try
             {
@@ -495,7 +495,7 @@ namespace CyraRex
                         var showBackgroundImage =
                             GetShowBackgroundRapport(dataCollection, pdfPrintSelectorSelectedIndex);
 
-                        if (exportType == ExportType.AsPdf)
+                        if (exportType == ExportType.Pdf)
                         {
                             var pdfHandler = new PdfHandler(dataCollection, owner, new List<IExportable>()
                             {
@@ -927,32 +927,32 @@ namespace CyraRex
         /// </summary>
         private void ExportPrintProcessExecuted(object sender, ExecutedRoutedEventArgs e)
         {
-            ExportPdfPrintExecuted(1, true, ExportType.AsPdf);
+            ExportPdfPrintExecuted(1, true, ExportType.Pdf);
         }
         private void ExportPrintProcessWithoutAttachmentsExecuted(object sender, ExecutedRoutedEventArgs e)
         {
-            ExportPdfPrintExecuted(1, true, ExportType.AsPdf, false);
+            ExportPdfPrintExecuted(1, true, ExportType.Pdf, false);
         }
 
         private void PdfExportProcessExecuted(object sender, ExecutedRoutedEventArgs e)
         {
-            ExportPdfPrintExecuted(0, true, ExportType.AsPdf);
+            ExportPdfPrintExecuted(0, true, ExportType.Pdf);
         }
 
         private void PdfExportProcessWithoutAttachmentsExecuted(object sender, ExecutedRoutedEventArgs e)
         {
-            ExportPdfPrintExecuted(0, true, ExportType.AsPdf, false);
+            ExportPdfPrintExecuted(0, true, ExportType.Pdf, false);
         }
 
         private void PdfDirectMailExportProcessExecuted(object sender, ExecutedRoutedEventArgs e)
         {
-            ExportPdfPrintExecuted(0, true, ExportType.DirectMail);
+            ExportPdfPrintExecuted(0, true, ExportType.Mail_Direct);
         }
 
 
         private void PdfDirectMailExportProcessWithoutAttachmentsExecuted(object sender, ExecutedRoutedEventArgs e)
         {
-            ExportPdfPrintExecuted(0, true, ExportType.DirectMail, false);
+            ExportPdfPrintExecuted(0, true, ExportType.Mail_Direct, false);
         }
     }
 }

@@ -31,7 +31,6 @@ using CyraRex.Ribbon;
 using GoogleMaps.LocationServices;
 using System.Diagnostics.Contracts;
 using IxriNo.DataWarehouse.Controller.Export.TechnicianDeployment;
-using Area = IxriNo.DataWarehouse.Models.Storable.Area;
 using Cursors = System.Windows.Input.Cursors;
 using DataGridView = System.Windows.Forms.DataGridView;
 using Position = IxriNo.DataWarehouse.Models.Storable.Position;
@@ -51,12 +50,12 @@ namespace CyraRex
     {
         private void PdfMapiExportProcessExecuted(object sender, ExecutedRoutedEventArgs e)
         {
-            ExportPdfPrintExecuted(0, true, ExportType.PdfViaMapi, true);
+            ExportPdfPrintExecuted(0, true, ExportType.Mail_Mapi, true);
         }
 
         private void PdfMapiExportProcessWithoutAttachmentsExecuted(object sender, ExecutedRoutedEventArgs e)
         {
-            ExportPdfPrintExecuted(0, true, ExportType.PdfViaMapi, false);
+            ExportPdfPrintExecuted(0, true, ExportType.Mail_Mapi, false);
         }
 
         private void CommandExportPrintProcessShortExecuted(object sender, ExecutedRoutedEventArgs e)

@@ -21,6 +21,7 @@ using System.Windows.Media.Effects;
 using System.Windows.Threading;
 using System.Windows.Media.Animation;
 using Models = IxriNo.DataWarehouse.Models;
+using Process = IxriNo.DataWarehouse.Models.Storable.Process;
 
 namespace CyraRex
 {
@@ -44,7 +45,7 @@ namespace CyraRex
             {
                 // The "as" cast yields null for entries that are not a Process, and the null check
                 // below then disables the command instead of throwing.
-                var process = _selectedItems[0] as Models.Storable.Process;
+                var process = _selectedItems[0] as Process;
                 // Only invoices and ReLi records qualify; every other variation turns the flag
                 // back to false.
                 if (process!=null && (process.ProcessVariation).In(ProcessVariation.Invoice, ProcessVariation.ReLi))
@@ -74,7 +75,7 @@ namespace CyraRex
                                                                  _dataCollection.CurrentUser.CombinedRightsBitMask,
                                                                  "PROCESS",
                                                                  "CREATE") &&
-                            ((Models.Storable.Process) _selectedItem).ProcessType != ProcessType.AbsenceProcess);
+                            ((Process) _selectedItem).ProcessType != ProcessType.AbsenceProcess);
 
         }
 
@@ -103,126 +104,126 @@ namespace CyraRex
         /// </summary>
         private void CanConvertToOffer(object sender, CanExecuteRoutedEventArgs e)
         {
-            ProcessCommands.ConvertToOffer_CanExecute(this, e, SelectedItems.OfType<Models.Storable.Process>());
+            ProcessCommands.ConvertToOffer_CanExecute(this, e, SelectedItems.OfType<Process>());
         }
         #endregion
         #region CommandConvertToConfirmation
 
         private void CanConvertToConfirmation(object sender, CanExecuteRoutedEventArgs e)
         {
-            ProcessCommands.ConvertToConfirmation_CanExecute(this, e, SelectedItems.OfType<Models.Storable.Process>());
+            ProcessCommands.ConvertToConfirmation_CanExecute(this, e, SelectedItems.OfType<Process>());
         }
         #endregion
         #region CommandConvertToInvoice
 
         private void CanConvertToInvoice(object sender, CanExecuteRoutedEventArgs e)
         {
-            ProcessCommands.ConvertToFullInvoice_CanExecute(this, e, SelectedItems.OfType<Models.Storable.Process>());
+            ProcessCommands.ConvertToFullInvoice_CanExecute(this, e, SelectedItems.OfType<Process>());
         }
         #endregion
         #region CommandConvertToPartialInvoice
 
         private void CanConvertToPartialInvoice(object sender, CanExecuteRoutedEventArgs e)
         {
-            ProcessCommands.ConvertToPartialInvoice_CanExecute(this, e, SelectedItems.OfType<Models.Storable.Process>());
+            ProcessCommands.ConvertToPartialInvoice_CanExecute(this, e, SelectedItems.OfType<Process>());
         }
         #endregion
         #region CommandConvertToPartialRuntimeInvoice
 
         private void CanConvertToPartialRuntimeInvoice(object sender, CanExecuteRoutedEventArgs e)
         {
-            ProcessCommands.ConvertToPartialRuntimeInvoice_CanExecute(this, e, SelectedItems.OfType<Models.Storable.Process>());
+            ProcessCommands.ConvertToPartialRuntimeInvoice_CanExecute(this, e, SelectedItems.OfType<Process>());
         }
         #endregion
         #region CommandConvertToProformaInvoice
 
         private void CanConvertToProformaInvoice(object sender, CanExecuteRoutedEventArgs e)
         {
-            ProcessCommands.ConvertToProformaInvoice_CanExecute(this, e, SelectedItems.OfType<Models.Storable.Process>());
+            ProcessCommands.ConvertToProformaInvoice_CanExecute(this, e, SelectedItems.OfType<Process>());
         }
         #endregion
         #region CommandConvertToDownPaymentInvoice
 
         private void CanConvertToDownPaymentInvoice(object sender, CanExecuteRoutedEventArgs e)
         {
-            ProcessCommands.ConvertToDownPaymentInvoice_CanExecute(this, e, SelectedItems.OfType<Models.Storable.Process>());
+            ProcessCommands.ConvertToDownPaymentInvoice_CanExecute(this, e, SelectedItems.OfType<Process>());
         }
         #endregion
         #region CommandConvertToProgressBillingInvoice
 
         private void CanConvertToProgressBillingInvoice(object sender, CanExecuteRoutedEventArgs e)
         {
-            ProcessCommands.ConvertToProgressBillingInvoice_CanExecute(this, e, SelectedItems.OfType<Models.Storable.Process>());
+            ProcessCommands.ConvertToProgressBillingInvoice_CanExecute(this, e, SelectedItems.OfType<Process>());
         }
         #endregion
         #region CommandConvertToCreditNote
 
         private void CanConvertToCreditNote(object sender, CanExecuteRoutedEventArgs e)
         {
-            ProcessCommands.ConvertToCreditNote_CanExecute(this, e, SelectedItems.OfType<Models.Storable.Process>());
+            ProcessCommands.ConvertToCreditNote_CanExecute(this, e, SelectedItems.OfType<Process>());
         }
         #endregion
         #region CommandConvertToConfigurableCreditNote
 
         private void CanConvertToConfigurableCreditNote(object sender, CanExecuteRoutedEventArgs e)
         {
-            ProcessCommands.ConvertToConfigurableCreditNote_CanExecute(this, e, SelectedItems.OfType<Models.Storable.Process>());
+            ProcessCommands.ConvertToConfigurableCreditNote_CanExecute(this, e, SelectedItems.OfType<Process>());
         }
         #endregion
         #region CommandConvertToPartialRuntimeCreditNote
 
         private void CanConvertToPartialRuntimeCreditNote(object sender, CanExecuteRoutedEventArgs e)
         {
-            ProcessCommands.ConvertToPartialRuntimeCreditNote_CanExecute(this, e, SelectedItems.OfType<Models.Storable.Process>());
+            ProcessCommands.ConvertToPartialRuntimeCreditNote_CanExecute(this, e, SelectedItems.OfType<Process>());
         }
         #endregion
         #region CommandConvertToFullDeliveryNote
 
         private void CanConvertToFullDeliveryNote(object sender, CanExecuteRoutedEventArgs e)
         {
-            ProcessCommands.ConvertToFullDeliveryNote_CanExecute(this, e, SelectedItems.OfType<Models.Storable.Process>());
+            ProcessCommands.ConvertToFullDeliveryNote_CanExecute(this, e, SelectedItems.OfType<Process>());
         }
         #endregion
         #region CommandConvertToPartialDeliveryNote
 
         private void CanConvertToPartialDeliveryNote(object sender, CanExecuteRoutedEventArgs e)
         {
-            ProcessCommands.ConvertToPartialDeliveryNote_CanExecute(this, e, SelectedItems.OfType<Models.Storable.Process>());
+            ProcessCommands.ConvertToPartialDeliveryNote_CanExecute(this, e, SelectedItems.OfType<Process>());
         }
         #endregion
         #region CommandConvertToReLi
 
         private void CanConvertToReLi(object sender, CanExecuteRoutedEventArgs e)
         {
-            ProcessCommands.ConvertToReLi_CanExecute(this, e, SelectedItems.OfType<Models.Storable.Process>());
+            ProcessCommands.ConvertToReLi_CanExecute(this, e, SelectedItems.OfType<Process>());
         }
         #endregion
         #region CommandConvertToReminder
 
         private void CanConvertToReminder(object sender, CanExecuteRoutedEventArgs e)
         {
-            ProcessCommands.ConvertToReminder_CanExecute(this, e, SelectedItems.OfType<Models.Storable.Process>());
+            ProcessCommands.ConvertToReminder_CanExecute(this, e, SelectedItems.OfType<Process>());
         }
         #endregion
         #region CommandConvertToInquiry
 
         private void CanConvertToInquiry(object sender, CanExecuteRoutedEventArgs e)
         {
-            ProcessCommands.ConvertToInquiry_CanExecute(this, e, SelectedItems.OfType<Models.Storable.Process>());
+            ProcessCommands.ConvertToInquiry_CanExecute(this, e, SelectedItems.OfType<Process>());
         }
         #endregion
         #region CommandConvertToOrder
 
         private void CanConvertToOrder(object sender, CanExecuteRoutedEventArgs e)
         {
-            ProcessCommands.ConvertToOrder_CanExecute(this, e, SelectedItems.OfType<Models.Storable.Process>());
+            ProcessCommands.ConvertToOrder_CanExecute(this, e, SelectedItems.OfType<Process>());
         }
         #endregion
         #region CommandConvertToFullIncomingInvoice
 
         private void CanConvertToFullIncomingInvoice(object sender, CanExecuteRoutedEventArgs e)
         {
-            ProcessCommands.ConvertToFullIncomingInvoice_CanExecute(this, e, SelectedItems.OfType<Models.Storable.Process>());
+            ProcessCommands.ConvertToFullIncomingInvoice_CanExecute(this, e, SelectedItems.OfType<Process>());
         }
         #endregion
 
@@ -230,14 +231,14 @@ namespace CyraRex
 
         private void CanConvertToPartialIncomingInvoice(object sender, CanExecuteRoutedEventArgs e)
         {
-            ProcessCommands.ConvertToPartialIncomingInvoice_CanExecute(this, e, SelectedItems.OfType<Models.Storable.Process>());
+            ProcessCommands.ConvertToPartialIncomingInvoice_CanExecute(this, e, SelectedItems.OfType<Process>());
         }
         #endregion
 
         #region CommandConvertToDownPaymentIncomingInvoice
         private void CanConvertToDownPaymentIncomingInvoice(object sender, CanExecuteRoutedEventArgs e)
         {
-            ProcessCommands.ConvertToDownPaymentIncomingInvoice_CanExecute(this, e, SelectedItems.OfType<Models.Storable.Process>());
+            ProcessCommands.ConvertToDownPaymentIncomingInvoice_CanExecute(this, e, SelectedItems.OfType<Process>());
         }
         #endregion
 
@@ -245,7 +246,7 @@ namespace CyraRex
 
         private void CanConvertToIncomingCreditNote(object sender, CanExecuteRoutedEventArgs e)
         {
-            ProcessCommands.ConvertToIncomingCreditNote_CanExecute(this, e, SelectedItems.OfType<Models.Storable.Process>());
+            ProcessCommands.ConvertToIncomingCreditNote_CanExecute(this, e, SelectedItems.OfType<Process>());
         }
         #endregion
 
@@ -253,7 +254,7 @@ namespace CyraRex
 
         private void CanConvertToConfigurableIncomingCreditNote(object sender, CanExecuteRoutedEventArgs e)
         {
-            ProcessCommands.ConvertToConfigurableIncomingCreditNote_CanExecute(this, e, SelectedItems.OfType<Models.Storable.Process>());
+            ProcessCommands.ConvertToConfigurableIncomingCreditNote_CanExecute(this, e, SelectedItems.OfType<Process>());
         }
         #endregion
 
@@ -261,7 +262,7 @@ namespace CyraRex
 
         private void CanConvertToReceiptNote(object sender, CanExecuteRoutedEventArgs e)
         {
-            ProcessCommands.ConvertToReceiptNote_CanExecute(this, e, SelectedItems.OfType<Models.Storable.Process>());
+            ProcessCommands.ConvertToReceiptNote_CanExecute(this, e, SelectedItems.OfType<Process>());
         }
         #endregion
 
@@ -269,14 +270,14 @@ namespace CyraRex
 
         private void CanConvertToReturnDelivery(object sender, CanExecuteRoutedEventArgs e)
         {
-            ProcessCommands.ConvertToReturnDelivery_CanExecute(this, e, SelectedItems.OfType<Models.Storable.Process>());
+            ProcessCommands.ConvertToReturnDelivery_CanExecute(this, e, SelectedItems.OfType<Process>());
         }
         #endregion
         #region CommandConvertServiceToOrder
 
         private void CanConvertServiceToOrder(object sender, CanExecuteRoutedEventArgs e)
         {
-            ProcessCommands.ConvertServiceToOrder_CanExecute(this, e, SelectedItems.OfType<Models.Storable.Process>());
+            ProcessCommands.ConvertServiceToOrder_CanExecute(this, e, SelectedItems.OfType<Process>());
         }
         #endregion
 
@@ -284,26 +285,26 @@ namespace CyraRex
 
         private void CanConvertToLetter(object sender, CanExecuteRoutedEventArgs e)
         {
-            ProcessCommands.ConvertToLetter_CanExecute(this, e, SelectedItems.OfType<Models.Storable.Process>());
+            ProcessCommands.ConvertToLetter_CanExecute(this, e, SelectedItems.OfType<Process>());
         }
         #endregion
         #region CommandCreateRevision
         private void CanCreateRevision(object sender, CanExecuteRoutedEventArgs e)
         {
-            ProcessCommands.CreateRevision_CanExecute(this, e, SelectedItems.OfType<Models.Storable.Process>());
+            ProcessCommands.CreateRevision_CanExecute(this, e, SelectedItems.OfType<Process>());
         }
         #endregion
         #region CommandCreateConfirmationRevisionType1
         private void CanCreateConfirmationRevisionType1(object sender, CanExecuteRoutedEventArgs e)
         {
-            ProcessCommands.CreateConfirmationRevisionType1_CanExecute(this, e, SelectedItems.OfType<Models.Storable.Process>());
+            ProcessCommands.CreateConfirmationRevisionType1_CanExecute(this, e, SelectedItems.OfType<Process>());
         }
         #endregion
 
         #region CommandCreateConfirmationRevisionType2
         private void CanCreateConfirmationRevisionType2(object sender, CanExecuteRoutedEventArgs e)
         {
-            ProcessCommands.CreateConfirmationRevisionType2_CanExecute(this, e, SelectedItems.OfType<Models.Storable.Process>());
+            ProcessCommands.CreateConfirmationRevisionType2_CanExecute(this, e, SelectedItems.OfType<Process>());
         }
         #endregion
 
@@ -311,7 +312,7 @@ namespace CyraRex
 
         private void CanConvertSellingToInstallation(object sender, CanExecuteRoutedEventArgs e)
         {
-            ProcessCommands.ConvertSellingToInstallation_CanExecute(this, e, SelectedItems.OfType<Models.Storable.Process>());
+            ProcessCommands.ConvertSellingToInstallation_CanExecute(this, e, SelectedItems.OfType<Process>());
         }
 
         #endregion
@@ -329,7 +330,7 @@ namespace CyraRex
                                                                  "READ");
             // The && chain short-circuits, so Person is read only after the count check passes,
             // and Tel only after Person is known to be non-null.
-            var canExecute = _selectedItems != null && _selectedItems.Count == 1 && ((Models.Storable.Process)_selectedItem).Person != null && !String.IsNullOrEmpty(((Models.Storable.Process)_selectedItem).Person.Tel);
+            var canExecute = _selectedItems != null && _selectedItems.Count == 1 && ((Process)_selectedItem).Person != null && !String.IsNullOrEmpty(((Process)_selectedItem).Person.Tel);
             e.CanExecute = CanExecuteGeneral(canTelOne && canExecute);
         }
         #endregion
@@ -342,7 +343,7 @@ namespace CyraRex
                                                                  "PROCESS",
                                                                  "READ");
             // Same rule as CanCallTel1, applied to Tel2.
-            var canExecute = _selectedItems != null && _selectedItems.Count == 1 && ((Models.Storable.Process)_selectedItem).Person != null && !String.IsNullOrEmpty(((Models.Storable.Process)_selectedItem).Person.Tel2);
+            var canExecute = _selectedItems != null && _selectedItems.Count == 1 && ((Process)_selectedItem).Person != null && !String.IsNullOrEmpty(((Process)_selectedItem).Person.Tel2);
             e.CanExecute = CanExecuteGeneral(canTelTwo && canExecute);
         }
         #endregion
@@ -355,7 +356,7 @@ namespace CyraRex
                                                                  "PROCESS",
                                                                  "READ");
             // Same rule as CanCallTel1, applied to Mobile.
-            var canExecute = _selectedItems != null && _selectedItems.Count == 1 && ((Models.Storable.Process)_selectedItem).Person != null && !String.IsNullOrEmpty(((Models.Storable.Process)_selectedItem).Person.Mobile);
+            var canExecute = _selectedItems != null && _selectedItems.Count == 1 && ((Process)_selectedItem).Person != null && !String.IsNullOrEmpty(((Process)_selectedItem).Person.Mobile);
             e.CanExecute = CanExecuteGeneral(canMobile && canExecute);
         }
         #endregion
@@ -373,8 +374,8 @@ namespace CyraRex
                                                                       "TRANSFER");
             // Tests the single current record only; the size of the selection list is not
             // consulted here.
-            var canExecute = ((Models.Storable.Process) _selectedItem != null &&
-                              ((Models.Storable.Process) _selectedItem).ProcessType != ProcessType.AbsenceProcess);
+            var canExecute = ((Process) _selectedItem != null &&
+                              ((Process) _selectedItem).ProcessType != ProcessType.AbsenceProcess);
             e.CanExecute = CanExecuteGeneral(canShowContent && canExecute);
         }
         #endregion
@@ -393,7 +394,7 @@ namespace CyraRex
             var hasProcess = _selectedItem != null;
             // The cast runs last, so && guarantees that _selectedItem is non-null before
             // ProcessType is read.
-            var ok = canReadProcess && hasOne && hasProcess && ((Models.Storable.Process) _selectedItem).ProcessType != ProcessType.AbsenceProcess;
+            var ok = canReadProcess && hasOne && hasProcess && ((Process) _selectedItem).ProcessType != ProcessType.AbsenceProcess;
             
             e.CanExecute = CanExecuteGeneral(ok);  
         }
@@ -411,7 +412,7 @@ namespace CyraRex
                                                                  "PROCESS",
                                                                  "EDIT")
                 && (DataGridProcesses.SelectedItems.Count >= 1)
-                && DataGridProcesses.SelectedItems.Cast<Models.Storable.Process>().All(p =>
+                && DataGridProcesses.SelectedItems.Cast<Process>().All(p =>
                       (p.ProcessType == ProcessType.RentalProcess ||
                        p.ProcessType == ProcessType.InstallationProcess ||
                        p.ProcessType == ProcessType.ManufacturingProcess) &&
@@ -439,7 +440,7 @@ namespace CyraRex
                                                                  "PROCESS",
                                                                  "CREATE")
                 && (DataGridProcesses.SelectedItems.Count >= 1)
-                && DataGridProcesses.SelectedItems.Cast<Models.Storable.Process>().All(p =>
+                && DataGridProcesses.SelectedItems.Cast<Process>().All(p =>
                      p.ProcessType != ProcessType.AbsenceProcess &&
                      p.ProcessVariation == ProcessVariation.Confirmation ||
                      p.ProcessVariation == ProcessVariation.Offer &&
@@ -460,7 +461,7 @@ namespace CyraRex
                                                                  "PROCESS",
                                                                  "CREATE")
                 && (DataGridProcesses.SelectedItems.Count >= 1)
-                && DataGridProcesses.SelectedItems.Cast<Models.Storable.Process>().All(p =>
+                && DataGridProcesses.SelectedItems.Cast<Process>().All(p =>
                      p.ProcessType == ProcessType.ServiceProcess &&
                      p.ProcessVariation == ProcessVariation.Confirmation);
 
@@ -473,11 +474,11 @@ namespace CyraRex
         /// </summary>
         private void CanCreateNewRentalProcessForLackQuantities(object sender, CanExecuteRoutedEventArgs e)
         {
-            ProcessCommands.LackQuantitiesCreateNewRentalProcess_CanExecute(this, e, SelectedItems.OfType<Models.Storable.Process>());
+            ProcessCommands.LackQuantitiesCreateNewRentalProcess_CanExecute(this, e, SelectedItems.OfType<Process>());
         }
         private void CanCreateNewSellingProcessForLackQuantities(object sender, CanExecuteRoutedEventArgs e)
         {
-            ProcessCommands.LackQuantitiesCreateNewSellingProcess_CanExecute(this, e, SelectedItems.OfType<Models.Storable.Process>());
+            ProcessCommands.LackQuantitiesCreateNewSellingProcess_CanExecute(this, e, SelectedItems.OfType<Process>());
         }
 
         /// <summary>
@@ -486,7 +487,7 @@ namespace CyraRex
         /// </summary>
         private void CanCalculateSkontoContextMenu(object sender, CanExecuteRoutedEventArgs e)
         {
-            bool canExecute = _selectedItems != null && _selectedItems.Count == 1 && ((Models.Storable.Process)_selectedItem).ProcessType!=ProcessType.AbsenceProcess;
+            bool canExecute = _selectedItems != null && _selectedItems.Count == 1 && ((Process)_selectedItem).ProcessType!=ProcessType.AbsenceProcess;
             e.CanExecute = CanExecuteGeneral(canExecute);
         }
         #endregion
@@ -508,7 +509,7 @@ namespace CyraRex
                                                                       _dataCollection.CurrentUser.CombinedRightsBitMask,
                                                                       "PROCESS",
                                                                       "RELEASED_FOR_FA_EXPORT")
-                              && _selectedItems.Cast<Models.Storable.Process>()
+                              && _selectedItems.Cast<Process>()
                                                .All(p => !p.ReleasedForFAExport
                                                          && p.ProcessVariation.In(ProcessVariation.Invoice,
                                                                                   ProcessVariation.CreditNote,
@@ -529,8 +530,8 @@ namespace CyraRex
             // If _selectedItem is not a Process, the "as" cast yields null and reading
             // ProcessVariation throws.
             bool canExecute = this._selectedItems != null && _selectedItems.Count == 1
-                && (this._selectedItem as Models.Storable.Process).ProcessVariation == ProcessVariation.Offer
-                && (this._selectedItem as Models.Storable.Process).IsArchived;
+                && (this._selectedItem as Process).ProcessVariation == ProcessVariation.Offer
+                && (this._selectedItem as Process).IsArchived;
             e.CanExecute = CanExecuteGeneral(canExecute);
         }
 
@@ -541,8 +542,8 @@ namespace CyraRex
         private void CanExportOpenPayments(object sender, CanExecuteRoutedEventArgs e)
         {
             bool canExecute = this._selectedItems != null && _selectedItems.Count == 1
-                && (this._selectedItem as Models.Storable.Process).ProcessVariation == ProcessVariation.Offer
-                && (this._selectedItem as Models.Storable.Process).IsArchived;
+                && (this._selectedItem as Process).ProcessVariation == ProcessVariation.Offer
+                && (this._selectedItem as Process).IsArchived;
             e.CanExecute = CanExecuteGeneral(canExecute);
         }
         /// <summary>
@@ -554,7 +555,7 @@ namespace CyraRex
             // Accepted variations are Invoice, CreditNote and their cancelled forms; incoming
             // variations are not included.
             bool canExecute = _selectedItems != null && _selectedItems.Count > 0 &&
-                              (_selectedItem as Models.Storable.Process).ProcessVariation.In(ProcessVariation.Invoice,
+                              (_selectedItem as Process).ProcessVariation.In(ProcessVariation.Invoice,
                                                                                               ProcessVariation.CreditNote,
                                                                                               ProcessVariation.CancelledInvoice,
                                                                                               ProcessVariation.CancelledCreditNote);
@@ -574,7 +575,7 @@ namespace CyraRex
         /// Public entry point that forwards to SelectProcess so that callers outside this control
         /// can select a record.
         /// </summary>
-        public void SelectProcessInGrid(Models.Storable.Process process)
+        public void SelectProcessInGrid(Process process)
         {
             SelectProcess(process);
         }

@@ -207,7 +207,7 @@ namespace CyraRex
         // Fields
         private Dictionary<string, RoutedCommand> _commandCollection = new Dictionary<string, RoutedCommand>();
         private Dictionary<string, Binding> _bindingCollection = new Dictionary<string, Binding>();
-        public List<ContextMenu> _contextMenus = new List<ContextMenu>();
+        public List<System.Windows.Controls.ContextMenu> _contextMenus = new List<System.Windows.Controls.ContextMenu>();
 
 
         /// <summary>

@@ -2,7 +2,6 @@ using System.Windows;
 using IxriNo.Visuals;
 using IxriNo.Visuals.Resources;
 using System.Windows.Controls;
-using IxriNo.Visuals.ContextMenu;
 using CyraRex.ContextMenu;
 using CyraRex.Ribbon;
 using IxriNo.DataWarehouse;
@@ -21,7 +20,6 @@ namespace CyraRex
     public partial class RessourcesUserControl : UserControl, ITabUserControl, IInactiveCommandHolder
     {
         private Window _owner;
-        private DataCollection _dataCollection;
         private ThreadUtilities _threadUtilities;
         private SynchronizingLogDataAccessObject _syncLogDao;
         private Grid _currentShownGrid;

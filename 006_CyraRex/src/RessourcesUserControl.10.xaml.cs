@@ -443,7 +443,7 @@ namespace CyraRex
         private void CommandEditTermsExecuted(object sender, ExecutedRoutedEventArgs e)
         {
             SplashScreenFactory.ShowSplashScreen(SplashScreenFactory.SplashScreenType.FetchingData);
-            Models.Storable.Terms term = (Models.Storable.Terms)DataGridTerms.SelectedItem;
+            Terms term = (Terms)DataGridTerms.SelectedItem;
             // Only true when this view took the lock, so only our own lock is released.
             bool objectLocked = false;
             try
@@ -486,7 +486,7 @@ namespace CyraRex
             {
                 if (RibbonTerms.CopyButton.IsEnabled == true && DataGridTerms.SelectedItem != null)
                 {
-                    Models.Storable.Terms terms = (Models.Storable.Terms)DataGridTerms.SelectedItem;
+                    Terms terms = (Terms)DataGridTerms.SelectedItem;
                     TermHandler termHandler = new TermHandler(_dataCollection);
                     termHandler.Copy(terms);
                     RefreshDataGridAll();
@@ -505,7 +505,7 @@ namespace CyraRex
             {
                 if (DataGridTerms.SelectedItem != null)
                 {
-                    Models.Storable.Terms terms = (Models.Storable.Terms)DataGridTerms.SelectedItem;
+                    Terms terms = (Terms)DataGridTerms.SelectedItem;
                     // Assigned before UpdateDefaultTerms, which persists the new value.
                     _dataCollection.IxriNoSettings.DefaultTerms = terms;
 
@@ -534,7 +534,7 @@ namespace CyraRex
                         // queued in Storables and recorded in the history.
                         for (int i = 0; i < DataGridTerms.SelectedItems.Count; i++)
                         {
-                            Models.Storable.Terms term = (Models.Storable.Terms)DataGridTerms.SelectedItems[i];
+                            Terms term = (Terms)DataGridTerms.SelectedItems[i];
                             _dataCollection.TermsCollection.Remove(term);
 
                             term.IsDeleted = true;
@@ -558,7 +558,7 @@ namespace CyraRex
             {
                 if (_dataCollection != null && DataGridTerms.SelectedItem != null)
                 {
-                    Models.Storable.Terms terms = (Models.Storable.Terms)DataGridTerms.SelectedItem;
+                    Terms terms = (Terms)DataGridTerms.SelectedItem;
                     SetSelectedTextes(TextBlockSelectedAmountTerms, DataGridTerms.SelectedItems.Count);
                 }
                 else
@@ -594,7 +594,7 @@ namespace CyraRex
         /// Rebuilds the terms grid from the given list, or from the whole terms collection when the
         /// list is null, keeping the sort and the selection.
         /// </summary>
-        private void RefreshDataGridTerms(List<Models.Storable.Terms> list = null)
+        private void RefreshDataGridTerms(List<Terms> list = null)
         {
             // Read before ItemsSource is replaced so the same sort can be applied again
             // afterwards.

@@ -214,7 +214,7 @@ namespace CyraRex
                     // Index 1 means printout and 0 means PDF. The same index picks the stored
                     // background setting and which configuration values are written back after the
                     // export.
-                    var handler = new PdfHandler(_dataCollection, _owner, tranports, pdfPrintSelectorSelectedIndex == 1, true, showBackground, ExportType.PDFInternal, true, true);
+                    var handler = new PdfHandler(_dataCollection, _owner, tranports, pdfPrintSelectorSelectedIndex == 1, true, showBackground, ExportType.Pdf, true, true);
                     if (handler.FullyInitialized)
                     {
                         handler.Owner = _owner;

@@ -144,11 +144,6 @@ namespace CyraRex
         #region CommandHiding
 
         /// <summary>
-        /// Backing field for CommandCollection. No code here assigns it, so the property returns
-        /// whatever other code has stored in it, which may be null.
-        /// </summary>
-        private Dictionary<string, RoutedCommand> _commandCollection;
-        /// <summary>
         /// Exposes the command dictionary through IInactiveCommandHolder. The getter hands out the
         /// field itself, not a copy, so callers that change the dictionary change the one this
         /// control holds.

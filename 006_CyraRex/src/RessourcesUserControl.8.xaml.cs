@@ -84,7 +84,7 @@ namespace CyraRex
                     // Index 0 means PDF export and 1 means printout, so "== 1" switches the
                     // handler to print mode. The three wrapper commands below pass only these two
                     // values.
-                    PdfHandler pdfHandler = new PdfHandler(_dataCollection, _owner, exportables, pdfPrintSelectorSelectedIndex == 1, true, showBackground, ExportType.Stakeholder, true, true);
+                    PdfHandler pdfHandler = new PdfHandler(_dataCollection, _owner, exportables, pdfPrintSelectorSelectedIndex == 1, true, showBackground, ExportType.Pdf, true, true);
                     // The handler can fail to set itself up, for example when it has nothing to
                     // export. In that case nothing is shown and no settings or history are
                     // touched.

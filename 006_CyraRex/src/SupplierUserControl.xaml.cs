@@ -736,7 +736,7 @@ namespace CyraRex
 
 					var background = GetShowBackground(pdfPrintSelectorSelectedIndex);
 					var handler = new PdfHandler(_dataCollection, _owner, exportList,
-						pdfPrintSelectorSelectedIndex == 1, true, background, ExportType.Default);
+						pdfPrintSelectorSelectedIndex == 1, true, background, ExportType.Pdf);
 
 					if (handler.FullyInitialized)
 					{
