@@ -16,6 +16,7 @@ using IxriNo.Visuals.Handler;
 using IxriNo.Visuals.Models;
 using IxriNo.Visuals.Resources;
 using Microsoft.Extensions.DependencyInjection;
+using IxriNo.DataWarehouse.Models.Storable;
 
 namespace CyraRex
 {

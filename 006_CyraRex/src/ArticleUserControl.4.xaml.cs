@@ -222,7 +222,7 @@ namespace CyraRex
                         result.HasChanged = false;
 
                         // result is brand new here, and Summary is only set later by
-                        // CopyArticleReferences. So result.Summary must already be non-null on a
+                        // Clone. So result.Summary must already be non-null on a
                         // fresh ArticleInstance, or this line throws.
                         GenericNumber genericNumber = GenericNumberAssignment.GetGenericNumber(_dataCollection.GenericNumberAssignments, result.Summary.ArticleType);
                         result.ArticleNumber = genericNumber.ReserveNumber();
@@ -234,10 +234,9 @@ namespace CyraRex
 
                         _dataCollection.AddUnique(result);
 
-                        // This copies the references from the source instance onto the new one
-                        // after it has been registered. result is passed by ref, so the method may
-                        // replace it.
-                        instance.CopyArticleReferences(_dataCollection.ArticleSummaries, ref result);
+                        // This copies the data of the source instance onto the new one after it
+                        // has been registered, and puts it under the source's summary.
+                        instance.Clone(result);
 
                         // Unlike the other paths, this one queues the object for storing instead
                         // of calling HandleStorable directly.

@@ -539,7 +539,7 @@ namespace CyraRex
                     Dispatcher.Invoke(() =>
                     {
                             DataGridArticle.Columns.Clear();
-                            DataGridControls.RenderDataGridColumns(DataGridArticle, _dataCollection.Configuration.ArticleSummaryColumns, OwnerType.ArticleSummary, renderBarcode: true, 0);
+                            DataGridControls.RenderDataGridColumns(DataGridArticle, _dataCollection.Configuration.ArticleSummaryColumns, OwnerType.ArticleSummary, true, 0);
                             DataGridFactory.SortDataGrid(DataGridArticle, "CommonName");
                         
                     });
@@ -548,7 +548,7 @@ namespace CyraRex
             else
             {
                 DataGridArticle.Columns.Clear();
-                DataGridControls.RenderDataGridColumns(DataGridArticle, _dataCollection.Configuration.ArticleColumns, OwnerType.ArticleInstance, renderBarcode: true, 0);
+                DataGridControls.RenderDataGridColumns(DataGridArticle, _dataCollection.Configuration.ArticleColumns, OwnerType.ArticleInstance, true, 0);
                 DataGridFactory.SortDataGrid(DataGridArticle, "Name");
             }
         }

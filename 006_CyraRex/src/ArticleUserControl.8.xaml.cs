@@ -119,7 +119,7 @@ namespace CyraRex {
                         // This caption string is appended after the type's variations so it can be
                         // picked as a filter. FilterArticleSummary and FilterArticle detect it by
                         // its type (string), not by its text.
-                        possibleVariations.Add(_dataCollection.Configuration.TranslationCollection.GetTranslation(nameof(CyraRex.Columns.GridIsExternal)));
+                        possibleVariations.Add(_dataCollection.Configuration.TranslationCollection.GetTranslation("GridIsExternal"));
                         Ribbon.ComboBoxFilterArticleVariation.ItemsSource = possibleVariations;
 
                         Ribbon.ComboBoxFilterArticleVariation.IsEnabled = true;
@@ -192,7 +192,7 @@ namespace CyraRex {
                 if(_dataCollection != null) {
                     if(Ribbon.ComboBoxFilterWarehouse.SelectedItem != null) {
                         SplashScreenFactory.ShowSplashScreen(SplashScreenFactory.SplashScreenType.InformationMessage);
-                        SplashScreenFactory.SetCurrentStateInfo(_dataCollection.Configuration.TranslationCollection.GetTranslation(nameof(CyraRex.Columns.InfoMessageLoad)));
+                        SplashScreenFactory.SetCurrentStateInfo(_dataCollection.Configuration.TranslationCollection.GetTranslation("InfoMessageLoad"));
 
                         // Only storage places of the selected warehouse are offered, matched by
                         // Hashcode. Places without a warehouse never match.

@@ -27,6 +27,7 @@ using Binding = System.Windows.Data.Binding;
 using ContextMenu = System.Windows.Controls.ContextMenu;
 using Screen = System.Windows.Forms.Screen;
 using Point = System.Windows.Point;
+using static IxriNo.Visuals.Controller.Auxiliaries;
 
 namespace CyraRex
 {

@@ -230,7 +230,7 @@ namespace CyraRex
             }
             catch (Exception ex)
             {
-                _ = ex.Log();
+                ex.Log();
             }
         }
 
@@ -368,7 +368,7 @@ namespace CyraRex
                     }
                     else
                     {
-                        _ = _syncLogDao.LockObject(bookEntry);
+                        _syncLogDao.LockObject(bookEntry);
                         // The flag drives the release in finally. That release runs after a normal
                         // close as well as after an exception, so the lock lasts only as long as
                         // the dialog is open.
@@ -407,7 +407,7 @@ namespace CyraRex
             }
             catch (Exception ex)
             {
-                _ = ex.Log();
+                ex.Log();
             }
             finally
             {
@@ -415,7 +415,7 @@ namespace CyraRex
                 // leaves nothing to release.
                 if (releaseAfterException)
                 {
-                    _ = _syncLogDao.ReleaseObject(bookEntry);
+                    _syncLogDao.ReleaseObject(bookEntry);
                 }
             }
         }
@@ -481,7 +481,7 @@ namespace CyraRex
             }
             catch (Exception ex)
             {
-                _ = ex.Log();
+                ex.Log();
             }
             finally
             {
@@ -529,7 +529,7 @@ namespace CyraRex
             }
             catch (Exception ex)
             {
-                _ = ex.Log();
+                ex.Log();
             }
             finally
             {
@@ -707,7 +707,7 @@ namespace CyraRex
                 // the old list mixed with the new one.
                 DataGrid.ItemsSource = null;
                 var bookEntries = BookEntrySqlFilter.Filter(_dataCollection, filterText
-                    , limit: this.Ribbon.NumericUpDownLimit.Value, resultCount: out int resultCount);
+                    , null, limit: this.Ribbon.NumericUpDownLimit.Value, resultCount: out int resultCount);
                 // Deleted entries are filtered out lazily, at enumeration time. resultCount comes
                 // from the SQL filter, so the total may include rows hidden here.
                 DataGrid.ItemsSource = bookEntries.Where(be => !be.IsDeleted);
@@ -762,7 +762,7 @@ namespace CyraRex
         {
             this.DataGrid.Columns.Clear();
             DataGridControls.RenderDataGridColumns(this.DataGrid, _dataCollection.Configuration.BookEntryColumns
-                , allowDrag: true);
+                , true);
 
             // New grids start sorted by date, newest first.
             DataGridFactory.SortDataGrid(DataGrid, "Date", ListSortDirection.Descending);

@@ -1481,7 +1481,7 @@ namespace CyraRex
         pvs.Add(PersonVariation.CompanyAddress);
         if (ShowContacts) { pvs.Add(PersonVariation.Contact); }
 
-        this.DataGridCustomer.ItemsSource = CustomerSqlFilter.Filter(_dataCollection, filterText, filterColumn, filterDetail, personGroups, null, pvs, assignments, _dataCollection.CurrentClient, (int)this.Ribbon.NumericUpDownLimit.Value, ref resultCount);
+        this.DataGridCustomer.ItemsSource = CustomerSqlFilter.Filter(_dataCollection, filterText, filterColumn, filterDetail, personGroups, null, pvs, assignments, _dataCollection.CurrentClient, (int)this.Ribbon.NumericUpDownLimit.Value, out resultCount);
 
         this.DataGridCustomer.Items.Refresh();
         // A Company sort is added on every run. ReRenderDataGrid then reapplies the user's column

@@ -20,6 +20,7 @@ using IxriNo.Visuals.Resources;
 using System.Threading.Tasks;
 using IxriNo.Visuals.Controller;
 using IxriNo.DataWarehouse.Controller;
+using TextBlock = System.Windows.Controls.TextBlock;
 
 namespace CyraRex
 {

@@ -266,7 +266,7 @@ namespace CyraRex
         {
             // A stored limit of 0 means nothing has been saved yet, so the limit falls back to 100
             // rows. Example: a stored 0 gives 100; a stored 250 stays 250.
-            DeviceCheckArticleRibbon.NumericUpDownLimit.NumValue                                = _dataCollection.Configuration.DeviceCheckProtocolUserControlSQLLimitArticle == 0 ? 100 : _dataCollection.Configuration.DeviceCheckProtocolUserControlSQLLimitArticle;
+            DeviceCheckArticleRibbon.NumericUpDownLimit.Value                                = _dataCollection.Configuration.DeviceCheckProtocolUserControlSQLLimitArticle == 0 ? 100 : _dataCollection.Configuration.DeviceCheckProtocolUserControlSQLLimitArticle;
             DeviceCheckArticleRibbon.TextBoxSearchUserControl.TextBoxSearch.KeyDown             += TextBoxDeviceCheckArticlesSearch_KeyDown;
             DeviceCheckArticleRibbon.NumericUpDownLimit.KeyDown                                 += TextBoxDeviceCheckArticlesSearch_KeyDown;
 
@@ -290,9 +290,9 @@ namespace CyraRex
                     {
                         // An empty or zero limit would return no rows, so it is raised to the
                         // control's MinValue before the query runs.
-                        if (String.IsNullOrEmpty(DeviceCheckArticleRibbon.NumericUpDownLimit.TextBoxValue.Text) || DeviceCheckArticleRibbon.NumericUpDownLimit.NumValue == 0)
+                        if (String.IsNullOrEmpty(DeviceCheckArticleRibbon.NumericUpDownLimit.TextBox.Text) || DeviceCheckArticleRibbon.NumericUpDownLimit.Value == 0)
                         {
-                            DeviceCheckArticleRibbon.NumericUpDownLimit.NumValue                = (int)DeviceCheckArticleRibbon.NumericUpDownLimit.MinValue;
+                            DeviceCheckArticleRibbon.NumericUpDownLimit.Value                = (int)DeviceCheckArticleRibbon.NumericUpDownLimit.MinValue;
                         }
 
                         RefreshDataGridDeviceCheckArticles();
@@ -384,14 +384,14 @@ namespace CyraRex
                 var filterWarehouses                                                            = DeviceCheckArticleRibbon.ComboBoxFilterWarehouseStoragePlaces.SelectedItems.Cast<WarehouseStoragePlace>().ToList();
 
                 var list                                                                        = ArticleSqlFilter.Filter(_dataCollection, DeviceCheckArticleRibbon.TextBoxSearchUserControl.TextBoxSearch.Text, null, null, null,
-                filterArticleTypes, ArticleVariation.Regular, null, null, true, false, true, DeviceCheckArticleRibbon.NumericUpDownLimit.NumValue, null, null, out totalAmount, null, filterWarehouses);
+                filterArticleTypes, ArticleVariation.Regular, null, null, true, false, true, DeviceCheckArticleRibbon.NumericUpDownLimit.Value, null, null, out totalAmount, null, filterWarehouses);
                 // The SQL filter applies the row limit first, and only then are the articles that
                 // are due for checking picked out. The grid can therefore show fewer rows than the
                 // limit. totalAmount comes from the SQL filter, not from this reduced list.
                 var deviceCheckArticles                                                         = DeviceCheckController.GetArticlesNeedToBeChecked(_dataCollection, list);
                 // The limit that was used is written back to the configuration, so the next
                 // InitializeFilterDeviceCheckArticles starts with it.
-                _dataCollection.Configuration.DeviceCheckProtocolUserControlSQLLimitArticle     = DeviceCheckArticleRibbon.NumericUpDownLimit.NumValue;
+                _dataCollection.Configuration.DeviceCheckProtocolUserControlSQLLimitArticle     = DeviceCheckArticleRibbon.NumericUpDownLimit.Value;
 
                 // Setting ItemsSource to null and then to the new list makes the grid rebind every
                 // time, and drops the previous selection.
@@ -698,7 +698,7 @@ namespace CyraRex
             DeviceCheckProcolRibbon.DatePickerEndDate.SelectedDateChanged                       += DatePickerEndDate_SelectedDateChanged;
 
             // A stored limit of 0 falls back to 100 rows; any other stored value is used as it is.
-            DeviceCheckProcolRibbon.NumericUpDownLimit.NumValue                                 = _dataCollection.Configuration.DeviceCheckProtocolUserControlSQLLimitProtocol == 0 ? 100 : _dataCollection.Configuration.DeviceCheckProtocolUserControlSQLLimitProtocol;
+            DeviceCheckProcolRibbon.NumericUpDownLimit.Value                                 = _dataCollection.Configuration.DeviceCheckProtocolUserControlSQLLimitProtocol == 0 ? 100 : _dataCollection.Configuration.DeviceCheckProtocolUserControlSQLLimitProtocol;
         }
 
         #endregion
@@ -764,9 +764,9 @@ namespace CyraRex
                     {
                         // An empty or zero limit is replaced by MinValue before querying, so the
                         // search always returns rows when data exists.
-                        if (String.IsNullOrEmpty(DeviceCheckProcolRibbon.NumericUpDownLimit.TextBoxValue.Text) || DeviceCheckProcolRibbon.NumericUpDownLimit.NumValue == 0)
+                        if (String.IsNullOrEmpty(DeviceCheckProcolRibbon.NumericUpDownLimit.TextBox.Text) || DeviceCheckProcolRibbon.NumericUpDownLimit.Value == 0)
                         {
-                            DeviceCheckProcolRibbon.NumericUpDownLimit.NumValue                = (int)DeviceCheckProcolRibbon.NumericUpDownLimit.MinValue;
+                            DeviceCheckProcolRibbon.NumericUpDownLimit.Value                = (int)DeviceCheckProcolRibbon.NumericUpDownLimit.MinValue;
                         }
 
                         RefreshDataGridDeviceCheckProtocols();
@@ -823,7 +823,7 @@ namespace CyraRex
                 // totalAmount is filled through ref with the full count, not the number of rows
                 // returned.
                 var list                                                       = DeviceCheckProtocolSqlFilter.Filter(_dataCollection, DeviceCheckProcolRibbon.TextBoxSearchUserControl.TextBoxSearch.Text,
-                    DeviceCheckProcolRibbon.ComboBoxFilterAgent.SelectedItem as PersonUser, DeviceCheckProcolRibbon.DatePickerStartDate.SelectedDate, DeviceCheckProcolRibbon.DatePickerEndDate.SelectedDate, DeviceCheckProcolRibbon.NumericUpDownLimit.NumValue, ref totalAmount);
+                    DeviceCheckProcolRibbon.ComboBoxFilterAgent.SelectedItem as PersonUser, DeviceCheckProcolRibbon.DatePickerStartDate.SelectedDate, DeviceCheckProcolRibbon.DatePickerEndDate.SelectedDate, DeviceCheckProcolRibbon.NumericUpDownLimit.Value, ref totalAmount);
                 SetTotalTextes(TextBlockTotalAmountDeviceCheckProtocols, totalAmount);
                 // The total is shown before sorting. The page is then ordered newest first by
                 // Created.
@@ -831,7 +831,7 @@ namespace CyraRex
 
                 // The limit that was used is saved to the configuration and becomes the start
                 // value next time.
-                _dataCollection.Configuration.DeviceCheckProtocolUserControlSQLLimitProtocol        = DeviceCheckProcolRibbon.NumericUpDownLimit.NumValue;
+                _dataCollection.Configuration.DeviceCheckProtocolUserControlSQLLimitProtocol        = DeviceCheckProcolRibbon.NumericUpDownLimit.Value;
 
                 // Setting ItemsSource to null first forces a full rebind with the new result.
                 DatagridDeviceCheckProtocols.ItemsSource                                = null;

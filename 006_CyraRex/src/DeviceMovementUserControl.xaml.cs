@@ -20,6 +20,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
+using Extensions = IxriNo.Visuals.Controller.Extensions;
 
 namespace CyraRex
 {

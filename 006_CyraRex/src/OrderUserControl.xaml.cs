@@ -863,7 +863,7 @@ namespace CyraRex
                                     if (!String.IsNullOrEmpty(rootProcessHashcode))
                                     {
                                         int count;
-                                        ProcessSqlFilter.Filter(DataCollection.CurrentInstance, null, false, false, false, false, rootProcessHashcodeList: new List<string>() { rootProcessHashcode }, outTotalCount: out count);
+                                        ProcessSqlFilter.Filter(DataCollection.CurrentInstance, null, false, false, false, false, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, 0, null, null, null, null, new List<string>() { rootProcessHashcode }, null, null, null, out count);
                                     }
 
                                     // Progress is reset through the first remaining process of the
@@ -981,7 +981,7 @@ namespace CyraRex
                                                 // Loads every process of the chain into the data
                                                 // collection, so the following query over the
                                                 // in-memory list sees all of them.
-                                                ProcessSqlFilter.Filter(DataCollection.CurrentInstance, null, false, false, false, false, rootProcessHashcodeList: new List<string>() { process.RootProcessHashcode }, outTotalCount: out count);
+                                                ProcessSqlFilter.Filter(DataCollection.CurrentInstance, null, false, false, false, false, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, 0, null, null, null, null, new List<string>() { process.RootProcessHashcode }, null, null, null, out count);
                                             }
 
                                             // Only processes that are not yet archived and share
@@ -1017,7 +1017,7 @@ namespace CyraRex
                                 // forceArchive then stays false. Otherwise the check may add text
                                 // to the shared message, which collects reasons across all
                                 // processes.
-                                if (UserRightsController.ProoveUserRight(_dataCollection.Configuration, _dataCollection.CurrentUser.CombinedRightsBitMask, "PROCESS", "FORCE_ARCHIVE") || ProcessController.ArchiveOfProcessIsPossible(_dataCollection, process, ref notAllArchivedMessage, ref forceArchive))
+                                if (UserRightsController.ProoveUserRight(_dataCollection.Configuration, _dataCollection.CurrentUser.CombinedRightsBitMask, "PROCESS", "FORCE_ARCHIVE") || ProcessController.ArchiveOfProcessIsPossible(_dataCollection, process, ref notAllArchivedMessage, out forceArchive))
                                 {
                                     ProcessController.ArchiveProcess(_dataCollection, process, forceArchive);
                                 }
@@ -1278,9 +1278,9 @@ namespace CyraRex
             // The left grid only ever shows selling-process confirmations; search text, the
             // archive checkbox, coming events, dates and clients narrow that set further.
             List<Process> outProcesses = ProcessSqlFilter.Filter(_dataCollection, this.Ribbon.TextBoxSearchUserControl.TextBoxSearch.Text, this.Ribbon.CheckBoxFilterHideClosed.IsChecked.Value,
-                forPerson: false, forPersonOnlyOpen: false, forComingEvents: this.Ribbon.CheckBoxFilterOnlyComingEvents.IsChecked.Value, processTypeIds: new List<ProcessType>() { ProcessType.SellingProcess }, processVariationIds: new List<ProcessVariation>() { ProcessVariation.Confirmation },
-                adMode: ProcessFilterDateSearchMode.All, dateFrom: this.Ribbon.DatePickerStartDate.SelectedDate, dateTo: this.Ribbon.DatePickerEndDate.SelectedDate,
-                clients: selectedClients, outTotalCount: out outTotalCount);
+                false, false, this.Ribbon.CheckBoxFilterOnlyComingEvents.IsChecked.Value, null, null, new List<ProcessType>() { ProcessType.SellingProcess }, new List<ProcessVariation>() { ProcessVariation.Confirmation },
+                null, this.Ribbon.DatePickerStartDate.SelectedDate, this.Ribbon.DatePickerEndDate.SelectedDate, ProcessFilterDateSearchMode.All,
+                null, null, null, null, null, null, selectedClients, null, 0, null, null, null, null, null, null, null, null, out outTotalCount);
 
             DataGridProcesses.ItemsSource = outProcesses;
             DataGridProcesses.Items.Refresh();

@@ -110,8 +110,8 @@ namespace CyraRex
             if (_dataCollection != null)
             {
                 int totalCount;
-                ProcessSqlFilter.Filter(DataCollection.CurrentInstance, processTypes: new List<IxriNo.DataWarehouse.Models.Enum.ProcessType>(new[] { IxriNo.DataWarehouse.Models.Enum.ProcessType.SellingProcess }),
-                    processVariations: new List<IxriNo.DataWarehouse.Models.Enum.ProcessVariation>(new[] { IxriNo.DataWarehouse.Models.Enum.ProcessVariation.Confirmation }), totalCount: out totalCount);
+                ProcessSqlFilter.Filter(DataCollection.CurrentInstance, null, false, false, false, false, null, null, new List<IxriNo.DataWarehouse.Models.Enum.ProcessType>(new[] { IxriNo.DataWarehouse.Models.Enum.ProcessType.SellingProcess }),
+                    new List<IxriNo.DataWarehouse.Models.Enum.ProcessVariation>(new[] { IxriNo.DataWarehouse.Models.Enum.ProcessVariation.Confirmation }), null, null, null, null, null, null, null, null, null, null, null, null, 0, null, null, null, null, null, null, null, null, out totalCount);
 
                 // An order with no status stays on the display, and so does an order with no
                 // project. When a project uses the release workflow for storage monitors, an order

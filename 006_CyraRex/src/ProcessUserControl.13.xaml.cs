@@ -24,6 +24,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using Process = IxriNo.DataWarehouse.Models.Storable.Process;
+using ValidationError = IxriNo.DataWarehouse.Models.ValidationError;
 
 namespace CyraRex
 {
@@ -212,7 +213,7 @@ namespace CyraRex
 
                         processForExport.Add(process);
                         bool showValidationErrorResults = false;
-                        bool canBeValidated = ExportHandlerController.ProcessCanBeExported(owner, dataCollection, process, out showValidationErrorResults);
+                        bool canBeValidated = ExportHandlerController.ProcessCanBeExported(owner, dataCollection, process, ref showValidationErrorResults);
 
                         // Validation results are shown before the abort check, so the user also
                         // sees them for the process that stops the export.
@@ -483,7 +484,7 @@ namespace CyraRex
         /// </summary>
         public void CleanUpGarbage()
         {
-            foreach (ContextMenu contextMenu in _contextMenus)
+            foreach (System.Windows.Controls.ContextMenu contextMenu in _contextMenus)
             {
                 Auxiliaries.ClearCommandsForItemCollectionRecursive(contextMenu.Items);
             }

@@ -22,6 +22,8 @@ using IxriNo.Visuals.Resources;
 using Microsoft.Win32;
 using CyraRex.Handler;
 using CyraRex.Ribbon;
+using Process = IxriNo.DataWarehouse.Models.Storable.Process;
+using IxriNo.DataWarehouse;
 #pragma warning restore CS1591
 
 namespace CyraRex
@@ -145,7 +147,7 @@ namespace CyraRex
                                 // Loads every process of this root into the data collection. Only
                                 // runs for a non-empty hashcode, since an empty one would match
                                 // nothing useful.
-                                ProcessSqlFilter.Filter(DataCollection.CurrentInstance, rootProcessHashcodes: new List<string> { rootProcessHashcode }, count: out totalCount);
+                                ProcessSqlFilter.Filter(DataCollection.CurrentInstance, null, false, false, false, false, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, 0, null, null, null, null, new List<string> { rootProcessHashcode }, null, null, null, out totalCount);
                             }
                             // Runs after the reload so the root's remaining processes are in
                             // memory; rootProcess can be null when none of them are left.
@@ -286,7 +288,7 @@ namespace CyraRex
                                             int totalCount;
                                             // Loads the whole root before searching memory, so
                                             // processes of the root not yet loaded are also found.
-                                            ProcessSqlFilter.Filter(DataCollection.CurrentInstance, rootProcessHashcodes: new List<string> { process.RootProcessHashcode }, count: out totalCount);
+                                            ProcessSqlFilter.Filter(DataCollection.CurrentInstance, null, false, false, false, false, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, 0, null, null, null, null, new List<string> { process.RootProcessHashcode }, null, null, null, out totalCount);
                                         }
                                         // Already archived processes are skipped, as are ones
                                         // without a root hashcode.

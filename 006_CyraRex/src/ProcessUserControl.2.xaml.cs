@@ -978,9 +978,9 @@ namespace CyraRex
             _contextMenu =  new ProcessContextMenu(_dataCollection, _commandCollection, _bindingCollection);
             // The same builder is called three times so that each grid gets its own ContextMenu
             // instance rather than sharing one object.
-            ContextMenu context1 = _contextMenu.GetContextMenuProcesses(this);
-            ContextMenu context2 = _contextMenu.GetContextMenuProcesses(this);
-            ContextMenu context3 = _contextMenu.GetContextMenuProcesses(this);
+            System.Windows.Controls.ContextMenu context1 = _contextMenu.GetContextMenuProcesses(this);
+            System.Windows.Controls.ContextMenu context2 = _contextMenu.GetContextMenuProcesses(this);
+            System.Windows.Controls.ContextMenu context3 = _contextMenu.GetContextMenuProcesses(this);
             // All three menus are kept in _contextMenus as well as being assigned to the grids
             // below.
             _contextMenus.Add(context1);

@@ -516,85 +516,85 @@ namespace CyraRex
         /// </summary>
         private void ExportPrintPackingListExecuted(object sender, ExecutedRoutedEventArgs e)
         {
-            PackingListExportPdfPrintExecuted(1, PacklistType.PackingList, true);
+            PackingListExportPdfPrintExecuted(1, PacklistType.GroupedBySubGroup, true);
         }
 
         private void PdfExportPackingListExecuted(object sender, ExecutedRoutedEventArgs e)
         {
-            PackingListExportPdfPrintExecuted(0, PacklistType.PackingList, true);
+            PackingListExportPdfPrintExecuted(0, PacklistType.GroupedBySubGroup, true);
         }
 
         private void PdfDirectMailExportPackingListExecuted(object sender, ExecutedRoutedEventArgs e)
         {
             // DirectMail sends the exported PDF by mail; Outlook hands it to Outlook instead.
-            PackingListExportPdfPrintExecuted(0, PacklistType.PackingList, true, ExportType.Mail_Direct);
+            PackingListExportPdfPrintExecuted(0, PacklistType.GroupedBySubGroup, true, ExportType.Mail_Direct);
         }
 
         private void PdfMapiExportPackingListExecuted(object sender, ExecutedRoutedEventArgs e)
         {
-            PackingListExportPdfPrintExecuted(0, PacklistType.PackingList, true, ExportType.Mail_Mapi);
+            PackingListExportPdfPrintExecuted(0, PacklistType.GroupedBySubGroup, true, ExportType.Mail_Mapi);
         }
 
         private void ExportPrintSummarizedPackingListExecuted(object sender, ExecutedRoutedEventArgs e)
         {
-            PackingListExportPdfPrintExecuted(1, PacklistType.SummarizedPackingList, true);
+            PackingListExportPdfPrintExecuted(1, PacklistType.GroupedByArticleGroup, true);
         }
 
         private void PdfExportSummarizedPackingListExecuted(object sender, ExecutedRoutedEventArgs e)
         {
-            PackingListExportPdfPrintExecuted(0, PacklistType.SummarizedPackingList, true);
+            PackingListExportPdfPrintExecuted(0, PacklistType.GroupedByArticleGroup, true);
         }
 
         private void PdfDirectMailExportSummarizedPackingListExecuted(object sender, ExecutedRoutedEventArgs e)
         {
-            PackingListExportPdfPrintExecuted(0, PacklistType.SummarizedPackingList, true, ExportType.Mail_Direct);
+            PackingListExportPdfPrintExecuted(0, PacklistType.GroupedByArticleGroup, true, ExportType.Mail_Direct);
         }
 
         private void PdfMapiExportSummarizedPackingListExecuted(object sender, ExecutedRoutedEventArgs e)
         {
-            PackingListExportPdfPrintExecuted(0, PacklistType.SummarizedPackingList, true, ExportType.Mail_Mapi);
+            PackingListExportPdfPrintExecuted(0, PacklistType.GroupedByArticleGroup, true, ExportType.Mail_Mapi);
         }
 
         private void ExportPrintGroupedBySubGroupAndTradePackingListExecuted(object sender, ExecutedRoutedEventArgs e)
         {
-            PackingListExportPdfPrintExecuted(1, PacklistType.PackingListGroupedBySubGroupAndTrade, true);
+            PackingListExportPdfPrintExecuted(1, PacklistType.GroupedBySubGroupAndTrade, true);
         }
 
         private void PdfExportGroupedBySubGroupAndTradePackingListExecuted(object sender, ExecutedRoutedEventArgs e)
         {
-            PackingListExportPdfPrintExecuted(0, PacklistType.PackingListGroupedBySubGroupAndTrade, true);
+            PackingListExportPdfPrintExecuted(0, PacklistType.GroupedBySubGroupAndTrade, true);
         }
 
         private void PdfDirectMailExportGroupedBySubGroupAndTradePackingListExecuted(object sender,
             ExecutedRoutedEventArgs e)
         {
-            PackingListExportPdfPrintExecuted(0, PacklistType.PackingListGroupedBySubGroupAndTrade, true, ExportType.Mail_Direct);
+            PackingListExportPdfPrintExecuted(0, PacklistType.GroupedBySubGroupAndTrade, true, ExportType.Mail_Direct);
         }
 
         private void PdfMapiExportGroupedBySubGroupAndTradePackingListExecuted(object sender,
             ExecutedRoutedEventArgs e)
         {
-            PackingListExportPdfPrintExecuted(0, PacklistType.PackingListGroupedBySubGroupAndTrade, true, ExportType.Mail_Mapi);
+            PackingListExportPdfPrintExecuted(0, PacklistType.GroupedBySubGroupAndTrade, true, ExportType.Mail_Mapi);
         }
 
         private void ExportPrintGroupedByTradePackingListExecuted(object sender, ExecutedRoutedEventArgs e)
         {
-            PackingListExportPdfPrintExecuted(1, PacklistType.PackingListGroupedByTrade, true);
+            PackingListExportPdfPrintExecuted(1, PacklistType.GroupedByTrade, true);
         }
 
         private void PdfExportGroupedByTradePackingListExecuted(object sender, ExecutedRoutedEventArgs e)
         {
-            PackingListExportPdfPrintExecuted(0, PacklistType.PackingListGroupedByTrade, true);
+            PackingListExportPdfPrintExecuted(0, PacklistType.GroupedByTrade, true);
         }
 
         private void PdfDirectMailExportGroupedByTradePackingListExecuted(object sender, ExecutedRoutedEventArgs e)
         {
-            PackingListExportPdfPrintExecuted(0, PacklistType.PackingListGroupedByTrade, true, ExportType.Mail_Direct);
+            PackingListExportPdfPrintExecuted(0, PacklistType.GroupedByTrade, true, ExportType.Mail_Direct);
         }
 
         private void PdfMapiExportGroupedByTradePackingListExecuted(object sender, ExecutedRoutedEventArgs e)
         {
-            PackingListExportPdfPrintExecuted(0, PacklistType.PackingListGroupedByTrade, true, ExportType.Mail_Mapi);
+            PackingListExportPdfPrintExecuted(0, PacklistType.GroupedByTrade, true, ExportType.Mail_Mapi);
         }
 
 
@@ -604,35 +604,35 @@ namespace CyraRex
 
         private void CommandExportPdfNonGroupedPackingListExecuted(object sender, ExecutedRoutedEventArgs e)
         {
-            PackingListExportPdfPrintExecuted(0, PacklistType.NonGroupedPackingList, true);
+            PackingListExportPdfPrintExecuted(0, PacklistType.Regular, true);
         }
 
         private void CommandExportPdfDirectMailNonGroupedPackingListExecuted(object sender, ExecutedRoutedEventArgs e)
         {
-            PackingListExportPdfPrintExecuted(0, PacklistType.NonGroupedPackingList, true, ExportType.Mail_Direct);
+            PackingListExportPdfPrintExecuted(0, PacklistType.Regular, true, ExportType.Mail_Direct);
         }
 
         private void CommandExportPdfMapiNonGroupedPackingListExecuted(object sender, ExecutedRoutedEventArgs e)
         {
-            PackingListExportPdfPrintExecuted(0, PacklistType.NonGroupedPackingList, true, ExportType.Mail_Mapi);
+            PackingListExportPdfPrintExecuted(0, PacklistType.Regular, true, ExportType.Mail_Mapi);
         }
 
 
         private void CommandExportPrintNonGroupedPackingListExecuted(object sender, ExecutedRoutedEventArgs e)
         {
-            PackingListExportPdfPrintExecuted(1, PacklistType.NonGroupedPackingList, true);
+            PackingListExportPdfPrintExecuted(1, PacklistType.Regular, true);
         }
 
         private void CommandExportPrintNonGroupedPackingListShortExecuted(object sender, ExecutedRoutedEventArgs e)
         {
             // The short variants pass showOptions false and print without the options dialog.
-            PackingListExportPdfPrintExecuted(1, PacklistType.NonGroupedPackingList, false);
+            PackingListExportPdfPrintExecuted(1, PacklistType.Regular, false);
         }
 
 
         private void CommandExportPrintPackingListShortExecuted(object sender, ExecutedRoutedEventArgs e)
         {
-            PackingListExportPdfPrintExecuted(1, PacklistType.PackingList, false);
+            PackingListExportPdfPrintExecuted(1, PacklistType.GroupedBySubGroup, false);
         }
 
         /// <summary>

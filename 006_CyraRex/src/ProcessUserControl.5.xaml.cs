@@ -166,11 +166,11 @@ namespace CyraRex
 
                         SplashScreenFactory.StopSplashScreen();
 
-                        // NotGrouped selects the non-grouped settings. Every other PacklistType
+                        // Regular (not grouped) selects the non-grouped settings. Every other PacklistType
                         // counts as grouped, both here and for the printer name.
                         var showBackgroundImage =
                             GetShowBackgroundPacklist(dataCollection, pdfPrintSelectorSelectedIndex,
-                                (packlistType != PacklistType.NotGrouped));
+                                (packlistType != PacklistType.Regular));
 
                         // Only plain PDF export goes through PdfHandler. That path is the only one
                         // that saves background and printer choices, writes history, or marks the
@@ -207,7 +207,7 @@ namespace CyraRex
                                 // PDF/printout and grouped/non-grouped slot it was read from. It
                                 // is written even when the user cancels.
                                 SetShowBackgroundPacklist(dataCollection, pdfPrintSelectorSelectedIndex,
-                                    (packlistType != PacklistType.NotGrouped),
+                                    (packlistType != PacklistType.Regular),
                                     pdfHandler.CheckboxPrintBackground.IsChecked.Value);
 
                                 // The printer is remembered only for printouts, since index 1
@@ -215,7 +215,7 @@ namespace CyraRex
                                 if (pdfPrintSelectorSelectedIndex == 1)
                                 {
                                     SetLastUsedPrinterNamePacklist(dataCollection, pdfHandler.PrinterName,
-                                        (packlistType != PacklistType.NotGrouped));
+                                        (packlistType != PacklistType.Regular));
                                 }
 
                                 // Only a completed export counts. It writes a history entry, sets
@@ -633,11 +633,11 @@ namespace CyraRex
         {
             var printerName = string.Empty;
 
-            if (packlistType != PacklistType.NotGrouped && !string.IsNullOrEmpty(dataCollection.Configuration.LastUsedPrinterPackingList ))
+            if (packlistType != PacklistType.Regular && !string.IsNullOrEmpty(dataCollection.Configuration.LastUsedPrinterPackingList ))
             {
                 printerName = dataCollection.Configuration.LastUsedPrinterPackingList;
             }
-            else if (packlistType == PacklistType.NotGrouped && !string.IsNullOrEmpty(dataCollection.Configuration.LastUsedPrinterNonGroupedPackingList))
+            else if (packlistType == PacklistType.Regular && !string.IsNullOrEmpty(dataCollection.Configuration.LastUsedPrinterNonGroupedPackingList))
             {
                 printerName = dataCollection.Configuration.LastUsedPrinterNonGroupedPackingList;
 
@@ -653,7 +653,7 @@ namespace CyraRex
         }
 
         /// <summary>
-        /// groupArticles picks the slot: true for grouped, false for NotGrouped. An empty name
+        /// groupArticles picks the slot: true for grouped, false for Regular (not grouped). An empty name
         /// leaves both slots as they are.
         /// </summary>
         private static void SetLastUsedPrinterNamePacklist(DataCollection dataCollection, string printerName, bool groupArticles)

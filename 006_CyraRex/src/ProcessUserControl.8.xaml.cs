@@ -29,6 +29,7 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using System.Windows.Threading;
+using Process = IxriNo.DataWarehouse.Models.Storable.Process;
 
 namespace CyraRex
 {

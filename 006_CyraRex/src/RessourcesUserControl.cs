@@ -22,6 +22,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Diagnostics;
+using TextBlock = System.Windows.Controls.TextBlock;
 
 namespace CyraRex
 {

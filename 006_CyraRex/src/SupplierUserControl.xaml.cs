@@ -1566,7 +1566,7 @@ namespace CyraRex
 				DataGridSupplier.ItemsSource = SupplierSqlFilter.Filter(_dataCollection,
 					filterText, filterFirstname, filterLastname, personGroups, null, personVariations, assignments,
 					_dataCollection.CurrentClient, Ribbon.NumericUpDownLimit.Value,
-					ref resultCount);
+					out resultCount);
 				_dataCollection.Configuration.SupplierUserControlSQLLimit = Ribbon.NumericUpDownLimit.Value;
 
 				// A Company sort is added on every filter run. ReRenderDataGrid then applies the

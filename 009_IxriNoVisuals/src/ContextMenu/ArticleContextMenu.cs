@@ -2,6 +2,7 @@ using IxriNo.DataWarehouse;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Data;
 using System.Windows.Input;
 
 namespace IxriNo.Visuals.ContextMenu
@@ -14,11 +15,50 @@ namespace IxriNo.Visuals.ContextMenu
     {
         private DataCollection _dataCollection;
         private Dictionary<string, RoutedCommand> _commandCollection;
+        private Dictionary<string, Binding> _bindingCollection;
 
         public ArticleContextMenu(DataCollection dataCollection, Dictionary<string, RoutedCommand> commandCollection)
         {
             _dataCollection = dataCollection;
             _commandCollection = commandCollection;
+        }
+
+        /// <summary>
+        /// The bindings are the list's own settings (by key, e.g. "BindingSummarizeArticles") that
+        /// a menu item shows and switches; null when the list has none.
+        /// </summary>
+        public ArticleContextMenu(DataCollection dataCollection, Dictionary<string, RoutedCommand> commandCollection, Dictionary<string, Binding> bindingCollection)
+            : this(dataCollection, commandCollection)
+        {
+            _bindingCollection = bindingCollection;
+        }
+
+        /// <summary>
+        /// The menu of the article tab: edit, duplicate and delete, then print, PDF and CSV export,
+        /// then the summarize switch, labelled like the article ribbon's buttons.
+        /// </summary>
+        public System.Windows.Controls.ContextMenu GetContextMenuArticles(IInputElement target)
+        {
+            System.Windows.Controls.ContextMenu contextMenu = new System.Windows.Controls.ContextMenu();
+            contextMenu.Items.Add(CreateMenuItem("RibbonMediumEdit", "Edit", target));
+            contextMenu.Items.Add(CreateMenuItem("RibbonMediumCopy", "Duplicate", target));
+            contextMenu.Items.Add(CreateMenuItem("RibbonMediumDelete", "Remove", target));
+            contextMenu.Items.Add(new Separator());
+            contextMenu.Items.Add(CreateMenuItem("RibbonLargePrint", "PrintExport", target));
+            contextMenu.Items.Add(CreateMenuItem("RibbonLargePDF", "PDFExport", target));
+            contextMenu.Items.Add(CreateMenuItem("RibbonLargeCSV", "CSVExport", target));
+            if (_bindingCollection != null && _bindingCollection.ContainsKey("BindingSummarizeArticles"))
+            {
+                contextMenu.Items.Add(new Separator());
+                MenuItem summarizeItem = new MenuItem();
+                summarizeItem.Header = _dataCollection.Configuration.TranslationCollection.GetTranslation("CheckBoxSummarize");
+                summarizeItem.IsCheckable = true;
+                // The binding is two-way with the list as source, so checking the item switches
+                // the list between summaries and instances.
+                summarizeItem.SetBinding(MenuItem.IsCheckedProperty, _bindingCollection["BindingSummarizeArticles"]);
+                contextMenu.Items.Add(summarizeItem);
+            }
+            return contextMenu;
         }
 
         /// <summary>
