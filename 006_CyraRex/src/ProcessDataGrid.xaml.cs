@@ -168,8 +168,8 @@ namespace CyraRex
                 // A user with warehouses gets them preselected as both source and target filter,
                 // so a reset restores the user's own warehouses rather than showing every
                 // warehouse.
-                Ribbon.ComboBoxSourceWarehouse.SelectedItems = (IEnumerable)currentUsersWarehouses;
-                Ribbon.ComboBoxTargetWarehouse.SelectedItems = (IEnumerable)currentUsersWarehouses;
+                Ribbon.ComboBoxSourceWarehouse.SelectedItems = currentUsersWarehouses;
+                Ribbon.ComboBoxTargetWarehouse.SelectedItems = currentUsersWarehouses;
             }
 
             // The client filter is reset to the configured default client, not cleared; the lookup

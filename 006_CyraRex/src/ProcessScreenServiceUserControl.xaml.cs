@@ -210,8 +210,8 @@ namespace CyraRex
                             // one process is enough to open it. Without either, the double-click
                             // is silently ignored.
                             if (UserRightsController.ProoveUserRight(this._dataCollection.Configuration,
-                              this._dataCollection.CurrentUser.CombinedRightsBitMask, UserRightContainer.Process, UserRights.Edit)
-                              || ProcessController.AuthorisedForProcess(this._dataCollection, process, UserRights.Edit))
+                              this._dataCollection.CurrentUser.CombinedRightsBitMask, UserRightContainer.Process, "EDIT")
+                              || ProcessController.AuthorisedForProcess(this._dataCollection, process, "EDIT"))
                             {
                                 ProcessHandlerManager.Instance.OpenProcess(this._owner, this._dataCollection, process);
                             }

@@ -35,8 +35,8 @@ namespace CyraRex
             _threadUtilities = threadUtilities;
             Identification = identification;
 
-            // The Gantt control must be initialised in Process mode before AugmentForm fills it.
-            TimeTableGanttUserControl.Initialize(dataCollection, ProcessTimeTableGanttUserControl.TimeTableMode.Process);
+            // The Gantt control must be initialised in Multi mode before AugmentForm fills it.
+            TimeTableGanttUserControl.Initialize(dataCollection, ProcessTimeTableGanttUserControl.TimeTableMode.Multi);
             TimeTableGanttUserControl.AugmentForm();
         }
 

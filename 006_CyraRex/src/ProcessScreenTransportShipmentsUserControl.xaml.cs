@@ -9,6 +9,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
+using IxriNo.DataWarehouse.Controller;
 
 namespace CyraRex
 {

@@ -225,7 +225,7 @@ namespace CyraRex
             _lockFilter = true;
 
             Ribbon.ComboBoxFilterAgent.ItemsSource = _dataCollection.PersonUser.OrderBy(a => a.LastnameFirstname);
-            Ribbon.ComboBoxFilterType.ItemsSource = _dataCollection.CurrentUser.ProcessTypeRights.GetAllowedProcessTypes(includeConversionTypes: false);
+            Ribbon.ComboBoxFilterType.ItemsSource = _dataCollection.CurrentUser.ProcessTypeRights.GetAllowedProcessTypes(false);
             var processTypeVariations = ProcessVariation.GetObjectsUserSelectable(false);
             Ribbon.ComboBoxFilterVariation.ItemsSource = processTypeVariations;
             Ribbon.ComboBoxFilterProcessStatus.ItemsSource =

@@ -359,7 +359,7 @@ namespace CyraRex
                             // stays false. Otherwise the check decides, may fill the error and may
                             // set withDeliveries.
                             if (UserRightsController.ProoveUserRight(_dataCollection.Configuration, _dataCollection.CurrentUser.CombinedRightsBitMask, "PROCESS", "FORCE_ARCHIVE") ||
-                                ProcessController.ArchiveOfProcessIsPossible(_dataCollection, process, ref error, ref withDeliveries))
+                                ProcessController.ArchiveOfProcessIsPossible(_dataCollection, process, ref error, out withDeliveries))
                             {
                                 ProcessController.ArchiveProcess(_dataCollection, process, withDeliveries);
                             }
@@ -374,9 +374,9 @@ namespace CyraRex
                         foreach (var process in selectedProcesses)
                         {
                             List<ArticleSummary> massArticles = new List<ArticleSummary>();
-                            // Reloads with article categories after archiving, so the mass article
+                            // Reloads the whole process after archiving, so the mass article
                             // list reflects current storage places.
-                            process.Load(articleCategories: true);
+                            process.Load();
                             // Only mass articles with a storage place still reserved for this
                             // process are collected; positions without an article are skipped.
                             if (process.Positions != null) massArticles = process.Positions.Select(s => s.ArticleSummary).Where(w => w != null && w.ManagementType == ArticleManagementType.MassArticle).Where(p => p.WarehouseStoragePlaces.Any(c => c.ProcessHashcode == process.Hashcode)).ToList();

@@ -128,16 +128,16 @@ namespace CyraRex
         /// </summary>
         private void EnableRestrictionChecks()
         {
-            RestrictionController.EnableRestrictionChecks(TextBoxSelectedNet, OwnerType.Process, nameof(IxriNo.DataWarehouse.Models.Storable.Process.SelectedNet));
-            RestrictionController.EnableRestrictionChecks(TextBoxCalculatedCostNet, OwnerType.Process, nameof(IxriNo.DataWarehouse.Models.Storable.Process.CalculatedCostNet));
-            RestrictionController.EnableRestrictionChecks(TextBoxCalculatedContributionMargeNet, OwnerType.Process, nameof(IxriNo.DataWarehouse.Models.Storable.Process.CalculatedContributionMargeNet));
-            RestrictionController.EnableRestrictionChecks(TextBoxCalculatedContributionMargeNetFactor, OwnerType.Process, nameof(IxriNo.DataWarehouse.Models.Storable.Process.CalculatedContributionMargeNetFactor));
+            RestrictionController.EnableRestrictionChecks(TextBoxSelectedNet, OwnerType.Process, "SelectedNet");
+            RestrictionController.EnableRestrictionChecks(TextBoxCalculatedCostNet, OwnerType.Process, "CalculatedCostNet");
+            RestrictionController.EnableRestrictionChecks(TextBoxCalculatedContributionMargeNet, OwnerType.Process, "CalculatedContributionMargeNet");
+            RestrictionController.EnableRestrictionChecks(TextBoxCalculatedContributionMargeNetFactor, OwnerType.Process, "CalculatedContributionMargeNetFactor");
 
             // The flag is true only for InterfaceRestriction.Hidden, not for any weaker
             // restriction level.
-            IsRestrictedSelectedOutstandingDemands = RestrictionController.EnableRestrictionChecks(TextBoxSelectedOutstandingDemands, OwnerType.Process, nameof(IxriNo.DataWarehouse.Models.Storable.Process.SelectedOutstandingDemands)) == InterfaceRestriction.Hidden;
-            IsRestrictedSelectedPaid = RestrictionController.EnableRestrictionChecks(TextBoxSelectedPaid, OwnerType.Process, nameof(IxriNo.DataWarehouse.Models.Storable.Process.SelectedPaid)) == InterfaceRestriction.Hidden;
-            IsRestrictedNotInvoicedNet = RestrictionController.EnableRestrictionChecks(TextBoxNotInvoicedNet, OwnerType.Process, nameof(IxriNo.DataWarehouse.Models.Storable.Process.NotInvoicedNet)) == InterfaceRestriction.Hidden;
+            IsRestrictedSelectedOutstandingDemands = RestrictionController.EnableRestrictionChecks(TextBoxSelectedOutstandingDemands, OwnerType.Process, "SelectedOutstandingDemands") == InterfaceRestriction.Hidden;
+            IsRestrictedSelectedPaid = RestrictionController.EnableRestrictionChecks(TextBoxSelectedPaid, OwnerType.Process, "SelectedPaid") == InterfaceRestriction.Hidden;
+            IsRestrictedNotInvoicedNet = RestrictionController.EnableRestrictionChecks(TextBoxNotInvoicedNet, OwnerType.Process, "NotInvoicedNet") == InterfaceRestriction.Hidden;
         }
 
         #region Communication functions

@@ -151,7 +151,7 @@ namespace CyraRex
                             nodeConnection.AugmentArticles(dataCollection.ArticleInstances);
                         }
 
-                        process.FollowUpPositionNodeNetwork = nodeNetworkBuilder.NodeNetwork;
+                        process.FollowUpPositionNodeNetwork = (BasicNodeNetwork<Position, PositionFollowUpNodeConnection>)nodeNetworkBuilder.NodeNetwork;
 
                         var packlistExportable = new PacklistExportable();
                         packlistExportable.Process = process;
@@ -805,7 +805,7 @@ namespace CyraRex
             try
             {
                 var wizardHandler = new ProcessImportHandler(_owner, _dataCollection,
-                    ProcessImportType.Pytha)
+                    ProcessImportType.Pytha, null)
                 {
                     Owner = _owner
                 };
@@ -822,7 +822,7 @@ namespace CyraRex
             try
             {
                 var wizardHandler = new ProcessImportHandler(_owner, _dataCollection,
-                    ProcessImportType.EasyRaum)
+                    ProcessImportType.EasyRaum, null)
                 {
                     Owner = _owner
                 };
@@ -839,7 +839,7 @@ namespace CyraRex
             try
             {
                 var wizardHandler = new ProcessImportHandler(_owner, _dataCollection,
-                    ProcessImportType.LiNear)
+                    ProcessImportType.LiNear, null)
                 {
                     Owner = _owner
                 };
@@ -856,7 +856,7 @@ namespace CyraRex
             try
             {
                 var wizardHandler = new ProcessImportHandler(_owner, _dataCollection,
-                    ProcessImportType.SketchUp)
+                    ProcessImportType.SketchUp, null)
                 {
                     Owner = _owner
                 };

@@ -60,7 +60,7 @@ namespace CyraRex
 
         private void CommandExportPrintProcessShortExecuted(object sender, ExecutedRoutedEventArgs e)
         {
-            ExportPdfPrintExecuted(1, false);
+            ExportPdfPrintExecuted(1, false, ExportType.Pdf);
         }
 
         #region Edit

@@ -44,7 +44,7 @@ namespace CyraRex
 		{
 			try
 			{
-				SplashScreenFactory.ShowSplashScreen(SplashScreenType.LoadingControls);
+				SplashScreenFactory.ShowSplashScreen(SplashScreenFactory.SplashScreenType.LoadingControls);
 				// Archived processes are appended first so that the selection and the connection
 				// lookup below can also see service confirmations that are already archived.
 				_dataCollection.AppendArchivedProcesses();
@@ -206,7 +206,7 @@ namespace CyraRex
 					{
 						StoringProcessor.HandleStorable(newProcess);
 						_dataCollection.Processes.Add(newProcess);
-						HistoryHandlerController.AddHistory(_dataCollection, ProcessController.CreateHistoryForProcess(_dataCollection, newProcess, HistoryAction.GetAction(_dataCollection.Configuration, "CREATED")), setLastModifiedProperties: true);
+						HistoryHandlerController.AddHistory(_dataCollection, ProcessController.CreateHistoryForProcess(_dataCollection, newProcess, HistoryAction.GetAction(_dataCollection.Configuration, "CREATED")), true);
 					}
 				}
 				catch (Exception)
@@ -360,7 +360,7 @@ namespace CyraRex
 				var selectedProcess = _selectedItem as Process;
 				// A missing payment counts as a discount of 0. A null selection throws and is only
 				// logged.
-				var window = new CashDiscountCalculator(_dataCollection, selectedProcess.TotalPrecalculated, selectedProcess.Payment?.Discount ?? 0, selectedProcess.Currency, selectedProcess.Tax, overwrite: true);
+				var window = new CashDiscountCalculator(_dataCollection, selectedProcess.TotalPrecalculated, selectedProcess.Payment?.Discount ?? 0, selectedProcess.Currency, selectedProcess.Tax, true);
 				window.Owner = _owner;
 				window.ShowDialog();
 			}

@@ -56,7 +56,7 @@ namespace CyraRex
 					};
 					// The letter is wrapped as a single exportable, so all open payments print in
 					// one document rather than one per payment.
-					ExportHandlerController.ExportPdfPrint(_owner, _dataCollection, new List<IExportable>() { p }, decimal.Zero, true, TabManager.GetInstantiatedTabManager(), TabManagerTabs.Process.StringValue, true);
+					ExportHandlerController.ExportPdfPrint(_owner, _dataCollection, new List<IExportable>() { p }, 0, true, TabManager.GetInstantiatedTabManager(), TabManagerTabs.Process.StringValue, true);
 				}
 
 			}

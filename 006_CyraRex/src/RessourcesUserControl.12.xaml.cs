@@ -254,7 +254,7 @@ namespace CyraRex
 								// processor before the agent itself is removed, so none of them
 								// stays behind referring to a removed agent.
 								foreach (PersonClient clientPerson in _dataCollection.PersonClients
-										.Where(x => x.PersonId == selectedAgent.Hashcode))
+										.Where(x => x.PersonHashcode == selectedAgent.Hashcode))
 								{
 									clientPerson.IsDeleted = true;
 									_dataCollection.PersonClients.Remove(clientPerson);
@@ -359,7 +359,7 @@ namespace CyraRex
 				    ((FrameworkElement) originalSource).FindAncestor<DataGridRow>() != null)
 				    {
 				        // Handle command
-				        CommandEditAgent.Execute(null);
+				        CommandEditAgent.Execute(null, null);
 				    }
 				    
 			}
@@ -692,7 +692,7 @@ namespace CyraRex
 			{
 				// Only the left button opens the editor from the tree.
 				if (e.ChangedButton == MouseButton.Left)
-					CommandEditAgentsHierarchy.Execute(null);
+					CommandEditAgentsHierarchy.Execute(null, null);
 			}
 			catch (Exception ex)
 			{
@@ -1003,7 +1003,7 @@ namespace CyraRex
 				    ((FrameworkElement) originalSource).FindAncestor<DataGridRow>() != null)
 				    {
 				        // Handle command
-				        CommandEditProductionType.Execute(null);
+				        CommandEditProductionType.Execute(null, null);
 				    }
 				    
 			}

@@ -43,11 +43,11 @@ namespace CyraRex
                         RibbonCrew.TextBoxSearchUserControl.TextBoxSearch.Text,
                         null,
                         null,
-                        ComboBoxController.GetSelectedComboBoxItem<PersonGroup>(RibbonCrew.ComboBoxFilterPersonGroup),
-                        ComboBoxController.GetSelectedComboBoxItem<HireStatus>(RibbonCrew.ComboBoxFilterStatus),
-                        ComboBoxController.GetSelectedComboBoxItem<CrewSkill>(RibbonCrew.ComboBoxFilterSkill),
+                        ComboBoxController.GetSelectedComboBoxItem(RibbonCrew.ComboBoxFilterPersonGroup) as PersonGroup,
+                        ComboBoxController.GetSelectedComboBoxItem(RibbonCrew.ComboBoxFilterStatus) as HireStatus,
+                        ComboBoxController.GetSelectedComboBoxItem(RibbonCrew.ComboBoxFilterSkill) as CrewSkill,
                         WorkingDay.GetWorkingDayFromDateTime(_dataCollection.Configuration, _dataCollection.Client, RibbonCrew.DatePickerFilterAvailable.SelectedDate, RibbonCrew.DatePickerFilterAvailable.SelectedDate),
-                        ComboBoxController.GetSelectedComboBoxItem<AvailableStatus>(RibbonCrew.ComboBoxFilterAvailable),
+                        ComboBoxController.GetSelectedComboBoxItem(RibbonCrew.ComboBoxFilterAvailable) as AvailableStatus,
                         RibbonCrew.CheckBoxFilterHideClosed.IsChecked.GetValueOrDefault()));
                 }
             }

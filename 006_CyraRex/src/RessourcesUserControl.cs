@@ -200,7 +200,7 @@ namespace CyraRex
             // Each grid has its columns rendered before it is filled and sorted. The sort applies
             // to rows that already exist and to the configured columns. The first fill uses no
             // search text, so the grid shows the unfiltered list.
-            RefreshDataGridCrew(CrewSqlFilter.Filter(_dataCollection));
+            RefreshDataGridCrew(CrewSqlFilter.Filter(_dataCollection, null, null, null, null, null, null, null, null));
             FillCrewFilter();
             DataGridFactory.SortDataGrid(DataGridCrew);
 

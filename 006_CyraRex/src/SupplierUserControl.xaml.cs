@@ -478,7 +478,7 @@ namespace CyraRex
 			{
 				var addresshandler = new AddressHandler(_dataCollection, _personTypeSupplier,
 					PersonVariation.CompanyAddress, CyraRex.Handler.PersonChooseManager.Instance, false,
-					false, syncEnabled: false)
+					false, null)
 				{ Owner = _owner };
 				addresshandler.ShowSynchronizingTab(false);
 
@@ -576,7 +576,7 @@ namespace CyraRex
 					{
 						var addresshandler = new AddressHandler(_dataCollection, _personTypeSupplier,
 							CyraRex.Handler.PersonChooseManager.Instance, selected, false, false,
-							syncEnabled: false)
+							null)
 						{ Owner = _owner };
 						addresshandler.ShowSynchronizingTab(false);
 

@@ -50,7 +50,7 @@ namespace CyraRex
             // CheckLoaded hides the spinner once InitialLoading.AllLoaded holds. The hide goes
             // through Dispatcher.Invoke so it runs on the UI thread whichever thread the callback
             // comes from.
-            Controller.InitialLoading.CheckLoaded(this, () => { return Controller.InitialLoading.AllLoaded; }, () => { this.Dispatcher.Invoke(() => { InitialLoadingSpinner.Visibility = Visibility.Hidden; }); });
+            InitialLoading.CheckLoaded(this, () => { return InitialLoading.AllLoaded; }, () => { this.Dispatcher.Invoke(() => { InitialLoadingSpinner.Visibility = Visibility.Hidden; }); });
             InitialLoadingSpinner.ToolTip = dataCollection.Configuration.TranslationCollection.GetTranslation("InitialLoadingWaitForData");
 
             this._owner = owner;

@@ -94,7 +94,7 @@ namespace IxriNo.DataWarehouse.Controller
         }
         #endregion
 
-        public static List<BaseArticleGroup> AugmentWithParents(List<BaseArticleGroup> groups)
+        public static List<BaseArticleGroup> AugmentWithParents(this List<BaseArticleGroup> groups)
         {
             List<BaseArticleGroup> returnList = new List<BaseArticleGroup>();
 

@@ -181,6 +181,14 @@ namespace IxriNo.Visuals.Controller
         }
 
         /// <summary>
+        /// Binds the command to Ctrl+key on the element (as Auxiliaries.AddKeyGesture does).
+        /// </summary>
+        public static void AddKeyGesture(this FrameworkElement element, Key key, RoutedCommand command)
+        {
+            Auxiliaries.AddKeyGesture(element, key, ModifierKeys.Control, command);
+        }
+
+        /// <summary>
         /// True once the window has been closed (it then has no window handle any more); a window
         /// whose closing was cancelled is not closed.
         /// </summary>

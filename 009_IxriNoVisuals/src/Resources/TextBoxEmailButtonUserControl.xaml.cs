@@ -18,7 +18,7 @@ namespace IxriNo.Visuals.Resources
         public TextBoxEmailButtonUserControl()
         {
             InitializeComponent();
-            EmailButton.Click = EmailButton_Click;
+            EmailButton.Click = ButtonEmail_Click;
         }
 
         public string Email
@@ -43,7 +43,7 @@ namespace IxriNo.Visuals.Resources
             TextBoxEmail.IsReadOnly = isReadOnly;
         }
 
-        private void EmailButton_Click(object sender, RoutedEventArgs e)
+        public void ButtonEmail_Click(object sender, RoutedEventArgs e)
         {
             try
             {

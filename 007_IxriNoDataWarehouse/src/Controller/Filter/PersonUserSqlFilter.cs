@@ -15,7 +15,7 @@ namespace IxriNo.DataWarehouse.Controller.Filter
     public class PersonUserSqlFilter
     {
 
-        public static List<PersonUser> Filter(DataCollection dataCollection, string text, string filterColumn, string filterDetail)
+        public static List<PersonUser> Filter(DataCollection dataCollection, string text, string filterColumn = null, string filterDetail = null)
         {
             // With neither text nor detail there is no condition to apply, so all loaded users are
             // returned without querying.
