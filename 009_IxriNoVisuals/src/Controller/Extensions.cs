@@ -181,7 +181,8 @@ namespace IxriNo.Visuals.Controller
         }
 
         /// <summary>
-        /// Binds the command to Ctrl+key on the element (as Auxiliaries.AddKeyGesture does).
+        /// Binds the command to Ctrl+key on the element (as Auxiliaries.AddKeyGesture does for
+        /// user controls and windows).
         /// </summary>
         public static void AddKeyGesture(this FrameworkElement element, Key key, RoutedCommand command)
         {
