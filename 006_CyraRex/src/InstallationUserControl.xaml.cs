@@ -44,7 +44,7 @@ namespace CyraRex
 
         private System.Collections.Generic.Dictionary<string, RoutedCommand> _commandCollection = new System.Collections.Generic.Dictionary<string, RoutedCommand>();
 
-        public System.Collections.Generic.List<ContextMenu> _contextMenus = new System.Collections.Generic.List<ContextMenu>();
+        public System.Collections.Generic.List<System.Windows.Controls.ContextMenu> _contextMenus = new System.Collections.Generic.List<System.Windows.Controls.ContextMenu>();
 
         #endregion Command declarations
 
@@ -307,29 +307,29 @@ namespace CyraRex
             ProcessSqlFilter.Filter(
                         DataCollection.CurrentInstance,
                         null,
-                        reloadFilterCriteria: false,
-                        saveFilterCriteria: false,
-                        useShowDeactivatedProcesses: false,
-                        useOldAssignments: false,
+                        false,
+                        false,
+                        false,
+                        false,
                         null,
                         null,
-                        ProcessTypes: IxriNo.DataWarehouse.Controller.Extensions.SingleObjectToList<ProcessType>(ProcessType.SellingProcess),
-                        ProcessVariation: IxriNo.DataWarehouse.Controller.Extensions.SingleObjectToList<ProcessVariation>(ProcessVariation.Confirmation),
-                        processReportType: null,
+                        IxriNo.DataWarehouse.Controller.Extensions.SingleObjectToList<ProcessType>(ProcessType.SellingProcess),
+                        IxriNo.DataWarehouse.Controller.Extensions.SingleObjectToList<ProcessVariation>(ProcessVariation.Confirmation),
+                        null,
                         default(DateTime?),
                         default(DateTime?),
-                        dateSearhMode: null,
                         null,
                         null,
                         null,
                         null,
                         null,
-                        ProcessContainsArticleTypes: null,
+                        null,
+                        null,
                         null,
                         null,
                         0,
-                        ProcessProjects: null,
-                        ProcessFilterText: null,
+                        null,
+                        null,
                         null, null,
                         null,
                         null,
@@ -400,7 +400,7 @@ namespace CyraRex
         {
             // Each context menu's commands are cleared recursively before the list itself is
             // emptied.
-            foreach (ContextMenu contextMenu in this._contextMenus)
+            foreach (System.Windows.Controls.ContextMenu contextMenu in this._contextMenus)
             {
                 Auxiliaries.ClearCommandsForItemCollectionRecursive(contextMenu.Items);
             }

@@ -21,7 +21,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Input;
-using static IxriNo.DataWarehouse.Models.Storable.Generator.EmailConfigurationHelper;
 
 #endregion Using directives
 
@@ -414,7 +413,7 @@ namespace CyraRex {
 			// equivalent sequence.
 			DataGridProcesses.ItemsSource = null;
 			int totalCount;
-			DataGridProcesses.ItemsSource = ProcessSqlFilter.Filter(_dataCollection, Ribbon.TextBoxSearchUserControl.TextBoxSearch.Text, Ribbon.CheckBoxFilterHideClosed.IsChecked.Value, filterProcessStatusLeadButNotNew: false, filterProcessStatusEditingButNotNew: false, onlyComingEvents: Ribbon.CheckBoxFilterOnlyComingEvents.IsChecked.Value, filterPersonUsers: null, filterAssignedPersonUser: null, filterProcessTypes: new List<ProcessType>() { ProcessType.SellingProcess }, filterProcessVariations: new List<ProcessVariation>() {ProcessVariation.Confirmation}, filterProcessReportType: null, startDate: Ribbon.DatePickerStartDate.SelectedDate, endDate: Ribbon.DatePickerEndDate.SelectedDate, processFilterDateSearchMode: (ProcessFilterDateSearchMode)Ribbon.ComboBoxFilterDateType.SelectedItem, filterStringClientDetailsHashcode: null, filterPriority: null, filterSourceWarehouses: null, filterTargetWarehouses: null, filterProductionType: null, filterProcessContainsArticleTypeStatuses: null, filterClients: filterClients, filterStatus: null, filterProjectStatus: ProjectStatusFilter.AllProjects, filterAssignedProjects: null, processName: null, filterGroup: null, filterPersonAssignment: null, filterRegions: null, filterCities: null, filterProcessReferences: null, removeCountToBill: null, out totalCount, filterPostCodes: null).Where(p => ProcessController.AuthorisedForProcess(_dataCollection, p, nameof(SecurityPrivilegeEnum.USEPLANNINGTAB)));
+			DataGridProcesses.ItemsSource = ProcessSqlFilter.Filter(_dataCollection, Ribbon.TextBoxSearchUserControl.TextBoxSearch.Text, Ribbon.CheckBoxFilterHideClosed.IsChecked.Value, false, false, Ribbon.CheckBoxFilterOnlyComingEvents.IsChecked.Value, null, null, new List<ProcessType>() { ProcessType.SellingProcess }, new List<ProcessVariation>() {ProcessVariation.Confirmation}, null, Ribbon.DatePickerStartDate.SelectedDate, Ribbon.DatePickerEndDate.SelectedDate, (ProcessFilterDateSearchMode)Ribbon.ComboBoxFilterDateType.SelectedItem, null, null, null, null, null, null, filterClients, null, 0, null, null, null, null, null, null, null, null, out totalCount, null).Where(p => ProcessController.AuthorisedForProcess(_dataCollection, p, "USEPLANNINGTAB"));
 
 
 			#region Save user settings for filter DateType

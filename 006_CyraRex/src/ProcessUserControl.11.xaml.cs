@@ -21,10 +21,7 @@ using System.Windows.Data;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Xml.Linq;
-using Translation = IxriNo.DataWarehouse.Impl.Localization.Translation;
-using SalesRepresentative = IxriNo.DataWarehouse.Models.Storable.SalesRepresentative;
 using Input = System.Windows.Input;
-using VisualBasic = IxriNo.Core.Storing.Helpers.Microsoft.VisualBasic;
 using System.Windows.Threading;
 using Microsoft.Win32;
 using DataGridFactory = IxriNo.Visuals.Controller.DataGridFactory;
@@ -39,10 +36,7 @@ using System.Windows.Media.Effects;
 using System.ComponentModel.Design;
 using System.Management;
 using TransferModels = RenreTra.TransferModels;
-using TransferQuery = IxriNo.Visuals.Extension.TransferQuery;
-using GanttChartRessource = IxriNo.Visuals.Resources.Gantt.GanttChart;
 using System.Windows.Markup;
-using GanttChart = IxriNo.Visuals.Controls.Basic.GanttChart;
 using CyraRex.Ribbon;
 using System.Windows.Controls.Ribbon;
 using CommandManager = System.Windows.Input.CommandManager;
@@ -126,40 +120,40 @@ namespace CyraRex
                     // hashcode alone and also returns closed processes; the page count is
                     // discarded.
                     ProcessSqlFilter.Filter(DataCollection.CurrentInstance,
-                        searchTerm: null,
-                        hideClosed: false,
-                        completedIsPrimary: false,
-                        searchDateSearchMode: false,
-                        withRemarksOnly: false,
-                        agents: null,
-                        client: null,
-                        processTypes: null,
-                        processVariation: null,
-                        processReportTypes: null,
-                        startDate: null,
-                        endDate: null,
-                        processFilterDateSearchModes: null,
-                        projectName: null,
-                        priority: null,
-                        sourceWarehouses: null,
-                        targetWarehouses: null,
-                        productionType: null,
-                        containsArticleTypeStatus: null,
-                        customerGroup: null,
-                        processStatus: null,
-                        probability: 0,
-                        processProjects: null,
-                        summaryTerm: null,
-                        personGroup: null,
-                        salesRepresentative: null,
-                        rootProcessHashcodes: new List<string>
+                        null,
+                        false,
+                        false,
+                        false,
+                        false,
+                        null,
+                        null,
+                        null,
+                        null,
+                        null,
+                        null,
+                        null,
+                        null,
+                        null,
+                        null,
+                        null,
+                        null,
+                        null,
+                        null,
+                        null,
+                        null,
+                        0,
+                        null,
+                        null,
+                        null,
+                        null,
+                        new List<string>
                         {
                             ((Process)selected).RootProcessHashcode
                         },
-                        logicalOperatorOverride: null,
-                        processCustomFields: null,
-                        invoiceType: null,
-                        totalPages: out _);
+                        null,
+                        null,
+                        null,
+                        out _);
                 }
 
                 // Connected processes are taken from the data collection rather than the query
@@ -231,7 +225,7 @@ namespace CyraRex
             _lockFilter = true;
 
             Ribbon.ComboBoxFilterAgent.ItemsSource = _dataCollection.PersonUser.OrderBy(a => a.LastnameFirstname);
-            Ribbon.ComboBoxFilterType.ItemsSource = _dataCollection.CurrentUser.ProcessTypeRights.GetAllowedProcessTypes(includeConversionTypes: false);
+            Ribbon.ComboBoxFilterType.ItemsSource = _dataCollection.CurrentUser.ProcessTypeRights.GetAllowedProcessTypes(false);
             var processTypeVariations = ProcessVariation.GetObjectsUserSelectable(false);
             Ribbon.ComboBoxFilterVariation.ItemsSource = processTypeVariations;
             Ribbon.ComboBoxFilterProcessStatus.ItemsSource =

@@ -23,6 +23,8 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
+using Process = IxriNo.DataWarehouse.Models.Storable.Process;
+using ValidationError = IxriNo.DataWarehouse.Models.ValidationError;
 
 namespace CyraRex
 {
@@ -186,7 +188,7 @@ namespace CyraRex
         /// occurred. Other exception types pass through to the caller, though the splash screen is
         /// still closed.
         /// </summary>
-        public static string ExportPdfPrint(Window owner, DataCollection dataCollection, IList processList, int printPdfIndex, bool invokedByEditor = false, bool showOptions = true, bool loadProcess = true, ExportType exportType = ExportType.Standard, ExportPdfType exportPdfType = null, bool includingAttachments = true)
+        public static string ExportPdfPrint(Window owner, DataCollection dataCollection, IList processList, int printPdfIndex, bool invokedByEditor = false, bool showOptions = true, bool loadProcess = true, ExportType exportType = ExportType.Pdf, ExportPdfType exportPdfType = null, bool includingAttachments = true)
         {
             string printedPdfPath = string.Empty;
             SplashScreenFactory.ShowSplashScreen(SplashScreenFactory.SplashScreenType.Validating);
@@ -211,7 +213,7 @@ namespace CyraRex
 
                         processForExport.Add(process);
                         bool showValidationErrorResults = false;
-                        bool canBeValidated = ExportHandlerController.ProcessCanBeExported(owner, dataCollection, process, out showValidationErrorResults);
+                        bool canBeValidated = ExportHandlerController.ProcessCanBeExported(owner, dataCollection, process, ref showValidationErrorResults);
 
                         // Validation results are shown before the abort check, so the user also
                         // sees them for the process that stops the export.
@@ -482,7 +484,7 @@ namespace CyraRex
         /// </summary>
         public void CleanUpGarbage()
         {
-            foreach (ContextMenu contextMenu in _contextMenus)
+            foreach (System.Windows.Controls.ContextMenu contextMenu in _contextMenus)
             {
                 Auxiliaries.ClearCommandsForItemCollectionRecursive(contextMenu.Items);
             }

@@ -22,6 +22,8 @@ using IxriNo.Visuals.Resources;
 using Microsoft.Win32;
 using CyraRex.Handler;
 using CyraRex.Ribbon;
+using Process = IxriNo.DataWarehouse.Models.Storable.Process;
+using IxriNo.DataWarehouse;
 #pragma warning restore CS1591
 
 namespace CyraRex
@@ -145,7 +147,7 @@ namespace CyraRex
                                 // Loads every process of this root into the data collection. Only
                                 // runs for a non-empty hashcode, since an empty one would match
                                 // nothing useful.
-                                ProcessSqlFilter.Filter(DataCollection.CurrentInstance, rootProcessHashcodes: new List<string> { rootProcessHashcode }, count: out totalCount);
+                                ProcessSqlFilter.Filter(DataCollection.CurrentInstance, null, false, false, false, false, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, 0, null, null, null, null, new List<string> { rootProcessHashcode }, null, null, null, out totalCount);
                             }
                             // Runs after the reload so the root's remaining processes are in
                             // memory; rootProcess can be null when none of them are left.
@@ -286,7 +288,7 @@ namespace CyraRex
                                             int totalCount;
                                             // Loads the whole root before searching memory, so
                                             // processes of the root not yet loaded are also found.
-                                            ProcessSqlFilter.Filter(DataCollection.CurrentInstance, rootProcessHashcodes: new List<string> { process.RootProcessHashcode }, count: out totalCount);
+                                            ProcessSqlFilter.Filter(DataCollection.CurrentInstance, null, false, false, false, false, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, 0, null, null, null, null, new List<string> { process.RootProcessHashcode }, null, null, null, out totalCount);
                                         }
                                         // Already archived processes are skipped, as are ones
                                         // without a root hashcode.
@@ -357,7 +359,7 @@ namespace CyraRex
                             // stays false. Otherwise the check decides, may fill the error and may
                             // set withDeliveries.
                             if (UserRightsController.ProoveUserRight(_dataCollection.Configuration, _dataCollection.CurrentUser.CombinedRightsBitMask, "PROCESS", "FORCE_ARCHIVE") ||
-                                ProcessController.ArchiveOfProcessIsPossible(_dataCollection, process, ref error, ref withDeliveries))
+                                ProcessController.ArchiveOfProcessIsPossible(_dataCollection, process, ref error, out withDeliveries))
                             {
                                 ProcessController.ArchiveProcess(_dataCollection, process, withDeliveries);
                             }
@@ -372,9 +374,9 @@ namespace CyraRex
                         foreach (var process in selectedProcesses)
                         {
                             List<ArticleSummary> massArticles = new List<ArticleSummary>();
-                            // Reloads with article categories after archiving, so the mass article
+                            // Reloads the whole process after archiving, so the mass article
                             // list reflects current storage places.
-                            process.Load(articleCategories: true);
+                            process.Load();
                             // Only mass articles with a storage place still reserved for this
                             // process are collected; positions without an article are skipped.
                             if (process.Positions != null) massArticles = process.Positions.Select(s => s.ArticleSummary).Where(w => w != null && w.ManagementType == ArticleManagementType.MassArticle).Where(p => p.WarehouseStoragePlaces.Any(c => c.ProcessHashcode == process.Hashcode)).ToList();

@@ -28,7 +28,6 @@ using DataGridColumn = System.Windows.Controls.DataGridColumn;
 using DataGridRow = System.Windows.Controls.DataGridRow;
 using DataGridTextColumn = System.Windows.Controls.DataGridTextColumn;
 using MessageBox = System.Windows.MessageBox;
-using Task = IxriNo.DataWarehouse.Models.Storable.Task;
 using UserControl = System.Windows.Controls.UserControl;
 
 namespace CyraRex
@@ -129,16 +128,16 @@ namespace CyraRex
         /// </summary>
         private void EnableRestrictionChecks()
         {
-            RestrictionController.EnableRestrictionChecks(TextBoxSelectedNet, OwnerType.Process, nameof(IxriNo.DataWarehouse.Models.Storable.Process.SelectedNet));
-            RestrictionController.EnableRestrictionChecks(TextBoxCalculatedCostNet, OwnerType.Process, nameof(IxriNo.DataWarehouse.Models.Storable.Process.CalculatedCostNet));
-            RestrictionController.EnableRestrictionChecks(TextBoxCalculatedContributionMargeNet, OwnerType.Process, nameof(IxriNo.DataWarehouse.Models.Storable.Process.CalculatedContributionMargeNet));
-            RestrictionController.EnableRestrictionChecks(TextBoxCalculatedContributionMargeNetFactor, OwnerType.Process, nameof(IxriNo.DataWarehouse.Models.Storable.Process.CalculatedContributionMargeNetFactor));
+            RestrictionController.EnableRestrictionChecks(TextBoxSelectedNet, OwnerType.Process, "SelectedNet");
+            RestrictionController.EnableRestrictionChecks(TextBoxCalculatedCostNet, OwnerType.Process, "CalculatedCostNet");
+            RestrictionController.EnableRestrictionChecks(TextBoxCalculatedContributionMargeNet, OwnerType.Process, "CalculatedContributionMargeNet");
+            RestrictionController.EnableRestrictionChecks(TextBoxCalculatedContributionMargeNetFactor, OwnerType.Process, "CalculatedContributionMargeNetFactor");
 
             // The flag is true only for InterfaceRestriction.Hidden, not for any weaker
             // restriction level.
-            IsRestrictedSelectedOutstandingDemands = RestrictionController.EnableRestrictionChecks(TextBoxSelectedOutstandingDemands, OwnerType.Process, nameof(IxriNo.DataWarehouse.Models.Storable.Process.SelectedOutstandingDemands)) == InterfaceRestriction.Hidden;
-            IsRestrictedSelectedPaid = RestrictionController.EnableRestrictionChecks(TextBoxSelectedPaid, OwnerType.Process, nameof(IxriNo.DataWarehouse.Models.Storable.Process.SelectedPaid)) == InterfaceRestriction.Hidden;
-            IsRestrictedNotInvoicedNet = RestrictionController.EnableRestrictionChecks(TextBoxNotInvoicedNet, OwnerType.Process, nameof(IxriNo.DataWarehouse.Models.Storable.Process.NotInvoicedNet)) == InterfaceRestriction.Hidden;
+            IsRestrictedSelectedOutstandingDemands = RestrictionController.EnableRestrictionChecks(TextBoxSelectedOutstandingDemands, OwnerType.Process, "SelectedOutstandingDemands") == InterfaceRestriction.Hidden;
+            IsRestrictedSelectedPaid = RestrictionController.EnableRestrictionChecks(TextBoxSelectedPaid, OwnerType.Process, "SelectedPaid") == InterfaceRestriction.Hidden;
+            IsRestrictedNotInvoicedNet = RestrictionController.EnableRestrictionChecks(TextBoxNotInvoicedNet, OwnerType.Process, "NotInvoicedNet") == InterfaceRestriction.Hidden;
         }
 
         #region Communication functions
@@ -517,85 +516,85 @@ namespace CyraRex
         /// </summary>
         private void ExportPrintPackingListExecuted(object sender, ExecutedRoutedEventArgs e)
         {
-            PackingListExportPdfPrintExecuted(1, PacklistType.PackingList, true);
+            PackingListExportPdfPrintExecuted(1, PacklistType.GroupedBySubGroup, true);
         }
 
         private void PdfExportPackingListExecuted(object sender, ExecutedRoutedEventArgs e)
         {
-            PackingListExportPdfPrintExecuted(0, PacklistType.PackingList, true);
+            PackingListExportPdfPrintExecuted(0, PacklistType.GroupedBySubGroup, true);
         }
 
         private void PdfDirectMailExportPackingListExecuted(object sender, ExecutedRoutedEventArgs e)
         {
             // DirectMail sends the exported PDF by mail; Outlook hands it to Outlook instead.
-            PackingListExportPdfPrintExecuted(0, PacklistType.PackingList, true, ExportType.DirectMail);
+            PackingListExportPdfPrintExecuted(0, PacklistType.GroupedBySubGroup, true, ExportType.Mail_Direct);
         }
 
         private void PdfMapiExportPackingListExecuted(object sender, ExecutedRoutedEventArgs e)
         {
-            PackingListExportPdfPrintExecuted(0, PacklistType.PackingList, true, ExportType.Outlook);
+            PackingListExportPdfPrintExecuted(0, PacklistType.GroupedBySubGroup, true, ExportType.Mail_Mapi);
         }
 
         private void ExportPrintSummarizedPackingListExecuted(object sender, ExecutedRoutedEventArgs e)
         {
-            PackingListExportPdfPrintExecuted(1, PacklistType.SummarizedPackingList, true);
+            PackingListExportPdfPrintExecuted(1, PacklistType.GroupedByArticleGroup, true);
         }
 
         private void PdfExportSummarizedPackingListExecuted(object sender, ExecutedRoutedEventArgs e)
         {
-            PackingListExportPdfPrintExecuted(0, PacklistType.SummarizedPackingList, true);
+            PackingListExportPdfPrintExecuted(0, PacklistType.GroupedByArticleGroup, true);
         }
 
         private void PdfDirectMailExportSummarizedPackingListExecuted(object sender, ExecutedRoutedEventArgs e)
         {
-            PackingListExportPdfPrintExecuted(0, PacklistType.SummarizedPackingList, true, ExportType.DirectMail);
+            PackingListExportPdfPrintExecuted(0, PacklistType.GroupedByArticleGroup, true, ExportType.Mail_Direct);
         }
 
         private void PdfMapiExportSummarizedPackingListExecuted(object sender, ExecutedRoutedEventArgs e)
         {
-            PackingListExportPdfPrintExecuted(0, PacklistType.SummarizedPackingList, true, ExportType.Outlook);
+            PackingListExportPdfPrintExecuted(0, PacklistType.GroupedByArticleGroup, true, ExportType.Mail_Mapi);
         }
 
         private void ExportPrintGroupedBySubGroupAndTradePackingListExecuted(object sender, ExecutedRoutedEventArgs e)
         {
-            PackingListExportPdfPrintExecuted(1, PacklistType.PackingListGroupedBySubGroupAndTrade, true);
+            PackingListExportPdfPrintExecuted(1, PacklistType.GroupedBySubGroupAndTrade, true);
         }
 
         private void PdfExportGroupedBySubGroupAndTradePackingListExecuted(object sender, ExecutedRoutedEventArgs e)
         {
-            PackingListExportPdfPrintExecuted(0, PacklistType.PackingListGroupedBySubGroupAndTrade, true);
+            PackingListExportPdfPrintExecuted(0, PacklistType.GroupedBySubGroupAndTrade, true);
         }
 
         private void PdfDirectMailExportGroupedBySubGroupAndTradePackingListExecuted(object sender,
             ExecutedRoutedEventArgs e)
         {
-            PackingListExportPdfPrintExecuted(0, PacklistType.PackingListGroupedBySubGroupAndTrade, true, ExportType.DirectMail);
+            PackingListExportPdfPrintExecuted(0, PacklistType.GroupedBySubGroupAndTrade, true, ExportType.Mail_Direct);
         }
 
         private void PdfMapiExportGroupedBySubGroupAndTradePackingListExecuted(object sender,
             ExecutedRoutedEventArgs e)
         {
-            PackingListExportPdfPrintExecuted(0, PacklistType.PackingListGroupedBySubGroupAndTrade, true, ExportType.Outlook);
+            PackingListExportPdfPrintExecuted(0, PacklistType.GroupedBySubGroupAndTrade, true, ExportType.Mail_Mapi);
         }
 
         private void ExportPrintGroupedByTradePackingListExecuted(object sender, ExecutedRoutedEventArgs e)
         {
-            PackingListExportPdfPrintExecuted(1, PacklistType.PackingListGroupedByTrade, true);
+            PackingListExportPdfPrintExecuted(1, PacklistType.GroupedByTrade, true);
         }
 
         private void PdfExportGroupedByTradePackingListExecuted(object sender, ExecutedRoutedEventArgs e)
         {
-            PackingListExportPdfPrintExecuted(0, PacklistType.PackingListGroupedByTrade, true);
+            PackingListExportPdfPrintExecuted(0, PacklistType.GroupedByTrade, true);
         }
 
         private void PdfDirectMailExportGroupedByTradePackingListExecuted(object sender, ExecutedRoutedEventArgs e)
         {
-            PackingListExportPdfPrintExecuted(0, PacklistType.PackingListGroupedByTrade, true, ExportType.DirectMail);
+            PackingListExportPdfPrintExecuted(0, PacklistType.GroupedByTrade, true, ExportType.Mail_Direct);
         }
 
         private void PdfMapiExportGroupedByTradePackingListExecuted(object sender, ExecutedRoutedEventArgs e)
         {
-            PackingListExportPdfPrintExecuted(0, PacklistType.PackingListGroupedByTrade, true, ExportType.Outlook);
+            PackingListExportPdfPrintExecuted(0, PacklistType.GroupedByTrade, true, ExportType.Mail_Mapi);
         }
 
 
@@ -605,35 +604,35 @@ namespace CyraRex
 
         private void CommandExportPdfNonGroupedPackingListExecuted(object sender, ExecutedRoutedEventArgs e)
         {
-            PackingListExportPdfPrintExecuted(0, PacklistType.NonGroupedPackingList, true);
+            PackingListExportPdfPrintExecuted(0, PacklistType.Regular, true);
         }
 
         private void CommandExportPdfDirectMailNonGroupedPackingListExecuted(object sender, ExecutedRoutedEventArgs e)
         {
-            PackingListExportPdfPrintExecuted(0, PacklistType.NonGroupedPackingList, true, ExportType.DirectMail);
+            PackingListExportPdfPrintExecuted(0, PacklistType.Regular, true, ExportType.Mail_Direct);
         }
 
         private void CommandExportPdfMapiNonGroupedPackingListExecuted(object sender, ExecutedRoutedEventArgs e)
         {
-            PackingListExportPdfPrintExecuted(0, PacklistType.NonGroupedPackingList, true, ExportType.Outlook);
+            PackingListExportPdfPrintExecuted(0, PacklistType.Regular, true, ExportType.Mail_Mapi);
         }
 
 
         private void CommandExportPrintNonGroupedPackingListExecuted(object sender, ExecutedRoutedEventArgs e)
         {
-            PackingListExportPdfPrintExecuted(1, PacklistType.NonGroupedPackingList, true);
+            PackingListExportPdfPrintExecuted(1, PacklistType.Regular, true);
         }
 
         private void CommandExportPrintNonGroupedPackingListShortExecuted(object sender, ExecutedRoutedEventArgs e)
         {
             // The short variants pass showOptions false and print without the options dialog.
-            PackingListExportPdfPrintExecuted(1, PacklistType.NonGroupedPackingList, false);
+            PackingListExportPdfPrintExecuted(1, PacklistType.Regular, false);
         }
 
 
         private void CommandExportPrintPackingListShortExecuted(object sender, ExecutedRoutedEventArgs e)
         {
-            PackingListExportPdfPrintExecuted(1, PacklistType.PackingList, false);
+            PackingListExportPdfPrintExecuted(1, PacklistType.GroupedBySubGroup, false);
         }
 
         /// <summary>
@@ -641,7 +640,7 @@ namespace CyraRex
         /// when nothing or a non-process is selected, and the overload must handle that.
         /// </summary>
         private void PackingListExportPdfPrintExecuted(int pdfPrintSelectorSelectedIndex,
-            PacklistType packlistType, bool showOptions, ExportType type = ExportType.UndefinedExportType)
+            PacklistType packlistType, bool showOptions, ExportType type = ExportType.Pdf)
         {
             PackingListExportPdfPrintExecuted(_owner, _dataCollection,
                 _selectedItem as IxriNo.DataWarehouse.Models.Storable.Process, pdfPrintSelectorSelectedIndex,

@@ -60,7 +60,7 @@ namespace CyraRex
         /// </summary>
         public static void PackingListExportPdfPrintExecuted(Window owner, DataCollection dataCollection,
             Process process, int pdfPrintSelectorSelectedIndex, PacklistType packlistType, bool showOptions,
-            ExportType exportType = ExportType.AsPdf, List<Position> filteredPositions = null)
+            ExportType exportType = ExportType.Pdf, List<Position> filteredPositions = null)
         {
             try
             {
@@ -151,7 +151,7 @@ namespace CyraRex
                             nodeConnection.AugmentArticles(dataCollection.ArticleInstances);
                         }
 
-                        process.FollowUpPositionNodeNetwork = nodeNetworkBuilder.NodeNetwork;
+                        process.FollowUpPositionNodeNetwork = (BasicNodeNetwork<Position, PositionFollowUpNodeConnection>)nodeNetworkBuilder.NodeNetwork;
 
                         var packlistExportable = new PacklistExportable();
                         packlistExportable.Process = process;
@@ -166,17 +166,17 @@ namespace CyraRex
 
                         SplashScreenFactory.StopSplashScreen();
 
-                        // NotGrouped selects the non-grouped settings. Every other PacklistType
+                        // Regular (not grouped) selects the non-grouped settings. Every other PacklistType
                         // counts as grouped, both here and for the printer name.
                         var showBackgroundImage =
                             GetShowBackgroundPacklist(dataCollection, pdfPrintSelectorSelectedIndex,
-                                (packlistType != PacklistType.NotGrouped));
+                                (packlistType != PacklistType.Regular));
 
                         // Only plain PDF export goes through PdfHandler. That path is the only one
                         // that saves background and printer choices, writes history, or marks the
                         // packing list printed. Mail exports go through PdfMultiHandler and do
                         // none of these.
-                        if (exportType == ExportType.AsPdf)
+                        if (exportType == ExportType.Pdf)
                         {
                             var pdfHandler = new PdfHandler(dataCollection, owner, exportables,
                                 pdfPrintSelectorSelectedIndex == 1, true, showBackgroundImage, exportType);
@@ -207,7 +207,7 @@ namespace CyraRex
                                 // PDF/printout and grouped/non-grouped slot it was read from. It
                                 // is written even when the user cancels.
                                 SetShowBackgroundPacklist(dataCollection, pdfPrintSelectorSelectedIndex,
-                                    (packlistType != PacklistType.NotGrouped),
+                                    (packlistType != PacklistType.Regular),
                                     pdfHandler.CheckboxPrintBackground.IsChecked.Value);
 
                                 // The printer is remembered only for printouts, since index 1
@@ -215,7 +215,7 @@ namespace CyraRex
                                 if (pdfPrintSelectorSelectedIndex == 1)
                                 {
                                     SetLastUsedPrinterNamePacklist(dataCollection, pdfHandler.PrinterName,
-                                        (packlistType != PacklistType.NotGrouped));
+                                        (packlistType != PacklistType.Regular));
                                 }
 
                                 // Only a completed export counts. It writes a history entry, sets
@@ -302,13 +302,13 @@ namespace CyraRex
         private void CommandExportPdfDirectMailRapportExecuted(object sender, ExecutedRoutedEventArgs e)
         {
             RapportExportPdfPrintExecuted(_owner, _dataCollection, _selectedItem as Process, 0, true,
-                ExportType.DirectMail);
+                ExportType.Mail_Direct);
         }
 
         private void CommandExportPdfMapiRapportExecuted(object sender, ExecutedRoutedEventArgs e)
         {
             RapportExportPdfPrintExecuted(_owner, _dataCollection, _selectedItem as Process, 0, true,
-                ExportType.Mapi);
+                ExportType.Mail_Mapi);
         }
 
 
@@ -419,7 +419,7 @@ namespace CyraRex
         /// </summary>
         public static void RapportExportPdfPrintExecuted(Window owner, DataCollection dataCollection,
             Process process,
-            int pdfPrintSelectorSelectedIndex, bool showOptions, ExportType exportType = ExportType.AsPdf)
+            int pdfPrintSelectorSelectedIndex, bool showOptions, ExportType exportType = ExportType.Pdf)
         {
             try
             {
@@ -495,7 +495,7 @@ namespace CyraRex
                         var showBackgroundImage =
                             GetShowBackgroundRapport(dataCollection, pdfPrintSelectorSelectedIndex);
 
-                        if (exportType == ExportType.AsPdf)
+                        if (exportType == ExportType.Pdf)
                         {
                             var pdfHandler = new PdfHandler(dataCollection, owner, new List<IExportable>()
                             {
@@ -633,11 +633,11 @@ namespace CyraRex
         {
             var printerName = string.Empty;
 
-            if (packlistType != PacklistType.NotGrouped && !string.IsNullOrEmpty(dataCollection.Configuration.LastUsedPrinterPackingList ))
+            if (packlistType != PacklistType.Regular && !string.IsNullOrEmpty(dataCollection.Configuration.LastUsedPrinterPackingList ))
             {
                 printerName = dataCollection.Configuration.LastUsedPrinterPackingList;
             }
-            else if (packlistType == PacklistType.NotGrouped && !string.IsNullOrEmpty(dataCollection.Configuration.LastUsedPrinterNonGroupedPackingList))
+            else if (packlistType == PacklistType.Regular && !string.IsNullOrEmpty(dataCollection.Configuration.LastUsedPrinterNonGroupedPackingList))
             {
                 printerName = dataCollection.Configuration.LastUsedPrinterNonGroupedPackingList;
 
@@ -653,7 +653,7 @@ namespace CyraRex
         }
 
         /// <summary>
-        /// groupArticles picks the slot: true for grouped, false for NotGrouped. An empty name
+        /// groupArticles picks the slot: true for grouped, false for Regular (not grouped). An empty name
         /// leaves both slots as they are.
         /// </summary>
         private static void SetLastUsedPrinterNamePacklist(DataCollection dataCollection, string printerName, bool groupArticles)
@@ -805,7 +805,7 @@ namespace CyraRex
             try
             {
                 var wizardHandler = new ProcessImportHandler(_owner, _dataCollection,
-                    ProcessImportType.Pytha)
+                    ProcessImportType.Pytha, null)
                 {
                     Owner = _owner
                 };
@@ -822,7 +822,7 @@ namespace CyraRex
             try
             {
                 var wizardHandler = new ProcessImportHandler(_owner, _dataCollection,
-                    ProcessImportType.EasyRaum)
+                    ProcessImportType.EasyRaum, null)
                 {
                     Owner = _owner
                 };
@@ -839,7 +839,7 @@ namespace CyraRex
             try
             {
                 var wizardHandler = new ProcessImportHandler(_owner, _dataCollection,
-                    ProcessImportType.LiNear)
+                    ProcessImportType.LiNear, null)
                 {
                     Owner = _owner
                 };
@@ -856,7 +856,7 @@ namespace CyraRex
             try
             {
                 var wizardHandler = new ProcessImportHandler(_owner, _dataCollection,
-                    ProcessImportType.SketchUp)
+                    ProcessImportType.SketchUp, null)
                 {
                     Owner = _owner
                 };
@@ -927,32 +927,32 @@ namespace CyraRex
         /// </summary>
         private void ExportPrintProcessExecuted(object sender, ExecutedRoutedEventArgs e)
         {
-            ExportPdfPrintExecuted(1, true, ExportType.AsPdf);
+            ExportPdfPrintExecuted(1, true, ExportType.Pdf);
         }
         private void ExportPrintProcessWithoutAttachmentsExecuted(object sender, ExecutedRoutedEventArgs e)
         {
-            ExportPdfPrintExecuted(1, true, ExportType.AsPdf, false);
+            ExportPdfPrintExecuted(1, true, ExportType.Pdf, false);
         }
 
         private void PdfExportProcessExecuted(object sender, ExecutedRoutedEventArgs e)
         {
-            ExportPdfPrintExecuted(0, true, ExportType.AsPdf);
+            ExportPdfPrintExecuted(0, true, ExportType.Pdf);
         }
 
         private void PdfExportProcessWithoutAttachmentsExecuted(object sender, ExecutedRoutedEventArgs e)
         {
-            ExportPdfPrintExecuted(0, true, ExportType.AsPdf, false);
+            ExportPdfPrintExecuted(0, true, ExportType.Pdf, false);
         }
 
         private void PdfDirectMailExportProcessExecuted(object sender, ExecutedRoutedEventArgs e)
         {
-            ExportPdfPrintExecuted(0, true, ExportType.DirectMail);
+            ExportPdfPrintExecuted(0, true, ExportType.Mail_Direct);
         }
 
 
         private void PdfDirectMailExportProcessWithoutAttachmentsExecuted(object sender, ExecutedRoutedEventArgs e)
         {
-            ExportPdfPrintExecuted(0, true, ExportType.DirectMail, false);
+            ExportPdfPrintExecuted(0, true, ExportType.Mail_Direct, false);
         }
     }
 }

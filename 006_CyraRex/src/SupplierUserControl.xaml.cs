@@ -478,7 +478,7 @@ namespace CyraRex
 			{
 				var addresshandler = new AddressHandler(_dataCollection, _personTypeSupplier,
 					PersonVariation.CompanyAddress, CyraRex.Handler.PersonChooseManager.Instance, false,
-					false, syncEnabled: false)
+					false, null)
 				{ Owner = _owner };
 				addresshandler.ShowSynchronizingTab(false);
 
@@ -576,7 +576,7 @@ namespace CyraRex
 					{
 						var addresshandler = new AddressHandler(_dataCollection, _personTypeSupplier,
 							CyraRex.Handler.PersonChooseManager.Instance, selected, false, false,
-							syncEnabled: false)
+							null)
 						{ Owner = _owner };
 						addresshandler.ShowSynchronizingTab(false);
 
@@ -736,7 +736,7 @@ namespace CyraRex
 
 					var background = GetShowBackground(pdfPrintSelectorSelectedIndex);
 					var handler = new PdfHandler(_dataCollection, _owner, exportList,
-						pdfPrintSelectorSelectedIndex == 1, true, background, ExportType.Default);
+						pdfPrintSelectorSelectedIndex == 1, true, background, ExportType.Pdf);
 
 					if (handler.FullyInitialized)
 					{
@@ -1566,7 +1566,7 @@ namespace CyraRex
 				DataGridSupplier.ItemsSource = SupplierSqlFilter.Filter(_dataCollection,
 					filterText, filterFirstname, filterLastname, personGroups, null, personVariations, assignments,
 					_dataCollection.CurrentClient, Ribbon.NumericUpDownLimit.Value,
-					ref resultCount);
+					out resultCount);
 				_dataCollection.Configuration.SupplierUserControlSQLLimit = Ribbon.NumericUpDownLimit.Value;
 
 				// A Company sort is added on every filter run. ReRenderDataGrid then applies the
