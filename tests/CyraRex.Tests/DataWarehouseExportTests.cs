@@ -50,7 +50,7 @@ namespace CyraRex.Tests
 
         private Process NewOffer(params Position[] positions)
         {
-            var process = new Process { IsLoaded = true, Identifier = "AN-" + _tag, ProcessType = ProcessType.SellingProcess, ProcessVariation = ProcessVariation.Offer };
+            var process = new Process { IsLoaded = true, Identifier = "AN-" + _tag, ProcessType = ProcessType.SellingProcess, ProcessVariation = ProcessVariation.Offer, Date = DateTime.Today };
             foreach (var position in positions)
             {
                 process.Positions.Add(position);
@@ -59,36 +59,22 @@ namespace CyraRex.Tests
         }
 
         /// <summary>
-        /// The template as the print dialog finds it: its placeholders and columns stored as exportable properties, the
-        /// template stored with its RTF file and read back by another client (definition, columns and file).
+        /// The template as the print dialog finds it: its columns taken from the deployment's catalogue of exportable
+        /// properties, the template stored with its RTF file and read back by another client (definition, columns and file).
         /// </summary>
         private Template StoredProcessTemplate(string rtf, ProcessConclusionTablePrintType conclusion = null)
         {
-            Property Stored(string name, string placeholder = null, string subObject = null, Property.PropertyContentType type = Property.PropertyContentType.String)
-            {
-                // The catalogue holds each property once.
-                var known = _fixture.DataCollection.ExportableProperties.FirstOrDefault(p => p.OwnerType == OwnerType.Process && p.PropertyName == name && p.SubObject == subObject && p.RtfPlaceholder == placeholder);
-                if (known != null)
-                {
-                    return known;
-                }
-                var property = new Property { OwnerType = OwnerType.Process, PropertyName = name, RtfPlaceholder = placeholder, SubObject = subObject, ContentType = type, PropertyTranslationCode = name };
-                Assert.True(StoringProcessor.HandleStorable(property));
-                return property;
-            }
-
-            Stored("Identifier", "$Identifier" + _tag);
-            Stored("Positions", "$Positions", type: Property.PropertyContentType.Storables);
             var template = new Template(_fixture.Configuration, _fixture.Client)
             {
                 Name = "Angebot " + _tag, OwnerType = OwnerType.Process, TemplateType = TemplateType.Single, DefaultLanguage = _fixture.Configuration.TranslationCollection,
                 ConclusionTablePrintType = conclusion ?? ProcessConclusionTablePrintType.GetType(_fixture.Configuration, ProcessConclusionTablePrintType.NONE),
-                RtfFile = new Document { File = Encoding.Default.GetBytes(rtf.Replace("$Identifier", "$Identifier" + _tag)) },
+                RtfFile = new Document { File = Encoding.Default.GetBytes(rtf) },
             };
             var order = 0;
             foreach (var column in new[] { "Name", "ChargedAmount", "TotalNet" })
             {
-                template.TemplateColumns.Add(new TemplateColumn { ExportableProperty = Stored(column, subObject: "Positions"), ColumnWidth = 100, IsSelected = true, ColumnOrder = order++ });
+                var property = _fixture.DataCollection.ExportableProperties.Single(p => p.OwnerType == OwnerType.Process && p.PropertyName == column && p.SubObject == "Positions");
+                template.TemplateColumns.Add(new TemplateColumn { ExportableProperty = property, ColumnWidth = 100, IsSelected = true, ColumnOrder = order++ });
             }
             Assert.True(StoringProcessor.HandleStorable(template));
 
@@ -155,9 +141,7 @@ namespace CyraRex.Tests
         [Fact]
         public void RichPreTextKeepsItsFontAndColourInsideTheTemplate()
         {
-            var preText = new Property { OwnerType = OwnerType.Process, PropertyName = "PreText", RtfPlaceholder = "$PreText" + _tag, ContentType = Property.PropertyContentType.RtfString, PropertyTranslationCode = "PreText" };
-            Assert.True(StoringProcessor.HandleStorable(preText));
-            var template = StoredProcessTemplate(OfferRtf.Replace("$Positions", "$PreText" + _tag));
+            var template = StoredProcessTemplate(OfferRtf.Replace("$Positions", "$PreText"));
             var process = NewOffer();
             // The text block as the rich text box saves it: a document of its own with font and colour tables.
             process.PreText = new TextBlock { TextFormattedTranslated = @"{\rtf1\ansi\ansicpg1252\uc1\htautsp\deff2{\fonttbl{\f0\fcharset0 Times New Roman;}{\f2\fcharset0 Segoe UI;}}{\colortbl\red0\green0\blue0;\red255\green255\blue255;\red200\green0\blue0;}\loch\hich\dbch\pard\plain\ltrpar\itap0{\lang1031\fs18\f2\cf0 \cf0\ql{\f0 {\cf2\ltrch Vielen Dank für Ihre Anfrage}\li0\ri0\sa0\sb0\fi0\ql\par}" + "\r\n}\r\n}" };
@@ -208,20 +192,15 @@ namespace CyraRex.Tests
         [Fact]
         public void CustomerListIsPrintedThroughAMultiTemplate()
         {
-            Property Stored(string name)
-            {
-                var property = new Property { OwnerType = OwnerType.Customer, PropertyName = name, PropertyTranslationCode = name };
-                Assert.True(StoringProcessor.HandleStorable(property));
-                return property;
-            }
+            Property Deployed(string name) => _fixture.DataCollection.ExportableProperties.Single(p => p.OwnerType == OwnerType.Customer && p.PropertyName == name && p.SubObject == null);
 
             var template = new Template(_fixture.Configuration, _fixture.Client)
             {
                 Name = "Kundenliste " + _tag, OwnerType = OwnerType.Customer, TemplateType = TemplateType.Multi,
                 RtfFile = new Document { File = Encoding.Default.GetBytes(@"{\rtf1\ansi\deff0{\fonttbl{\f0 Arial;}}\paperw11906\paperh16838\margl1134\margr1134 Kunden ($SPECIAL_ITEMSCOUNT)\par $Table\par}") },
             };
-            template.TemplateColumns.Add(new TemplateColumn { ExportableProperty = Stored("Company"), ColumnWidth = 200, IsSelected = true, ColumnOrder = 0 });
-            template.TemplateColumns.Add(new TemplateColumn { ExportableProperty = Stored("City"), ColumnWidth = 100, IsSelected = true, ColumnOrder = 1 });
+            template.TemplateColumns.Add(new TemplateColumn { ExportableProperty = Deployed("Company"), ColumnWidth = 200, IsSelected = true, ColumnOrder = 0 });
+            template.TemplateColumns.Add(new TemplateColumn { ExportableProperty = Deployed("City"), ColumnWidth = 100, IsSelected = true, ColumnOrder = 1 });
             var customers = new List<IExportable>
             {
                 new Customer { Company = "Zeltverleih Berger", City = "Augsburg" },

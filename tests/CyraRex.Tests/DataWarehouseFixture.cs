@@ -29,8 +29,9 @@ namespace CyraRex.Tests
     ///                        from content-files/service.sw, which points at LicenceServer (refuses everything);
     ///   Client               the MySQLDatabase of the login (StartUpController.NewMySQLDatabase);
     ///   DataCollection       DataCollection.CurrentInstance after the start-up steps and the initial loading,
-    ///                        with StoringProcessor and SynchronizingProcessor running; no user, no session
-    ///                        (a new database allows no seat);
+    ///                        with StoringProcessor and SynchronizingProcessor running; its CurrentUser is the
+    ///                        deployment's administrator, logged in before the start; no session (a new
+    ///                        database allows no seat);
     ///   DeployedBeforeStart  what DatabaseMySqlIsDeployed said before the deployment;
     ///   StartUpErrors        what the start-up logged;
     ///   LoggedErrors()       the exception log (Configuration.LogPath) since ForgetLoggedErrors(); empty while
@@ -91,12 +92,16 @@ namespace CyraRex.Tests
                 }
                 Configuration.SetIdentifierForConfiguration(settingsClient, Configuration);
 
-                // LoginHandler.ButtonLogin_Click_1: the client of the profile (a new database has no user to log in).
+                // LoginHandler.ButtonLogin_Click_1: the client of the profile and the login of the deployment's administrator
+                // (the dialog's seat check follows: a new database allows no seat, so no session is opened).
                 Client = StartUpController.NewMySQLDatabase(Configuration.MySql);
+                var loginError = string.Empty;
+                var administrator = StartUpController.InitializeUser(Configuration, Client, Configuration.TranslationCollection, ref loginError, Authentication.Basic, "admin", "admin", true, false, true, true);
 
-                // StartUpController.InitializeDataCollection without user and session and without its WPF step
+                // StartUpController.InitializeDataCollection without session and without its WPF step
                 // (Process.GenerateColorBrushes); then InitializeDataProcessors.
                 DataCollection = DataCollection.Instance(Configuration, Client, null, SynchronizationContext.Current);
+                DataCollection.CurrentUser = administrator;
                 // The start (StartUp, as UserLoginHandler after a login) hands the configuration to the models' static members.
                 StartUpController.InitializeConfigurationInModel(Configuration, DataCollection.IxriNoSettings);
                 DefaultTranslatableEnumCollectionBuilder.Build();

@@ -1,6 +1,8 @@
 using System;
 using System.Linq;
 using IxriNo.DataWarehouse.Controller;
+using IxriNo.DataWarehouse.Controller.Initialize;
+using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Storable;
 using Xunit;
 
@@ -26,7 +28,7 @@ namespace CyraRex.Tests
         }
 
         [Fact]
-        public void SessionsAreRefusedBeyondTheSeatCount()
+        public void TheAdministratorLogsInWithinTheSeatCount()
         {
             // A new database allows no seat (sys_settings.D = 0).
             Assert.False(SessionController.NewSessionIsPossible(_fixture.Client));
@@ -34,8 +36,12 @@ namespace CyraRex.Tests
             _fixture.Scalar("UPDATE sys_settings SET D = 1");
             try
             {
+                // LoginHandler.ButtonLogin_Click_1: the deployment's administrator, then a session within the seat count.
+                var error = string.Empty;
+                var administrator = StartUpController.InitializeUser(_fixture.Configuration, _fixture.Client, _fixture.Configuration.TranslationCollection, ref error, Authentication.Basic, "admin", "admin", true, false, true, true);
+                Assert.Equal(PersonUser.ADMINISTRATOR_HASHCODE, administrator?.Hashcode);
                 Assert.True(SessionController.NewSessionIsPossible(_fixture.Client));
-                var session = SessionController.OpenNewSession(_fixture.Client, new PersonUser(), _fixture.Configuration.Identifier);
+                var session = SessionController.OpenNewSession(_fixture.Client, administrator, _fixture.Configuration.Identifier);
                 Assert.True(SessionController.OpenSessionBelongsToDatabase(_fixture.Client, session));
                 Assert.False(SessionController.NewSessionIsPossible(_fixture.Client));
             }

@@ -7,7 +7,9 @@ using DatabaseApi.Adapter;
 using IxriNo.Core.Storing;
 using IxriNo.Core.Storing.Interfaces;
 using IxriNo.DataWarehouse.Controller;
+using IxriNo.DataWarehouse.Controller.Initialize;
 using IxriNo.DataWarehouse.Models;
+using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Storable;
 using SqliteApi.Adapter;
 using Xunit;
@@ -54,6 +56,9 @@ namespace CyraRex.Tests
                 var loaded = new GenericStorableController { CommandProvider = controller.CommandProvider }.LoadAll<Customer>(null, c => c.Hashcode == customer.Hashcode).Single();
                 Assert.Equal("Bühnenbau Lenz", loaded.Company);
                 Assert.Equal("Lenz", loaded.Lastname);
+                // The deployment's administrator logs in on the file too.
+                var error = string.Empty;
+                Assert.NotNull(StartUpController.InitializeUser(configuration, client, configuration.TranslationCollection, ref error, Authentication.Basic, "admin", "admin", true, false, true, true));
             }
             finally
             {

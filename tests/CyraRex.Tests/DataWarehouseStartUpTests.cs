@@ -21,6 +21,13 @@ namespace CyraRex.Tests
             Assert.True(_fixture.DataCollection.IxriNoSettings.IsStored);
             Assert.True(InitialLoading.AllLoaded);
             Assert.Equal(string.Empty, _fixture.StartUpErrors);
+
+            // The start leaves the settings with the deployment's country (of the language) and the administrator, who
+            // logged in before it, loaded with his groups and rights.
+            Assert.Equal("DE", _fixture.DataCollection.IxriNoSettings.DefaultCountry?.IsoCode);
+            var administrator = _fixture.DataCollection.CurrentUser;
+            Assert.Equal("Administrator", administrator.Lastname);
+            Assert.True(UserRightsController.ProoveUserRight(_fixture.Configuration, administrator.CombinedRightsBitMask, "ADMINISTRATION", "ADMINISTRATE"));
         }
     }
 }

@@ -26,14 +26,6 @@ namespace CyraRex.Tests
         {
             _fixture = fixture;
             _signedIn = DataWarehouseInvoices.SignIn(Dc);
-            // Settings dialog: the reason of each transaction, with the invoice number filled in.
-            Dc.IxriNoSettings.SEPAReasonFormat = "Rechnung $Identifier";
-            if (!Dc.ExportableProperties.Any(p => p.RtfPlaceholder == "$Identifier"))
-            {
-                var identifier = new Property { OwnerType = OwnerType.Process, PropertyName = "Identifier", RtfPlaceholder = "$Identifier", ContentType = Property.PropertyContentType.RtfString };
-                Assert.True(StoringProcessor.HandleStorable(identifier));
-                Dc.ExportableProperties.Add(identifier);
-            }
         }
 
         public void Dispose()
@@ -87,7 +79,8 @@ namespace CyraRex.Tests
                 Assert.Equal("2024-01-15", mandate.Element(Pain008 + "DtOfSgntr").Value);
                 Assert.Equal(invoice.Person.Company, transaction.Element(Pain008 + "Dbtr").Element(Pain008 + "Nm").Value);
                 Assert.Equal("DE89370400440532013000", transaction.Element(Pain008 + "DbtrAcct").Element(Pain008 + "Id").Element(Pain008 + "IBAN").Value);
-                Assert.Equal("Rechnung " + invoice.Identifier, transaction.Element(Pain008 + "RmtInf").Element(Pain008 + "Ustrd").Value);
+                // The reason of each transaction as the deployment sets it: the invoice number.
+                Assert.Equal(invoice.Identifier, transaction.Element(Pain008 + "RmtInf").Element(Pain008 + "Ustrd").Value);
             }
 
             // A second export of the same invoices goes through the dialog, which leaves them unchecked.

@@ -9,10 +9,12 @@ using System.Text.RegularExpressions;
 using System.Xml;
 using DatabaseApi.Adapter;
 using IxriNo.Core.Storing;
+using IxriNo.Core.Storing.Attributes;
 using IxriNo.Core.Storing.Controller;
 using IxriNo.DataWarehouse.Models;
 using IxriNo.DataWarehouse.Models.Config;
 using IxriNo.DataWarehouse.Models.Enum;
+using IxriNo.DataWarehouse.Models.Export;
 using IxriNo.DataWarehouse.Models.Storable;
 using IxriNo.DataWarehouse.Webservice.Controller;
 using IxriNo.DataWarehouse.Webservice.Models;
@@ -155,7 +157,7 @@ namespace IxriNo.DataWarehouse.Controller
         {
             var log = new StringBuilder();
             log.AppendLine($"Deploy MySQL database ({isoCode})");
-            var success = DeployDatabase(client, DEPLOY_SCRIPT_MYSQL, log);
+            var success = DeployDatabase(client, DEPLOY_SCRIPT_MYSQL, log, isoCode);
             WriteUpdateLog(AppDataFiles.APPLICATION_FOLDER, log.ToString());
             return success;
         }
@@ -174,13 +176,13 @@ namespace IxriNo.DataWarehouse.Controller
             }
 
             Database client = new SqliteApi.Adapter.SQLiteDatabase(configuration.SqliteFilePath, AppDataFiles.PROCEDURE_FILE_PATH);
-            if (!DeployDatabase(client, DEPLOY_SCRIPT_SQLITE, log))
+            if (!DeployDatabase(client, DEPLOY_SCRIPT_SQLITE, log, isoCode))
             {
                 throw new Exception("Deployment of the SQLite database failed, see " + UPDATE_LOG_FILE);
             }
         }
 
-        private bool DeployDatabase(Database client, string scriptResource, StringBuilder log)
+        private bool DeployDatabase(Database client, string scriptResource, StringBuilder log, string isoCode)
         {
             var script = ReadResource(scriptResource);
             if (script == null)
@@ -206,12 +208,54 @@ namespace IxriNo.DataWarehouse.Controller
 
             if (success && ReadSettingsCount(client) == 0)
             {
-                ExecuteNonQuery(client, "INSERT INTO sys_settings (A, B, C, D, BetaVersion) VALUES (@a, @b, @c, @d, @betaVersion);",
-                    new Dictionary<string, object> { { "@a", string.Empty }, { "@b", AppDataFiles.VERSION }, { "@c", 0 }, { "@d", 0 }, { "@betaVersion", AppDataFiles.BETA_VERSION } });
+                // The settings the code reads without a check: the default country (that of the
+                // language, e.g. DE for de-de), the default currency (euro, as SEPA pays) and the
+                // SEPA reason (the invoice number).
+                ExecuteNonQuery(client, "INSERT INTO sys_settings (A, B, C, D, BetaVersion, DefaultCountry, DefaultCurrency, SEPAReasonFormat) VALUES (@a, @b, @c, @d, @betaVersion, @defaultCountry, @defaultCurrency, @sepaReasonFormat);",
+                    new Dictionary<string, object> { { "@a", string.Empty }, { "@b", AppDataFiles.VERSION }, { "@c", 0 }, { "@d", 0 }, { "@betaVersion", AppDataFiles.BETA_VERSION },
+                        { "@defaultCountry", isoCode.Substring(isoCode.LastIndexOf('-') + 1).ToUpperInvariant() }, { "@defaultCurrency", Currency.Eur.NumericValue }, { "@sepaReasonFormat", "$Identifier" } });
+                DeployExportableProperties(client);
             }
 
             log.AppendLine(success ? "Deployment finished" : "Deployment finished with errors");
             return success;
+        }
+
+        /// <summary>
+        /// Fills the catalogue of exportable properties (sys_exportableproperties) that templates,
+        /// the print dialog, the list exports and the SEPA reason resolve: for every owner type
+        /// with a class, each stored property of the class holding a plain value and each text
+        /// block (rich text), placeholder "$" + name, translated by its name; a list of exportables
+        /// (the positions of a process) as a table, with the settable properties of its items as
+        /// its columns.
+        /// </summary>
+        private static void DeployExportableProperties(Database client)
+        {
+            bool HoldsValue(PropertyInfo info) => info.PropertyType == typeof(string) || info.PropertyType.IsValueType;
+            Property Entry(OwnerType ownerType, PropertyInfo info, string subObject, Property.PropertyContentType contentType) => new Property
+            {
+                OwnerType = ownerType, PropertyName = info.Name, SubObject = subObject, RtfPlaceholder = "$" + info.Name, PropertyTranslationCode = info.Name, ContentType = contentType,
+            };
+
+            var properties = new List<object>();
+            var ownerTypes = typeof(OwnerType).GetFields(BindingFlags.Public | BindingFlags.Static).Select(field => field.GetValue(null)).OfType<OwnerType>();
+            foreach (var ownerType in ownerTypes.Where(ownerType => ownerType.ForType != null).DistinctBy(ownerType => ownerType.ForType))
+            {
+                foreach (var info in ownerType.ForType.GetProperties())
+                {
+                    if (typeof(IEnumerable<IExportable>).IsAssignableFrom(info.PropertyType))
+                    {
+                        properties.Add(Entry(ownerType, info, null, Property.PropertyContentType.Storables));
+                        properties.AddRange(info.PropertyType.GetGenericArguments().SelectMany(item => item.GetProperties()).Where(column => column.CanWrite && HoldsValue(column))
+                            .Select(column => Entry(ownerType, column, info.Name, Property.PropertyContentType.String)));
+                    }
+                    else if (info.PropertyType == typeof(TextBlock) || HoldsValue(info) && info.IsDefined(typeof(StorableProperty), true))
+                    {
+                        properties.Add(Entry(ownerType, info, null, info.PropertyType == typeof(TextBlock) ? Property.PropertyContentType.RtfString : Property.PropertyContentType.String));
+                    }
+                }
+            }
+            new GenericStorableController { CommandProvider = new IxrinoDatabaseCommandProvider(() => client) }.Save(properties);
         }
 
         #endregion

@@ -678,6 +678,11 @@ namespace IxriNo.DataWarehouse.Controller
                 GenericTextVariableController.TransformGenericTextVariableToPropertyAndAddToExportableProperties(genericTextVariable);
             }
 
+            // The settings were read before the start registered the lookups of their countries
+            // and languages, and the user logged in before the groups were loaded: both read again.
+            dataCollection.IxriNoSettings.Load();
+            dataCollection.CurrentUser?.Load();
+
             stepDone();
             InitialLoading.AllLoaded = true;
         }

@@ -157,9 +157,9 @@ namespace IxriNo.DataWarehouse.Controller.Export.SEPA
 
             // Reference:
             OwnerType ownerType = OwnerType.GetTypeForObject(DataCollection.CurrentInstance.Configuration, process, false);
-            // Only rich-text properties that belong directly to this process type, not to a
+            // Only text properties that belong directly to this process type, not to a
             // sub-object, can be used as placeholders in the reference.
-            List<Property> exportableProperties = DataCollection.CurrentInstance.ExportableProperties.Where(ep => ep.ContentType == Property.PropertyContentType.RtfString && ep.OwnerType == ownerType && string.IsNullOrEmpty(ep.SubObject)).ToList();
+            List<Property> exportableProperties = DataCollection.CurrentInstance.ExportableProperties.Where(ep => ep.ContentType == Property.PropertyContentType.String && ep.OwnerType == ownerType && string.IsNullOrEmpty(ep.SubObject)).ToList();
 
             var textReplacements = new TextReplacementList();
             foreach (var exportableProperty in exportableProperties)
