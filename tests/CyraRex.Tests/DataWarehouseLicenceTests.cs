@@ -1,7 +1,10 @@
 using System;
 using System.Linq;
+using System.Threading;
 using IxriNo.DataWarehouse.Controller;
 using IxriNo.DataWarehouse.Controller.Initialize;
+using IxriNo.DataWarehouse.Controller.Synchronizing;
+using IxriNo.DataWarehouse.Interfaces;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Storable;
 using Xunit;
@@ -48,6 +51,38 @@ namespace CyraRex.Tests
             finally
             {
                 _fixture.Scalar("UPDATE sys_settings SET D = 0; DELETE FROM sys_session");
+            }
+        }
+
+        private sealed class MainWindow : IMainWindow
+        {
+            public readonly ManualResetEventSlim SessionEnded = new ManualResetEventSlim();
+            public void ForceSessionEnd() => SessionEnded.Set();
+        }
+
+        [Fact]
+        public void ASessionClosedByTheAdministratorEndsOnTheClientOfItsUser()
+        {
+            var dc = _fixture.DataCollection;
+            var user = new PersonUser { Username = "kasse", Lastname = "Kasse", IsLoaded = true };
+            Assert.True(StoringProcessor.HandleStorable(user));
+            dc.PersonUser.Add(user);
+            var synchronizer = SynchronizingProcessor.Instance(dc, null);
+            var window = new MainWindow();
+            var (previousUser, previousName) = (dc.CurrentUser, dc.Configuration.User);
+            try
+            {
+                // AdministratePersonUserHandler.ButtonCloseSession_Click on the administrator's client ...
+                dc.Configuration.User = "admin (SESSION-ID 1)";
+                new SynchronizingLogDataAccessObject(dc).CreateSynchronizingLog(user, SynchronizingLogDataAccessObject.SYNCHRONIZING_ACTION_LOGOUT);
+                // ... reaches the synchronizer of the user's client, which ends the session through the main window.
+                (dc.CurrentUser, dc.Configuration.User, synchronizer.MainWindow) = (user, "kasse (SESSION-ID 2)", window);
+                synchronizer.DoSave();
+                Assert.True(window.SessionEnded.Wait(TimeSpan.FromSeconds(20)));
+            }
+            finally
+            {
+                (dc.CurrentUser, dc.Configuration.User, synchronizer.MainWindow) = (previousUser, previousName, null);
             }
         }
     }
