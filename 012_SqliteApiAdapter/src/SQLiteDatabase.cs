@@ -1,8 +1,11 @@
 using DatabaseApi.Adapter;
 using DatabaseApi.StoredProcedures;
+using System;
+using System.Collections.Generic;
 using System.Data;
 using System.Data.Common;
 using System.Data.SQLite;
+using System.Text.Json;
 
 namespace SqliteApi.Adapter
 {
@@ -10,6 +13,33 @@ namespace SqliteApi.Adapter
     {
         private string _databasePath;
         private string _procedurePath;
+
+        /// <summary>
+        /// The load queries of the storables aggregate their collections with MySQL's
+        /// json_arrayagg; SQLite connections get it as an aggregate of their own.
+        /// </summary>
+        static SQLiteDatabase()
+        {
+            SQLiteFunction.RegisterFunction(typeof(JsonArrayAgg));
+        }
+
+        /// <summary>
+        /// The values of the group as a JSON array (as SQLite's json_group_array gives them); null
+        /// for no rows, as in MySQL.
+        /// </summary>
+        [SQLiteFunction(Name = "json_arrayagg", Arguments = 1, FuncType = FunctionType.Aggregate)]
+        private class JsonArrayAgg : SQLiteFunction
+        {
+            public override void Step(object[] args, int stepNumber, ref object contextData)
+            {
+                ((List<object>)(contextData ??= new List<object>())).Add(args[0] is DBNull ? null : args[0]);
+            }
+
+            public override object Final(object contextData)
+            {
+                return contextData == null ? null : JsonSerializer.Serialize(contextData);
+            }
+        }
 
         public SQLiteDatabase(string databasePath, string procedurePath)
         {

@@ -56,6 +56,11 @@ namespace CyraRex.Tests
                 var loaded = new GenericStorableController { CommandProvider = controller.CommandProvider }.LoadAll<Customer>(null, c => c.Hashcode == customer.Hashcode).Single();
                 Assert.Equal("Bühnenbau Lenz", loaded.Company);
                 Assert.Equal("Lenz", loaded.Lastname);
+                // A storable with a collection: its load query aggregates the collection with json_arrayagg.
+                var tax = new Tax { Name = "MwSt", Value = 19m };
+                controller.Store(tax);
+                Assert.Equal(19m, new GenericStorableController { CommandProvider = controller.CommandProvider }.LoadAll<Tax>(null, t => t.Hashcode == tax.Hashcode).Single().Value);
+
                 // The deployment's administrator logs in on the file too.
                 var error = string.Empty;
                 Assert.NotNull(StartUpController.InitializeUser(configuration, client, configuration.TranslationCollection, ref error, Authentication.Basic, "admin", "admin", true, false, true, true));
