@@ -55,7 +55,7 @@ namespace IxriNo.DataWarehouse
 
         /// <summary>
         /// The clients of the BelviDor service of the own database; null while that connection is
-        /// not configured. Built on first use.
+        /// not configured. Built and signed in on first use.
         /// </summary>
         public IServiceProvider ServiceProviderOwnDatabase
         {
@@ -64,6 +64,8 @@ namespace IxriNo.DataWarehouse
                 if (_serviceProviderOwnDatabase == null && BelvidorOwnConfigured)
                 {
                     _serviceProviderOwnDatabase = CreateServiceProvider(BelvidorOwnConnection);
+                    // Its clients work signed in, with the credentials stored with the connection.
+                    Task.Run(() => BelvidorLogin(BelvidorOwnConnection, null, _serviceProviderOwnDatabase.GetRequiredService<AuthClient>())).Wait();
                 }
                 return _serviceProviderOwnDatabase;
             }

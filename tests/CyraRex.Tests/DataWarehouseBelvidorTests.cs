@@ -60,13 +60,14 @@ namespace CyraRex.Tests
 
         private IServiceProvider Own => _fixture.DataCollection.ServiceProviderOwnDatabase;
 
-        private Task<bool> Login() => _fixture.DataCollection.BelvidorLogin(_service.Connection, "", Own.GetRequiredService<AuthClient>());
-
         [Fact]
         public async Task LoginTakesTheStoredPasswordAndRefusesAWrongOne()
         {
             Assert.True(_fixture.DataCollection.BelvidorOwnConfigured);
+            // The clients of the own database come signed in with the stored credentials.
             var auth = Own.GetRequiredService<AuthClient>();
+            Assert.True(auth.IsAuthenticated);
+            await auth.LogoutAsync();
 
             Assert.False(await _fixture.DataCollection.BelvidorLogin(_service.Connection, "falsch", auth));
             Assert.True(await _fixture.DataCollection.BelvidorLogin(_service.Connection, "", auth));
@@ -77,7 +78,6 @@ namespace CyraRex.Tests
         public async Task WorkingTimeModelOfACrewContractIsKeptByTheService()
         {
             var dc = _fixture.DataCollection;
-            Assert.True(await Login());
             var crew = new Crew { Firstname = "Lena", Lastname = "Vertrag " + _tag, IsLoaded = true };
             Assert.True(StoringProcessor.HandleStorable(crew));
 
@@ -103,7 +103,6 @@ namespace CyraRex.Tests
         public async Task ArticleLocationProtocolsAreLoadedFromTheServiceWithTheirStoragePlace()
         {
             var dc = _fixture.DataCollection;
-            Assert.True(await Login());
             var warehouse = new Warehouse { Name = "Außenlager " + _tag, IsLoaded = true };
             var place = new WarehouseStoragePlace { Warehouse = warehouse, StoragePlace = "Container 7", IsLoaded = true };
             Assert.True(StoringProcessor.HandleStorable(new List<IxriNo.DataWarehouse.Models.IStorableBase> { warehouse, place }));
