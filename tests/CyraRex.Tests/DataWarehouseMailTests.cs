@@ -122,7 +122,9 @@ namespace CyraRex.Tests
             var mail = StmLogin.Smtp.WaitFor(customer);
             Assert.Equal(invoice.Identifier, mail.Subject);
             Assert.Equal("CyraRex Office", mail.From.Mailboxes.Single().Name);
-            Assert.Equal(invoice.Identifier + ".pdf", mail.Attachments.OfType<MimePart>().Single().FileName);
+            var attachment = mail.Attachments.OfType<MimePart>().Single();
+            Assert.Equal(invoice.Identifier + ".pdf", attachment.FileName);
+            Assert.Equal("application/pdf", attachment.ContentType.MimeType);
             Assert.Same(mail, StmLogin.Smtp.WaitFor(archive));
         }
 

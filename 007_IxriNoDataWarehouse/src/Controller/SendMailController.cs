@@ -46,7 +46,7 @@ namespace IxriNo.DataWarehouse.Controller
 
                         foreach (string attachmentPath in attachmentPaths)
                         {
-                            MimePart attachment = new MimePart("application", System.IO.Path.GetExtension(attachmentPath))
+                            MimePart attachment = new MimePart("application", System.IO.Path.GetExtension(attachmentPath).TrimStart('.'))
                             {
                                 Content = new MimeContent(File.OpenRead(attachmentPath), ContentEncoding.Default),
                                 ContentDisposition = new ContentDisposition(ContentDisposition.Attachment),
