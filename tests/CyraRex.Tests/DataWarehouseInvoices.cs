@@ -44,8 +44,6 @@ namespace CyraRex.Tests
                 user.PersonClients.Add(personClient);
                 (_user, _client) = (user, client);
             }
-            // Person.Load resolves the default client from a hashcode the person definition does not store.
-            _user.DefaultClient = _client;
             dc.CurrentUser = _user;
             EnsureMasterData(dc);
             return new SignedIn(dc, previous);

@@ -1,6 +1,7 @@
 using System.Linq;
 using IxriNo.Core.Storing;
 using IxriNo.DataWarehouse.Controller;
+using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Storable;
 using Xunit;
 
@@ -63,6 +64,40 @@ namespace CyraRex.Tests
             var stored = controller.LoadAll<PersonUserGroup>(null, g => g.Hashcode == duplicated.Hashcode).Single();
             Assert.Equal(priceList.Hashcode, Assert.Single(stored.AuthorizedPriceLists).Hashcode);
             Assert.Equal("Tagessatz", Assert.Single(stored.AuthorizedRemunerations).Name);
+        }
+
+        [Fact]
+        public void AUserIsStoredWithTheirDefaultClient()
+        {
+            var client = new Client { Company = "Zeltverleih Nord" };
+            Assert.True(StoringProcessor.HandleStorable(client));
+            _fixture.DataCollection.Clients.Add(client);
+            var user = new PersonUser { Username = "nord", Lastname = "Nord", DefaultClient = client, IsLoaded = true };
+            Assert.True(StoringProcessor.HandleStorable(user));
+
+            // Loaded again, as the start loads the user who logged in.
+            var loaded = new PersonUser(_fixture.Configuration, _fixture.Client) { Hashcode = user.Hashcode };
+            loaded.Load();
+            Assert.Same(client, loaded.DefaultClient);
+        }
+
+        [Fact]
+        public void AShippingAddressStoredBeforeItsProcessIsStoredOnce()
+        {
+            var dc = _fixture.DataCollection;
+            using (DataWarehouseInvoices.SignIn(dc))
+            {
+                // WooCommerceController.HandleOrderDataForProcess: the order's other shipping address is stored on its own ...
+                var address = new Person { PersonType = PersonType.Customer, PersonVariation = PersonVariation.Address, Lastname = "Lieferadresse", City = "Kiel", IsLoaded = true };
+                Assert.True(StoringProcessor.HandleStorable(address));
+                // ... and again with the order's process.
+                var process = ProcessController.CreateDefaultProcess(dc, ProcessType.SellingProcess, ProcessVariation.Confirmation);
+                process.SetPerson(DataWarehouseInvoices.NewCustomer(dc));
+                process.AlternateShippingAddress = address;
+                dc.Processes.Add(process);
+                Assert.True(StoringProcessor.HandleStorable(process));
+                Assert.Equal(1L, System.Convert.ToInt64(_fixture.Scalar($"SELECT COUNT(*) FROM processalternateshippingaddresses WHERE ProcessHashcode = '{process.Hashcode}' AND AddressHashcode = '{address.Hashcode}'")));
+            }
         }
     }
 }

@@ -270,6 +270,7 @@ namespace IxriNo.DataWarehouse.Models.Storable
                 command.Parameters.Add(_client.CreateParameter("@isPersonallyLiablePartner", Convert.ToInt32(IsPersonallyLiablePartner)));
                 command.Parameters.Add(_client.CreateParameter("@legalFormHashcode", LegalFormHashcode));
                 command.Parameters.Add(_client.CreateParameter("@departmentHashcode", DepartmentHashcode));
+                command.Parameters.Add(_client.CreateParameter("@defaultClientHashcode", DefaultClientHashcode));
                 // Insurance is sent by hashcode through ?., so a missing insurance arrives as
                 // null.
                 command.Parameters.Add(_client.CreateParameter("@insuranceHashcode", Insurance?.Hashcode));

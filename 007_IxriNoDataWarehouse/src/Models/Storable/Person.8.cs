@@ -393,6 +393,7 @@ namespace IxriNo.DataWarehouse.Models.Storable
                 command.Parameters.Add(_client.CreateParameter("@isPersonallyLiablePartner", Convert.ToInt32(IsPersonallyLiablePartner)));
                 command.Parameters.Add(_client.CreateParameter("@legalFormHashcode", LegalFormHashcode));
                 command.Parameters.Add(_client.CreateParameter("@departmentHashcode", DepartmentHashcode));
+                command.Parameters.Add(_client.CreateParameter("@defaultClientHashcode", DefaultClientHashcode));
                 // A missing Insurance is sent as a null.
                 command.Parameters.Add(_client.CreateParameter("@insuranceHashcode", Insurance?.Hashcode));
                 command.Parameters.Add(_client.CreateParameter("@isArchived", Convert.ToInt32(IsArchived)));

@@ -472,7 +472,7 @@ namespace IxriNo.DataWarehouse.Models.Storable
                     // The address person is stored before the relation is queued, so the relation
                     // always refers to a stored address; IsLoaded and IsStored are then set by
                     // hand to match.
-                    alternateShippingAddress.Store();
+                    StoringProcessor.HandleStorable(alternateShippingAddress);
                     alternateShippingAddress.IsLoaded = true;
                     alternateShippingAddress.IsStored = true;
 
