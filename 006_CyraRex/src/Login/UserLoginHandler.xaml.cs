@@ -91,7 +91,7 @@ namespace CyraRex.Login
                     // has no visible effect.
                     if (_dataCollection.Client != null)
                     {
-                        User = StartUpController.InitializeUser(_dataCollection.Configuration, _dataCollection.Client, _dataCollection.Configuration.TranslationCollection, ref errorMessage, (Authentication)ComboBoxAuthentication.SelectedItem, TextBoxUserName.Text, TextBoxUserPassword.Password, saveUserName, false, adminLogin, serviceLogin);
+                        User = StartUpController.InitializeUser(_dataCollection.Configuration, _dataCollection.Client, _dataCollection.Configuration.TranslationCollection, ref errorMessage, (Authentication)ComboBoxAuthentication.SelectedItem, TextBoxUserName.Text, TextBoxUserPassword.Password, true, saveUserName, true, true);
                         if (User != null)
                         {
                             if (User.UserConfiguration != null)
