@@ -7,7 +7,9 @@ using DatabaseApi.Adapter;
 using IxriNo.Core.Storing;
 using IxriNo.Core.Storing.Interfaces;
 using IxriNo.DataWarehouse.Controller;
+using IxriNo.DataWarehouse.Controller.Initialize;
 using IxriNo.DataWarehouse.Models;
+using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Storable;
 using SqliteApi.Adapter;
 using Xunit;
@@ -54,6 +56,14 @@ namespace CyraRex.Tests
                 var loaded = new GenericStorableController { CommandProvider = controller.CommandProvider }.LoadAll<Customer>(null, c => c.Hashcode == customer.Hashcode).Single();
                 Assert.Equal("Bühnenbau Lenz", loaded.Company);
                 Assert.Equal("Lenz", loaded.Lastname);
+                // A storable with a collection: its load query aggregates the collection with json_arrayagg.
+                var tax = new Tax { Name = "MwSt", Value = 19m };
+                controller.Store(tax);
+                Assert.Equal(19m, new GenericStorableController { CommandProvider = controller.CommandProvider }.LoadAll<Tax>(null, t => t.Hashcode == tax.Hashcode).Single().Value);
+
+                // The deployment's administrator logs in on the file too.
+                var error = string.Empty;
+                Assert.NotNull(StartUpController.InitializeUser(configuration, client, configuration.TranslationCollection, ref error, Authentication.Basic, "admin", "admin", true, false, true, true));
             }
             finally
             {
