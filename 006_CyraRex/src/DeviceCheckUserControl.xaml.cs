@@ -820,10 +820,10 @@ namespace CyraRex
             int totalAmount = 0;
             if (!_lockFilterDataGridDeviceCheckProtocols)
             {
-                // totalAmount is filled through ref with the full count, not the number of rows
+                // totalAmount is filled through out with the full count, not the number of rows
                 // returned.
                 var list                                                       = DeviceCheckProtocolSqlFilter.Filter(_dataCollection, DeviceCheckProcolRibbon.TextBoxSearchUserControl.TextBoxSearch.Text,
-                    DeviceCheckProcolRibbon.ComboBoxFilterAgent.SelectedItem as PersonUser, DeviceCheckProcolRibbon.DatePickerStartDate.SelectedDate, DeviceCheckProcolRibbon.DatePickerEndDate.SelectedDate, DeviceCheckProcolRibbon.NumericUpDownLimit.Value, ref totalAmount);
+                    DeviceCheckProcolRibbon.ComboBoxFilterAgent.SelectedItem as PersonUser, DeviceCheckProcolRibbon.DatePickerStartDate.SelectedDate, DeviceCheckProcolRibbon.DatePickerEndDate.SelectedDate, DeviceCheckProcolRibbon.NumericUpDownLimit.Value, out totalAmount);
                 SetTotalTextes(TextBlockTotalAmountDeviceCheckProtocols, totalAmount);
                 // The total is shown before sorting. The page is then ordered newest first by
                 // Created.

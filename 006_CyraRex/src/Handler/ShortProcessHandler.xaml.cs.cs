@@ -1428,7 +1428,7 @@ namespace CyraRex.Handler
             {
                 if (Save() && _process != null)
                 {
-                    ProcessUserControl.PackingListExportPdfPrintExecuted(this, _dataCollection, CurrentStorable, 0, PacklistType.Regular, true);
+                    ProcessUserControl.PackingListExportPdfPrintExecuted(this, _dataCollection, CurrentStorable, 0, PacklistType.GroupedBySubGroup, true);
                 }
             }
             catch (Exception ex)
@@ -1443,7 +1443,7 @@ namespace CyraRex.Handler
             {
                 if (Save() && _process != null)
                 {
-                    ProcessUserControl.PackingListExportPdfPrintExecuted(this, _dataCollection, CurrentStorable, 0, PacklistType.Regular, true);
+                    ProcessUserControl.PackingListExportPdfPrintExecuted(this, _dataCollection, CurrentStorable, 0, PacklistType.GroupedByArticleGroup, true);
                 }
             }
             catch (Exception ex)
@@ -1533,7 +1533,7 @@ namespace CyraRex.Handler
             {
                 if (Save() && _process != null)
                 {
-                    ProcessUserControl.PackingListExportPdfPrintExecuted(this, _dataCollection, CurrentStorable, 1, PacklistType.Regular, true);
+                    ProcessUserControl.PackingListExportPdfPrintExecuted(this, _dataCollection, CurrentStorable, 1, PacklistType.GroupedBySubGroup, true);
                 }
             }
             catch (Exception ex)
@@ -1548,7 +1548,7 @@ namespace CyraRex.Handler
             {
                 if (Save() && _process != null)
                 {
-                    ProcessUserControl.PackingListExportPdfPrintExecuted(this, _dataCollection, CurrentStorable, 1, PacklistType.Regular, true);
+                    ProcessUserControl.PackingListExportPdfPrintExecuted(this, _dataCollection, CurrentStorable, 1, PacklistType.GroupedByArticleGroup, true);
                 }
             }
             catch (Exception ex)

@@ -1208,7 +1208,7 @@ namespace CyraRex.Handler {
         List<ArticleVariation> variations = new List<ArticleVariation>();
         variations.Add(ArticleVariation.Regular);
 
-        ArticleChooseHandler articleChooseHandler = new ArticleChooseHandler(_dataCollection, variations, ArticleType.GetTypes(), true, showStockInformation: true);
+        ArticleChooseHandler articleChooseHandler = new ArticleChooseHandler(_dataCollection, variations, ArticleType.GetTypes(), true);
         articleChooseHandler.Owner = this;
         articleChooseHandler.ShowDialog();
         if (articleChooseHandler.Saved) {
@@ -1262,7 +1262,7 @@ namespace CyraRex.Handler {
         List<ArticleVariation> variations = new List<ArticleVariation>();
         variations.Add(ArticleVariation.Regular);
 
-        ArticleChooseHandler articleChooseHandler = new ArticleChooseHandler(_dataCollection, variations, ArticleType.Rental.SingleObjectToList(), true, showStockInformation: true);
+        ArticleChooseHandler articleChooseHandler = new ArticleChooseHandler(_dataCollection, variations, ArticleType.Rental.SingleObjectToList(), true);
         articleChooseHandler.Owner = this;
         articleChooseHandler.ShowDialog();
         if (articleChooseHandler.Saved) {
@@ -1343,7 +1343,7 @@ namespace CyraRex.Handler {
           persons = _dataCollection.Clients.Where(c => c.Supplier != null).Select(c => c.Supplier).ToList<Person>();
         }
 
-        PersonChooseHandler contactChooseHandler = new PersonChooseHandler(_dataCollection, PersonType.Supplier, showInactive: true, filteredList: persons);
+        PersonChooseHandler contactChooseHandler = new PersonChooseHandler(_dataCollection, PersonType.Supplier, personsToAdd: persons);
         contactChooseHandler.Owner = this;
         contactChooseHandler.ShowDialog();
         if (contactChooseHandler.Saved) {

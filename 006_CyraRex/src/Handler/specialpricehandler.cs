@@ -320,7 +320,7 @@ namespace CyraRex.Handler
         {
             try
             {
-                ArticleChooseHandler handler = new ArticleChooseHandler(_dataCollection, ArticleType.GetTypes(), true, showCreateNewButton: true);
+                ArticleChooseHandler handler = new ArticleChooseHandler(_dataCollection, ArticleType.GetTypes(), true);
                 handler.Owner = this;
                 handler.ShowDialog();
 

@@ -906,7 +906,7 @@ namespace CyraRex.Resources
                     bool showBackground = GetShowBackground(pdfPrintSelectorSelectedIndex);
 
                     PdfHandler pdfWindow = new PdfHandler(this._dataCollection, _owner, exportables, pdfPrintSelectorSelectedIndex == 1, false,
-                        showBackground, ExportType.PDF, true, true);
+                        showBackground, ExportType.Pdf, true, true);
 
                     if (pdfWindow.FullyInitialized)
                     {
@@ -994,7 +994,7 @@ namespace CyraRex.Resources
                         showBackground = this._dataCollection.Configuration.ShowBackgroundImageOnPrintoutBarcodeArticle;
 
                     PdfHandler pdfWindow = new PdfHandler(this._dataCollection, _owner, exportables, pdfPrintSelectorSelectedIndex == 1, false,
-                        showBackground, ExportType.PDF, true, true);
+                        showBackground, ExportType.Pdf, true, true);
 
                     if (pdfWindow.FullyInitialized)
                     {

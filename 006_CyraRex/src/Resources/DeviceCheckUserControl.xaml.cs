@@ -542,7 +542,7 @@ namespace CyraRex.Resources
             }
 
             // The handler may fail to set up, and then no dialog is shown.
-            PdfHandler pdfHandler = new PdfHandler(_dataCollection, _owner, selectedDeviceCheckProtocols.Cast<IExportable>().ToList(), print, true, true, ExportType.Single, true, true);
+            PdfHandler pdfHandler = new PdfHandler(_dataCollection, _owner, selectedDeviceCheckProtocols.Cast<IExportable>().ToList(), print, true, true, ExportType.Pdf, true, true);
             if (pdfHandler.FullyInitialized)
             {
                 pdfHandler.Owner = _owner;

@@ -289,5 +289,17 @@ namespace CyraRex.Resources
 			// user.
 			_isInitialized = true;
 		}
+
+		/// <summary>
+		/// Drops the command references of the context menus so they no longer keep this control alive.
+		/// </summary>
+		public void CleanUpGarbage()
+		{
+			foreach (System.Windows.Controls.ContextMenu contextMenu in _contextMenus)
+			{
+				IxriNo.Visuals.Controller.Auxiliaries.ClearCommandsForItemCollectionRecursive(contextMenu.Items);
+			}
+			_contextMenus.Clear();
+		}
 	}
 }

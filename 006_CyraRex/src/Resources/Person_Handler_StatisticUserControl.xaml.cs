@@ -140,7 +140,7 @@ namespace CyraRex.Resources
 
 
 
-                PdfHandler printController = new PdfHandler(_dataCollection, _owner, exp, printSelectedIndex == 1, true, true, ExportType.PdfDocument, true, true);
+                PdfHandler printController = new PdfHandler(_dataCollection, _owner, exp, printSelectedIndex == 1, true, true, ExportType.Pdf, true, true);
                 if (printController.FullyInitialized)
                 {
                     printController.Owner = _owner;
@@ -172,7 +172,7 @@ namespace CyraRex.Resources
 
                 // The dialog receives the precalculated monthly rows of the current person, so
                 // RenderData must have run first.
-                PdfHandler printController = new PdfHandler(_dataCollection, _owner, _currentPerson.PrecalculatedStatisticSales.ToList<IExportable>(), printSelectedIndex == 1, true, true, ExportType.PdfDocument, true, true);
+                PdfHandler printController = new PdfHandler(_dataCollection, _owner, _currentPerson.PrecalculatedStatisticSales.ToList<IExportable>(), printSelectedIndex == 1, true, true, ExportType.Pdf, true, true);
                 if (printController.FullyInitialized)
                 {
                     printController.Owner = _owner;

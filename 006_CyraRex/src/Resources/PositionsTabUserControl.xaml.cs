@@ -468,7 +468,7 @@ namespace CyraRex.Resources
                 // Every packing-list variant prints only the selected positions; an empty
                 // selection is passed on as an empty list. Each call uses a count of 1, export
                 // enabled and a normal export type.
-                ProcessUserControl.PackingListExportPdfPrintExecuted(_owner, _dataCollection, CurrentProcess, 1, PacklistType.Grouped, true, ExportType.NormalExport, positions);
+                ProcessUserControl.PackingListExportPdfPrintExecuted(_owner, _dataCollection, CurrentProcess, 1, PacklistType.GroupedBySubGroup, true, ExportType.Pdf, positions);
             }
             catch (Exception exception)
             {
@@ -482,7 +482,7 @@ namespace CyraRex.Resources
             {
                 var positions = DataGridArticles.SelectedItems.OfType<Position>().ToList();
 
-                ProcessUserControl.PackingListExportPdfPrintExecuted(_owner, _dataCollection, CurrentProcess, 1, PacklistType.Summarized, true, ExportType.NormalExport, positions);
+                ProcessUserControl.PackingListExportPdfPrintExecuted(_owner, _dataCollection, CurrentProcess, 1, PacklistType.GroupedByArticleGroup, true, ExportType.Pdf, positions);
             }
             catch (Exception exception)
             {
@@ -496,7 +496,7 @@ namespace CyraRex.Resources
             {
                 var positions = DataGridArticles.SelectedItems.OfType<Position>().ToList();
 
-                ProcessUserControl.PackingListExportPdfPrintExecuted(_owner, _dataCollection, CurrentProcess, 1, PacklistType.GroupedBySubGroupAndTrade, true, ExportType.NormalExport, positions);
+                ProcessUserControl.PackingListExportPdfPrintExecuted(_owner, _dataCollection, CurrentProcess, 1, PacklistType.GroupedBySubGroupAndTrade, true, ExportType.Pdf, positions);
             }
             catch (Exception exception)
             {
@@ -510,7 +510,7 @@ namespace CyraRex.Resources
             {
                 var positions = DataGridArticles.SelectedItems.OfType<Position>().ToList();
 
-                ProcessUserControl.PackingListExportPdfPrintExecuted(_owner, _dataCollection, CurrentProcess, 1, PacklistType.GroupedByMainGroupAndTrade, true, ExportType.NormalExport, positions);
+                ProcessUserControl.PackingListExportPdfPrintExecuted(_owner, _dataCollection, CurrentProcess, 1, PacklistType.GroupedByTrade, true, ExportType.Pdf, positions);
             }
             catch (Exception exception)
             {
@@ -524,7 +524,7 @@ namespace CyraRex.Resources
             {
                 var positions = DataGridArticles.SelectedItems.OfType<Position>().ToList();
 
-                ProcessUserControl.PackingListExportPdfPrintExecuted(_owner, _dataCollection, CurrentProcess, 1, PacklistType.NonGrouped, true, ExportType.NormalExport, positions);
+                ProcessUserControl.PackingListExportPdfPrintExecuted(_owner, _dataCollection, CurrentProcess, 1, PacklistType.Regular, true, ExportType.Pdf, positions);
             }
             catch (Exception exception)
             {

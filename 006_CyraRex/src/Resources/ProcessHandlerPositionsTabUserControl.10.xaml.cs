@@ -360,7 +360,7 @@ namespace CyraRex.Resources
                         },
                         CurrentDate, CurrentCustomer, CurrentPriceGroup, CurrentPricePresentation,
                         CurrentCurrency, CurrencyExchangeFactor, packingDiscounts, CurrentTax, WorkingDays, CurrentDayFactorType, CurrentOverwrittenDayFactor, GetPlannedInstallationDate,
-                        CurrentCostCenter, CurrentCounterCostCenter, CurrentSourceWarehouse, selectedGroup, CurrentDefaultDiscountForFlatRates, CurrentBillingType, multipleTaxRates: multipleTaxRates, articleSelectionGroup: articleSelectionGroup);
+                        CurrentCostCenter, CurrentCounterCostCenter, CurrentSourceWarehouse, selectedGroup, CurrentDefaultDiscountForFlatRates, CurrentBillingType, articleSelectionGroup: articleSelectionGroup);
                 }
                 else
                 {
@@ -385,7 +385,7 @@ namespace CyraRex.Resources
                             ArticleType.GetArticleTypesForProcessType(CurrentProcessType),
                             CurrentDate, CurrentCustomer, CurrentPriceGroup, CurrentPricePresentation,
                             CurrentCurrency, CurrencyExchangeFactor, packingDiscounts, CurrentTax, workingDays, CurrentDayFactorType, CurrentOverwrittenDayFactor, GetPlannedInstallationDate,
-                            CurrentCostCenter, CurrentCounterCostCenter, CurrentSourceWarehouse, selectedGroup, CurrentDefaultDiscountForFlatRates, CurrentBillingType, multipleTaxRates: multipleTaxRates, articleSelectionGroup: articleSelectionGroup);
+                            CurrentCostCenter, CurrentCounterCostCenter, CurrentSourceWarehouse, selectedGroup, CurrentDefaultDiscountForFlatRates, CurrentBillingType, articleSelectionGroup: articleSelectionGroup);
                     }
 
                     if (CurrentProcessType == ProcessType.ServiceProcess && CurrentCustomer != null)

@@ -211,7 +211,7 @@ namespace CyraRex.Resources
                 CurrentProcess.Collisions = _processPositionCollisionHelpers;
 
             var pdfHandler = new PdfHandler(_dataCollection, _owner, new List<IExportable> { CurrentProcess },
-                                            pdfPrintSelectorSelectedIndex == 1, false, false, ExportType.Articles);
+                                            pdfPrintSelectorSelectedIndex == 1, false, false, ExportType.Pdf);
 
             // When the handler is not fully initialized, no dialog opens and the background
             // settings stay unchanged.

@@ -1095,7 +1095,7 @@ namespace IxriNo.DataWarehouse.Controller
         /// amounts for each storage place, and writes a status helper and/or a history entry for
         /// every place where they differ.
         /// </summary>
-        public static void ArticleWriteQuantityChanges(DataCollection dataCollection, ArticleSummary article, bool writeStatusHelper = true, bool writeHistory = true)
+        public static void ArticleWriteQuantityChanges(DataCollection dataCollection, ArticleSummary article, bool writeStatusHelper, bool writeHistory)
         {
             if (article.ManagementType != ArticleManagementType.MassArticle)
             {
