@@ -9,6 +9,7 @@ using IxriNo.DataWarehouse.Models.BelviDor;
 using IxriNo.DataWarehouse.Models.Storable;
 using Microsoft.Extensions.DependencyInjection;
 using RenreTra.LocalData.Clients;
+using RenreTra.LocalData.Interfaces;
 using RenreTra.TransferModels.DTOs;
 using Xunit;
 
@@ -72,6 +73,28 @@ namespace CyraRex.Tests
             Assert.False(await _fixture.DataCollection.BelvidorLogin(_service.Connection, "falsch", auth));
             Assert.True(await _fixture.DataCollection.BelvidorLogin(_service.Connection, "", auth));
             Assert.True(await auth.CheckTokenAsync());
+        }
+
+        [Fact]
+        public async Task CallsWithATokenTheServiceDidNotIssueGiveTheFailureValues()
+        {
+            var tokens = (BelvidorTokenProvider)Own.GetRequiredService<ITokenProvider>();
+            var signedIn = tokens.Token;
+            await tokens.SetTokenAsync("not-issued");
+            try
+            {
+                var client = Own.GetRequiredService<ArticleLocationProtocolClient>();
+                Assert.Null(await client.CreateAsync(new ArticleLocationProtocolDto { Name = "Rückgabe " + _tag }));
+                Assert.Empty(await client.SearchAsync());
+                Assert.False(await client.DeleteAsync("unknown"));
+                // The token check drops the refused token.
+                Assert.False(await Own.GetRequiredService<AuthClient>().CheckTokenAsync());
+                Assert.Null(tokens.Token);
+            }
+            finally
+            {
+                await tokens.SetTokenAsync(signedIn);
+            }
         }
 
         [Fact]
@@ -141,7 +164,6 @@ namespace CyraRex.Tests
             Assert.True(StoringProcessor.HandleStorable(partner));
             dc.BelvidorConnections.AddUnique(partner);
             var previousUser = dc.CurrentUser;
-            var previousSession = dc.Session;
             try
             {
                 // What the partner offers: a supplier in its database.
@@ -150,11 +172,10 @@ namespace CyraRex.Tests
                 var offered = await partnerServices.GetRequiredService<PersonClient>().CreateAsync(
                     new PersonDto { Company = "Partnerverleih " + _tag, Lastname = "Partner", PersonType = RenreTra.Common.Enums.PersonType.Supplier });
 
-                // The scheduled task runs in a signed-in session of a user working for a client.
+                // The scheduled task runs in the session of a user working for a client.
                 var client = new Client { Company = "Eigene Firma " + _tag, IsLoaded = true };
                 Assert.True(StoringProcessor.HandleStorable(client));
                 dc.CurrentUser = new PersonUser { Lastname = "Planer " + _tag, DefaultClient = client };
-                dc.Session = new IxriNo.DataWarehouse.Models.Config.Session { Id = 4711 };
                 new IxriNo.DataWarehouse.Controller.STM.Tasks.AsyncTransferQueueWorkerTask().Run();
 
                 Assert.Equal("Partnerverleih " + _tag, _fixture.Scalar($"SELECT Company FROM person WHERE Hashcode = '{offered.Hashcode}'"));
@@ -166,7 +187,6 @@ namespace CyraRex.Tests
             finally
             {
                 dc.CurrentUser = previousUser;
-                dc.Session = previousSession;
                 partner.IsEnabled = false;
             }
         }
