@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using IxriNo.DataWarehouse;
 using IxriNo.DataWarehouse.Controller;
-using IxriNo.DataWarehouse.Models;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Storable;
 using Xunit;
@@ -31,27 +30,12 @@ namespace CyraRex.Tests
         [Fact]
         public void ConvertedInvoiceKeepsItsNumberAndIsDueAfterItsTerms()
         {
-            var customer = DataWarehouseInvoices.NewCustomer(Dc);
-            customer.SellingValuta = SpecialDateRelativeDayOfMonth.Immediately;
-            customer.HasChanged = true;
-            Assert.True(StoringProcessor.HandleStorable(customer));
-            var confirmation = DataWarehouseInvoices.NewSource(Dc, ProcessType.SellingProcess, ProcessVariation.Confirmation, customer, 10, false, 100m);
+            var confirmation = DataWarehouseInvoices.NewSource(Dc, ProcessType.SellingProcess, ProcessVariation.Confirmation, DataWarehouseInvoices.NewCustomer(Dc), 10, false, 100m);
 
-            // ProcessUIController.ConvertProcess (009; its dialogs and splash screen need WPF's windows), step by step:
-            // the source read again, the invoice built and stored by the conversion dialog (ConvertProcessToInvoiceHandler),
-            // then numbered and stored again, its valuta dated from its date.
-            confirmation.Load();
-            var invoice = ProcessController.CreateTargetProcessBaseForConversion(Dc, confirmation, ProcessVariation.Invoice);
-            Dc.Processes.Add(invoice);
-            Assert.True(StoringProcessor.HandleStorable(invoice));
-            var number = GenericNumberAssignment.GetGenericNumber(Dc.GenericNumberAssignments, invoice.Client, invoice.ProcessType, invoice.ProcessVariation);
-            invoice.Identifier = ProcessController.GetTextReplacementListForRevision(invoice).Replace(number.ReserveNumber(ProcessController.GetTextReplacementListForIdentifier(invoice)));
-            invoice.HasChanged = true;
-            Assert.True(StoringProcessor.HandleStorable(invoice));
-            invoice.ValutaDate = DateTimeController.ValidateDate(invoice.Date.Value, invoice.Valuta);
+            var invoice = DataWarehouseInvoices.Convert(Dc, confirmation, ProcessVariation.Invoice, DateTime.Today);
 
             Assert.Equal(invoice.Identifier, _fixture.Scalar($"SELECT Identifier FROM processes WHERE Hashcode = '{invoice.Hashcode}'"));
-            Assert.Equal(invoice.Date.Value.AddDays(10), invoice.InvoiceDueDate);
+            Assert.Equal(DateTime.Today.AddDays(10), invoice.InvoiceDueDate);
         }
 
         [Fact]

@@ -30,8 +30,8 @@ namespace CyraRex.Tests
     ///   Client               the MySQLDatabase of the login (StartUpController.NewMySQLDatabase);
     ///   DataCollection       DataCollection.CurrentInstance after the start-up steps and the initial loading,
     ///                        with StoringProcessor and SynchronizingProcessor running; its CurrentUser is the
-    ///                        deployment's administrator, logged in before the start; no session (a new
-    ///                        database allows no seat);
+    ///                        deployment's administrator, logged in before the start, in a session of the one seat
+    ///                        the fixture gives the database;
     ///   DeployedBeforeStart  what DatabaseMySqlIsDeployed said before the deployment;
     ///   StartUpErrors        what the start-up logged;
     ///   LoggedErrors()       the exception log (Configuration.LogPath) since ForgetLoggedErrors(); empty while
@@ -92,18 +92,22 @@ namespace CyraRex.Tests
                 }
                 Configuration.SetIdentifierForConfiguration(settingsClient, Configuration);
 
-                // LoginHandler.ButtonLogin_Click_1: the client of the profile and the login of the deployment's administrator
-                // (the dialog's seat check follows: a new database allows no seat, so no session is opened).
+                // LoginHandler.ButtonLogin_Click_1: the client of the profile, the login of the deployment's administrator and a
+                // session within the seat count (sys_settings.D, which the licence sets; a new database has none: one here).
                 Client = StartUpController.NewMySQLDatabase(Configuration.MySql);
                 var loginError = string.Empty;
                 var administrator = StartUpController.InitializeUser(Configuration, Client, Configuration.TranslationCollection, ref loginError, Authentication.Basic, "admin", "admin", true, false, true, true);
+                Scalar("UPDATE sys_settings SET D = 1");
+                var session = SessionController.NewSessionIsPossible(Client) ? SessionController.OpenNewSession(Client, administrator, Configuration.Identifier) : null;
 
-                // StartUpController.InitializeDataCollection without session and without its WPF step
-                // (Process.GenerateColorBrushes); then InitializeDataProcessors.
+                // StartUpController.InitializeDataCollection reads WPF's Application.Current and makes WPF brushes
+                // (Process.GenerateColorBrushes), which need Windows: its other steps, in its order. Then, as StartUp goes on
+                // (006's key and update checks aside: the licence server refuses), InitializeConfigurationInModel and InitializeDataProcessors.
                 DataCollection = DataCollection.Instance(Configuration, Client, null, SynchronizationContext.Current);
                 DataCollection.CurrentUser = administrator;
-                // The start (StartUp, as UserLoginHandler after a login) hands the configuration to the models' static members.
-                StartUpController.InitializeConfigurationInModel(Configuration, DataCollection.IxriNoSettings);
+                DataCollection.Configuration.User = string.Format("{0} (SESSION-ID {1})", administrator.Username, session.Id);
+                DataCollection.Session = session;
+                SessionController.SerializeSession(session, AppDataFiles.SESSION_FILE_PATH);
                 DefaultTranslatableEnumCollectionBuilder.Build();
                 DataCollection.GenericStorableController.ReplaceGetMethod(typeof(TranslationCollection), numericValue => DataCollection.CurrentInstance.Languages.FirstOrDefault(l => l.NumericValue == (int)numericValue));
                 DataCollection.GenericStorableController.ReplaceGetMethod(typeof(Country), value => StaticTranslatableEnumCollection<Country>.GetObjects().FirstOrDefault(c => c.IsoCode == (string)value));
@@ -114,10 +118,11 @@ namespace CyraRex.Tests
                 CalculateArticleAvailabilityType.SetupCalculateArticleAvailabilityTypes();
                 DeviceAssignmentStatus.SetupDeviceAssignmentStatus();
                 ProcessContainsArticleTypeStatus.SetupProcessContainsArticleTypeStatus();
+                StartUpController.InitializeConfigurationInModel(Configuration, DataCollection.IxriNoSettings);
                 StartUpController.InitializeDataProcessors(_threadUtilities, DataCollection);
 
-                // StartUpController.LoadInitialData's task, run here to its end, without its WPF tooltip
-                // settings and without starting the scheduler's timer.
+                // StartUpController.LoadInitialData's task stops at its WPF tooltip settings here: its other steps, to its end (the
+                // scheduler's timer is off while the profile runs no background activity).
                 StartUpController.InitializeTaskTypes(DataCollection);
                 StoringProcessor.InitialLoadingAsynchronous(DataCollection, 0, false, 4);
                 SharepointController.PrepareSharepoint(DataCollection.Configuration);
@@ -165,6 +170,7 @@ namespace CyraRex.Tests
             DataCollection?.WaitForQueue();
             Execute($"DROP DATABASE IF EXISTS `{DatabaseName}`");
             LicenceServer.Dispose();
+            File.Delete(AppDataFiles.SESSION_FILE_PATH);
             if (Configuration != null)
             {
                 File.Delete(Configuration.LogPath);

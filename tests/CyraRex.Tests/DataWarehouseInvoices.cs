@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using IxriNo.DataWarehouse;
 using IxriNo.DataWarehouse.Controller;
@@ -11,9 +12,9 @@ namespace CyraRex.Tests
 {
     /// <summary>
     /// Invoices for the payment, dunning and SEPA tests, made the way the program makes them: a signed-in user
-    /// of a client with bank data (SignIn), number ranges, a 19 % tax and a 14-day payment term (what the settings dialogs
-    /// store), a customer, a confirmation from ProcessController.CreateDefaultProcess with one priced position,
-    /// converted with CreateTargetProcessBaseForConversion and numbered as ProcessUIController.ConvertProcess does.
+    /// of a client with bank data (SignIn), number ranges, a 19 % tax, a selling article and a payment term (what the
+    /// settings dialogs store), a customer saved as the person dialog saves it, a confirmation from
+    /// ProcessController.CreateDefaultProcess with positions of the article, converted as ProcessUIController.ConvertProcess does.
     /// </summary>
     internal static class DataWarehouseInvoices
     {
@@ -21,10 +22,11 @@ namespace CyraRex.Tests
 
         private static PersonUser _user;
         private static Client _client;
+        private static ArticleSummary _article;
 
         /// <summary>
-        /// Signs the book-keeping user in for a test (the fixture has no user; number reservation, the process filter
-        /// and the handlers read it) and sets up what the invoices need; Dispose signs the previous user in again.
+        /// Signs the book-keeping user in for a test (the user's client has the bank data that SEPA files need) and sets
+        /// up what the invoices need; Dispose signs the previous user in again.
         /// </summary>
         public static IDisposable SignIn(DataCollection dc)
         {
@@ -66,6 +68,12 @@ namespace CyraRex.Tests
                 dc.TaxCollection.Add(tax);
                 dc.IxriNoSettings.DefaultTax = tax;
             }
+            if (_article == null)
+            {
+                _article = new ArticleSummary { Name = "Zelt 8 x 12 m", ArticleType = ArticleType.Selling, IsLoaded = true };
+                Assert.True(StoringProcessor.HandleStorable(_article));
+                dc.ArticleSummaries.Add(_article);
+            }
             dc.IxriNoSettings.DefaultCurrency ??= Currency.Eur;
             foreach (var (type, pattern) in new[]
             {
@@ -99,18 +107,19 @@ namespace CyraRex.Tests
             {
                 Company = Unique("Kunde "), PersonVariation = PersonVariation.Company, AccountNumber = Unique("D"),
                 BankIBAN = "DE89370400440532013000", BankBIC = "COBADEFFXXX",
-                BankSEPAMandateNumber = withMandate ? Unique("MANDAT-") : null, BankSEPAMandateDate = withMandate ? new DateTime(2024, 1, 15) : null,
+                BankSEPAMandateNumber = withMandate ? Unique("MANDAT-") : null, BankSEPAMandateDate = withMandate ? new DateTime(2024, 1, 15) : null, IsLoaded = true,
             };
-            Assert.True(StoringProcessor.HandleStorable(customer));
-            dc.PersonCustomer.Add(customer);
+            // PersonHandler's Save of a new customer.
+            PersonStoringController.Enqueue(dc, EditMode.New, PersonType.Customer, customer);
+            Assert.True(customer.IsStored);
             return customer;
         }
 
         public static Supplier NewSupplier(DataCollection dc)
         {
-            var supplier = new Supplier { Company = Unique("Lieferant "), PersonVariation = PersonVariation.Company, AccountNumber = Unique("K"), BankIBAN = "DE75512108001245126199", BankBIC = "SOGEDEFFXXX" };
-            Assert.True(StoringProcessor.HandleStorable(supplier));
-            dc.PersonSupplier.Add(supplier);
+            var supplier = new Supplier { Company = Unique("Lieferant "), PersonVariation = PersonVariation.Company, AccountNumber = Unique("K"), BankIBAN = "DE75512108001245126199", BankBIC = "SOGEDEFFXXX", IsLoaded = true };
+            PersonStoringController.Enqueue(dc, EditMode.New, PersonType.Supplier, supplier);
+            Assert.True(supplier.IsStored);
             return supplier;
         }
 
@@ -140,8 +149,12 @@ namespace CyraRex.Tests
             process.PositionsLoaded = true;
             foreach (var value in net)
             {
-                var position = DunningController.CreateBlankFeePosition(dc, process, null, PositionType.Article);
-                position.Name = "Zelt 8 x 12 m";
+                // The positions tab: the article chosen once, its position made as ProcessHandler makes it, its price typed over.
+                _article.ChargedAmount = 1;
+                var position = ProcessController.CreatePositions(dc, process.ProcessType, process.WorkingDays, process.DayFactorType, process.OverwrittenDayFactor, process.Tax, process.PriceGroup,
+                    PricePresentation.GetPricePresentation(dc.Configuration, process.IsGrossPrice), process.Date, process.Person, process.Client, process.Currency, process.CurrencyExchangeFactor,
+                    process.Person.Discounts, new List<ArticleSummary> { _article }, process.LastPlannedInstallationDate, process.CostCenter, process.CounterCostCenter, process.SourceWarehouse,
+                    null, process.DefaultDiscountForFlatRates, process.BillingType).Single();
                 position.SinglePrice = value;
                 position.Process = process;
                 process.Positions.Add(position);
@@ -151,20 +164,29 @@ namespace CyraRex.Tests
             return process;
         }
 
+        /// <summary>
+        /// ProcessUIController.ConvertProcess (009) to an invoice, credit note or incoming invoice on <paramref name="date"/>: its
+        /// dialogs and splash screen need WPF's windows, so its steps are taken here in its order. The conversion dialog
+        /// (ConvertProcessTo...Handler) stores the new process before it is numbered and stored again with its source.
+        /// </summary>
         public static Process Convert(DataCollection dc, Process source, ProcessVariation targetVariation, DateTime date)
         {
+            source.Load();
+            source.AugmentAll(dc);
             var target = ProcessController.CreateTargetProcessBaseForConversion(dc, source, targetVariation);
             dc.Processes.Add(target);
+            target.Date = date;
+            Assert.True(StoringProcessor.HandleStorable(target));
             var number = GenericNumberAssignment.GetGenericNumber(dc.GenericNumberAssignments, target.Client, target.ProcessType, target.ProcessVariation);
             target.Identifier = ProcessController.GetTextReplacementListForRevision(target).Replace(number.ReserveNumber(ProcessController.GetTextReplacementListForIdentifier(target)));
             Assert.False(string.IsNullOrEmpty(target.Identifier));
-            target.Date = date;
+            target.HasChanged = true;
             if (target.ProcessVariation.In(ProcessVariation.Invoice, ProcessVariation.ReLi))
             {
                 ProcessOpenPaymentHelperController.HandleCashInvoice(dc, target);
             }
             source.HasChanged = true;
-            Assert.True(StoringProcessor.HandleStorable(new System.Collections.Generic.List<Process> { source, target }));
+            Assert.True(StoringProcessor.HandleStorable(new List<Process> { source, target }));
             return target;
         }
     }

@@ -2,10 +2,8 @@ using System;
 using System.Linq;
 using System.Threading;
 using IxriNo.DataWarehouse.Controller;
-using IxriNo.DataWarehouse.Controller.Initialize;
 using IxriNo.DataWarehouse.Controller.Synchronizing;
 using IxriNo.DataWarehouse.Interfaces;
-using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Storable;
 using Xunit;
 
@@ -23,34 +21,30 @@ namespace CyraRex.Tests
         {
             Assert.False(DatabaseDeploymentController.DatabaseIsRegistered(_fixture.Client));
 
-            Assert.ThrowsAny<Exception>(() => DatabaseDeploymentController.RegisterDatabase(_fixture.Configuration, _fixture.Client, "MASTER-KEY-1"));
+            var refusal = Assert.Throws<Exception>(() => DatabaseDeploymentController.RegisterDatabase(_fixture.Configuration, _fixture.Client, "MASTER-KEY-1"));
 
+            Assert.Equal("The registration service did not confirm the master key; the database stays unregistered.", refusal.Message);
             Assert.Contains("CheckMasterKeyActivationRequest", _fixture.LicenceServer.Received);
             Assert.False(DatabaseDeploymentController.DatabaseIsRegistered(_fixture.Client));
             Assert.Equal(string.Empty, _fixture.Scalar("SELECT A FROM sys_settings"));
         }
 
         [Fact]
-        public void TheAdministratorLogsInWithinTheSeatCount()
+        public void ALoginGetsASessionOnlyWithinTheSeatCount()
         {
-            // A new database allows no seat (sys_settings.D = 0).
+            // The fixture's session takes the database's one seat; LoginHandler.ButtonLogin_Click_1 opens one where a seat is free.
             Assert.False(SessionController.NewSessionIsPossible(_fixture.Client));
-
-            _fixture.Scalar("UPDATE sys_settings SET D = 1");
+            _fixture.Scalar("UPDATE sys_settings SET D = 2");
             try
             {
-                // LoginHandler.ButtonLogin_Click_1: the deployment's administrator, then a session within the seat count.
-                var error = string.Empty;
-                var administrator = StartUpController.InitializeUser(_fixture.Configuration, _fixture.Client, _fixture.Configuration.TranslationCollection, ref error, Authentication.Basic, "admin", "admin", true, false, true, true);
-                Assert.Equal(PersonUser.ADMINISTRATOR_HASHCODE, administrator?.Hashcode);
                 Assert.True(SessionController.NewSessionIsPossible(_fixture.Client));
-                var session = SessionController.OpenNewSession(_fixture.Client, administrator, _fixture.Configuration.Identifier);
+                var session = SessionController.OpenNewSession(_fixture.Client, _fixture.DataCollection.CurrentUser, _fixture.Configuration.Identifier);
                 Assert.True(SessionController.OpenSessionBelongsToDatabase(_fixture.Client, session));
                 Assert.False(SessionController.NewSessionIsPossible(_fixture.Client));
             }
             finally
             {
-                _fixture.Scalar("UPDATE sys_settings SET D = 0; DELETE FROM sys_session");
+                _fixture.Scalar($"UPDATE sys_settings SET D = 1; DELETE FROM sys_session WHERE Id <> {_fixture.DataCollection.Session.Id}");
             }
         }
 

@@ -18,7 +18,7 @@ namespace CyraRex.Tests
     /// <summary>
     /// A user logged in for the length of a test, as StartUpController.InitializeDataCollection sets one up
     /// (CurrentUser, Session, Configuration.User), with all rights; the session row is opened past the seat
-    /// check (as the fixture starts) and closed again at Dispose, which restores what was there before.
+    /// check (the fixture's session holds the one seat) and closed again at Dispose, which restores what was there before.
     /// Also points the scheduled tasks' SMTP account (settings StmSmtp, StmErrorMail) at the in-test SMTP
     /// listener Smtp, once per run.
     /// </summary>
