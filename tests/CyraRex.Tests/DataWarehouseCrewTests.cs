@@ -142,33 +142,19 @@ namespace CyraRex.Tests
         }
 
         [Fact]
-        public void TimeTrackingInsideAnotherCutsItInTwo()
-        {
-            var crew = NewCrew("Zeit");
-            var day = Track(crew, 8, 16);
-            StoreTrack(day);
-
-            var overlaps = SaveCuttingOverlaps(Track(crew, 10, 12));
-
-            Assert.Equal(day.Hashcode, Assert.Single(overlaps).Hashcode);
-            Assert.Equal(new[] { "08-10", "10-12", "12-16" }, StoredSpans(crew));
-            Assert.True(NewErrors() == string.Empty, NewErrors());
-        }
-
-        [Fact]
-        public void TimeTrackingOverEntriesDeletesCoveredOnesAndTrimsThoseReachingIn()
+        public void TimeTrackingOverEntriesDeletesCoveredOnesTrimsThoseReachingInAndCutsOneAroundItInTwo()
         {
             var crew = NewCrew("Schicht");
-            foreach (var (from, to) in new[] { (6, 8), (7, 9), (8, 9), (11, 14) })
+            foreach (var (from, to) in new[] { (6, 8), (7, 9), (8, 9), (11, 14), (7, 13) })
             {
                 StoreTrack(Track(crew, from, to));
             }
 
             var overlaps = SaveCuttingOverlaps(Track(crew, 8, 12));
 
-            // 06-08 only touches the new entry; 08-09 lies inside it; 07-09 and 11-14 reach into it.
-            Assert.Equal(3, overlaps.Count);
-            Assert.Equal(new[] { "06-08", "07-08", "08-12", "12-14" }, StoredSpans(crew));
+            // 06-08 only touches the new entry; 08-09 lies inside it; 07-09 and 11-14 reach into it; 07-13 holds it.
+            Assert.Equal(4, overlaps.Count);
+            Assert.Equal(new[] { "06-08", "07-08", "07-08", "08-12", "12-13", "12-14" }, StoredSpans(crew));
             Assert.True(NewErrors() == string.Empty, NewErrors());
         }
 

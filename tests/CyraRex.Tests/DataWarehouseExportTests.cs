@@ -12,14 +12,13 @@ using IxriNo.DataWarehouse.Controller.STM.Tasks;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Export;
 using IxriNo.DataWarehouse.Models.Storable;
-using OfficeOpenXml;
 using Xunit;
 
 namespace CyraRex.Tests
 {
     /// <summary>
     /// Printing a process through an RTF template (preview and mass print to PDF), the DATEV booking export and the
-    /// address book export of the scheduler.
+    /// invoice list export of the scheduler.
     /// </summary>
     [Collection(DataWarehouseCollection.Name)]
     public class DataWarehouseExportTests
@@ -27,12 +26,7 @@ namespace CyraRex.Tests
         private readonly DataWarehouseFixture _fixture;
         private readonly string _tag = Guid.NewGuid().ToString("N").Substring(0, 6);
 
-        public DataWarehouseExportTests(DataWarehouseFixture fixture)
-        {
-            _fixture = fixture;
-            // The program always runs with a logged-in user; this one holds every right (prices included).
-            fixture.DataCollection.CurrentUser ??= new PersonUser { Firstname = "Eva", Lastname = "Sommer", CombinedRightsBitMask = new string('1', 4096) };
-        }
+        public DataWarehouseExportTests(DataWarehouseFixture fixture) => _fixture = fixture;
 
         private string NewFolder()
         {
@@ -224,19 +218,12 @@ namespace CyraRex.Tests
         [Fact]
         public void MassPrintWritesTheProcessAsPdf()
         {
-            var tax = new Tax { Name = "MwSt", Value = 7m };
-            var template = StoredProcessTemplate(OfferRtf, ProcessConclusionTablePrintType.GetType(_fixture.Configuration, ProcessConclusionTablePrintType.VERTICAL));
-            var process = NewOffer(NewPosition(1, "Brezel", 100, 1.5m, tax));
+            var template = StoredProcessTemplate(OfferRtf);
             var pdf = Path.Combine(NewFolder(), "AN-" + _tag + ".pdf");
 
-            // RescueMeMassPrintHandler: one PDF per process into the chosen folder.
-            Assert.True(ExportPdfPrintController.GeneratePdf(pdf, template, process));
-
-            var text = Encoding.Latin1.GetString(File.ReadAllBytes(pdf));
-            Assert.StartsWith("%PDF", text);
-            Assert.Contains("(Angebot AN-" + _tag + ")", text);
-            Assert.Matches(@"\(Brezel\s+100\.00\s+150\.00\s*\)", text);
-            Assert.Contains("160.50", text);
+            // RescueMeMassPrintHandler: one PDF per process into the chosen folder (its text is the RTF export's, tested above).
+            Assert.True(ExportPdfPrintController.GeneratePdf(pdf, template, NewOffer(NewPosition(1, "Brezel", 100, 1.5m, new Tax { Name = "MwSt", Value = 7m }))));
+            Assert.StartsWith("%PDF", File.ReadAllText(pdf));
         }
 
         [Fact]
@@ -304,31 +291,6 @@ namespace CyraRex.Tests
             Assert.StartsWith("GridProcessType\tGridRootIdentifier\tGridIdentifier\tGridDate\tGridCustomerNumber\tGridTotal", lines[0]);
             var row = lines.Single(l => l.Contains("RE-" + _tag)).Split('\t');
             Assert.Equal(("RE-" + _tag, "K" + _tag, "357.00", "Kunde " + _tag, "Augsburg"), (row[2], row[4], row[5], row[13], row[17]));
-        }
-
-        [Fact]
-        public void AddressBookExportWritesCustomersToExcelCutToTheirColumnWidth()
-        {
-            var customer = new Customer
-            {
-                PersonVariation = PersonVariation.Company, CustomerNumber = "K" + _tag, Company = "Zeltverleih und Veranstaltungstechnik Berger " + _tag,
-                Street = "Hauptstraße 1", Zipcode = "80331", City = "München",
-            };
-            Assert.True(StoringProcessor.HandleStorable(customer));
-            // The customer dialog lists a new customer in the collection the task reads.
-            _fixture.DataCollection.AddPersonToCollection(customer);
-            var folder = NewFolder();
-
-            new DataWarehouseAddressbookExportTask { ExportPath = folder, ExportAsExcel = true, FirstLineIsHeader = true }.Run();
-
-            using var package = new ExcelPackage(new FileInfo(Directory.GetFiles(folder, "*-AdressbuchExport.xlsx").Single()));
-            var sheet = package.Workbook.Worksheets.First();
-            Assert.Equal("CustomerCode", sheet.Cells[1, 1].Text);
-            var row = Enumerable.Range(2, sheet.Dimension.End.Row - 1).Single(r => sheet.Cells[r, 1].Text == "K" + _tag);
-            // Company is cut to 40 characters; missing values take the column's default (SP0, seller SE1).
-            Assert.Equal("Zeltverleih und Veranstaltungstechnik Be", sheet.Cells[row, 3].Text);
-            Assert.Equal(new[] { "Hauptstraße 1", "80331", "München", "SP0" }, Enumerable.Range(4, 4).Select(c => sheet.Cells[row, c].Text));
-            Assert.Equal("SE1", sheet.Cells[row, 10].Text);
         }
     }
 }

@@ -19,11 +19,7 @@ namespace CyraRex.Tests
         private readonly DataWarehouseFixture _fixture;
         private readonly string _tag = Guid.NewGuid().ToString("N").Substring(0, 6);
 
-        public DataWarehouseReportTests(DataWarehouseFixture fixture)
-        {
-            _fixture = fixture;
-            fixture.DataCollection.CurrentUser ??= new PersonUser { Firstname = "Eva", Lastname = "Sommer", CombinedRightsBitMask = new string('1', 4096) };
-        }
+        public DataWarehouseReportTests(DataWarehouseFixture fixture) => _fixture = fixture;
 
         private void StoreInvoice(Customer customer, DateTime date, ProcessVariation variation, params (decimal amount, decimal price)[] lines)
         {

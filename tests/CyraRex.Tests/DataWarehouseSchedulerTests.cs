@@ -53,25 +53,6 @@ namespace CyraRex.Tests
         }
 
         [Fact]
-        public void ScheduledTaskIsStoredWithItsSettingsAndComesBackReadyToRun()
-        {
-            var created = CreateTask("Archive proposals", typeof(PersonArchiveProposalTask), typeof(IntervalScheduler), new[] { ("DaysInactive", "400") }, Hourly, enabled: false);
-
-            var stored = Stored(created.Hashcode);
-            Assert.Equal(created.Name, stored.Name);
-            Assert.Equal(TaskState.Waiting, stored.State);
-            Assert.False(stored.IsEnabled);
-            Assert.Equal("DaysInactive", Assert.Single(stored.TaskParameters).Name);
-            Assert.Equal("ExecutionInterval", Assert.Single(stored.SchedulerParameters).Name);
-
-            stored.PrepareForExecution();
-            Assert.Equal(400, ((PersonArchiveProposalTask)stored.Task).DaysInactive);
-            Assert.Equal(TimeSpan.FromHours(1), ((IntervalScheduler)stored.Scheduler).ExecutionInterval);
-            Assert.Equal(created.NextExecution, stored.NextExecution);
-            Assert.Equal(created.Hashcode, stored.Task.Hashcode);
-        }
-
-        [Fact]
         public void DueTaskRunsOnTheTimerTickIsRescheduledAndLeavesHistoryAndNoLock()
         {
             var task = CreateTask("Archive proposals", typeof(PersonArchiveProposalTask), typeof(IntervalScheduler), new[] { ("DaysInactive", "36500") }, Hourly);

@@ -9,6 +9,7 @@ using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.STM;
 using IxriNo.DataWarehouse.Models.Storable;
 using MimeKit;
+using OfficeOpenXml;
 using Parameter = IxriNo.DataWarehouse.Models.STM.Parameter;
 using Xunit;
 
@@ -172,7 +173,14 @@ namespace CyraRex.Tests
                 Assert.Equal(company.Substring(0, 40), row[2]);
                 Assert.Equal("C", row[1]);
                 Assert.Equal(new[] { "Hauptstraße 1", "8010", "Graz", "SP0" }, row[3..7]);
-                Assert.Equal("200100", row[13]);
+                Assert.Equal(("SE1", "200100"), (row[9], row[13]));
+
+                // As an Excel workbook: the same layout, cut the same way.
+                task.ExportAsExcel = true;
+                task.Run();
+                using var package = new ExcelPackage(new FileInfo(Directory.GetFiles(folder, "*.xlsx").Single()));
+                var sheet = package.Workbook.Worksheets.First();
+                Assert.Equal(company.Substring(0, 40), sheet.Cells[Enumerable.Range(2, sheet.Dimension.End.Row - 1).Single(r => sheet.Cells[r, 1].Text == customer.CustomerNumber), 3].Text);
             }
             finally
             {

@@ -32,27 +32,6 @@ namespace CyraRex.Tests
 
         private object Scalar(string sql) => _fixture.Scalar(sql);
 
-        /// <summary>
-        /// The program runs with a signed-in user (number reservation, the process filter and the
-        /// handlers read it); the fixture has none, so a test signs one in for its run.
-        /// </summary>
-        private SignedIn SignIn() => new SignedIn(_fixture.DataCollection, new PersonUser { Lastname = "Lager " + _tag });
-
-        private sealed class SignedIn : IDisposable
-        {
-            private readonly IxriNo.DataWarehouse.DataCollection _dataCollection;
-            private readonly PersonUser _previous;
-
-            public SignedIn(IxriNo.DataWarehouse.DataCollection dataCollection, PersonUser user)
-            {
-                _dataCollection = dataCollection;
-                _previous = dataCollection.CurrentUser;
-                dataCollection.CurrentUser = user;
-            }
-
-            public void Dispose() => _dataCollection.CurrentUser = _previous;
-        }
-
         /// <summary>A warehouse with storage places, stored and known to the data collection as the warehouse dialog leaves them.</summary>
         private (Warehouse, WarehouseStoragePlace[]) NewWarehouse(params string[] places)
         {
@@ -124,7 +103,7 @@ namespace CyraRex.Tests
             inventory.InventoryArticles.Add(new InventoryArticle { IsLoaded = true, Inventory = inventory, Article = speaker2, ArticleSummary = speakers });
             inventory.InventoryArticles.Add(new InventoryArticle { IsLoaded = true, Inventory = inventory, IsMassArticle = true, ArticleSummary = cables, WarehouseStoragePlaceHashcode = places[0].Hashcode, Amount = 25 });
 
-            using var user = SignIn();
+            var notAvailable = dc.IxriNoSettings.InventoryArticleNotAvailable;
             dc.IxriNoSettings.InventoryArticleNotAvailable = true;
             try
             {
@@ -157,7 +136,7 @@ namespace CyraRex.Tests
             }
             finally
             {
-                dc.IxriNoSettings.InventoryArticleNotAvailable = false;
+                dc.IxriNoSettings.InventoryArticleNotAvailable = notAvailable;
             }
             Assert.True(NewErrors() == string.Empty, NewErrors());
         }
@@ -197,28 +176,29 @@ namespace CyraRex.Tests
         }
 
         [Fact]
-        public void PlaceholderDevicesIssuedToACustomerAreReleasedOldestFirstByReturns()
+        public void PlaceholderDevicesIssuedToACustomerAreReleasedOldestFirstByReturnsWhereTheyRegulateTheStock()
         {
             var dc = _fixture.DataCollection;
             var (customer, radios, group) = DeviceStock();
-
-            DeviceMovementController.Book(dc, Placeholders(customer, radios, group, 1, new DateTime(2024, 3, 1, 9, 0, 0)));
-            DeviceMovementController.Book(dc, Placeholders(customer, radios, group, 2, new DateTime(2024, 3, 2, 9, 0, 0)));
-            Assert.Equal(3, DeviceMovementController.GroupByReleaseGroup(dc, customer.Hashcode).Single().Amount);
+            var skipped = Placeholders(customer, radios, group, 1, new DateTime(2024, 2, 29), skipRegulation: true);
+            foreach (var issue in new[] { Placeholders(customer, radios, group, 1, new DateTime(2024, 2, 28, 9, 0, 0), regulate: false), skipped,
+                Placeholders(customer, radios, group, 1, new DateTime(2024, 3, 1, 9, 0, 0)), Placeholders(customer, radios, group, 2, new DateTime(2024, 3, 2, 9, 0, 0)) })
+            {
+                DeviceMovementController.Book(dc, issue);
+            }
+            // Skipping the regulation releases the issue at once; an unregulated one never counts.
+            Assert.Equal(new DateTime(2024, 2, 29), skipped.ReleasedDate);
+            Assert.Equal(4, DeviceMovementController.GroupByReleaseGroup(dc, customer.Hashcode).Single().Amount);
 
             DeviceMovementController.Book(dc, Placeholders(customer, radios, group, -2, new DateTime(2024, 3, 10, 15, 0, 0)));
 
             var issues = dc.GetDeviceMovementsForPerson(customer.Hashcode).Where(m => m.Amount > 0).OrderBy(m => m.BookingDate).ToList();
-            Assert.Equal(3, issues.Count);
-            Assert.Equal(new DateTime(2024, 3, 14), issues[0].RentFreeUntil);
-            Assert.Equal(new DateTime(2024, 3, 10), issues[0].ReleasedDate);
-            Assert.Equal(new DateTime(2024, 3, 10), issues[1].ReleasedDate);
-            Assert.Null(issues[2].ReleasedDate);
-            Assert.Equal(1, DeviceMovementController.GroupByReleaseGroup(dc, customer.Hashcode).Single().Amount);
+            Assert.Equal(new DateTime?[] { null, new DateTime(2024, 2, 29), new DateTime(2024, 3, 10), new DateTime(2024, 3, 10), null }, issues.Select(m => m.ReleasedDate));
+            Assert.Equal(new DateTime(2024, 3, 14), issues[2].RentFreeUntil);
+            Assert.Equal(2, DeviceMovementController.GroupByReleaseGroup(dc, customer.Hashcode).Single().Amount);
             var open = Assert.Single(DeviceMovementController.GroupByReleaseGroupAndDates(dc, customer.Hashcode, false, false));
             Assert.Equal(new DateTime(2024, 3, 2), open.BookingDate);
-            Assert.Equal(5L, Convert.ToInt64(Scalar($"SELECT COUNT(*) FROM devicemovements WHERE PersonHashcode = '{customer.Hashcode}'")));
-            Assert.Equal(2L, Convert.ToInt64(Scalar($"SELECT COUNT(*) FROM devicemovements WHERE PersonHashcode = '{customer.Hashcode}' AND ReleasedDate IS NOT NULL")));
+            Assert.Equal(2L, Convert.ToInt64(Scalar($"SELECT COUNT(*) FROM devicemovements WHERE PersonHashcode = '{customer.Hashcode}' AND Amount > 0 AND ReleasedDate IS NULL")));
             Assert.True(NewErrors() == string.Empty, NewErrors());
         }
 
@@ -242,7 +222,6 @@ namespace CyraRex.Tests
         public void DeviceCheckProtocolClearsTheDueCheckOfItsDevices()
         {
             var dc = _fixture.DataCollection;
-            using var user = SignIn();
             var (_, places) = NewWarehouse("Prüfplatz");
             var template = new DeviceCheckTemplate { Name = "Sicherheitsprüfung " + _tag, IsLoaded = true };
             Assert.True(StoringProcessor.HandleStorable(template));
@@ -274,34 +253,6 @@ namespace CyraRex.Tests
             Assert.StartsWith("PP-", protocol.Identifier);
             Assert.Equal(protocol.Hashcode, Scalar($"SELECT DeviceCheckProtocolHashcode FROM devicecheckprotocolarticles WHERE ArticleHashcode = '{dimmer.Hashcode}' AND Deleted = 0"));
             Assert.Empty(DeviceCheckController.GetArticlesNeedToBeChecked(dc, new List<ArticleInstance> { dimmer }));
-            Assert.True(NewErrors() == string.Empty, NewErrors());
-        }
-
-        [Fact]
-        public void ReturnsReleaseOnlyIssuesThatRegulateTheStock()
-        {
-            var dc = _fixture.DataCollection;
-            var (customer, radios, group) = DeviceStock();
-            var unregulated = Placeholders(customer, radios, group, 1, new DateTime(2024, 4, 1));
-            unregulated.RegulateDeviceStock = false;
-            var skipped = Placeholders(customer, radios, group, 1, new DateTime(2024, 4, 2), skipRegulation: true);
-            var regulated = Placeholders(customer, radios, group, 1, new DateTime(2024, 4, 3));
-            foreach (var issue in new[] { unregulated, skipped, regulated })
-            {
-                DeviceMovementController.Book(dc, issue);
-            }
-
-            // Skipping the regulation releases the issue at once; an unregulated one never counts.
-            Assert.Equal(new DateTime(2024, 4, 2), skipped.ReleasedDate);
-            Assert.Equal(2, DeviceMovementController.GroupByReleaseGroup(dc, customer.Hashcode).Single().Amount);
-
-            DeviceMovementController.Book(dc, Placeholders(customer, radios, group, -1, new DateTime(2024, 4, 5)));
-            DeviceMovementController.Book(dc, Placeholders(customer, radios, group, -1, new DateTime(2024, 4, 6)));
-
-            Assert.Equal(new DateTime(2024, 4, 5), regulated.ReleasedDate);
-            Assert.Null(unregulated.ReleasedDate);
-            Assert.Equal(new DateTime(2024, 4, 2), skipped.ReleasedDate);
-            Assert.Equal(1L, Convert.ToInt64(Scalar($"SELECT COUNT(*) FROM devicemovements WHERE PersonHashcode = '{customer.Hashcode}' AND Amount > 0 AND ReleasedDate IS NULL")));
             Assert.True(NewErrors() == string.Empty, NewErrors());
         }
     }

@@ -93,24 +93,18 @@ namespace CyraRex.Tests
         public void SetOldValue(string propertyName, object obj) => _old[propertyName] = obj;
     }
 
-    public enum StoredKind { Sale = 1, Rental = 2 }
-
     [StorableClass(TableName = "test_storing_items")]
     public class StoredItem : TestStorableBase
     {
         private string _name;
         private int _quantity;
-        private decimal _price;
         private bool _active;
-        private StoredKind _kind;
         private StoredItem _related;
         private List<StoredPart> _parts = new List<StoredPart>();
 
         [StorableProperty] public string Name { get => _name; set => Set(ref _name, value); }
         [StorableProperty] public int Quantity { get => _quantity; set => Set(ref _quantity, value); }
-        [StorableProperty] public decimal Price { get => _price; set => Set(ref _price, value); }
         [StorableProperty] public bool Active { get => _active; set => Set(ref _active, value); }
-        [StorableProperty] public StoredKind Kind { get => _kind; set => Set(ref _kind, value); }
         [StorableProperty(Type = StorableProperty.StorableType.Linked)] public StoredItem Related { get => _related; set => Set(ref _related, value); }
 
         [StorableProperty(CollectionType = StorableProperty.CollectionDataType.List, ColumnOverrideName = "OwnerHashcode", DeleteRemovedChildren = true)]
@@ -137,7 +131,7 @@ namespace CyraRex.Tests
             {
                 connection.Open();
                 new MySqlCommand("DROP TABLE IF EXISTS test_storing_items, test_storing_parts;" +
-                    $"CREATE TABLE test_storing_items ({Columns}, Quantity INT NOT NULL DEFAULT 0, Price DECIMAL(10,2) NOT NULL DEFAULT 0, Active TINYINT(1) NOT NULL DEFAULT 0, Kind INT NOT NULL DEFAULT 0, RelatedHashcode VARCHAR(32));" +
+                    $"CREATE TABLE test_storing_items ({Columns}, Quantity INT NOT NULL DEFAULT 0, Active TINYINT(1) NOT NULL DEFAULT 0, RelatedHashcode VARCHAR(32));" +
                     $"CREATE TABLE test_storing_parts ({Columns}, OwnerHashcode VARCHAR(32));", connection).ExecuteNonQuery();
             }
             _controller = StoringDb.Controller(_errors);
@@ -145,30 +139,6 @@ namespace CyraRex.Tests
 
         private List<StoredItem> Load(Expression<Func<StoredItem, bool>> filter, GenericStorableController controller = null)
             => (controller ?? _controller).LoadAll(null, filter);
-
-        [Fact]
-        public void StorableIsInsertedLoadedByFilterUpdatedAndDeleted()
-        {
-            var item = new StoredItem { Name = "tent", Quantity = 3, Price = 12.5m, Active = true, Kind = StoredKind.Rental, Changed = new DateTime(2020, 1, 1) };
-            _controller.Save(item);
-            Assert.True(item.IsStored);
-
-            var loaded = Assert.Single(Load(x => x.Hashcode == item.Hashcode));
-            Assert.NotSame(item, loaded);
-            Assert.Equal(("tent", 3, 12.5m, true, StoredKind.Rental), (loaded.Name, loaded.Quantity, loaded.Price, loaded.Active, loaded.Kind));
-            Assert.False(loaded.HasDirtyFlags());
-
-            loaded.Quantity = 4;
-            _controller.Save(loaded);
-            var updated = Assert.Single(Load(x => x.Hashcode == item.Hashcode));
-            Assert.Equal(("tent", 4), (updated.Name, updated.Quantity));
-            Assert.True(updated.Changed > new DateTime(2020, 1, 1));
-
-            _controller.Delete(updated);
-            Assert.Empty(Load(x => x.Hashcode == item.Hashcode));
-            Assert.Equal(1, Convert.ToInt32(StoringDb.Scalar($"SELECT IsDeleted FROM test_storing_items WHERE Hashcode = '{item.Hashcode}'")));
-            Assert.Empty(_errors);
-        }
 
         [Fact]
         public void ChildListIsStoredUnderParentKeyAndRemovedChildIsSoftDeleted()

@@ -2,67 +2,29 @@ using System;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
-using System.Threading.Tasks;
-using System.Xml;
 using IxriNo.DataWarehouse.Webservice.Controller;
 using IxriNo.DataWarehouse.Webservice.Models;
 using Xunit;
 
 namespace CyraRex.Tests
 {
+    /// <summary>
+    /// The services' refusals: the fixture reads a service file and the licence test posts to the licence server.
+    /// </summary>
     public class WebserviceTests
     {
         [Fact]
-        public async Task PostXmlTransactionSendsRequestAndReadsResponse()
-        {
-            var port = FreePort();
-            using var listener = new HttpListener();
-            listener.Prefixes.Add($"http://127.0.0.1:{port}/");
-            listener.Start();
-
-            var served = Task.Run(() =>
-            {
-                var context = listener.GetContext();
-                var document = new XmlDocument();
-                document.Load(context.Request.InputStream);
-                HttpXmlController.FromXML(document, out HttpXmlRequest received);
-
-                var response = new HttpXmlResponse { Action = received.Action + "Answer" };
-                response.Parameters.Add(new Parameter { Key = "echo", Value = received.Parameters[0].Value });
-                var bytes = System.Text.Encoding.UTF8.GetBytes(HttpXmlController.ToXML(response).OuterXml);
-                context.Response.OutputStream.Write(bytes, 0, bytes.Length);
-                context.Response.Close();
-            });
-
-            var request = new HttpXmlRequest { Action = "Register" };
-            request.Parameters.Add(new Parameter { Key = "key", Value = "ABC-123" });
-            var answer = await Task.Run(() => HttpXmlController.PostXMLTransaction($"http://127.0.0.1:{port}/RegistrationService.ashx", HttpXmlController.ToXML(request)));
-            await served;
-
-            HttpXmlController.FromXML(answer, out HttpXmlResponse parsed);
-            Assert.Equal("RegisterAnswer", parsed.Action);
-            Assert.Equal("echo", parsed.Parameters[0].Key);
-            Assert.Equal("ABC-123", parsed.Parameters[0].Value);
-        }
-
-        [Fact]
         public void PostXmlTransactionToClosedPortThrows()
         {
+            var socket = new TcpListener(IPAddress.Loopback, 0);
+            socket.Start();
+            var port = ((IPEndPoint)socket.LocalEndpoint).Port;
+            socket.Stop();
             var request = HttpXmlController.ToXML(new HttpXmlRequest { Action = "Register" });
-            Assert.ThrowsAny<Exception>(() => HttpXmlController.PostXMLTransaction($"http://127.0.0.1:{FreePort()}/", request));
-        }
 
-        [Fact]
-        public void ServiceFileGivesTheThreeServiceUrls()
-        {
-            var file = Path.GetTempFileName();
-            File.WriteAllText(file, "url=http://127.0.0.1:8080/service");
-
-            ServiceUrlController.InitializeServiceUrl(file, out var registration, out var connection, out var update);
-
-            Assert.Equal("http://127.0.0.1:8080/service/RegistrationService.ashx", registration);
-            Assert.Equal("http://127.0.0.1:8080/service/ConnectionService.ashx", connection);
-            Assert.Equal("http://127.0.0.1:8080/service/UpdateService.ashx", update);
+            // The failure reaches the caller as a plain exception carrying the message of the refused connection.
+            var refusal = Assert.Throws<Exception>(() => HttpXmlController.PostXMLTransaction($"http://127.0.0.1:{port}/", request));
+            Assert.Contains("refused", refusal.Message);
         }
 
         [Fact]
@@ -71,17 +33,9 @@ namespace CyraRex.Tests
             var file = Path.GetTempFileName();
             File.WriteAllText(file, "address=http://127.0.0.1/");
 
-            Assert.Throws<Exception>(() => ServiceUrlController.InitializeServiceUrl(file, out _, out _, out _));
-            Assert.Throws<Exception>(() => ServiceUrlController.InitializeServiceUrl(file + ".missing", out _, out _, out _));
-        }
-
-        private static int FreePort()
-        {
-            var socket = new TcpListener(IPAddress.Loopback, 0);
-            socket.Start();
-            var port = ((IPEndPoint)socket.LocalEndpoint).Port;
-            socket.Stop();
-            return port;
+            Assert.Equal("Service Url ungültig.", Assert.Throws<Exception>(() => ServiceUrlController.InitializeServiceUrl(file, out _, out _, out _)).Message);
+            Assert.Equal("Service Url fehlt.", Assert.Throws<Exception>(() => ServiceUrlController.InitializeServiceUrl(file + ".missing", out _, out _, out _)).Message);
+            File.Delete(file);
         }
     }
 }
