@@ -93,7 +93,7 @@ namespace CyraRex.Tests
                 Configuration.SetIdentifierForConfiguration(settingsClient, Configuration);
 
                 // LoginHandler.ButtonLogin_Click_1: the client of the profile, the login of the deployment's administrator and a
-                // session within the seat count (sys_settings.D, which the licence sets; a new database has none: one here).
+                // session within the seat count (sys_settings.D, the seats the update service grants; a new database has none: one here).
                 Client = StartUpController.NewMySQLDatabase(Configuration.MySql);
                 var loginError = string.Empty;
                 var administrator = StartUpController.InitializeUser(Configuration, Client, Configuration.TranslationCollection, ref loginError, Authentication.Basic, "admin", "admin", true, false, true, true);
