@@ -1,10 +1,16 @@
 using AvalonDock.Layout;
+using CyraRex.Handler;
 using IxriNo.DataWarehouse;
 using IxriNo.DataWarehouse.Controller;
+using IxriNo.DataWarehouse.Interfaces;
 using IxriNo.DataWarehouse.Models;
+using IxriNo.DataWarehouse.Models.Config;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.Visuals;
+using IxriNo.Visuals.Controller;
+using IxriNo.Visuals.Menu;
 using System;
+using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.ComponentModel;
 using System.Linq;
@@ -15,9 +21,12 @@ namespace CyraRex
 {
     /// <summary>
     /// The main window. It shows the tabs that TabManager builds in one document pane and lists
-    /// every tab in the view menu, where a click opens it. Created once by WindowManager.GetMain.
+    /// every tab and saved dashboard in the view menu, where a click opens it; the settings menu
+    /// opens the settings and the session administration, the help menu is MenuController's.
+    /// Header (loading progress) and footer (queue and connection state) are 009's. Created once
+    /// by WindowManager.GetMain.
     /// </summary>
-    public partial class Main : Window, ITabUserControlMenuHandler
+    public partial class Main : Window, ITabUserControlMenuHandler, IMainWindow
     {
         private DataCollection _dataCollection;
         private TabManager _tabManager;
@@ -29,6 +38,14 @@ namespace CyraRex
             _dataCollection = dataCollection;
             Title = AppDataFiles.PRODUCT_DISPLAY_NAME;
             MenuItemView.Header = dataCollection.GetTranslation("View");
+            MenuItemSettings.Header = dataCollection.GetTranslation("Settings");
+            MenuItemSettingsHandler.Header = dataCollection.GetTranslation("TitleSettings");
+            MenuItemAdministratePersonUser.Header = dataCollection.GetTranslation("AdministratePersonUserHandler");
+            // The session administration closes sessions only with this right (CanCloseSession);
+            // SettingsHandler narrows itself to what the user may see.
+            MenuItemAdministratePersonUser.Visibility = UserRightsController.ProoveUserRight(dataCollection.Configuration, dataCollection.CurrentUser.CombinedRightsBitMask, "ADMINISTRATION", "ADMINISTRATE") ? Visibility.Visible : Visibility.Collapsed;
+            new MenuController(dataCollection, this, AppDataFiles.PRODUCT_DISPLAY_NAME, AppDataFiles.VERSION_NAME, AppDataFiles.VERSION_DATE).HandleMenuItemHelp(MenuItemHelp);
+            MainFooterUserControl.Initialize(dataCollection);
 
             DockingUserControl.Initialize(dataCollection);
             _layoutDocumentPane = DockingUserControl.GetLayoutDocumentPanes().First();
@@ -37,6 +54,27 @@ namespace CyraRex
             // The first call makes this window the owner of every tab.
             _tabManager = TabManager.Instance(this, threadUtilities, dataCollection);
             OpenTab(TabManagerTabs.Dashboard.StringValue);
+
+            // The tabs open at the last close are opened again, and the saved dashboards listed,
+            // once the initial load is done (a widget dashboard needs its Dashboards entry).
+            List<TabLayout> tabLayouts = dataCollection.Configuration.TabLayoutCollection != null || TabLayoutController.LayoutFileExists() ? TabLayoutController.DeserializeTabLayoutFromConfiguration(dataCollection.Configuration, dataCollection.Configuration.LogPath) : null;
+            InitialLoading.CheckLoaded(this, () => InitialLoading.AllLoaded, () => ReopenTabs(tabLayouts));
+        }
+
+        private void ReopenTabs(List<TabLayout> tabLayouts)
+        {
+            foreach (TabLayout tabLayout in tabLayouts ?? new List<TabLayout>())
+            {
+                try
+                {
+                    OpenTab(tabLayout.Id);
+                }
+                catch (Exception ex)
+                {
+                    ex.Log();
+                }
+            }
+            HandleMenuItemView();
         }
 
         /// <summary>
@@ -67,16 +105,21 @@ namespace CyraRex
         }
 
         /// <summary>
-        /// Rebuilds the view menu: one checkable item per tab, titled as its open tab or else with
-        /// the tab's name.
+        /// Rebuilds the view menu: one checkable item per tab (DashboardCustomAll has no tab), then
+        /// one per saved dashboard with the uid and title TabManager gives its tab, titled as its
+        /// open tab or else with the tab's name.
         /// </summary>
         public void HandleMenuItemView()
         {
             MenuItemView.Items.Clear();
-            foreach (TabManagerTabs tab in StaticTranslatableEnumCollection<TabManagerTabs>.GetObjects().GroupBy(t => t.StringValue).Select(g => g.First()))
+            IEnumerable<Tuple<string, string>> tabs = StaticTranslatableEnumCollection<TabManagerTabs>.GetObjects().GroupBy(t => t.StringValue).Select(g => g.First())
+                .Where(t => t.StringValue != TabManagerTabs.DashboardCustomAll.StringValue)
+                .Select(t => Tuple.Create(t.StringValue, t.DisplayName))
+                .Concat(_dataCollection.Dashboards.Select(d => Tuple.Create(TabManagerTabs.Dashboard.StringValue + d.Hashcode, $"{TabManagerTabs.Dashboard.DisplayName} | {d.Name}")));
+            foreach (Tuple<string, string> tab in tabs)
             {
-                LayoutContent openTab = _layoutDocumentPane.Children.FirstOrDefault(c => c.ContentId == tab.StringValue);
-                MenuItem menuItem = new MenuItem() { Uid = tab.StringValue, Header = openTab != null ? openTab.Title : tab.DisplayName, IsChecked = openTab != null };
+                LayoutContent openTab = _layoutDocumentPane.Children.FirstOrDefault(c => c.ContentId == tab.Item1);
+                MenuItem menuItem = new MenuItem() { Uid = tab.Item1, Header = openTab != null ? openTab.Title : tab.Item2, IsChecked = openTab != null };
                 menuItem.Click += MenuItemTab_Click;
                 MenuItemView.Items.Add(menuItem);
             }
@@ -92,6 +135,39 @@ namespace CyraRex
             {
                 ex.Log();
             }
+        }
+
+        private void MenuItemSettingsHandler_Click(object sender, RoutedEventArgs e)
+        {
+            try
+            {
+                new SettingsHandler(_dataCollection) { Owner = this }.ShowDialog();
+            }
+            catch (Exception ex)
+            {
+                ex.Log();
+            }
+        }
+
+        private void MenuItemAdministratePersonUser_Click(object sender, RoutedEventArgs e)
+        {
+            try
+            {
+                new AdministratePersonUserHandler() { Owner = this }.ShowDialog();
+            }
+            catch (Exception ex)
+            {
+                ex.Log();
+            }
+        }
+
+        /// <summary>
+        /// A LOGOUT written for this user by the session administration (handed over by the
+        /// synchronizing worker) ends the program as closing the main window does.
+        /// </summary>
+        public void ForceSessionEnd()
+        {
+            Dispatcher.BeginInvoke(new Action(Close));
         }
 
         /// <summary>
@@ -141,11 +217,21 @@ namespace CyraRex
         }
 
         /// <summary>
-        /// Closing the main window ends the program: the session is closed and WindowManager
-        /// writes what is still queued and stops the worker threads.
+        /// Closing the main window ends the program: the open tabs are kept in the configuration
+        /// (saved as SettingsHandler saves it), the session is closed and WindowManager writes
+        /// what is still queued and stops the worker threads.
         /// </summary>
         private void Window_Closing(object sender, CancelEventArgs e)
         {
+            try
+            {
+                TabLayoutController.SerializeTabLayoutToConfiguration(_dataCollection.Configuration, DockingUserControl.DockingManager, _dataCollection.Configuration.LogPath);
+                ConfigurationHandler.Save(_dataCollection.Configuration, _dataCollection.Configuration.FileName, _dataCollection.Client, _dataCollection.CurrentUser);
+            }
+            catch (Exception ex)
+            {
+                ex.Log();
+            }
             try
             {
                 SessionController.DestroySession(_dataCollection.Client, _dataCollection.Session);

@@ -1,14 +1,18 @@
 using CyraRex.Controller;
+using CyraRex.Handler;
 using CyraRex.Initialize;
 using CyraRex.Initialize.Controller;
 using CyraRex.Login;
 using IxriNo.DataWarehouse;
 using IxriNo.DataWarehouse.Controller;
 using IxriNo.DataWarehouse.Controller.Initialize;
+using IxriNo.DataWarehouse.Controller.Synchronizing;
 using IxriNo.DataWarehouse.Models;
 using IxriNo.DataWarehouse.Models.Config;
 using IxriNo.DataWarehouse.Models.Storable;
 using IxriNo.DataWarehouse.Models.Translation;
+using IxriNo.Visuals.Handler;
+using IxriNo.Visuals.Models;
 using IxriNo.Visuals.Resources;
 using System.Collections.Generic;
 using System.IO;
@@ -105,10 +109,28 @@ namespace CyraRex
 
             ThreadUtilities threadUtilities = new ThreadUtilities();
             StartUpController.InitializeDataProcessors(threadUtilities, dataCollection);
+            StoringProcessor.LoadingProgress += MainHeaderUserControl.StoringProcessor_LoadingProgress;
             StartUpController.LoadInitialData(dataCollection);
+
+            // The managers and handlers that 006, 009 and 007 fetch through Di.Get (TabManager
+            // binds ITabManager and IArticleChooseManager itself).
+            Di.BindAsSingleton<IProcessHandlerManager>(ProcessHandlerManager.Instance);
+            Di.BindAsSingleton<IPersonChooseManager>(PersonChooseManager.Instance);
+            Di.BindAsSingleton<IPersonHandlerManager>(PersonHandlerManager.Instance);
+            Di.BindAsSingleton<IArticleHandlerManager>(ArticleHandlerManager.Instance);
+            Di.BindAsSingleton<ICallingHandlerManager>(CallingHandlerManager.Instance);
+            Di.BindAsSingleton<IDeviceCheckProtocolManager>(DeviceCheckProtocolManager.Instance);
+            Di.BindAsPrototype<IProcessChooseHandler>(typeof(ProcessChooseHandler));
+            Di.BindAsPrototype<IInstanceChooseHandler>(typeof(InstanceChooseHandler));
+            Di.BindAsPrototype<ISupplyHandler>(typeof(SupplyHandler));
+            Di.BindAsPrototype<IFastReceiptNoteHandler>(typeof(TransportPackageFastReceiptNoteHandler));
+            Di.BindAsPrototype<IReminderConverterHandler>(typeof(ReminderConverterHandler));
+            Di.BindAsPrototype<IWizardHandler<TransportProcess>>(typeof(TransportProcessPlanningWizardHandler));
+            Di.BindAsPrototype<IStorableHandler<TransportProcess>>(typeof(TransportProcessHandler));
 
             WindowManager.Instance(dataCollection, threadUtilities);
             Main main = WindowManager.GetMain();
+            SynchronizingProcessor.Instance(dataCollection, threadUtilities).MainWindow = main;
             Application.Current.MainWindow = main;
             Application.Current.ShutdownMode = ShutdownMode.OnMainWindowClose;
             main.Show();
