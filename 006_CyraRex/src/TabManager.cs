@@ -1296,15 +1296,16 @@ namespace CyraRex
         }
 
         /// <summary>
-        /// The Select helpers share one pattern. Selecting the tab first builds its document and
-        /// control if needed; only then is the record located in the grid. A null record is treated
+        /// The Select helpers share one pattern. The main window first brings the tab to the front,
+        /// building its document and control and opening it in the pane if needed; only then is
+        /// the record located in the grid. A null record is treated
         /// as a deleted history object and answered with a popup.
         /// </summary>
         public static void SelectProject(Window owner, DataCollection dataCollection, Project selectedProject)
         {
             if (selectedProject != null)
             {
-                GetInstantiatedTabManager().GetLayoutDocument(TabManagerTabs.Ressources).IsSelected = true;
+                WindowManager.GetMain().OpenTab(TabManagerTabs.Ressources.StringValue);
                 GetInstantiatedTabManager().RessourcesUserControlInstance.SelectProjectInGrid(selectedProject);
             }
             else
@@ -1333,7 +1334,7 @@ namespace CyraRex
         {
             if (selectedProcessProject != null)
             {
-                GetInstantiatedTabManager().GetLayoutDocument(TabManagerTabs.ProcessProject).IsSelected = true;
+                WindowManager.GetMain().OpenTab(TabManagerTabs.ProcessProject.StringValue);
                 GetInstantiatedTabManager().ProcessProjectUserControlInstance.SelectProcessProject(selectedProcessProject);
             }
             else
@@ -1361,7 +1362,7 @@ namespace CyraRex
         {
             if (selectedProcess != null)
             {
-                GetInstantiatedTabManager().GetLayoutDocument(TabManagerTabs.Process).IsSelected = true;
+                WindowManager.GetMain().OpenTab(TabManagerTabs.Process.StringValue);
                 GetInstantiatedTabManager().ProcessUserControlInstance.SelectProcessInGrid(selectedProcess);
             }
             else
@@ -1417,7 +1418,7 @@ namespace CyraRex
         {
             if (selectedObject != null)
             {
-                GetInstantiatedTabManager().GetLayoutDocument(TabManagerTabs.Ressources).IsSelected = true;
+                WindowManager.GetMain().OpenTab(TabManagerTabs.Ressources.StringValue);
                 GetInstantiatedTabManager().RessourcesUserControlInstance.SelectProductionTypeInGrid(selectedObject);
             }
             else
@@ -1444,7 +1445,7 @@ namespace CyraRex
         {
             if (selectedObject != null)
             {
-                GetInstantiatedTabManager().GetLayoutDocument(TabManagerTabs.Ressources).IsSelected = true;
+                WindowManager.GetMain().OpenTab(TabManagerTabs.Ressources.StringValue);
                 GetInstantiatedTabManager().RessourcesUserControlInstance.SelectTaxInGrid(selectedObject);
             }
             else
@@ -1471,7 +1472,7 @@ namespace CyraRex
         {
             if (selectedObject != null)
             {
-                GetInstantiatedTabManager().GetLayoutDocument(TabManagerTabs.Ressources).IsSelected = true;
+                WindowManager.GetMain().OpenTab(TabManagerTabs.Ressources.StringValue);
                 GetInstantiatedTabManager().RessourcesUserControlInstance.SelectPaymentInGrid(selectedObject);
             }
             else
@@ -1498,7 +1499,7 @@ namespace CyraRex
         {
             if (selectedObject != null)
             {
-                GetInstantiatedTabManager().GetLayoutDocument(TabManagerTabs.Ressources).IsSelected = true;
+                WindowManager.GetMain().OpenTab(TabManagerTabs.Ressources.StringValue);
                 GetInstantiatedTabManager().RessourcesUserControlInstance.SelectTermsInGrid(selectedObject);
             }
             else
@@ -1525,7 +1526,7 @@ namespace CyraRex
         {
             if (selectedObject != null)
             {
-                GetInstantiatedTabManager().GetLayoutDocument(TabManagerTabs.Ressources).IsSelected = true;
+                WindowManager.GetMain().OpenTab(TabManagerTabs.Ressources.StringValue);
                 GetInstantiatedTabManager().RessourcesUserControlInstance.SelectShippingInGrid(selectedObject);
             }
             else
@@ -1552,7 +1553,7 @@ namespace CyraRex
         {
             if (selectedObject != null)
             {
-                GetInstantiatedTabManager().GetLayoutDocument(TabManagerTabs.Ressources).IsSelected = true;
+                WindowManager.GetMain().OpenTab(TabManagerTabs.Ressources.StringValue);
                 GetInstantiatedTabManager().RessourcesUserControlInstance.SelectDepreciationInGrid(selectedObject);
             }
             else
@@ -1579,7 +1580,7 @@ namespace CyraRex
         {
             if (selectedObject != null)
             {
-                GetInstantiatedTabManager().GetLayoutDocument(TabManagerTabs.Ressources).IsSelected = true;
+                WindowManager.GetMain().OpenTab(TabManagerTabs.Ressources.StringValue);
                 GetInstantiatedTabManager().RessourcesUserControlInstance.SelectAccountInGrid(selectedObject);
             }
             else
@@ -1606,7 +1607,7 @@ namespace CyraRex
         {
             if (selectedObject != null)
             {
-                GetInstantiatedTabManager().GetLayoutDocument(TabManagerTabs.Ressources).IsSelected = true;
+                WindowManager.GetMain().OpenTab(TabManagerTabs.Ressources.StringValue);
                 GetInstantiatedTabManager().RessourcesUserControlInstance.SelectRentalScaleInGrid(selectedObject);
             }
             else
@@ -1633,7 +1634,7 @@ namespace CyraRex
         {
             if (selectedObject != null)
             {
-                GetInstantiatedTabManager().GetLayoutDocument(TabManagerTabs.Ressources).IsSelected = true;
+                WindowManager.GetMain().OpenTab(TabManagerTabs.Ressources.StringValue);
                 GetInstantiatedTabManager().RessourcesUserControlInstance.SelectPersonGroupInGrid(selectedObject);
             }
             else
@@ -1660,7 +1661,7 @@ namespace CyraRex
         {
             if (selectedObject != null)
             {
-                GetInstantiatedTabManager().GetLayoutDocument(TabManagerTabs.Ressources).IsSelected = true;
+                WindowManager.GetMain().OpenTab(TabManagerTabs.Ressources.StringValue);
                 GetInstantiatedTabManager().RessourcesUserControlInstance.SelectTitleInGrid(selectedObject);
             }
             else
@@ -1687,7 +1688,7 @@ namespace CyraRex
         {
             if (selectedObject != null)
             {
-                GetInstantiatedTabManager().GetLayoutDocument(TabManagerTabs.Customer).IsSelected = true;
+                WindowManager.GetMain().OpenTab(TabManagerTabs.Customer.StringValue);
                 GetInstantiatedTabManager().CustomerUserControlInstance.SelectCustomerInGrid(selectedObject);
             }
             else
@@ -1722,7 +1723,7 @@ namespace CyraRex
                 // The supplier is loaded before the grid selection, not before the editor as for
                 // customers.
                 selectedObject.Load();
-                GetInstantiatedTabManager().GetLayoutDocument(TabManagerTabs.Supplier).IsSelected = true;
+                WindowManager.GetMain().OpenTab(TabManagerTabs.Supplier.StringValue);
                 GetInstantiatedTabManager().SupplierUserControlInstance.SelectSupplierInGrid(selectedObject);
             }
             else
@@ -1767,7 +1768,7 @@ namespace CyraRex
         {
             if (selectedObject != null)
             {
-                GetInstantiatedTabManager().GetLayoutDocument(TabManagerTabs.Ressources).IsSelected = true;
+                WindowManager.GetMain().OpenTab(TabManagerTabs.Ressources.StringValue);
                 GetInstantiatedTabManager().RessourcesUserControlInstance.SelectCrewInGrid(selectedObject);
             }
             else
@@ -1796,7 +1797,7 @@ namespace CyraRex
         {
             if (selectedObject != null)
             {
-                GetInstantiatedTabManager().GetLayoutDocument(TabManagerTabs.Ressources).IsSelected = true;
+                WindowManager.GetMain().OpenTab(TabManagerTabs.Ressources.StringValue);
                 GetInstantiatedTabManager().RessourcesUserControlInstance.SelectCrewStatusInGrid(selectedObject);
             }
             else
@@ -1823,7 +1824,7 @@ namespace CyraRex
         {
             if (selectedObject != null)
             {
-                GetInstantiatedTabManager().GetLayoutDocument(TabManagerTabs.Ressources).IsSelected = true;
+                WindowManager.GetMain().OpenTab(TabManagerTabs.Ressources.StringValue);
                 GetInstantiatedTabManager().RessourcesUserControlInstance.SelectCrewSkillInGrid(selectedObject);
             }
             else
@@ -1850,7 +1851,7 @@ namespace CyraRex
         {
             if (selectedObject != null)
             {
-                GetInstantiatedTabManager().GetLayoutDocument(TabManagerTabs.Ressources).IsSelected = true;
+                WindowManager.GetMain().OpenTab(TabManagerTabs.Ressources.StringValue);
                 GetInstantiatedTabManager().RessourcesUserControlInstance.SelectTransportInGrid(selectedObject);
             }
             else
@@ -1877,7 +1878,7 @@ namespace CyraRex
         {
             if (selectedObject != null)
             {
-                GetInstantiatedTabManager().GetLayoutDocument(TabManagerTabs.Ressources).IsSelected = true;
+                WindowManager.GetMain().OpenTab(TabManagerTabs.Ressources.StringValue);
                 GetInstantiatedTabManager().RessourcesUserControlInstance.SelectDriverLicenceInGrid(selectedObject);
             }
             else
@@ -1904,7 +1905,7 @@ namespace CyraRex
         {
             if (selectedObject != null)
             {
-                GetInstantiatedTabManager().GetLayoutDocument(TabManagerTabs.Ressources).IsSelected = true;
+                WindowManager.GetMain().OpenTab(TabManagerTabs.Ressources.StringValue);
                 GetInstantiatedTabManager().RessourcesUserControlInstance.SelectPersonUserInGrid(selectedObject);
             }
             else
@@ -1933,7 +1934,7 @@ namespace CyraRex
         {
             if (selectedObject != null)
             {
-                GetInstantiatedTabManager().GetLayoutDocument(TabManagerTabs.Ressources).IsSelected = true;
+                WindowManager.GetMain().OpenTab(TabManagerTabs.Ressources.StringValue);
                 GetInstantiatedTabManager().RessourcesUserControlInstance.SelectTransportTypeInGrid(selectedObject);
             }
             else
@@ -1960,7 +1961,7 @@ namespace CyraRex
         {
             if (selectedObject != null)
             {
-                GetInstantiatedTabManager().GetLayoutDocument(TabManagerTabs.Ressources).IsSelected = true;
+                WindowManager.GetMain().OpenTab(TabManagerTabs.Ressources.StringValue);
                 GetInstantiatedTabManager().RessourcesUserControlInstance.SelectTextBlockInGrid(selectedObject);
             }
             else
@@ -2009,7 +2010,7 @@ namespace CyraRex
         {
             if (selectedObject != null)
             {
-                GetInstantiatedTabManager().GetLayoutDocument(TabManagerTabs.Ressources).IsSelected = true;
+                WindowManager.GetMain().OpenTab(TabManagerTabs.Ressources.StringValue);
                 GetInstantiatedTabManager().RessourcesUserControlInstance.SelectArticleGroupInTreeView(selectedObject);
             }
             else
@@ -2051,7 +2052,7 @@ namespace CyraRex
         {
             if (article != null)
             {
-                GetInstantiatedTabManager().GetLayoutDocument(TabManagerTabs.Article).IsSelected = true;
+                WindowManager.GetMain().OpenTab(TabManagerTabs.Article.StringValue);
                 GetInstantiatedTabManager().ArticleUserControlInstance.SelectArticleInGrid(article);
             }
             else
@@ -2090,7 +2091,7 @@ namespace CyraRex
         {
             if (summary != null)
             {
-                GetInstantiatedTabManager().GetLayoutDocument(TabManagerTabs.Article).IsSelected = true;
+                WindowManager.GetMain().OpenTab(TabManagerTabs.Article.StringValue);
                 GetInstantiatedTabManager().ArticleUserControlInstance.SelectArticleInGrid(summary);
             }
             else
@@ -2117,7 +2118,7 @@ namespace CyraRex
         {
             if (selectedObject != null)
             {
-                GetInstantiatedTabManager().GetLayoutDocument(TabManagerTabs.Ressources).IsSelected = true;
+                WindowManager.GetMain().OpenTab(TabManagerTabs.Ressources.StringValue);
                 GetInstantiatedTabManager().RessourcesUserControlInstance.SelectZipCodeInGrid(selectedObject);
             }
             else
@@ -2144,7 +2145,7 @@ namespace CyraRex
         {
             if (selectedObject != null)
             {
-                GetInstantiatedTabManager().GetLayoutDocument(TabManagerTabs.Ressources).IsSelected = true;
+                WindowManager.GetMain().OpenTab(TabManagerTabs.Ressources.StringValue);
                 GetInstantiatedTabManager().RessourcesUserControlInstance.SelectTextBlockGroupInGrid(selectedObject);
             }
             else
@@ -2171,7 +2172,7 @@ namespace CyraRex
         {
             if (selectedObject != null)
             {
-                GetInstantiatedTabManager().GetLayoutDocument(TabManagerTabs.Ressources).IsSelected = true;
+                WindowManager.GetMain().OpenTab(TabManagerTabs.Ressources.StringValue);
                 GetInstantiatedTabManager().RessourcesUserControlInstance.SelectAssignmentInGrid(selectedObject);
             }
             else
