@@ -260,16 +260,17 @@ namespace CyraRex.Login
                                 }
                             }
 
-                            // Three cases. With no session yet, a new one is opened if the
+                            // Three cases, each with a user (without one, InitializeUser's message
+                            // is shown). With no session yet, a new one is opened if the
                             // database allows it. With an existing session from another database,
                             // it is replaced or, failing that, dropped with an error. With no
                             // session and no new one possible, the login ends in an error.
-                            if (Session == null && SessionController.NewSessionIsPossible(Database))
+                            if (User != null && Session == null && SessionController.NewSessionIsPossible(Database))
                             {
                                 // Keine aktive Session registriert, Session neugenerieren, falls möglich
                                 Session = SessionController.OpenNewSession(Database, User, configuration.Identifier);
                             }
-                            else if (Session != null)
+                            else if (User != null && Session != null)
                             {
                                 if (!SessionController.OpenSessionBelongsToDatabase(Database, Session))
                                 {
@@ -285,7 +286,7 @@ namespace CyraRex.Login
                                     }
                                 }
                             }
-                            else
+                            else if (User != null)
                             {
                                 // Falls keines von beiden geht, Fehler!
                                 errorMessage += _translationCollection.GetTranslation("ErrorMessageSessionError");
