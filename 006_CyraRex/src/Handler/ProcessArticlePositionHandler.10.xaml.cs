@@ -647,6 +647,7 @@ namespace CyraRex.Handler
                 ConnectedOrdersTabUserControl);
 
             // Stock movement tab
+            ((System.Windows.UIElement)StockMovementUserControl).IsVisibleChanged += StockMovementUserControl_IsVisibleChanged;
             TabItemStockMovement.Content = StockMovementUserControl;
 
             TabControl.SelectionChanged += TabControl_SelectionChanged_1;
