@@ -91,6 +91,22 @@ namespace CyraRex.Tests
             Assert.Equal(1, pop3.Count);
         }
 
+        [Fact]
+        public void PeriodicMailCheckFetchesTheMailsOfEveryAccount()
+        {
+            using var pop3 = new Pop3Listener("office", "pop-secret");
+            var subject = Unique("Termin ");
+            pop3.Deliver(Incoming(subject, new TextPart("plain") { Text = "Passt Dienstag?" }, new DateTimeOffset(2026, 3, 4, 10, 0, 0, TimeSpan.Zero)));
+            Account(pop3, deleteMail: true);
+            var mailController = new MailController();
+
+            // ReminderUIController.RefreshMails.
+            mailController.RefreshCommand.Execute(null);
+
+            Assert.True(mailController.NewMailsReceived);
+            Assert.Single(_fixture.DataCollection.Mails.Where(m => m.Subject == subject));
+        }
+
         private Smtp SmtpAccount(string password, string bcc)
         {
             var smtp = new Smtp { Name = Unique("Office "), Host = StmLogin.Smtp.Host, Port = StmLogin.Smtp.Port, User = StmLogin.Smtp.User, Password = Encrypter.EncryptString(password), MailAddress = "office@cyrarex.test", DisplayName = "CyraRex Office", BccReceiver = bcc, IsLoaded = true };

@@ -52,6 +52,8 @@ namespace IxriNo.DataWarehouse.Controller
 
         public void RefreshAll()
         {
+            foreach (var account in DataCollection.CurrentInstance.MailAccounts)
+                FetchMails(account);
         }
 
         /// <summary>
