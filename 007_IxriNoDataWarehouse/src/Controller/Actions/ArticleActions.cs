@@ -247,8 +247,31 @@ namespace IxriNo.DataWarehouse.Controller.Actions
 			String comment,
 			List<IStorableBase> storablesToStore)
 		{
+			// The same source/target pair as for an instance, carried by the summary.
+			storablesToStore.Add(new ArticleDeliveryStatusHelper()
+			{
+				Summary = summary,
+				WarehouseStoragePlace = sourceWarehouseStoragePlace,
+				WarehouseStoragePlaceHashcode = sourceWarehouseStoragePlace != null ? sourceWarehouseStoragePlace.Hashcode : null,
+				SourceWarehouseStoragePlace = sourceWarehouseStoragePlace,
+				TargetWarehouseStoragePlace = targetWarehouseStoragePlace,
+				DeliveredQuantity = quantity,
+				Comment = comment
+			});
 
+			ArticleDeliveryStatusHelper adsh = new ArticleDeliveryStatusHelper()
+			{
+				Summary = summary,
+				WarehouseStoragePlace = targetWarehouseStoragePlace,
+				WarehouseStoragePlaceHashcode = targetWarehouseStoragePlace != null ? targetWarehouseStoragePlace.Hashcode : null,
+				SourceWarehouseStoragePlace = sourceWarehouseStoragePlace,
+				TargetWarehouseStoragePlace = targetWarehouseStoragePlace,
+				DeliveredQuantity = quantity * -1,
+				Comment = comment
+			};
+			adsh.Date = adsh.Date.AddSeconds(1);
 
+			storablesToStore.Add(adsh);
 		}
 
 		public static void CreateStockMovement(ArticleInstance article, decimal quantity, 
