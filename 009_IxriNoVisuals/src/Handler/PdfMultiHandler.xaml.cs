@@ -1,6 +1,7 @@
 using IxriNo.DataWarehouse;
 using IxriNo.DataWarehouse.Controller;
 using IxriNo.DataWarehouse.Controller.Export;
+using IxriNo.DataWarehouse.Models;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Export;
 using IxriNo.DataWarehouse.Models.Storable;
@@ -112,13 +113,15 @@ namespace IxriNo.Visuals.Handler
 
                         string error = null;
                         string receiver;
+                        // Packing lists and rapports are mailed to their process's person.
+                        var process = exportable as Process ?? (exportable as PacklistExportable)?.Process ?? (exportable as RapportExportable)?.Process;
                         switch (_exportType)
                         {
                             case ExportType.Pdf:
                                 File.Copy(filePath, Path.Combine(targetFolder, Path.GetFileName(filePath)), true);
                                 break;
                             case ExportType.Mail_Direct:
-                                if (exportable is Process process)
+                                if (process != null)
                                 {
                                     var smtp = _dataCollection.SmtpAssignments.FirstOrDefault(s => s.Client == process.Client && s.ProcessVariation == process.ProcessVariation)?.Smtp;
                                     if (!SendMailController.SendDirectProcessMail(_dataCollection, process, new List<string> { filePath }, smtp, _exportPdfType, out error, out receiver) && string.IsNullOrEmpty(error))
@@ -126,9 +129,9 @@ namespace IxriNo.Visuals.Handler
                                 }
                                 break;
                             case ExportType.Mail_Mapi:
-                                if (exportable is Process mapiProcess)
+                                if (process != null)
                                 {
-                                    if (!SendMailController.SendMapiProcessMail(_dataCollection, mapiProcess, new List<string> { filePath }, _exportPdfType, out error, out receiver) && string.IsNullOrEmpty(error))
+                                    if (!SendMailController.SendMapiProcessMail(_dataCollection, process, new List<string> { filePath }, _exportPdfType, out error, out receiver) && string.IsNullOrEmpty(error))
                                         error = _dataCollection.GetTranslation("ErrorMessageInvalidEmail") + " " + receiver;
                                 }
                                 break;
