@@ -7,6 +7,7 @@ using IxriNo.Visuals.Handler;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using System.Windows;
 using System.Windows.Controls;
 
@@ -82,6 +83,9 @@ namespace IxriNo.Visuals.Resources
                 }
                 if (!PrintOutController.FinalMergePdf(_dataCollection, _listExportables, paths, file))
                     return;
+                // The e-invoice data is embedded as in the preview (PrintPdfPreview).
+                if (_listExportables.First() is Process zugferdProcess && _exportTemplate.CreateZugferd && new Regex(@"ZF.+\.xml").IsMatch(_exportTemplate.Filename))
+                    zugferdProcess.CreateZugferd(_dataCollection, file, ref file, _templateColumns, true);
             }
 
             if (PdfPrintSelector.SelectedItem is PrintServer printServer)
@@ -112,6 +116,12 @@ namespace IxriNo.Visuals.Resources
             }
 
             _saved = true;
+            // An export counts for its processes as RemotePrintingController's print does.
+            foreach (var exportedProcess in _listExportables.OfType<Process>())
+            {
+                exportedProcess.IsExported = true;
+                exportedProcess.SetIsExported();
+            }
             if (CloseHandlerAfterExport)
             {
                 CloseHandler?.Invoke(this, new RoutedEventArgs());
