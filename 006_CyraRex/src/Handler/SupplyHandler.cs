@@ -1344,6 +1344,7 @@ namespace CyraRex.Handler {
         }
 
         PersonChooseHandler contactChooseHandler = new PersonChooseHandler(_dataCollection, PersonType.Supplier, personsToAdd: persons);
+        if (persons != null) contactChooseHandler.LambdaFilter += p => persons.Contains(p);
         contactChooseHandler.Owner = this;
         contactChooseHandler.ShowDialog();
         if (contactChooseHandler.Saved) {

@@ -332,7 +332,7 @@ namespace CyraRex.Resources
                 endDateFilter = DatePickerEnd.SelectedDate;
                 int amountOfRecords = 0;
 
-                List<Process> result = ProcessSqlFilter.Filter(_dataCollection, filterText, true,
+                List<Process> result = ProcessSqlFilter.Filter(_dataCollection, filterText, false,
                                                                false, false, false,
                                                                null, null, new List<ProcessType>() { type },
                                                                null, null, dateFilter, endDateFilter,

@@ -268,9 +268,9 @@ namespace CyraRex.Resources
                         // The user is asked once for the whole selection whether the day factor
                         // override is reset. The answer then applies to every selected position.
                         bool factorOverride = PopupControls.ResetFactorOverride(_owner, _dataCollection);
-                        decimal dayFactor = 0;
                         for (int i = 0; i < DataGridArticles.SelectedItems.Count; i++)
                         {
+                            decimal dayFactor = 0;
                             Position position = (Position)DataGridArticles.SelectedItems[i];
                             // Invoiced positions are skipped without any message. Their working
                             // days, factors and stored state stay as they were.
