@@ -202,16 +202,16 @@ namespace CyraRex.Tests
             Assert.True(NewErrors() == string.Empty, NewErrors());
         }
 
-        /// <summary>The number range of device check protocols, set up as in the settings (GenericNumberAssignmentUserControl) where missing.</summary>
-        private GenericNumber DeviceCheckProtocolNumbers()
+        /// <summary>A number range (device check protocols, rental orders), set up as in the settings (GenericNumberAssignmentUserControl) where missing.</summary>
+        private GenericNumber Numbers(GenericNumberTargetType targetType, string name, string pattern)
         {
             var dc = _fixture.DataCollection;
-            var number = GenericNumberAssignment.GetGenericNumber(dc.GenericNumberAssignments, GenericNumberTargetType.DeviceCheckProtocol);
+            var number = GenericNumberAssignment.GetGenericNumber(dc.GenericNumberAssignments, targetType);
             if (number == null)
             {
-                number = new GenericNumber { Name = "Prüfprotokolle", Pattern = "PP-$C$", IsLoaded = true };
+                number = new GenericNumber { Name = name, Pattern = pattern, IsLoaded = true };
                 Assert.True(StoringProcessor.HandleStorable(number));
-                var assignment = new GenericNumberAssignment { TargetType = GenericNumberTargetType.DeviceCheckProtocol, GenericNumber = number, IsLoaded = true };
+                var assignment = new GenericNumberAssignment { TargetType = targetType, GenericNumber = number, IsLoaded = true };
                 assignment.HandleStorable();
                 dc.GenericNumberAssignments.AddUnique(assignment);
             }
@@ -246,7 +246,7 @@ namespace CyraRex.Tests
             protocol.IsSuccessful = true;
             protocol.IsDone = true;
             protocol.DateTimeEnd = DateTime.Now;
-            protocol.Identifier = DeviceCheckProtocolNumbers().ReserveNumber();
+            protocol.Identifier = Numbers(GenericNumberTargetType.DeviceCheckProtocol, "Prüfprotokolle", "PP-$C$").ReserveNumber();
             dc.DeviceCheckProtocols.Add(protocol);
             Assert.True(StoringProcessor.HandleStorable(dc, new IxriNo.DataWarehouse.Controller.Synchronizing.SynchronizingLogDataAccessObject(dc), protocol));
 
@@ -254,6 +254,30 @@ namespace CyraRex.Tests
             Assert.Equal(protocol.Hashcode, Scalar($"SELECT DeviceCheckProtocolHashcode FROM devicecheckprotocolarticles WHERE ArticleHashcode = '{dimmer.Hashcode}' AND Deleted = 0"));
             Assert.Empty(DeviceCheckController.GetArticlesNeedToBeChecked(dc, new List<ArticleInstance> { dimmer }));
             Assert.True(NewErrors() == string.Empty, NewErrors());
+        }
+
+        [Fact]
+        public void RentalSupplyOfAnOrderProposalIsOrderedFromItsSupplier()
+        {
+            var dc = _fixture.DataCollection;
+            using var signedIn = DataWarehouseInvoices.SignIn(dc);
+            var (warehouse, _) = NewWarehouse();
+            var supplier = DataWarehouseInvoices.NewSupplier(dc);
+            var tents = NewSummary("Zelt", ArticleManagementType.MassArticle);
+            tents.WarehouseArticles.Add(new WarehouseArticle { Warehouse = warehouse, Summary = tents, MinimumStockLevel = 2, MaximumStockLevel = 6 });
+            tents.Supplies.Add(new Supply { Summary = tents, Supplier = supplier, IsPurchase = false });
+            Assert.True(StoringProcessor.HandleStorable(tents));
+            Numbers(GenericNumberTargetType.RentingOrder, "Anmietungen", "AM-$C$");
+
+            // OrderProposalsHandler.CreateOrder for the proposal of the article (its default client is the signed-in user's here).
+            var proposals = ArticleController.GetOrderProposals(dc, new List<ArticleSummary> { tents });
+            var supplies = ArticleController.SelectDefaultSupplies(dc, proposals.Select(p => p.Summary).ToList());
+            ArticleController.SetChargedAmountForSupplies(supplies, proposals);
+            var order = Assert.Single(ProcessController.CreateProcessesFromSupplies(dc, dc.CurrentClient, supplies.Where(s => s.SelectedQuantity > 0).ToList(), ProcessVariation.Order, new List<ArticleInstance>(), new List<WorkingDay>(), true, false, null, null, null, null, false, null, null, false, false, null));
+
+            Assert.Equal(ProcessType.CharterProcess, order.ProcessType);
+            Assert.Equal(supplier.Hashcode, order.Person.SourceHashcode);
+            Assert.Equal(6m, Assert.Single(order.Positions).ChargedAmount);
         }
     }
 }

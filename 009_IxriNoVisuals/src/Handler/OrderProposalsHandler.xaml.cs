@@ -118,7 +118,7 @@ namespace IxriNo.Visuals.Handler
                 // Orders always go to the client stored as the default in the configuration. The
                 // indexer gets no check here, so a hash code that no client has will throw.
                 Client client = _dataCollection.Clients[_dataCollection.Configuration.DefaultClientHashcode];
-                ProcessController.CreateProcessesFromSupplies(_dataCollection, client, suppliesToOrder, ProcessVariation.Order, new List<ArticleInstance>(), null, true, false, null, null, null, null, false, null, null, false, false, null);
+                ProcessController.CreateProcessesFromSupplies(_dataCollection, client, suppliesToOrder, ProcessVariation.Order, new List<ArticleInstance>(), new List<WorkingDay>(), true, false, null, null, null, null, false, null, null, false, false, null);
             }
         }
 
