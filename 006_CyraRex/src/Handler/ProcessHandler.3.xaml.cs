@@ -414,8 +414,7 @@ namespace CyraRex.Handler
                         // The pricing inputs all come from the saved process: working days, day
                         // factor, tax, price group, currency, customer discounts and rental scale.
                         // The new lines are therefore priced like the process's other positions.
-                        // XOR components are left out, and an unknown exchange rate does not raise
-                        // a message box.
+                        // considerComponents builds the article's components as its child positions.
                         List<Position> newPositions = ProcessController.CreatePositions(_dataCollection,
                             CurrentStorable.ProcessType,
                             CurrentStorable.WorkingDays,

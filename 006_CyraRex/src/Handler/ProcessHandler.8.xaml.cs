@@ -220,8 +220,7 @@ namespace CyraRex.Handler
         }
 
         /// <summary>
-        /// The defaults of PackingListExportPdfPrintExecuted decide the list type and the output
-        /// here.
+        /// Prints the packing list grouped by sub-group, with the export options shown.
         /// </summary>
         private void ButtonExportPrintPackingList_Click(object sender, ExecutedRoutedEventArgs e)
         {
