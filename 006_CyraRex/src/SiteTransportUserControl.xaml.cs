@@ -84,6 +84,7 @@ namespace CyraRex
             // Pressing Enter in either the search box or the limit box re-renders both grids.
             this.Ribbon.TextBoxSearchUserControl.TextBoxSearch.KeyDown += TextBoxSearch_KeyDown;
             this.Ribbon.NumericUpDownLimit.KeyDown += TextBoxSearch_KeyDown;
+            this.Ribbon.ResetButton.Click = Ribbon_ClickReset;
 
             //Loading
             //Lade Spinner anzeigen, sobald alles geladen ist, Spinner verschwinden lassen
