@@ -248,30 +248,12 @@ namespace IxriNo.DataWarehouse.Controller.Actions
 			List<IStorableBase> storablesToStore)
 		{
 			// The same source/target pair as for an instance, carried by the summary.
-			storablesToStore.Add(new ArticleDeliveryStatusHelper()
+			int count = storablesToStore.Count;
+			CreateStockMovement((ArticleInstance)null, quantity, sourceWarehouseStoragePlace, targetWarehouseStoragePlace, comment, storablesToStore);
+			foreach (ArticleDeliveryStatusHelper adsh in storablesToStore.Skip(count))
 			{
-				Summary = summary,
-				WarehouseStoragePlace = sourceWarehouseStoragePlace,
-				WarehouseStoragePlaceHashcode = sourceWarehouseStoragePlace != null ? sourceWarehouseStoragePlace.Hashcode : null,
-				SourceWarehouseStoragePlace = sourceWarehouseStoragePlace,
-				TargetWarehouseStoragePlace = targetWarehouseStoragePlace,
-				DeliveredQuantity = quantity,
-				Comment = comment
-			});
-
-			ArticleDeliveryStatusHelper adsh = new ArticleDeliveryStatusHelper()
-			{
-				Summary = summary,
-				WarehouseStoragePlace = targetWarehouseStoragePlace,
-				WarehouseStoragePlaceHashcode = targetWarehouseStoragePlace != null ? targetWarehouseStoragePlace.Hashcode : null,
-				SourceWarehouseStoragePlace = sourceWarehouseStoragePlace,
-				TargetWarehouseStoragePlace = targetWarehouseStoragePlace,
-				DeliveredQuantity = quantity * -1,
-				Comment = comment
-			};
-			adsh.Date = adsh.Date.AddSeconds(1);
-
-			storablesToStore.Add(adsh);
+				adsh.Summary = summary;
+			}
 		}
 
 		public static void CreateStockMovement(ArticleInstance article, decimal quantity, 
