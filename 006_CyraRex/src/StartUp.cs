@@ -11,6 +11,7 @@ using IxriNo.DataWarehouse.Models;
 using IxriNo.DataWarehouse.Models.Config;
 using IxriNo.DataWarehouse.Models.Storable;
 using IxriNo.DataWarehouse.Models.Translation;
+using IxriNo.Visuals.Controller;
 using IxriNo.Visuals.Handler;
 using IxriNo.Visuals.Models;
 using IxriNo.Visuals.Resources;
@@ -127,6 +128,8 @@ namespace CyraRex
             Di.BindAsPrototype<IReminderConverterHandler>(typeof(ReminderConverterHandler));
             Di.BindAsPrototype<IWizardHandler<TransportProcess>>(typeof(TransportProcessPlanningWizardHandler));
             Di.BindAsPrototype<IStorableHandler<TransportProcess>>(typeof(TransportProcessHandler));
+            // The editors ScheduledTaskHandler shows for each task and scheduler setting.
+            STMUIController.RegisterUIs();
 
             WindowManager.Instance(dataCollection, threadUtilities);
             Main main = WindowManager.GetMain();

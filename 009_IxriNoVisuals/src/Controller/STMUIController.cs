@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using IxriNo.DataWarehouse.Models.STM.DynamicConfiguration;
+using IxriNo.Visuals.Resources.STM;
 
 namespace IxriNo.Visuals.Controller
 {
@@ -17,6 +19,43 @@ namespace IxriNo.Visuals.Controller
             {
                 _types.Add(forType, uIType);
             }
+        }
+
+        /// <summary>
+        /// Registers the editor of each marshaller attribute the task and scheduler settings declare;
+        /// a derived attribute comes before its base (TextProperty before StringProperty).
+        /// </summary>
+        public static void RegisterUIs()
+        {
+            RegisterUI(typeof(TextPropertyAttribute), typeof(TextPropertyUserControl));
+            RegisterUI(typeof(StringPropertyAttribute), typeof(StringPropertyUserControl));
+            RegisterUI(typeof(StringArrayPropertyAttribute), typeof(StringArrayPropertyUserControl));
+            RegisterUI(typeof(PasswordPropertyAttribute), typeof(PasswordPropertyUserControl));
+            RegisterUI(typeof(PathPropertyAttribute), typeof(PathPropertyUserControl));
+            RegisterUI(typeof(IntPropertyAttribute), typeof(IntPropertyUserControl));
+            RegisterUI(typeof(IntervalShiftPropertyAttribute), typeof(IntervalShiftPropertyUserControl));
+            RegisterUI(typeof(BooleanPropertyAttribute), typeof(BooleanPropertyUserControl));
+            RegisterUI(typeof(SkipOnHolidaysPropertyAttribute), typeof(BooleanPropertyUserControl));
+            RegisterUI(typeof(DatePropertyAttribute), typeof(DatePropertyUserControl));
+            RegisterUI(typeof(SpecialDateAttribute), typeof(SpecialDateTimeSpanUserControl));
+            RegisterUI(typeof(TimeSpanPropertyAttribute), typeof(TimeSpanPropertyUserControl));
+            RegisterUI(typeof(WeekdayArrayPropertyAttribute), typeof(WeekdayArrayPropertyUserControl));
+            RegisterUI(typeof(DayOfMonthArrayPropertyAttribute), typeof(DayOfMonthArrayPropertyUserControl));
+            RegisterUI(typeof(EMailAddressesPropertyAttribute), typeof(EMailAddressesPropertyUserControl));
+            RegisterUI(typeof(EmailAutomationSentDelayPropertyAttribute), typeof(EmailAutomationSentDelayPropertyUserControl));
+            RegisterUI(typeof(CSVDelimiterPropertyAttribute), typeof(CSVDelimiterPropertyUserControl));
+            RegisterUI(typeof(MsSqlConnectionStringPropertyAttribute), typeof(MsSqlConnectionStringPropertyUserControl));
+            RegisterUI(typeof(ExportMappingArrayAttribute), typeof(ExportMappingArrayPropertyUserControl));
+            RegisterUI(typeof(ComboBoxPropertyAttribute), typeof(ComboBoxPropertyUserControl));
+            RegisterUI(typeof(ArticleTypePropertyAttribute), typeof(ArticleTypePropertyUserControl));
+            RegisterUI(typeof(ProcessTypePropertyAttribute), typeof(ProcessTypePropertyUserControl));
+            RegisterUI(typeof(ProcessVariationPropertyAttribute), typeof(ProcessVariationPropertyUserControl));
+            RegisterUI(typeof(CycleProcessHashcodePropertyAttribute), typeof(CycleProcessHashcodePropertyUserControl));
+            RegisterUI(typeof(PersonGroupHashcodePropertyAttribute), typeof(PersonGroupHashcodePropertyUserControl));
+            RegisterUI(typeof(PropertyHashcodePropertyAttribute), typeof(PropertyHashcodePropertyUserControl));
+            RegisterUI(typeof(MultiPropertyHashcodePropertyAttribute), typeof(MultiPropertyHashcodePropertyUserControl));
+            RegisterUI(typeof(TemplateHashcodePropertyAttribute), typeof(TemplateHashcodePropertyUserControl));
+            RegisterUI(typeof(ReportHashcodePropertyAttribute), typeof(ReportHashcodePropertyUserControl));
         }
 
         public static void UnRegisterUI(Type forType)
