@@ -94,6 +94,7 @@ namespace CyraRex.Controller
                 try
                 {
                     RefreshReminders(mainWindow);
+                    RefreshMails(mainWindow, mailController);
 
                     //Always idle a while, because this is not realtime data
                     Thread.Sleep(IDLE_TIMEOUT_MILLISECONDS);
