@@ -70,9 +70,8 @@ namespace CyraRex.Initialize
         {
             try
             {
-                // On .NET Framework, ProcessStartInfo uses the shell by default, so a URL opens in
-                // the default browser.
-                Process.Start(new ProcessStartInfo(this._downloadLink));
+                // UseShellExecute hands the URL to the shell, which opens it in the default browser.
+                Process.Start(new ProcessStartInfo(this._downloadLink) { UseShellExecute = true });
                 e.Handled = true;
             }
             finally

@@ -277,7 +277,7 @@ namespace IxriNo.DataWarehouse.Controller
 
         public static void OpenFileByDefaultApplication(string fileNamePath)
         {
-            System.Diagnostics.Process.Start(fileNamePath);
+            System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(fileNamePath) { UseShellExecute = true });
         }
 
         private static void StoreBytesToFileAndOpen(byte[] content, string fileNamePath, bool openByDefaultApplication=true, FileOptions options= FileOptions.None)

@@ -556,7 +556,7 @@ namespace IxriNo.DataWarehouse.Controller
 
         public void OpenSharepointInBrowser(string sharepointSite, string folderPath = null)
         {
-            System.Diagnostics.Process.Start(this.BuildSharepointUrl(false, folderPath));
+            System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(this.BuildSharepointUrl(false, folderPath)) { UseShellExecute = true });
         }
 
         public static Boolean CheckBasicSharepointSettings(DataCollection dataCollection)

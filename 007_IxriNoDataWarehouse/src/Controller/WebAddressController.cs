@@ -19,7 +19,7 @@ namespace IxriNo.DataWarehouse.Controller
                 // file paths, are ignored.
                 if (newUri.Scheme == Uri.UriSchemeHttp || newUri.Scheme == Uri.UriSchemeHttps)
                 {
-                    Process.Start(webAddress);
+                    Process.Start(new ProcessStartInfo(webAddress) { UseShellExecute = true });
                 }
             }
         }
@@ -29,7 +29,7 @@ namespace IxriNo.DataWarehouse.Controller
             // An empty address opens nothing. Any other text is handed to the default mail program
             // as a mailto link.
             if (!string.IsNullOrEmpty(emailAddress))
-                Process.Start(string.Format("mailto:{0}", emailAddress));
+                Process.Start(new ProcessStartInfo(string.Format("mailto:{0}", emailAddress)) { UseShellExecute = true });
         }
     }
 

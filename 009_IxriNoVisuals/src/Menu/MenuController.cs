@@ -120,7 +120,7 @@ namespace IxriNo.Visuals.Menu
             // down the application.
             try
             {
-                Process.Start(AppDataFiles.DISTRIBUTOR_WEB_HELP);
+                Process.Start(new ProcessStartInfo(AppDataFiles.DISTRIBUTOR_WEB_HELP) { UseShellExecute = true });
             }
             catch (Exception ex)
             {
@@ -178,7 +178,7 @@ namespace IxriNo.Visuals.Menu
         {
             try
             {
-                Process.Start(AppDataFiles.DISTRIBUTOR_WEB_MANUAL);
+                Process.Start(new ProcessStartInfo(AppDataFiles.DISTRIBUTOR_WEB_MANUAL) { UseShellExecute = true });
             }
             catch (Exception ex)
             {

@@ -312,7 +312,7 @@ namespace IxriNo.Visuals.Resources
                     }
                     else
                     {
-                        Process.Start(SelectedDocument.FilePath);
+                        Process.Start(new ProcessStartInfo(SelectedDocument.FilePath) { UseShellExecute = true });
                     }
                 }
             }

@@ -106,7 +106,7 @@ namespace IxriNo.DataWarehouse.Controller.Export
 
             if (openByDefaultApplication)
             {
-                System.Diagnostics.Process.Start(fileNamePath);
+                System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(fileNamePath) { UseShellExecute = true });
             }
         }
 
@@ -248,7 +248,7 @@ namespace IxriNo.DataWarehouse.Controller.Export
 
         public static void OpenFileByDefaultApplication(string fileNamePath)
         {
-            System.Diagnostics.Process.Start(fileNamePath);
+            System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(fileNamePath) { UseShellExecute = true });
         }
         
         /// <summary>
@@ -670,7 +670,7 @@ namespace IxriNo.DataWarehouse.Controller.Export
 
             if (openByDefaultApplication)
             {
-                System.Diagnostics.Process.Start(fileNamePath);
+                System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(fileNamePath) { UseShellExecute = true });
             }
         }
     }
