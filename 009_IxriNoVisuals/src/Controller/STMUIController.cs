@@ -56,6 +56,7 @@ namespace IxriNo.Visuals.Controller
             RegisterUI(typeof(MultiPropertyHashcodePropertyAttribute), typeof(MultiPropertyHashcodePropertyUserControl));
             RegisterUI(typeof(TemplateHashcodePropertyAttribute), typeof(TemplateHashcodePropertyUserControl));
             RegisterUI(typeof(ReportHashcodePropertyAttribute), typeof(ReportHashcodePropertyUserControl));
+            RegisterUI(typeof(ArticleSummaryPropertyAttribute), typeof(ArticleSummaryPropertyUserControl));
         }
 
         public static void UnRegisterUI(Type forType)
