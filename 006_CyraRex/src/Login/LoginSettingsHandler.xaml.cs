@@ -321,7 +321,7 @@ namespace CyraRex.Login
                         }
 
                         //true = deployed and registered / newly registered / no registration needed
-                        if (!registrationDeploymentNeeded || (registrationDeploymentNeeded & registrationDeploymentAllowed & deployMySqlSuccessful))
+                        if (!registrationDeploymentNeeded || (registrationDeploymentNeeded & registrationDeploymentAllowed & DatabaseIsDeployed(client) & DatabaseDeploymentController.DatabaseIsRegistered(client)))
                         {
                             Configuration.SetIdentifierForConfiguration(client, Configuration);
                             SaveAndClose();
