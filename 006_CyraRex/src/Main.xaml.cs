@@ -6,6 +6,7 @@ using IxriNo.DataWarehouse.Interfaces;
 using IxriNo.DataWarehouse.Models;
 using IxriNo.DataWarehouse.Models.Config;
 using IxriNo.DataWarehouse.Models.Enum;
+using IxriNo.DataWarehouse.Models.Storable;
 using IxriNo.Visuals;
 using IxriNo.Visuals.Controller;
 using IxriNo.Visuals.Menu;
@@ -21,8 +22,9 @@ namespace CyraRex
 {
     /// <summary>
     /// The main window. It shows the tabs that TabManager builds in one document pane and lists
-    /// every tab and saved dashboard in the view menu, where a click opens it; the settings menu
-    /// opens the settings and the session administration, the help menu is MenuController's.
+    /// every tab and saved dashboard in the view menu, where a click opens it, and creates a new
+    /// dashboard there; the settings menu opens the settings, the session administration and the
+    /// own password, the help menu is MenuController's.
     /// Header (loading progress) and footer (queue and connection state) are 009's. Created once
     /// by WindowManager.GetMain.
     /// </summary>
@@ -41,6 +43,7 @@ namespace CyraRex
             MenuItemSettings.Header = dataCollection.GetTranslation("Settings");
             MenuItemSettingsHandler.Header = dataCollection.GetTranslation("TitleSettings");
             MenuItemAdministratePersonUser.Header = dataCollection.GetTranslation("AdministratePersonUserHandler");
+            MenuItemPasswordChanging.Header = dataCollection.GetTranslation("LabelPassword");
             // The session administration closes sessions only with this right (CanCloseSession);
             // SettingsHandler narrows itself to what the user may see.
             MenuItemAdministratePersonUser.Visibility = UserRightsController.ProoveUserRight(dataCollection.Configuration, dataCollection.CurrentUser.CombinedRightsBitMask, "ADMINISTRATION", "ADMINISTRATE") ? Visibility.Visible : Visibility.Collapsed;
@@ -105,15 +108,17 @@ namespace CyraRex
         }
 
         /// <summary>
-        /// Rebuilds the view menu: one checkable item per tab (DashboardCustomAll has no tab), then
-        /// one per saved dashboard with the uid and title TabManager gives its tab, titled as its
-        /// open tab or else with the tab's name.
+        /// Rebuilds the view menu: one checkable item per tab (DashboardCustomAll, TransportShipment,
+        /// TransportPlanning, TransportProcessTimeline and Requisition have no tab), then one per
+        /// saved dashboard with the uid and title TabManager gives its tab, titled as its open tab
+        /// or else with the tab's name, and last the item that creates a new dashboard.
         /// </summary>
         public void HandleMenuItemView()
         {
             MenuItemView.Items.Clear();
             IEnumerable<Tuple<string, string>> tabs = StaticTranslatableEnumCollection<TabManagerTabs>.GetObjects().GroupBy(t => t.StringValue).Select(g => g.First())
-                .Where(t => t.StringValue != TabManagerTabs.DashboardCustomAll.StringValue)
+                .Where(t => t.StringValue != TabManagerTabs.DashboardCustomAll.StringValue && t.StringValue != TabManagerTabs.TransportShipment.StringValue && t.StringValue != TabManagerTabs.TransportPlanning.StringValue
+                    && t.StringValue != TabManagerTabs.TransportProcessTimeline.StringValue && t.StringValue != TabManagerTabs.Requisition.StringValue)
                 .Select(t => Tuple.Create(t.StringValue, t.DisplayName))
                 .Concat(_dataCollection.Dashboards.Select(d => Tuple.Create(TabManagerTabs.Dashboard.StringValue + d.Hashcode, $"{TabManagerTabs.Dashboard.DisplayName} | {d.Name}")));
             foreach (Tuple<string, string> tab in tabs)
@@ -123,6 +128,9 @@ namespace CyraRex
                 menuItem.Click += MenuItemTab_Click;
                 MenuItemView.Items.Add(menuItem);
             }
+            MenuItem menuItemNewDashboard = new MenuItem() { Header = $"{TabManagerTabs.Dashboard.DisplayName} | {_dataCollection.GetTranslation("ButtonNew")}" };
+            menuItemNewDashboard.Click += MenuItemNewDashboard_Click;
+            MenuItemView.Items.Add(menuItemNewDashboard);
         }
 
         private void MenuItemTab_Click(object sender, RoutedEventArgs e)
@@ -130,6 +138,25 @@ namespace CyraRex
             try
             {
                 OpenTab(((MenuItem)sender).Uid);
+            }
+            catch (Exception ex)
+            {
+                ex.Log();
+            }
+        }
+
+        /// <summary>
+        /// A new dashboard of the current user is stored as WidgetDashboardUserControl stores a
+        /// renamed one and opened as a saved one; its name and size are set in its edit mode.
+        /// </summary>
+        private void MenuItemNewDashboard_Click(object sender, RoutedEventArgs e)
+        {
+            try
+            {
+                Dashboard dashboard = new Dashboard() { PersonUser = _dataCollection.CurrentUser };
+                StoringProcessor.HandleStorable(dashboard);
+                _dataCollection.Dashboards.Add(dashboard);
+                OpenTab(TabManagerTabs.Dashboard.StringValue + dashboard.Hashcode);
             }
             catch (Exception ex)
             {
@@ -154,6 +181,18 @@ namespace CyraRex
             try
             {
                 new AdministratePersonUserHandler() { Owner = this }.ShowDialog();
+            }
+            catch (Exception ex)
+            {
+                ex.Log();
+            }
+        }
+
+        private void MenuItemPasswordChanging_Click(object sender, RoutedEventArgs e)
+        {
+            try
+            {
+                new PasswordChangingHandler() { Owner = this }.ShowDialog();
             }
             catch (Exception ex)
             {
