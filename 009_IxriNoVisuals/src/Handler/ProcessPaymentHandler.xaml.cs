@@ -106,9 +106,11 @@ namespace Ixrino.Visuals.Handler
             // closes it, and Escape cancels.
             CommandBinding binding = new CommandBinding(CommandSave, new ExecutedRoutedEventHandler(this.SaveButton_Click_1));
             this.CommandBindings.Add(binding);
+            SaveButton.Command = CommandSave;
 
             CommandBinding binding2 = new CommandBinding(CommandCancel, new ExecutedRoutedEventHandler(this.CancelButton_Click_1));
             this.CommandBindings.Add(binding2);
+            CancelButton.Command = CommandCancel;
 
             CommandBinding binding3 = new CommandBinding(CommandApply, new ExecutedRoutedEventHandler(this.CommandApply_Executed), new CanExecuteRoutedEventHandler(this.CanApply));
             this.CommandBindings.Add(binding3);

@@ -98,9 +98,11 @@ namespace Ixrino.Visuals.Handler
 
             CommandBinding commandBindingSave = new CommandBinding(CommandSave, SaveButton_Click_1, this.CanSave);
             this.CommandBindings.Add(commandBindingSave);
+            SaveButton.Command = CommandSave;
 
             CommandBinding commandBindingCancel = new CommandBinding(CommandCancel, this.CancelButton_Click_1);
             this.CommandBindings.Add(commandBindingCancel);
+            CancelButton.Command = CommandCancel;
 
             CommandBinding commandBindingApply = new CommandBinding(CommandApply, CommandApply_Executed, this.CanApply);
             this.CommandBindings.Add(commandBindingApply);
