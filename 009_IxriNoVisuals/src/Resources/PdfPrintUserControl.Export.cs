@@ -26,7 +26,8 @@ namespace IxriNo.Visuals.Resources
         public string PrinterName { get; set; }
 
         /// <summary>
-        /// Where a PDF export is written; when empty the user picks the file.
+        /// Where a PDF export is written. When it is empty or a name without a folder, the user
+        /// picks the file in the save dialog, which suggests that name.
         /// </summary>
         public string FilePath { get; set; }
 
@@ -98,7 +99,7 @@ namespace IxriNo.Visuals.Resources
             }
             else
             {
-                if (string.IsNullOrEmpty(FilePath))
+                if (string.IsNullOrEmpty(Path.GetDirectoryName(FilePath)))
                 {
                     var dialog = new Microsoft.Win32.SaveFileDialog
                     {
@@ -106,7 +107,7 @@ namespace IxriNo.Visuals.Resources
                         Filter = "PDF (*.pdf)|*.pdf",
                         AddExtension = true,
                         OverwritePrompt = true,
-                        FileName = _listExportables.First().ExportName?.ReplaceInvalidFileNameChars()
+                        FileName = string.IsNullOrEmpty(FilePath) ? _listExportables.First().ExportName?.ReplaceInvalidFileNameChars() : FilePath
                     };
                     if (dialog.ShowDialog() != true)
                         return;
