@@ -60,6 +60,7 @@ namespace CyraRex.Handler
         {
             CommandBinding commandBinding = new CommandBinding(CommandCancel, CancelButton_Click);
             CommandBindings.Add(commandBinding);
+            CancelButton.Command = CommandCancel;
 
             Auxiliaries.AddKeyGesture(this, Key.Escape, ModifierKeys.None, CommandCancel);
         }

@@ -97,6 +97,7 @@ namespace CyraRex.Handler
 
             var bindingClose = new CommandBinding(this.CommandCancel, this.CloseButton_Click_1);
             this.CommandBindings.Add(bindingClose);
+            this.CloseButton.Command = this.CommandCancel;
 
             ////Close
             Auxiliaries.AddKeyGesture(this, Key.Escape, ModifierKeys.None, this.CommandCancel);

@@ -58,6 +58,7 @@ namespace CyraRex.Handler
 
             CommandBinding cbc = new CommandBinding(CommandCancel, CancelButton_Click);
             this.CommandBindings.Add(cbc);
+            CancelButton.Command = CommandCancel;
 
             CommandBinding cbp = new CommandBinding(CommandPrint, PrintButton_Click);
             ButtonPrint.Command = CommandPrint;

@@ -116,6 +116,7 @@ namespace CyraRex.Handler
 
             var commandBindingCancel = new CommandBinding(CommandCancel, CloseButton_Click_1);
             CommandBindings.Add(commandBindingCancel);
+            CloseButton.Command = CommandCancel;
 
             // Escape runs the cancel command, which closes the window.
             Auxiliaries.AddKeyGesture(this, Key.Escape, ModifierKeys.None, CommandCancel);

@@ -39,6 +39,7 @@ namespace CyraRex.Handler
         {
             CommandBinding commandBindingCancel = new CommandBinding(CommandCancel, CancelButton_Click);
             this.CommandBindings.Add(commandBindingCancel);
+            this.CancelButton.Command = CommandCancel;
 
             Auxiliaries.AddKeyGesture(this, Key.Escape, ModifierKeys.None, CommandCancel);
         }
