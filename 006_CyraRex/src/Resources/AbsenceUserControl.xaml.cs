@@ -283,6 +283,31 @@ namespace CyraRex.Resources
 
         private void ButtonDelete_Click(object sender, RoutedEventArgs e)
         {
+            try
+            {
+                Process p = DataGrid.SelectedItem as Process;
+
+                if (p != null &&
+                    PopupControls.DialogueDeleteObject(_owner, _dataCollection.Configuration, OwnerType.Process.DisplayName) == MessageBoxResult.OK)
+                {
+                    HistoryHandlerController.CreateHistoryDeleted(_dataCollection, HistoryParticipatorType.Process, p);
+
+                    p.IsDeleted = true;
+
+                    ProcessUIController.DeleteProcessFromCalendars(_owner, _dataCollection, p);
+                    _dataCollection.Processes.Remove(p);
+                    StoringProcessor.HandleStorable(p);
+
+                    Processes.Remove(p);
+                    RemovedProcesses.Add(p);
+
+                    Filter();
+                }
+            }
+            catch (Exception exception)
+            {
+                exception.Log();
+            }
         }
 
         private void CommandSearch_Executed(object sender, RoutedEventArgs e)
