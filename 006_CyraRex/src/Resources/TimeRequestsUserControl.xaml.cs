@@ -160,6 +160,9 @@ namespace CyraRex.Resources
       var showBinding = new CommandBinding(CommandShowConcurrentTimeRequests, CommandShowConcurrentTimeRequests_Executed);
       ButtonShowConcurrentTimeRequests.Command = CommandShowConcurrentTimeRequests;
       CommandBindings.Add(showBinding);
+
+      var editArticleBinding = new CommandBinding(CommandEditArticle, CommandEditArticle_Executed, CanEditArticle);
+      CommandBindings.Add(editArticleBinding);
     }
 
     #endregion Initializations
@@ -606,6 +609,21 @@ namespace CyraRex.Resources
         // Raised after the modal dialogue closes, because the user may have changed bookings
         // inside it.
         TimeRequestsChanged(this, null);
+      }
+      catch (Exception ex)
+      {
+        ex.Log();
+      }
+    }
+
+    private void CommandEditArticle_Executed(object sender, ExecutedRoutedEventArgs e)
+    {
+      try
+      {
+        if (DataGridArticleChildren.SelectedItem is SelectionHelper<TimeRequest> timeRequestSelectionHelper)
+        {
+          ArticleHandlerManager.Instance.OpenArticle(_owner, _dataCollection, timeRequestSelectionHelper.Content.Article);
+        }
       }
       catch (Exception ex)
       {
