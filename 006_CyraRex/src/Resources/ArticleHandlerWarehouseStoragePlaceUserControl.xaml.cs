@@ -233,7 +233,6 @@ public partial class ArticleHandlerWarehouseStoragePlaceUserControl : UserContro
 
     public void Save(ArticleInstance article)
     {
-        article.WarehouseStoragePlace = ComboBoxWarehouseStoragePlace.SelectedItem;
         // IsChecked.Value throws if the box holds null; the XAML declares none of these boxes as
         // three-state.
         article.IsAvailable = CheckBoxIsAvailable.IsChecked.Value;
@@ -275,6 +274,7 @@ public partial class ArticleHandlerWarehouseStoragePlaceUserControl : UserContro
             //store movement
             StoringProcessor.HandleStorable(storables);
         }
+        article.WarehouseStoragePlace = storagePlace;
 
     }
 
