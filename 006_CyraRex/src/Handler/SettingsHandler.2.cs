@@ -240,8 +240,12 @@ namespace CyraRex.Handler
             GridSharepoint.Visibility = Visibility.Collapsed;
             GridTemplates.Visibility = Visibility.Collapsed;
             GridTelephony.Visibility = Visibility.Collapsed;
+            GridSTM.Visibility = Visibility.Collapsed;
+            GridCashRegister.Visibility = Visibility.Collapsed;
             GridProcessScreens.Visibility = Visibility.Collapsed;
             GridOfficeScreens.Visibility = Visibility.Collapsed;
+            GridScreenAutomation.Visibility = Visibility.Collapsed;
+            GridInterfaces.Visibility = Visibility.Collapsed;
 
             // Translation and command bindings come before page initialization, so the pages are
             // filled using translated controls and registered commands.
