@@ -106,7 +106,7 @@ namespace IxriNo.DataWarehouse.Controller.Export
 
             if (openByDefaultApplication)
             {
-                System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(fileNamePath) { UseShellExecute = true });
+                OpenFileByDefaultApplication(fileNamePath);
             }
         }
 
@@ -670,7 +670,7 @@ namespace IxriNo.DataWarehouse.Controller.Export
 
             if (openByDefaultApplication)
             {
-                System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(fileNamePath) { UseShellExecute = true });
+                OpenFileByDefaultApplication(fileNamePath);
             }
         }
     }
