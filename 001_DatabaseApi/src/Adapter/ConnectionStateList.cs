@@ -142,11 +142,14 @@ namespace DatabaseApi.Adapter
 
         internal IEnumerable<DBConnectionState> SearchTimedOutConnections()
         {
-            // Evaluated lazily and without the lock; callers should materialize it at once.
-            return _connectionStates.Where(connectionState =>
+            // Evaluated under the lock into a snapshot list.
+            lock (_connectionsLock)
             {
-                return connectionState.IsOverDue();
-            });
+                return _connectionStates.Where(connectionState =>
+                {
+                    return connectionState.IsOverDue();
+                }).ToList();
+            }
         }
     }
 }
