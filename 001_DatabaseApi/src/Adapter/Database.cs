@@ -218,7 +218,14 @@ namespace DatabaseApi.Adapter
                     // searched.
                     foreach (var connection in overdue.ToList())
                     {
-                        OnQueryTimeout(connection);
+                        try
+                        {
+                            OnQueryTimeout(connection);
+                        }
+                        catch (Exception)
+                        {
+                            // Reporting one connection must not stop the watcher.
+                        }
 
                         _connections.Remove(connection);
                     }
