@@ -65,6 +65,7 @@ namespace IxriNo.Core.Synchronization.Controller
                     }
                     catch (Exception)
                     {
+                        throw;
                     }
                 }
             }
@@ -212,7 +213,7 @@ namespace IxriNo.Core.Synchronization.Controller
                     else
                     {
                         // Only int, float and decimal are combined; any other type on a Relative
-                        // property raises, which the update handler swallows.
+                        // property raises, which the update handler passes on to its caller.
                         throw new Exception($"Relative merge of {property.PropertyType} is currently not supported");
                     }
                     return;
@@ -249,6 +250,7 @@ namespace IxriNo.Core.Synchronization.Controller
                 // The dynamic sum of an int and an int stays int, but the explicit cast keeps the
                 // stored type equal to the property type before it is set by path.
                 localItov.SetPropertyByPath(property.Name, (T) sum);
+                localItov.SetOldValue(property.Name, (T) referenceValue);
             }
         }
 
