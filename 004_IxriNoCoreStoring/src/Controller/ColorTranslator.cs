@@ -22,8 +22,15 @@ public static class ColorTranslator
         {
             if (htmlColor.Length == 7 || htmlColor.Length == 4)
             {
-                color = htmlColor.Length == 7 ? Color.FromArgb(Convert.ToInt32(htmlColor.Substring(1, 2), 16), Convert.ToInt32(htmlColor.Substring(3, 2), 16), Convert.ToInt32(htmlColor.Substring(5, 2), 16)) :
-                    Color.FromArgb(Convert.ToInt32(char.ToString(htmlColor[1]) + char.ToString(htmlColor[1]), 16), Convert.ToInt32(char.ToString(htmlColor[2]) + char.ToString(htmlColor[2]), 16), Convert.ToInt32(char.ToString(htmlColor[3]) + char.ToString(htmlColor[3]), 16));
+                try
+                {
+                    color = htmlColor.Length == 7 ? Color.FromArgb(Convert.ToInt32(htmlColor.Substring(1, 2), 16), Convert.ToInt32(htmlColor.Substring(3, 2), 16), Convert.ToInt32(htmlColor.Substring(5, 2), 16)) :
+                        Color.FromArgb(Convert.ToInt32(char.ToString(htmlColor[1]) + char.ToString(htmlColor[1]), 16), Convert.ToInt32(char.ToString(htmlColor[2]) + char.ToString(htmlColor[2]), 16), Convert.ToInt32(char.ToString(htmlColor[3]) + char.ToString(htmlColor[3]), 16));
+                }
+                catch (FormatException)
+                {
+                    return Color.Empty;
+                }
             }
         }
         return color;
