@@ -11,7 +11,8 @@ namespace IxriNo.Core.Storing.Controller {
     public static class ReaderConversion {
         /// <summary>
         /// Column positions are cached per reader instance and keyed by column name, so GetOrdinal
-        /// runs once per name per reader. Entries stay until a cleanup pass finds their reader
+        /// runs once per name per reader, and again when the cached position no longer holds that
+        /// name, as after moving to another result set. Entries stay until a cleanup pass finds their reader
         /// closed.
         /// </summary>
         private static ConcurrentDictionary<IDataReader, ConcurrentDictionary<string, int>> _ordinalCache = new ConcurrentDictionary<IDataReader, ConcurrentDictionary<string, int>>();
@@ -47,6 +48,11 @@ namespace IxriNo.Core.Storing.Controller {
             int i = readerCache.GetOrAdd(key, (k) => {
                 return reader.GetOrdinal(k);
             });
+
+            if (i >= reader.FieldCount || !string.Equals(reader.GetName(i), key, StringComparison.OrdinalIgnoreCase)) {
+                i = reader.GetOrdinal(key);
+                readerCache[key] = i;
+            }
 
             return i;
         }
