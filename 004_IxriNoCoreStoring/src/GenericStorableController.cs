@@ -330,7 +330,7 @@ namespace IxriNo.Core.Storing
                 onException: (ex, tryCount) =>
                 {
                     var innerEx = new Exception(string.Format("{0} ({1}. try) | SourceType: {2}", ex.Message, tryCount, type), ex);
-                    this.OnStorableException.Invoke(typeof(GenericStorableController), new System.IO.ErrorEventArgs(innerEx));
+                    this.OnStorableException?.Invoke(typeof(GenericStorableController), new System.IO.ErrorEventArgs(innerEx));
                     // Messages containing "syntax" or "unknown" skip the half-second pause. Other
                     // errors wait 500 ms before the next try.
                     if (ex.Message.Contains("syntax") || ex.Message.Contains("unknown"))
@@ -346,7 +346,7 @@ namespace IxriNo.Core.Storing
                 {
                     // Reached after every try has failed. The list returned is then empty or holds
                     // whatever the last try had read.
-                    this.OnStorableException.Invoke(typeof(GenericStorableController), new System.IO.ErrorEventArgs(new Exception(string.Format("Couldn't load object list of type {0}. Objects might be missing at runtime.", type))));
+                    this.OnStorableException?.Invoke(typeof(GenericStorableController), new System.IO.ErrorEventArgs(new Exception(string.Format("Couldn't load object list of type {0}. Objects might be missing at runtime.", type))));
                 }
             );
 
@@ -661,9 +661,10 @@ namespace IxriNo.Core.Storing
                 {
                     pwa.Setter(objectToFill, ReaderConversion.ToInt32(reader, name));
                 }
-                else if (pwa.PropertyInfo.PropertyType == typeof(Nullable) && pwa.PropertyInfo.PropertyType.GenericTypeArguments[0].IsEnum)
+                else if (Nullable.GetUnderlyingType(pwa.PropertyInfo.PropertyType)?.IsEnum == true)
                 {
-                    pwa.Setter(objectToFill, ReaderConversion.ToNullableInt32(reader, name));
+                    var value = ReaderConversion.ToNullableInt32(reader, name);
+                    pwa.Setter(objectToFill, value.HasValue ? Enum.ToObject(Nullable.GetUnderlyingType(pwa.PropertyInfo.PropertyType), value.Value) : null);
                 }
                 else if (pwa.PropertyInfo.PropertyType == typeof(Color))
                 {
@@ -770,7 +771,7 @@ namespace IxriNo.Core.Storing
 
         /// <summary>
         /// Returns the first row's first column as int, or 0 when the text is empty or no row comes
-        /// back. The early return leaves the connection close below to the using block.
+        /// back. The connection is closed in a finally block, also on the early return.
         /// </summary>
         public int ExecuteScalar(string commandText)
         {
@@ -779,14 +780,20 @@ namespace IxriNo.Core.Storing
                 using (IDbCommand cmd = CommandProvider.CreateCommand())
                 {
                     cmd.CommandText = commandText;
-                    using (IDataReader reader = cmd.ExecuteReader())
+                    try
                     {
-                        while (reader.Read())
+                        using (IDataReader reader = cmd.ExecuteReader())
                         {
-                            return reader.GetInt32(0);
+                            while (reader.Read())
+                            {
+                                return reader.GetInt32(0);
+                            }
                         }
                     }
-                    cmd.Connection.Close();
+                    finally
+                    {
+                        cmd.Connection.Close();
+                    }
                 }
             }
             return 0;
@@ -1028,7 +1035,8 @@ namespace IxriNo.Core.Storing
 
 
                 List<object> unusedSubstorables = new List<object>();
-                var classInformation = GenericStorableUtils.GetClassInfo(subStorablesCollection.GetType().GetGenericArguments().FirstOrDefault());
+                var classInformation = GenericStorableUtils.GetClassInfo((subStorablesCollection?.GetType() ?? subStorableCollection.PropertyInfo.PropertyType).GetGenericArguments().FirstOrDefault());
+                subStorablesCollection = subStorablesCollection ?? new List<object>();
 
                 if (subStorableCollection.SPAttribute.DeleteRemovedChildren && !string.IsNullOrEmpty(classInformation.DeletedFlag))
                 {
@@ -1081,8 +1089,8 @@ namespace IxriNo.Core.Storing
         /// <summary>
         /// With old-value tracking, only the differences are written: link rows for removed
         /// children are deleted, or flagged if the link table has a deleted flag, and rows for new
-        /// children are inserted. Without tracking, every existing link row is flagged and all
-        /// current links are inserted again.
+        /// children are inserted. Without tracking, every existing link row is flagged, or deleted
+        /// if the link table has no deleted flag, and all current links are inserted again.
         /// </summary>
         private void StoreReferenceCollectionReferences(object source, string parentFieldName, string parentHashcode, string childFieldName, string childHashcodePropertyPath, PropertyWithAttribute pwa, IEnumerable<object> children)
         {
@@ -1170,8 +1178,8 @@ namespace IxriNo.Core.Storing
                 {
                     // {2} (the parent key) is not used in the format, because the key is passed as
                     // @parentHashcode. The INSERT is left out when there are no children, so the
-                    // result is only flagging.
-                    var clearCommandText = string.Format("UPDATE {0} SET {5} = 1 WHERE {1}=@parentHashcode;" + (children.Count() > 0 ? "INSERT INTO {0} (`Hashcode`, `{1}`, `{3}`) VALUES ({4});" : ""), pwa.SPAttribute.TableName, parentFieldName, parentHashcode, childFieldName, creationCommandText, pwa.SPAttribute.DeletedFlag);
+                    // result only flags or deletes the existing links.
+                    var clearCommandText = string.Format((string.IsNullOrEmpty(pwa.SPAttribute.DeletedFlag) ? "DELETE FROM {0} WHERE {1}=@parentHashcode;" : "UPDATE {0} SET {5} = 1 WHERE {1}=@parentHashcode;") + (children.Count() > 0 ? "INSERT INTO {0} (`Hashcode`, `{1}`, `{3}`) VALUES ({4});" : ""), pwa.SPAttribute.TableName, parentFieldName, parentHashcode, childFieldName, creationCommandText, pwa.SPAttribute.DeletedFlag);
                     using (var command = CommandProvider.CreateCommand())
                     {
                         command.CommandTimeout = COMMAND_TIMEOUT;
@@ -1561,6 +1569,7 @@ namespace IxriNo.Core.Storing
                     transaction = command.Connection.BeginTransaction();
                     command.Transaction = transaction;
                 }
+                try
                 {
                     foreach (var storable in storables)
                     {
@@ -1606,6 +1615,15 @@ namespace IxriNo.Core.Storing
                         }
                     }
                     transaction?.Commit();
+                }
+                catch
+                {
+                    transaction?.Rollback();
+                    if (disposeCommand)
+                    {
+                        command.Connection.Close();
+                    }
+                    throw;
                 }
                 if (disposeCommand)
                 {
