@@ -105,9 +105,9 @@ namespace IxriNo.Core.Storing
                         || (classInfo.PropertyMode == StorableClass.GetPropertyMode.Exclusive && pwa.PropertyInfo.DeclaringType == type))
                     {
                         ReferencableClass rc = null;
-                        // The element type is the first generic argument; a non-generic collection
-                        // gives null here and s_class becomes null.
-                        Type object_type = pwa.PropertyInfo.PropertyType.GetGenericArguments().FirstOrDefault();
+                        // The element type is the first generic argument, or the array element type;
+                        // a non-generic collection gives null here and s_class becomes null.
+                        Type object_type = pwa.PropertyInfo.PropertyType.GetGenericArguments().FirstOrDefault() ?? pwa.PropertyInfo.PropertyType.GetElementType();
                         var s_class = GetClassInfo(object_type);
 
 
@@ -132,7 +132,9 @@ namespace IxriNo.Core.Storing
                             }
                             else
                             {
-                                rc = pwa.PropertyInfo.PropertyType.GetGenericArguments().FirstOrDefault().GetCustomAttribute<ReferencableClass>();
+                                rc = object_type?.GetCustomAttribute<ReferencableClass>();
+                                if (rc == null && string.IsNullOrEmpty(pwa.SPAttribute.ChildColumnOverrideName))
+                                    continue;
                                 // Falls back to the ReferencableClass identifier when the element
                                 // type is not storable but referencable.
                                 selectField = !string.IsNullOrEmpty(pwa.SPAttribute.ChildColumnOverrideName) ? pwa.SPAttribute.ChildColumnOverrideName : object_type.Name + rc.Identifier;
