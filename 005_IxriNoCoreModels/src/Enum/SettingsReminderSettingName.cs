@@ -242,13 +242,14 @@ namespace IxriNo.Core.Models.Enum
             DisplayName = CurrentTranslator.GetTranslation("NotificationProcessReturnDeliveryOverDueAutomation")
         };
         /// <summary>
-        /// No DisplayName is assigned here, so ToString returns null and sorting by display name
-        /// treats this entry as null.
+        /// DisplayName is resolved through the translator like the other entries, so ToString and
+        /// sorting by display name treat this entry like every other setting.
         /// </summary>
         public static SettingsReminderSettingName PausedPartialRuntimeInvoice  = new SettingsReminderSettingName
         {
             _value = "PAUSED_PARTIAL_RUNTIME_INVOICE",
-            NumericValue = 28
+            NumericValue = 28,
+            DisplayName = CurrentTranslator.GetTranslation("PausedPartialRuntimeInvoice")
         };
         public static SettingsReminderSettingName ProcessOrderExpiring          = new SettingsReminderSettingName
         {
