@@ -86,15 +86,18 @@ namespace IxriNo.Core.Models
         }
 
         /// <summary>
-        /// Passes each dirty property's old value, or null when none was kept, to
-        /// SetPropertyByPath. Clearing afterwards leaves the object with no flags and no old
+        /// Passes each dirty property's stored old value to SetPropertyByPath, skipping properties
+        /// with none kept. Clearing afterwards leaves the object with no flags and no old
         /// values.
         /// </summary>
         public void ResetChanges()
         {
             foreach (string propertyName in _dirtyProperties)
             {
-                this.SetPropertyByPath(propertyName, GetOldValue(propertyName));
+                if (_oldValues.ContainsKey(propertyName))
+                {
+                    this.SetPropertyByPath(propertyName, GetOldValue(propertyName));
+                }
                 _oldValues.Remove(propertyName);
             }
             ClearDirtyFlags();
