@@ -191,11 +191,12 @@ namespace IxriNo.Core.Models.Transfer.Storable
 
 
 	    /// <summary>
-	    /// Country has no StorableProperty attribute, so it is not saved with the other address
-	    /// fields even though its setter goes through SetPropertyField.
+	    /// Country is saved with the other address fields, and its setter goes through
+	    /// SetPropertyField.
 	    /// </summary>
 	    private string _country;
 
+	    [StorableProperty]
 	    public string Country
 	    {
 		    get
