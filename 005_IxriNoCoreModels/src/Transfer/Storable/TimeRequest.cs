@@ -29,7 +29,11 @@ namespace IxriNo.Core.Models.Transfer.Storable
         public ArticleInstance Article
         {
             get { return _article; }
-            set { SetPropertyField(ref _article, value); }
+            set
+            {
+                SetPropertyField(ref _article, value);
+                this.ArticleHashcode = _article != null ? _article.Hashcode : null;
+            }
         }
 
         private string _personHashcode;
