@@ -49,7 +49,7 @@ namespace IxriNo.Core.Models.Transfer.Storable
             {
                 if (_children != null && _children.Count > 0)
                 {
-                    foreach (ITreeNode<T> n in _children)
+                    foreach (ITreeNode<T> n in _children.ToList())
                     {
                         n.Parent = null;
                     }
@@ -265,12 +265,19 @@ namespace IxriNo.Core.Models.Transfer.Storable
 
         public void Add(T item)
         {
-            Children.Add(new TreeNode<T>(item, this, null));
+            var node = new TreeNode<T>(item, this, null);
+            if (!Children.Contains(node))
+            {
+                Children.Add(node);
+            }
         }
         public void AddNode(ITreeNode<T> item)
         {
             item.Parent = this;
-            Children.Add(item);
+            if (!Children.Contains(item))
+            {
+                Children.Add(item);
+            }
         }
 
         /// <summary>
@@ -280,7 +287,7 @@ namespace IxriNo.Core.Models.Transfer.Storable
         public bool Contains(T item)
         {
             var result = false;
-            if (Children.FirstOrDefault(c => c.Value.Equals(item)) != null)
+            if (Children.FirstOrDefault(c => EqualityComparer<T>.Default.Equals(c.Value, item)) != null)
             {
                 result = true;
             }
@@ -328,7 +335,7 @@ namespace IxriNo.Core.Models.Transfer.Storable
         public bool Remove(T item)
         {
             var result = false;
-            var directChild = Children.FirstOrDefault(c => c.Value.Equals(item));
+            var directChild = Children.FirstOrDefault(c => EqualityComparer<T>.Default.Equals(c.Value, item));
             if (directChild != null)
             {
                 result = Children.Remove(directChild);
