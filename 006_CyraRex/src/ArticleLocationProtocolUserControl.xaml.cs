@@ -386,7 +386,7 @@ namespace CyraRex
                     SplashScreenFactory.StopSplashScreen(true, _owner);
                     handler.ShowDialog();
                     if (handler.Saved)
-                        return;
+                        ReRenderDataGrid();
                 }
             }
             catch (Exception ex)
@@ -422,6 +422,7 @@ namespace CyraRex
                     {
                         // Es wird sofort gelöscht, ohne die DataCollection neu zu befüllen, um Zeit zu sparen.
                         DataCollection.CurrentInstance.ArticleLocationProtocols.Remove(DataGrid.SelectedItem as ArticleLocationProtocol);
+                        ReRenderDataGrid();
                     }
                 }
             }
