@@ -516,7 +516,7 @@ namespace CyraRex
             // A selection made in this session wins over the stored one, but only when every
             // previously chosen client is still in the new list. A partial match keeps the stored
             // selection.
-            if (clientSelection is not null && Ribbon.ComboBoxFilterClient.ItemsSource is not null
+            if (clientSelection is not null && clientSelection.Count > 0 && Ribbon.ComboBoxFilterClient.ItemsSource is not null
                 && clientSelection.All((Client sc) => Ribbon.ComboBoxFilterClient.ItemsSource.Cast<Client>().ToList().Contains(sc)))
             {
                 Ribbon.ComboBoxFilterClient.SelectedItems = clientSelection;
