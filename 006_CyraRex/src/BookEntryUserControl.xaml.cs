@@ -240,12 +240,22 @@ namespace CyraRex
             {
                 var handler = new IxriNo.Visuals.Handler.BookEntryImportResultHandler(_dataCollection, Handler.ProcessHandlerManager.Instance);
                 handler.Owner = this._owner;
-                // The import window is non-modal. The grid and the other tabs refresh at once, not
-                // after the import finishes.
+                // The import window is non-modal. The grid and the other tabs refresh when it
+                // closes, after the import finishes.
+                handler.Closed += (s, args) =>
+                {
+                    try
+                    {
+                        this.ReRenderDataGrid();
+                        TabManager.GetInstantiatedTabManager().RefreshDataGrid(TabManagerTabs.Process);
+                        TabManager.GetInstantiatedTabManager().RefreshDataGrid(TabManagerTabs.Ressources);
+                    }
+                    catch (Exception ex)
+                    {
+                        ex.Log();
+                    }
+                };
                 handler.Show();
-                this.ReRenderDataGrid();
-                TabManager.GetInstantiatedTabManager().RefreshDataGrid(TabManagerTabs.Process);
-                TabManager.GetInstantiatedTabManager().RefreshDataGrid(TabManagerTabs.Ressources);
             }
             catch (Exception ex)
             {
