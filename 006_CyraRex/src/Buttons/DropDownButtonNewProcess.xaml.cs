@@ -474,12 +474,11 @@ namespace CyraRex.Buttons
                         this.CommandNewExecuting.Execute(processHandler, null);
 
                     processHandler.Owner = this._owner;
-                    processHandler.Show();
+                    processHandler.ShowDialog();
 
-                    // After a supplier rental opens its editor, the data queue is drained before
-                    // the article grid is refreshed, so the grid reflects queued changes. Show()
-                    // returns right away, so this refresh runs while the editor is still open, not
-                    // after it is saved.
+                    // After the supplier rental editor closes, the data queue is drained before
+                    // the article grid is refreshed, so the grid reflects queued changes. ShowDialog()
+                    // blocks until the editor is closed, so this refresh runs after it is saved.
                     this._dataCollection.WaitForQueue();
                     TabManager.Instance(this._owner, this._threadUtilities, this._dataCollection).RefreshDataGrid(TabManagerTabs.Article);
                 }
@@ -503,7 +502,7 @@ namespace CyraRex.Buttons
                         this.CommandNewExecuting.Execute(processHandler, null);
 
                     processHandler.Owner = this._owner;
-                    processHandler.Show();
+                    processHandler.ShowDialog();
 
                     // Same order as the supplier rental path: drain the queue first, then refresh
                     // the article grid. Reversing the two steps would refresh from stale data.
