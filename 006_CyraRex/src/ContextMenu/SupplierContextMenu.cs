@@ -265,7 +265,7 @@ namespace CyraRex.ContextMenu
                     menuConvertToCompany.CommandTarget = target;
                     menuConvert.Items.Add(menuConvertToCompany);
                     // enable button menus by privilege check
-                    RestrictionController.EnableRestrictionChecks(menuConvertToCompany, OwnerType.SupplierRibbon, "ConvertToPerson");
+                    RestrictionController.EnableRestrictionChecks(menuConvertToCompany, OwnerType.SupplierRibbon, "ConvertToCompany");
                 }
             }
 
