@@ -293,10 +293,18 @@ namespace CyraRex.Controller
                         }
                     }
 
-                    var sqlTable = @"SELECT COLUMN_NAME, COLUMN_TYPE, CHARACTER_SET_NAME, COLLATION_NAME
+                    var sqlTable = @"SELECT COLUMN_NAME, COLUMN_TYPE, CHARACTER_SET_NAME, COLLATION_NAME, IS_NULLABLE, COLUMN_DEFAULT, EXTRA
                                                 FROM information_schema.columns
                                                 WHERE TABLE_SCHEMA = '{0}'
                                                 AND TABLE_NAME = '{1}';";
+
+                    // MariaDB reports COLUMN_DEFAULT as SQL (quoted literal, NULL or expression),
+                    // MySQL as the bare value.
+                    bool mariaDb;
+                    using (var cmd = client.CreateCommand("SELECT VERSION();", cnn))
+                    {
+                        mariaDb = Convert.ToString(cmd.ExecuteScalar()).Contains("MariaDB");
+                    }
 
                     // Starts at -1 so that the first increment reports progress 0 of Count.
                     var progress = -1;
@@ -323,6 +331,13 @@ namespace CyraRex.Controller
                                         var type = ReaderConversion.ToString(reader, "COLUMN_TYPE");
                                         var characterSet = ReaderConversion.ToString(reader, "CHARACTER_SET_NAME");
                                         var collation = ReaderConversion.ToString(reader, "COLLATION_NAME");
+                                        var nullable = ReaderConversion.ToString(reader, "IS_NULLABLE");
+                                        var columnDefault = ReaderConversion.ToString(reader, "COLUMN_DEFAULT");
+                                        var extra = ReaderConversion.ToString(reader, "EXTRA");
+                                        var keepDefinition = (nullable == "NO" ? " NOT NULL" : "")
+                                            + (columnDefault == null || mariaDb && columnDefault == "NULL" ? ""
+                                                : mariaDb || extra != null && extra.Contains("DEFAULT_GENERATED") ? $" DEFAULT ({columnDefault})"
+                                                : $" DEFAULT '{columnDefault.Replace("\\", "\\\\").Replace("'", "''")}'");
 
                                         // Deletion flag columns are left out of the character set
                                         // pass. A Deleted column of any type other than tinyint(1)
@@ -343,7 +358,7 @@ namespace CyraRex.Controller
                                             {
                                                 if (characterSet != "ascii" || type != "char(40)")
                                                 {
-                                                    alters.Add($"MODIFY `{column}` CHAR(40) CHARACTER SET ascii");
+                                                    alters.Add($"MODIFY `{column}` CHAR(40) CHARACTER SET ascii{keepDefinition}");
                                                 }
                                             }
                                             else if (characterSet != "utf8mb4" || collation != "utf8mb4_0900_ai_ci")
@@ -351,7 +366,7 @@ namespace CyraRex.Controller
                                                 // The reported COLUMN_TYPE is reused, so length and
                                                 // type stay unchanged and only the character set and
                                                 // collation move to utf8mb4_0900_ai_ci.
-                                                alters.Add($"MODIFY `{column}` {type} CHARACTER SET utf8mb4 COLLATE utf8mb4_0900_ai_ci");
+                                                alters.Add($"MODIFY `{column}` {type} CHARACTER SET utf8mb4 COLLATE utf8mb4_0900_ai_ci{keepDefinition}");
                                             }
                                         }
                                     }
