@@ -131,7 +131,7 @@ namespace CyraRex.Controls
                     {
                         missingMovements.Add(movement);
                     }
-                    else if (movement.IsDummySerial && dataCollectionDeviceMovementsForThisProcessAndReleaseGroup.Any(s => s.IsDummySerial && s.Article != null && movement.Article != null && s.Article.SummaryHashcode == movement.Article.SummaryHashcode))
+                    else if (movement.IsDummySerial && movement.Article != null)
                     {
                         var generatedDummyInList = missingMovements.FirstOrDefault(d => d.IsDummySerial && d.Article != null && d.Article.SummaryHashcode == movement.Article.SummaryHashcode);
                         if (generatedDummyInList == null)
@@ -161,7 +161,7 @@ namespace CyraRex.Controls
                     {
                         additionalMovements.Add(movement);
                     }
-                    else if (movement.IsDummySerial && movements.Any(s => s.IsDummySerial && s.Article != null && movement.Article != null && s.Article.SummaryHashcode == movement.Article.SummaryHashcode))
+                    else if (movement.IsDummySerial && movement.Article != null)
                     {
                         var generatedDummyInList = additionalMovements.FirstOrDefault(d => d.IsDummySerial && d.Article != null && d.Article.SummaryHashcode == movement.Article.SummaryHashcode);
                         if (generatedDummyInList == null)
