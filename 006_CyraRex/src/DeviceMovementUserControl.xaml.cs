@@ -253,7 +253,10 @@ namespace CyraRex
         {
             try
             {
-                EditExecuted();
+                if (UserRightsController.ProoveUserRight(_dataCollection.Configuration, _dataCollection.CurrentUser.CombinedRightsBitMask, "DEVICEMOVEMENT", "EDIT"))
+                {
+                    EditExecuted();
+                }
             }
             catch (Exception exc)
             {
@@ -391,7 +394,7 @@ namespace CyraRex
                 // cycle process and have a person the data collection can resolve are offered for
                 // checking. When Person is set, its SourceHashcode is looked up through
                 // IArchiveCopy.
-                _processChooseHandler.LambdaFilter += (p) => { return p.IsArchived == false && p.IsCancelled == false && p.ConfirmationCheckComplete == false && p.CycleProcess == null && p.ProcessVariation == ProcessVariation.Confirmation && _dataCollection.GetPerson(p.Person != null ? ((IArchiveCopy)p.Person).SourceHashcode : p.Person.Hashcode, true) != null; };
+                _processChooseHandler.LambdaFilter += (p) => { return p.IsArchived == false && p.IsCancelled == false && p.ConfirmationCheckComplete == false && p.CycleProcess == null && p.ProcessVariation == ProcessVariation.Confirmation && p.Person != null && _dataCollection.GetPerson(((IArchiveCopy)p.Person).SourceHashcode, true) != null; };
                 // The chooser is opened modeless with Show, so choosing a process raises
                 // ProcessChosen while the chooser stays open, and several processes can be checked
                 // one after another.
