@@ -158,7 +158,14 @@ namespace CyraRex.Handler
             {
                 while (!_endThread)
                 {
-                    RefreshUser();
+                    try
+                    {
+                        RefreshUser();
+                    }
+                    catch (Exception exp)
+                    {
+                        exp.Log();
+                    }
                     // Because of this sleep, the loop can still run once more, up to 5 seconds
                     // after _endThread is set.
                     Thread.Sleep(5000);
