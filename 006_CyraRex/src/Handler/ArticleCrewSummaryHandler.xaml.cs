@@ -593,6 +593,9 @@ namespace CyraRex.Handler
 
     private bool SaveDirectoryDocuments(ArticleSummary summary)
     {
+      // The path is captured before it is overwritten so stored file paths of SharePoint and
+      // directory documents can be rewritten from the old prefix to the new one.
+      var oldDirectoryDocumentPath = summary.DirectoryDocumentPath;
       // The user's selected path is stored first so that the root folder and path computation
       // below see the current selection.
       summary.DirectoryDocumentPath = DirectoryDocumentsUserControl.SelectedPath;
@@ -625,9 +628,6 @@ namespace CyraRex.Handler
                            _dataCollection.IxriNoSettings.SharepointArticleRequiredDocumentsPath), summary.NameAndNumberPathOptimized);
       }
 
-      // The path is captured before it is recomputed so stored file paths of SharePoint and
-      // directory documents can be rewritten from the old prefix to the new one.
-      var oldDirectoryDocumentPath = summary.DirectoryDocumentPath;
       summary.DirectoryDocumentPath = DirectoryDocumentController.GetDirectoryDocumentPath(_dataCollection, sharepointPath, rootFolder, DirectoryDocumentsUserControl.SelectedPath, DirectoryDocumentsUserControl.SharepointController, summary.DirectoryDocumentPath);
       // When the path has not changed, documents keep their file paths and are not flagged as
       // changed.
@@ -639,8 +639,11 @@ namespace CyraRex.Handler
               doc.DocumentType == DocumentType.DirectoryDocument)
           {
             // A plain substring replace is used: every occurrence of the old path inside the file
-            // path is substituted, and if the old path is empty nothing sensible is matched.
-            doc.FilePath = doc.FilePath.Replace(oldDirectoryDocumentPath, summary.DirectoryDocumentPath);
+            // path is substituted, and if the old path is empty no replace is made.
+            if (!string.IsNullOrEmpty(oldDirectoryDocumentPath))
+            {
+              doc.FilePath = doc.FilePath.Replace(oldDirectoryDocumentPath, summary.DirectoryDocumentPath);
+            }
             doc.HasChanged = true;
           }
         }
