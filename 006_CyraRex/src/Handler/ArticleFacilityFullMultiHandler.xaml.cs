@@ -605,9 +605,9 @@ namespace CyraRex.Handler
                 summary.DirectoryDocumentPath);
             // When the directory path changes, the file paths of SharePoint and directory
             // documents are rebased by string replace. For example, a path under "A\X" becomes
-            // "B\X" when the path changes from "A" to "B". An empty old path would make Replace
-            // throw.
-            if (oldDirectoryDocumentPath != summary.DirectoryDocumentPath)
+            // "B\X" when the path changes from "A" to "B". Nothing is rebased when the old path
+            // is empty.
+            if (!string.IsNullOrEmpty(oldDirectoryDocumentPath) && oldDirectoryDocumentPath != summary.DirectoryDocumentPath)
             {
                 foreach (Document doc in summary.Documents)
                 {
