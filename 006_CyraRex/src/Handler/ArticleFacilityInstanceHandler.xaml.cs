@@ -117,7 +117,7 @@ namespace CyraRex.Handler
         /// </summary>
         public void HandleCommandBindings()
         {
-            CommandBinding commandBindingSave = new CommandBinding(this.CommandSave, this.SaveButton_Click);
+            CommandBinding commandBindingSave = new CommandBinding(this.CommandSave, this.SaveButton_Click, (s, e) => e.CanExecute = !this.IsReadOnly);
             CommandBindings.Add(commandBindingSave);
             this.SaveButton.Command = this.CommandSave;
 
