@@ -71,7 +71,7 @@ namespace CyraRex.Handler
 
         public void HandleCommandBindings()
         {
-            CommandBinding saveBind = new CommandBinding(this.CommandSave, SaveButton_Click);
+            CommandBinding saveBind = new CommandBinding(this.CommandSave, SaveButton_Click, CanSave);
             this.CommandBindings.Add(saveBind);
             this.SaveButton.Command = this.CommandSave;
 
@@ -88,6 +88,11 @@ namespace CyraRex.Handler
             Auxiliaries.AddKeyGesture(this, Key.S, ModifierKeys.Control, CommandApply);
             Auxiliaries.AddKeyGesture(this, Key.Return, ModifierKeys.Control, CommandSave);
             Auxiliaries.AddKeyGesture(this, Key.Escape, ModifierKeys.None, CommandCancel);
+        }
+
+        private void CanSave(object sender, CanExecuteRoutedEventArgs e)
+        {
+            e.CanExecute = !this.IsReadOnly;
         }
 
         private void CanApply(object sender, CanExecuteRoutedEventArgs e)
@@ -426,6 +431,7 @@ namespace CyraRex.Handler
         }
         private bool SaveDirectoryDocuments(ArticleSummary summary)
         {
+            string previousPath = summary.DirectoryDocumentPath;
             summary.DirectoryDocumentPath = this.DirectoryDocumentsUserControl.SelectedPath;
 
             foreach (Document doc in this.DirectoryDocumentsUserControl.Documents)
@@ -460,11 +466,11 @@ namespace CyraRex.Handler
 
             // The old path is kept so that, if the directory changes, the file paths of linked
             // documents can be moved from the old folder to the new one.
-            string oldPath = summary.DirectoryDocumentPath;
+            string oldPath = previousPath;
             summary.DirectoryDocumentPath = DirectoryDocumentController.GetDirectoryDocumentPath(_dataCollection, sharepointPath, folderSortCode, this.DirectoryDocumentsUserControl.SelectedPath,
                                                                                                       this.DirectoryDocumentsUserControl.SharepointController, summary.DirectoryDocumentPath);
 
-            if (oldPath != summary.DirectoryDocumentPath)
+            if (oldPath != summary.DirectoryDocumentPath && !string.IsNullOrEmpty(oldPath))
             {
                 foreach(Document doc in summary.Documents)
                 {
