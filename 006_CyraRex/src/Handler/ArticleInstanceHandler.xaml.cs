@@ -541,7 +541,7 @@ namespace CyraRex.Handler
             string originalPath = article.DirectoryDocumentPath;
             article.DirectoryDocumentPath = DirectoryDocumentController.GetDirectoryDocumentPath(_dataCollection, rootFolder, topFolder, DirectoryDocumentsUserControl.SelectedPath, DirectoryDocumentsUserControl.SharepointController, article.DirectoryDocumentPath);
 
-            if (originalPath != article.DirectoryDocumentPath)
+            if (!string.IsNullOrEmpty(originalPath) && originalPath != article.DirectoryDocumentPath)
             {
                 foreach (Document doc in article.Documents)
                 {
