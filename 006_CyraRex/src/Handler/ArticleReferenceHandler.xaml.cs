@@ -233,7 +233,7 @@ namespace CyraRex.Handler
                 ArticleReference.Notice = TextBoxNotice.Text;
 
                 // A new reference is marked loaded but not yet stored, and is added to the shared
-                // collection exactly once per save in this mode.
+                // collection exactly once; later saves treat it as a change.
                 if (EditMode == EditMode.New)
                 {
                     ArticleReference.IsLoaded = true;
@@ -241,6 +241,7 @@ namespace CyraRex.Handler
                     ArticleReference.HasChanged = false;
                     ArticleReference.CreatedByHashcode = _dataCollection.CurrentUser.Hashcode;
                     _dataCollection.ArticleReferences.Add(ArticleReference);
+                    EditMode = EditMode.Change;
                 }
                 else if (EditMode == EditMode.Change)
                 {
