@@ -425,9 +425,9 @@ namespace CyraRex.Handler
             var selectedArticleVariation = this.ArticleHandlerDefinitionUserControl.ArticleVariationComboBox.SelectedItem as ArticleVariation;
             if (selectedArticleVariation != null)
             {
-                // This condition is always true at this point, because the cast above already
-                // proved SelectedItem is non-null. The else branch therefore never runs.
-                if (this.ArticleHandlerDefinitionUserControl.ArticleVariationComboBox.SelectedItem != null)
+                // Containers show the Pieces tab and the container dimensions; every other
+                // variation shows the stock tab instead.
+                if (selectedArticleVariation == IxriNo.DataWarehouse.Models.Enum.ArticleVariation.Container)
                 {
                     if (selectedArticleVariation == IxriNo.DataWarehouse.Models.Enum.ArticleVariation.Container)
                     {
