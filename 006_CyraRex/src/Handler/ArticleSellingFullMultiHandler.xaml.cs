@@ -621,12 +621,13 @@ namespace CyraRex.Handler
                         else if (((TabItem)e.RemovedItems[0] == TabItemGeneral) && TabGeneralIsValid(ref errorMessage) && _editMode == EditMode.New)
                         {
                             // save current storable
-                            Save();
+                            if (Save())
+                            {
+                                //update after first saving
+                                UpdateAfterFirstSave();
 
-                            //update after first saving
-                            UpdateAfterFirstSave();
-
-                            AugmentForm(_currentStorable);
+                                AugmentForm(_currentStorable);
+                            }
                         }
                     }                    
 
