@@ -76,7 +76,7 @@ namespace CyraRex.Handler
 		public void HandleCommandBindings()
 		{
 			// Speichern
-			CommandBinding saveCB = new CommandBinding(CommandSave, SaveButton_Click);
+			CommandBinding saveCB = new CommandBinding(CommandSave, SaveButton_Click, CanSave);
 			this.CommandBindings.Add(saveCB);
 			this.SaveButton.Command = this.CommandSave;
 
@@ -100,6 +100,11 @@ namespace CyraRex.Handler
 			// Apply is available only while the apply button is enabled, which is false in
 			// read-only mode.
 			e.CanExecute = this.ApplyButton.IsEnabled;
+		}
+
+		private void CanSave(object sender, CanExecuteRoutedEventArgs e)
+		{
+			e.CanExecute = !IsReadOnly;
 		}
 		#endregion
 
@@ -505,7 +510,8 @@ namespace CyraRex.Handler
 				{
 					if (doc.DocumentType == DocumentType.SharepointDocument || doc.DocumentType == DocumentType.DirectoryDocument)
 					{
-						doc.FilePath = doc.FilePath.Replace(originalDirectoryDocumentPath, article.DirectoryDocumentPath);
+						if (!string.IsNullOrEmpty(originalDirectoryDocumentPath))
+							doc.FilePath = doc.FilePath.Replace(originalDirectoryDocumentPath, article.DirectoryDocumentPath);
 						doc.HasChanged = true;
 					}
 				}
