@@ -550,7 +550,7 @@ namespace CyraRex.Handler
             // When the directory path changes, every SharePoint or directory document has the old
             // path prefix replaced by the new one in its FilePath and is marked changed, so it is
             // saved with the moved location.
-            if (oldDirectoryDocumentPath != article.DirectoryDocumentPath)
+            if (oldDirectoryDocumentPath != article.DirectoryDocumentPath && !string.IsNullOrEmpty(oldDirectoryDocumentPath))
             {
                 foreach (var doc in article.Documents)
                 {
