@@ -634,7 +634,7 @@ namespace CyraRex.Handler
                         DirectoryDocumentsUserControl.SelectedPath, 
                         DirectoryDocumentsUserControl.SharepointController,
                         summary.DirectoryDocumentPath);
-            if (originalDocumentPath != summary.DirectoryDocumentPath)
+            if (!string.IsNullOrEmpty(originalDocumentPath) && originalDocumentPath != summary.DirectoryDocumentPath)
             {
                 foreach (var d in summary.Documents)
                 {
