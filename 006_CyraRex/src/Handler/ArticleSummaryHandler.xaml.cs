@@ -564,7 +564,7 @@ namespace CyraRex.Handler
                 // articles and blueprints have no stock of their own.
                 if(articleVariation == ArticleVariation.Container)
                 {
-                    AugmentFormPieces(article: this._summary, variation: this._summary?.ArticleVariation);
+                    AugmentFormPieces(article: this._summary, variation: articleVariation);
                     TabItemPieces.Visibility = Visibility.Visible;
 
                     if (_editMode != EditMode.New && ArticleHandlerDimensionsUserControl.CheckBoxIsBlueprintContainer.IsChecked != true)
@@ -1288,7 +1288,7 @@ namespace CyraRex.Handler
         /// <returns>Saved or not</returns>
         public bool Save()
         {
-            // A return before the try leaves this splash screen open. Only the finally block at
+            // Each early return stops this splash screen itself. Otherwise the finally block at
             // the end stops it.
             SplashScreenFactory.ShowSplashScreen(SplashScreenFactory.SplashScreenType.Progress, infoMessage: null);
             SplashScreenFactory.SetCurrentStateInfo(_dataCollection.Configuration.TranslationCollection.GetTranslation("InfoMessageSave"));
@@ -1300,11 +1300,13 @@ namespace CyraRex.Handler
             // SaveArticleSummary runs.
             if (!SaveGeneral(_summary))
             {
+                SplashScreenFactory.StopSplashScreen();
                 return false;
             }
 
             if (!SaveInfo(_summary))
             {
+                SplashScreenFactory.StopSplashScreen();
                 return false;
             }
 
@@ -1315,6 +1317,7 @@ namespace CyraRex.Handler
             _summary.RemovedImages.AddRange(ImageUserControl.RemovedImages);
             if (!SaveDocuments(_summary))
             {
+                SplashScreenFactory.StopSplashScreen();
                 return false;
             }
 
@@ -1322,11 +1325,13 @@ namespace CyraRex.Handler
             // document list that SaveDocuments has just assigned.
             if (!SaveDirectoryDocuments(_summary))
             {
+                SplashScreenFactory.StopSplashScreen();
                 return false;
             }
 
             if (!SaveSupplies(_summary))
             {
+                SplashScreenFactory.StopSplashScreen();
                 return false;
             }
 
@@ -1344,6 +1349,7 @@ namespace CyraRex.Handler
 
                 if (!SavePieces(_summary))
                 {
+                    SplashScreenFactory.StopSplashScreen();
                     return false;
                 }
             }
@@ -1351,6 +1357,7 @@ namespace CyraRex.Handler
             {
                 if (!SavePieces(_summary))
                 {
+                    SplashScreenFactory.StopSplashScreen();
                     return false;
                 }
             }
@@ -1358,17 +1365,20 @@ namespace CyraRex.Handler
             // Stock is saved after pieces, whatever the variation.
             if (!SaveStock(_summary))
             {
+                SplashScreenFactory.StopSplashScreen();
                 return false;
             }
 
             if (!SaveDeviceChecks(_summary))
             {
+                SplashScreenFactory.StopSplashScreen();
                 return false;
             }
 
             ArticlePropertyValueUserControl.Save(_summary);
             if (!ArticleHandlerDataWarehouseExportUserControl.Save(_summary))
             {
+                SplashScreenFactory.StopSplashScreen();
                 return false;
             }
 
