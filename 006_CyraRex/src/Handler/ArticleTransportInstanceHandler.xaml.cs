@@ -100,7 +100,7 @@ namespace CyraRex.Handler
         #region Methods
         public void HandleCommandBindings()
         {
-            var commandBindingSave = new CommandBinding(CommandSave, SaveButton_Click);
+            var commandBindingSave = new CommandBinding(CommandSave, SaveButton_Click, (s, ev) => ev.CanExecute = SaveButton.IsEnabled);
             CommandBindings.Add(commandBindingSave);
             SaveButton.Command = CommandSave;
 
@@ -566,10 +566,10 @@ namespace CyraRex.Handler
             // Nach diesem Aufruf ist auch die PfadÜberprüfung der Dokumente durchgeführt.
             string oldDirectoryDocumentPath = article.DirectoryDocumentPath;
             article.DirectoryDocumentPath = DirectoryDocumentController.GetDirectoryDocumentPath(_dataCollection, oldDocumentRepository, documentRepository, DirectoryDocumentsUserControl.SelectedPath, DirectoryDocumentsUserControl.SharepointController, article.DirectoryDocumentPath);
-            // When the directory path changes, each SharePoint or directory document gets the old
-            // path prefix swapped for the new one and is flagged changed so it is stored again;
-            // other document types keep their paths.
-            if (oldDirectoryDocumentPath != article.DirectoryDocumentPath)
+            // When a previously set directory path changes, each SharePoint or directory document
+            // gets the old path prefix swapped for the new one and is flagged changed so it is
+            // stored again; other document types keep their paths.
+            if (!string.IsNullOrEmpty(oldDirectoryDocumentPath) && oldDirectoryDocumentPath != article.DirectoryDocumentPath)
             {
                 foreach (Document doc in article.Documents)
                 {
