@@ -37,6 +37,7 @@ namespace CyraRex.Handler {
         public static List<TourDestination> tourDestinations { get; set; }
         public List<TourDestination> deletedTourDestinations = new List<TourDestination>();
         public List<TourDestination> oldTourDestinations = new List<TourDestination>();
+        private Dictionary<TourDestination, int> _originalOrders = new Dictionary<TourDestination, int>();
 
         public RoutedCommand CommandSave = new RoutedCommand();
         public RoutedCommand CommandCancel = new RoutedCommand();
@@ -74,6 +75,7 @@ namespace CyraRex.Handler {
             _tour.TourDestinations.ForEach(td => { SelectedCustomers.Add(td.Customer); });
             SelectedCustomers.ForEach(sc => { SelectedCustomersForTour.Add(sc); });
             oldTourDestinations.AddRange(tourDestinations);
+            oldTourDestinations.ForEach(td => { _originalOrders[td] = td.Order; });
             SelectedCustomersForTour.CollectionChanged += SelectedCustomersChangedEvent;
             TranslateControls(dataCollection);
             InitializeDataGrid();
@@ -177,11 +179,12 @@ namespace CyraRex.Handler {
 
         private void CommandCancelExecuted(object sender, ExecutedRoutedEventArgs e) {
             try {
-                int index = 1;
                 //Recover all deleted tourDestinations
                 foreach (TourDestination td in deletedTourDestinations) {
                     td.IsDeleted = false;
-                    td.Order = index++;
+                }
+                foreach (KeyValuePair<TourDestination, int> entry in _originalOrders) {
+                    entry.Key.Order = entry.Value;
                 }
                 _tour.TourDestinations = _dataCollection.GetToursDestinationsForTour(_tour.Hashcode);
                 this.Close();
@@ -321,10 +324,15 @@ namespace CyraRex.Handler {
         }
 
         private void WebBrowser_LoadCompleted(object sender, NavigationEventArgs e) {
-            if (_editMode == EditMode.Add) {
-                SetCustomerLocationMarks(this.SelectedCustomers);
-            } else {
-                SetCustomerLocationMarks(tourDestinations);
+            try {
+                if (_editMode == EditMode.Add) {
+                    SetCustomerLocationMarks(this.SelectedCustomers);
+                } else {
+                    SetCustomerLocationMarks(tourDestinations);
+                }
+            } catch (Exception ex) {
+                ex.Log();
+                SplashScreenFactory.StopSplashScreen();
             }
         }
 
@@ -357,8 +365,8 @@ namespace CyraRex.Handler {
 <meta http-equiv='X-UA-Compatible' content='IE=EDGE' />
 <meta name='viewport' content='initial-scale=1.0, user-scalable=no' />
 <script type='text/javascript' 
-src='http://maps.google.com.mx/maps/api/js?sensor=true&language=de&key=" + apiKey + @"'></script>
-<script src='http://google-maps-utility-library-v3.googlecode.com/svn/trunk/markerclusterer/src/markerclusterer.js'>
+src='https://maps.google.com.mx/maps/api/js?sensor=true&language=de&key=" + apiKey + @"'></script>
+<script src='https://google-maps-utility-library-v3.googlecode.com/svn/trunk/markerclusterer/src/markerclusterer.js'>
 </script><script type='text/javascript'>
 var map;
 var contentString;
@@ -390,6 +398,10 @@ var infowindow = new google.maps.InfoWindow();
    
 	function addLocation( Name, Lat, Lon, Address, Number, highlighted ){
 		locations.push([Name, Lat, Lon, Address, Number, highlighted]);
+		if (map) {
+			deleteMarkers();
+			addMarker();
+		}
 	}
 
 	function escapeHtml( text ) {
