@@ -319,7 +319,7 @@ namespace CyraRex.Handler
             var validationMessageSb = new StringBuilder();
 
             decimal factor;
-            decimal.TryParse(this.TextBoxFactor.Text, out factor);
+            bool factorParsed = decimal.TryParse(this.TextBoxFactor.Text, out factor);
 
             // Day numbers start at 1, so zero and negative values are rejected.
             if (this.NumericUpDownDay.Value <= 0)
@@ -331,8 +331,8 @@ namespace CyraRex.Handler
                 returnvalue = false;
             }
 
-            // Only negative factors are rejected here. A factor of zero passes.
-            if (factor < 0M)
+            // Unparsable and negative factors are rejected here. A factor of zero passes.
+            if (!factorParsed || factor < 0M)
             {
                 validationMessageSb.AppendLine(
                     this._dataCollection.Configuration.TranslationCollection.GetTranslation(
