@@ -618,7 +618,7 @@ namespace CyraRex.Handler
             this.CommandBindings.Add(delete);
             ButtonDeleteTemplateProperty.Command = CommandDeleteTemplateProperty;
 
-            CommandBinding save = new CommandBinding(CommandSave, ButtonSave_Click);
+            CommandBinding save = new CommandBinding(CommandSave, ButtonSave_Click, (s, args) => args.CanExecute = !this.IsReadOnly);
             this.CommandBindings.Add(save);
             this.ButtonSave.Command = CommandSave;
 
