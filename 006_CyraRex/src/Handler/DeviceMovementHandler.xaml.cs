@@ -1080,7 +1080,7 @@ namespace CyraRex.Handler
             {
                 TextBoxProcess.Text = _selectedProcess.ToString();
                 DateTimePickerBookingDate.SetDateTime(_selectedProcess.DeliveryDate != null ? _selectedProcess.DeliveryDate : _selectedProcess.Date);
-                Person inputPerson = _dataCollection.GetPerson(process.Person != null? process.Person.SourceHashcode : process.Person.Hashcode, true);
+                Person inputPerson = process.Person != null ? _dataCollection.GetPerson(process.Person.SourceHashcode, true) : null;
                 this.SetSelectedPerson(inputPerson);
                 ButtonSelectPerson.IsEnabled = false;
             }
@@ -1194,7 +1194,7 @@ namespace CyraRex.Handler
             {
                 return;
             }
-            RadioButtonA.IsEnabled = true;
+            RadioButtonNone.IsEnabled = true;
             RadioButtonA.IsEnabled = false;
             RadioButtonB.IsEnabled = false;
             RadioButtonC.IsEnabled = false;
