@@ -114,7 +114,7 @@ namespace CyraRex.Handler
             _commandCollection = new Dictionary<string, RoutedCommand>();
             _bindingCollection = new Dictionary<string, Binding>();
 
-            CommandBinding cbSave = new CommandBinding(CommandSave, CommandSave_Executed);
+            CommandBinding cbSave = new CommandBinding(CommandSave, CommandSave_Executed, CanSave);
             this.CommandBindings.Add(cbSave);
             this.ButtonSave.Command = CommandSave;
 
@@ -143,8 +143,13 @@ namespace CyraRex.Handler
 
         private void CanApply(object sender, CanExecuteRoutedEventArgs e)
         {
-            // Apply can run only while the Apply button itself is enabled.
-            e.CanExecute = this.ButtonApply.IsEnabled == true;
+            // Apply can run only while the form is writable and the Apply button itself is enabled.
+            e.CanExecute = this.IsReadOnly == false && this.ButtonApply.IsEnabled == true;
+        }
+
+        private void CanSave(object sender, CanExecuteRoutedEventArgs e)
+        {
+            e.CanExecute = this.IsReadOnly == false;
         }
         #endregion
 
