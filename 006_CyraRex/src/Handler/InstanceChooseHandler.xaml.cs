@@ -538,7 +538,7 @@ namespace CyraRex.Handler
         /// </summary>
         private void SyncLogEdit_Callback(object sender, IxriNo.Core.Storing.StorableEventArgs args)
         {
-            // Only article or service positions count here, and only if they are excluded from
+            // Only article or service positions count here, and only if they count for
             // disposition or are container children. Positions locked by this window never trigger
             // the refresh button.
             if (!(args.Storable is Position position))
@@ -549,7 +549,7 @@ namespace CyraRex.Handler
                 return;
             if (position.PositionType.In(PositionType.Article, PositionType.Service) == false)
                 return;
-            if (!position.IgnoreForDispo && !position.IsContainerChild)
+            if (position.IgnoreForDispo && !position.IsContainerChild)
                 return;
             // The refresh button is only shown for positions that belong to the open process.
             if (CurrentStorable.Positions.ContainsKey((args.Storable as Position).Hashcode) && !_positionLockObjectHelper.ObjectIsLockedByMe(args.Storable as Position))
@@ -926,6 +926,7 @@ namespace CyraRex.Handler
                     EnableReadOnlyForm(true, $"{_dataCollection.Configuration.TranslationCollection.GetTranslation("InfoNoticeObjectLocked")} ({lockedBy})");
                     return true;
                 }
+                _processLockObjectHelper.LockObject(CurrentStorable);
             }
             return false;
         }
