@@ -251,9 +251,9 @@ namespace CyraRex.Handler
                         {
                             // History entries are written only when the PDF dialog reports that it
                             // saved.
-                            for (int i = 0; i < this.DataGridInventoryComparison.SelectedItems.Count; i++)
+                            for (int i = 0; i < this._inventoriesToCompare.Count; i++)
                             {
-                                HistoryHandlerController.CreateHistoryExported(this._dataCollection, HistoryParticipatorType.Inventory, (Inventory)this.DataGridInventoryComparison.SelectedItems[i], true);
+                                HistoryHandlerController.CreateHistoryExported(this._dataCollection, HistoryParticipatorType.Inventory, this._inventoriesToCompare[i], true);
                             }
                         }
                     }
