@@ -1015,6 +1015,7 @@ namespace CyraRex.Handler
             // row at the chosen storage place.
             foreach (InventoryArticle found in foundArticles)
             {
+                bool detectedByThisScan = false;
                 if (countLeft > 0)
                 {
                     if (found.ArticleSummary.ManagementType == ArticleManagementType.MassArticle || found.ArticleSummary.ArticleVariation == ArticleVariation.Container)
@@ -1027,11 +1028,13 @@ namespace CyraRex.Handler
                             continue;
                         }
                         found.DetectedQuantity += countLeft;
+                        detectedByThisScan = true;
                     }
                     else if (!found.IsDetected)
                     {
                         found.IsDetected = true;
                         countLeft--;
+                        detectedByThisScan = true;
                     }
 
                     FilterDataGridAndChooseRow(found);
@@ -1041,7 +1044,7 @@ namespace CyraRex.Handler
                 }
 
                 // Log scan
-                if (found.Article is not null)
+                if (detectedByThisScan && found.Article is not null)
                 {
                     ArticleDeliveryController.RegisterArticleInstanceScan(_dataCollection, found.Article, _dataCollection.GetTranslation("ArticleInstanceScanStocktaking"), wsp);
 
@@ -1123,9 +1126,9 @@ namespace CyraRex.Handler
                     );
                 }
 
-                // This is the opposite rule: once any instance row exists, no new article of any
-                // kind is added when uniformity is enforced.
-                if(articleSummaryTemp is not null && _dataCollection.IxriNoSettings.InventoryForceUniformManagementType)
+                // This is the opposite rule: once any instance row exists, no new mass article is
+                // added when uniformity is enforced.
+                if(articleSummaryTemp is not null && articleSummaryTemp.ManagementType == ArticleManagementType.MassArticle && _dataCollection.IxriNoSettings.InventoryForceUniformManagementType)
                 {
                     if (_currentInventory.InventoryArticles.Any(ia => ia.ArticleSummary?.ManagementType == ArticleManagementType.Instance))
                     {
@@ -1362,6 +1365,7 @@ namespace CyraRex.Handler
             catch (Exception ex)
             {
                 ex.Log();
+                PopupControls.ShowValidationErrorPopup(this, _dataCollection, ex.Message);
             }
         }
 
@@ -1391,6 +1395,7 @@ namespace CyraRex.Handler
             catch (Exception ex)
             {
                 ex.Log();
+                PopupControls.ShowValidationErrorPopup(this, _dataCollection, ex.Message);
             }
         }
 
@@ -1472,6 +1477,7 @@ namespace CyraRex.Handler
             catch (Exception ex)
             {
                 ex.Log();
+                throw;
             }
             finally
             {
@@ -1606,7 +1612,15 @@ namespace CyraRex.Handler
                         string message = null;
                         if (ValidateForm(ref message))
                         {
-                            Save();
+                            try
+                            {
+                                Save();
+                            }
+                            catch (Exception ex)
+                            {
+                                PopupControls.ShowValidationErrorPopup(this, _dataCollection, ex.Message);
+                                e.Cancel = true;
+                            }
                         }
                         else
                         {
