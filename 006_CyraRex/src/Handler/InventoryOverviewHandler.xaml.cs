@@ -198,7 +198,7 @@ namespace CyraRex.Handler
 
             if (renderArchivedColumn)
             {
-                DataGridControls.AddBoundTemplateColumn(DataGridInventoryOverview, new GridColumnRepresentative("IsDeleted", "GridIsArchived"));
+                DataGridControls.AddBoundTemplateColumn(DataGridInventoryOverview, new GridColumnRepresentative("IsArchived", "GridIsArchived"));
             }
         }
 
@@ -243,8 +243,7 @@ namespace CyraRex.Handler
             DataGridInventoryOverview.ItemsSource = null;
             // The search result is reloaded through the SQL filter on every call rather than taken
             // from _inventories. Deleted inventories never show, even with the archive box
-            // checked, so the IsDeleted column added while showing archived counts holds only
-            // false.
+            // checked; the column added while showing archived ones shows the archived flag.
             var tempInventories = InventorySqlFilter.Filter(_dataCollection, TextBoxFilterSearchMaterial.TextBoxSearch.Text).Where(i => !i.IsDeleted);
 
             if (CheckBoxShowArchived.IsChecked == false)
@@ -726,9 +725,10 @@ namespace CyraRex.Handler
             {
                 if (e.ChangedButton == MouseButton.Left)
                 {
-                    // A double click opens the editor even when CanEdit would block it, such as
-                    // for finished counts.
-                    EditButton_Click_1(null, null);
+                    // A double click opens the editor only with the inventory right. Finished
+                    // counts still open, read-only, as the editor itself enforces.
+                    if (UserRightsController.ProoveUserRight(_dataCollection.Configuration, _dataCollection.CurrentUser.CombinedRightsBitMask, AccessEditorEnum.ARTICLE, AccessRightEditorEnum.INVENTORY))
+                        EditButton_Click_1(null, null);
                 }
             }
             catch (Exception ex)
