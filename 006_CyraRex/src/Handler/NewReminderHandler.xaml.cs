@@ -173,7 +173,7 @@ namespace CyraRex.Handler
         }
 
         /// <summary>
-        /// Replaces the assignee selection with the process agent only, or with an empty entry when
+        /// Replaces the assignee selection with the process agent only, or clears it when
         /// the agent has no name. The person is looked up in AllPersons by the process person's
         /// SourceHashcode, and process.Person is passed as the alternate contact.
         /// </summary>
@@ -193,7 +193,7 @@ namespace CyraRex.Handler
                 person = dataCollection.AllPersons[process.Person.SourceHashcode];
             }
 
-            AugmentFormPersonUsers(new List<PersonUser>() { personUserAgent }, new List<PersonUserGroup>());
+            AugmentFormPersonUsers(personUserAgent != null ? new List<PersonUser>() { personUserAgent } : new List<PersonUser>(), new List<PersonUserGroup>());
             AugmentFormPerson(person, process.Person);
             AugmentFormProcess(process);
             RefreshHistory();
@@ -219,7 +219,7 @@ namespace CyraRex.Handler
         {
             _commandCollection = new Dictionary<string, RoutedCommand>();
 
-            CommandBinding comNew = new CommandBinding(CommandSave, ButtonSave_Click);
+            CommandBinding comNew = new CommandBinding(CommandSave, ButtonSave_Click, CanSave);
             SaveButton.Command = CommandSave;
             this.CommandBindings.Add(comNew);
 
@@ -494,6 +494,11 @@ namespace CyraRex.Handler
         }
 
         private void CanNewDetail(object sender, CanExecuteRoutedEventArgs e)
+        {
+            e.CanExecute = !IsReadOnly;
+        }
+
+        private void CanSave(object sender, CanExecuteRoutedEventArgs e)
         {
             e.CanExecute = !IsReadOnly;
         }
@@ -903,8 +908,8 @@ namespace CyraRex.Handler
 
         /// <summary>
         /// Shows the company from person, but contact name, email, phone list and the process
-        /// buttons use alternateContact when one is given. When alternateContact is null, a
-        /// previously set _alternateContact is kept as it was.
+        /// buttons use alternateContact when one is given. When alternateContact is null,
+        /// _alternateContact is cleared.
         /// </summary>
         private void AugmentFormPerson(Person person, Person alternateContact = null)
         {
@@ -913,9 +918,9 @@ namespace CyraRex.Handler
                 _selectedPerson = person;
                 this.TextBoxPerson.Text = person.Company;
                 Person person_in_form = person;
+                _alternateContact = alternateContact;
                 if (alternateContact != null)
                 {
-                    _alternateContact = alternateContact;
                     person_in_form = alternateContact;
                 }
                 TextBoxAlternateContact.Text = person_in_form.FirstnameLastname;
@@ -1185,7 +1190,7 @@ namespace CyraRex.Handler
                 {
                     processChooseHandler.LambdaFilter += (Process p) =>
                     {
-                        return p.Person.SourceHashcode == SelectedPerson.Hashcode;
+                        return p.Person != null && p.Person.SourceHashcode == SelectedPerson.Hashcode;
                     };
                     processChooseHandler.Filter();
                 }
