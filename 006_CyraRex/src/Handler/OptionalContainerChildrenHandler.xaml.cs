@@ -122,8 +122,8 @@ namespace CyraRex.Handler
         }
 
         /// <summary>
-        /// Writes the typed amount into PositionAmounts for the selected row. Text that does not
-        /// parse, negative values and a missing selection leave the stored amount as it was. The
+        /// Writes the typed amount into PositionAmounts for the text box's own row. Text that does not
+        /// parse, negative values and a missing row item leave the stored amount as it was. The
         /// Uid check skips text boxes that have no Uid.
         /// </summary>
         private void TextBoxSummaryAmount_LostFocus(object sender, RoutedEventArgs e)
@@ -131,7 +131,7 @@ namespace CyraRex.Handler
             try
             {
                 var textBox = sender as TextBox;
-                var position = (Position) DataGrid.SelectedItem;
+                var position = textBox != null ? textBox.DataContext as Position : null;
 
                 if (textBox != null && !string.IsNullOrEmpty(textBox.Uid))
                 {
@@ -211,10 +211,13 @@ namespace CyraRex.Handler
                             ArticleSummaryEmploymentUserControl.DisplayData(_dataCollection, articleSummary, Math.Min(
                                 articleSummary.CountNotBroken + 10, 100), position.WorkingDays);
                         }
+                        else
+                        {
+                            ArticleSummaryEmploymentUserControl.Visibility = Visibility.Hidden;
+                        }
 
                         // Returns here so the control is not hidden again below. A service or
-                        // rental position with an excluded article type keeps whatever visibility
-                        // it had before.
+                        // rental position with an excluded article type has it hidden above.
                         FocusAmountTextBox();
                         return;
                     }
