@@ -1203,8 +1203,7 @@ namespace CyraRex.Handler
         {
             try
             {
-                ValidataFormAndSave();
-                return true;
+                return ValidataFormAndSave();
             }
             catch (Exception ex)
             {
