@@ -344,8 +344,12 @@ namespace CyraRex.Handler
                             // If saving fails (for example, an empty comment), closing is
                             // cancelled so the entered text is not lost. Answering No closes
                             // without saving.
+                            e.Cancel = true;
                             if (Save())
+                            {
                                 Saved = true;
+                                e.Cancel = false;
+                            }
                             else
                                 e.Cancel = true;
 
