@@ -803,10 +803,10 @@ namespace CyraRex.Handler
 					item.DateTime = DateTime.Now;
 				}
 				HistoryHandlerController.AddHistories(_dataCollection, histories);
-				// This check now reads the revision, not the offer that was opened. The splash
+				// This check reads the offer that was opened, not the revision. The splash
 				// screen is stopped before the yes/no dialogue so it does not cover it. Archiving
 				// is applied to the original offer held in the local process.
-				if (_dataCollection.IxriNoSettings.AutomaticOfferRevisioning && _process.IsExported && _process.ProcessVariation == ProcessVariation.Offer)
+				if (_dataCollection.IxriNoSettings.AutomaticOfferRevisioning && process.IsExported && process.ProcessVariation == ProcessVariation.Offer)
 				{
 					SplashScreenFactory.StopSplashScreen(false);
 					if (PopupControls.YesNoDialogue(this, _dataCollection.Configuration, _dataCollection.Configuration.TranslationCollection.GetTranslation("QuestionArchiveOldRevisions"), _dataCollection.Configuration.TranslationCollection.GetTranslation("QuestionArchiveHeadline"), MessageBoxResult.None) == MessageBoxResult.Yes)
