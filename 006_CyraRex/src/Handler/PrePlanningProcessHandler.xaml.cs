@@ -897,16 +897,16 @@ namespace CyraRex.Handler
                         {
                             e.Cancel = true;
                         }
-                        if (e.Cancel)
-                        {
-                            if (_process != null && _process.SharepointController != null && _process.SharepointSyncInProgress == false)
-                            {
-                                _process.SharepointController.Logout();
-                                _process.SharepointController = null;
-                            }
-                            _process.SharepointSyncInProgress = null;
-                        }
                     }
+                }
+                if (!e.Cancel && _process != null)
+                {
+                    if (_process != null && _process.SharepointController != null && _process.SharepointSyncInProgress == false)
+                    {
+                        _process.SharepointController.Logout();
+                        _process.SharepointController = null;
+                    }
+                    _process.SharepointSyncInProgress = null;
                 }
             }
             catch (Exception ex)
