@@ -846,7 +846,7 @@ namespace CyraRex.Handler
         {
             try
             {
-                if (DropDownButtonNewArticle.NewSellingArticleButton.IsEnabled)
+                if (ButtonNewShortArticle.IsEnabled)
                 {
                     ArticleGroup articleGroup = null;
                     if (TreeViewArticleGroup.SelectedItem != null)
@@ -881,8 +881,8 @@ namespace CyraRex.Handler
                     }
                     if (win.Saved)
                     {
-                        UpdateArticleSummaries();
                         ResetSummaryCache();
+                        UpdateArticleSummaries();
                     }
                 }
             }
@@ -929,8 +929,8 @@ namespace CyraRex.Handler
                     }
                     if (win.Saved)
                     {
-                        UpdateArticleSummaries();
                         ResetSummaryCache();
+                        UpdateArticleSummaries();
                     }
                 }
             }
@@ -1076,7 +1076,7 @@ namespace CyraRex.Handler
             if (_processType.Value != "RENTALPROCESS" && _processType.Value != "SERVICEPROCESS")
             {
                 // special handling if only rental articles are displayed
-                if (_processVariation != ProcessVariation.Template && _types.Count == 1 && _types[0] == ArticleType.Rental)
+                if (_processVariation != ProcessVariation.Template && _types.Where(t => t != ArticleType.Undefined).Count() == 1 && _types.Contains(ArticleType.Rental))
                 {
                     ExpanderDetails.IsExpanded = true;
                     ExpanderDetails.IsEnabled = true;
@@ -2273,6 +2273,23 @@ namespace CyraRex.Handler
                                     List<ArticleInstance> availableArticles = GetAvailableArticles(summary.ArticleInstances);
                                     RefreshDataGridArticleChildren(availableArticles, summary.ArticlesSelected, cachedAmountNotBroken, cachedAmountBooked, cachedAmountReserved, cachedArticleOffset);
 
+                                    int j = _selectedSummaries.FindIndex(s => s.Hashcode == summary.Hashcode);
+                                    if (j >= 0)
+                                    {
+                                        if (summary.ChargedAmount == 0m)
+                                        {
+                                            _selectedSummaries.RemoveAt(j);
+                                        }
+                                        else
+                                        {
+                                            _selectedSummaries[j].ChargedAmount = summary.ChargedAmount;
+                                        }
+                                    }
+                                    else if (summary.ChargedAmount != 0m)
+                                    {
+                                        _selectedSummaries.Add(summary);
+                                    }
+
                                     RefreshHistory();
 
                                     selectionChanged = true;
@@ -2288,15 +2305,18 @@ namespace CyraRex.Handler
                             Filter();
 
                             ArticleSummary summary = (ArticleSummary)DataGridArticleSummary.SelectedItem;
-                            RenderCountDisposed(summary.ArticlesSelected.Count());
+                            if (summary != null)
+                            {
+                                RenderCountDisposed(summary.ArticlesSelected.Count());
 
-                            decimal cachedAmountNotBroken = summary.CountNotBroken;
-                            decimal cachedAmountBooked = summary.BookedSummaryAmount;
-                            decimal cachedAmountReserved = summary.ReservedSummaryAmount;
-                            decimal cachedArticleOffset = summary.Offset;
+                                decimal cachedAmountNotBroken = summary.CountNotBroken;
+                                decimal cachedAmountBooked = summary.BookedSummaryAmount;
+                                decimal cachedAmountReserved = summary.ReservedSummaryAmount;
+                                decimal cachedArticleOffset = summary.Offset;
 
-                            List<ArticleInstance> availableArticles = GetAvailableArticles(summary.ArticleInstances);
-                            RefreshDataGridArticleChildren(availableArticles, summary.ArticlesSelected, cachedAmountNotBroken, cachedAmountBooked, cachedAmountReserved, cachedArticleOffset);
+                                List<ArticleInstance> availableArticles = GetAvailableArticles(summary.ArticleInstances);
+                                RefreshDataGridArticleChildren(availableArticles, summary.ArticlesSelected, cachedAmountNotBroken, cachedAmountBooked, cachedAmountReserved, cachedArticleOffset);
+                            }
 
                             sender.Clear();
                         }
@@ -2739,7 +2759,6 @@ namespace CyraRex.Handler
                                 _person, _process?.Client, _currency, _currencyExchangefactor, _discounts, _selectedSummaries, _plannedInstallationDate, _costCenter, _counterCostCenter, _sourceWarehouse, _positionSubGroup, _defaultDiscountForFlatRates, _billingType, false, false,
                                 _dataCollection.GetRentalScale(_process.Person?.RentalScaleHashcode));
                             _saved = true;
-                            Close();
                         }
                         else
                         {
