@@ -869,7 +869,6 @@ namespace CyraRex.Handler
                         else if (newBillingType == BillingType.Normal)
                         {
                             ((UIElement)CheckBoxHidePrices).IsEnabled = !IsReadOnly;
-                            CheckBoxHidePrices.IsChecked = true;
                         }
                     }
                     CalculatePrice();
