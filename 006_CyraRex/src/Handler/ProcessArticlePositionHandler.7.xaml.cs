@@ -310,6 +310,13 @@ namespace CyraRex.Handler
                 _dailyFlatRate = default(decimal);
                 _discount = TextBoxDiscount.Value;
 
+                // A zero factor is replaced by 1 before the foreign-currency branches below use
+                // it. The replacement keeps the reciprocal passed below from dividing by zero.
+                if (_currencyExchangefactor == 0)
+                {
+                    _currencyExchangefactor = 1;
+                }
+
                 // Precedence for the unit price: a price typed in foreign currency wins, then the
                 // target-margin price, then the value in the single-price box. The foreign value
                 // is turned into local currency by multiplying with the exchange factor, e.g. 50 ×
@@ -347,14 +354,6 @@ namespace CyraRex.Handler
                 else
                 {
                     _dailyFlatRate = TextBoxDailyFlatRate.Value;
-                }
-
-                // A zero factor is replaced by 1 only after the foreign-currency branches above
-                // have used it, so a zero factor there gives a local price of 0. The replacement
-                // keeps the reciprocal passed below from dividing by zero.
-                if (_currencyExchangefactor == 0)
-                {
-                    _currencyExchangefactor = 1;
                 }
 
                 // The reciprocal of the factor is passed so that local prices can be converted
