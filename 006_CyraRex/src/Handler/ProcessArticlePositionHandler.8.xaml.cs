@@ -287,10 +287,12 @@ namespace CyraRex.Handler
             }
 
             // With the cash register active and a tax selected, the cash register tax check
-            // supplies both a message line and the returned result through its out parameter.
+            // supplies a message line and, through its out parameter, a result that is combined
+            // with the earlier checks.
             if (_dataCollection.IxriNoSettings.CashRegisterActivated && ComboBoxTax.SelectedItem is Tax tax)
             {
-                stringBuilder.AppendLine(CashRegisterController.ValidatePositionTaxes(_dataCollection, _position, tax, out result));
+                stringBuilder.AppendLine(CashRegisterController.ValidatePositionTaxes(_dataCollection, _position, tax, out bool taxResult));
+                result = result && taxResult;
             }
 
             errorMessage = stringBuilder.ToString();
@@ -389,7 +391,7 @@ namespace CyraRex.Handler
             {
                 if (DataGridSelectedArticles.SelectedItem != null)
                 {
-                    ArticleHandlerManager.Instance.OpenArticle(this, _dataCollection, DataGridSelectedArticles.SelectedItem as StorableBase);
+                    ArticleHandlerManager.Instance.OpenArticle(this, _dataCollection, (DataGridSelectedArticles.SelectedItem as PositionArticleViewModel)?.Article);
                 }
             }
             catch(Exception e1)
