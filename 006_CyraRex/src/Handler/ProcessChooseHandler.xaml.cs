@@ -361,6 +361,12 @@ namespace CyraRex.Handler
                 }
 
 
+                // A requested list order replaces the view's sort; otherwise the company sort applies.
+                if (ComboBoxFilterAssignment.SelectedItem != null || !string.IsNullOrEmpty(OrderByProperty) || !string.IsNullOrEmpty(OrderByDescendingProperty))
+                    DataGridProcesses.Items.SortDescriptions.Clear();
+                else if (DataGridProcesses.Items.SortDescriptions.Count == 0)
+                    DataGridProcesses.Items.SortDescriptions.Add(new System.ComponentModel.SortDescription("Person.Company", System.ComponentModel.ListSortDirection.Ascending));
+
                 // A new list instance is assigned on every run; Refresh rebuilds the view over it.
                 DataGridProcesses.ItemsSource = list;
                 DataGridProcesses.Items.Refresh();
