@@ -308,6 +308,12 @@ namespace CyraRex.Handler
         /// <returns>Returns true if the save was successful.</returns>
         private bool Save()
         {
+            // Take over a value that is still being edited in a focused box.
+            if (TextBoxFactor.IsFocused)
+                TextBoxFactor_LostFocus(TextBoxFactor, null);
+            else if (TextBoxDayFactorDiscount.IsFocused)
+                TextBoxDayFactorDiscount_LostFocus(TextBoxDayFactorDiscount, null);
+
             foreach (var position in this.Positions)
             {
                 // Every position receives the same averaged factor as an override, and also as its
