@@ -328,7 +328,7 @@ namespace CyraRex.Handler
             {
                 // Re-entrancy guard. Setting Positions on a tab can raise this event again. While
                 // the flag is set, those nested calls are ignored and only the outer call spreads
-                // the collection. The flag is cleared only at the end of a completed pass.
+                // the collection. The flag is cleared at the end of a pass, also when it fails.
                 if (!_positionsChanging)
                 {
                     _positionsChanging = true;
@@ -401,6 +401,7 @@ namespace CyraRex.Handler
             }
             catch (Exception ex)
             {
+                _positionsChanging = false;
                 ex.Log(CurrentStorable);
             }
         }
