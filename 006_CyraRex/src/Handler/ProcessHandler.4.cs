@@ -133,7 +133,7 @@ namespace CyraRex.Handler
 
             // The notice grids and the reminder button are only switched here for archived
             // processes. Otherwise they keep their current state.
-            if (_process.IsArchived)
+            if (_process != null && _process.IsArchived)
             {
                 NoticeUserControl.EnableReadOnlyForm(isReadOnly);
                 NoticeUserControlPerson.EnableReadOnlyForm(isReadOnly);
