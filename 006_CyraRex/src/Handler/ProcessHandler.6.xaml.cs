@@ -131,6 +131,7 @@ namespace CyraRex.Handler
             }
             catch (Exception exc)
             {
+                SplashScreenFactory.StopSplashScreen();
                 exc.Log();
             }
         }
@@ -376,6 +377,13 @@ namespace CyraRex.Handler
                     {
                         try
                         {
+                            if (task.IsFaulted)
+                            {
+                                task.Exception.Log();
+                                IsLoadingDelayed = false;
+                                return;
+                            }
+
                             // Specify the function which will be executed on process changed, this is after the positions handler
                             OnPositionsChanged(this, _process.Positions);
                             OnWorkingDaysChanged(this, _process.WorkingDays);
