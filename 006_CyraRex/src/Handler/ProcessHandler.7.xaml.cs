@@ -127,7 +127,7 @@ namespace CyraRex.Handler
 
                 // Fahrzeugauswahl bei Customer Change außer Kraft setzen - solange keine ausgegebene Waren auf dem Process sind, es noch keinen gespeicherten Datensatz gibt und wir es auf einem globalen Setting hinterlegt haben
                 
-                if (!_process.IsStored && _dataCollection.IxriNoSettings.AllowDeliveryNotesWithoutAssigningDevices && ProcessHandlerGeneralTabUserControl.ComboBoxCycle.SelectedItem == null)
+                if (_process != null && !_process.IsStored && _dataCollection.IxriNoSettings.AllowDeliveryNotesWithoutAssigningDevices && ProcessHandlerGeneralTabUserControl.ComboBoxCycle.SelectedItem == null)
                 {
                     // Due rentals are pulled in only for an unsaved process, when the global
                     // setting allows it and no cycle is selected. The customer is resolved through
