@@ -652,11 +652,10 @@ namespace CyraRex.Handler
 
                     if (e.AddedItems != null && e.AddedItems.Count > 0)
                     {
-                        // TimeSpan.Seconds is only the seconds component, not the total time. A
-                        // gap of 1 minute 1 second gives 1 and suppresses the refresh, while 3
-                        // seconds passes. The refresh of the tab being entered is throttled
-                        // through this check.
-                        if (!_lastSelectionChanged.HasValue || (_lastSelectionChanged.HasValue && (DateTime.Now - _lastSelectionChanged.Value).Seconds > 2))
+                        // TimeSpan.TotalSeconds is the whole elapsed time, so any gap longer than
+                        // 2 seconds allows the refresh. The refresh of the tab being entered is
+                        // throttled through this check.
+                        if (!_lastSelectionChanged.HasValue || (_lastSelectionChanged.HasValue && (DateTime.Now - _lastSelectionChanged.Value).TotalSeconds > 2))
                         {
 
                             if (e.AddedItems[0] == TabItemReview)
