@@ -160,7 +160,11 @@ namespace CyraRex.Handler
             // Editing the identifier needs the CHANGEPROCESSIDENTIFIER right; new letters keep it
             // disabled because their number is generated on save.
             if (UserRightsController.ProoveUserRight(_dataCollection.Configuration, _dataCollection.CurrentUser.CombinedRightsBitMask, UserRightContainer.Process, "CHANGEPROCESSIDENTIFIER"))
+            {
                 TextBoxIdentifier.IsReadOnly = false;
+                TextBoxIdentifier.IsEnabled = true;
+                LabelIdentifier.IsEnabled = true;
+            }
 
             RenderFormProcess(process);
             RenderFormDocuments(process);
@@ -717,13 +721,14 @@ namespace CyraRex.Handler
         /// </summary>
         private void ChangePerson(Person person)
         {
-            if (_isFirstPerson)
+            var isFirstPerson = _isFirstPerson;
+            RenderFormCustomer(person);
+            if (isFirstPerson)
             {
                 var personSalutation = ProcessHandlerCustomerPersonUserControl.GetSalutationNameString();
 
                 RtfTextBlockUserControl.Initialize(_dataCollection, true, personSalutation);
             }
-            RenderFormCustomer(person);
         }
 
         private void ComboBoxProcessProject_SelectedProcessProjectChanged(object sender, ProcessProject e)
@@ -986,6 +991,7 @@ namespace CyraRex.Handler
                 // Save person
                 if (_person != null)
                 {
+                    SaveNoticesPerson(_person);
                     _person.IsStored = true;
                     _person.IsLoaded = true;
                     _person.HasChanged = true;
