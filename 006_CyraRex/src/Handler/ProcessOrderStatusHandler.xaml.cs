@@ -253,9 +253,8 @@ namespace CyraRex.Handler
                 foreach (Position position in _targetProcess.Positions)
                 {
                     // A position's island can contain positions from several target positions, so
-                    // the same order line may be added more than once when two target positions
-                    // share an island.
-                    positions.AddRange(controllerPositions.GetIslandForNode(positionsNetwork.NodeNetwork, position).Nodes.Where(p => p.Process.ProcessVariation == ProcessVariation.Order));
+                    // order lines are added uniquely in case two target positions share an island.
+                    positions.AddUniqueRange(controllerPositions.GetIslandForNode(positionsNetwork.NodeNetwork, position).Nodes.Where(p => p.Process.ProcessVariation == ProcessVariation.Order).ToList());
                 }
             }
             return positions;
