@@ -252,10 +252,9 @@ namespace CyraRex.Handler
                     // previous amount and its selection state.
                     if (decimal.TryParse(textBox.Text, out amount) && amount >= 0)
                     {
-                        // The amount is written to the grid's selected item, not to the row owning
-                        // the text box, so this relies on the row being selected while its amount
-                        // is edited.
-                        var supply = (Supply)ProcessSupplyArticleDisposalUserControl.DataGridSupply.SelectedItem;
+                        // The amount is written to the supply of the row owning the text box, so a
+                        // selection change before focus is lost does not redirect it.
+                        var supply = textBox.DataContext as Supply;
                         if (supply != null)
                         {
                             supply.ChargedAmount = amount;
@@ -366,7 +365,10 @@ namespace CyraRex.Handler
                     SaveInternal();
                     // Close runs Window_Closing, which asks no question here because Saved is
                     // already true after a successful save.
-                    Close();
+                    if (_saved)
+                    {
+                        Close();
+                    }
                 }
                 else
                 {
@@ -536,7 +538,14 @@ namespace CyraRex.Handler
                             SaveInternal();
                             // Close is called from inside Closing; since SaveInternal set Saved,
                             // the nested Closing skips the question instead of asking again.
-                            this.Close();
+                            if (this.Saved)
+                            {
+                                this.Close();
+                            }
+                            else
+                            {
+                                e.Cancel = true;
+                            }
                         }
                         else
                         {
