@@ -823,6 +823,7 @@ namespace CyraRex.Handler
             ProcessSupplyArticleDocumentUserControl.RenderPosition(position);
 
             _chargedAmount = position.ChargedAmount;
+            _isDisposed = position.IsDisposed;
 
             // Fractional quantities are allowed unless the article summary forbids them.
             NumericUpDownAmount.EnableFloat = position.ArticleSummary == null || position.ArticleSummary.CanUseDecimalQuantities();
@@ -1213,12 +1214,12 @@ namespace CyraRex.Handler
             }
         }
         /// <summary>
-        /// A cancelled selection, null, clears the field but leaves the position's link and text
+        /// A cancelled selection, null, leaves the field, the position's link and text
         /// unchanged.
         /// </summary>
         private void LinkProcess(Process process)
         {
-            _linkedProcess = process;
+            _linkedProcess = process ?? _linkedProcess;
             if (_linkedProcess != null)
             {
                 TextBoxProcess.Text = _linkedProcess.ToString();
@@ -1260,8 +1261,8 @@ namespace CyraRex.Handler
         }
 
         /// <summary>
-        /// Only accepts new working days when the dialog saved, there were days before, and they
-        /// actually changed. When the list was empty, the new selection is dropped. After a yes,
+        /// Only accepts new working days when the dialog saved and either there were no days
+        /// before or they actually changed. After a yes,
         /// the days are copied to every position of the owning ProcessHandler, which requires Owner
         /// to be one.
         /// </summary>
@@ -1272,8 +1273,8 @@ namespace CyraRex.Handler
                 WorkingDayHandler worktimeHandler = new WorkingDayHandler(_dataCollection, null, null, _workingDays, true);
                 worktimeHandler.Owner = this;
                 worktimeHandler.ShowDialog();
-                if (worktimeHandler.Saved && _workingDays != null && _workingDays.Count > 0 && 
-                    WorkingDayController.WorkingDaysHaveChanged(_workingDays, worktimeHandler.WorkingDays))
+                if (worktimeHandler.Saved && (_workingDays == null || _workingDays.Count == 0 || 
+                    WorkingDayController.WorkingDaysHaveChanged(_workingDays, worktimeHandler.WorkingDays)))
                 {
                     if (PopupControls.ShowSaveChangesPopup(this,
                         _dataCollection, _dataCollection.Configuration.TranslationCollection.GetTranslation("QuestionCaptureWorkingDaysForPositions"),
