@@ -274,10 +274,18 @@ namespace CyraRex.Handler
 
         private void ReRenderDataGrid()
         {
-            // Replacing ItemsSource drops the current selection, so a refresh can clear the user's
-            // selection at any time and the command CanExecute checks then see zero selected rows.
+            // Replacing ItemsSource drops the current selection, so the selected reminders that are
+            // still listed afterwards are selected again.
+            var selectedReminders = DataGridReminder.SelectedItems.OfType<Reminder>().ToList();
             DataGridReminder.ItemsSource = Reminder.GetStartupReminders(_dataCollection.Reminders, _dataCollection.CurrentUser);
             DataGridReminder.Items.Refresh();
+            foreach (Reminder selectedReminder in selectedReminders)
+            {
+                if (DataGridReminder.Items.Contains(selectedReminder))
+                {
+                    DataGridReminder.SelectedItems.Add(selectedReminder);
+                }
+            }
         }
 
         private void CommandEditReminderExecuted(object sender, ExecutedRoutedEventArgs e)
