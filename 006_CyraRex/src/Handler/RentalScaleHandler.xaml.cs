@@ -40,6 +40,8 @@ namespace CyraRex.Handler
 
         List<DayFactor> _removedDayFactors;
 
+        bool _closingAfterSave;
+
         #endregion Member variables
 
         #region Command bindings
@@ -410,6 +412,7 @@ namespace CyraRex.Handler
                 if (Save())
                 {
                     Saved = true;
+                    _closingAfterSave = true;
                     Close();
                 }
             }
@@ -572,13 +575,13 @@ namespace CyraRex.Handler
         {
             try
             {
-                // The prompt runs only while Save is enabled, nothing is saved yet, the user asked
-                // for the question, and the form is not read-only. A scale that is in use still
-                // asks, because SetNearlyReadOnly turns Save back on and never sets IsReadOnly.
+                // The prompt runs only while Save is enabled, the window is not closing after Save,
+                // the user asked for the question, and the name box is editable. A scale that is in
+                // use still asks, because SetNearlyReadOnly turns Save back on and frees the name box.
                 if (ButtonSave.IsEnabled
                        && DataCollection.CurrentInstance.CurrentUser.ShowSaveQuestionOnClosing
-                       && !Saved
-                       && RentalScale != null && !IsReadOnly)
+                       && !_closingAfterSave
+                       && RentalScale != null && !TextBoxName.IsReadOnly)
                 {
                     var result = PopupControls.YesNoCancelDialogue(this, _dataCollection.Configuration, _dataCollection.Configuration.TranslationCollection.GetTranslation("QuestionCloseAndSave"), _dataCollection.Configuration.TranslationCollection.GetTranslation("HeadlineCloseAndSave"));
                     if (result == MessageBoxResult.Yes)
