@@ -167,6 +167,7 @@ namespace CyraRex.Handler
                             // The number range is picked by client, process type and variation, so
                             // each process gets the next number from its own range.
                             var gn = GenericNumberAssignment.GetGenericNumber(DataCollection.CurrentInstance.GenericNumberAssignments, client, processType, processVariation);
+                            if (gn == null) continue;
                             process.Identifier = gn.ReserveNumber(ProcessController.GetTextReplacementListForIdentifier(process));
                             // The reserved number is written back by UpdateIdentifier only; the
                             // process is not stored through StoringProcessor.
