@@ -121,7 +121,7 @@ namespace CyraRex.Handler
                 // line's root order, so serials already used in related orders still count as
                 // free. The query is lazy and runs again for each serial in the loop.
                 IEnumerable<Serial> serialsInRootProcess = _dataCollection.Processes
-                    .Where(p => p.RootProcessHashcode == position.Process.RootProcessHashcode && p.Hashcode != position.ProcessHashcode)
+                    .Where(p => !string.IsNullOrEmpty(position.Process.RootProcessHashcode) && p.RootProcessHashcode == position.Process.RootProcessHashcode && p.Hashcode != position.ProcessHashcode)
                     .SelectMany(p => p.Positions.Where(pos => pos.ArticleSummary == summary)).SelectMany(pos => pos.Serials);
 
                 // A serial qualifies if it is not already on this line and either sits on the same
@@ -253,6 +253,7 @@ namespace CyraRex.Handler
                         // selection and just closes.
                         if (_serials.Any(s => s.IsSelected))
                         {
+                            e.Cancel = true;
                             foreach (SelectionHelper<Serial> serial in _serials)
                             {
                                 if (serial.IsSelected)
@@ -261,6 +262,7 @@ namespace CyraRex.Handler
                                 }
                             }
                             _saved = true;
+                            e.Cancel = false;
                         }
                         else
                         {
