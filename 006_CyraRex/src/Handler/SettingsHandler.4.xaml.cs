@@ -151,9 +151,9 @@ namespace CyraRex.Handler
             CheckBoxRestrictPositionsToSubGroupEndPoint.IsChecked = settings.RestrictPositionsToSubGroupEndPoint;
             CheckBoxRestrictCrewPositionsToSinglePerson.IsChecked = settings.RestrictCrewPositionsToSinglePerson;
             NumericUpDownTransportPackageWeightBuffer.Decimals = settings.DefaultDecimals;
-            NumericUpDownTransportPackageWeightBuffer.Value = settings.TransportPackageVolumeBuffer;
+            NumericUpDownTransportPackageWeightBuffer.Value = settings.TransportPackageWeightBuffer;
             NumericUpDownTransportPackageVolumeBuffer.Decimals = settings.DefaultDecimals;
-            NumericUpDownTransportPackageVolumeBuffer.Value = settings.TransportPackageWeightBuffer;
+            NumericUpDownTransportPackageVolumeBuffer.Value = settings.TransportPackageVolumeBuffer;
             CheckBoxValidateRequiredDocumentAtArticleSave.IsChecked = settings.ValidateRequiredDocumentAtArticleSave;
             CheckBoxValidateRequiredDocumentDuringProcessValidation.IsChecked = settings.ValidateRequiredDocumentDuringProcessValidation;
             CheckBoxValidateRequiredDocumentProcess.IsChecked = settings.ValidateRequiredDocumentProcess;
