@@ -211,8 +211,8 @@ namespace CyraRex.Handler
             settings.RestrictPositionsToSubGroupEndPoint = CheckBoxRestrictPositionsToSubGroupEndPoint.IsChecked.Value;
             settings.RestrictCrewPositionsToSinglePerson = CheckBoxRestrictCrewPositionsToSinglePerson.IsChecked.Value;
             // Each setting takes whatever value its named up-down control holds at save time.
-            settings.TransportPackageVolumeBuffer = NumericUpDownTransportPackageWeightBuffer.Value;
-            settings.TransportPackageWeightBuffer = NumericUpDownTransportPackageVolumeBuffer.Value;
+            settings.TransportPackageVolumeBuffer = NumericUpDownTransportPackageVolumeBuffer.Value;
+            settings.TransportPackageWeightBuffer = NumericUpDownTransportPackageWeightBuffer.Value;
 
             //Required Document
             settings.ValidateRequiredDocumentAtArticleSave = CheckBoxValidateRequiredDocumentAtArticleSave.IsChecked.Value;
