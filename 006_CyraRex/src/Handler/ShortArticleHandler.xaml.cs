@@ -458,7 +458,10 @@ namespace CyraRex.Handler
         _supply.IsStored = false;
         _supply.HasChanged = false;
         _supply.CreatedByHashcode = _dataCollection.CurrentUser.Hashcode;
-        _dataCollection.Supplies.Add(_supply);
+        if (CheckBoxCreateSupply.IsChecked.Value)
+        {
+          _dataCollection.Supplies.Add(_supply);
+        }
       }
       else
       {
