@@ -67,9 +67,8 @@ namespace CyraRex.Handler
         {
             this._position = position;
             TextBoxSelectedArticle.Text = _position.ArticleSummary?.ToString();
-            // This dereferences ArticleSummary without a null check, although the line above
-            // tolerates null.
-            NumericUpDownAmount.EnableFloat = _position.ArticleSummary.CanUseDecimalQuantities();
+            // Without an article summary, decimal quantities are allowed.
+            NumericUpDownAmount.EnableFloat = _position.ArticleSummary == null || _position.ArticleSummary.CanUseDecimalQuantities();
             NumericUpDownAmount.FloatValue = (float)_position.ChargedAmount;
             TextBoxPurchasingPrice.Text = _position.PurchasingPriceNormalized.ToString("N2");
             TextBoxSellingPrice.Text = _position.SinglePrice.ToString("N2");
