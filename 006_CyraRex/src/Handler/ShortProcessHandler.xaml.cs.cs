@@ -563,7 +563,7 @@ namespace CyraRex.Handler
         /// </summary>
         private void CanSave(object sender, CanExecuteRoutedEventArgs e)
         {
-            e.CanExecute = _process == null || (_process != null && !_process.IsArchived);
+            e.CanExecute = !IsReadOnly && (_process == null || (_process != null && !_process.IsArchived));
                 
         }
 
@@ -1253,7 +1253,7 @@ namespace CyraRex.Handler
             {
                 // Restores the supply master data changed above, even when the dialog or the save
                 // threw.
-                matchingSupplies.ForEach(s =>
+                matchingSupplies.Where(s => priceBackup.ContainsKey(s.Hashcode) && unitBackup.ContainsKey(s.Hashcode)).ToList().ForEach(s =>
                 {
                     s.PurchasingListPrice = priceBackup[s.Hashcode];
                     s.Summary.Unit = unitBackup[s.Hashcode];
@@ -1282,9 +1282,14 @@ namespace CyraRex.Handler
             }
             try
             {
-                // Saves through the Apply path, which also sets Saved and reloads the general tab,
-                // before the positions are read.
-                CommandApply_Executed(sender, e);
+                // Saves as Apply does, which also sets Saved and reloads the general tab, before
+                // the positions are read. A failed save stops the handler here.
+                if (!Save())
+                {
+                    return;
+                }
+                this.Saved = true;
+                AugmentFormTabGeneral(_process);
                 String supplierHashcode = String.Empty;
                 ProcessPersonCopy pcsupplier = _supplier as ProcessPersonCopy;
                 if (pcsupplier != null)
