@@ -956,7 +956,9 @@ namespace CyraRex.Handler {
         if (IsInitialized) {
           CurrencyCalculator currencyCalculator = new CurrencyCalculator(_dataCollection, ((Currency)ComboBoxCurrency.SelectedItem),
                                                                            _dataCollection.IxriNoSettings.DefaultCurrency, _currencyExchangeFactor, listPrice);
-          currencyCalculator.Owner = this;
+          if (IsLoaded) {
+            currencyCalculator.Owner = this;
+          }
           currencyCalculator.ShowDialog();
           // When the calculator is cancelled, the previous factor stays in place.
           if (currencyCalculator.Saved) {
