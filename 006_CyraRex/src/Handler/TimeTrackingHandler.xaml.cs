@@ -537,9 +537,10 @@ namespace CyraRex.Handler
             try
             {
                 _filterProcess = null;
+                _filterProcessPosition = null;
                 TextBoxProcess.Text = _dataCollection.Configuration.TranslationCollection.GetTranslation("InfoNoticeChooseProcess");
-                // Clearing the process disables the position boxes but leaves their items and the
-                // stored position as they were.
+                // Clearing the process disables the position boxes and clears the stored position,
+                // but leaves their items as they were.
                 EnablePositionComboBoxes(_filterProcess != null);
             }
             catch (Exception ex)
@@ -784,6 +785,10 @@ namespace CyraRex.Handler
                         TextBoxProcess.Text = _filterProcess?.ToString();
                     }
                 }
+
+                EnablePositionComboBoxes(_filterProcess != null);
+                _filterProcess?.Load(positions: true);
+                UpdatePositionSubgroupAndPositionComboBox();
             });
         }
 
@@ -957,6 +962,10 @@ namespace CyraRex.Handler
                     {
                         saveResult = true;
                     }
+                }
+                else
+                {
+                    saveResult = true;
                 }
 
                 // The entity is stored and added to the shared collection only after the overlap
