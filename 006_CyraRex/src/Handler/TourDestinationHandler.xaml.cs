@@ -90,15 +90,15 @@ namespace CyraRex.Handler
         private void AugmentData(TourDestination tourDestination)
         {
             Customer customer = tourDestination.Customer;
-            TextBoxCustomer.Content = customer.ToString();
+            TextBoxCustomer.Content = customer != null ? customer.ToString() : string.Empty;
             TextBoxCompany.Text = tourDestination.CustomerCompany;
             TextBoxStreet.Text = tourDestination.CustomerStreet;
             TextBoxZipcode.Text = tourDestination.CustomerZipcode;
             TextBoxCity.Text = tourDestination.CustomerCity;
             TextBoxNotice.Text = tourDestination.Notice;
-            TextBoxTelUserControl.TextBoxPhoneNumber.Text = tourDestination.Customer.Tel;
+            TextBoxTelUserControl.TextBoxPhoneNumber.Text = customer != null ? customer.Tel : string.Empty;
             TextBoxEmailUserControl.CurrentPerson = tourDestination.Customer;
-            TextBoxEmailUserControl.Email = tourDestination.Customer.Email;
+            TextBoxEmailUserControl.Email = customer != null ? customer.Email : null;
             CheckBoxDateAccepted.IsChecked = tourDestination.DateAccepted;
         }
 
@@ -108,9 +108,8 @@ namespace CyraRex.Handler
         /// </summary>
         private void AugmentData(Customer customer)
         {
-            // Picking or editing a customer re-links the destination at once, before Save runs, so
-            // the hashcode changes even if the dialog is then cancelled.
-            _tourDestination.CustomerHashcode = customer.Hashcode;
+            // Picking or editing a customer only refills the form; the destination is re-linked
+            // when Save succeeds.
             TextBoxCustomer.Content = customer.ToString();
             TextBoxCompany.Text = customer.Company;
             TextBoxStreet.Text = customer.Street;
