@@ -153,6 +153,7 @@ namespace CyraRex.Handler {
                     // HasChanged is set first so the storing processor treats the package as
                     // modified.
                     StoringProcessor.HandleStorable(package);
+                    this._saved = true;
 
                     // If any step throws, the exception is only logged and the dialog stays open.
                     // Steps already completed, such as the conversion, are not rolled back.
