@@ -338,7 +338,9 @@ namespace CyraRex.Handler
                 {
                     // DeadWeight starts the sum so the package's own share stays out of the
                     // spread; without it the positions would take the whole entered weight.
-                    var sumOfWeights = CurrentStorable.DeadWeight;
+                    // A template picked in this session supplies the dead weight before it is
+                    // stored on the package.
+                    var sumOfWeights = _selectedTemplate != null ? _selectedTemplate.DeadWeight : CurrentStorable.DeadWeight;
                     foreach (var position in CurrentStorable.Positions)
                     {
                         if(position.ChargedAmount > 0 && position.ArticleSummary != null)
