@@ -602,7 +602,10 @@ namespace CyraRex.Handler
             {
                 // The record is saved first so that a new shipment is created against a record
                 // that already has warehouses, dates and, for a new record, a reserved identifier.
-                Save();
+                if (!Save())
+                {
+                    return;
+                }
                 TransportShipmentGeneralHandler handler = new TransportShipmentGeneralHandler(_dataCollection);
                 handler.Owner = this;
                 handler.CurrentTransportProcess = CurrentStorable;
