@@ -1389,6 +1389,8 @@ namespace CyraRex.Handler
                 frm.AugmentForm(position, position.ArticleSummary, maxAmount);
 
                 frm.ShowDialog();
+                if (!frm.Saved)
+                    return 0;
 
                 // Truncated to int like the non-dialog path, so all quantities handled by the drop
                 // logic are whole numbers.
@@ -1534,15 +1536,22 @@ namespace CyraRex.Handler
         }
 
         /// <summary>
-        /// After a position is deleted, the planned positions of the last selected package are
-        /// shown again.
+        /// After a position is deleted, the planned positions of the currently selected process,
+        /// shipment or package are shown again.
         /// </summary>
         public void OnAfterCommandExecuted(ICommand command, CommandPostProcessorArgs e)
         {
             try
             {
                 if (command == TransportPositionCommands.Delete)
-                    ShowPlannedPositions(_lastSelectedPackage);
+                {
+                    if (SelectedObject is TransportProcess selectedProcess)
+                        ShowPlannedPositions(selectedProcess);
+                    else if (SelectedObject is TransportShipment selectedShipment)
+                        ShowPlannedPositions(selectedShipment);
+                    else if (SelectedObject is TransportPackage selectedPackage)
+                        ShowPlannedPositions(selectedPackage);
+                }
 
             }
             catch (Exception ex)
