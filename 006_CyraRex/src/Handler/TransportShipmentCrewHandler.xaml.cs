@@ -107,14 +107,15 @@ namespace CyraRex.Handler
                 List<PersonUser> relationships = Items.Where(i => i.IsSelected == true).Select(i => i.Content).ToList();
 
                 // Links whose user was unticked are flagged deleted, taken out of the shared
-                // collection and stored one by one, so the removal reaches storage before the
-                // process itself is stored.
-                foreach (ProcessWarehouseUser pwu in process.ProcessWarehouseUser)
+                // collection and the process's own list and stored one by one, so the removal
+                // reaches storage before the process itself is stored.
+                foreach (ProcessWarehouseUser pwu in process.ProcessWarehouseUser.ToList())
                 {
                     if (!relationships.Contains(pwu.User))
                     {
                         pwu.IsDeleted = true;
                         _dataCollection.ProcessWarehouseUser.Remove(pwu);
+                        process.ProcessWarehouseUser.Remove(pwu);
                         StoringProcessor.HandleStorable(pwu);
                     }
                 }
@@ -214,12 +215,16 @@ namespace CyraRex.Handler
                         _dataCollection.Configuration.TranslationCollection.GetTranslation("HeadlineCloseProcess"));
                     if (result == MessageBoxResult.Yes)
                     {
-                        // Save always returns true here, so choosing Yes always closes the window
-                        // after saving.
-                        if (Save())
-                            Saved = true;
-                        else
-                            e.Cancel = true;
+                        // Save always returns true here, so choosing Yes closes the window after
+                        // saving unless saving throws.
+                        try
+                        {
+                            if (Save())
+                                Saved = true;
+                            else
+                                e.Cancel = true;
+                        }
+                        catch (Exception ex) { ex.Log(CurrentStorable); e.Cancel = true; }
                     }
                     else if (result == MessageBoxResult.Cancel)
                         e.Cancel = true;
