@@ -69,9 +69,8 @@ namespace CyraRex.Handler
                 ArticleHandlerWarehouseStoragePlaceUserControl.ComboBoxWarehouseStoragePlace.SelectedItem = summary.DefaultWarehouseStoragePlace;
             ComboBoxClient.SelectedItem = _warehouseStoragePlaceArticle.Client;
             NumericUpDownAmount.FloatValue = (float)_warehouseStoragePlaceArticle.Amount;
-            // EnableFloat follows the article summary. This constructor dereferences
-            // ArticleSummary here, unlike the null check above.
-            NumericUpDownAmount.EnableFloat = _warehouseStoragePlaceArticle.ArticleSummary.CanUseDecimalQuantities();
+            // EnableFloat follows the article summary. Without a summary, decimals stay disabled.
+            NumericUpDownAmount.EnableFloat = summary != null && summary.CanUseDecimalQuantities();
         }
 
         /// <summary>
@@ -109,7 +108,7 @@ namespace CyraRex.Handler
                 // If the stored hashcode does not resolve, _linkedProcess stays null and the
                 // process text box stays empty.
                 _linkedProcess = _dataCollection.GetProcess(_warehouseStoragePlaceArticle.ProcessHashcode);
-                // This keeps the process linked when the dialog opened as a baseline.
+                // This keeps the process linked at the last save (initially at opening) as a baseline.
                 // ChangeProcessForSerials compares it with _linkedProcess to decide whether
                 // serials must move.
                 _oldProcess = _dataCollection.GetProcess(_warehouseStoragePlaceArticle.ProcessHashcode);
@@ -312,6 +311,7 @@ namespace CyraRex.Handler
                         // are assigned.
                         StoringProcessor.HandleStorable(serial);
                     }
+                    _oldProcess = _linkedProcess;
                 }
             }
         }
