@@ -488,8 +488,9 @@ namespace CyraRex.Handler
                 if (this.IsValid(out errorMessage))
                 {
                     this.Save();
-                    // The window stays open after applying, but the edit mode is not switched, so
-                    // another Apply in create mode adds the place to the collection again.
+                    // The window stays open after applying, and the edit mode switches to edit, so
+                    // another Apply updates the place instead of adding it again.
+                    this._editMode = EditMode.Edit;
                     this._saved = true;
                 }
                 else
