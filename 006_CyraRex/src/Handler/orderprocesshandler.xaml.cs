@@ -472,6 +472,8 @@ namespace CyraRex.Handler
                         SelectionHelper<Supply, Position, Warehouse, string> selectionHelper = new SelectionHelper<Supply, Position, Warehouse, string>();
                         selectionHelper.Content = supply;
                         selectionHelper.Content2 = op.Content;
+                        selectionHelper.Content3 = existingEntry?.Content3;
+                        selectionHelper.Content4 = existingEntry?.Content4;
                         if (amount > 0)
                         {
                             // A carried-over quantity is raised to the supply's minimum quantity.
@@ -686,11 +688,12 @@ namespace CyraRex.Handler
             List<SelectionHelper<Supply, Position>> selectedSupplies = new List<SelectionHelper<Supply, Position>>();
 
             // With order changes enabled, empty quantities are first filled from the existing
-            // orders or inquiries of the same kind. A run is refused as "nothing changed" as soon
-            // as one position has no differences.
+            // orders or inquiries of the same kind. A run is refused as "nothing changed" when
+            // no position has differences.
             if (_dataCollection.IxriNoSettings.EnableOrderChange)
             {
                 ProcessVariation pv = isInquiry ? ProcessVariation.Inquiry : ProcessVariation.Order;
+                bool differencesFound = false;
                 foreach (var supplyHelper in _allOrderProposals)
                 {
                     if (supplyHelper.Content2 != null)
@@ -707,7 +710,6 @@ namespace CyraRex.Handler
                         }
                     }
 
-                    bool differencesFound = false;
                     if (supplyHelper.Content2 != null)
                     {
                         foreach (SelectionHelper<Supply, Position> sh in supplyHelper.Content2)
@@ -726,11 +728,12 @@ namespace CyraRex.Handler
                         }
                     }
 
-                    if (!differencesFound)
-                    {
-                        PopupControls.InformationDialogue(this, _dataCollection.Configuration, _dataCollection.Configuration.TranslationCollection.GetTranslation("MessageNothingChanged"), "");
-                        return false;
-                    }
+                }
+
+                if (!differencesFound)
+                {
+                    PopupControls.InformationDialogue(this, _dataCollection.Configuration, _dataCollection.Configuration.TranslationCollection.GetTranslation("MessageNothingChanged"), "");
+                    return false;
                 }
             }
 
