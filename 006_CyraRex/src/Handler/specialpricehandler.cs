@@ -52,7 +52,7 @@ namespace CyraRex.Handler
             this.CommandBindings.Add(cbindEditArticle);
             ButtonEditArticle.Command = CommandEditArticle;
 
-            CommandBinding cbindSave = new CommandBinding(CommandSave, new ExecutedRoutedEventHandler(ButtonSave_Click));
+            CommandBinding cbindSave = new CommandBinding(CommandSave, new ExecutedRoutedEventHandler(ButtonSave_Click), new CanExecuteRoutedEventHandler(CanSave));
             this.CommandBindings.Add(cbindSave);
             ButtonSave.Command = CommandSave;
 
@@ -69,6 +69,11 @@ namespace CyraRex.Handler
             Auxiliaries.AddKeyGesture(this, Key.S, ModifierKeys.Control, CommandApply);
             Auxiliaries.AddKeyGesture(this, Key.Enter, ModifierKeys.Control, CommandSave);
             Auxiliaries.AddKeyGesture(this, Key.Escape, ModifierKeys.None, CommandCancel);
+        }
+
+        private void CanSave(object sender, CanExecuteRoutedEventArgs e)
+        {
+            e.CanExecute = !IsReadOnly;
         }
 
         private void CanApply(object sender, CanExecuteRoutedEventArgs e)
