@@ -341,7 +341,7 @@ namespace CyraRex.Handler
       {
         if(_deletedTourDestinations.Count > 0)
         {
-          foreach(TourDestination deleted in _deletedTourDestinations)
+          foreach(TourDestination deleted in _deletedTourDestinations.OrderBy(td => td.Order))
           {
             // For each removed stop, every remaining stop at or after its old position moves one
             // place later. This reopens the gap that the renumbering in delete closed.
