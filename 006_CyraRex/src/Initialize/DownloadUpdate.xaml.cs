@@ -74,10 +74,14 @@ namespace CyraRex.Initialize
                 Process.Start(new ProcessStartInfo(this._downloadLink) { UseShellExecute = true });
                 e.Handled = true;
             }
+            catch (Exception ex)
+            {
+                ex.Log();
+            }
             finally
             {
                 // The window closes whether or not the start succeeded. An exception from
-                // Process.Start is not caught here and still propagates.
+                // Process.Start is logged.
                 this.Close();
             }
         }
