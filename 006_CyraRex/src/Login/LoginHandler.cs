@@ -86,15 +86,15 @@ namespace CyraRex.Login
                     continue;
                 if (s.ToUpper().StartsWith("/COMPANY="))
                 {
-                    string comp = s.Replace("/COMPANY=", "");
+                    string comp = s.Substring("/COMPANY=".Length);
                     // A company name with no match sets the selection to null, which FormIsValid
                     // then reports.
                     ComboBoxCompany.SelectedItem = _configurationCollection.Configurations.Find(c => c.ToString().ToUpper() == comp.ToUpper());
                 }
                 else if (s.ToUpper().StartsWith("/USERNAME="))
-                    TextBoxUserName.Text = s.Replace("/USERNAME=", "");
+                    TextBoxUserName.Text = s.Substring("/USERNAME=".Length);
                 else if (s.ToUpper().StartsWith("/PASSWORD="))
-                    TextBoxUserPassword.Password = s.Replace("/PASSWORD=", "");
+                    TextBoxUserPassword.Password = s.Substring("/PASSWORD=".Length);
                 else if (s.ToUpper() == "/AUTOLOGIN=1")
                     autoLogin = true;
             }
