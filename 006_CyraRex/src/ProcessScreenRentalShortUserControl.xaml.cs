@@ -32,6 +32,7 @@ namespace CyraRex
         private List<Process> _processes = new List<Process>();
         private int _processIndex;
         private bool _isFirstRun = true;
+        private DispatcherTimer _dispatcherTimer;
 
         #endregion
 
@@ -47,6 +48,8 @@ namespace CyraRex
             _dataCollection = dataCollection;
             _threadUtilities = threadUtilities;
             Identification = identification;
+            Loaded += (s, e) => _dispatcherTimer?.Start();
+            Unloaded += (s, e) => _dispatcherTimer?.Stop();
 
             #endregion
 
@@ -80,6 +83,7 @@ namespace CyraRex
                     #region Projects
 
                     var dispatcherTimer = new DispatcherTimer();
+                    _dispatcherTimer = dispatcherTimer;
                     dispatcherTimer.Tick += dispatcherTimer_Tick;
                     // The interval comes from whole seconds in configuration; zero makes the timer
                     // tick as fast as the dispatcher allows.
