@@ -210,11 +210,11 @@ namespace CyraRex
                                                                          p.ProcessVariation == ProcessVariation.Order)
                                                                          && (p.ProcessStatus == null
                                                                          || (p.ProcessStatus.Value != "FINISHED" && p.ProcessStatus.Value != "RETRIEVED" && p.ProcessStatus.Value != "SENT"
-                                                                         && p.ProcessStatus.Value != "DIRECT_DELIVERY"
+                                                                         && p.ProcessStatus.Value != "DIRECT_DELIVERY"))
                                                                          && (selectedWarehouses.Count == 0 || selectedWarehouses.Contains(p.SourceWarehouse))
                                                                          && (selectedProductionTypes.Count == 0 || selectedProductionTypes.Contains(p.EventProductionType))
                                                                          && (p.Project == null || p.Project.ProjectType != ProjectType.Billing)
-                                                                         && (p.Project == null || !p.Project.ActivateReleaseWorkflowForStorageMonitors || p.ReleasedForStorageMonitors))))
+                                                                         && (p.Project == null || !p.Project.ActivateReleaseWorkflowForStorageMonitors || p.ReleasedForStorageMonitors))
                                                                          .ToList();
 
                 // The configuration list is passed by ref and replaced with the numeric values of
@@ -255,7 +255,7 @@ namespace CyraRex
                 this._processesOutNextBusinessDay = comingProcesses.Where(p => p.FirstWorkingDay?.Date == nextDay || (_dataCollection.IxriNoSettings.RentalWithoutWorkingDays && p.DeliveryDate == nextDay)).ToList();
                 this._processesInToday = comingProcesses.Where(p => p.LastWorkingDay.HasValue && p.LastWorkingDay.Value.Date == today).ToList();
                 this._processesInNextBusinessDay = comingProcesses.Where(p => p.LastWorkingDay.HasValue && p.LastWorkingDay.Value.Date == nextDay).ToList();
-                this._processesInLate = comingProcesses.Where(p => p.LastWorkingDay.HasValue && p.LastWorkingDay.Value < DateTime.Now).ToList();
+                this._processesInLate = comingProcesses.Where(p => p.LastWorkingDay.HasValue && p.LastWorkingDay.Value < today).ToList();
 
                 // Each grid gets only the current page of its list, sized by
                 // ProcessScreenRentalItemsToShow. Items.Refresh makes the grid redraw even when
