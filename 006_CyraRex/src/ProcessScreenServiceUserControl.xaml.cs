@@ -162,7 +162,7 @@ namespace CyraRex
                     p.DeliveryDate <= DateTime.Now.Date.AddDays(_dataCollection.Configuration.ProcessScreenServiceToDoDays + 1))
                   ||
                      (p.ProcessVariation == ProcessVariation.Offer &&
-                     p.Changed <= DateTime.Now.Date.AddDays(_dataCollection.Configuration.ProcessScreenServiceOfferNoChangeDays - 1))).ToList();
+                     p.Changed <= DateTime.Now.Date.AddDays(1 - _dataCollection.Configuration.ProcessScreenServiceOfferNoChangeDays))).ToList();
 
                 // GetItemsToShow takes a window of at most ItemsToShow entries starting at the
                 // current index. The ItemsSource and Refresh pair that follows replaces the page
