@@ -146,6 +146,8 @@ namespace CyraRex
                                 kv.Key.Identifier,
                                 kv.Value));
                         }
+
+                        PopupControls.ErrorDialogue(_owner, _dataCollection.Configuration, sb.ToString(), "", false);
                     }
 
                     // The chart is rebuilt even when some processes were locked, so entries that
