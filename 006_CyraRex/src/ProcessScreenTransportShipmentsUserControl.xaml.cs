@@ -84,12 +84,15 @@ namespace CyraRex
 			{
 				DataGrid.Columns.Clear();
 				DataGridControls.RenderDataGridColumns(DataGrid, _dataCollection.Configuration.TransportShipmentColumns, true);
-				// Any failure while building columns or first filtering is swallowed, leaving an
-				// empty grid and _shipments possibly null.
+				// Any failure while building columns or first filtering is logged, leaving an
+				// empty grid and _shipments never null.
 				Filter();
 			}
-			catch
+			catch (Exception ex)
 			{
+				ex.Log();
+				if (_shipments == null)
+					_shipments = new List<TransportShipment>();
 			}
 		}
 
