@@ -226,8 +226,8 @@ namespace CyraRex
                     }
                 }
 
-                // A null exportPdfType defaults to Standard. The call below passes null in that
-                // argument place, not this value.
+                // A null exportPdfType defaults to Standard. The call below passes this value in
+                // that argument place.
                 if (exportPdfType == null)
                 {
                     exportPdfType = ExportPdfType.Standard;
@@ -235,7 +235,7 @@ namespace CyraRex
 
                 if (processForExport != null && processForExport.Count > 0)
                 {
-                    printedPdfPath = ExportHandlerController.ExportPdfPrint(owner, dataCollection, processForExport, printPdfIndex, true, TabManager.GetInstantiatedTabManager(), TabManagerTabs.Process.StringValue, false, showOptions, false, exportType, null, includingAttachments);
+                    printedPdfPath = ExportHandlerController.ExportPdfPrint(owner, dataCollection, processForExport, printPdfIndex, true, TabManager.GetInstantiatedTabManager(), TabManagerTabs.Process.StringValue, false, showOptions, false, exportType, exportPdfType, includingAttachments);
                 }
             }
             catch (ExportException ex)
