@@ -310,7 +310,7 @@ namespace CyraRex
                                                         }
                                                         else
                                                         {
-                                                            unpaidInvoices.Add(allProcessesOfRoot.First(p => p.Hashcode == processToAddForProcess.RootProcessHashcode));
+                                                            unpaidInvoices.Add(processToAddForProcess);
                                                         }
                                                     }
                                                     else
