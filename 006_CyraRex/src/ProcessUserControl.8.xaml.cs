@@ -102,7 +102,7 @@ namespace CyraRex
 									// with warranty articles from two suppliers goes into two
 									// jobs. Articles without a warranty supplier form a group with
 									// a null key, which is skipped below.
-									foreach (var group in warrantyServicePositions.SelectMany(pos => pos.Articles.Select(pa => new { Position = pos, Supplier = pa.Article.ServiceWarrantyForSupplier, ProcessArticle = pa })).GroupBy(d => new { d.Position, d.Supplier }))
+									foreach (var group in warrantyServicePositions.SelectMany(pos => pos.Articles.Select(pa => new { Position = pos, Supplier = pa.Article?.ServiceWarrantyForSupplier, ProcessArticle = pa })).GroupBy(d => new { d.Position, d.Supplier }))
 									{
 										Supplier serviceWarrantySupplier = group.Key.Supplier;
 										Position warrantyServicePosition = group.Key.Position;
@@ -173,9 +173,10 @@ namespace CyraRex
 													// Pos -1 leaves the position number unassigned on
 													// the copy, for InsertNewPositions to handle.
 													newWarrantyPosition.Pos = -1;
-													// Non-warranty articles are removed from the copy
-													// only; the source position keeps them.
-													newWarrantyPosition.Articles.RemoveAll(pa => !pa.IsWarranty);
+													// Non-warranty articles and warranty articles of
+													// other suppliers are removed from the copy only;
+													// the source position keeps them.
+													newWarrantyPosition.Articles.RemoveAll(pa => !pa.IsWarranty || !Equals(pa.Article?.ServiceWarrantyForSupplier, serviceWarrantySupplier));
 													newPositions.Add(newWarrantyPosition);
                                                 }
 
