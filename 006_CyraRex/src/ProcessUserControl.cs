@@ -208,7 +208,7 @@ namespace CyraRex
         /// panel (fast swipe out, then swipe in), close the open panel (regular swipe out), or open
         /// a panel when none is shown. The _expanderIsBusy flag and the button lock make a click
         /// that arrives during an animation get dropped, not queued. If an exception is thrown, the
-        /// catch only logs it, so the flag and the locks stay set.
+        /// catch logs it and releases the flag and the locks.
         /// </summary>
         private async void ExpanderButton_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
@@ -275,6 +275,8 @@ namespace CyraRex
             catch (Exception ex)
             {
                 ex.Log();
+                LockButtonsEventHandler(false);
+                _expanderIsBusy = false;
             }
         }
 
