@@ -183,7 +183,7 @@ namespace CyraRex.Resources
             {
                 IInputElement mousePosition = e.MouseDevice.DirectlyOver;
 
-                if (mousePosition != null && mousePosition is FrameworkElement &&
+                if (!IsReadOnly && mousePosition != null && mousePosition is FrameworkElement &&
                     ((FrameworkElement)mousePosition).FindAncestor<DataGridRow>() != null)
                 {
                     // The edit handler reads DataGrid.SelectedItem and ignores its event
