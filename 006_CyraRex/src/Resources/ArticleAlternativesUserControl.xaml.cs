@@ -94,7 +94,7 @@ namespace CyraRex.Resources
 
         private void CanDelete(object sender, CanExecuteRoutedEventArgs e)
         {
-            e.CanExecute = DataGrid.SelectedItems.Count > 0;
+            e.CanExecute = !IsReadOnly && DataGrid.SelectedItems.Count > 0;
         }
 
         /// <summary>
