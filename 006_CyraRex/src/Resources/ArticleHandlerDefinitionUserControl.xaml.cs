@@ -92,12 +92,12 @@ namespace CyraRex.Resources
             RenderArticleTypes();
             RenderTrades();
             // The variation list is built twice. This first call selects the passed variation when
-            // the list offers it. The second call below has no variation, so it falls back to
-            // SelectedIndex 0. _isInitialized is still false here, so neither selection change
+            // the list offers it. The second call below passes the same variation, so it keeps
+            // that selection. _isInitialized is still false here, so neither selection change
             // runs the variation handler.
             RenderArticleVariations(type, variation);
             RenderReleaseGroups();
-            RenderArticleVariations(type);
+            RenderArticleVariations(type, variation);
             RenderArticleGroups(type);
             RenderAvailabilityGroups(type);
             RenderCheckBoxes(type);
@@ -194,6 +194,9 @@ namespace CyraRex.Resources
             RestrictionController.EnableRestrictionChecks(CheckBoxIsRestrictedDisposable, OwnerType.ArticleSummary, "IsRestrictedDisposable");
             RestrictionController.EnableRestrictionChecks(BorderIsRestrictedDisposable, OwnerType.ArticleSummary, "IsRestrictedDisposable");
 
+            LabelHasWorkingdays.Visibility = Visibility.Visible;
+            CheckBoxHasWorkingdays.Visibility = Visibility.Visible;
+            BorderHasWorkingdays.Visibility = Visibility.Visible;
             RestrictionController.EnableRestrictionChecks(LabelHasWorkingdays, OwnerType.ArticleSummary, "HasWorkingdays");
             RestrictionController.EnableRestrictionChecks(CheckBoxHasWorkingdays, OwnerType.ArticleSummary, "HasWorkingdays");
             RestrictionController.EnableRestrictionChecks(BorderHasWorkingdays, OwnerType.ArticleSummary, "HasWorkingdays");
