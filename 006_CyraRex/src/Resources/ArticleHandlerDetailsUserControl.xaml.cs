@@ -39,6 +39,7 @@ namespace CyraRex.Resources
             _owner = owner;
             _dataCollection = dataCollection;
             _type = type;
+            IsEnabled = isEnabled;
 
             // Labels are translated before the access rules are enabled, so the rules run on
             // controls that already carry their final text.
@@ -92,9 +93,10 @@ namespace CyraRex.Resources
         {
             IsReadOnly = isReadOnly;
 
-            // Only the details text box becomes read-only; the checkbox and the shop description
-            // keep their current state.
+            // Both text boxes become read-only and the checkbox is disabled.
             TextBoxDetails.IsReadOnly = isReadOnly;
+            TextBoxWebShopDescription.IsReadOnly = isReadOnly;
+            CheckBoxIsVisibleInWebShop.IsEnabled = !isReadOnly;
 
             // The field access rules run again after the read-only change, so they apply on top of
             // the new read-only state.
