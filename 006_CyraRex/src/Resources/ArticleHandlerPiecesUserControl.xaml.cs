@@ -805,7 +805,7 @@ namespace CyraRex.Resources
             {
                 return false;
             }
-            return !ContainerArticleChildrenController.GetParents(_dataCollection, articleInstance).Any(pcac => pcac.ParentArticle?.Hashcode == _currentArticle.Hashcode);
+            return !ContainerArticleChildrenController.GetParents(_dataCollection, articleInstance).Any(pcac => pcac.ParentArticle?.Hashcode != _currentArticle.Hashcode);
         }
 
         private void CommandEditArticle_Executed(object sender, System.Windows.Input.ExecutedRoutedEventArgs e)
@@ -892,9 +892,8 @@ namespace CyraRex.Resources
             try
             {
                 ComboBox myCombobox = e.OriginalSource as ComboBox;
-                // Edits are applied to the selected grid row. This assumes the edited cell belongs
-                // to that row.
-                ContainerChildrenViewModel CCVM = this.DataGridArticleSummaries.SelectedItem as ContainerChildrenViewModel;
+                // Edits are applied to the grid row that owns the changed combo box.
+                ContainerChildrenViewModel CCVM = myCombobox?.DataContext as ContainerChildrenViewModel;
                 if (myCombobox != null && CCVM != null)
                 {
                     if (myCombobox.SelectedItem == null)
