@@ -57,7 +57,8 @@ namespace CyraRex.Resources
         }
 
         /// <summary>
-        /// Read-only mode enables or disables all six boxes and the nested control alike.
+        /// Read-only mode disables all six boxes and the nested control alike; leaving it enables
+        /// them again, except where the coupling locks or the dispo right apply.
         /// </summary>
         public void EnableReadOnlyForm(bool isReadOnly)
         {
@@ -69,6 +70,12 @@ namespace CyraRex.Resources
             this.CheckBoxIgnoreForDispo.IsEnabled = !isReadOnly;
             this.CheckBoxIgnoreForDelivery.IsEnabled = !isReadOnly;
             this.CheckBoxOptionalPosition.IsEnabled = !isReadOnly;
+
+            if (!isReadOnly && this._isInitialized)
+            {
+                SetOptionalPosition(this.CheckBoxOptionalPosition.IsChecked.GetValueOrDefault(false));
+                SetIgnoreForDelivery(this.CheckBoxIgnoreForDelivery.IsChecked.GetValueOrDefault(false));
+            }
 
             this.ArticleHandlerPositionShowUserControl.EnableReadOnlyForm(isReadOnly);
 
