@@ -46,8 +46,8 @@ namespace CyraRex.Resources
         public bool IsReadOnly { get; private set; }
 
         /// <summary>
-        /// Only quantity, factor and discount checkboxes follow read-only mode; single and total
-        /// price stay editable. Restriction checks are reapplied after the IsEnabled change.
+        /// All five checkboxes follow read-only mode. Restriction checks are reapplied after the
+        /// IsEnabled change.
         /// </summary>
         public void EnableReadOnlyForm(bool isReadOnly)
         {
@@ -55,6 +55,8 @@ namespace CyraRex.Resources
             this.CheckBoxQuantityVisibility.IsEnabled = !isReadOnly;
             this.CheckBoxFactorVisibility.IsEnabled = !isReadOnly;
             this.CheckBoxDiscountVisibility.IsEnabled = !isReadOnly;
+            this.CheckBoxSinglePriceVisibility.IsEnabled = !isReadOnly;
+            this.CheckBoxTotalNetVisibility.IsEnabled = !isReadOnly;
             this.EnableRestrictionChecks();
         }
 
