@@ -68,6 +68,10 @@ namespace CyraRex.Resources
         /// raise a popup on every key stroke. Cleared as soon as the prices parse again.
         /// </summary>
         private bool _errorConfirmed;
+        /// <summary>
+        /// Last tax that was selected in the tax combo, kept while the combo is cleared.
+        /// </summary>
+        private Tax _previousTax;
 
         public RoutedCommand CommandNewRentalScale = new RoutedCommand();
 
@@ -974,11 +978,15 @@ namespace CyraRex.Resources
                         decimal price;
                         decimal hourlyPrice;
                         Tax oldTax = new Tax();
-                        // RemovedItems holds the previous tax. With no previous selection a new
-                        // Tax() instance stands in for the old rate.
+                        // RemovedItems holds the previous tax. With no previous selection the last
+                        // selected tax stands in, or a new Tax() instance when there was none.
                         if(e.RemovedItems.Count > 0)
                         {
                             oldTax = (Tax)e.RemovedItems[0];
+                        }
+                        else if (this._previousTax != null)
+                        {
+                            oldTax = this._previousTax;
                         }
                         Tax newTax = (Tax)this.ComboBoxTax.SelectedItem;
 
@@ -995,6 +1003,10 @@ namespace CyraRex.Resources
                     CalculatePrices();
 
                     RefreshProposedPriceTextBox();
+                }
+                if (this.ComboBoxTax.SelectedItem != null)
+                {
+                    this._previousTax = (Tax)this.ComboBoxTax.SelectedItem;
                 }
             }
             catch (Exception ex)
