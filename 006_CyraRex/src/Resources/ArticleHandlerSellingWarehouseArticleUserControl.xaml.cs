@@ -167,7 +167,10 @@ namespace CyraRex.Resources
             {
                 // Reuses the edit handler with null arguments, which only reads the grid
                 // selection. Errors are logged rather than thrown.
-                ButtonEdit_Click(null, null);
+                if (!IsReadOnly)
+                {
+                    ButtonEdit_Click(null, null);
+                }
             }
             catch (Exception ex)
             {
