@@ -51,9 +51,9 @@ namespace CyraRex.Resources
 
         private void CanEditProcess(object sender, CanExecuteRoutedEventArgs e)
         {
-            // The edit button is enabled only when a row is selected and the user holds the EDIT
-            // right on processes.
-            e.CanExecute = DataGrid.SelectedItem != null
+            // The edit button is enabled only when the form is not read-only, a row is selected and
+            // the user holds the EDIT right on processes.
+            e.CanExecute = !IsReadOnly && DataGrid.SelectedItem != null
                 && UserRightsController.ProoveUserRight(_dataCollection.Configuration, _dataCollection.CurrentUser.CombinedRightsBitMask, UserRightContainer.Process, "EDIT");
         }
 
@@ -75,7 +75,7 @@ namespace CyraRex.Resources
         {
             try
             {
-                if (DataGrid.SelectedItem != null)
+                if (!IsReadOnly && DataGrid.SelectedItem != null)
                 {
                     // Every item is expected to be an ArticleServicePartHelper. Anything else
                     // throws, and the exception is caught and logged below.
