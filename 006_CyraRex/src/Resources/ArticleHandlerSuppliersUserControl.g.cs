@@ -130,7 +130,8 @@ namespace CyraRex.Resources {
         }
         
         private void CanDeleteArticle(object sender, CanExecuteRoutedEventArgs e) {
-            e.CanExecute = DataGridSupplies.SelectedItems.Count > 0
+            e.CanExecute = !IsReadOnly
+                && DataGridSupplies.SelectedItems.Count > 0
                 && UserRightsController.ProoveUserRight(_dataCollection.Configuration, _dataCollection.CurrentUser.CombinedRightsBitMask, "SUPPLIERARTICLE", "DELETE");
         }
         
@@ -422,6 +423,7 @@ namespace CyraRex.Resources {
                 supplyHandler.Owner = _owner;
                 supplyHandler.ShowDialog();
                 if (supplyHandler.Saved) {
+                    supplyHandler.Supplies.ForEach(s => s.Position = int.MaxValue);
                     IxriNo.DataWarehouse.Controller.Extensions.AddUniqueRange<Supply>(_supplies, supplyHandler.Supplies);
                     UpdateSupplyPositions();
                     RefreshDataGridSupplies();
@@ -496,9 +498,10 @@ namespace CyraRex.Resources {
         }
         
         private void UpdateSupplyPositions() {
-            for (int i = 0; i < _supplies.Count; i++) {
-                _supplies[i].Position = i;
-                _supplies[i].HasChanged = true;
+            List<Supply> orderedSupplies = _supplies.OrderBy(x => x.Position).ToList();
+            for (int i = 0; i < orderedSupplies.Count; i++) {
+                orderedSupplies[i].Position = i;
+                orderedSupplies[i].HasChanged = true;
             }
         }
         
