@@ -229,8 +229,8 @@ namespace CyraRex.Resources
 
         private void CanCreateDeviceCheckProtcol(object sender, CanExecuteRoutedEventArgs e)
         {
-            // Import tests RightsBitMask while the other checks use CombinedRightsBitMask.
-            e.CanExecute = this._article != null && UserRightsController.ProoveUserRight(_dataCollection.Configuration, _dataCollection.CurrentUser.RightsBitMask, UserRightContainer.DeviceCheckProtocol, "CREATE");
+            // Import tests CombinedRightsBitMask like the other checks.
+            e.CanExecute = this._article != null && UserRightsController.ProoveUserRight(_dataCollection.Configuration, _dataCollection.CurrentUser.CombinedRightsBitMask, UserRightContainer.DeviceCheckProtocol, "CREATE");
         }
 
         private void CanEditDeviceCheckProtcol(object sender, CanExecuteRoutedEventArgs e)
@@ -562,6 +562,7 @@ namespace CyraRex.Resources
 
             this.TextBoxOrder.Value = _summary.DeviceCheckOrder;
             this.TextBoxOrder.IsEnabled = false;
+            this.ButtonImport.Visibility = Visibility.Visible;
             // Instances allow several templates to be selected for one protocol; models allow one
             // so edit and remove act on a single template.
             this.DataGridDeviceCheckTemplates.SelectionMode = SelectionMode.Multiple;
