@@ -539,7 +539,7 @@ public partial class PersonHandlerCustomerTabUserControl : UserControl
 
         // Only the controls listed here follow the read-only flag. The truck approach, customer
         // type, fork lifter, pays release, monthly invoice, directions and delivery information
-        // fields are never touched by this method. The select, new and edit buttons are not
+        // fields follow it as well. The select, new and edit buttons are not
         // switched here either; their state comes from the command CanExecute handlers and the
         // restriction checks.
         TextBoxKeyAccountManagerRental.IsEnabled = !isReadOnly;
@@ -563,6 +563,14 @@ public partial class PersonHandlerCustomerTabUserControl : UserControl
         CheckBoxIntrastatCustomer.IsEnabled = !isReadOnly;
 
         CheckBoxMaintenanceContract.IsEnabled = !isReadOnly;
+
+        ComboBoxTruckApproachType.IsEnabled = !isReadOnly;
+        ComboBoxCustomerType.IsEnabled = !isReadOnly;
+        CheckBoxForkLifterAvailable.IsEnabled = !isReadOnly;
+        CheckBoxPaysRelease.IsEnabled = !isReadOnly;
+        CheckBoxMonthlyInvoice.IsEnabled = !isReadOnly;
+        TextBoxDirections.IsEnabled = !isReadOnly;
+        TextBoxDeliveryInformation.IsEnabled = !isReadOnly;
 
         // Restrictions are applied again after the blanket IsEnabled changes above. This lets the
         // configured restrictions have the last word over the plain read-only toggle. Moving this
