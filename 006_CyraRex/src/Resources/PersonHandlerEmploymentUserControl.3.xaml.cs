@@ -325,9 +325,8 @@ namespace CyraRex.Resources
                 if (_dataCollection.IxriNoSettings.UseReleaseProcessForDispo)
                 {
                     // With UseReleaseProcessForDispo on, the process must also be released for
-                    // dispo. This line reads process without a null check, unlike the absence
-                    // check above.
-                    result &= process.ReleasedForDispo;
+                    // dispo. A missing process counts as not released.
+                    result &= process != null && process.ReleasedForDispo;
                 }
 
                 result &= selectedGanttTasks.All(p => p.ProcessHashcode == processHashcode);
