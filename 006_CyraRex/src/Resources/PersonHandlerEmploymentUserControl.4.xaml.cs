@@ -316,6 +316,7 @@ namespace CyraRex.Resources
                         }
                     }
                     INotificationWindow editor = null;
+                    bool offerPathWasEmpty = false;
                     // Reads Person.SourceHashcode without a null check, so a process without a
                     // person throws and is logged by the outer catch.
                     Person person = _dataCollection.GetPerson((selectedProcess.Person.SourceHashcode), true);
@@ -373,7 +374,7 @@ namespace CyraRex.Resources
                     {
                         // Captured before the editor is created so a newly set offer path can be
                         // detected afterwards.
-                        bool offerPathWasEmpty = string.IsNullOrEmpty(selectedPosition.FileSystemOfferPath);
+                        offerPathWasEmpty = string.IsNullOrEmpty(selectedPosition.FileSystemOfferPath);
 
 
                         editor = new ProcessSupplyArticlePositionHandler(_dataCollection
@@ -397,6 +398,17 @@ namespace CyraRex.Resources
 
                         if (positionIsLocked || received)
                             ((ProcessSupplyArticlePositionHandler)editor).EnableReadOnlyForm(true);
+                    }
+                    #endregion
+
+                    // A process type matching neither branch leaves editor null; the resulting
+                    // exception is logged and the lock is still released.
+                    ((Window)editor).Owner = _owner;
+                    ((Window)editor).ShowDialog();
+                    if (editor.Saved)
+                    {
+                        selectedPosition.HasChanged = true;
+                        StoringProcessor.HandleStorable(selectedPosition);
 
                         // A reminder goes out when the position had no offer path and now has one,
                         // addressed to every user authorised for the process planning tab.
@@ -410,17 +422,6 @@ namespace CyraRex.Resources
                             receivers.AddRange(_dataCollection.PersonUser.Where(pu => ProcessController.AuthorisedForProcess(_dataCollection, selectedProcess, pu, "USEPLANNINGTAB")));
                             ReminderController.CreateAndStoreReminder(_dataCollection, ReminderType.Notification, title, DateTime.Now, body, receivers, null, selectedProcess, null, null, null, null, setting);
                         }
-                    }
-                    #endregion
-
-                    // A process type matching neither branch leaves editor null; the resulting
-                    // exception is logged and the lock is still released.
-                    ((Window)editor).Owner = _owner;
-                    ((Window)editor).ShowDialog();
-                    if (editor.Saved)
-                    {
-                        selectedPosition.HasChanged = true;
-                        StoringProcessor.HandleStorable(selectedPosition);
 
                         RenderData();
                     }
