@@ -131,7 +131,7 @@ namespace CyraRex.Resources
                             foreach (GanttTask task in ganttTask)
                             {
                                 Position position = process.Positions[task.PositionHashcode];
-                                positions?.Add(position);
+                                if (position != null) positions.Add(position);
                             }
                             if (positions.Count > 0)
                             {
