@@ -60,15 +60,19 @@ namespace CyraRex.Resources
 
                                     foreach (Position positionToEdit in positionsToEdit)
                                     {
-                                        // The old list is kept in RemovedWorkingDays before it is
-                                        // replaced, so the old days stay tracked after the swap.
-                                        positionToEdit.RemovedWorkingDays.AddRange(positionToEdit.WorkingDays);
+                                        // A position's own old list is kept in RemovedWorkingDays
+                                        // before it is replaced, so the old days stay tracked.
+                                        if (positionToEdit.WorkingDaysUsageVariation == WorkingDaysUsageVariation.UseOwnWorkingDays)
+                                        {
+                                            positionToEdit.RemovedWorkingDays.AddRange(positionToEdit.WorkingDays);
+                                        }
                                         // Each position gets its own clone of the dialog result,
                                         // so no WorkingDay instance is shared between positions.
                                         positionToEdit.WorkingDays = WorkingDayController.CloneWorkingDays(workingDayHandler.WorkingDays, WorkingDayDeleteType.DontDelete);
                                         // The clones still need their back-reference set to the
                                         // position that owns them.
                                         positionToEdit.WorkingDays.ForEach(wd => wd.Position = positionToEdit);
+                                        positionToEdit.WorkingDaysUsageVariation = WorkingDaysUsageVariation.UseOwnWorkingDays;
                                         // Both factors are recomputed from the new days. The
                                         // purchasing factor is computed without a rental scale.
                                         positionToEdit.DayFactor = RentalScale.CalculateFactor(positionToEdit.RentalScale, workingDayHandler.WorkingDays);
@@ -152,6 +156,7 @@ namespace CyraRex.Resources
                                         if (positionToEdit.WorkingDaysUsageVariation == WorkingDaysUsageVariation.UseProcessWorkingDays)
                                         {
                                             positionToEdit.WorkingDays = WorkingDayController.CloneWorkingDays(positionToEdit.WorkingDays, WorkingDayDeleteType.DontDelete);
+                                            positionToEdit.WorkingDays.ForEach(wd => wd.Position = positionToEdit);
                                             positionToEdit.WorkingDaysUsageVariation = WorkingDaysUsageVariation.UseOwnWorkingDays;
                                         }
 
