@@ -177,6 +177,10 @@ namespace CyraRex.Resources
 					this.RenderPlanningPositionRow(process, position, subGroupGanttRowGroup, "");
 					allDisposalPositionsToAdd.Remove(position);
 				}
+				else if (this._excludePlanningPositions == true)
+				{
+					allDisposalPositionsToAdd.Remove(position);
+				}
 
 				// Children come from the lookup keyed by ParentPlanningPositionHashcode, built
 				// from the same category list.
