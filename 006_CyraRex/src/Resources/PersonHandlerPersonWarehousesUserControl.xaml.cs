@@ -288,11 +288,13 @@ namespace CyraRex.Resources
                     _dataCollection.Warehouse.AddUnique(personWarehouse.Warehouse);
                 }
 
-                // The link is stored first while its IsDeleted flag is set, then its warehouse is
-                // flagged, dropped from the shared collection and stored as deleted as well.
+                // The link is stored first while its IsDeleted flag is set and dropped from the
+                // shared link collection, then its warehouse is flagged, dropped from the shared
+                // collection and stored as deleted as well.
                 foreach (var personWarehouse in DeletedPersonWarehouses)
 				{
                     StoringProcessor.HandleStorable(personWarehouse);
+                    _dataCollection.PersonWarehouses.Remove(personWarehouse);
                     personWarehouse.Warehouse.IsDeleted = true;
                     _dataCollection.Warehouse.Remove(personWarehouse.Warehouse);
                     StoringProcessor.HandleStorable(personWarehouse.Warehouse);
