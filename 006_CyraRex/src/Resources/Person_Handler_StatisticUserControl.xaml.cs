@@ -221,6 +221,7 @@ namespace CyraRex.Resources
             ResetData();
             if (person != null)
             {
+                Person previousPerson = _currentPerson;
                 _currentPerson = person;
                 // Statistics always cover the current calendar year and are stored on the person
                 // for later export.
@@ -234,9 +235,10 @@ namespace CyraRex.Resources
                 string yAxisTitle = string.Format("{0} 100 {1}", _dataCollection.Configuration.TranslationCollection.GetTranslation("SalesIn"), _dataCollection.IxriNoSettings.DefaultCurrency.IsoCode);
                 string xAxisTitle = string.Format("{0} {1}", _dataCollection.Configuration.TranslationCollection.GetTranslation("GridYear"), DateTime.Now.Year);
 
-                // The graph file is rendered only when FilePath is empty or the file no longer
-                // exists. While the file exists, later calls reuse it.
-                if (string.IsNullOrEmpty(FilePath) || !File.Exists(FilePath))
+                // The graph file is rendered when FilePath is empty, the file no longer exists or
+                // the person has changed. While the file exists, later calls for the same person
+                // reuse it.
+                if (string.IsNullOrEmpty(FilePath) || !File.Exists(FilePath) || !ReferenceEquals(previousPerson, person))
                 {
                     FilePath = RenderStatisticSalesGraph(headline, yAxisTitle, xAxisTitle, person.PrecalculatedStatisticSales);
                 }
