@@ -118,8 +118,18 @@ namespace CyraRex.Resources
             {
                 if (_tempPositionWorkUnit != null)
                 {
-                    // Cancel takes the pending unit out of the list, but the per-entry values
-                    // already added to the rows stay until the rows are rebuilt.
+                    // Cancel takes the pending unit out of the list and drops its values from the
+                    // rows, so the row ticks match the remaining values.
+                    var canceledValues = _tempPositionWorkUnit.Values;
+                    ignoreEvent = true;
+                    foreach (WorkUnitUserControlEntry entry in entries)
+                    {
+                        entry.Values = entry.Values.Except(canceledValues).ToList();
+                        CalculateValueDictionaries(entry);
+                    }
+                    DataGridWorkUnitArticles.Items.Refresh();
+                    DataGridWorkUnitArticles.UpdateLayout();
+                    ignoreEvent = false;
                     _positionWorkUnits.Remove(_tempPositionWorkUnit);
                     _tempPositionWorkUnit = null;
                     RefreshDataGridWorkUnits();
@@ -335,6 +345,8 @@ namespace CyraRex.Resources
         {
             DataGridPositionWorkUnit.ItemsSource = null;
             DataGridWorkUnitArticles.ItemsSource = null;
+            _positionWorkUnits.Remove(_tempPositionWorkUnit);
+            _tempPositionWorkUnit = null;
             _position = position;
             InitializeDataGrid();
 
@@ -534,9 +546,10 @@ namespace CyraRex.Resources
 
         private void RefreshAmountLabelsAnonymous()
         {
-            // Reads the pending unit's AmountTotal directly, so this assumes a pending unit
-            // exists.
-            ResetLabels(_position.AmountInTargetStorage, (decimal)_tempPositionWorkUnit.AmountTotal, _position.ChargedAmount - (decimal)_tempPositionWorkUnit.AmountTotal);
+            // Reads the running total of the most recent work unit, or zero when there is none.
+            var latest = _positionWorkUnits.OrderBy(u => u.WorkUnitDate).LastOrDefault();
+            decimal installed = latest != null ? (decimal)latest.AmountTotal : 0m;
+            ResetLabels(_position.AmountInTargetStorage, installed, _position.ChargedAmount - installed);
         }
 
         private void ResetLabels(decimal inStoragePlace, decimal installed, decimal amountLeft)
