@@ -362,12 +362,12 @@ namespace CyraRex.Resources
                 handler.ShowDialog();
                 if (handler.Saved)
                 {
-                    // The splash screen is closed only on the success path; if the import throws,
-                    // StopSplashScreen is never reached. The same applies to the other import
+                    // The splash screen is closed in finally, so it is also closed if the import
+                    // throws. The same applies to the other import
                     // commands.
                     SplashScreenFactory.ShowSplashScreen(SplashScreenFactory.SplashScreenType.UpdateData, _dataCollection.Configuration.TranslationCollection.GetTranslation("InfoMessageSave"));
-                    AddCreatePositionsSubGroupsFromImport(handler.CreatedPositions, handler.CreatedSubGroups);
-                    SplashScreenFactory.StopSplashScreen();
+                    try { AddCreatePositionsSubGroupsFromImport(handler.CreatedPositions, handler.CreatedSubGroups); }
+                    finally { SplashScreenFactory.StopSplashScreen(); }
                 }
             }
             catch (Exception exception)
@@ -385,8 +385,8 @@ namespace CyraRex.Resources
                 if (handler.Saved)
                 {
                     SplashScreenFactory.ShowSplashScreen(SplashScreenFactory.SplashScreenType.UpdateData, _dataCollection.Configuration.TranslationCollection.GetTranslation("InfoMessageSave"));
-                    AddCreatePositionsSubGroupsFromImport(handler.CreatedPositions, handler.CreatedSubGroups);
-                    SplashScreenFactory.StopSplashScreen();
+                    try { AddCreatePositionsSubGroupsFromImport(handler.CreatedPositions, handler.CreatedSubGroups); }
+                    finally { SplashScreenFactory.StopSplashScreen(); }
                 }
             }
             catch (Exception exception)
@@ -404,8 +404,8 @@ namespace CyraRex.Resources
                 if (handler.Saved)
                 {
                     SplashScreenFactory.ShowSplashScreen(SplashScreenFactory.SplashScreenType.UpdateData, _dataCollection.Configuration.TranslationCollection.GetTranslation("InfoMessageSave"));
-                    AddCreatePositionsSubGroupsFromImport(handler.CreatedPositions, handler.CreatedSubGroups);
-                    SplashScreenFactory.StopSplashScreen();
+                    try { AddCreatePositionsSubGroupsFromImport(handler.CreatedPositions, handler.CreatedSubGroups); }
+                    finally { SplashScreenFactory.StopSplashScreen(); }
                 }
             }
             catch (Exception exception)
@@ -423,8 +423,8 @@ namespace CyraRex.Resources
                 if (handler.Saved)
                 {
                     SplashScreenFactory.ShowSplashScreen(SplashScreenFactory.SplashScreenType.UpdateData, _dataCollection.Configuration.TranslationCollection.GetTranslation("InfoMessageSave"));
-                    AddCreatePositionsSubGroupsFromImport(handler.CreatedPositions, handler.CreatedSubGroups);
-                    SplashScreenFactory.StopSplashScreen();
+                    try { AddCreatePositionsSubGroupsFromImport(handler.CreatedPositions, handler.CreatedSubGroups); }
+                    finally { SplashScreenFactory.StopSplashScreen(); }
                 }
             }
             catch (Exception exception)
@@ -445,8 +445,8 @@ namespace CyraRex.Resources
                     // positions are added.
                     LastImportedFileName = handler.FileName;
                     SplashScreenFactory.ShowSplashScreen(SplashScreenFactory.SplashScreenType.UpdateData, _dataCollection.Configuration.TranslationCollection.GetTranslation("InfoMessageSave"));
-                    AddCreatePositionsSubGroupsFromImport(handler.CreatedPositions, handler.CreatedSubGroups);
-                    SplashScreenFactory.StopSplashScreen();
+                    try { AddCreatePositionsSubGroupsFromImport(handler.CreatedPositions, handler.CreatedSubGroups); }
+                    finally { SplashScreenFactory.StopSplashScreen(); }
                 }
             }
             catch (Exception exception)
