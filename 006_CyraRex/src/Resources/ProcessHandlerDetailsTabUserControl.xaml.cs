@@ -21,7 +21,7 @@ namespace CyraRex.Resources
     {
         /// <summary>
         /// Moves the selected positions into the subgroup whose hashcode is the command parameter.
-        /// They are placed directly after that group's last subtotal row, and later rows are pushed
+        /// They are placed directly before that group's last subtotal row, and later rows are pushed
         /// down to make room.
         /// </summary>
         private void CommandChangePositionSubGroup_Executed(object sender, ExecutedRoutedEventArgs e)
@@ -54,9 +54,9 @@ namespace CyraRex.Resources
                         // Moved positions are excluded here because they get new numbers in the
                         // next step and must not also be shifted. ForcePos marks the number as set
                         // explicitly.
-                        _positions.Where(ap => ap.Pos > posIdx && !positions.Contains(ap)).ToList().ForEach(ap =>
+                        _positions.Where(ap => ap.Pos >= posIdx && !positions.Contains(ap)).ToList().ForEach(ap =>
                         {
-                            ap.Pos += 1;
+                            ap.Pos += positions.Count;
                             ap.ForcePos = true;
                             ap.HasChanged = true;
                         });
@@ -198,9 +198,8 @@ namespace CyraRex.Resources
                     {
                         // With endpoint restriction, positions may only sit in leaf groups.
                         // Positions that belonged to the parent are therefore moved into the new
-                        // child. When the parent was picked only in the dialog, the lookup uses
-                        // the empty command hashcode.
-                        foreach (var pos in _positions.Index.GetIndexed(p => p.SubGroupHashcode, parentPositionSubGroupHashcode))
+                        // child. The lookup uses the hashcode of the parent that applies.
+                        foreach (var pos in _positions.Index.GetIndexed(p => p.SubGroupHashcode, picker.CurrentStorable.ParentPositionSubGroup?.Hashcode ?? parentPositionSubGroupHashcode))
                         {
                             pos.PositionSubGroup = picker.CurrentStorable;
                             pos.SubGroupHashcode = picker.CurrentStorable.Hashcode;
