@@ -97,18 +97,15 @@ namespace CyraRex.Resources
                 // The reminder is due fourteen days from the current local time; created on the
                 // 1st at 10:00, it falls on the 15th at 10:00.
                 _confirmationOfDeliveryReminder.Date = DateTime.Now.AddDays(14);
-                // The process stores only the reminder's hashcode, so the link has to be set from
-                // the same instance that is kept in _confirmationOfDeliveryReminder.
-                _process.ConfirmationOfDeliveryReminderHashcode = _confirmationOfDeliveryReminder.Hashcode;
                 _confirmationOfDeliveryReminder.Subject = _dataCollection.Configuration.TranslationCollection
                     .GetTranslation("ConfirmationOfDeliveryReminderSubject");
                 _confirmationOfDeliveryReminder.Details = _dataCollection.Configuration.TranslationCollection
                     .GetTranslation("ConfirmationOfDeliveryReminderDetails");
 
-                // The selected agent is cast with "as" and dereferenced directly, so with no agent
-                // selected this throws, the catch logs it, and the reminder stays half built with
-                // the button still visible.
-                var personUser = _dataCollection.GetPersonUser((ComboBoxAgent.SelectedItem as PersonUser).Hashcode);
+                // The selected agent is cast with "as"; with no agent selected no person user is
+                // added to the reminder.
+                var agent = ComboBoxAgent.SelectedItem as PersonUser;
+                var personUser = agent != null ? _dataCollection.GetPersonUser(agent.Hashcode) : null;
                 if (personUser != null)
                 {
                     _confirmationOfDeliveryReminder.ForPersonUsers.Add(personUser);
@@ -125,6 +122,9 @@ namespace CyraRex.Resources
                 }
 
                 _confirmationOfDeliveryReminder.Process = _process;
+                // The process stores only the reminder's hashcode, so the link has to be set from
+                // the same instance that is kept in _confirmationOfDeliveryReminder.
+                _process.ConfirmationOfDeliveryReminderHashcode = _confirmationOfDeliveryReminder.Hashcode;
 
                 // The button is hidden once the reminder is built, so a second reminder can't be
                 // created for the same tab instance, and the label confirms the creation.
