@@ -33,6 +33,8 @@ namespace CyraRex.Resources
             // that never touches it.
             this.ProcessHandlerCustomerChooseUserControl.GridAlternateAddress.Visibility = Visibility.Collapsed;
             this.ProcessHandlerCustomerChooseUserControl.GridAlternateReturnAddress.Visibility = Visibility.Collapsed;
+            this.ProcessHandlerCustomerChooseUserControl.GridAlternateAddress.IsEnabled = true;
+            this.ProcessHandlerCustomerChooseUserControl.GridAlternateReturnAddress.IsEnabled = true;
             this.GridReceiptNoteInformation.Visibility = Visibility.Collapsed;
             this.CheckBoxDeliveryRelease.Visibility = Visibility.Collapsed;
             this.GridExpectedInvoice.Visibility = Visibility.Collapsed;
@@ -171,8 +173,8 @@ namespace CyraRex.Resources
             }
 
             // All invoice and credit note kinds, outgoing, incoming and cancelled, show the
-            // alternate addresses read-only. The IsEnabled = false set here is never reset to true
-            // in this method, so the addresses stay disabled after switching to another variation.
+            // alternate addresses read-only. The IsEnabled = false set here is reset to true at the
+            // top of this method, so the addresses are enabled again for other variations.
             if (processVariation.In(ProcessVariation.Invoice, ProcessVariation.CreditNote, ProcessVariation.ReLi, ProcessVariation.CancelledInvoice, ProcessVariation.CancelledCreditNote, ProcessVariation.IncomingInvoice, ProcessVariation.IncomingCreditNote, ProcessVariation.CancelledIncomingInvoice, ProcessVariation.CancelledIncomingCreditNote))
             {
                 this.ProcessHandlerCustomerChooseUserControl.GridAlternateAddress.Visibility = Visibility.Visible;
