@@ -50,10 +50,9 @@ namespace CyraRex.Resources {
             // afterwards. The read-only flag plays no part here.
             var enableCounterCostCenter = _process == null || (!_process.IsArchived && Controller.UserRightsController.ProoveUserRight(_dataCollection.Configuration, _dataCollection.CurrentUser.CombinedRightsBitMask, UserRightContainer.Process, "POST_EDIT_COST_CENTERS"));
 
-            // Only the enabling case is written. When the result is false the four controls keep
-            // whatever IsEnabled they already had, for example from XAML or an earlier call, so
-            // this block by itself never disables them.
-            if (enableCounterCostCenter) {
+            // The four controls take the result in both cases, so a false result disables them
+            // even when XAML or an earlier call had enabled them.
+            {
                 // Cost center and counter cost center are switched together, so both stay in step
                 // with one right even though they are restricted under separate keys further down.
                 ComboBoxCostCenter.IsEnabled = enableCounterCostCenter;
