@@ -594,7 +594,7 @@ namespace CyraRex.Resources
             if (messageBoxResult == MessageBoxResult.OK)
             {
                 // PreText zur aktuellen Sprache bekommen
-                _preText = _dataCollection.GetTextBlock(processType, processVariation, ProcessTextBlockType.PreText, process.Client);
+                _preText = _dataCollection.GetTextBlock(processType, processVariation, ProcessTextBlockType.PreText, process?.Client);
                 // A null text block still replaces the field but leaves the displayed text
                 // unchanged.
                 if (_preText != null)
@@ -602,7 +602,7 @@ namespace CyraRex.Resources
                     SetPretext(_preText);
                 }
                 // PostText zur aktuellen Sprache bekommen
-                _postText = _dataCollection.GetTextBlock(processType, processVariation, ProcessTextBlockType.PostText, process.Client);
+                _postText = _dataCollection.GetTextBlock(processType, processVariation, ProcessTextBlockType.PostText, process?.Client);
                 if (_postText != null)
                 {
                     SetPosttext(_postText);
