@@ -433,7 +433,7 @@ namespace CyraRex.Resources
                         // The user is only asked how to split crew and transport positions when
                         // there is more than one working day or one of them is charged more than
                         // once. For example, containers charged 1 and 4 start the dialog with 4.
-                        if (WorkingDays.Count > 1 || containers.Any(p => p.ChargedAmount > 1))
+                        if (WorkingDays?.Count > 1 || containers.Any(p => p.ChargedAmount > 1))
                         {
                             // The charged amount is cut down to an int. A fractional amount such
                             // as 2.5 is offered as 2.
