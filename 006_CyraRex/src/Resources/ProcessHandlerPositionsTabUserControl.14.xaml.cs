@@ -163,7 +163,7 @@ namespace CyraRex.Resources
                     // only when the subgroup is set to use its own working days and has at least
                     // one.
                     List<WorkingDay> workingDays = WorkingDays;
-                    if (firstSubGroup != null && firstSubGroup.WorkingDaysUsageVariation == WorkingDaysUsageVariation.UseOwnWorkingDays && firstSubGroup.WorkingDays.Count > 0) 
+                    if (firstSubGroup != null && firstSubGroup.WorkingDaysUsageVariation == WorkingDaysUsageVariation.UseOwnWorkingDays && firstSubGroup.WorkingDays != null && firstSubGroup.WorkingDays.Count > 0) 
                     {
                         workingDays = firstSubGroup.WorkingDays;
                     }
