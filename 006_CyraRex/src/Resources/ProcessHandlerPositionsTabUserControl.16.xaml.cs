@@ -224,6 +224,8 @@ namespace CyraRex.Resources
                         foreach (var helper in helpers.Where(h => h.GetRootPositionHashcode(helpers) == currentPosition.Hashcode))
                         {
                             Process incomingInvioce = _dataCollection.Processes[helper.ProcessHashcode];
+                            if (incomingInvioce == null)
+                                continue;
                             // Positions must be loaded before the indexer lookup by hashcode can
                             // return the invoice position.
                             incomingInvioce.Load(true, true, false, false, false, false, false, false, false, false, false);
