@@ -1228,8 +1228,8 @@ namespace CyraRex
     /// <summary>
     /// Sidebar toggle. _expanderIsBusy drops clicks that arrive while a swipe animation is still
     /// running, and the buttons are locked for the same span. Both are released only after the
-    /// awaited storyboards finish. If an exception escapes into the catch, neither the flag nor the
-    /// lock is reset, so every later click is ignored.
+    /// awaited storyboards finish. If an exception escapes into the catch, the catch releases the
+    /// flag and the lock.
     /// </summary>
     private async void ExpanderButton_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
     {
@@ -1285,7 +1285,12 @@ namespace CyraRex
           _expanderIsBusy = false;
         }
       }
-      catch (Exception ex) { ex.Log(); }
+      catch (Exception ex)
+      {
+        ex.Log();
+        LockButtonsEventHandler(false);
+        _expanderIsBusy = false;
+      }
     }
 
     private async Task SwipeOutSidebarRegular()
