@@ -216,6 +216,8 @@ namespace CyraRex
                 // Exceptions from the animations or the state updates are logged here, so they do
                 // not escape the async void handler.
                 exception.Log();
+                LockButtonsEventHandler(false);
+                _expanderIsBusy = false;
             }
         }
 
