@@ -1237,8 +1237,7 @@ namespace CyraRex
 		/// <summary>
 		/// Only one sidebar transition runs at a time: _expanderIsBusy and the locked buttons turn
 		/// away clicks until the awaited storyboards finish. An exception thrown after the lock is
-		/// set reaches the catch and is only logged, so the flag and the locks stay set and no
-		/// later click is handled.
+		/// set reaches the catch, which logs it and releases the flag and the locks.
 		/// </summary>
 		private async void ExpanderButton_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
 		{
@@ -1299,6 +1298,8 @@ namespace CyraRex
 			catch (Exception ex)
 			{
 				ex.Log();
+				LockButtonsEventHandler(false);
+				_expanderIsBusy = false;
 			}
 		}
 
