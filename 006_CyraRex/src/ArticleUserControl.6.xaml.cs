@@ -748,6 +748,8 @@ namespace CyraRex
             catch (Exception e2)
             {
                 e2.Log();
+                LockButtonsEventHandler(false);
+                _expanderIsBusy = false;
             }
         }
         #endregion
