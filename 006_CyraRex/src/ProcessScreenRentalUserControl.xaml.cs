@@ -39,6 +39,7 @@ namespace CyraRex
         private int _processInLateIndex;
         private List<Process> _processesInLate = new List<Process>();
         private bool _isFirstRun = true;
+        private DispatcherTimer _dispatcherTimer;
         public string Identification { get; set; }
 
         /// <summary>
@@ -57,6 +58,8 @@ namespace CyraRex
             this._dataCollection = dataCollection;
             this._threadUtilities = threadUtilities;
             this.Identification = identification;
+            this.Loaded += (s, e) => this._dispatcherTimer?.Start();
+            this.Unloaded += (s, e) => this._dispatcherTimer?.Stop();
 
             this.TranslateControls();
             // The article-type combobox is filled straight away, unlike the warehouse and
@@ -85,6 +88,7 @@ namespace CyraRex
                     this.ComboBoxFilterProductionType.SelectedItems = _dataCollection.Configuration.ProcessScreenRentalUserControlFilterProductionTypes?.Select(wh => dataCollection.ProductionTypeCollection[wh]).Where(w => w != null).Distinct().ToList();
 
                     var dispatcherTimer = new DispatcherTimer();
+                    this._dispatcherTimer = dispatcherTimer;
                     dispatcherTimer.Tick += new EventHandler(dispatcherTimer_Tick);
                     // The configured interval is in whole seconds. Each tick first advances the
                     // page of every grid and then rebuilds all lists.
