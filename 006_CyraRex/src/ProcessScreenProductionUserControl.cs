@@ -30,6 +30,7 @@ namespace CyraRex
         /// treat the first tick differently from later ones.
         /// </summary>
         private bool _isFirstRun = true;
+        private DispatcherTimer _dispatcherTimer;
 
         public ProcessScreenProductionUserControl(Window owner, DataCollection dataCollection, ThreadUtilities threadUtilities, string identification)
         {
@@ -39,6 +40,8 @@ namespace CyraRex
             _dataCollection = dataCollection;
             _threadUtilities = threadUtilities;
             Identification = identification;
+            Loaded += (s, e) => _dispatcherTimer?.Start();
+            Unloaded += (s, e) => _dispatcherTimer?.Stop();
 
             // The label text is set once here. Nothing in this class shows or hides it.
             NoDataLabel.Content = _dataCollection.Configuration.TranslationCollection.GetTranslation("NoDataFound");
@@ -118,6 +121,7 @@ namespace CyraRex
             try
             {
                 var dispatcherTimer = new DispatcherTimer();
+                _dispatcherTimer = dispatcherTimer;
                 dispatcherTimer.Tick += DispatcherTimer_Tick;
                 // The interval is a whole number of seconds taken from configuration.
                 dispatcherTimer.Interval = new TimeSpan(0, 0, _dataCollection.Configuration.ProcessScreenProductionTimerTickSeconds);
