@@ -34,6 +34,8 @@ namespace CyraRex
 
         private List<IxriNo.DataWarehouse.Models.Storable.Process> _processesToday;
 
+        private DispatcherTimer _dispatcherTimer;
+
         #endregion
 
         #region Public/Private methods
@@ -50,6 +52,8 @@ namespace CyraRex
             _dataCollection = dataCollection;
             _threadUtilities = threadUtilities;
             Identification = identification;
+            Loaded += (s, e) => _dispatcherTimer?.Start();
+            Unloaded += (s, e) => _dispatcherTimer?.Stop();
 
             LabelDataGridDeliveryToday.Content = _dataCollection.Configuration.TranslationCollection.GetTranslation("ProcessScreenOutToday");
             LabelDataGridDelivery.Content = _dataCollection.Configuration.TranslationCollection.GetTranslation("ProcessScreenOutRemaing");
@@ -66,6 +70,7 @@ namespace CyraRex
         private void Window_Loaded(object sender, RoutedEventArgs e)
         {
             var dispatcherTimer = new DispatcherTimer();
+            _dispatcherTimer = dispatcherTimer;
             dispatcherTimer.Tick += dispatcherTimer_Tick;
             // The configured value is in whole seconds.
             dispatcherTimer.Interval = new TimeSpan(0, 0, _dataCollection.Configuration.ProcessScreenSellingTimerTickSeconds);
