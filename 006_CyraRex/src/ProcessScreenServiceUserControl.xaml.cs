@@ -40,6 +40,7 @@ namespace CyraRex
         private List<Process> _processesTopLeft;
         private List<Process> _processesTopRight;
         private List<Process> _processesBottom;
+        private DispatcherTimer _dispatcherTimer;
 
         public ProcessScreenServiceUserControl(Window owner, DataCollection dataCollection, ThreadUtilities threadUtilities, string identification)
         {
@@ -48,6 +49,8 @@ namespace CyraRex
             this._dataCollection = dataCollection;
             this._threadUtilities = threadUtilities;
             this.Identification = identification;
+            this.Loaded += (s, e) => this._dispatcherTimer?.Start();
+            this.Unloaded += (s, e) => this._dispatcherTimer?.Stop();
             this.NoDataLabelServiceTopLeft.Content = this._dataCollection.Configuration.TranslationCollection.GetTranslation("NoDataFound");
             this.NoDataLabelServiceTopRight.Content = this._dataCollection.Configuration.TranslationCollection.GetTranslation("NoDataFound");
             this.NoDataLabelServiceBottom.Content = this._dataCollection.Configuration.TranslationCollection.GetTranslation("NoDataFound");
@@ -67,14 +70,14 @@ namespace CyraRex
         private void Window_Loaded(object sender, RoutedEventArgs e)
         {
             DispatcherTimer dispatcherTimer = new DispatcherTimer();
+            this._dispatcherTimer = dispatcherTimer;
             dispatcherTimer.Tick += dispatcherTimer_Tick;
             // The configured value is read as whole seconds when the control loads. A change to it
             // takes effect only on the next load.
             dispatcherTimer.Interval = new TimeSpan(0, 0, this._dataCollection.Configuration.ProcessScreenServiceTimerTickSeconds);
             dispatcherTimer.Start();
             // The handler unsubscribes itself so that loading the control again does not start a
-            // second timer. The timer is never stopped here, so it keeps ticking after the control
-            // is unloaded.
+            // second timer. The timer stops on Unloaded and starts again on Loaded.
             this.Loaded -= Window_Loaded;
         }
 
