@@ -160,7 +160,7 @@ namespace CyraRex.Handler
         #endregion
         public void HandleCommandBindings()
         {
-            CommandBinding commandSave = new CommandBinding(CommandSave, SaveButton_Click);
+            CommandBinding commandSave = new CommandBinding(CommandSave, SaveButton_Click, (s, ev) => ev.CanExecute = SaveButton.IsEnabled);
             CommandBindings.Add(commandSave);
             SaveButton.Command = CommandSave;
 
@@ -427,7 +427,7 @@ namespace CyraRex.Handler
                 overrideName, rootFolder, DirectoryDocumentsUserControl.SelectedPath, DirectoryDocumentsUserControl.SharepointController, article.DirectoryDocumentPath);
 
             // Rework urls
-            if (reworkDocurlsOfDocumentititesFrom != article.DirectoryDocumentPath)
+            if (!string.IsNullOrEmpty(reworkDocurlsOfDocumentititesFrom) && reworkDocurlsOfDocumentititesFrom != article.DirectoryDocumentPath)
             {
                 foreach (Document doc in article.Documents)
                 {
