@@ -737,7 +737,7 @@ namespace CyraRex.Handler
             // documents are rewritten by replacing the old path prefix. For example, "X/Old/a.pdf"
             // becomes "X/New/a.pdf" when oldPath is "X/Old". Each rewritten document is flagged as
             // changed so it is stored again.
-            if (oldPath != summary.DirectoryDocumentPath)
+            if (!string.IsNullOrEmpty(oldPath) && oldPath != summary.DirectoryDocumentPath)
             {
                 foreach (var document in summary.Documents)
                 {
