@@ -307,10 +307,9 @@ namespace CyraRex.Handler
 						}
 					}
 				}
-				// The condition is checked again on the new revision, which also carries the
-				// exported state of the old offer for this check. Archiving works on the old offer
-				// kept in processBackup.
-				if (_dataCollection.IxriNoSettings.AutomaticOfferRevisioning && _process.IsExported && _process.ProcessVariation == ProcessVariation.Offer)
+				// The condition is checked again on the old offer kept in processBackup, not on the
+				// new revision, which is not exported. Archiving works on that old offer too.
+				if (_dataCollection.IxriNoSettings.AutomaticOfferRevisioning && processBackup.IsExported && processBackup.ProcessVariation == ProcessVariation.Offer)
 				{
 					SplashScreenFactory.StopSplashScreen();
 					if (PopupControls.YesNoDialogue(this, _dataCollection.Configuration, _dataCollection.Configuration.TranslationCollection.GetTranslation("QuestionArchiveOldRevisions"), _dataCollection.Configuration.TranslationCollection.GetTranslation("QuestionArchiveHeadline"), MessageBoxResult.None) == MessageBoxResult.Yes)
