@@ -2072,7 +2072,7 @@ namespace CyraRex.Handler
 
                 if (_dataCollection.IxriNoSettings.AutomaticOfferRevisioning)
                 {
-                    if (_process.IsExported && _process.ProcessVariation == ProcessVariation.Offer)
+                    if (process.IsExported && process.ProcessVariation == ProcessVariation.Offer)
                     {
                         // The splash screen is closed before the question so the dialog is
                         // visible. The finally block closes it again either way.
