@@ -403,24 +403,27 @@ namespace CyraRex.Handler
                             else if (opt == MessageBoxResult.Cancel)
                                 e.Cancel = true;
 
-                            //if canceld close, check for open sharepoint dialog before resetting sharepoint controller
                             if (e.Cancel)
                             {
-                                if (_process != null && _process.SharepointController != null && _process.SharepointSyncInProgress == false)
-                                {
-                                    _process.SharepointController.Logout();
-                                    _process.SharepointController = null;
-                                }
-
-                                if (_process != null)
-                                    _process.SharepointSyncInProgress = null;
-
                                 // Dropping the callback here means Window_Closed will not invoke
                                 // it, even if the user closes the window again later.
                                 _onClosedCallback = null;    
                             }
                         }
                     }
+                }
+
+                //if really closed, check for open sharepoint dialog before resetting sharepoint controller
+                if (!e.Cancel)
+                {
+                    if (_process != null && _process.SharepointController != null && _process.SharepointSyncInProgress == false)
+                    {
+                        _process.SharepointController.Logout();
+                        _process.SharepointController = null;
+                    }
+
+                    if (_process != null)
+                        _process.SharepointSyncInProgress = null;
                 }
             }
             catch (Exception ex)
