@@ -562,12 +562,14 @@ namespace CyraRex.Handler
                         }
                         else if (tabItemRemoved == this.TabItemGeneral && this.TabGeneralIsValid(ref errorMessage) && _editMode == EditMode.New)
                         {
-                            this.Save();
-                            // Must run after Save, because LockWindow needs the stored summary.
-                            // Edit mode then keeps this branch from saving again on later tab
-                            // switches.
-                            this.UpdateAfterFirstSave();
-                            this.AugmentForm(_summary);
+                            // Must run after a successful Save, because LockWindow needs the
+                            // stored summary. Edit mode then keeps this branch from saving again
+                            // on later tab switches.
+                            if (this.Save())
+                            {
+                                this.UpdateAfterFirstSave();
+                                this.AugmentForm(_summary);
+                            }
                         }
                     }
 
