@@ -427,9 +427,11 @@ namespace CyraRex.Handler
                             // then locked and switched to Edit mode.
                             if ((TabItem)e.RemovedItems[0] == TabItemGeneral && TabGeneralIsValid(ref errorMessage) && _editMode == IxriNo.DataWarehouse.Models.Enum.EditMode.Create)
                             {
-                                Save();
-                                UpdateAfterFirstSave();
-                                AugmentForm(_article);
+                                if (Save())
+                                {
+                                    UpdateAfterFirstSave();
+                                    AugmentForm(_article);
+                                }
                             }
                         }
                     }
