@@ -1888,12 +1888,12 @@ namespace CyraRex.Handler
                         {
                             // Leaving the General tab of a new article saves it at once. From then
                             // on the other tabs edit a stored record, and UpdateAfterFirstSave
-                            // switches the mode to Edit, so this branch runs only once. The result
-                            // of Save is not checked here, so a failed save still goes on to
-                            // UpdateAfterFirstSave.
-                            Save();
-
-                            UpdateAfterFirstSave();
+                            // switches the mode to Edit, so this branch runs only once. A failed
+                            // save skips UpdateAfterFirstSave.
+                            if (Save())
+                            {
+                                UpdateAfterFirstSave();
+                            }
                         }
                     }
 
