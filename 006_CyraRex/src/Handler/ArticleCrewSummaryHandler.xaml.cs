@@ -61,7 +61,7 @@ namespace CyraRex.Handler
 
     public void HandleCommandBindings()
     {
-      var cb = new CommandBinding(CommandSave, SaveButton_Click);
+      var cb = new CommandBinding(CommandSave, SaveButton_Click, (s, e) => e.CanExecute = !IsReadOnly);
       CommandBindings.Add(cb);
       SaveButton.Command = CommandSave;
 
