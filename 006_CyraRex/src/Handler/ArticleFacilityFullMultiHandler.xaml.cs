@@ -118,7 +118,7 @@ namespace CyraRex.Handler
         /// </summary>
         public void HandleCommandBindings()
         {
-            CommandBinding cbs = new CommandBinding(CommandSave, SaveButton_Click);
+            CommandBinding cbs = new CommandBinding(CommandSave, SaveButton_Click, (s, e) => e.CanExecute = !IsReadOnly);
             this.CommandBindings.Add(cbs);
             SaveButton.Command = CommandSave;
 
