@@ -151,7 +151,7 @@ namespace CyraRex.Handler
             this.CommandBindings.Add(commandDeleteClientExecuted);
             ButtonDeleteClient.Command = CommandDeleteClient;
 
-            CommandBinding commandSaveExecuted = new CommandBinding(CommandSave, ButtonSave_Click);
+            CommandBinding commandSaveExecuted = new CommandBinding(CommandSave, ButtonSave_Click, (s, e) => e.CanExecute = !IsReadOnly);
             this.CommandBindings.Add(commandSaveExecuted);
             ButtonSave.Command = CommandSave;
 
