@@ -36,7 +36,7 @@ namespace CyraRex.Handler
         public RoutedCommand CommandApply = new RoutedCommand();
         public void HandleCommandBindings()
         {
-            CommandBinding commandBindingSave = new CommandBinding(CommandSave, ButtonSave_Click);
+            CommandBinding commandBindingSave = new CommandBinding(CommandSave, ButtonSave_Click, (s, e) => e.CanExecute = !IsReadOnly);
             this.CommandBindings.Add(commandBindingSave);
             ButtonSave.Command = CommandSave;
 
