@@ -108,7 +108,7 @@ namespace CyraRex.Handler
 
         public void HandleCommandBindings()
         {
-            CommandBinding CMBSave = new CommandBinding(CommandSave, new ExecutedRoutedEventHandler(this.SaveButton_Click));
+            CommandBinding CMBSave = new CommandBinding(CommandSave, new ExecutedRoutedEventHandler(this.SaveButton_Click), (s, e) => e.CanExecute = !this.IsReadOnly);
             this.CommandBindings.Add(CMBSave);
             this.SaveButton.Command = CommandSave;
 
