@@ -131,7 +131,7 @@ namespace CyraRex.Handler
         public void HandleCommandBindings()
         {
             // save button
-            CommandBinding BindingSave = new CommandBinding(CommandSave, SaveButton_Click);
+            CommandBinding BindingSave = new CommandBinding(CommandSave, SaveButton_Click, (s, e) => e.CanExecute = !IsReadOnly);
             this.CommandBindings.Add(BindingSave);
             SaveButton.Command = CommandSave;
 
