@@ -128,7 +128,7 @@ namespace CyraRex.Handler
         public void HandleCommandBindings()
         {
             // Speichern
-            CommandBinding saveBinding = new CommandBinding(CommandSave, SaveButton_Click);
+            CommandBinding saveBinding = new CommandBinding(CommandSave, SaveButton_Click, (s, e) => e.CanExecute = !IsReadOnly);
             CommandBindings.Add(saveBinding);
             SaveButton.Command = CommandSave;
 
