@@ -91,7 +91,7 @@ namespace CyraRex.Handler
         {
             // Save, Cancel and Apply are routed commands so the key gestures below and the buttons
             // run the same handlers.
-            var commandbindingSave = new CommandBinding(CommandSave, SaveButton_Click);
+            var commandbindingSave = new CommandBinding(CommandSave, SaveButton_Click, (s, e) => e.CanExecute = !IsReadOnly);
             CommandBindings.Add(commandbindingSave);
             SaveButton.Command = CommandSave;
 
