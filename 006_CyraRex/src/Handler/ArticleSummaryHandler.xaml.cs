@@ -180,9 +180,9 @@ namespace CyraRex.Handler
         public void HandleCommandBindings()
         {
             // Save command
-            CommandBinding bindCmdSave = new CommandBinding(CommandSave, SaveButton_Click);
-            SaveButton.Command = CommandSave;
+            CommandBinding bindCmdSave = new CommandBinding(CommandSave, SaveButton_Click, (s, e) => e.CanExecute = SaveButton.IsEnabled);
             CommandBindings.Add(bindCmdSave);
+            SaveButton.Command = CommandSave;
 
             // Cancel command
             CommandBinding bindCmdCancel = new CommandBinding(CommandCancel, CancelButton_Click);
