@@ -83,7 +83,7 @@ namespace CyraRex.Handler
 
         public void HandleCommandBindings()
         {
-            CommandBinding cbSave = new CommandBinding(this.CommandSave, SaveButton_Click);
+            CommandBinding cbSave = new CommandBinding(this.CommandSave, SaveButton_Click, (s, e) => e.CanExecute = !this.IsReadOnly);
             this.CommandBindings.Add(cbSave);
             SaveButton.Command = this.CommandSave;
             CommandBinding cbCancel = new CommandBinding(this.CommandCancel, CancelButton_Click);
