@@ -307,6 +307,7 @@ namespace CyraRex.Handler
             }
             catch (Exception exc)
             {
+                _positionsChanging = false;
                 exc.Log(CurrentStorable);
             }
         }
