@@ -63,7 +63,7 @@ namespace CyraRex.Handler
 
         public void HandleCommandBindings()
         {
-            CommandBinding commandBindingSave = new CommandBinding(CommandSave, ButtonSave_Click);
+            CommandBinding commandBindingSave = new CommandBinding(CommandSave, ButtonSave_Click, (s, e) => e.CanExecute = !IsReadOnly);
             CommandBindings.Add(commandBindingSave);
             ButtonSave.Command = CommandSave;
 
