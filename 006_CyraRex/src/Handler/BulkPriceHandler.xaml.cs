@@ -72,7 +72,7 @@ namespace CyraRex.Handler
         public void HandleCommandBindings()
         {
             CommandBinding commandBinding;
-            commandBinding = new CommandBinding(CommandSave, ButtonSave_Click);
+            commandBinding = new CommandBinding(CommandSave, ButtonSave_Click, (s, e) => e.CanExecute = !IsReadOnly);
             CommandBindings.Add(commandBinding);
             ButtonSave.Command = CommandSave;
 
