@@ -57,7 +57,7 @@ namespace CyraRex.Handler
 
         public void HandleCommandBindings()
         {
-            var commandBinding = new CommandBinding(CommandSave, ButtonSave_Click);
+            var commandBinding = new CommandBinding(CommandSave, ButtonSave_Click, (s, e) => e.CanExecute = !IsReadOnly);
             CommandBindings.Add(commandBinding);
             ButtonSave.Command = CommandSave;
 
