@@ -75,7 +75,7 @@ namespace CyraRex.Handler
 
         public void HandleCommandBindings()
         {
-            CommandBinding commandSave = new CommandBinding(CommandSave, ButtonSave_Click);
+            CommandBinding commandSave = new CommandBinding(CommandSave, ButtonSave_Click, (s, e) => e.CanExecute = !IsReadOnly);
 
             this.CommandBindings.Add(commandSave);
 
