@@ -77,7 +77,7 @@ namespace CyraRex.Handler
 
         public void HandleCommandBindings()
         {
-            CommandBinding cbSave = new CommandBinding(CommandSave, ButtonSave_Click);
+            CommandBinding cbSave = new CommandBinding(CommandSave, ButtonSave_Click, (s, e) => e.CanExecute = !IsReadOnly);
             base.CommandBindings.Add(cbSave);
             ButtonSave.Command = CommandSave;
 
