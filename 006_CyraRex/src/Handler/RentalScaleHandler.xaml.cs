@@ -65,7 +65,7 @@ namespace CyraRex.Handler
             this.CommandBindings.Add(commandButtonDeleteDayFactor);
             ButtonDeleteDayFactor.Command = CommandDeleteDayFactor;
 
-            var commandButtonSave = new CommandBinding(CommandSave, ButtonSave_Click);
+            var commandButtonSave = new CommandBinding(CommandSave, ButtonSave_Click, (s, e) => e.CanExecute = ButtonSave.IsEnabled);
             this.CommandBindings.Add(commandButtonSave);
             ButtonSave.Command = CommandSave;
 
