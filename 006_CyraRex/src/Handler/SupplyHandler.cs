@@ -292,7 +292,7 @@ namespace CyraRex.Handler {
       this.CommandBindings.Add(bindingCurrency);
       ImageCurrencyCalcImage.Command = CommandCurrency;
 
-      CommandBinding bindingSave = new CommandBinding(CommandSave, SaveButton_Click);
+      CommandBinding bindingSave = new CommandBinding(CommandSave, SaveButton_Click, (s, e) => e.CanExecute = !IsReadOnly);
       SaveButton.Command = CommandSave;
       this.CommandBindings.Add(bindingSave);
       CommandBinding bindingCancel = new CommandBinding(CommandCancel, CancelButton_Click);
