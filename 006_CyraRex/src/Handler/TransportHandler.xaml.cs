@@ -51,7 +51,7 @@ namespace CyraRex.Handler
 
         private void HandleCommandBindings()
         {
-            CommandBinding saveCommand = new CommandBinding(SaveEvent, SaveEventExecuted);
+            CommandBinding saveCommand = new CommandBinding(SaveEvent, SaveEventExecuted, (s, e) => e.CanExecute = !IsReadOnly);
             this.CommandBindings.Add(saveCommand);
             SaveButton.Command = SaveEvent;
 
