@@ -78,7 +78,7 @@ namespace CyraRex.Handler
         {
             #region Save
 
-            CommandBinding cmBnd_Save = new CommandBinding(CommandSave, ButtonSave_Click);
+            CommandBinding cmBnd_Save = new CommandBinding(CommandSave, ButtonSave_Click, (s, e) => e.CanExecute = !IsReadOnly);
             this.CommandBindings.Add(cmBnd_Save);
             ButtonSave.Command = CommandSave;
             #endregion
