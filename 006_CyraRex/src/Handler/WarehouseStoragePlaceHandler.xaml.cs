@@ -139,7 +139,7 @@ namespace CyraRex.Handler
 
         public void HandleCommandBindings()
         {
-            CommandBinding cSave = new CommandBinding(CommandSave, ButtonSave_Click);
+            CommandBinding cSave = new CommandBinding(CommandSave, ButtonSave_Click, (s, e) => e.CanExecute = !IsReadOnly);
             this.CommandBindings.Add(cSave);
             this.ButtonSave.Command = this.CommandSave;
 
