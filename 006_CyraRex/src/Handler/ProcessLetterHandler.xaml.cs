@@ -184,7 +184,7 @@ namespace CyraRex.Handler
         }
         public void HandleCommandBindings()
         {
-            CommandBinding saveCommandBinding = new CommandBinding(CommandSave, SaveButton_Click);
+            CommandBinding saveCommandBinding = new CommandBinding(CommandSave, SaveButton_Click, (s, e) => e.CanExecute = !IsReadOnly);
             CommandBindings.Add(saveCommandBinding);
             SaveButton.Command = CommandSave;
 
