@@ -262,7 +262,7 @@ namespace CyraRex.Handler
             this.ButtonMovePositionRight.Command = CommandMovePositionRight;
 
             //Save
-            var cbSave = new CommandBinding(CommandSave, CommandSave_Executed);
+            var cbSave = new CommandBinding(CommandSave, CommandSave_Executed, (s, e) => e.CanExecute = !IsReadOnly);
             this.CommandBindings.Add(cbSave);
             this.ButtonSave.Command = CommandSave;
 
