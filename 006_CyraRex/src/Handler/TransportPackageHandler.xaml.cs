@@ -118,7 +118,7 @@ namespace CyraRex.Handler
         }
         private void HandleCommandBindings()
         {
-            var cb = new CommandBinding(CommandSave, CommandSave_Executed);
+            var cb = new CommandBinding(CommandSave, CommandSave_Executed, (s, e) => e.CanExecute = !IsReadOnly);
             CommandBindings.Add(cb);
             ButtonSave.Command = CommandSave;
 
@@ -185,6 +185,7 @@ namespace CyraRex.Handler
 
         public void EnableReadOnlyForm(bool readOnly, string message)
         {
+            IsReadOnly = readOnly;
             ImagesUserControl.EnableReadOnlyForm(readOnly, message);
 
             TextBoxName.IsReadOnly = readOnly;
