@@ -283,13 +283,11 @@ namespace IxriNo.DataWarehouse.Models.Enum
             DisplayName = Configuration.Instance.TranslationCollection.GetTranslation("NotificationProcessReturnDeliveryOverDueAutomation")
         };
 
-        /// <summary>
-        /// This entry sets no DisplayName, so it keeps whatever the base type gives it.
-        /// </summary>
         public static SettingsReminderSettingName PausedPartialRuntimeInvoice = new SettingsReminderSettingName
         {
             _value = PAUSED_PARTIAL_RUNTIME_INVOICE,
-            NumericValue = 28
+            NumericValue = 28,
+            DisplayName = Configuration.Instance.TranslationCollection.GetTranslation("PausedPartialRuntimeInvoice")
         };
 
         /// <summary>
