@@ -133,9 +133,11 @@ namespace IxriNo.DataWarehouse.Models.Storable.Generator
                 if (_dirtyProperties[i])
                 {
                     var path = PropertyIndexController.PropertyIndexToNameCache[GetType()][i];
-                    // If no old value was stored, GetOldValue returns null and null is written
-                    // back.
-                    this.SetPropertyByPath(path, GetOldValue(path));
+                    // A property with no stored old value keeps its value.
+                    if (_oldValues.ContainsKey(i))
+                    {
+                        this.SetPropertyByPath(path, GetOldValue(path));
+                    }
                     _oldValues.Remove(i);
                 }
             }
