@@ -41,7 +41,7 @@ namespace IxriNo.DataWarehouse.Models
                 // Detaches the old children before replacing, so they don't keep a stale parent.
                 if (this._children != null && this._children.Count > 0)
                 {
-                    foreach (ITreeNode<T> child in this._children)
+                    foreach (ITreeNode<T> child in this._children.ToList())
                     {
                         child.Parent = null;
                     }
@@ -386,9 +386,8 @@ namespace IxriNo.DataWarehouse.Models
         public bool Contains(T item)
         {
             bool found = false;
-            // Checks children and descendants but not this node's own value; a child with a null
-            // Value makes Equals throw.
-            if (this.Children.FirstOrDefault(c => c.Value.Equals(item)) != null)
+            // Checks children and descendants but not this node's own value.
+            if (this.Children.FirstOrDefault(c => EqualityComparer<T>.Default.Equals(c.Value, item)) != null)
             {
                 found = true;
             }
@@ -454,7 +453,7 @@ namespace IxriNo.DataWarehouse.Models
             // otherwise each child is tried.
             if (this.Contains(item))
             {
-                found = this.Children.Remove(this.Children.FirstOrDefault(c => c.Value.Equals(item)));
+                found = this.Children.Remove(this.Children.FirstOrDefault(c => EqualityComparer<T>.Default.Equals(c.Value, item)));
             }
             else
             {
