@@ -168,6 +168,27 @@ namespace CyraRex.Tests
         }
 
         [Fact]
+        public void ChildListSetToNullIsSavedAndItsStoredChildrenAreSoftDeleted()
+        {
+            _controller.Save(new StoredItem { Name = "tent", Parts = new List<StoredPart> { new StoredPart { Name = "pole" } } });
+
+            var reader = StoringDb.Controller(_errors);
+            var parts = new Dictionary<object, object>();
+            reader.RegisterIdentityMap(typeof(StoredPart), new DelegateIdentityMap
+            {
+                GetMethod = key => parts.GetValueOrDefault(key),
+                HasKeyMethod = key => parts.ContainsKey(key),
+                AddMethod = part => parts[((StoredPart)part).Hashcode] = part,
+            });
+            var loaded = Assert.Single(Load(x => x.Name == "tent", reader));
+            Assert.Equal("pole", Assert.Single(loaded.Parts).Name);
+            loaded.Parts = null;
+            reader.Save(loaded);
+            Assert.Empty(_errors);
+            Assert.Equal(1, Convert.ToInt32(StoringDb.Scalar("SELECT IsDeleted FROM test_storing_parts WHERE Name = 'pole'")));
+        }
+
+        [Fact]
         public void ExpressionFilterComparisonsAndBoolConstantGiveRightSqlAndRows()
         {
             Assert.Equal("(((`Quantity` < '5') AND (`Active` = 1)) AND NOT `IsDeleted`)",
