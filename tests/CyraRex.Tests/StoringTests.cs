@@ -6,6 +6,7 @@ using System.Linq.Expressions;
 using System.Runtime.CompilerServices;
 using IxriNo.Core.Storing;
 using IxriNo.Core.Storing.Attributes;
+using IxriNo.Core.Storing.Controller;
 using IxriNo.Core.Storing.Interfaces;
 using IxriNo.Core.Storing.Models;
 using MySqlConnector;
@@ -207,6 +208,19 @@ namespace CyraRex.Tests
             // A storable compared with a reference property goes in as its identifier.
             Assert.Equal("c", Names(x => x.Related == a));
             Assert.Empty(_errors);
+        }
+
+        [Fact]
+        public void ColumnIsReadByItsNameInEachResultSetOfOneReader()
+        {
+            using var connection = new MySqlConnection(StoringDb.ConnectionString);
+            connection.Open();
+            using var command = new MySqlCommand("SELECT 'deck' AS Name, 'stage' AS Owner; SELECT 'stage' AS Owner, 'rail' AS Name", connection);
+            using var reader = command.ExecuteReader();
+            Assert.True(reader.Read());
+            Assert.Equal("deck", ReaderConversion.ToString(reader, "Name"));
+            Assert.True(reader.NextResult() && reader.Read());
+            Assert.Equal("rail", ReaderConversion.ToString(reader, "Name"));
         }
     }
 }
