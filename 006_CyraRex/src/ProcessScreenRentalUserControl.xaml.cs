@@ -39,6 +39,7 @@ namespace CyraRex
         private int _processInLateIndex;
         private List<Process> _processesInLate = new List<Process>();
         private bool _isFirstRun = true;
+        private DispatcherTimer _dispatcherTimer;
         public string Identification { get; set; }
 
         /// <summary>
@@ -57,6 +58,8 @@ namespace CyraRex
             this._dataCollection = dataCollection;
             this._threadUtilities = threadUtilities;
             this.Identification = identification;
+            this.Loaded += (s, e) => this._dispatcherTimer?.Start();
+            this.Unloaded += (s, e) => this._dispatcherTimer?.Stop();
 
             this.TranslateControls();
             // The article-type combobox is filled straight away, unlike the warehouse and
@@ -85,6 +88,7 @@ namespace CyraRex
                     this.ComboBoxFilterProductionType.SelectedItems = _dataCollection.Configuration.ProcessScreenRentalUserControlFilterProductionTypes?.Select(wh => dataCollection.ProductionTypeCollection[wh]).Where(w => w != null).Distinct().ToList();
 
                     var dispatcherTimer = new DispatcherTimer();
+                    this._dispatcherTimer = dispatcherTimer;
                     dispatcherTimer.Tick += new EventHandler(dispatcherTimer_Tick);
                     // The configured interval is in whole seconds. Each tick first advances the
                     // page of every grid and then rebuilds all lists.
@@ -210,11 +214,11 @@ namespace CyraRex
                                                                          p.ProcessVariation == ProcessVariation.Order)
                                                                          && (p.ProcessStatus == null
                                                                          || (p.ProcessStatus.Value != "FINISHED" && p.ProcessStatus.Value != "RETRIEVED" && p.ProcessStatus.Value != "SENT"
-                                                                         && p.ProcessStatus.Value != "DIRECT_DELIVERY"
+                                                                         && p.ProcessStatus.Value != "DIRECT_DELIVERY"))
                                                                          && (selectedWarehouses.Count == 0 || selectedWarehouses.Contains(p.SourceWarehouse))
                                                                          && (selectedProductionTypes.Count == 0 || selectedProductionTypes.Contains(p.EventProductionType))
                                                                          && (p.Project == null || p.Project.ProjectType != ProjectType.Billing)
-                                                                         && (p.Project == null || !p.Project.ActivateReleaseWorkflowForStorageMonitors || p.ReleasedForStorageMonitors))))
+                                                                         && (p.Project == null || !p.Project.ActivateReleaseWorkflowForStorageMonitors || p.ReleasedForStorageMonitors))
                                                                          .ToList();
 
                 // The configuration list is passed by ref and replaced with the numeric values of
@@ -255,7 +259,7 @@ namespace CyraRex
                 this._processesOutNextBusinessDay = comingProcesses.Where(p => p.FirstWorkingDay?.Date == nextDay || (_dataCollection.IxriNoSettings.RentalWithoutWorkingDays && p.DeliveryDate == nextDay)).ToList();
                 this._processesInToday = comingProcesses.Where(p => p.LastWorkingDay.HasValue && p.LastWorkingDay.Value.Date == today).ToList();
                 this._processesInNextBusinessDay = comingProcesses.Where(p => p.LastWorkingDay.HasValue && p.LastWorkingDay.Value.Date == nextDay).ToList();
-                this._processesInLate = comingProcesses.Where(p => p.LastWorkingDay.HasValue && p.LastWorkingDay.Value < DateTime.Now).ToList();
+                this._processesInLate = comingProcesses.Where(p => p.LastWorkingDay.HasValue && p.LastWorkingDay.Value < today).ToList();
 
                 // Each grid gets only the current page of its list, sized by
                 // ProcessScreenRentalItemsToShow. Items.Refresh makes the grid redraw even when

@@ -6,6 +6,7 @@ using System.Linq.Expressions;
 using System.Runtime.CompilerServices;
 using IxriNo.Core.Storing;
 using IxriNo.Core.Storing.Attributes;
+using IxriNo.Core.Storing.Controller;
 using IxriNo.Core.Storing.Interfaces;
 using IxriNo.Core.Storing.Models;
 using MySqlConnector;
@@ -168,6 +169,27 @@ namespace CyraRex.Tests
         }
 
         [Fact]
+        public void ChildListSetToNullIsSavedAndItsStoredChildrenAreSoftDeleted()
+        {
+            _controller.Save(new StoredItem { Name = "tent", Parts = new List<StoredPart> { new StoredPart { Name = "pole" } } });
+
+            var reader = StoringDb.Controller(_errors);
+            var parts = new Dictionary<object, object>();
+            reader.RegisterIdentityMap(typeof(StoredPart), new DelegateIdentityMap
+            {
+                GetMethod = key => parts.GetValueOrDefault(key),
+                HasKeyMethod = key => parts.ContainsKey(key),
+                AddMethod = part => parts[((StoredPart)part).Hashcode] = part,
+            });
+            var loaded = Assert.Single(Load(x => x.Name == "tent", reader));
+            Assert.Equal("pole", Assert.Single(loaded.Parts).Name);
+            loaded.Parts = null;
+            reader.Save(loaded);
+            Assert.Empty(_errors);
+            Assert.Equal(1, Convert.ToInt32(StoringDb.Scalar("SELECT IsDeleted FROM test_storing_parts WHERE Name = 'pole'")));
+        }
+
+        [Fact]
         public void ExpressionFilterComparisonsAndBoolConstantGiveRightSqlAndRows()
         {
             Assert.Equal("(((`Quantity` < '5') AND (`Active` = 1)) AND NOT `IsDeleted`)",
@@ -186,6 +208,19 @@ namespace CyraRex.Tests
             // A storable compared with a reference property goes in as its identifier.
             Assert.Equal("c", Names(x => x.Related == a));
             Assert.Empty(_errors);
+        }
+
+        [Fact]
+        public void ColumnIsReadByItsNameInEachResultSetOfOneReader()
+        {
+            using var connection = new MySqlConnection(StoringDb.ConnectionString);
+            connection.Open();
+            using var command = new MySqlCommand("SELECT 'deck' AS Name, 'stage' AS Owner; SELECT 'stage' AS Owner, 'rail' AS Name", connection);
+            using var reader = command.ExecuteReader();
+            Assert.True(reader.Read());
+            Assert.Equal("deck", ReaderConversion.ToString(reader, "Name"));
+            Assert.True(reader.NextResult() && reader.Read());
+            Assert.Equal("rail", ReaderConversion.ToString(reader, "Name"));
         }
     }
 }

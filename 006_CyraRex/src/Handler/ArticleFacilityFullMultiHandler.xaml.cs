@@ -118,7 +118,7 @@ namespace CyraRex.Handler
         /// </summary>
         public void HandleCommandBindings()
         {
-            CommandBinding cbs = new CommandBinding(CommandSave, SaveButton_Click);
+            CommandBinding cbs = new CommandBinding(CommandSave, SaveButton_Click, (s, e) => e.CanExecute = !IsReadOnly);
             this.CommandBindings.Add(cbs);
             SaveButton.Command = CommandSave;
 
@@ -427,9 +427,11 @@ namespace CyraRex.Handler
                             // then locked and switched to Edit mode.
                             if ((TabItem)e.RemovedItems[0] == TabItemGeneral && TabGeneralIsValid(ref errorMessage) && _editMode == IxriNo.DataWarehouse.Models.Enum.EditMode.Create)
                             {
-                                Save();
-                                UpdateAfterFirstSave();
-                                AugmentForm(_article);
+                                if (Save())
+                                {
+                                    UpdateAfterFirstSave();
+                                    AugmentForm(_article);
+                                }
                             }
                         }
                     }
@@ -605,9 +607,9 @@ namespace CyraRex.Handler
                 summary.DirectoryDocumentPath);
             // When the directory path changes, the file paths of SharePoint and directory
             // documents are rebased by string replace. For example, a path under "A\X" becomes
-            // "B\X" when the path changes from "A" to "B". An empty old path would make Replace
-            // throw.
-            if (oldDirectoryDocumentPath != summary.DirectoryDocumentPath)
+            // "B\X" when the path changes from "A" to "B". Nothing is rebased when the old path
+            // is empty.
+            if (!string.IsNullOrEmpty(oldDirectoryDocumentPath) && oldDirectoryDocumentPath != summary.DirectoryDocumentPath)
             {
                 foreach (Document doc in summary.Documents)
                 {

@@ -83,7 +83,7 @@ namespace CyraRex.Handler
 
         public void HandleCommandBindings()
         {
-            CommandBinding saveCommandBinding = new CommandBinding(CommandSave, SaveButton_Click);
+            CommandBinding saveCommandBinding = new CommandBinding(CommandSave, SaveButton_Click, (s, e) => e.CanExecute = !IsReadOnly);
             this.CommandBindings.Add(saveCommandBinding);
             SaveButton.Command = CommandSave;
 
@@ -541,7 +541,7 @@ namespace CyraRex.Handler
             string originalPath = article.DirectoryDocumentPath;
             article.DirectoryDocumentPath = DirectoryDocumentController.GetDirectoryDocumentPath(_dataCollection, rootFolder, topFolder, DirectoryDocumentsUserControl.SelectedPath, DirectoryDocumentsUserControl.SharepointController, article.DirectoryDocumentPath);
 
-            if (originalPath != article.DirectoryDocumentPath)
+            if (!string.IsNullOrEmpty(originalPath) && originalPath != article.DirectoryDocumentPath)
             {
                 foreach (Document doc in article.Documents)
                 {

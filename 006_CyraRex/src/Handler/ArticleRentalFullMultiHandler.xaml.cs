@@ -108,7 +108,7 @@ namespace CyraRex.Handler
 
         public void HandleCommandBindings()
         {
-            CommandBinding CMBSave = new CommandBinding(CommandSave, new ExecutedRoutedEventHandler(this.SaveButton_Click));
+            CommandBinding CMBSave = new CommandBinding(CommandSave, new ExecutedRoutedEventHandler(this.SaveButton_Click), (s, e) => e.CanExecute = !this.IsReadOnly);
             this.CommandBindings.Add(CMBSave);
             this.SaveButton.Command = CommandSave;
 
@@ -425,9 +425,9 @@ namespace CyraRex.Handler
             var selectedArticleVariation = this.ArticleHandlerDefinitionUserControl.ArticleVariationComboBox.SelectedItem as ArticleVariation;
             if (selectedArticleVariation != null)
             {
-                // This condition is always true at this point, because the cast above already
-                // proved SelectedItem is non-null. The else branch therefore never runs.
-                if (this.ArticleHandlerDefinitionUserControl.ArticleVariationComboBox.SelectedItem != null)
+                // Containers show the Pieces tab and the container dimensions; every other
+                // variation shows the stock tab instead.
+                if (selectedArticleVariation == IxriNo.DataWarehouse.Models.Enum.ArticleVariation.Container)
                 {
                     if (selectedArticleVariation == IxriNo.DataWarehouse.Models.Enum.ArticleVariation.Container)
                     {
@@ -562,12 +562,14 @@ namespace CyraRex.Handler
                         }
                         else if (tabItemRemoved == this.TabItemGeneral && this.TabGeneralIsValid(ref errorMessage) && _editMode == EditMode.New)
                         {
-                            this.Save();
-                            // Must run after Save, because LockWindow needs the stored summary.
-                            // Edit mode then keeps this branch from saving again on later tab
-                            // switches.
-                            this.UpdateAfterFirstSave();
-                            this.AugmentForm(_summary);
+                            // Must run after a successful Save, because LockWindow needs the
+                            // stored summary. Edit mode then keeps this branch from saving again
+                            // on later tab switches.
+                            if (this.Save())
+                            {
+                                this.UpdateAfterFirstSave();
+                                this.AugmentForm(_summary);
+                            }
                         }
                     }
 
@@ -737,7 +739,7 @@ namespace CyraRex.Handler
             // documents are rewritten by replacing the old path prefix. For example, "X/Old/a.pdf"
             // becomes "X/New/a.pdf" when oldPath is "X/Old". Each rewritten document is flagged as
             // changed so it is stored again.
-            if (oldPath != summary.DirectoryDocumentPath)
+            if (!string.IsNullOrEmpty(oldPath) && oldPath != summary.DirectoryDocumentPath)
             {
                 foreach (var document in summary.Documents)
                 {

@@ -131,7 +131,7 @@ namespace CyraRex.Handler
         public void HandleCommandBindings()
         {
             // save button
-            CommandBinding BindingSave = new CommandBinding(CommandSave, SaveButton_Click);
+            CommandBinding BindingSave = new CommandBinding(CommandSave, SaveButton_Click, (s, e) => e.CanExecute = !IsReadOnly);
             this.CommandBindings.Add(BindingSave);
             SaveButton.Command = CommandSave;
 
@@ -621,12 +621,13 @@ namespace CyraRex.Handler
                         else if (((TabItem)e.RemovedItems[0] == TabItemGeneral) && TabGeneralIsValid(ref errorMessage) && _editMode == EditMode.New)
                         {
                             // save current storable
-                            Save();
+                            if (Save())
+                            {
+                                //update after first saving
+                                UpdateAfterFirstSave();
 
-                            //update after first saving
-                            UpdateAfterFirstSave();
-
-                            AugmentForm(_currentStorable);
+                                AugmentForm(_currentStorable);
+                            }
                         }
                     }                    
 

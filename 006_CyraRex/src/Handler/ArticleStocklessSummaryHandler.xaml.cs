@@ -91,7 +91,7 @@ namespace CyraRex.Handler
         {
             // Save, Cancel and Apply are routed commands so the key gestures below and the buttons
             // run the same handlers.
-            var commandbindingSave = new CommandBinding(CommandSave, SaveButton_Click);
+            var commandbindingSave = new CommandBinding(CommandSave, SaveButton_Click, (s, e) => e.CanExecute = !IsReadOnly);
             CommandBindings.Add(commandbindingSave);
             SaveButton.Command = CommandSave;
 
@@ -634,7 +634,7 @@ namespace CyraRex.Handler
                         DirectoryDocumentsUserControl.SelectedPath, 
                         DirectoryDocumentsUserControl.SharepointController,
                         summary.DirectoryDocumentPath);
-            if (originalDocumentPath != summary.DirectoryDocumentPath)
+            if (!string.IsNullOrEmpty(originalDocumentPath) && originalDocumentPath != summary.DirectoryDocumentPath)
             {
                 foreach (var d in summary.Documents)
                 {

@@ -292,7 +292,7 @@ namespace CyraRex.Handler {
       this.CommandBindings.Add(bindingCurrency);
       ImageCurrencyCalcImage.Command = CommandCurrency;
 
-      CommandBinding bindingSave = new CommandBinding(CommandSave, SaveButton_Click);
+      CommandBinding bindingSave = new CommandBinding(CommandSave, SaveButton_Click, (s, e) => e.CanExecute = !IsReadOnly);
       SaveButton.Command = CommandSave;
       this.CommandBindings.Add(bindingSave);
       CommandBinding bindingCancel = new CommandBinding(CommandCancel, CancelButton_Click);
@@ -956,7 +956,9 @@ namespace CyraRex.Handler {
         if (IsInitialized) {
           CurrencyCalculator currencyCalculator = new CurrencyCalculator(_dataCollection, ((Currency)ComboBoxCurrency.SelectedItem),
                                                                            _dataCollection.IxriNoSettings.DefaultCurrency, _currencyExchangeFactor, listPrice);
-          currencyCalculator.Owner = this;
+          if (IsLoaded) {
+            currencyCalculator.Owner = this;
+          }
           currencyCalculator.ShowDialog();
           // When the calculator is cancelled, the previous factor stays in place.
           if (currencyCalculator.Saved) {

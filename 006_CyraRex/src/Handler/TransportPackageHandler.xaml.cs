@@ -118,7 +118,7 @@ namespace CyraRex.Handler
         }
         private void HandleCommandBindings()
         {
-            var cb = new CommandBinding(CommandSave, CommandSave_Executed);
+            var cb = new CommandBinding(CommandSave, CommandSave_Executed, (s, e) => e.CanExecute = !IsReadOnly);
             CommandBindings.Add(cb);
             ButtonSave.Command = CommandSave;
 
@@ -185,6 +185,7 @@ namespace CyraRex.Handler
 
         public void EnableReadOnlyForm(bool readOnly, string message)
         {
+            IsReadOnly = readOnly;
             ImagesUserControl.EnableReadOnlyForm(readOnly, message);
 
             TextBoxName.IsReadOnly = readOnly;
@@ -338,7 +339,9 @@ namespace CyraRex.Handler
                 {
                     // DeadWeight starts the sum so the package's own share stays out of the
                     // spread; without it the positions would take the whole entered weight.
-                    var sumOfWeights = CurrentStorable.DeadWeight;
+                    // A template picked in this session supplies the dead weight before it is
+                    // stored on the package.
+                    var sumOfWeights = _selectedTemplate != null ? _selectedTemplate.DeadWeight : CurrentStorable.DeadWeight;
                     foreach (var position in CurrentStorable.Positions)
                     {
                         if(position.ChargedAmount > 0 && position.ArticleSummary != null)
