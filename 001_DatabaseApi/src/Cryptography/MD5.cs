@@ -9,16 +9,7 @@ namespace DatabaseApi.Cryptography
         public static string GetMD5Hash(string input)
         {
             // Returns the MD5 hash of the UTF-8 bytes of the input as a 32-character lowercase hex string.
-            using (var md5 = global::System.Security.Cryptography.MD5.Create())
-            {
-                var hashBytes = md5.ComputeHash(Encoding.UTF8.GetBytes(input));
-                var builder = new StringBuilder(hashBytes.Length * 2);
-                foreach (var b in hashBytes)
-                {
-                    builder.Append(b.ToString("x2"));
-                }
-                return builder.ToString();
-            }
+            return Convert.ToHexStringLower(global::System.Security.Cryptography.MD5.HashData(Encoding.UTF8.GetBytes(input)));
         }
 
         public static string GetSalt(int length)
