@@ -46,27 +46,20 @@ namespace IxriNo.Core.Synchronization.Controller
                 // matched the stored row.
                 if (storableArgs.AffectedRows == 0)
                 {
-                    try
-                    {
-                        // Required, but unknown properties like the changed date should not be in the CommandText, but should be featured via the Hashcode-Property
-                        // Can occur via api request even when data was send via storable-sync
-                        var newLine = Activator.CreateInstance(storableArgs.Storable.GetType());
-                        // Only the Hashcode is copied onto the fresh instance, so Load fetches the
-                        // row as it is now stored rather than any value of the conflicting item.
-                        newLine.SetPropertyByPath("Hashcode", storableArgs.Storable.GetPropertyByPath("Hashcode"));
+                    // Required, but unknown properties like the changed date should not be in the CommandText, but should be featured via the Hashcode-Property
+                    // Can occur via api request even when data was send via storable-sync
+                    var newLine = Activator.CreateInstance(storableArgs.Storable.GetType());
+                    // Only the Hashcode is copied onto the fresh instance, so Load fetches the
+                    // row as it is now stored rather than any value of the conflicting item.
+                    newLine.SetPropertyByPath("Hashcode", storableArgs.Storable.GetPropertyByPath("Hashcode"));
 
-                        storableArgs.CurrentController.Load(newLine);
-                        // Merging writes the reloaded change time into the item and its old value,
-                        // so the following Save builds its condition from the current stored time.
-                        MergeData(newLine, storableArgs.Storable);
-                        // Saving runs these handlers again; a further conflict reloads and merges
-                        // again, repeating as long as updates keep losing.
-                        storableArgs.CurrentController.Save(storableArgs.Storable);
-                    }
-                    catch (Exception)
-                    {
-                        throw;
-                    }
+                    storableArgs.CurrentController.Load(newLine);
+                    // Merging writes the reloaded change time into the item and its old value,
+                    // so the following Save builds its condition from the current stored time.
+                    MergeData(newLine, storableArgs.Storable);
+                    // Saving runs these handlers again; a further conflict reloads and merges
+                    // again, repeating as long as updates keep losing.
+                    storableArgs.CurrentController.Save(storableArgs.Storable);
                 }
             }
         }
