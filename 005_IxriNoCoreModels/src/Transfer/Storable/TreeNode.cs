@@ -265,11 +265,8 @@ namespace IxriNo.Core.Models.Transfer.Storable
 
         public void Add(T item)
         {
-            var node = new TreeNode<T>(item, this, null);
-            if (!Children.Contains(node))
-            {
-                Children.Add(node);
-            }
+            // The new node's constructor sets its Parent to this, which adds it to Children.
+            new TreeNode<T>(item, this, null);
         }
         public void AddNode(ITreeNode<T> item)
         {
