@@ -431,7 +431,9 @@ namespace CyraRex.Handler
         }
         private bool SaveDirectoryDocuments(ArticleSummary summary)
         {
-            string previousPath = summary.DirectoryDocumentPath;
+            // The old path is kept so that, if the directory changes, the file paths of linked
+            // documents can be moved from the old folder to the new one.
+            string oldPath = summary.DirectoryDocumentPath;
             summary.DirectoryDocumentPath = this.DirectoryDocumentsUserControl.SelectedPath;
 
             foreach (Document doc in this.DirectoryDocumentsUserControl.Documents)
@@ -464,9 +466,6 @@ namespace CyraRex.Handler
                                                                        summary.NameAndNumberPathOptimized);
             }
 
-            // The old path is kept so that, if the directory changes, the file paths of linked
-            // documents can be moved from the old folder to the new one.
-            string oldPath = previousPath;
             summary.DirectoryDocumentPath = DirectoryDocumentController.GetDirectoryDocumentPath(_dataCollection, sharepointPath, folderSortCode, this.DirectoryDocumentsUserControl.SelectedPath,
                                                                                                       this.DirectoryDocumentsUserControl.SharepointController, summary.DirectoryDocumentPath);
 
