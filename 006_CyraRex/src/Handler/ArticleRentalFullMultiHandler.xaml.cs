@@ -429,12 +429,9 @@ namespace CyraRex.Handler
                 // variation shows the stock tab instead.
                 if (selectedArticleVariation == IxriNo.DataWarehouse.Models.Enum.ArticleVariation.Container)
                 {
-                    if (selectedArticleVariation == IxriNo.DataWarehouse.Models.Enum.ArticleVariation.Container)
-                    {
-                        this.TabItemPieces.Visibility = Visibility.Visible;
-                        this.TabItemSellingStock.Visibility = System.Windows.Visibility.Collapsed;
-                        ArticleHandlerDimensionsUserControl.RefreshUIForContainer(true);
-                    }
+                    this.TabItemPieces.Visibility = Visibility.Visible;
+                    this.TabItemSellingStock.Visibility = System.Windows.Visibility.Collapsed;
+                    ArticleHandlerDimensionsUserControl.RefreshUIForContainer(true);
                 }
                 else
                 {
