@@ -280,7 +280,7 @@ namespace CyraRex.Handler
                     StoringProcessor.HandleStorable(createdDeliveryNote);
                 }
                 // convert to invoice (if person has monthly invoice = false)
-                var person = _processConfirmation.Person != null ? _dataCollection.GetPerson(_processConfirmation.Person.SourceHashcode, true) ?? _processConfirmation.Person : null;
+                var person = _dataCollection.GetPerson(_processConfirmation.Person?.SourceHashcode, true) ?? _processConfirmation.Person;
                 // An invoice is created here only for customers without a monthly invoice.
                 // Monthly-invoice customers get only the delivery note from this step.
                 if (person?.MonthlyInvoice != true)
@@ -327,7 +327,7 @@ namespace CyraRex.Handler
             // data collection is tried first, using the source hashcode, and the process's own
             // person is the fallback. A customer already replaced after editing is kept on every
             // later refresh.
-            _person ??= process.Person != null ? _dataCollection.GetPerson(process.Person.SourceHashcode, true) : null;
+            _person ??= _dataCollection.GetPerson(process.Person?.SourceHashcode, true);
             _person ??= process.Person;
 
             if (_processConfirmation != null)

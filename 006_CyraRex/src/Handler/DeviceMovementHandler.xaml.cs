@@ -1080,7 +1080,7 @@ namespace CyraRex.Handler
             {
                 TextBoxProcess.Text = _selectedProcess.ToString();
                 DateTimePickerBookingDate.SetDateTime(_selectedProcess.DeliveryDate != null ? _selectedProcess.DeliveryDate : _selectedProcess.Date);
-                Person inputPerson = process.Person != null ? _dataCollection.GetPerson(process.Person.SourceHashcode, true) : null;
+                Person inputPerson = _dataCollection.GetPerson(process.Person?.SourceHashcode, true);
                 this.SetSelectedPerson(inputPerson);
                 ButtonSelectPerson.IsEnabled = false;
             }
