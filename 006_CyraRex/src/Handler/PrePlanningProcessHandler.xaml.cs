@@ -901,7 +901,7 @@ namespace CyraRex.Handler
                 }
                 if (!e.Cancel && _process != null)
                 {
-                    if (_process != null && _process.SharepointController != null && _process.SharepointSyncInProgress == false)
+                    if (_process.SharepointController != null && _process.SharepointSyncInProgress == false)
                     {
                         _process.SharepointController.Logout();
                         _process.SharepointController = null;
