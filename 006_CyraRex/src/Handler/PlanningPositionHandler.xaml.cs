@@ -350,8 +350,6 @@ namespace CyraRex.Handler
                                 Saved = true;
                                 e.Cancel = false;
                             }
-                            else
-                                e.Cancel = true;
 
                         }
                         else if (result == MessageBoxResult.Cancel)
