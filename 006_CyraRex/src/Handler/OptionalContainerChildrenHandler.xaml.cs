@@ -131,7 +131,7 @@ namespace CyraRex.Handler
             try
             {
                 var textBox = sender as TextBox;
-                var position = textBox != null ? textBox.DataContext as Position : null;
+                var position = textBox?.DataContext as Position;
 
                 if (textBox != null && !string.IsNullOrEmpty(textBox.Uid))
                 {
@@ -210,16 +210,11 @@ namespace CyraRex.Handler
                             // example, 30 unbroken gives 40, and 95 gives 100.
                             ArticleSummaryEmploymentUserControl.DisplayData(_dataCollection, articleSummary, Math.Min(
                                 articleSummary.CountNotBroken + 10, 100), position.WorkingDays);
-                        }
-                        else
-                        {
-                            ArticleSummaryEmploymentUserControl.Visibility = Visibility.Hidden;
-                        }
 
-                        // Returns here so the control is not hidden again below. A service or
-                        // rental position with an excluded article type has it hidden above.
-                        FocusAmountTextBox();
-                        return;
+                            // Returns here so the control is not hidden again below.
+                            FocusAmountTextBox();
+                            return;
+                        }
                     }
                 }
 
