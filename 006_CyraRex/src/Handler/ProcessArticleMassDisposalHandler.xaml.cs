@@ -1076,7 +1076,7 @@ namespace CyraRex.Handler
             if (_processType.Value != "RENTALPROCESS" && _processType.Value != "SERVICEPROCESS")
             {
                 // special handling if only rental articles are displayed
-                if (_processVariation != ProcessVariation.Template && _types.Where(t => t != ArticleType.Undefined).Count() == 1 && _types.Contains(ArticleType.Rental))
+                if (_processVariation != ProcessVariation.Template && _types.Count(t => t != ArticleType.Undefined) == 1 && _types.Contains(ArticleType.Rental))
                 {
                     ExpanderDetails.IsExpanded = true;
                     ExpanderDetails.IsEnabled = true;
