@@ -91,13 +91,11 @@ namespace CyraRex.Resources
             Translate(dataCollection);
             RenderArticleTypes();
             RenderTrades();
-            // The variation list is built twice. This first call selects the passed variation when
-            // the list offers it. The second call below passes the same variation, so it keeps
-            // that selection. _isInitialized is still false here, so neither selection change
-            // runs the variation handler.
+            // The variation list selects the passed variation when the list offers it.
+            // _isInitialized is still false here, so the selection change does not run the
+            // variation handler.
             RenderArticleVariations(type, variation);
             RenderReleaseGroups();
-            RenderArticleVariations(type, variation);
             RenderArticleGroups(type);
             RenderAvailabilityGroups(type);
             RenderCheckBoxes(type);
