@@ -51,15 +51,13 @@ namespace CyraRex.Resources {
             var enableCounterCostCenter = _process == null || (!_process.IsArchived && Controller.UserRightsController.ProoveUserRight(_dataCollection.Configuration, _dataCollection.CurrentUser.CombinedRightsBitMask, UserRightContainer.Process, "POST_EDIT_COST_CENTERS"));
 
             // The four controls take the result in both cases, so a false result disables them
-            // even when XAML or an earlier call had enabled them.
-            {
-                // Cost center and counter cost center are switched together, so both stay in step
-                // with one right even though they are restricted under separate keys further down.
-                ComboBoxCostCenter.IsEnabled = enableCounterCostCenter;
-                ComboBoxCounterCostCenter.IsEnabled = enableCounterCostCenter;
-                ImageNewCostCenter.IsEnabled = enableCounterCostCenter;
-                ImageNewCounterCostCenter.IsEnabled = enableCounterCostCenter;
-            }
+            // even when XAML or an earlier call had enabled them. Cost center and counter cost
+            // center are switched together, so both stay in step with one right even though they
+            // are restricted under separate keys further down.
+            ComboBoxCostCenter.IsEnabled = enableCounterCostCenter;
+            ComboBoxCounterCostCenter.IsEnabled = enableCounterCostCenter;
+            ImageNewCostCenter.IsEnabled = enableCounterCostCenter;
+            ImageNewCounterCostCenter.IsEnabled = enableCounterCostCenter;
 
             // From here on each control is registered with the restriction controller under an
             // owner type and a field key. A label, its input and its helper images share one key,
