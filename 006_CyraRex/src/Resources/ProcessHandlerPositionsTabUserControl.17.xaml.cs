@@ -345,6 +345,8 @@ namespace CyraRex.Resources
                 }
                 else
                 {
+                    this.NumCounterQuickDayFactor.IsEnabled = true;
+
                     if (_summaryToAdd.RentalScale != null &&
                         CurrentDayFactorType == PositionDayFactorType.Default)
                     {
