@@ -412,11 +412,11 @@ namespace CyraRex.Resources
 
             try
             {
-                // This throws when CurrentCustomer is null, because of its Discounts. The
-                // exception is logged and null is returned to the caller.
+                // When CurrentCustomer is null, no customer discounts are passed. Any exception
+                // is logged and null is returned to the caller.
                 newPositions = ProcessController.CreatePositions(_dataCollection, CurrentProcessType, WorkingDays, CurrentDayFactorType,
                     CurrentOverwrittenDayFactor, CurrentTax, CurrentPriceGroup, CurrentPricePresentation, CurrentDate, CurrentCustomer,
-                    CurrentProcess.Client, CurrentCurrency, CurrencyExchangeFactor, CurrentCustomer.Discounts, summary.SingleObjectToList(), null,
+                    CurrentProcess.Client, CurrentCurrency, CurrencyExchangeFactor, CurrentCustomer?.Discounts, summary.SingleObjectToList(), null,
                     CurrentCostCenter, CurrentCounterCostCenter, CurrentSourceWarehouse, subGroup, CurrentDefaultDiscountForFlatRates, CurrentBillingType, false, false, _dataCollection.GetRentalScale(_process.Person?.RentalScaleHashcode));
             }
             catch (Exception ex)
