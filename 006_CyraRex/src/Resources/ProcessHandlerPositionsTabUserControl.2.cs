@@ -178,7 +178,7 @@ namespace CyraRex.Resources
                 discounts,
                 plannedInstallationDate,
                 CurrentCostCenter,
-                CurrentCostCenter,
+                CurrentCounterCostCenter,
                 CurrentSourceWarehouse,
                 position.PositionSubGroup,
                 position.Discount,
