@@ -381,7 +381,9 @@ namespace CyraRex.Resources
                     // The group is the alternative parent plus every line whose
                     // AlternativeParentPositionHashcode equals it. Starting from either the
                     // original or any alternative selects the same group.
-                    string selectedHashcode = position.AlternativeParentPositionHashcode ?? position.Hashcode;
+                    string selectedHashcode = !string.IsNullOrEmpty(position.AlternativeParentPositionHashcode)
+                                                  ? position.AlternativeParentPositionHashcode
+                                                  : position.Hashcode;
                     foreach (Position p in Positions.Where(p =>
                                                                p.Hashcode == selectedHashcode ||
                                                                p.AlternativeParentPositionHashcode ==
@@ -503,7 +505,7 @@ namespace CyraRex.Resources
         {
             try
             {
-                foreach (Position position in DataGridArticles.SelectedItems)
+                foreach (Position position in DataGridArticles.SelectedItems.Cast<Position>().ToList())
                 {
                     // Only lines with a suggestion are accepted. The suggestion replaces the
                     // planned date, and the line is remembered in _acceptedPositions for later
