@@ -93,9 +93,9 @@ namespace CyraRex.Resources
                         translations.Add(new Tuple<Position, Position>(position, newPosition));
                         _dataCollection.Positions.Add(newPosition);
                         position.Clone(ref newPosition);
-                        // This sets the root on the source line, not the copy; the copy carries
-                        // the source hashcode only if Clone ran before this line.
-                        position.RootPositionHashcode = position.Hashcode;
+                        // This sets the root on the copy to the source hashcode; it must run after
+                        // Clone so the cloned values do not overwrite it.
+                        newPosition.RootPositionHashcode = position.Hashcode;
                         newPosition.Articles.Clear();
                         // Articles and serials belong to the source line; a copy that kept them
                         // would bind the same items twice.
