@@ -137,9 +137,9 @@ namespace CyraRex.Resources
 
                 if (filterEnumCollection.Contains(PositionFilter.ShowOnlyDifferingPlannedRuntime))
                 {
-                    // FirstWorkingDay and LastWorkingDay are read with .Value, so a position with
-                    // a planned runtime but no working day throws here.
-                    filteredPositions = filteredPositions.Where(p => (p.PlannedRuntimeStart.HasValue && p.PlannedRuntimeStart.Value.Date != p.FirstWorkingDay.Value.Date) || (p.PlannedRuntimeEnd.HasValue && p.PlannedRuntimeEnd.Value.Date != p.LastWorkingDay.Value.Date)).ToList();
+                    // A position with a planned runtime but no matching working day counts as
+                    // differing.
+                    filteredPositions = filteredPositions.Where(p => (p.PlannedRuntimeStart.HasValue && p.PlannedRuntimeStart.Value.Date != p.FirstWorkingDay?.Date) || (p.PlannedRuntimeEnd.HasValue && p.PlannedRuntimeEnd.Value.Date != p.LastWorkingDay?.Date)).ToList();
                 }
 
                 if (filterEnumCollection.Contains(PositionFilter.HideFullyDisposed))
