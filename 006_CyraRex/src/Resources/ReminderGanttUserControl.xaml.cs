@@ -950,12 +950,12 @@ namespace CyraRex.Resources
 
             var row = GanttControl.CreateGanttRow(rowGroup, columnText, toolTipText, null);
 
-            // Reminder.Date and DateEnd are read with .Value; a reminder that lacks either throws
-            // here, and RenderData logs the error, so the rest of the chart is not built.
+            // Reminder.Date is read with .Value; a reminder without DateEnd is shown ending at
+            // its start.
             var newTask = new GanttTask
             {
                 Start = reminder.Date.Value,
-                End = reminder.DateEnd.Value,
+                End = reminder.DateEnd ?? reminder.Date.Value,
                 OverrideToolTip = toolTipText,
                 Item = (object)reminder,
                 Name = taskText,
