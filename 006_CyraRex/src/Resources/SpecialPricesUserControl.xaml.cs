@@ -191,14 +191,14 @@ namespace CyraRex.Resources
 
         /// <summary>
         /// Only a double click on a row opens the editor; clicks on headers or empty space do
-        /// nothing. Edit is called directly, skipping the CanEdit check.
+        /// nothing. Edit is called directly, so read-only mode is checked here.
         /// </summary>
         private void DataGrid_MouseDoubleClick(object sender, MouseButtonEventArgs e)
         {
             try
             {
                 var originalSource = e.MouseDevice.DirectlyOver;
-                if (originalSource != null && originalSource is FrameworkElement && ((FrameworkElement)originalSource).FindAncestor<System.Windows.Controls.DataGridRow>() != null)
+                if (!this.IsReadOnly && originalSource != null && originalSource is FrameworkElement && ((FrameworkElement)originalSource).FindAncestor<System.Windows.Controls.DataGridRow>() != null)
                 {
                     // A null argument is passed because the edit handler never reads it.
                     this.ButtonEdit_Click(sender, null);
@@ -370,7 +370,9 @@ namespace CyraRex.Resources
                     copySpecialPrice.HasChanged = false;
                     ((SpecialPrice)this.DataGrid.SelectedItem).Clone(ref copySpecialPrice);
                     StoringProcessor.HandleStorable(copySpecialPrice);
+                    this._dataCollection.SpecialPrices.Add(copySpecialPrice);
                     this.SpecialPrices.Add(copySpecialPrice);
+                    HistoryHandlerController.CreateHistoryCreated(this._dataCollection, HistoryParticipatorType.SpecialPrice, copySpecialPrice);
                     this.RefreshDataGrid();
                 }
             }
