@@ -753,6 +753,7 @@ namespace CyraRex.Resources
         // Handlers are added here and removed in CleanUp, which only reaches the helpers of the
         // latest refresh.
         _timeRequestSelectionHelper.ForEach(t => { t.PropertyChanged += PropertyChanged; });
+        PropertyHasChanged = true;
         DataGridArticleChildren.ItemsSource = _timeRequestSelectionHelper;
       }
       catch (Exception ex)
