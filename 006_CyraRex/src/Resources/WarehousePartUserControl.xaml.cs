@@ -225,7 +225,7 @@ namespace CyraRex.Resources
                         }
 
                         // A null SelectedItems accepts every target warehouse.
-                        if (ComboBoxWarehouses.SelectedItems == null || ComboBoxWarehouses.SelectedItems.OfType<Warehouse>().Contains(p.TargetWarehouse))
+                        if (p.Process != null && (ComboBoxWarehouses.SelectedItems == null || ComboBoxWarehouses.SelectedItems.OfType<Warehouse>().Contains(p.TargetWarehouse)))
                         {
                             // Quotes in the hash code are doubled to keep it inside the SQL string
                             // literal. Processes sharing the root are appended before the delivery
