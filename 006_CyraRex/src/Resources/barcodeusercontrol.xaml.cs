@@ -199,9 +199,9 @@ namespace CyraRex.Resources {
             wsp.BarcodeGenericNumber = ComboBoxGenericNumbers.SelectedItem as GenericNumber;
             if (_genericNumber != null && _genericNumberHasChanged)
             {
-                // Unlike the ArticleSummary overload, DbCounter is not copied from Counter here,
-                // so only the HasChanged flag and the object's current state reach the storing
-                // processor.
+                // As in the ArticleSummary overload, DbCounter takes the in-memory counter so the
+                // stored pattern continues after the number just handed out.
+                _genericNumber.DbCounter = _genericNumber.Counter;
                 _genericNumber.HasChanged = true;
                 StoringProcessor.HandleStorable(_genericNumber);
             }
