@@ -103,6 +103,7 @@ namespace CyraRex.Resources
 
             this.HandleCommandBindings();
             this.TranslateControls();
+            this.HandlePricesVisibility();
         }
 
         public void HandleCommandBindings()
