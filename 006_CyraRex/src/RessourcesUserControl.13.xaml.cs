@@ -701,9 +701,10 @@ namespace CyraRex
                     if (PopupControls.DialogueDeleteObject(_owner, _dataCollection.Configuration, OwnerType.RentalScale.DisplayName) == MessageBoxResult.OK)
                     {
 
-                        for (int i = 0; i < DataGridRentalScale.SelectedItems.Count; i++)
+                        var selectedRentalScales = DataGridRentalScale.SelectedItems.Cast<RentalScale>().ToList();
+                        for (int i = 0; i < selectedRentalScales.Count; i++)
                         {
-                            var r = (RentalScale)DataGridRentalScale.SelectedItems[i];
+                            var r = selectedRentalScales[i];
                             // The default rental scale is never deleted. Each default in the
                             // selection shows its own error dialog while the other selected scales
                             // are still deleted.
