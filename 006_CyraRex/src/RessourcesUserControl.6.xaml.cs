@@ -482,6 +482,10 @@ namespace CyraRex
             {
                 ScrollViewerDocuments.Width = 360;
             }
+            else if (expanderButton == CrewExpanderButtonImages)
+            {
+                ScrollViewerImages.Width = 360;
+            }
             else if (expanderButton == CrewExpanderButtonNotices)
             {
                 ScrollViewerNotices.Width = 360;
