@@ -122,14 +122,16 @@ namespace CyraRex.Sidebar
 
         private void SelectArticle(object sender, ExecutedRoutedEventArgs e)
         {
-            // With no selection SelectedItem is null and reading ArticleSummary throws.
+            // With no selection SelectedItem is null and there is nothing to select.
             WarehouseStoragePlaceArticle selectedArticle = (WarehouseStoragePlaceArticle)DataGridArticles.SelectedItem;
+            if (selectedArticle == null) return;
             TabManager.SelectArticleSummary(_owner, _dataCollection, selectedArticle.ArticleSummary);
         }
 
         private void OpenArticle(object sender, ExecutedRoutedEventArgs e)
         {
             WarehouseStoragePlaceArticle selectedArticle = (WarehouseStoragePlaceArticle)DataGridArticles.SelectedItem;
+            if (selectedArticle == null) return;
             TabManager.EditArticleSummary(_owner, _dataCollection, selectedArticle.ArticleSummary);
         }
     }
