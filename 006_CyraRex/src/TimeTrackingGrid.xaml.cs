@@ -195,9 +195,9 @@ namespace CyraRex
             {
                 if (!UserRightsController.ProoveUserRight(this._dataCollection.Configuration, this._dataCollection.CurrentUser.CombinedRightsBitMask, "TIMETRACKING", "ADMINISTRATE"))
                 {
-                    // Only SelectedItem, the first selected row, is checked for ownership, though
-                    // every selected row is deleted.
-                    if ((DataGrid.SelectedItem as TimeTracking).Person != _dataCollection.CurrentUser.SynchronizedWith)
+                    // Every selected row is checked for ownership, since every selected row is
+                    // deleted.
+                    if (DataGrid.SelectedItems.Cast<object>().Any(item => (item as TimeTracking).Person != _dataCollection.CurrentUser.SynchronizedWith))
                     {
                         e.CanExecute = false;
                     }
