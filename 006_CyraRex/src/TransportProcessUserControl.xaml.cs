@@ -375,7 +375,11 @@ namespace CyraRex
         {
             try
             {
+                var selectedProcess = DataGridProcesses.SelectedItem;
                 this.ReRenderDataGridProcesses();
+                // Restoring the selection raises DataGridProcesses_SelectionChanged, which rebuilds
+                // the order and transport grids from the current data.
+                DataGridProcesses.SelectedItem = selectedProcess;
             }
             catch (Exception exception)
             {
