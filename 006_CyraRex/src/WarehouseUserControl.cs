@@ -159,7 +159,7 @@ namespace CyraRex
 
             if (!(this._dataCollection.Configuration.WarehouseUserControlInLateWarehouses is null))
             {
-                this.PartsInLate.ComboBoxWarehouses.SelectedItems = this._dataCollection.Warehouse.Where(w => this._dataCollection.Configuration.WarehouseUserControlInLateWarehouses.Contains(w.Hashcode));
+                this.PartsInLate.ComboBoxWarehouses.SelectedItems = new List<object>(this._dataCollection.Warehouse.Where(w => this._dataCollection.Configuration.WarehouseUserControlInLateWarehouses.Contains(w.Hashcode)));
             }
 
             if (!(this._dataCollection.Configuration.WarehouseUserControlOutLateWarehouses is null))
@@ -188,8 +188,15 @@ namespace CyraRex
             this.ReRenderDataGrid();
 
             // Loaded is subscribed only after initialization, so the timer starts once the panels
-            // are ready.
-            this.Loaded += Window_Loaded;
+            // are ready. If the control is already loaded, the timer is started right away.
+            if (this.IsLoaded)
+            {
+                this.Window_Loaded(this, new RoutedEventArgs());
+            }
+            else
+            {
+                this.Loaded += Window_Loaded;
+            }
         }
 
         /// <summary>
