@@ -114,6 +114,7 @@ namespace IxriNo.DataWarehouse.Controller.Actions
 				serial.WarehouseStoragePlace = item.TargetStoragePlace;
 				serial.WarehouseStoragePlaceHashcode = item.TargetStoragePlace?.Hashcode;
 				serial.HasChanged = true;
+				storablesToStore.AddUnique(serial);
 				// Assumes SelectedSummary is set; a null summary throws here.
 				item.SelectedSummary.HasChanged = true;
 
