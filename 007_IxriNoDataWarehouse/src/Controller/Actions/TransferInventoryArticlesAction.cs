@@ -89,7 +89,7 @@ namespace IxriNo.DataWarehouse.Controller.Actions
 				else
 				{
 					var targetPlace = targetPlaces.First();
-					targetPlace.Amount = qtyInventory;
+					targetPlace.Amount = targetPlace.Amount + (qtyInventory - qtyCurrent);
 					StorablesToStore.Add(targetPlace);
 				}
 
