@@ -203,15 +203,13 @@ namespace IxriNo.DataWarehouse.Controller {
         var personUserHashcodes = personUser.Select(pu => pu.Hashcode).ToList();
 
         try {
-          if (string.IsNullOrEmpty(wrirteProtectionHash)) {
-            foreach (var reminder in dataCollection.Reminders) {
-              if (reminder.ForPersonUsers[personUserHashcodes].Count > 0 &&
-                  reminder.Date >= start &&
-                  reminder.Date <= end &&
-                  reminder.Hashcode != wrirteProtectionHash) {
-                ReassignReminder(dataCollection, personUser, reminder);
-                remindersToStore.Add(reminder);
-              }
+          foreach (var reminder in dataCollection.Reminders) {
+            if (reminder.ForPersonUsers[personUserHashcodes].Count > 0 &&
+                reminder.Date >= start &&
+                reminder.Date <= end &&
+                reminder.Hashcode != wrirteProtectionHash) {
+              ReassignReminder(dataCollection, personUser, reminder);
+              remindersToStore.Add(reminder);
             }
           }
 
