@@ -100,13 +100,12 @@ namespace IxriNo.DataWarehouse.Controller
                             origContainerChild.SetupTimePrice = childSummaryViewModel.SetupTimePrice;
                             origContainerChild.IsDeleted = childSummaryViewModel.IsDeleted;
 
-                            // Every instance child is overwritten with this view model's
-                            // ChildSummary and settings. With several view models, each pass
-                            // overwrites all instance children again, so the last view model
-                            // processed wins.
+                            // Every instance child that belongs to this view model's ChildSummary
+                            // is updated with its settings. Children of other summaries are left
+                            // to their own view models.
                             foreach (ArticleInstance instance in parentSummary.ArticleInstances)
                             {
-                                foreach (ContainerArticleChild instanceChild in instance.ContainerArticleChildren)
+                                foreach (ContainerArticleChild instanceChild in instance.ContainerArticleChildren.Where(cac => cac.ChildSummary?.Hashcode == childSummaryViewModel.ArticleSummary.Hashcode))
                                 {
                                     instanceChild.ParentSummary = parentSummary;
                                     instanceChild.ChildSummary = childSummaryViewModel.ArticleSummary;
