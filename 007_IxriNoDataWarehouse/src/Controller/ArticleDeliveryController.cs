@@ -1648,12 +1648,13 @@ namespace IxriNo.DataWarehouse.Controller
                         prspNew.Clone(ref prspUsed);
                         prspUsed.WarehouseStoragePlace = warehouseStoragePlace;
                         prspUsed.IsConfirmed = true;
+                        prspUsed.Amount = 0;
                         prspUsed.IsLoaded = true;
                         article.WarehouseStoragePlaces.Add(prspUsed);
                     }
 
-                    // The confirmed entry is set to this quantity, not increased by it.
-                    prspUsed.Amount = quantity;
+                    // The confirmed entry is increased by this quantity.
+                    prspUsed.Amount += quantity;
                     prspUsed.HasChanged = true;
                 }
                 else if (rentalStoragePlace != null)
@@ -1855,7 +1856,7 @@ namespace IxriNo.DataWarehouse.Controller
                                 rspr = new WarehouseStoragePlaceArticle();
 
                                 wspa.Clone(ref rspr);
-                                rspr.WarehouseStoragePlace = ArticleDeliveryController.GetBestMatchingWarehouseStoragePlaceForReceiptReturn(dataCollection, wspa, status);
+                                rspr.WarehouseStoragePlace = null;
                                 rspr.Amount = 0;
                                 rspr.IsInUse = true;
                                 rspr.Process = rootProcess;
