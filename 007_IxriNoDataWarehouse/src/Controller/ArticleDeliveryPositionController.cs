@@ -92,11 +92,11 @@ namespace IxriNo.DataWarehouse.Controller
                     if (!foundPositions.Any(p => p.PositionType.In(PositionType.Article, PositionType.SupplyArticle, PositionType.ProjectFee, PositionType.DownPayment)))
                     {
                         positionSubGroups.Add(positionSubGroup);
-                        positions.AddRange(foundPositions);
+                        RemovePositions(positionSubGroup.Process, foundPositions);
                     }
                 }
             }
-            // Groups and their positions are removed only after the loop, so PositionSubGroups is
+            // Groups are removed only after the loop, so PositionSubGroups is
             // not changed while it is being enumerated.
             RemovePositionSubGroups(targetProcess, positionSubGroups);
             RemovePositions(targetProcess, positions);
