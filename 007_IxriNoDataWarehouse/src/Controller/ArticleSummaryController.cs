@@ -97,7 +97,7 @@ namespace IxriNo.DataWarehouse.Controller
             if (client == null) client = dataCollection.CurrentClient;
             // Overrides are keyed by summary hashcode ignoring case; when several overrides share
             // a summary only the first is used, so duplicates never throw.
-            Dictionary<string, ArticleSummaryClientOverride> comparison = dataCollection.GetArticleSummaryClientOverrides(client).ToLookup(t => t.ArticleSummary?.Hashcode, StringComparer.OrdinalIgnoreCase).ToDictionary(kl => kl.Key, kl => kl.First());
+            Dictionary<string, ArticleSummaryClientOverride> comparison = dataCollection.GetArticleSummaryClientOverrides(client).Where(t => t.ArticleSummary?.Hashcode != null).ToLookup(t => t.ArticleSummary.Hashcode, StringComparer.OrdinalIgnoreCase).ToDictionary(kl => kl.Key, kl => kl.First());
             foreach (ArticleSummary summary in articleSummaries)
             {
                 if (comparison.ContainsKey(summary.Hashcode))
