@@ -229,9 +229,8 @@ namespace IxriNo.DataWarehouse.Controller
             {
                 return;
             }
-            // Documents and images are fetched through the first provider, not the one matching
-            // the connection.
-            var serviceProvider = DataCollection.CurrentInstance.ServiceProviderOtherDatabases.FirstOrDefault();
+            // Documents and images are fetched through the provider matching the connection.
+            var serviceProvider = DataCollection.CurrentInstance.ServiceProviderOtherDatabases.FirstOrDefault(p => p.Key == queueItem.BelvidorConnectionHashcode);
 
             // All three handlers run; each acts only on its own owner type.
             HandleTransferedArticleSummaries(dataCollection, mapper, queueItem, belvidorConnection, serviceProvider);
@@ -774,18 +773,26 @@ namespace IxriNo.DataWarehouse.Controller
             }
         }
 
-        private static async void GetAndSaveDocuments(IMapper mapper, IServiceProvider serviceProvider, string ownerHashcode)
+        private static void GetAndSaveDocuments(IMapper mapper, IServiceProvider serviceProvider, string ownerHashcode)
         {
-            var documentDtos = await serviceProvider.GetRequiredService<DocumentClient>().GetByOwnerHashcodeAsync(ownerHashcode);
+            if (serviceProvider == null)
+            {
+                return;
+            }
+            var documentDtos = Task.Run(() => serviceProvider.GetRequiredService<DocumentClient>().GetByOwnerHashcodeAsync(ownerHashcode)).GetAwaiter().GetResult();
             foreach (var doc in mapper.Map<List<Document>>(documentDtos))
             {
                 doc.Store();
             }
         }
 
-        private static async void GetAndSaveImages(IMapper mapper, IServiceProvider serviceProvider, string ownerHashcode)
+        private static void GetAndSaveImages(IMapper mapper, IServiceProvider serviceProvider, string ownerHashcode)
         {
-            var imageDtos = await serviceProvider.GetRequiredService<ImageClient>().GetByOwnerHashcodeAsync(ownerHashcode);
+            if (serviceProvider == null)
+            {
+                return;
+            }
+            var imageDtos = Task.Run(() => serviceProvider.GetRequiredService<ImageClient>().GetByOwnerHashcodeAsync(ownerHashcode)).GetAwaiter().GetResult();
             foreach (var img in mapper.Map<List<Image>>(imageDtos))
             {
                 img.Store();

@@ -81,8 +81,8 @@ namespace IxriNo.DataWarehouse.Controller.STM.Tasks
                 {
                     try
                     {
-                        // The async handler is not awaited, so the row is marked executed as soon
-                        // as the call returns, and errors thrown later do not reach this catch.
+                        // The handler runs to its end, documents and images included, before the
+                        // row is marked executed, and the errors it throws reach this catch.
                         AsyncTransferController.HandleAsyncTransferQueueItemAsync(dataCollection, mapper, item);
                         using (var cmd = DataCollection.CurrentInstance.GenericStorableController.CommandProvider.CreateCommand())
                         {
