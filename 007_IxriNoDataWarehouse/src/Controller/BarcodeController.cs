@@ -14,12 +14,12 @@ namespace IxriNo.DataWarehouse.Controller
     public class BarcodeController
     {
         /// <summary>
-        /// Uses Color.White for the foreground and Color.Black for the background, so the colours
+        /// Uses Color.Black for the foreground and Color.White for the background, so the colours
         /// passed to the renderer are in that order.
         /// </summary>
         public static Bitmap GetBarcodeAsImage(string barcode, BarcodeFormat format, int width = 100, int height = 1000, int margin = 0, bool pureBarcode = true)
         {
-            return GetBarcodeAsImage(barcode, format, Color.White, Color.Black, width, height, margin, pureBarcode);
+            return GetBarcodeAsImage(barcode, format, Color.Black, Color.White, width, height, margin, pureBarcode);
         }
 
         public static Bitmap GetBarcodeAsImage(string barcode, BarcodeFormat format, Color foregroundColor, Color backgroundColor, int width = 100, int height = 1000, int margin = 0, bool pureBarcode = true)
