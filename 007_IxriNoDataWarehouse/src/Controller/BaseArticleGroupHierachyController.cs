@@ -60,7 +60,7 @@ namespace IxriNo.DataWarehouse.Controller
 
                 if (groups[i].SubGroups.Count > 0)
                 {
-                    List<TreeViewItem> subitems = CreateTreeViewItemFromGroups(groups[i].SubGroups);
+                    List<TreeViewItem> subitems = CreateTreeViewItemFromGroups(groups[i].SubGroups, showArticleTypes);
 
                     for (int j = 0; j < subitems.Count; j++)
                     {
