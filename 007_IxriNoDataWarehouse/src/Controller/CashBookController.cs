@@ -50,11 +50,10 @@ namespace IxriNo.DataWarehouse.Controller
          {
             // Single quotes in the hashcode are doubled because the value is written straight into
             // the SQL text.
-            dataCollection.AppendProcesses( $" cashBookHashcode = '{ cashBook.Hashcode?.Replace( "'", "''" ) }' AND isArchived = 1 AND ( processVariation IN ( { ProcessVariation.Invoice.NumericValue }, { ProcessVariation.CreditNote.NumericValue }, { ProcessVariation.IncomingInvoice.NumericValue }, { ProcessVariation.IncomingCreditNote.NumericValue }, { ProcessVariation.CancelledInvoice.NumericValue }, { ProcessVariation.CancelledCreditNote.NumericValue }, { ProcessVariation.CancelledIncomingCreditNote.NumericValue } ) )", null, null );
+            dataCollection.AppendProcesses( $" cashBookHashcode = '{ cashBook.Hashcode?.Replace( "'", "''" ) }' AND isArchived = 1 AND ( processVariation IN ( { ProcessVariation.Invoice.NumericValue }, { ProcessVariation.CreditNote.NumericValue }, { ProcessVariation.IncomingInvoice.NumericValue }, { ProcessVariation.IncomingCreditNote.NumericValue }, { ProcessVariation.CancelledInvoice.NumericValue }, { ProcessVariation.CancelledCreditNote.NumericValue }, { ProcessVariation.CancelledIncomingInvoice.NumericValue }, { ProcessVariation.CancelledIncomingCreditNote.NumericValue } ) )", null, null );
          }
 
-         // The in-memory filter lists CancelledIncomingInvoice, which the archive query above does
-         // not load.
+         // The in-memory filter lists the same variations that the archive query above loads.
          return dataCollection.Processes.Where(p => p.CashBookHashcode == cashBook.Hashcode && p.ProcessVariation.In(ProcessVariation.Invoice, ProcessVariation.CreditNote, ProcessVariation.IncomingInvoice, ProcessVariation.IncomingCreditNote, ProcessVariation.CancelledInvoice, ProcessVariation.CancelledCreditNote, ProcessVariation.CancelledIncomingInvoice, ProcessVariation.CancelledIncomingCreditNote)).ToList();
       }
 
