@@ -25,13 +25,12 @@ namespace IxriNo.DataWarehouse.Controller
                 {
                     var articles = new List<ArticleInstance>();
 
-                    // Because && binds tighter than ||, an article flagged IsExternalClientArticle
-                    // is taken for every client in the loop, whatever its owning or current
-                    // client; all other articles must be owned by this client, which must have a
-                    // Supplier, and must be neither owned by nor currently at the process client.
+                    // An article must be owned by this client, which must have a Supplier; unless
+                    // it is flagged IsExternalClientArticle, it must also be neither owned by nor
+                    // currently at the process client.
                     articles.AddRange(disposedArticles.Where(a =>
-                        a.OwningClient != null && a.OwningClient != process.Client && a.CurrentClient != process.Client && (a.OwningClient?.Supplier != null && a.OwningClient == clientOrderData) ||
-                        a.IsExternalClientArticle
+                        a.OwningClient != null && (a.OwningClient?.Supplier != null && a.OwningClient == clientOrderData) &&
+                        ((a.OwningClient != process.Client && a.CurrentClient != process.Client) || a.IsExternalClientArticle)
                     ));
 
                     if (articles.Count == 0)
