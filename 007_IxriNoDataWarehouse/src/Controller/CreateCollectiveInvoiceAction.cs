@@ -74,6 +74,7 @@ namespace IxriNo.DataWarehouse.Controller
                 // makes the first process land on shift 0 after the first increment.
                 int posShift = -100;
                 bool skipGroup = true;
+                bool anyPositionToBill = false;
                 string currentShippingAddress = null;
 
                 ControllerActionExecuter.Execute(this, ExecutionBehaviour, ErrorLevel,
@@ -119,6 +120,7 @@ namespace IxriNo.DataWarehouse.Controller
                                     // e.g. Pos 3 of the second process becomes 103.
                                     targetPosition.Pos += posShift;
                                     targetProcess.Positions.Add(targetPosition);
+                                    anyPositionToBill = true;
                                     StorablesToStore.Add(targetPosition);
 
                                     ArticleDeliveryStatusHelper targetHelper = ProcessConvertController.CreateInvoiceStatusHelper(position, targetPosition, amount);
@@ -139,7 +141,7 @@ namespace IxriNo.DataWarehouse.Controller
 
                 // If nothing was left to bill, no invoice is stored at all and the collected
                 // storables are dropped.
-                if (targetProcess.Positions.Count == 0)
+                if (!anyPositionToBill)
                 {
                     StorablesToStore.Clear();
                     return;
