@@ -260,7 +260,7 @@ namespace IxriNo.DataWarehouse.Controller
 
             if (process.SharepointController == null)
             {
-                if (Directory.Exists(position.DirectoryDocumentPath))
+                if (position.DirectoryDocumentPath != newPath && Directory.Exists(position.DirectoryDocumentPath))
                 {
                     // An existing target is deleted with all its contents before the move, because
                     // Directory.Move fails when the target exists.
