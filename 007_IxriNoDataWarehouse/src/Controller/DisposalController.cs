@@ -380,10 +380,9 @@ namespace IxriNo.DataWarehouse.Controller
                 var notAvailableArticles = BookedStatusList.Select(abs => abs.ArticleHashcode).ToList();
 
                 var availableArticles = articles.Where(a => !notAvailableArticles.Contains(a.Hashcode)).ToList();
-                // This can add a NoManagement article a second time when it was also left in by
-                // the hashcode filter above. Since NoManagement articles are never queried, they
-                // always pass that filter.
-                availableArticles.AddRange(articles.Where(art => art.Summary.ManagementType == ArticleManagementType.NoManagement));
+                // NoManagement articles are never queried, so they always pass the hashcode filter
+                // above and are added here only when they are still missing.
+                availableArticles.AddRange(articles.Where(art => art.Summary.ManagementType == ArticleManagementType.NoManagement && !availableArticles.Contains(art)).ToList());
 
                 foreach (var art in availableArticles)
                 {
@@ -669,10 +668,11 @@ namespace IxriNo.DataWarehouse.Controller
 
             if (dictionary.Count > 0)
             {
-                // All summaries are passed so that each one gets its amounts written, but only
-                // those in the dictionary have working days. The rest end up with zero.
-                CalculateRentalReservations(client, summaries, dictionary, isConfirmation: true, revisionBaseName: revisionBaseName, revision: revision);
-                CalculateRentalReservations(client, summaries, dictionary, isConfirmation: false, revisionBaseName: revisionBaseName, revision: revision);
+                // All summaries except those of the selling path are passed so that each one gets
+                // its amounts written, but only those in the dictionary have working days. The rest
+                // end up with zero.
+                CalculateRentalReservations(client, summaries.Where(s => !list.Contains(s)), dictionary, isConfirmation: true, revisionBaseName: revisionBaseName, revision: revision);
+                CalculateRentalReservations(client, summaries.Where(s => !list.Contains(s)), dictionary, isConfirmation: false, revisionBaseName: revisionBaseName, revision: revision);
             }
         }
 
