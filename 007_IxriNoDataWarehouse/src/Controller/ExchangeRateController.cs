@@ -119,6 +119,8 @@ namespace IxriNo.DataWarehouse.Controller
             {
                 // If all objects are successudlly released, change the 
                 //currency exchange rate and release all objects.
+                try
+                {
                 releasedPositions.ForEach(p =>
                 {
                     // Every position passed the lock stage, so the given factor goes to all of
@@ -130,13 +132,15 @@ namespace IxriNo.DataWarehouse.Controller
                 process.CurrencyExchangeFactor = dataCollection.GetExchangeRate(process.Currency, dataCollection.IxriNoSettings.DefaultCurrency, process.Hashcode).Factor;
                 process.HasChanged = true;
                 StoringProcessor.HandleStorable(process);
-
-
+                }
+                finally
+                {
                 syncLog.ReleaseObject(process);
                 releasedPositions.ForEach(p =>
                 {
                     syncLog.ReleaseObject(p);
                 });
+                }
             }
             return allobjectsReleased;
         }
