@@ -182,7 +182,7 @@ namespace IxriNo.DataWarehouse.Controller.Export.Csv
 
                         // The whole CSV is built in memory and handed over as one string, so
                         // nothing reaches FilePath until every row has been produced.
-                        ExportFileController.StoreFile(new StreamReader(memoryStream).ReadToEnd(), FilePath, Encoding, OpenWhenFinished);
+                        ExportFileController.StoreFile(new StreamReader(memoryStream, Encoding).ReadToEnd(), FilePath, Encoding, OpenWhenFinished);
                     }
                 }
             }
