@@ -146,11 +146,11 @@ namespace IxriNo.DataWarehouse.Controller.Export
                 }
             }
 
-            // Passende Zeilen anlegen, falls noch nicht vorhanden.
+            // Passende Zeilen ab posY einfügen, bestehende Zeilen rücken nach unten.
             if (createRows)
             {
                 // Anzahl der zu erzeugenden Zeilen berechnen
-                int rows = sizeY + posY - target.Rows.Count;
+                int rows = sizeY + System.Math.Max(0, posY - target.Rows.Count);
                 for (int i = 0; i < rows; i++)
                 {
                     // und einfügen.
