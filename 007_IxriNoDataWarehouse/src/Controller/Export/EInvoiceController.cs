@@ -354,15 +354,15 @@ namespace IxriNo.DataWarehouse.Controller.Export
                             supplier.BankAccountNumber = invoice.CreditorBankAccounts[0].ID;
                             supplier.BankBIC = invoice.CreditorBankAccounts[0].BIC;
                             supplier.BankIBAN = invoice.CreditorBankAccounts[0].IBAN;
-                            // With a second creditor account present, its values overwrite those
-                            // of the first, so the last of the first two accounts is kept.
+                            // With a second creditor account present, its values fill the second
+                            // account fields, so both of the first two accounts are kept.
                             if (invoice.CreditorBankAccounts != null && invoice.CreditorBankAccounts.Count > 1)
                             {
-                                supplier.BankName = invoice.CreditorBankAccounts[1].BankName;
-                                supplier.BankCode = invoice.CreditorBankAccounts[1].Bankleitzahl;
-                                supplier.BankAccountNumber = invoice.CreditorBankAccounts[1].ID;
-                                supplier.BankBIC = invoice.CreditorBankAccounts[1].BIC;
-                                supplier.BankIBAN = invoice.CreditorBankAccounts[1].IBAN;
+                                supplier.BankName2 = invoice.CreditorBankAccounts[1].BankName;
+                                supplier.BankCode2 = invoice.CreditorBankAccounts[1].Bankleitzahl;
+                                supplier.BankAccountNumber2 = invoice.CreditorBankAccounts[1].ID;
+                                supplier.BankBIC2 = invoice.CreditorBankAccounts[1].BIC;
+                                supplier.BankIBAN2 = invoice.CreditorBankAccounts[1].IBAN;
                             }
                         }
                         if (invoice.SellerTaxRegistration != null)
@@ -430,7 +430,7 @@ namespace IxriNo.DataWarehouse.Controller.Export
                             process.Positions.Add(position);
                         }
                     }
-                    // The positions built here are never added to the process.
+                    // The positions built here are added to the process.
                     if (invoice.ServiceCharges != null && !lightImport)
                     {
                         foreach (ServiceCharge serviceCharge in invoice.ServiceCharges)
@@ -443,6 +443,8 @@ namespace IxriNo.DataWarehouse.Controller.Export
                             };
                             position.Tax.Name = dataCollection.GetTranslation("ExampleDataSetTaxName");
                             position.Tax.Value = serviceCharge.Tax.Percent;
+                            position.Process = process;
+                            process.Positions.Add(position);
                         }
                     }
                     if (invoice.Notes != null && !lightImport)
