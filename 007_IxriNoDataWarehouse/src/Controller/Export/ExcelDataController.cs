@@ -72,7 +72,7 @@ namespace IxriNo.DataWarehouse.Controller.Export
             }
             
             // Freie Zeilen einfügen
-            if (createRows)
+            if (createRows && sizeY > 1)
             {
                 // Example: posY 6 and sizeY 4 insert 3 rows at 7, copying the style of row 6.
                 target.InsertRow(posY + 1, sizeY - 1, posY);
