@@ -45,8 +45,8 @@ namespace IxriNo.DataWarehouse.Controller.Export
                     }
                 }
 
-                // The return value is discarded, so the name is used as it was.
-                ExportFileController.ClearFileNameForWindows(fileNameWithoutPath);
+                // The name is cleared of characters that Windows does not allow in file names.
+                fileNameWithoutPath = ExportFileController.ClearFileNameForWindows(fileNameWithoutPath);
 
                 var extension = Path.GetExtension(doc.Filename);
                 
