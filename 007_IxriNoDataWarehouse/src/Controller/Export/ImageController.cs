@@ -72,8 +72,8 @@ namespace IxriNo.DataWarehouse.Controller.Export
             }
 
             cropPosition.X = minX;
-            // Y is taken from maxY, not minY, so callers get the bottom edge of the kept area.
-            cropPosition.Y = maxY;
+            // Y is taken from minY, so callers get the top edge of the kept area.
+            cropPosition.Y = minY;
 
             var groesste = new Bitmap(newWidth, newHeight);
             using (var g = Graphics.FromImage(groesste))
