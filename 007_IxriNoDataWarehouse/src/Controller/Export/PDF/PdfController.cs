@@ -26,9 +26,9 @@ namespace IxriNo.DataWarehouse.Controller.Export.PDF
             System.Drawing.RectangleF bndOrg = image.GetBounds(ref sUnit);
             System.Drawing.RectangleF bndTmp = crpImg.GetBounds(ref sUnit);
             bndTmp.X = pptTmpOrg.X;
-            // PDF coordinates grow upward, so the top-left pixel offset is flipped against the
+            // PDF coordinates grow upward, so the crop's bottom edge is flipped against the
             // original image height.
-            bndTmp.Y = bndOrg.Height - pptTmpOrg.Y;
+            bndTmp.Y = bndOrg.Height - pptTmpOrg.Y - bndTmp.Height;
             // Every pixel value is divided by this factor; for example a 744 pixel wide crop
             // becomes 500 units on the page.
             float ratio = (float)1.488;
@@ -75,14 +75,14 @@ namespace IxriNo.DataWarehouse.Controller.Export.PDF
                 }
 
                 // Add File
-                var pdfObjectFileParams = new PdfObject() { ObjectID = pdfObjects.Count() + 1 };
-                // This object and the two below built without "endobj" are written as-is, so the
-                // keyword is missing from their text in the output.
-                var strByte = pdfObjectFileParams.Content = pdfObjectFileParams.ObjectID + " 0 obj\r\n<<\r\n/Size " + bAttachmentContentBytes.Length + "\r\n/CreationDate (D:20190709154134+02'00')\r\n/ModDate (D:20190709154134+02'00')\r\n>>";
+                var pdfObjectFileParams = new PdfObject() { ObjectID = pdfObjects.Max(o => o.ObjectID) + 1 };
+                // This object and those below are written as-is, so each text ends with its own
+                // "endobj".
+                var strByte = pdfObjectFileParams.Content = pdfObjectFileParams.ObjectID + " 0 obj\r\n<<\r\n/Size " + bAttachmentContentBytes.Length + "\r\n/CreationDate (D:20190709154134+02'00')\r\n/ModDate (D:20190709154134+02'00')\r\n>>\r\nendobj";
                 pdfObjects.Add(pdfObjectFileParams);
                 {
                     var pdfObjectFileReferenceStream = new PdfObject();
-                    pdfObjectFileReferenceStream.ObjectID = pdfObjects.Count() + 1;
+                    pdfObjectFileReferenceStream.ObjectID = pdfObjects.Max(o => o.ObjectID) + 1;
                     pdfObjectFileReferenceStream.Type = "EmbeddedFile";
                     var pdffilereferencestream = pdfObjectFileReferenceStream.Content =
                         pdfObjectFileReferenceStream.ObjectID + " 0 obj\r\n<<\r\n/Length " + bAttachmentContentBytes.Length + "\r\n/Type /EmbeddedFile\r\n/Subtype /text#2Fxml\r\n/Params " + pdfObjectFileParams.ObjectID + " 0 R\r\n>>\r\nstream\r\n" +
@@ -92,30 +92,29 @@ namespace IxriNo.DataWarehouse.Controller.Export.PDF
 
                     // Add filereference 
                     var pdfObjectFileReference = new PdfObject();
-                    pdfObjectFileReference.ObjectID = pdfObjects.Count + 1;
+                    pdfObjectFileReference.ObjectID = pdfObjects.Max(o => o.ObjectID) + 1;
                     var pdfObjectFileReferenceT = pdfObjectFileReference.Content = pdfObjectFileReference.ObjectID + " 0 obj\r\n<<\r\n/F " + pdfObjectFileReferenceStream.ObjectID + " 0 R\r\n/UF " + pdfObjectFileReferenceStream.ObjectID + " 0 R\r\n>>\r\nendobj";
                     pdfObjects.Add(pdfObjectFileReference);
 
                     // Add filespec
-                    var pdfObjectFilespec = new PdfObject() { ObjectID = pdfObjects.Count + 1, Type = "Filespec" };
-                    // The number written into the object header is computed from the list count
-                    // again and equals ObjectID only because nothing was added in between.
-                    var pdfObjectFilespecT = pdfObjectFilespec.Content = "" + (pdfObjects.Count + 1) + " 0 obj\r\n<<\r\n/Type /Filespec\r\n/F( zugferd-invoice.xml )\r\n/AFRelationship /Alternative\r\n/UF( zugferd-invoice.xml )\r\n/Desc( Invoice metadata conforming to ZUGFeRD standard \\(http://www.ferd-net.de/front_content.php?idcat=231&lang=4\\))\r\n/EF " + pdfObjectFileReference.ObjectID + " 0 R\r\n>>\r\nendobj";
+                    var pdfObjectFilespec = new PdfObject() { ObjectID = pdfObjects.Max(o => o.ObjectID) + 1, Type = "Filespec" };
+                    // The number written into the object header is the object's ObjectID.
+                    var pdfObjectFilespecT = pdfObjectFilespec.Content = "" + pdfObjectFilespec.ObjectID + " 0 obj\r\n<<\r\n/Type /Filespec\r\n/F( zugferd-invoice.xml )\r\n/AFRelationship /Alternative\r\n/UF( zugferd-invoice.xml )\r\n/Desc( Invoice metadata conforming to ZUGFeRD standard \\(http://www.ferd-net.de/front_content.php?idcat=231&lang=4\\))\r\n/EF " + pdfObjectFileReference.ObjectID + " 0 R\r\n>>\r\nendobj";
                     pdfObjects.Add(pdfObjectFilespec);
 
-                    var pdfObjectAttachmentList = new PdfObject() { ObjectID = pdfObjects.Count() + 1 };
-                    var pdfObjectAttachmentListT = pdfObjectAttachmentList.Content = (pdfObjects.Count() + 1) + " 0 obj\r\n<<\r\n/Names [(zugferd-invoice.xml) " + pdfObjectFilespec.ObjectID + " 0 R]\r\n>>";
+                    var pdfObjectAttachmentList = new PdfObject() { ObjectID = pdfObjects.Max(o => o.ObjectID) + 1 };
+                    var pdfObjectAttachmentListT = pdfObjectAttachmentList.Content = pdfObjectAttachmentList.ObjectID + " 0 obj\r\n<<\r\n/Names [(zugferd-invoice.xml) " + pdfObjectFilespec.ObjectID + " 0 R]\r\n>>\r\nendobj";
                     pdfObjects.Add(pdfObjectAttachmentList);
 
-                    var pdfObjectNameCatalog = new PdfObject() { ObjectID = pdfObjects.Count() + 1 };
-                    var pdfObjectNameCatalogT = pdfObjectNameCatalog.Content = (pdfObjects.Count() + 1) + " 0 obj\r\n<<\r\n/EmbeddedFiles " + pdfObjectAttachmentList.ObjectID + " 0 R\r\n>>\r\nendobj";
+                    var pdfObjectNameCatalog = new PdfObject() { ObjectID = pdfObjects.Max(o => o.ObjectID) + 1 };
+                    var pdfObjectNameCatalogT = pdfObjectNameCatalog.Content = pdfObjectNameCatalog.ObjectID + " 0 obj\r\n<<\r\n/EmbeddedFiles " + pdfObjectAttachmentList.ObjectID + " 0 R\r\n>>\r\nendobj";
                     pdfObjects.Add(pdfObjectNameCatalog);
 
                     // Metadata
-                    var pdfObjectMetadata = new PdfObject() { ObjectID = pdfObjects.Count() + 1 };
+                    var pdfObjectMetadata = new PdfObject() { ObjectID = pdfObjects.Max(o => o.ObjectID) + 1 };
                     // The /Length must equal the XMP byte count between "stream" and "endstream";
                     // edit the packet and this number must change with it.
-                    var pdfObjectMetadataT = pdfObjectMetadata.Content = (pdfObjects.Count() + 1) + " 0 obj\r\n<<\r\n/Length 4121\r\n/Type /Metadata\r\n/Subtype /XML\r\n>>\r\n" +
+                    var pdfObjectMetadataT = pdfObjectMetadata.Content = pdfObjectMetadata.ObjectID + " 0 obj\r\n<<\r\n/Length 4121\r\n/Type /Metadata\r\n/Subtype /XML\r\n>>\r\n" +
                                     "stream\r\n" +
 "<?xpacket begin=\"ï»¿\" id=\"W5M0MpCehiHzreSzNTczkc9d\"?><x:xmpmeta xmlns:x=\"adobe:ns:meta/\">\r\n" +
 "   <rdf:RDF xmlns:rdf=\"http://www.w3.org/1999/02/22-rdf-syntax-ns#\">\r\n" +
@@ -195,7 +194,7 @@ namespace IxriNo.DataWarehouse.Controller.Export.PDF
 
                     // Catalog ändern
                     foreach (var catalog in pdfObjects.Where(o => o.Type == "Catalog"))
-                        catalog.Content = catalog.Content.Replace("Pages 2 0 R \r", "Pages 2 0 R \r" +
+                        catalog.Content = Regex.Replace(catalog.Content, @"/Pages\s+\d+\s+0\s+R\s*", m => m.Value + "\r" +
                             "/MarkInfo <<\r\n/Marked true\r\n>>\r\n/Metadata " + pdfObjectMetadata.ObjectID + " 0 R\r\n/Names " + pdfObjectNameCatalog.ObjectID + " 0 R\r");
 
 
@@ -222,22 +221,14 @@ namespace IxriNo.DataWarehouse.Controller.Export.PDF
                     // build xref
                     var xref = (int)bw.BaseStream.Length;
                     var sbXref = new StringBuilder();
-                    // The free entry for object 0 is followed by one row per object in list order,
-                    // which matches file order only because new objects were appended with rising
-                    // IDs.
-                    sbXref.Append("\n\nxref\n0 " + pdfObjects.Count + " \n0000000000 65536 f \n");
-                    foreach (var r in pdfObjects)
-                    {
-                        sbXref.Append(String.Format("{0} 00000 n \n", r.xrefStart.ToString("0000000000")));
-                    }
-
-                    // An extra in-use row pointing at the table itself is appended after the
-                    // object rows.
-                    sbXref.Append($"{xref.ToString("0000000000")} 00000 n ");
+                    // The free entry for object 0 is followed by one row per object number up to
+                    // the highest ID.
+                    sbXref.Append("\n\nxref\n0 " + (pdfObjects.Max(o => o.ObjectID) + 1) + " \n0000000000 65536 f \n");
+                    sbXref.Append(XrefRows(pdfObjects, "\n"));
                     sbXref.Append("\ntrailer\n<<" +
-                                $"\r/Size {pdfObjects.Count}" +
-                                "\r/Info 0 0 R" +
-                                $"/Root 1 0 R\r>>\rstartxref\r{endOfHead + 2}" +
+                                "\r/Size " + (pdfObjects.Max(o => o.ObjectID) + 1) +
+                                "\r/Root " + pdfObjects.First(o => o.Type == "Catalog").ObjectID +
+                                $" 0 R\r>>\rstartxref\r{endOfHead + 2}" +
                                 "\r%%EOF");
 
                     bw.Write(Encoding.Latin1.GetBytes(sbXref.ToString()));
@@ -249,9 +240,10 @@ namespace IxriNo.DataWarehouse.Controller.Export.PDF
             }
             catch (Exception ex)
             {
-                // Any failure is only written to the console; the caller cannot tell whether the
-                // file was rewritten, and a failure during writing can leave it truncated.
+                // Any failure is written to the console and passed on to the caller; a failure
+                // during writing can leave the file truncated.
                 Console.WriteLine(ex.Message);
+                throw;
             }
         }
 
@@ -454,20 +446,33 @@ namespace IxriNo.DataWarehouse.Controller.Export.PDF
                 binaryWriter.Write(bytes);
             }
             StringBuilder stringBuilder = new StringBuilder();
-            // The table starts at object 0 and lists one row per object in ID order, so offsets
-            // are only correct when object IDs run contiguously from 1 with no gaps.
-            stringBuilder.Append("\nxref\r0 " + (objects.Count + 1).ToString() + " \n0000000000 65536 f \n");
-            foreach (PdfObject pdfObject in objects.OrderBy(o => o.ObjectID))
-                stringBuilder.Append(string.Format("{0} 00000 n \r", pdfObject.xrefStart.ToString("0000000000")));
-            // The startxref value is the offset after the last object plus 2, which points past
-            // the "\nx" of "\nxref" into the table keyword; the root is the first object whose
+            // The table starts at object 0 and lists one row per object number up to the highest
+            // ID; missing numbers are listed as free.
+            stringBuilder.Append("\nxref\r0 " + (objects.Max(o => o.ObjectID) + 1).ToString() + " \n0000000000 65536 f \n");
+            stringBuilder.Append(XrefRows(objects, "\r"));
+            // The startxref value is the offset after the last object plus 1, which skips the
+            // "\n" of "\nxref" and points at the table keyword; the root is the first object whose
             // /Type is Catalog, and First throws if there is none.
-            stringBuilder.Append("trailer\n<</Size " + (objects.Count + 1).ToString() + "/Root " + objects.First(o => o.Type == "Catalog").ObjectID + " 0 R" + ">>\r\n" + "startxref\r\n" + (xrefTableStart + 2).ToString() + "\r\n" + "%%EOF");
+            stringBuilder.Append("trailer\n<</Size " + (objects.Max(o => o.ObjectID) + 1).ToString() + "/Root " + objects.First(o => o.Type == "Catalog").ObjectID + " 0 R" + ">>\r\n" + "startxref\r\n" + (xrefTableStart + 1).ToString() + "\r\n" + "%%EOF");
             binaryWriter.Write(Encoding.Latin1.GetBytes(stringBuilder.ToString()));
             binaryWriter.Close();
             fileStream.Close();
         }
         
+        private static string XrefRows(List<PdfObject> objects, string lineEnd)
+        {
+            StringBuilder rows = new StringBuilder();
+            int maxId = objects.Max(o => o.ObjectID);
+            for (int id = 1; id <= maxId; id++)
+            {
+                PdfObject pdfObject = objects.LastOrDefault(o => o.ObjectID == id);
+                rows.Append(pdfObject != null
+                    ? pdfObject.xrefStart.ToString("0000000000") + " 00000 n " + lineEnd
+                    : "0000000000 65535 f " + lineEnd);
+            }
+            return rows.ToString();
+        }
+
         public enum Layer
         {
             Background,
