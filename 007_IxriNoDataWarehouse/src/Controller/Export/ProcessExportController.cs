@@ -205,7 +205,7 @@ namespace IxriNo.DataWarehouse.Controller.Export
                                     // owner type with the same name can still fill them.
                                     if (propVal != null)
                                     {
-                                        json = json.Replace(property.RtfPlaceholder, propVal.ToString());
+                                        json = json.Replace(property.RtfPlaceholder, EscapeJsonValue(propVal.ToString()));
                                     }
                                 }
                             }
@@ -219,7 +219,7 @@ namespace IxriNo.DataWarehouse.Controller.Export
                                     var propVal = position.GetProperty(property.PropertyName);
                                     if (propVal != null)
                                     {
-                                        json = json.Replace(property.RtfPlaceholder, propVal.ToString());
+                                        json = json.Replace(property.RtfPlaceholder, EscapeJsonValue(propVal.ToString()));
                                     }
                                 }
                             }
@@ -237,7 +237,7 @@ namespace IxriNo.DataWarehouse.Controller.Export
                                         var propVal = position.ArticleSummary.GetProperty(property.PropertyName);
                                         if (propVal != null)
                                         {
-                                            json = json.Replace(property.RtfPlaceholder, propVal.ToString());
+                                            json = json.Replace(property.RtfPlaceholder, EscapeJsonValue(propVal.ToString()));
                                         }
                                     }
                                 }
@@ -264,7 +264,7 @@ namespace IxriNo.DataWarehouse.Controller.Export
                                                 var propVal = posArticle.Article?.GetPropertyByPath(property.PropertyName);
                                                 if (propVal != null)
                                                 {
-                                                    jsonFinal = jsonFinal.Replace(property.RtfPlaceholder, propVal.ToString());
+                                                    jsonFinal = jsonFinal.Replace(property.RtfPlaceholder, EscapeJsonValue(propVal.ToString()));
                                                 }
                                             }
                                         }
@@ -290,6 +290,14 @@ namespace IxriNo.DataWarehouse.Controller.Export
                     }
                 }
             }
+        }
+
+        private static string EscapeJsonValue(string value)
+        {
+            // The value goes between the quotes of the template, so the quotes of the encoded
+            // string are cut off.
+            string encoded = Newtonsoft.Json.JsonConvert.ToString(value);
+            return encoded.Substring(1, encoded.Length - 2);
         }
 
         #endregion Json
