@@ -300,9 +300,9 @@ namespace IxriNo.DataWarehouse.Controller.Export.RTF
 
                 var pageBreak = new RtfParagraph();
 
-                // table stays null when the exportable is neither Process nor RapportExportable,
-                // and Render then throws.
-                carryOverTable = table.Render();
+                // table stays null when the exportable is neither Process nor RapportExportable;
+                // then only the page break, if requested, is written.
+                carryOverTable = table != null ? table.Render() : string.Empty;
                 if( createPageBreakAfterTable )
                 {
                     carryOverTable += RtfController.RtfPageBreak;
@@ -372,9 +372,9 @@ namespace IxriNo.DataWarehouse.Controller.Export.RTF
                 return allPageStarts;
             }
 
-            // subObject is dereferenced here, so the auto-break path needs a Property. The Multi
-            // call passes none and works only while AutoPageBreak is off.
-            string firstSubstring = content.Split(new string[] { subObject.RtfPlaceholder }, StringSplitOptions.None)[0] + subObject.RtfPlaceholder;
+            // Without a subObject, as in the Multi call, the $Table placeholder is used.
+            var placeholder = subObject != null ? subObject.RtfPlaceholder : "$Table";
+            string firstSubstring = content.Split(new string[] { placeholder }, StringSplitOptions.None)[0] + placeholder;
             int lastRepetitionCountFirst = 1;
             // Rendering rows through PreparePreformattedData appends to rtfData. The snapshot is
             // restored before every probe so the indexes stay those of the pre-probe state and the
@@ -395,7 +395,7 @@ namespace IxriNo.DataWarehouse.Controller.Export.RTF
                 // GetPageStarts probes layout by rendering growing prefixes; the flag true asks
                 // GenerateTables to append the closing carry-over table so the probe measures the
                 // same height the final output will have.
-                var tableContent = firstSubstring.Replace( subObject.RtfPlaceholder, GenerateTables( newTableDataSource, allPageStarts, pageWidth, true, subObject.PropertyName ) );
+                var tableContent = firstSubstring.Replace( placeholder, GenerateTables( newTableDataSource, allPageStarts, pageWidth, true, subObject?.PropertyName ) );
                 tableContent = RtfController.InjectDocumentFonts( this._rtfDocument.FontTable, tableContent );
                 tableContent = RtfController.InjectDocumentColors( this._rtfDocument.ColorTable, tableContent );
                 int currentRepetitionPageNumber = RtfController.CountPDFPagesFromRTFFile( tableContent );
