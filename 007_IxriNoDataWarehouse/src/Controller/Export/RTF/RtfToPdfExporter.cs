@@ -133,7 +133,7 @@ namespace IxriNo.DataWarehouse.Controller.Export.RTF
                             BackgroundImageSecondary.LoadFile(false);
                             // When a secondary image is set but has no bytes, no background is
                             // added at all, not even the primary image.
-                            if (BackgroundImageSecondary.File.Length > 0)
+                            if (BackgroundImageSecondary.File != null && BackgroundImageSecondary.File.Length > 0)
                             {
                                 var testjpegSecondary = FileController.GetImageSizeFromFileBytes(BackgroundImageSecondary.File);
 
@@ -428,8 +428,8 @@ namespace IxriNo.DataWarehouse.Controller.Export.RTF
                     trailer.Append("/Root " + pdfCatalogId + " 0 R \r");
                     trailer.Append(">>\r");
                     trailer.Append("startxref\r");
-                    // The 2 added here points startxref past the bytes that come before "xref".
-                    trailer.Append((previousSize + 2).ToString() + "\r");
+                    // previousSize is already the byte offset at which "xref" begins.
+                    trailer.Append(previousSize.ToString() + "\r");
                     trailer.Append("%%EOF\r");
                     writer.Write(Encoding.Latin1.GetBytes(trailer.ToString()));
 
