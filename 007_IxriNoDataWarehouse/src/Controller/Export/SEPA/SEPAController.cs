@@ -164,8 +164,8 @@ namespace IxriNo.DataWarehouse.Controller.Export.SEPA
             var textReplacements = new TextReplacementList();
             foreach (var exportableProperty in exportableProperties)
             {
-                // This throws if the property value is null.
-                string content = process.GetProperty(exportableProperty.PropertyName).ToString();
+                // A null property value is replaced by an empty string.
+                string content = process.GetProperty(exportableProperty.PropertyName)?.ToString() ?? string.Empty;
                 textReplacements.Add(exportableProperty.RtfPlaceholder, content);
             }
 
