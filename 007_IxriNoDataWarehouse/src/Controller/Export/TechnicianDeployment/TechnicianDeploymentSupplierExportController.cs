@@ -36,9 +36,8 @@ namespace IxriNo.DataWarehouse.Controller.Export.TechnicianDeployment
 
             foreach (TechnicianDeploymentSupplierGroup technicianSupplierGroup in deploymentsGroupedBySupplier)
             {
-                // Each group is written to its own workbook. The file name holds the supplier and
-                // the time to the minute, so groups whose cleaned names are equal in the same
-                // minute share one path.
+                // Each group is written to its own workbook. The file name holds the supplier, its
+                // number when present and the time to the minute.
                 Export(filePath, start, end, technicianSupplierGroup, showPrices);
             }
 
@@ -381,6 +380,10 @@ namespace IxriNo.DataWarehouse.Controller.Export.TechnicianDeployment
 
             // The yyyyMMddHHmm prefix makes files sort by export time.
             string fileName = string.Format("{0} {1}", DateTime.Now.ToString("yyyyMMddHHmm"), supplier);
+            if (!string.IsNullOrEmpty(technicianSupplierGroup.SupplierNumber))
+            {
+                fileName = string.Format("{0} {1}", fileName, technicianSupplierGroup.SupplierNumber);
+            }
             FileInfo file = new FileInfo(Path.Combine(filePath, string.Format("{0}.xlsx", ExportFileController.ClearFileNameForWindowsWithoutExtension(fileName), supplier)));
 
             excellPackage.SaveAs(file);
