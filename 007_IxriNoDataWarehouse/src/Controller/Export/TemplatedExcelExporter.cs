@@ -51,6 +51,11 @@ namespace IxriNo.DataWarehouse.Controller.Export
                     this.CurrentPackage = excelTemplateSourceReader.ExcelPackage;
                 }
             }
+            if (this.CurrentPackage == null)
+            {
+                this.CurrentPackage = new ExcelPackage();
+                this.CurrentPackage.Workbook.Worksheets.Add("Sheet1");
+            }
             if (this.Template.TemplateType == IxriNo.DataWarehouse.Models.Enum.TemplateType.Single)
             {
                 ReplaceExportableProperties();
