@@ -883,7 +883,7 @@ namespace IxriNo.DataWarehouse.Controller
 
             public HierarchyTree<TKey, T> Find(TKey value)
             {
-                if (_keySelector(Item) == value)
+                if (EqualityComparer<TKey>.Default.Equals(_keySelector(Item), value))
                     return this;
                 var result = Children[value];
 
