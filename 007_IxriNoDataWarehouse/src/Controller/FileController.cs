@@ -53,7 +53,7 @@ namespace IxriNo.DataWarehouse.Controller
 
         public static void StoreFile(string content, string fileNamePath, bool openByDefaultApplication = true, FileOptions options = FileOptions.None)
         {
-            StoreBytesToFileAndOpen(new ASCIIEncoding().GetBytes(content), fileNamePath, openByDefaultApplication, options);            
+            StoreBytesToFileAndOpen(new UTF8Encoding(false).GetBytes(content), fileNamePath, openByDefaultApplication, options);            
         }
 
         public static Models.Storable.Document CreateDocument(Models.Enum.OwnerType ownerType, Models.Config.Configuration configuration, DatabaseApi.Adapter.Database client,
@@ -112,7 +112,10 @@ namespace IxriNo.DataWarehouse.Controller
 
         private static string GetImageFormat(string filePath)
         {
-            return GetImageFormat(System.Drawing.Image.FromFile(filePath));
+            using (var image = System.Drawing.Image.FromFile(filePath))
+            {
+                return GetImageFormat(image);
+            }
         }
 
         private static string GetImageFormat(System.Drawing.Image image)
@@ -122,7 +125,10 @@ namespace IxriNo.DataWarehouse.Controller
 
         public static byte[] CreatePreviewImage(string filePath)
         {
-            return CreatePreviewImage(System.Drawing.Image.FromFile(filePath));            
+            using (var image = System.Drawing.Image.FromFile(filePath))
+            {
+                return CreatePreviewImage(image);
+            }
         }
 
         public static byte[] CreatePreviewImage(Image image)
@@ -257,7 +263,7 @@ namespace IxriNo.DataWarehouse.Controller
                     uploadedDocument.OwnerType = Models.Enum.OwnerType.Process;
                     uploadedDocument.Load();
                     uploadedDocument.LoadFile();
-                    StoreFile(uploadedDocument, System.IO.Path.Combine(targetPath, uploadedDocument.Filename), openByDefaultApplication: false);
+                    StoreFile(uploadedDocument, GetFilePathWithNameAndCounter(targetPath, uploadedDocument.Filename), openByDefaultApplication: false);
                 }
 
                 foreach (var process in processes.Where(p => string.IsNullOrEmpty(p.ReceiptHashcode)))
@@ -269,7 +275,7 @@ namespace IxriNo.DataWarehouse.Controller
                     if (pdfDoc != null)
                     {
                         pdfDoc.LoadFile();
-                        StoreFile(pdfDoc, System.IO.Path.Combine(targetPath, pdfDoc.Filename), openByDefaultApplication: false);
+                        StoreFile(pdfDoc, GetFilePathWithNameAndCounter(targetPath, pdfDoc.Filename), openByDefaultApplication: false);
                     }
                 }
             }
