@@ -277,6 +277,7 @@ namespace IxriNo.DataWarehouse.Controller.Filter
 					sql2.AppendLine( "FROM sys_propertyvalues pv" );
 					sql2.AppendLine( "INNER JOIN articleinstances a ON a.Hashcode = pv.OwnerHashcode" );
 					sql2.AppendLine( "INNER JOIN articlesummaries summary ON summary.Hashcode = a.SummaryHashcode" );
+					sql2.AppendLine( "LEFT JOIN scancodes sc ON sc.OwnerHashcode = a.Hashcode AND sc.IsDeleted = 0" );
 					if( limitForDeviceCheckArticles )
 					{
 						// The same joins go into both sql1 and sql2, because the device check
@@ -285,7 +286,10 @@ namespace IxriNo.DataWarehouse.Controller.Filter
                                 ON summary.Hashcode = dct.ArticleSummaryHashcode
                             LEFT JOIN devicecheckprotocolarticles dca
                                 ON dca.ArticleHashcode = a.Hashcode
-                                AND dca.ArticleSummaryDeviceCheckTemplateHashcode = dct.Hashcode";
+                                AND dca.ArticleSummaryDeviceCheckTemplateHashcode = dct.Hashcode
+                                AND dca.Created = ( SELECT MAX( dca2.Created ) FROM devicecheckprotocolarticles dca2
+                                    WHERE dca2.ArticleHashcode = a.Hashcode
+                                    AND dca2.ArticleSummaryDeviceCheckTemplateHashcode = dct.Hashcode )";
 						sql1.AppendLine( sqlToAppend );
 						sql2.AppendLine( sqlToAppend );
 					}
