@@ -259,10 +259,8 @@ namespace IxriNo.DataWarehouse.Controller.Filter
                     {
                         if (input[i] != null && input[i].ManagementType != null && input[i].ManagementType == ArticleManagementType.Instance)
                         {
-                            // The null check guards Warehouse only. An instance that has a
-                            // warehouse but no storage place throws, and the catch below then ends
-                            // the whole filter.
-                            if (input[i].ArticleInstances.Any(art => art.Warehouse != null && art.WarehouseStoragePlace.Hashcode == filterWarehouseStoragePlace.Hashcode) && !outputList.Contains(input[i]))
+                            // Instances without a warehouse or without a storage place never match.
+                            if (input[i].ArticleInstances.Any(art => art.Warehouse != null && art.WarehouseStoragePlace != null && art.WarehouseStoragePlace.Hashcode == filterWarehouseStoragePlace.Hashcode) && !outputList.Contains(input[i]))
                             {
                                 outputList.Add(input[i]);
                             }
@@ -466,9 +464,8 @@ namespace IxriNo.DataWarehouse.Controller.Filter
                 else
                 {
                     // Without filter settings, only the listed summaries remain. If the group has
-                    // no list, this yields null, and callers that enumerate the result would then
-                    // fail.
-                    input = summariesToKeep;
+                    // no list, this yields an empty list.
+                    input = summariesToKeep ?? new List<ArticleSummary>();
                 }
             }
 
