@@ -49,9 +49,8 @@ namespace IxriNo.DataWarehouse.Controller.Filter
                         if (value != null)
                         {
                             PropertyInfo pName = value.GetType().GetProperty("Name");
-                            // GetValue on Name is assumed non-null here; a nested object whose
-                            // Name is null would throw on ToString.
-                            if (pName != null && pName.GetValue(value).ToString().IndexOf(text, StringComparison.CurrentCultureIgnoreCase) >= 0)
+                            // A nested object whose Name is null does not match.
+                            if (pName != null && pName.GetValue(value)?.ToString()?.IndexOf(text, StringComparison.CurrentCultureIgnoreCase) >= 0)
                             {
                                 check = true;
                                 break;
