@@ -98,6 +98,8 @@ namespace IxriNo.DataWarehouse.Controller.Filter
                     command.Parameters.Add(dataCollection.Client.CreateParameter("@proformaInvoice", HistoryParticipatorType.GetType(dataCollection.Configuration, "PROFORMAINVOICE").NumericValue));
                     command.Parameters.Add(dataCollection.Client.CreateParameter("@invoice", HistoryParticipatorType.GetType(dataCollection.Configuration, "INVOICE").NumericValue));
                     command.Parameters.Add(dataCollection.Client.CreateParameter("@deliveryNote", HistoryParticipatorType.GetType(dataCollection.Configuration, "DELIVERYNOTE").NumericValue));
+                    // The combined invoice and delivery note is the ReLi; there is no type of its own.
+                    command.Parameters.Add(dataCollection.Client.CreateParameter("@combinedInvoiceAndDeliveryNote", HistoryParticipatorType.GetType(dataCollection.Configuration, "RELI").NumericValue));
                     command.Parameters.Add(dataCollection.Client.CreateParameter("@returnDelivery", HistoryParticipatorType.GetType(dataCollection.Configuration, "RETURNDELIVERY").NumericValue));
                     command.Parameters.Add(dataCollection.Client.CreateParameter("@creditNote", HistoryParticipatorType.GetType(dataCollection.Configuration, "CREDITNOTE").NumericValue));
                     command.Parameters.Add(dataCollection.Client.CreateParameter("@inquiry", HistoryParticipatorType.GetType(dataCollection.Configuration, "INQUIRY").NumericValue));
