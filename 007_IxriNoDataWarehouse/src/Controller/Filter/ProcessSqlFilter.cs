@@ -82,7 +82,7 @@ namespace IxriNo.DataWarehouse.Controller.Filter
                                 command.Parameters.Add(
                                     dataCollection.Client.CreateParameter(parameterName, types[i].NumericValue));
 
-                                if ((i + 1) < types.Count)
+                                if (types.Skip(i + 1).Any(t => t != null))
                                 {
                                     sqlStringBuilder.Append(" OR ");
                                 }
@@ -570,7 +570,7 @@ namespace IxriNo.DataWarehouse.Controller.Filter
                         sqlStringBuilder.Append(" AND ( FIND_IN_SET( p.ProcessProjectHashcode, @processProjectHashcodes ) )");
 
                         command.Parameters.Add(
-                            dataCollection.Client.CreateParameter("@processProjectHashcodes", string.Join(",", processProjects.Select(p => p.Hashcode))));
+                            dataCollection.Client.CreateParameter("@processProjectHashcodes", string.Join(",", processProjects.Where(p => p != null).Select(p => p.Hashcode))));
                     }
                 }
                 #endregion
@@ -644,7 +644,7 @@ namespace IxriNo.DataWarehouse.Controller.Filter
 
                 if (processContainsArticleTypeStatus != null)
                 {
-                    if (processContainsArticleTypeStatus.Count(t => t != null) > 0)
+                    if (processContainsArticleTypeStatus.Count(IsDeviceArticleTypeStatus) > 0)
                     {
                         sqlStringBuilder.Append(" AND ( ");
 
@@ -659,7 +659,7 @@ namespace IxriNo.DataWarehouse.Controller.Filter
                                     DeviceAssignmentStatus.Partial.NumericValue,
                                     DeviceAssignmentStatus.Full.NumericValue));
 
-                                if ((i + 1) < processContainsArticleTypeStatus.Count)
+                                if (processContainsArticleTypeStatus.Skip(i + 1).Any(IsDeviceArticleTypeStatus))
                                 {
                                     sqlStringBuilder.Append(" OR ");
                                 }
@@ -672,7 +672,7 @@ namespace IxriNo.DataWarehouse.Controller.Filter
                                     DeviceAssignmentStatus.Partial.NumericValue,
                                     DeviceAssignmentStatus.Full.NumericValue));
 
-                                if ((i + 1) < processContainsArticleTypeStatus.Count)
+                                if (processContainsArticleTypeStatus.Skip(i + 1).Any(IsDeviceArticleTypeStatus))
                                 {
                                     sqlStringBuilder.Append(" OR ");
                                 }
@@ -685,7 +685,7 @@ namespace IxriNo.DataWarehouse.Controller.Filter
                                     DeviceAssignmentStatus.Partial.NumericValue,
                                     DeviceAssignmentStatus.Full.NumericValue));
 
-                                if ((i + 1) < processContainsArticleTypeStatus.Count)
+                                if (processContainsArticleTypeStatus.Skip(i + 1).Any(IsDeviceArticleTypeStatus))
                                 {
                                     sqlStringBuilder.Append(" OR ");
                                 }
@@ -1114,7 +1114,7 @@ namespace IxriNo.DataWarehouse.Controller.Filter
                 // billed are candidates.
                 var confirmationsCompleted = processes.Where(p => p.ProcessVariation == ProcessVariation.Confirmation && p.ConfirmationCheckComplete && !p.FullyBilled);
 
-                var resultByHashcode = FilterNamed(dataCollection, rootProcessHashcodes: confirmationsCompleted.Select(c => c.Hashcode).ToList(), variations: new List<ProcessVariation> { ProcessVariation.DeliveryNote, ProcessVariation.ReLi })
+                var resultByHashcode = FilterNamed(dataCollection, rootProcessHashcodes: confirmationsCompleted.Select(c => c.Hashcode).ToList(), variations: new List<ProcessVariation> { ProcessVariation.DeliveryNote, ProcessVariation.ReLi, ProcessVariation.Invoice })
                     .ToLookup(t => t.RootProcessHashcode);
 
                 foreach (var confirmation in confirmationsCompleted)
@@ -1189,7 +1189,7 @@ namespace IxriNo.DataWarehouse.Controller.Filter
             {
                 List<Process> notFullInvoicedOrders = new List<Process>();
                 dataCollection.GenericStorableController.LoadAll<Process>(null, null, "ProcessVariation = 10");
-                IEnumerable<Process> orders = dataCollection.Processes.Where((p) => p.ProcessVariation == ProcessVariation.Confirmation);
+                IEnumerable<Process> orders = dataCollection.Processes.Where((p) => p.ProcessVariation == ProcessVariation.Order);
 
                 if (orders != null && orders.Any())
                 {
@@ -1360,6 +1360,14 @@ namespace IxriNo.DataWarehouse.Controller.Filter
             resultCount = result.Count;
 
             return result;
+        }
+
+        private static bool IsDeviceArticleTypeStatus(ProcessContainsArticleTypeStatus status)
+        {
+            return status != null &&
+                (status == ProcessContainsArticleTypeStatus.ContainsMaterial ||
+                 status == ProcessContainsArticleTypeStatus.ContainerCrew ||
+                 status == ProcessContainsArticleTypeStatus.ContainsTransport);
         }
         #endregion
     }
