@@ -56,9 +56,9 @@ namespace IxriNo.DataWarehouse.Controller.Filter
                     command.Parameters.Add(dataCollection.Client.CreateParameter("@filterDetail", "%" + filterDetail + "%"));
                 }
 
-                // If every group entry is null, no parameter is added and the SQL ends with an
-                // empty "IN ( )".
-                if (groups != null && groups.Count > 0)
+                // If every group entry is null, the criterion is skipped so the SQL never ends
+                // with an empty "IN ( )".
+                if (groups != null && groups.Count(g => g != null) > 0)
                 {
                     sql.Append(" AND PersonGroupHashcode IN ( ");
                     List<string> parameters = new List<string>();
@@ -112,8 +112,8 @@ namespace IxriNo.DataWarehouse.Controller.Filter
                     }
                 }
 
-                // As with groups, an all-null list yields an empty "IN ( )".
-                if (assignments != null && assignments.Count > 0)
+                // As with groups, an all-null list is skipped rather than yielding an empty "IN ( )".
+                if (assignments != null && assignments.Count(a => a != null) > 0)
                 {
                     sql.Append(" AND AssignmentHashcode IN ( ");
                     List<string> parameters = new List<string>();
