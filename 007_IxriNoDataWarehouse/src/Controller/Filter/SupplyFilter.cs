@@ -53,8 +53,12 @@ namespace IxriNo.DataWarehouse.Controller.Filter
 
         public void FilterByText(string filterText)
         {
-            // Empty text leaves the previous text result as it is, so it does not restore the full
-            // list.
+            // Empty text restores the full list.
+            if (String.IsNullOrEmpty(filterText))
+            {
+                _filteredByText.Clear();
+                _filteredByText.AddRange(_supplies);
+            }
             if (!String.IsNullOrEmpty(filterText))
             {
                 _filteredByText.Clear();
