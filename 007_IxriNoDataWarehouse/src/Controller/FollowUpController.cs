@@ -117,7 +117,10 @@ namespace IxriNo.DataWarehouse.Controller
 				select c.Node1)
 			{
 				CheckFollowUpWorkingDays(dataCollection, item, process);
-				StoringProcessor.HandleStorable(item);
+				if (store)
+				{
+					StoringProcessor.HandleStorable(process);
+				}
 			}
 			foreach (Process item2 in enumerable)
 			{
