@@ -53,15 +53,25 @@ namespace IxriNo.DataWarehouse.Controller
                     {
                         // Parse the response body.
                         var result = JsonConvert.DeserializeObject<dynamic>(await response.Content.ReadAsStringAsync());
-                        Iban = result.iban;
-                        BankCode = result.bankData.bankCode;
-                        BankName = result.bankData.name;
-                        Zipcode = result.bankData.zip;
-                        City = result.bankData.city;
-                        Bic = result.bankData.bic;
+                        bool newValid = result.valid;
+                        string newIban = result.iban;
+                        string newBankCode = result.bankData.bankCode;
+                        string newBankName = result.bankData.name;
+                        string newZipcode = result.bankData.zip;
+                        string newCity = result.bankData.city;
+                        string newBic = result.bankData.bic;
+                        if (newValid)
+                        {
+                            Iban = newIban;
+                            BankCode = newBankCode;
+                            BankName = newBankName;
+                            Zipcode = newZipcode;
+                            City = newCity;
+                            Bic = newBic;
+                        }
                         // The service's own verdict decides the result; a successful HTTP status
                         // alone does not make the IBAN valid.
-                        isValid = result.valid;
+                        isValid = newValid;
                     }
                     else
                     {
