@@ -115,12 +115,12 @@ namespace IxriNo.DataWarehouse.Controller.Import
                     {
                         // Every cell is written inside double quotes. An empty cell leaves the
                         // line empty, so the next cell is written without a delimiter in front of
-                        // it. Cells are written as read, without doubling any inner quote
+                        // it. Inner quote characters are doubled, as CSV quoting requires, and no other
                         // characters.
                         if (string.IsNullOrEmpty(normalizedLine))
-                            normalizedLine = string.Format("\"{0}\"", item);
+                            normalizedLine = string.Format("\"{0}\"", (item ?? string.Empty).Replace("\"", "\"\""));
                         else
-                            normalizedLine = string.Format("{0}{2}\"{1}\"", normalizedLine, item, configuration.Delimiter);
+                            normalizedLine = string.Format("{0}{2}\"{1}\"", normalizedLine, (item ?? string.Empty).Replace("\"", "\"\""), configuration.Delimiter);
 
                     }
                     normalizedLines.Add(normalizedLine);
@@ -133,9 +133,9 @@ namespace IxriNo.DataWarehouse.Controller.Import
                     foreach (var item in headerRow)
                     {
                         if (string.IsNullOrEmpty(line))
-                            line = string.Format("\"{0}\"", item);
+                            line = string.Format("\"{0}\"", (item ?? string.Empty).Replace("\"", "\"\""));
                         else
-                            line = string.Format("{0}{2}\"{1}\"", line, item, configuration.Delimiter);
+                            line = string.Format("{0}{2}\"{1}\"", line, (item ?? string.Empty).Replace("\"", "\"\""), configuration.Delimiter);
                     }
                     normalizedLines.Add(line);
                 }
