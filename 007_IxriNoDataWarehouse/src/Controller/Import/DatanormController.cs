@@ -135,6 +135,8 @@ namespace IxriNo.DataWarehouse.Controller.Import
 
             extendedSql += string.Join(", ", helper.Select(h => h.Id));
             extendedSql += ");";
+            if (!helper.Any())
+                extendedSql = "UPDATE datanorm SET Sync = 0;";
             using (var connection = dataCollection.Client.CreateOpenConnection())
             {
                 using (var command = dataCollection.Client.CreateCommand(extendedSql, connection))
