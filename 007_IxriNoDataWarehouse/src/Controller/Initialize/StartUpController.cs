@@ -113,6 +113,11 @@ namespace IxriNo.DataWarehouse.Controller.Initialize
 					// loaded.
 					STMController.StartTimer();
 				});
+				initialTask.ContinueWith(t => {
+					System.Windows.Forms.MessageBox.Show("A critical error while loading data has occured. The program terminates.", "Critical error while loading data", MessageBoxButtons.OK, MessageBoxIcon.Hand);
+					t.Exception.Log();
+					System.Windows.Application.Current.Dispatcher.Invoke((Action)(() => System.Windows.Application.Current.Shutdown(0)));
+				}, TaskContinuationOptions.OnlyOnFaulted);
 				initialTask.Start();
 			} catch (Exception ex) {
 				System.Windows.Forms.MessageBox.Show("A critical error while loading data has occured. The program terminates.", "Critical error while loading data", MessageBoxButtons.OK, MessageBoxIcon.Hand);
@@ -325,10 +330,11 @@ namespace IxriNo.DataWarehouse.Controller.Initialize
 				}
 				// Every branch here rejects the login, even when the credentials were correct.
 				user = null;
-			} else if (user != null && saveAuthentication) {
-				WriteAuthenticationFile(selectedAuthentication);
-				// The counter is reset only when saveAuthentication is true; otherwise it keeps
-				// its reloaded value.
+			} else if (user != null) {
+				if (saveAuthentication) {
+					WriteAuthenticationFile(selectedAuthentication);
+				}
+				// The counter is reset after every successful login.
 				connectedUser.FailedLoginAttemptCounter = 0;
 				user.FailedLoginAttemptCounter = 0;
 			}
