@@ -92,7 +92,7 @@ namespace IxriNo.DataWarehouse.Controller
                                position.ChargedAmount = position.Articles.Count;
                             }
 
-                            foreach (var inventoryArticle in inventory.InventoryArticles.Where(ia => ia.IsMassArticle && dataCollection.WarehouseStoragePlaces[ia.WarehouseStoragePlaceHashcode]?.Warehouse == warehouse))
+                            foreach (var inventoryArticle in inventory.InventoryArticles.Where(ia => ia != null && ia.IsMassArticle && dataCollection.WarehouseStoragePlaces[ia.WarehouseStoragePlaceHashcode]?.Warehouse == warehouse))
                             {
                                 var position = process.Positions.FirstOrDefault(p => p.ArticleSummary == inventoryArticle.ArticleSummary);
                                 if (position == null)
