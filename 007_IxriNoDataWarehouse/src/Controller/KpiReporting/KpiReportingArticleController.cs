@@ -118,7 +118,7 @@ namespace IxriNo.DataWarehouse.Controller.KpiReporting
             }
 
             // Copies the queried values into the prepared slots; a later row for the same slot
-            // overwrites an earlier one rather than adding to it.
+            // is added to an earlier one.
             foreach( ArticleSelectionResultHelper selectionResultHelper in selectionResultHelpers )
             {
                 ArticleSelectionResultHelper item = null;
@@ -137,9 +137,9 @@ namespace IxriNo.DataWarehouse.Controller.KpiReporting
 
                 if( item != null )
                 {
-                    item.Amount = selectionResultHelper.Amount;
-                    item.Turnover = selectionResultHelper.Turnover;
-                    item.ContributionMarge = selectionResultHelper.ContributionMarge;
+                    item.Amount += selectionResultHelper.Amount;
+                    item.Turnover += selectionResultHelper.Turnover;
+                    item.ContributionMarge += selectionResultHelper.ContributionMarge;
                 }
             }
 
@@ -234,6 +234,7 @@ namespace IxriNo.DataWarehouse.Controller.KpiReporting
             ON ag.Hashcode = a.ArticleGroupHashcode
 
             WHERE 1 = 1
+            AND pr.Date >= @minDate AND pr.Date <= @maxDate
             AND pr.Deleted = 0
             AND pos.Deleted = 0
 
