@@ -119,13 +119,13 @@ namespace IxriNo.DataWarehouse.Controller.KpiReporting
                     }
                 }
 
-                // Assignment rather than addition is enough, because the query groups by year,
-                // month and cost center hashcode and yields at most one result per slot. Two cost
-                // centers with the same name and number would overwrite each other here.
+                // Values are added rather than assigned, because the query groups by year, month
+                // and cost center hashcode, so two cost centers with the same name and number can
+                // yield separate results for the same slot.
                 if ( srhfound != null )
                 {
-                    srhfound.Turnover = srh.Turnover;
-                    srhfound.ContributionMarge = srh.ContributionMarge;
+                    srhfound.Turnover += srh.Turnover;
+                    srhfound.ContributionMarge += srh.ContributionMarge;
                 }
             }
 
