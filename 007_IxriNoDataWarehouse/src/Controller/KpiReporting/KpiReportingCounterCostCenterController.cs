@@ -117,13 +117,12 @@ namespace IxriNo.DataWarehouse.Controller.KpiReporting
                     }
                 }
 
-                // Assignment works because the query yields at most one result per month and
-                // counter cost center hashcode. Duplicate name and number pairs would overwrite
-                // each other.
+                // The query yields at most one result per month and counter cost center hashcode.
+                // Duplicate name and number pairs share one slot, so their values are added up.
                 if ( srhfound != null )
                 {
-                    srhfound.Turnover = srh.Turnover;
-                    srhfound.ContributionMarge = srh.ContributionMarge;
+                    srhfound.Turnover += srh.Turnover;
+                    srhfound.ContributionMarge += srh.ContributionMarge;
                 }
             }
 
