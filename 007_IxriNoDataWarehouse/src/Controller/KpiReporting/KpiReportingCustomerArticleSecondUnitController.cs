@@ -405,11 +405,11 @@ namespace IxriNo.DataWarehouse.Controller.KpiReporting
             var selectionResultHelpersGroup = new List<CustomerArticleSecondUnitSelectionResultHelperGroup>();
             foreach ( CustomerArticleSecondUnitSelectionResultHelper selectionResultHelper in selectionResultHelpers )
             {
-                // A group is one customer name and article name pair. The first row seen for a
-                // pair supplies its numbers, hashcodes, group names and units. The rows arrive
+                // A group is one customer name, article name and article hashcode combination. The
+                // first row seen for a pair supplies its numbers, hashcodes, group names and units. The rows arrive
                 // sorted by customer and then article, but this lookup does not depend on that
                 // order.
-                if ( !selectionResultHelpersGroup.Any( srhg => srhg.CustomerName == selectionResultHelper.CustomerName && srhg.ArticleName == selectionResultHelper.ArticleName ) )
+                if ( !selectionResultHelpersGroup.Any( srhg => srhg.CustomerName == selectionResultHelper.CustomerName && srhg.ArticleName == selectionResultHelper.ArticleName && srhg.ArticleHashcode == selectionResultHelper.ArticleHashcode ) )
                 {
                     var selectionResultHelperGroup = new CustomerArticleSecondUnitSelectionResultHelperGroup();
                     selectionResultHelperGroup.Start = start;
@@ -478,7 +478,7 @@ namespace IxriNo.DataWarehouse.Controller.KpiReporting
                 {
                     // now firstly find the right group.
 
-                    selectionResultHelperFound = selectionResultHelperGroup.SelectionResultHelpers.FirstOrDefault( srh => srh.CustomerName == selectionResultHelper.CustomerName && srh.ArticleName == selectionResultHelper.ArticleName && srh.Year == selectionResultHelper.Year && srh.Month == selectionResultHelper.Month );
+                    selectionResultHelperFound = selectionResultHelperGroup.SelectionResultHelpers.FirstOrDefault( srh => srh.CustomerName == selectionResultHelper.CustomerName && srh.ArticleName == selectionResultHelper.ArticleName && srh.ArticleHashcode == selectionResultHelper.ArticleHashcode && srh.Year == selectionResultHelper.Year && srh.Month == selectionResultHelper.Month );
 
                     if ( selectionResultHelperFound != null )
                     {
