@@ -244,7 +244,7 @@ namespace IxriNo.DataWarehouse.Controller.KpiReporting
             AND pr.Date <= @maxDate
             
 
-            GROUP BY YEAR( pr.Date ), MONTH( pr.Date ), p.Company, pg.Name
+            GROUP BY YEAR( pr.Date ), MONTH( pr.Date ), p.Company, p.CustomerNumber, pg.Name
             ORDER BY pr.Date;
             ;
             ";
