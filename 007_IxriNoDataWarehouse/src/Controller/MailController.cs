@@ -172,7 +172,7 @@ namespace IxriNo.DataWarehouse.Controller
                 storableMail.Uidl = message.Headers.MessageId;  // Aus der Mail
                 storableMail.DateReceived = localDate;  // Aus der Mail
                 string subject = MailController.CleanUpEmojis(message.Headers.Subject);
-                storableMail.Subject = subject.Trim();   // Variante zum Entfernen von umschließenden Spaces; Aus der Mail
+                storableMail.Subject = subject?.Trim();   // Variante zum Entfernen von umschließenden Spaces; Aus der Mail
                 storableMail.From = messageDisplaynameAndAddress;
                 storableMail.To = string.Join(", ", message.Headers.To.Select(t => MailController.GetDisplaynameAndAdress(t.DisplayName, t.Address)));
                 storableMail.Cc = string.Join(", ", message.Headers.Cc.Select(t => MailController.GetDisplaynameAndAdress(t.DisplayName, t.Address)));
@@ -198,8 +198,8 @@ namespace IxriNo.DataWarehouse.Controller
                     using (var stream = new MemoryStream(htmlVersion.Body))
                     using (var reader = new StreamReader(stream, encoding))
                     {
-                        // HTML entities are decoded before storage.
-                        htmlText = WebUtility.HtmlDecode(reader.ReadToEnd());
+                        // HTML entities are stored as they arrive.
+                        htmlText = reader.ReadToEnd();
                     }
                 }
 
