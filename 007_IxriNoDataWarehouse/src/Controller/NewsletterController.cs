@@ -91,7 +91,7 @@ namespace IxriNo.DataWarehouse.Controller
                         AppendParameter(statementSb, parameters, npv.Property);
 
                         // For property types not handled below, no column comparison is appended
-                        // and the parameter follows the PropertyHashcode parameter directly.
+                        // and the subquery matches on the property alone.
                         object filter = npv.Value;
                         if (npv.PropertyType == PropertyType.Bool)
                         {
@@ -109,6 +109,10 @@ namespace IxriNo.DataWarehouse.Controller
                         } else if (npv.PropertyType == PropertyType.Text || npv.PropertyType == PropertyType.TextArea)
                         {
                             statementSb.Append(" AND ValueText LIKE ");
+                        } else
+                        {
+                            statementSb.Append(") ");
+                            continue;
                         }
                         
                         AppendParameter(statementSb, parameters, filter);
