@@ -37,6 +37,8 @@ namespace IxriNo.DataWarehouse.Controller.NodeNetwork
 
 			var sb = new StringBuilder();
 			var parameters = new Dictionary<string, object>();
+			var updatedConnections = new List<PositionFollowUpNodeConnection>();
+			var insertedConnections = new List<PositionFollowUpNodeConnection>();
 
 			// All deleted links go into one UPDATE, so a link flagged deleted is never inserted or
 			// updated below.
@@ -58,18 +60,17 @@ namespace IxriNo.DataWarehouse.Controller.NodeNetwork
                                        DateChanged = NOW()
                                        WHERE Hashcode = {0};", AddParameter(parameters, connection.Hashcode), AddParameter(parameters, connection.Node1.Hashcode), AddParameter(parameters, connection.Node2.Hashcode), AddParameter(parameters, connection.Quantity));
 
-					// The flag is reset while the batch is built, before the command runs, so a
-					// failed execute leaves it cleared.
-					connection.HasChanged = false;
+					// The flag is reset only after the command has run.
+					updatedConnections.Add(connection);
 				}
 
 				if (DataCollection.CurrentInstance != null && !connection.IsStored && !connection.IsDeleted)
 				{
 					sb.AppendFormat("INSERT INTO positionfollowupconnections (Hashcode, Node1Hashcode, Node2Hashcode, Quantity, DateCreated, DateChanged, CreatedByHashcode, LastModifiedByHashcode) VALUES ({0},{1},{2}, {3}, NOW(), NOW(), {4}, {4});", AddParameter(parameters, connection.Hashcode), AddParameter(parameters, connection.Node1.Hashcode), AddParameter(parameters, connection.Node2.Hashcode), AddParameter(parameters, connection.Quantity), AddParameter(parameters, DataCollection.CurrentInstance != null ? DataCollection.CurrentInstance.CurrentUser.Hashcode : string.Empty));
 
-					// Marked stored while the batch is built, so a later Save updates the link
+					// Marked stored once the command has run, so a later Save updates the link
 					// instead of inserting it again.
-					connection.IsStored = true;
+					insertedConnections.Add(connection);
 				}
 			}
 
@@ -88,6 +89,16 @@ namespace IxriNo.DataWarehouse.Controller.NodeNetwork
 
 					// Every statement runs as one batched command sharing one parameter set.
 					command.ExecuteNonQuery();
+				}
+
+				foreach (var updated in updatedConnections)
+				{
+					updated.HasChanged = false;
+				}
+
+				foreach (var inserted in insertedConnections)
+				{
+					inserted.IsStored = true;
 				}
 			}
 
