@@ -41,6 +41,7 @@ namespace IxriNo.DataWarehouse.Controller.NodeNetwork
 
 			var sb = new StringBuilder();
 			var parameters = new Dictionary<string, object>();
+			var insertedConnections = new List<PositionNodeConnection>();
 
 			if (this.NodeNetwork.NodeConnections.Any(c => c.IsDeleted))
 			{
@@ -53,13 +54,18 @@ namespace IxriNo.DataWarehouse.Controller.NodeNetwork
 				if (DataCollection.CurrentInstance != null)
 				{
 
-					// Changed links are written as a new INSERT rather than an UPDATE, so the
-					// table must accept a row whose Hashcode already exists for this to succeed.
-					if (!connection.IsStored || connection.HasChanged)
+					// New links are written as an INSERT; changed links that are already stored
+					// are written as an UPDATE by their Hashcode.
+					if (!connection.IsStored)
 					{
 						// Falls back to the stored hashcodes when a node object is not resolved,
 						// and writes type 0 when no connection type is set.
 						sb.AppendFormat("INSERT INTO positionconnections (Hashcode, Node1Hashcode, Node2Hashcode, NodeConnectionType, DateCreated, DateChanged, CreatedByHashcode, LastModifiedByHashcode) VALUES ({0},{1},{2}, {3} ,NOW(), NOW(), {4}, {4});", AddParameter(parameters, connection.Hashcode), AddParameter(parameters, connection.Node1?.Hashcode ?? connection.Node1Hashcode), AddParameter(parameters, connection.Node2?.Hashcode ?? connection.Node2Hashcode), AddParameter(parameters, connection.NodeConnectionType?.NumericValue ?? 0), AddParameter(parameters, DataCollection.CurrentInstance != null ? DataCollection.CurrentInstance.CurrentUser.Hashcode : string.Empty));
+						insertedConnections.Add(connection);
+					}
+					else if (connection.HasChanged)
+					{
+						sb.AppendFormat("UPDATE positionconnections SET Node1Hashcode={1}, Node2Hashcode={2}, NodeConnectionType={3}, DateChanged=NOW(), LastModifiedByHashcode={4} WHERE Hashcode={0};", AddParameter(parameters, connection.Hashcode), AddParameter(parameters, connection.Node1?.Hashcode ?? connection.Node1Hashcode), AddParameter(parameters, connection.Node2?.Hashcode ?? connection.Node2Hashcode), AddParameter(parameters, connection.NodeConnectionType?.NumericValue ?? 0), AddParameter(parameters, DataCollection.CurrentInstance != null ? DataCollection.CurrentInstance.CurrentUser.Hashcode : string.Empty));
 					}
 				}
 			}
@@ -77,6 +83,7 @@ namespace IxriNo.DataWarehouse.Controller.NodeNetwork
 					}
 
 					command.ExecuteNonQuery();
+					insertedConnections.ForEach(c => c.IsStored = true);
 				}
 			}
 
@@ -141,6 +148,7 @@ namespace IxriNo.DataWarehouse.Controller.NodeNetwork
 			List<string> hashcodesToLoad = allPositions.Select(p => p.Hashcode).ToList();
 
 			HashSet<string> hashcodesDone = new HashSet<string>();
+			HashSet<string> connectionsDone = new HashSet<string>();
 
 			this._client.QueueDbStoredProcCommand("PUBLIC_POSITIONCONNECTIONS_GET_ALL_DEFINITIONS_FOR_CONNECTIONTYPE", command =>
 			{
@@ -186,6 +194,11 @@ namespace IxriNo.DataWarehouse.Controller.NodeNetwork
 						{
 							var connection = new PositionNodeConnection();
 							PositionNodeConnection.DefinitionReadDataReader(connection, reader);
+
+							if (!connectionsDone.Add(connection.Hashcode))
+							{
+								continue;
+							}
 
 							// Da wir nach objekten suchen, die mindestens einen der zu ladenden hashcodes enthalten, geht die übereinstimmung mit den gesuchten hascodes nicht verloren
 							if (!hashcodesDone.Contains(connection.Node1Hashcode))
