@@ -41,6 +41,7 @@ namespace IxriNo.DataWarehouse.Controller.NodeNetwork
 
             StringBuilder command = new StringBuilder();
             List<object> parameters = new List<object>();
+            List<ProcessNodeConnection> writtenConnections = new List<ProcessNodeConnection>();
 
             // Deleted links are only flagged with Deleted=1, never removed, and Load skips them by
             // filtering on Deleted = 0.
@@ -55,15 +56,23 @@ namespace IxriNo.DataWarehouse.Controller.NodeNetwork
             {
                 if (DataCollection.CurrentInstance != null)
                 {
-                    // New or changed links are written as fresh INSERT rows; links missing either
-                    // node are silently left out.
-                    if (!nodeConnection.IsStored || nodeConnection.HasChanged)
+                    // New links are written as INSERT rows and changed stored links are updated in
+                    // place; deleted links and links missing either node are silently left out.
+                    if (!nodeConnection.IsDeleted && (!nodeConnection.IsStored || nodeConnection.HasChanged))
                     {
                         if (nodeConnection.Node1 != null && nodeConnection.Node2 != null)
                         {
-                            // The current user's hashcode fills both the creator and the last
-                            // modifier, since placeholder {4} is used twice.
-                            command.AppendFormat("INSERT INTO processconnections (Hashcode, Node1Hashcode, Node2Hashcode, NodeConnectionType, DateCreated, DateChanged, CreatedByHashcode, LastModifiedByHashcode) VALUES ({0},{1},{2}, {3} ,NOW(), NOW(), {4}, {4});", AddParameter(parameters, nodeConnection.Hashcode), AddParameter(parameters, nodeConnection.Node1.Hashcode), AddParameter(parameters, nodeConnection.Node2.Hashcode), AddParameter(parameters, nodeConnection.NodeConnectionType.NumericValue), AddParameter(parameters, DataCollection.CurrentInstance != null ? DataCollection.CurrentInstance.CurrentUser.Hashcode : string.Empty));
+                            if (nodeConnection.IsStored)
+                            {
+                                command.AppendFormat("UPDATE processconnections SET Node1Hashcode={1}, Node2Hashcode={2}, NodeConnectionType={3}, DateChanged=NOW(), LastModifiedByHashcode={4} WHERE Hashcode={0};", AddParameter(parameters, nodeConnection.Hashcode), AddParameter(parameters, nodeConnection.Node1.Hashcode), AddParameter(parameters, nodeConnection.Node2.Hashcode), AddParameter(parameters, nodeConnection.NodeConnectionType.NumericValue), AddParameter(parameters, DataCollection.CurrentInstance != null ? DataCollection.CurrentInstance.CurrentUser.Hashcode : string.Empty));
+                            }
+                            else
+                            {
+                                // The current user's hashcode fills both the creator and the last
+                                // modifier, since placeholder {4} is used twice.
+                                command.AppendFormat("INSERT INTO processconnections (Hashcode, Node1Hashcode, Node2Hashcode, NodeConnectionType, DateCreated, DateChanged, CreatedByHashcode, LastModifiedByHashcode) VALUES ({0},{1},{2}, {3} ,NOW(), NOW(), {4}, {4});", AddParameter(parameters, nodeConnection.Hashcode), AddParameter(parameters, nodeConnection.Node1.Hashcode), AddParameter(parameters, nodeConnection.Node2.Hashcode), AddParameter(parameters, nodeConnection.NodeConnectionType.NumericValue), AddParameter(parameters, DataCollection.CurrentInstance != null ? DataCollection.CurrentInstance.CurrentUser.Hashcode : string.Empty));
+                            }
+                            writtenConnections.Add(nodeConnection);
                         }
                     }
                 }
@@ -78,6 +87,7 @@ namespace IxriNo.DataWarehouse.Controller.NodeNetwork
                     {
                         ApplyParameters(dbCommand, parameters);
                         dbCommand.ExecuteNonQuery();
+                        writtenConnections.ForEach(c => c.IsStored = true);
                     }
                 }
             }
