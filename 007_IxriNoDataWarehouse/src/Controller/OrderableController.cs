@@ -154,9 +154,9 @@ namespace IxriNo.DataWarehouse.Controller
                 {
                     foreach (var o in block)
                     {
-                        // The cap is the collection count plus one, not the highest order, so it
-                        // only prevents growth past that value.
-                        if (o.Order < orderables.Count + 1)
+                        // The cap is the neighbour's order, which lies above every block member,
+                        // so each member moves down by one.
+                        if (o.Order < p.Order)
                         {
                             o.Order++;
                         }
