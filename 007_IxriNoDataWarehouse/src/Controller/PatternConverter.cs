@@ -155,6 +155,10 @@ namespace IxriNo.DataWarehouse.Controller
                 // The found assignment is handed back through the ref parameter in both branches,
                 // so the caller sees which assignment produced the number.
                 genericNumber = GenericNumberAssignment.GetGenericNumber(dataCollection.GenericNumberAssignments, personType, client);
+                if (genericNumber == null)
+                {
+                    return null;
+                }
                 var usedNumbers = GetUsedPersonNumbers(dataCollection.Client, personType.NumericValue);
                 Dictionary<int, String> personNumbers = new Dictionary<int, string>();
                 for (int i = 0; i < genericNumber.PoolBuffer; i++)
@@ -185,12 +189,13 @@ namespace IxriNo.DataWarehouse.Controller
             }
             // Without pool filling, the number comes from the loaded counter of the assignment and
             // is not checked against the database. If no assignment is found, genericNumber is
-            // null and line 170 throws NullReferenceException.
+            // null and null is returned.
             genericNumber = GenericNumberAssignment.GetGenericNumber(dataCollection.GenericNumberAssignments, personType, client);
-            if (genericNumber != null)
+            if (genericNumber == null)
             {
-                genericNumber.Load();
+                return null;
             }
+            genericNumber.Load();
             var personNumber = PatternConverter.ConvertPattern(dataCollection.Configuration, genericNumber.Pattern, genericNumber.Counter);
             personNumber = genericNumber.ConvertBlocks(personNumber);
             return personNumber;
