@@ -149,6 +149,10 @@ namespace IxriNo.DataWarehouse.Controller
           else
           {
             personSynchonizeRelationParticipants.Add(personSynchronizeRelation.Person1);
+            if (personSynchronizeRelation.Person2 != null && personSynchronizeRelation.Person2.Hashcode != person.Hashcode && !personSynchonizeRelationParticipants.Any(x => x.Hashcode == personSynchronizeRelation.Person2.Hashcode))
+            {
+              personSynchonizeRelationParticipants.Add(personSynchronizeRelation.Person2);
+            }
           }
         }
       }
