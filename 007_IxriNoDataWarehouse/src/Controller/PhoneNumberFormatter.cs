@@ -97,10 +97,10 @@ public class PhoneNumberFormatter
         if (!string.IsNullOrEmpty(phoneNumber))
         {
             var formattedPhoneNumber = Format(phoneNumber, internalAreaCode, aheadInternationalDialCode);
-            // Without grouping, this pattern accepts any string that starts with 1 to 9, or any
-            // string ending in 0, a digit from 1 to 9 and more digits. Strings starting with "**"
+            // This pattern accepts digit-only strings that start with 1 to 9, or with 0 or 00
+            // followed by a digit from 1 to 9. Strings starting with "**"
             // are accepted as well.
-            result = Regex.Match(formattedPhoneNumber, @"^[1-9]|(0[1-9])\d+$").Success
+            result = Regex.Match(formattedPhoneNumber, @"^([1-9]|0{1,2}[1-9])\d+$").Success
                      || formattedPhoneNumber.StartsWith("**");
         }
 
