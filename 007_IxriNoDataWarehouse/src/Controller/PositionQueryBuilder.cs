@@ -25,11 +25,11 @@ namespace IxriNo.DataWarehouse.Controller
                              AND p.Deleted = 0
                              AND p.IsCancelled = 0
                              AND p.IsArchived = 0
-                             {(AdditionalProcessFilter != null ? " AND " + AdditionalProcessFilter : null)}
+                             {(AdditionalProcessFilter != null ? " AND (" + AdditionalProcessFilter + ")" : null)}
                              AND pos.IgnoreForDispo = 0
                              AND pos.Deleted = 0
                              AND pos.IsLastRevision = 1
-                             {(AdditionalPositionFilter != null ? " AND " + AdditionalPositionFilter : null)};";
+                             {(AdditionalPositionFilter != null ? " AND (" + AdditionalPositionFilter + ")" : null)};";
         }
 
         /// <summary>
