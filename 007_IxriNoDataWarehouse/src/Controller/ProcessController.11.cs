@@ -198,9 +198,9 @@ namespace IxriNo.DataWarehouse.Controller
 
                 process.HasInquiredPositionsWithOfferNotOrdered = process.Positions.Any(p => !p.IsFullyOrdered);
 
-                // This copies OrderCompletelyReceived, so the flag is true when everything has
-                // been received.
-                process.HasOrderedPositionsNotReceived = process.OrderCompletelyReceived;
+                // This is true for an order when at least one of its positions has not been
+                // completely received.
+                process.HasOrderedPositionsNotReceived = process.ProcessVariation == ProcessVariation.Order && process.Positions.Any(p => !p.OrderCompletelyReceived);
 
                 process.AtLeastOneBrokenArticle = process.Positions.Sum(p=>p.BrokenQuantity) > 0;
             }
