@@ -394,10 +394,12 @@ namespace IxriNo.DataWarehouse.Controller
                     person, null, ProcessVariation.Confirmation.SingleObjectToList(), null, null, null, 
                     null, null, null, null, null, null, null, null, null, 0, null, null, null, null, null, null, null, null, out overallCount);
 
-                // All loaded processes are then filtered by year only, so processes already in the
-                // collection for other persons or variations are counted too. Processes with no
+                // Loaded processes are then filtered by year, person and confirmation variation, so
+                // processes already in the collection for others are not counted. Processes with no
                 // date never match.
-                foreach (var process in dataCollection.Processes.Where(p => p.Date?.Year == year).ToList())
+                foreach (var process in dataCollection.Processes.Where(p => p.Date?.Year == year &&
+                             p.CustomerHashcode == person.Hashcode &&
+                             p.ProcessVariation == ProcessVariation.Confirmation).ToList())
                 {
                     if ((process.ProcessType == ProcessType.SellingProcess) ||
                         (process.ProcessType == ProcessType.RentalProcess) ||
