@@ -131,16 +131,17 @@ namespace IxriNo.DataWarehouse.Controller
                     cloned.SinglePrice = 0;
                     foreach (PositionArticle article in originalPosition.Articles)
                     {
-                        cloned.Articles.Add(new PositionArticle(article.Article));
+                        PositionArticle clonedArticle = new PositionArticle(article.Article);
+                        cloned.Articles.Add(clonedArticle);
                         if (article.ArticleCondition != null)
                         {
                             ArticleCondition condition = new ArticleCondition();
                             article.ArticleCondition.Clone(ref condition);
                             condition.Article = article.Article;
                             condition.Process = process;
-                            // This replaces the source item's condition reference with the new
-                            // clone, so the source confirmation's item changes too.
-                            article.ArticleCondition = condition;
+                            // The clone is bound to the new order's item, so the source
+                            // confirmation's item keeps its own condition.
+                            clonedArticle.ArticleCondition = condition;
 
                             dataCollection.ArticleConditions.Add(condition);
                             article.Article.ArticleConditions.Add(condition);
@@ -461,25 +462,25 @@ namespace IxriNo.DataWarehouse.Controller
                                 helper.Position.Name = value.ArticleValue.ToString();
                                 // The text fields also rebuild their RTF twin, so the printed text
                                 // matches the plain text.
-                                helper.Position.FormattedName = string.Format("{0} {1} {2}", RtfController.RtfBlockStart, value.ArticleValue, RtfController.RtfBlockEnd);
+                                helper.Position.FormattedName = string.Format("{0} {1} {2}", RtfController.RtfBlockStart, Export.ExportFileController.GetRtfUnicodeEscapedString(value.ArticleValue.ToString(), true), RtfController.RtfBlockEnd);
                                 helper.Position.HasChanged = true;
                             }
                             else if (value.Property == "Info")
                             {
                                 helper.Position.Info = value.ArticleValue.ToString();
-                                helper.Position.FormattedInfo = string.Format("{0} {1} {2}", RtfController.RtfBlockStart, value.ArticleValue, RtfController.RtfBlockEnd);
+                                helper.Position.FormattedInfo = string.Format("{0} {1} {2}", RtfController.RtfBlockStart, Export.ExportFileController.GetRtfUnicodeEscapedString(value.ArticleValue.ToString(), true), RtfController.RtfBlockEnd);
                                 helper.Position.HasChanged = true;
                             }
                             else if (value.Property == "Info2")
                             {
                                 helper.Position.Info2 = value.ArticleValue.ToString();
-                                helper.Position.FormattedInfo2 = string.Format("{0} {1} {2}", RtfController.RtfBlockStart, value.ArticleValue, RtfController.RtfBlockEnd);
+                                helper.Position.FormattedInfo2 = string.Format("{0} {1} {2}", RtfController.RtfBlockStart, Export.ExportFileController.GetRtfUnicodeEscapedString(value.ArticleValue.ToString(), true), RtfController.RtfBlockEnd);
                                 helper.Position.HasChanged = true;
                             }
                             else if (value.Property == "Info3")
                             {
                                 helper.Position.Info3 = value.ArticleValue.ToString();
-                                helper.Position.FormattedInfo3 = string.Format("{0} {1} {2}", RtfController.RtfBlockStart, value.ArticleValue, RtfController.RtfBlockEnd);
+                                helper.Position.FormattedInfo3 = string.Format("{0} {1} {2}", RtfController.RtfBlockStart, Export.ExportFileController.GetRtfUnicodeEscapedString(value.ArticleValue.ToString(), true), RtfController.RtfBlockEnd);
                                 helper.Position.HasChanged = true;
                             }
                             else if (value.Property == "Tax")
