@@ -27,34 +27,40 @@ namespace IxriNo.DataWarehouse.Controller
             // the inserted values come out in that language. It is set back to this value before
             // returning.
             var prevUILanguage = TranslationController.CurrentUILanguage;
-            var person = dataCollection.GetPerson(exportable.Person.SourceHashcode, true);
-            if (
-                person != null &&
-                person.DefaultUILanguage != null
-                )
+            try
             {
-                TranslationController.CurrentUILanguage = person.DefaultUILanguage;
-            }
-
-            // This is read after the language switch, so it gives the text in the customer's
-            // language.
-            var output = textBlock.TextTranslated;
-            foreach (var property in properties)
-            {
-                // Only plain string properties are filled in. Properties that point to a
-                // sub-object are skipped.
-                if (property.ContentType == PropertyContentType.String && property.SubObject == null)
+                var person = dataCollection.GetPerson(exportable.Person.SourceHashcode, true);
+                if (
+                    person != null &&
+                    person.DefaultUILanguage != null
+                    )
                 {
-                    var propertyValue = exportable.GetProperty(property.PropertyName);
-                    if (propertyValue != null && property.RtfPlaceholder != null)
+                    TranslationController.CurrentUILanguage = person.DefaultUILanguage;
+                }
+
+                // This is read after the language switch, so it gives the text in the customer's
+                // language.
+                var output = textBlock.TextTranslated;
+                foreach (var property in properties)
+                {
+                    // Only plain string properties are filled in. Properties that point to a
+                    // sub-object are skipped.
+                    if (property.ContentType == PropertyContentType.String && property.SubObject == null)
                     {
-                        output = output.Replace(property.RtfPlaceholder, propertyValue.ToString());
+                        var propertyValue = exportable.GetProperty(property.PropertyName);
+                        if (propertyValue != null && property.RtfPlaceholder != null)
+                        {
+                            output = output.Replace(property.RtfPlaceholder, propertyValue.ToString());
+                        }
                     }
                 }
-            }
 
-            TranslationController.CurrentUILanguage = prevUILanguage;
-            return output;
+                return output;
+            }
+            finally
+            {
+                TranslationController.CurrentUILanguage = prevUILanguage;
+            }
         }
 
         /// <summary>
@@ -80,34 +86,39 @@ namespace IxriNo.DataWarehouse.Controller
                         .ToList();
 
                     var prevUILanguage = TranslationController.CurrentUILanguage;
-                    var person = dataCollection.GetPerson(exportable.Person?.SourceHashcode, true);
-                    if (
-                        person != null &&
-                        person.DefaultUILanguage != null
-                        )
+                    try
                     {
-                        TranslationController.CurrentUILanguage = person.DefaultUILanguage;
-                    }
-
-                    // An empty string is used instead of null so that Replace always has a string
-                    // to work on.
-                    output = textBlock.SubjectTranslated ?? "";
-                    foreach (var property in properties)
-                    {
-                        if (property != null
-                            && property.ContentType == PropertyContentType.String
-                            && property.SubObject == null
-                            && !string.IsNullOrEmpty(property.PropertyName))
+                        var person = dataCollection.GetPerson(exportable.Person?.SourceHashcode, true);
+                        if (
+                            person != null &&
+                            person.DefaultUILanguage != null
+                            )
                         {
-                            var propertyValue = exportable.GetProperty(property.PropertyName);
-                            if (propertyValue != null && property.RtfPlaceholder != null)
+                            TranslationController.CurrentUILanguage = person.DefaultUILanguage;
+                        }
+
+                        // An empty string is used instead of null so that Replace always has a string
+                        // to work on.
+                        output = textBlock.SubjectTranslated ?? "";
+                        foreach (var property in properties)
+                        {
+                            if (property != null
+                                && property.ContentType == PropertyContentType.String
+                                && property.SubObject == null
+                                && !string.IsNullOrEmpty(property.PropertyName))
                             {
-                                output = output.Replace(property.RtfPlaceholder, propertyValue.ToString());
+                                var propertyValue = exportable.GetProperty(property.PropertyName);
+                                if (propertyValue != null && property.RtfPlaceholder != null)
+                                {
+                                    output = output.Replace(property.RtfPlaceholder, propertyValue.ToString());
+                                }
                             }
                         }
                     }
-
-                    TranslationController.CurrentUILanguage = prevUILanguage;
+                    finally
+                    {
+                        TranslationController.CurrentUILanguage = prevUILanguage;
+                    }
                 }
             }
             catch (Exception exc)
