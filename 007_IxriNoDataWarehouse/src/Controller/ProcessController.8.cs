@@ -46,6 +46,7 @@ namespace IxriNo.DataWarehouse.Controller
                                 catch (Exception ex)
                                 {
                                     ex.Log("should");
+                                    throw;
                                 }
                             }
                             var storageQuantity = 0m;
@@ -71,11 +72,12 @@ namespace IxriNo.DataWarehouse.Controller
                             // stored 5 gives one entry with Amount 3.
                             if (posQuantity != storageQuantity && storageQuantity > 0)
                             {
-                                // Matches only on order and working-day range, not on supply, so
-                                // the entry found may differ from the ones summed above; when none
+                                // Matches on order, supply and working-day range; the first entry
+                                // carries the total and further entries are deleted. When none
                                 // matches, the call below throws and the catch around this
                                 // position logs it.
-                                var warehouseStoragePlace = summary.WarehouseStoragePlaces.FirstOrDefault(w => w != null && w.IsTemporary && !w.IsInUse && w.OrderHashcode == target.Hashcode && w.FirstAvailableDay == position.FirstWorkingDay && w.LastAvailableDay == position.LastWorkingDay);
+                                var warehouseStoragePlaces = summary.WarehouseStoragePlaces.Where(w => w != null && w.IsTemporary && !w.IsInUse && w.OrderHashcode == target.Hashcode && w.SupplyHashcode == position.SupplyHashcode && w.FirstAvailableDay == position.FirstWorkingDay && w.LastAvailableDay == position.LastWorkingDay).ToList();
+                                var warehouseStoragePlace = warehouseStoragePlaces.FirstOrDefault();
                                 if (posQuantity != 0)
                                 {
                                     warehouseStoragePlace.Amount = posQuantity;
@@ -85,6 +87,10 @@ namespace IxriNo.DataWarehouse.Controller
                                 else
                                 {
                                     warehouseStoragePlace.IsDeleted = true;
+                                }
+                                foreach (var otherStoragePlace in warehouseStoragePlaces.Skip(1))
+                                {
+                                    otherStoragePlace.IsDeleted = true;
                                 }
                                 StoringProcessor.HandleStorable(summary);
                             }
@@ -373,9 +379,9 @@ namespace IxriNo.DataWarehouse.Controller
                 ProcessSqlFilter.FilterNamed(dataCollection: DataCollection.CurrentInstance, rootProcessHashcodes: new List<string> { process.RootProcessHashcode });
             }
 
-            // Every receipt process in the data collection is checked, not only those of this
-            // order's root; the first failure stops the loop.
-            foreach (var p in dataCollection.Processes.Where(p => p.ProcessType == ProcessType.ReceiptProcess).ToList())
+            // Only receipt processes of this order's root are checked; the first failure stops
+            // the loop.
+            foreach (var p in dataCollection.Processes.Where(p => p.ProcessType == ProcessType.ReceiptProcess && ((!string.IsNullOrEmpty(process.RootProcessHashcode) && p.RootProcessHashcode == process.RootProcessHashcode) || (!string.IsNullOrEmpty(process.Hashcode) && p.RootProcessHashcode == process.Hashcode))).ToList())
             {
                 result = ValidateBillingInformationForReceipt(dataCollection, p);
                 if (!result)
