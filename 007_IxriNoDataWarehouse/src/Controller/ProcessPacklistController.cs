@@ -688,21 +688,21 @@ namespace IxriNo.DataWarehouse.Controller
                 // backwards positions
                 if (position.Articles.Any( pa => pa.HasBackwardFollowUpConnection == true && pa.HasForwardFollowUpConnection == true ) == true)
                 {
-                    packlistArticles.Add(ProcessPacklistController.GetPacklistArticleForRegularArticle(dataCollection, position, position.Articles.Where(pa => pa.HasBackwardFollowUpConnection == true && pa.HasForwardFollowUpConnection == true ).Select(pa => pa.Article).ToList(), position.Articles.Count(pa => pa.HasBackwardFollowUpConnection == true && pa.HasForwardFollowUpConnection == true), false, nameIsBold, propertyToGroupBy, packlistType));
+                    packlistArticles.Add(ProcessPacklistController.GetPacklistArticleForRegularArticle(dataCollection, position, position.Articles.Where(pa => pa.HasBackwardFollowUpConnection == true && pa.HasForwardFollowUpConnection == true ).Where(pa => pa.Article != null).Select(pa => pa.Article).ToList(), position.Articles.Count(pa => pa.HasBackwardFollowUpConnection == true && pa.HasForwardFollowUpConnection == true), false, nameIsBold, propertyToGroupBy, packlistType));
                 }
                 if (position.Articles.Any(pa => pa.HasBackwardFollowUpConnection == true && pa.HasForwardFollowUpConnection == false ) == true)
                 {
-                    packlistArticles.Add(ProcessPacklistController.GetPacklistArticleForRegularArticle(dataCollection, position, position.Articles.Where(pa => pa.HasBackwardFollowUpConnection == true && pa.HasForwardFollowUpConnection == false ).Select(pa => pa.Article).ToList(), position.Articles.Count(pa => pa.HasBackwardFollowUpConnection == true && pa.HasForwardFollowUpConnection == false ), false, nameIsBold, propertyToGroupBy, packlistType));
+                    packlistArticles.Add(ProcessPacklistController.GetPacklistArticleForRegularArticle(dataCollection, position, position.Articles.Where(pa => pa.HasBackwardFollowUpConnection == true && pa.HasForwardFollowUpConnection == false ).Where(pa => pa.Article != null).Select(pa => pa.Article).ToList(), position.Articles.Count(pa => pa.HasBackwardFollowUpConnection == true && pa.HasForwardFollowUpConnection == false ), false, nameIsBold, propertyToGroupBy, packlistType));
                 }
 
                 // forward positions
                 if (position.Articles.Any(pa => pa.HasBackwardFollowUpConnection == false && pa.HasForwardFollowUpConnection == true ) == true)
                 {
-                    packlistArticles.Add(ProcessPacklistController.GetPacklistArticleForRegularArticle(dataCollection, position, position.Articles.Where(pa => pa.HasBackwardFollowUpConnection == false && pa.HasForwardFollowUpConnection == true ).Select(pa => pa.Article).ToList(), position.Articles.Count(pa => pa.HasBackwardFollowUpConnection == false && pa.HasForwardFollowUpConnection == true ), false, nameIsBold, propertyToGroupBy, packlistType));
+                    packlistArticles.Add(ProcessPacklistController.GetPacklistArticleForRegularArticle(dataCollection, position, position.Articles.Where(pa => pa.HasBackwardFollowUpConnection == false && pa.HasForwardFollowUpConnection == true ).Where(pa => pa.Article != null).Select(pa => pa.Article).ToList(), position.Articles.Count(pa => pa.HasBackwardFollowUpConnection == false && pa.HasForwardFollowUpConnection == true ), false, nameIsBold, propertyToGroupBy, packlistType));
                 }
                 if (position.Articles.Any( pa => pa.HasBackwardFollowUpConnection == false && pa.HasForwardFollowUpConnection == false ) == true)
                 {
-                    packlistArticles.Add(ProcessPacklistController.GetPacklistArticleForRegularArticle(dataCollection, position, position.Articles.Where(pa => pa.HasBackwardFollowUpConnection == false && pa.HasForwardFollowUpConnection == false ).Select(pa => pa.Article).ToList(), position.Articles.Count(pa => pa.HasBackwardFollowUpConnection == false && pa.HasForwardFollowUpConnection == false ), false, nameIsBold, propertyToGroupBy, packlistType));
+                    packlistArticles.Add(ProcessPacklistController.GetPacklistArticleForRegularArticle(dataCollection, position, position.Articles.Where(pa => pa.HasBackwardFollowUpConnection == false && pa.HasForwardFollowUpConnection == false ).Where(pa => pa.Article != null).Select(pa => pa.Article).ToList(), position.Articles.Count(pa => pa.HasBackwardFollowUpConnection == false && pa.HasForwardFollowUpConnection == false ), false, nameIsBold, propertyToGroupBy, packlistType));
                 }
             }
 
