@@ -114,9 +114,12 @@ namespace IxriNo.DataWarehouse.Controller.STM
                     foreach (ScheduledTask task in openTasks)
                     {
                         Type taskTypeToRun;
-                        // An unregistered TaskType leaves the type null, and CreateInstance then
-                        // throws. The whole tick is abandoned and only logged.
-                        AvailableTaskTypes.TryGetValue(task.TaskType, out taskTypeToRun);
+                        // An unregistered TaskType is skipped, so the other due tasks can still
+                        // run.
+                        if (!AvailableTaskTypes.TryGetValue(task.TaskType, out taskTypeToRun))
+                        {
+                            continue;
+                        }
                         var taskObj = Activator.CreateInstance(taskTypeToRun) as ITask;
                         // Waiting tasks run unless their ITaskCanExecute says no. Tasks in other
                         // states are only picked when they restart while running.
@@ -151,7 +154,7 @@ namespace IxriNo.DataWarehouse.Controller.STM
         {
             // tthrow true means the lock was not taken. Then nothing here may touch state, history
             // or the lock, because another session owns them.
-            bool tthrow = false;
+            bool tthrow = true;
             try
             {
                 tthrow = WorkflowLockOrThrow(scheduledTask);
@@ -183,6 +186,11 @@ namespace IxriNo.DataWarehouse.Controller.STM
             }
             catch (Exception ex)
             {
+                if (tthrow)
+                {
+                    ex.Log(null);
+                    return;
+                }
                 // Failures either mark the task Failed and keep its schedule, or put it back to
                 // Waiting with a new NextExecution. The task's failure flags decide which.
                 if (scheduledTask.IsBehaviourEnabled(FailureBehavior.SetStateFailed))
@@ -525,9 +533,9 @@ namespace IxriNo.DataWarehouse.Controller.STM
         /// </summary>
         public static void FailAbanonedTasks()
         {
+            bool oldStmBackgroundActivityIsEnabled = DataCollection.CurrentInstance.Configuration.StmBackgroundActivityIsEnabled;
             try
             {
-                bool oldStmBackgroundActivityIsEnabled = DataCollection.CurrentInstance.Configuration.StmBackgroundActivityIsEnabled;
                 DataCollection.CurrentInstance.Configuration.StmBackgroundActivityIsEnabled = false;
                 foreach (ScheduledTask task in GetAllTasks())
                 {
@@ -558,12 +566,15 @@ namespace IxriNo.DataWarehouse.Controller.STM
                         new ExceptionLog("failed to recover task: " + ex.Message, DataCollection.CurrentInstance.Configuration.LogPath);
                     }
                 }
-                // If GetAllTasks throws, this line is skipped and the flag stays false.
-                DataCollection.CurrentInstance.Configuration.StmBackgroundActivityIsEnabled = oldStmBackgroundActivityIsEnabled;
             }
             catch (Exception ex)
             {
                 ex.Log(null);
+            }
+            finally
+            {
+                // The flag is restored even if GetAllTasks throws.
+                DataCollection.CurrentInstance.Configuration.StmBackgroundActivityIsEnabled = oldStmBackgroundActivityIsEnabled;
             }
         }
 
