@@ -117,6 +117,8 @@ namespace IxriNo.DataWarehouse.Controller.STM.Tasks
 
                     Process cloned = new Process();
                     process.Clone(ref cloned);
+                    if (cloned.Person == null)
+                        continue;
 
                 // get ProcessIdentifier
                     GenericNumber genericNumber = GenericNumberAssignment.GetGenericNumber(dataCollection.GenericNumberAssignments, cloned.Client, cloned.ProcessType, cloned.ProcessVariation);
