@@ -21,6 +21,8 @@ namespace IxriNo.DataWarehouse.Controller.STM.Tasks
     {
         public string Hashcode { get; set; }
 
+        private static readonly HashSet<string> _runningKeys = new HashSet<string>();
+
         /// <summary>
         /// Failures are reported by email, and the task may be restarted while it is still running;
         /// the reservation by ReservedBy keeps concurrent runs from picking up the same rows.
@@ -38,12 +40,21 @@ namespace IxriNo.DataWarehouse.Controller.STM.Tasks
         /// </summary>
         public void Run()
         {
+            string runningKey = null;
             try
             {
                 ExceptionLog.Log("DeliveryNoteCreationTask Run()");
                 // This value marks the reserved rows and is later used to load only them, so it
                 // must be the same in both steps of a run.
                 string runningTasksHashcode = $"{DataCollection.CurrentInstance.CurrentUser?.Username}_{DataCollection.CurrentInstance.Session.Id}";
+                lock (_runningKeys)
+                {
+                    if (!_runningKeys.Add(runningTasksHashcode))
+                    {
+                        return;
+                    }
+                }
+                runningKey = runningTasksHashcode;
 
                 ExceptionLog.Log("DeliveryNoteCreationTask Before Command");
                 //Step 1. Watch for Entries in the queue
@@ -122,6 +133,16 @@ namespace IxriNo.DataWarehouse.Controller.STM.Tasks
 
                 e.Log();
             }
+            finally
+            {
+                if (runningKey != null)
+                {
+                    lock (_runningKeys)
+                    {
+                        _runningKeys.Remove(runningKey);
+                    }
+                }
+            }
           
         }
 
@@ -183,15 +204,17 @@ namespace IxriNo.DataWarehouse.Controller.STM.Tasks
                 {
                     if (articleStatus.Summary.ManagementType == ArticleManagementType.MassArticle && !articleStatus.Summary.UseSerials)
                     {
+                        bool amountAssigned = false;
                         foreach (var article in articleStatus.WarehouseStoragePlaceArticles)
                         {
-                            // Every storage place of a mass article receives the full charged
-                            // amount, so with two places the summed SelectedQuantity is twice the
-                            // charged amount; zero or negative amounts select nothing.
-                            var quantityToDeliver = supplyPosition.ChargedAmount;
+                            // Only the first storage place of a mass article receives the charged
+                            // amount, so the summed SelectedQuantity equals the charged amount;
+                            // zero or negative amounts select nothing.
+                            var quantityToDeliver = amountAssigned ? 0 : supplyPosition.ChargedAmount;
                             if (quantityToDeliver > 0)
                             {
                                 article.SelectedQuantity = quantityToDeliver;
+                                amountAssigned = true;
                             }
                             else
                             {
