@@ -117,6 +117,8 @@ namespace IxriNo.DataWarehouse.Controller.STM.Tasks
                     _errors.Add(new SendMailError(customer.Email, e));
                 }
             }
+            client.Disconnect(true);
+            client.Dispose();
 
             // The summary is sent before the collected errors are thrown, so the BCC recipients
             // get the counts even when the run ends in failure.
@@ -335,9 +337,8 @@ namespace IxriNo.DataWarehouse.Controller.STM.Tasks
 
             //Filter automation mail based
             var customerEmailSentFlags = FlagsController.GetFlagObjects(customers, FlagType.AutomationCustomerEmailSent);
-            // The lambda ignores c, and customerEmailSentFlags covers the whole filtered list. So
-            // one shared result keeps or drops every customer together.
-            customers = customers.Where(c => PreviousMailsSentMatch(serverDateTime, customerEmailSentFlags, automationEmailSentHelpers)).ToList();
+            // Each customer is checked against its own previous-mail flags.
+            customers = customers.Where(c => PreviousMailsSentMatch(serverDateTime, customerEmailSentFlags.Where(f => f.OwnerHashcode == c.Hashcode).ToList(), automationEmailSentHelpers)).ToList();
 
             return customers;
         }
