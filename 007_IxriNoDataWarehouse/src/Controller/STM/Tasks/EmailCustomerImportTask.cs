@@ -47,6 +47,10 @@ namespace IxriNo.DataWarehouse.Controller.STM.Tasks
 
             if (!customers.Any())
             {
+                if (_errors.Any())
+                {
+                    ThrowException();
+                }
                 return;
             }
 
