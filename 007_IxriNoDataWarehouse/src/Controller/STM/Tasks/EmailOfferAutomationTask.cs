@@ -219,7 +219,7 @@ namespace IxriNo.DataWarehouse.Controller.STM.Tasks
 
             // Exclude emails for which the previous emails where not sent
             List<Flag> processesEmailSentFlags = FlagsController.GetFlagObjects(result, FlagType.AutomationOfferEmailSent);
-            result = result.Where(p => PreviousMailsSentMatch(serverDate, processesEmailSentFlags, automationEmailSentHelpers)).ToList();
+            result = result.Where(p => PreviousMailsSentMatch(serverDate, processesEmailSentFlags.Where(f => f.OwnerHashcode == p.Hashcode).ToList(), automationEmailSentHelpers)).ToList();
             return result;
         }
 
