@@ -34,6 +34,8 @@ namespace IxriNo.DataWarehouse.Controller.STM.Tasks
 
         public DateTime CurrentDateTime { get; set; }
 
+        private bool connectionArticleLeaves;
+
         public void Run()
         {
             PositionQueue = new List<Position>();
@@ -200,6 +202,7 @@ namespace IxriNo.DataWarehouse.Controller.STM.Tasks
 
                 deliveryNote.Positions.Add(deliveryNotePosition);
 
+                connectionArticleLeaves = false;
                 foreach (var article in connection.Articles)
                 {
                     DoArticle(connection, article, deliveryNote, receiptNote, deliveryNotePosition, receiptNotePosition);
@@ -258,8 +261,10 @@ namespace IxriNo.DataWarehouse.Controller.STM.Tasks
                 WriteStatusHelper(DataCollection.CurrentInstance, connection.Node1, receiptPosition, receiptNote, article, article.WarehouseStoragePlace?.Hashcode, -1, connection.Node1.LastWorkingDay.Value);
             }
 
-            // If article doesn't leave the source position, remove all empty positions from the new processes again
-            if (!articleLeaves)
+            connectionArticleLeaves |= articleLeaves;
+
+            // If no article of the connection leaves the source position, remove all empty positions from the new processes again
+            if (!connectionArticleLeaves && article == connection.Articles.Last())
             {
                 deliveryNote.Positions.Remove(deliveryPosition);
                 receiptNote.Positions.Remove(receiptPosition);
