@@ -283,9 +283,8 @@ namespace IxriNo.DataWarehouse.Controller.STM.Tasks
                     cashExportHelper.FlagType = ExportInvoiceFlagType;
                     cashExportHelper.Process = item.Process;
                     cashExportHelper.PositionsAccount = new Account();
-                    // The account number comes from the first cash bank account in the data
-                    // collection, not from the account the payment was booked to.
-                    cashExportHelper.PositionsAccount.Number = DataCollection.CurrentInstance.BankAccounts.FirstOrDefault(b => b.IsCash).AccountingAccountNumber;
+                    // The account number comes from the cash bank account the payment was booked to.
+                    cashExportHelper.PositionsAccount.Number = cashBankAccount.BankAccount.AccountingAccountNumber;
                     cashExportHelper.TotalValue = cashBankAccount.Value;
 
                     // Positive values, and all values when swapping is off, are marked H and keep
