@@ -309,10 +309,9 @@ namespace IxriNo.DataWarehouse.Controller.STM.Tasks
                 result.AddRange(GetGroupedProcessesToExport(processInvoiceExportHelper, positions, AutoCorrectDatevRoundingDifferences, SkipZeroValueRows, SwapSHForNegativeValues));
             }
 
-            // The total is recomputed for each grouped helper, so only groups whose own positions
-            // give a value above zero are kept. Zero and negative totals are always dropped here,
-            // whatever SkipZeroValueRows says.
-            return result.Where(i => Models.Storable.Process.CalculateTotalValue(i.Process.Positions, i.Process.ProcessDiscount, i.Process.DatevRoundingDifferenceCompensation) > 0).ToList();
+            // The total is recomputed for each grouped helper. Negative totals are kept, and groups
+            // whose own positions give zero are dropped only when SkipZeroValueRows is set.
+            return result.Where(i => !SkipZeroValueRows || Models.Storable.Process.CalculateTotalValue(i.Process.Positions, i.Process.ProcessDiscount, i.Process.DatevRoundingDifferenceCompensation) != 0).ToList();
         }
 
         /// <summary>
