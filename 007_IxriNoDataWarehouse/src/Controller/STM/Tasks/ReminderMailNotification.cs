@@ -78,7 +78,7 @@ namespace IxriNo.DataWarehouse.Controller.STM.Tasks
                     // are skipped.
                     var personUser = DataCollection.CurrentInstance.PersonUser[group.Key];
 
-                    if (personUser != null)
+                    if (personUser != null && !string.IsNullOrEmpty(personUser.Email))
                     {
                         var gReminders = group.ToList();
 
