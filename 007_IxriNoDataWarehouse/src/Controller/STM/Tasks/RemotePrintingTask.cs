@@ -46,13 +46,9 @@ namespace IxriNo.DataWarehouse.Controller.STM.Tasks
                 {
                     cmd.CommandText = _reserveNextChunk;
                     cmd.Parameters.Add(collection.Client.CreateParameter("@reservedBy", reservedBy ?? ""));
-                    // Zero rows reserved means nothing new is pending, so the run ends without
-                    // loading anything.
-                    var res = cmd.ExecuteNonQuery();
-                    if (res == 0)
-                    {
-                        return;
-                    }
+                    // Even when zero new rows are reserved, rows reserved earlier under this key
+                    // are still loaded below.
+                    cmd.ExecuteNonQuery();
                 }
 
                 string escapedReservedBy = (reservedBy ?? "").Replace("'", "''");
