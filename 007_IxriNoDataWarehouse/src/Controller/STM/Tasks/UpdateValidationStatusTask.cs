@@ -49,19 +49,24 @@ namespace IxriNo.DataWarehouse.Controller.STM.Tasks
                     continue;
                 }
 
-                // Nothing releases the lock if a step below throws. The exception then ends the
+                // The lock is released even if a step below throws. The exception then ends the
                 // run, which FailureBehavior.Ignore swallows.
                 sql.LockObject(process);
 
-                process.Load(false, true, false, false, false, false, false, false, false, false, false);
+                try
+                {
+                    process.Load(false, true, false, false, false, false, false, false, false, false, false);
 
-                ArticleDeliveryController.CheckRentalArticleReturnCountsForProcessTimeless(DataCollection.CurrentInstance.Configuration, DataCollection.CurrentInstance.Client, process);
-                ValidationController.Validate(DataCollection.CurrentInstance.Configuration, DataCollection.CurrentInstance.Client, process, process.ProcessType, process.ProcessVariation, process.Positions, process.Person, DataCollection.CurrentInstance.ArticleInstances, DataCollection.CurrentInstance.TransportCollection, process.ProcessDiscount, process.EventCountry);
-                process.UpdateValidationStatus();
-                // Receives a copy of the whole process list.
-                StoringProcessor.UpdateProcessProgressPrecalculated(DataCollection.CurrentInstance, process, DataCollection.CurrentInstance.Processes.ToList());
-
-                sql.ReleaseObject(process);
+                    ArticleDeliveryController.CheckRentalArticleReturnCountsForProcessTimeless(DataCollection.CurrentInstance.Configuration, DataCollection.CurrentInstance.Client, process);
+                    ValidationController.Validate(DataCollection.CurrentInstance.Configuration, DataCollection.CurrentInstance.Client, process, process.ProcessType, process.ProcessVariation, process.Positions, process.Person, DataCollection.CurrentInstance.ArticleInstances, DataCollection.CurrentInstance.TransportCollection, process.ProcessDiscount, process.EventCountry);
+                    process.UpdateValidationStatus();
+                    // Receives a copy of the whole process list.
+                    StoringProcessor.UpdateProcessProgressPrecalculated(DataCollection.CurrentInstance, process, DataCollection.CurrentInstance.Processes.ToList());
+                }
+                finally
+                {
+                    sql.ReleaseObject(process);
+                }
             }
         }
 
