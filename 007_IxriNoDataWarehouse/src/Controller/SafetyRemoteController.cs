@@ -152,9 +152,9 @@ namespace IxriNo.DataWarehouse.Controller
             }
             catch (Exception ex)
             {
-                // A read error is only logged, and the protocol is still stored with whatever rows
-                // were read and counted as successful unless a failure was seen.
+                // A read error is logged and no protocol is stored for this result.
                 ex.Log();
+                return null;
             }
             finally
             {
