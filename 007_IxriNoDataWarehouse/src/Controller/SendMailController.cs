@@ -168,7 +168,7 @@ namespace IxriNo.DataWarehouse.Controller
 
             if (!string.IsNullOrEmpty(receiver))
             {
-                List<string> receiverArray = receiver.Split(new char[] { ';', ',' }).ToList();
+                List<string> receiverArray = receiver.Split(new char[] { ';', ',' }).Where(r => !string.IsNullOrWhiteSpace(r)).ToList();
 
                 if (!string.IsNullOrEmpty(additionalReceiver))
                 {
