@@ -148,9 +148,14 @@ namespace IxriNo.DataWarehouse.Controller
             {
                 if (createWhenMissing)
                 {
-                    // On any load failure the whole path is created starting from the site
-                    // collection root, so a missing folder is created rather than reported.
-                    return this.CreateFolderbyPathWithReturn(this._sharepointClientContext.Site.ServerRelativeUrl, path);
+                    // On a load failure of any folder other than the site collection root, the
+                    // whole path is created starting from that root, so a missing folder is
+                    // created rather than reported.
+                    string rootUrl = this._sharepointClientContext.Site.ServerRelativeUrl;
+                    if (!String.Equals(path.TrimEnd('/'), rootUrl.TrimEnd('/'), StringComparison.OrdinalIgnoreCase))
+                    {
+                        return this.CreateFolderbyPathWithReturn(rootUrl, path);
+                    }
                 }
             }
             return null;
