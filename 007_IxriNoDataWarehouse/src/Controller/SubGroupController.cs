@@ -172,9 +172,9 @@ namespace IxriNo.DataWarehouse.Controller
                     subGroup.PositionSubGroupType = subGroupType;
                     subGroup.Name = subGroupName;
                     // The new group goes after the highest existing Order, for example orders 0,
-                    // 1, 2 give 3. Max throws if the list is empty. The new group is not added to
+                    // 1, 2 give 3. An empty list gives 0. The new group is not added to
                     // positionSubGroups here.
-                    subGroup.Order = positionSubGroups.Max(sg => sg.Order) + 1;
+                    subGroup.Order = positionSubGroups.Select(sg => sg.Order).DefaultIfEmpty(-1).Max() + 1;
                     subGroup.Process = process;
                     PositionController.CreateSubGroupPositions(subGroup, false);
                 }
