@@ -130,7 +130,7 @@ namespace IxriNo.DataWarehouse.Controller.Synchronizing
                     lastID = nextqueueItem.Id;
                     if (nextqueueItem.IsDuplicate)
                         continue;
-                    // Later NEW/EDIT rows for the same hashcode are flagged, so one reload covers
+                    // Later NEW/EDIT rows for the same hashcode, up to its next DELETE, are flagged, so one reload covers
                     // several edits queued in this round.
                     DeduplicateSyncLogQueue(nextqueueItem, ref items);
                     try
@@ -231,7 +231,7 @@ namespace IxriNo.DataWarehouse.Controller.Synchronizing
             {
                 if (currentProcessingSyncLogItem.Action.In(new[] { "NEW", "EDIT" }))
                 {
-                    items.Where(i => i != currentProcessingSyncLogItem && i.Hashcode == currentProcessingSyncLogItem.Hashcode && i.Action.In(new[] { "NEW", "EDIT" })).ToList().ForEach(d =>
+                    items.TakeWhile(i => !(i.Hashcode == currentProcessingSyncLogItem.Hashcode && i.Action.In(new[] { "DELETE" }))).Where(i => i != currentProcessingSyncLogItem && i.Hashcode == currentProcessingSyncLogItem.Hashcode && i.Action.In(new[] { "NEW", "EDIT" })).ToList().ForEach(d =>
                         {
                             d.IsDuplicate = true;
                         });
