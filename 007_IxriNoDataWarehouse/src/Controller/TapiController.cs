@@ -167,8 +167,9 @@ namespace IxriNo.DataWarehouse.Controller
                     TapiApp.SerialNumber = SERIAL;
                     TapiApp.Initialize(Process.GetCurrentProcess().ProcessName);
                     TapiInitialized = true;
-                    // Handlers are added on every call without removing earlier ones, so repeated
-                    // initialization without Destroy delivers each event more than once.
+                    // Earlier handlers of this instance are removed first, so repeated
+                    // initialization delivers each event once.
+                    DetachTapiEvents();
                     TapiApp.TapiError += OnTapiError;
                     TapiApp.IncomingCall += OnIncomingCall;
                     TapiApp.OutgoingCall += OnOutgoingCall;
@@ -238,9 +239,21 @@ namespace IxriNo.DataWarehouse.Controller
                 ActualLine = null;
             }
 
+            DetachTapiEvents();
             // Shutdown runs even when no line was open.
             TapiApp.Shutdown();
             TapiInitialized = false;
+        }
+
+        private void DetachTapiEvents()
+        {
+            TapiApp.TapiError -= OnTapiError;
+            TapiApp.IncomingCall -= OnIncomingCall;
+            TapiApp.OutgoingCall -= OnOutgoingCall;
+            TapiApp.CallConnected -= OnCallConnected;
+            TapiApp.CallDisconnected -= OnCallDisconnected;
+            TapiApp.LineClosed -= OnLineClosed;
+            TapiApp.LineRemoved -= OnLineRemoved;
         }
         #endregion
 
