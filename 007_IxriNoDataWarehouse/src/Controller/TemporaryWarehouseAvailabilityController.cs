@@ -112,7 +112,7 @@ namespace IxriNo.DataWarehouse.Controller
 			if (articleSummary != null)
 			{
 				foreach (TemporaryWarehouseAvailabilityHelper tpwHelper in CalculateTemporaryWarehouseAvailabilities(dataCollection, new List<Models.Storable.ArticleSummary>() { articleSummary },
-					date, includedOfferProbability, calculateArticleInstances, useCachedValues))
+					date, includedOfferProbability, calculateArticleInstances, useCachedValues) ?? new List<TemporaryWarehouseAvailabilityHelper>())
 				{
 					// Only the first helper per warehouse name is kept; every helper unknown to a
 					// warehouse shares the key "".
