@@ -107,7 +107,7 @@ namespace IxriNo.DataWarehouse.Controller
                     storablesToStore.Add(overlappingTimeTracking);
                     storablesToStore.Add(clone);
                 }
-                else if (timeTracking.Start != null && overlappingTimeTracking.Start != null && timeTracking.Start < overlappingTimeTracking.Start && timeTracking.End != null && timeTracking.End > overlappingTimeTracking.Start)
+                else if (timeTracking.Start != null && overlappingTimeTracking.Start != null && timeTracking.Start <= overlappingTimeTracking.Start && timeTracking.End != null && timeTracking.End > overlappingTimeTracking.Start)
                 {
 
                     // The record starts within the new span and runs past its end, so its start
@@ -115,7 +115,7 @@ namespace IxriNo.DataWarehouse.Controller
                     overlappingTimeTracking.Start = timeTracking.End;
                     storablesToStore.Add(overlappingTimeTracking);
                 }
-                else if (timeTracking.Start != null && overlappingTimeTracking.End != null && timeTracking.Start < overlappingTimeTracking.End && timeTracking.End != null && timeTracking.End > overlappingTimeTracking.End)
+                else if (timeTracking.Start != null && overlappingTimeTracking.End != null && timeTracking.Start < overlappingTimeTracking.End && timeTracking.End != null && timeTracking.End >= overlappingTimeTracking.End)
                 {
                     // The record starts before the new span and ends within it, so its end moves
                     // to the new start.
