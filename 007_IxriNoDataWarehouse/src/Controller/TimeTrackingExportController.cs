@@ -126,10 +126,6 @@ namespace IxriNo.DataWarehouse.Controller {
             if(y + LINE_HEIGHT > page.Height - MARGIN_BOTTOM) {
                 AddPage(customerName, start, end, processNumber, processName, document, pages, graphics, ref gfx, ref page, ref y);
             }
-            var minimalHeightNeeded = 24;
-            if(y + minimalHeightNeeded > page.Height - MARGIN_BOTTOM) {
-                AddPage(customerName, start, end, processNumber, processName, document, pages, graphics, ref gfx, ref page, ref y);
-            }
 
             // Groups hours by hire status name, not by status object, so two statuses with the
             // same name share one line. Entries without a Crew hire status are collected under the
@@ -152,6 +148,10 @@ namespace IxriNo.DataWarehouse.Controller {
                 }
                 timeTrackingHireStatusHelper.TotalHours = timeTrackingHireStatusHelper.TotalHours + hours;
                 timeTrackingHireStatusHelper.TotalMinutes = timeTrackingHireStatusHelper.TotalMinutes + minutes;
+            }
+            var minimalHeightNeeded = LINE_HEIGHT * (timeTrackingHireStatusHelpers.Count + 3);
+            if(y + minimalHeightNeeded > page.Height - MARGIN_BOTTOM) {
+                AddPage(customerName, start, end, processNumber, processName, document, pages, graphics, ref gfx, ref page, ref y);
             }
             y += LINE_HEIGHT;
             gfx.DrawString(DataCollection.CurrentInstance.GetTranslation("TimeTrackingExportHoursGroupedByHireStatus"), _fontBold, XBrushes.Black, MARGIN_LEFT, y);
