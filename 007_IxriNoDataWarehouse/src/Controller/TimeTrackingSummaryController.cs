@@ -102,8 +102,8 @@ namespace IxriNo.DataWarehouse.Controller
             => summaries.FirstOrDefault(s => s.SummaryHashcode == hashcode);
         public static string GenerateSummaryHashcode() => Guid.NewGuid().ToString("N");
         /// <summary>
-        /// Rebuilding the summaries creates new hashcodes, so this lookup only matches when the
-        /// entry's code was set through that same list's summaries.
+        /// Rebuilding the summaries creates new hashcodes, so the summary is looked up by the
+        /// entries it contains rather than by the entry's stored code.
         /// </summary>
         public static void UpdateSummaryHashcodeForTimeTracking(List<TimeTracking> trackings, ref TimeTracking timeTracking)
         {
@@ -111,7 +111,7 @@ namespace IxriNo.DataWarehouse.Controller
 
             var tt = timeTracking;
 
-            TimeTrackingSummary summary = GetTimeTrackingSummaryBySummaryHashcode(summaries, tt.SummaryHashcode);
+            TimeTrackingSummary summary = summaries.FirstOrDefault(s => s.TimeTrackings.Contains(tt));
 
             UpdateSummaryHashcodeForArticle(summary, ref tt);
         }
