@@ -301,7 +301,7 @@ namespace IxriNo.DataWarehouse.Controller
           if (position.Articles[i].Article != null && !validationDictionary.ContainsKey(position.Articles[i].Article))
           {
             position.Articles[i].Article.ValidationPosition = position;
-            validationDictionary.Add(position.Articles[i].Article, workingDays);
+            validationDictionary.Add(position.Articles[i].Article, new List<WorkingDay>(workingDays));
           }
           else if (position.Articles[i].Article != null)
           {
@@ -351,7 +351,7 @@ namespace IxriNo.DataWarehouse.Controller
           if (position.Articles[i].Article != null && !validationDictionary.ContainsKey(position.Articles[i].Article))
           {
             position.Articles[i].Article.ValidationPosition = position;
-            validationDictionary.Add(position.Articles[i].Article, workingDays);
+            validationDictionary.Add(position.Articles[i].Article, new List<WorkingDay>(workingDays));
           }
           else if (position.Articles[i].Article != null)
           {
@@ -425,7 +425,7 @@ namespace IxriNo.DataWarehouse.Controller
             if (position.Articles[i].Article != null && !validationDictionary.ContainsKey(position.Articles[i].Article))
             {
               position.Articles[i].Article.ValidationPosition = position;
-              validationDictionary.Add(position.Articles[i].Article, workingDays);
+              validationDictionary.Add(position.Articles[i].Article, new List<WorkingDay>(workingDays));
             }
             else if (position.Articles[i].Article != null)
             {
