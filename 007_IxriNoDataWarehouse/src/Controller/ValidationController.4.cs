@@ -62,9 +62,9 @@ namespace IxriNo.DataWarehouse.Controller {
 												// as the container's helper, so the minimum is taken
 												// per warehouse.
 												var subHelper = lookup[subPos.ArticleSummary?.Hashcode].FirstOrDefault(h => h.Warehouse?.Hashcode == helper.Warehouse?.Hashcode);//Filter by warehouse
-												// A container with zero charged amount would divide
-												// by zero, so its sub-positions are skipped.
-												if (subHelper != null && pos.ChargedAmount != 0) {
+												// A zero charged amount on the container or the
+												// sub-position would divide by zero, so it is skipped.
+												if (subHelper != null && pos.ChargedAmount != 0 && subPos.ChargedAmount != 0) {
 													// Container availability from one sub-article:
 													// (charged + free) divided by the sub-article's
 													// share per container. E.g. sub charged 4, free 6,
