@@ -219,8 +219,8 @@ namespace IxriNo.DataWarehouse.Controller
             }
 
             // Invoices that are deleted, archived or cancelled do not count. If the root hashcode
-            // is empty, processes are matched on that same empty value.
-            var processes = DataCollection.CurrentInstance.Processes.Where(p => p.RootProcessHashcode == process.RootProcessHashcode && p.ProcessVariation.Value == "INVOICE" && !p.IsDeleted && !p.IsArchived && !p.IsCancelled).ToList();
+            // is empty, no processes are matched.
+            var processes = DataCollection.CurrentInstance.Processes.Where(p => !string.IsNullOrEmpty(process.RootProcessHashcode) && p.RootProcessHashcode == process.RootProcessHashcode && p.ProcessVariation.Value == "INVOICE" && !p.IsDeleted && !p.IsArchived && !p.IsCancelled).ToList();
             var sumOpenClaims = processes.Sum(i => i.OpenClaims);
 
             // Open claims from all sibling invoices are added up; any positive total asks for
