@@ -208,7 +208,7 @@ namespace IxriNo.DataWarehouse.Controller
                     // articles need them once on the summary.
                     if (position.ArticleSummary != null && position.ArticleSummary.ManagementType == ArticleManagementType.Instance)
                     {
-                        foreach (ArticleInstance articleInstance in position.Articles.Select(pa => pa.Article))
+                        foreach (ArticleInstance articleInstance in position.Articles.Where(pa => pa.Article != null).Select(pa => pa.Article))
                         {
                             // The missing list is reset for each instance, so every error names
                             // only that instance's gaps.
