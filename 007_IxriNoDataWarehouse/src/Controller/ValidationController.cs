@@ -558,10 +558,10 @@ namespace IxriNo.DataWarehouse.Controller
 
             SelectionChangedEventHandler handlerSelectionChanged = (sender, args) =>
             {
-                // Acts only while the list box has no focus. Arrow-key moves inside the list then
-                // do not overwrite the search text or raise selectionChanged, but a pick made from
-                // the search box (Enter) does.
-                if (!listBox.IsFocused && !listBox.IsKeyboardFocused)
+                // Acts only while the list box has no focus, or for a mouse pick. Arrow-key moves
+                // inside the list then do not overwrite the search text or raise selectionChanged,
+                // but a pick made from the search box (Enter) does.
+                if ((!listBox.IsFocused && !listBox.IsKeyboardFocusWithin) || InputManager.Current.MostRecentInputDevice is MouseDevice)
                 {
                     PopUpSuggestionListItem<T> selectedItem = listBox.SelectedItem as PopUpSuggestionListItem<T>;
 
@@ -680,7 +680,7 @@ namespace IxriNo.DataWarehouse.Controller
                                 continue;
                             }
 
-                            kvp2.HighlightValue = false;
+                            if (kvp2 != null) kvp2.HighlightValue = false;
                         }
 
                         if (filterContainsSearch)
