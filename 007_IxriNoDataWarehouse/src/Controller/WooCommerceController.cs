@@ -1477,8 +1477,8 @@ namespace IxriNo.DataWarehouse.Controller
         person.PersonVariation = PersonVariation.Address;
 
         // The first key containing shipping-address is taken as the street. When none exists, the
-        // default pair has a null value and ToString throws.
-        person.Street = orderMetaDataDictionary.FirstOrDefault(o => o.Key.Contains("shipping-address")).Value.ToString();
+        // street is left empty.
+        person.Street = orderMetaDataDictionary.FirstOrDefault(o => o.Key.Contains("shipping-address")).Value;
         if (orderMetaDataDictionary.ContainsKey("shipping-city"))
         {
           person.City = orderMetaDataDictionary["shipping-city"];
@@ -1625,9 +1625,8 @@ namespace IxriNo.DataWarehouse.Controller
 
       if (String.IsNullOrEmpty(person.Lastname))
       {
-        // Key matching is by substring, so a key such as nachname would not match, while any key
-        // containing ort matches the city lookup.
-        person.Lastname = orderMetaDataDictionary.FirstOrDefault(o => o.Key.Contains("vorname")).Value;
+        // Key matching is by substring, so any key containing ort matches the city lookup.
+        person.Lastname = orderMetaDataDictionary.FirstOrDefault(o => o.Key.Contains("nachname")).Value;
       }
 
       if (String.IsNullOrEmpty(person.Company))
