@@ -180,8 +180,12 @@ namespace IxriNo.DataWarehouse.Controller
                 }
             }
 
-            // The date sets match at this point, so the sorted lists have the same length and can
-            // be paired by index to compare start and end times.
+            // The date sets match at this point; lists of different length count as a change,
+            // otherwise the sorted lists can be paired by index to compare start and end times.
+            if (!hasChanged && oldWorkingDays.Count != newWorkingDays.Count)
+            {
+                hasChanged = true;
+            }
             if (!hasChanged)
             {
                 oldWorkingDays = oldWorkingDays.OrderBy(wd => wd.Date).ToList();
@@ -381,9 +385,8 @@ namespace IxriNo.DataWarehouse.Controller
                     }
                     else //have to save own working days on DB
                     {
-                        // HasChanged is raised only when leaving UseProcessWorkingDays; a switch
-                        // from UsePositionSubGroupWorkingDays to own days does not raise it here.
-                        if (p.WorkingDaysUsageVariation == WorkingDaysUsageVariation.UseProcessWorkingDays) p.HasChanged = true;
+                        // HasChanged is raised whenever the variation switches to own days.
+                        if (p.WorkingDaysUsageVariation != WorkingDaysUsageVariation.UseOwnWorkingDays) p.HasChanged = true;
                         p.WorkingDaysUsageVariation = WorkingDaysUsageVariation.UseOwnWorkingDays;
 
                         foreach (WorkingDay wd in p.WorkingDays)
@@ -737,7 +740,10 @@ namespace IxriNo.DataWarehouse.Controller
                                 // WorkingDayType 'Uncharged' is already added to result-List and
                                 // WorkingDayType 'Charged' for the same date is a part of current position
                                 //so the total WorkingDayType for the specific date needs to be 'Charged' in any case
-                                wd.WorkingDayType = DataWarehouse.Models.Enum.WorkingDayType.Charged;
+                                if (positions[p].WorkingDays[w].WorkingDayType == DataWarehouse.Models.Enum.WorkingDayType.Charged)
+                                {
+                                    wd.WorkingDayType = DataWarehouse.Models.Enum.WorkingDayType.Charged;
+                                }
                                 break;
                             }
                         }
@@ -746,8 +752,10 @@ namespace IxriNo.DataWarehouse.Controller
                     // new working day element is added into result-List, because its date isn't contained within result-List
                     if (wd == null)
                     {
-                        // The entry added is the position's own instance, not a copy.
-                        result.Add(positions[p].WorkingDays[w]);
+                        // The entry added is a copy of the position's own instance.
+                        WorkingDay copy = new WorkingDay();
+                        positions[p].WorkingDays[w].Clone(ref copy);
+                        result.Add(copy);
                     }
                 }
             }
