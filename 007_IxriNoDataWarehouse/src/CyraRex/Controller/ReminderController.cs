@@ -656,7 +656,7 @@ namespace CyraRex.Controller
 
                 details = string.Format(details, process.IdentifierAndEventName, billingBasket.Name, billingBasket.NextAutoInvoice.Value.ToShortDateString());
 
-                PersonUser personUser = DataCollection.CurrentInstance.GetPersonUser(process.Agent != null ? process.Agent.SourceHashcode : process.Agent.Hashcode);
+                PersonUser personUser = process.Agent != null ? DataCollection.CurrentInstance.GetPersonUser(process.Agent.SourceHashcode) : null;
                 Person personCustomer = DataCollection.CurrentInstance.GetPersonCustomer(process.CustomerHashcode);
 
                 CreateAndStoreReminder(dataCollection,
@@ -664,7 +664,7 @@ namespace CyraRex.Controller
                                        title,
                                        timeOfExecution,
                                        details,
-                                       personUser.SingleObjectToStorableDictionary(),
+                                       personUser != null ? personUser.SingleObjectToStorableDictionary() : null,
                                        null,
                                        process,
                                        personCustomer,
@@ -727,7 +727,10 @@ namespace CyraRex.Controller
                           Date = reminder.Date
                     });
                 }
-                reminder.WasDone = true;
+                if(reminder.ReminderStatus == ReminderStatus.Done)
+                {
+                    reminder.WasDone = true;
+                }
             }
             catch(Exception ex)
             {
