@@ -225,7 +225,7 @@ namespace IxriNo.DataWarehouse.Models
             T value;
             var key = KeyExtractor(item);
             // Returns false when the collection is read-only or the key is absent.
-            if (!IsReadOnly && _dictionary.ContainsKey(key))
+            if (!IsReadOnly && key != null && _dictionary.ContainsKey(key))
             {
                 lock (_dictionary)
                 {
