@@ -133,7 +133,7 @@ namespace IxriNo.DataWarehouse.Models.Config
                        new GridColumnRepresentative("Content.KeyAccountManagerSelling", "GridKeyAccountManagerSelling", false),
                        new GridColumnRepresentative("Content.KeyAccountManagerRental", "GridKeyAccountManagerRental", false),
                        new GridColumnRepresentative("Content.KeyAccountManagerIndoorService", "KeyAccountManagerIndoorService", false),
-                       new GridColumnRepresentative("Content.KeyAccountManagerFieldervice", "KeyAccountManagerFieldService", false),
+                       new GridColumnRepresentative("Content.KeyAccountManagerFieldService", "KeyAccountManagerFieldService", false),
                        new GridColumnRepresentative("Content.Intrastat", "GridIntrastat", true, false, 1),
                        new GridColumnRepresentative("Content.MaintenanceContract", "MaintenanceContract", true, false, 1),
                        new GridColumnRepresentative("Content.LegalForm", "GridLegalForm", false, false, 1),
