@@ -101,7 +101,10 @@ namespace IxriNo.DataWarehouse.Models.Config
                 try
                 {
                     TranslationCollection t = DeserializeTranslationFile(translationFiles[i]);
-                    translationCollections.Add(t);
+                    if (t != null)
+                    {
+                        translationCollections.Add(t);
+                    }
                 }
                 catch (Exception ex)
                 {
