@@ -301,6 +301,11 @@ namespace IxriNo.DataWarehouse.Models.Config
             existingColumnRepresentative.FolderTranslation = newColumnRepresentative.FolderTranslation;
             existingColumnRepresentative.FolderTranslationCode = newColumnRepresentative.FolderTranslationCode;
             existingColumnRepresentative.Converter = newColumnRepresentative.Converter;
+            existingColumnRepresentative.ItemsBinding = newColumnRepresentative.ItemsBinding;
+            existingColumnRepresentative.MarginBinding = newColumnRepresentative.MarginBinding;
+            existingColumnRepresentative.AdditionalIdentifier = newColumnRepresentative.AdditionalIdentifier;
+            existingColumnRepresentative.UpdateSourceTrigger = newColumnRepresentative.UpdateSourceTrigger;
+            existingColumnRepresentative.Hashcode = null;
 
             if (newColumnRepresentative.Version > existingColumnRepresentative.Version)
             {
