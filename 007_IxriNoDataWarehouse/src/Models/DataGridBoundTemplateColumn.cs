@@ -21,7 +21,7 @@ namespace IxriNo.DataWarehouse.Models
             {
                 // The name is looked up from the cell upward through the resource tree, so a
                 // template defined on the grid or window is found.
-                var template = cell.FindResource(TemplateName) as DataTemplate;
+                var template = cell.TryFindResource(TemplateName) as DataTemplate;
                 if (template != null)
                 {
                     provider.ContentTemplate = template;
