@@ -100,10 +100,10 @@ namespace IxriNo.DataWarehouse.Models
                     // lists exist; the flat EmploymentData list is never printed here.
                     if (!IsFullProcess && EmploymentDataLists != null)
                     {
-                        // The day count is truncated, and the loop below runs numDays + 1 times,
-                        // so both end dates are included. Example: Monday 08:00 to Sunday 07:00 is
-                        // 6.96 days, so 6, giving seven day blocks.
-                        var numDays = (int)(end - start).TotalDays;
+                        // The day count is the difference of calendar dates, and the loop below runs
+                        // numDays + 1 times, so both end dates are included. Example: Monday 08:00 to
+                        // Sunday 07:00 spans 6 calendar days, giving seven day blocks.
+                        var numDays = (int)(end.Date - start.Date).TotalDays;
                         var currentDay = start;
 
                         for (int day = 0; day <= numDays; day++)
