@@ -189,10 +189,10 @@ namespace IxriNo.DataWarehouse.Models.Enum
                             }
                         }
                     }
-                    // Full compares the article count, not the summed quantity, with the charged
+                    // Full compares the article count or the summed quantity with the charged
                     // amount, and DispositionNotRequired forces Full even when nothing is charged.
                     // An item charged at zero without that flag stays None.
-                    if (currUsage != DeviceAssignmentStatus.Partial && (pos.DispositionNotRequired || (pos.ChargedAmount > 0 && pos.Articles.Count >= pos.ChargedAmount)))
+                    if (currUsage != DeviceAssignmentStatus.Partial && (pos.DispositionNotRequired || (pos.ChargedAmount > 0 && (pos.Articles.Count >= pos.ChargedAmount || pos.Articles.Sum(pa => pa.Quantity) >= pos.ChargedAmount))))
                     {
                         currUsage = DeviceAssignmentStatus.Full;
                     }
