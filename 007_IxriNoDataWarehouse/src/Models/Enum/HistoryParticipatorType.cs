@@ -88,6 +88,7 @@ namespace IxriNo.DataWarehouse.Models.Enum
         public const string PERSONCONTACTRELATION = "PERSONCONTACTRELATION";
         public const string PERSONDEFAULTADDRESS = "PERSONDEFAULTADDRESS";
         public const string PROPERTY = "PROPERTY";
+        public const string PROPERTYGROUP = "PROPERTYGROUP";
         public const string DEVICECHECKTEMPLATE = "DEVICECHECKTEMPLATE";
         public const string DEVICECHECKPROTOCOL = "DEVICECHECKPROTOCOL";
         public const string PROCESSTERMSEXPORTSETTINGS = "PROCESSTERMSEXPORTSETTINGS";
@@ -861,7 +862,7 @@ namespace IxriNo.DataWarehouse.Models.Enum
             HistoryParticipatorType.ServiceModelErrorSolution.DisplayName = (IxriNo.DataWarehouse.Models.Config.Configuration.Instance.TranslationCollection.GetTranslation("ServiceModelErrorSolution"));
 
             HistoryParticipatorType.PropertyGroup = new HistoryParticipatorType();
-            HistoryParticipatorType.PropertyGroup._value = (HistoryParticipatorType.PROPERTY);
+            HistoryParticipatorType.PropertyGroup._value = (HistoryParticipatorType.PROPERTYGROUP);
             HistoryParticipatorType.PropertyGroup.NumericValue = (77);
             HistoryParticipatorType.PropertyGroup.DisplayName = (IxriNo.DataWarehouse.Models.Config.Configuration.Instance.TranslationCollection.GetTranslation("HistoryPropertyGroup"));
 
