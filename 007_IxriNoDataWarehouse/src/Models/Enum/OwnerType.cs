@@ -122,6 +122,7 @@ namespace IxriNo.DataWarehouse.Models.Enum
             OwnerType.RegisterOwnerType(OwnerType.Contract);
             OwnerType.RegisterOwnerType(OwnerType.ControllingLiquidityViewModel);
             OwnerType.RegisterOwnerType(OwnerType.AvailabilityGroup);
+            OwnerType.RegisterOwnerType(OwnerType.ArticleAlternative);
             OwnerType.RegisterOwnerType(OwnerType.Resources);
             OwnerType.RegisterOwnerType(OwnerType.ArticleSummary);
             OwnerType.RegisterOwnerType(OwnerType.DeviceMovement);
@@ -152,6 +153,7 @@ namespace IxriNo.DataWarehouse.Models.Enum
             OwnerType.RegisterOwnerType(OwnerType.ArticleLocationProtocol);
             OwnerType.RegisterOwnerType(OwnerType.ArticleLocationProtocolEntry);
             OwnerType.RegisterOwnerType(OwnerType.BelvidorConnection);
+            OwnerType.RegisterOwnerType(OwnerType.DunningSetting);
         }
 
         /// <summary>
@@ -793,8 +795,8 @@ namespace IxriNo.DataWarehouse.Models.Enum
         public static OwnerType BelvidorConnection = new OwnerType(nameof(BelvidorConnection), 135, Configuration.Instance.TranslationCollection.GetTranslation(nameof(BelvidorConnection)), typeof(IxriNo.DataWarehouse.Models.Storable.BelvidorConnection), false, false);
         public static OwnerType DunningSetting = new OwnerType(nameof(DunningSetting), 136, Configuration.Instance.TranslationCollection.GetTranslation(nameof(DunningSetting)), typeof(IxriNo.DataWarehouse.Models.Storable.Dunning), false, false);
         /// <summary>
-        /// Owners of print templates made for one kind of process document; like DunningSetting
-        /// they are not registered, so GetType never returns them.
+        /// Owners of print templates made for one kind of process document; they are not
+        /// registered, so GetType never returns them.
         /// </summary>
         public static OwnerType DeliveryNote = new OwnerType("DELIVERYNOTE", 137, Configuration.Instance.TranslationCollection.GetTranslation(nameof(DeliveryNote)), null, true, false);
         public static OwnerType Invoice = new OwnerType("INVOICE", 138, Configuration.Instance.TranslationCollection.GetTranslation(nameof(Invoice)), null, true, false);
