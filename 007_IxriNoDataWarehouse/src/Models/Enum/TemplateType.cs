@@ -24,17 +24,18 @@ namespace IxriNo.DataWarehouse.Models.Enum
                 _types.Add(TemplateType.Multi);
             }
 
-            // Filters are applied to the cached list and stored back, so every call filters it
-            // further and removed entries never return, even if Filter changes later.
+            // Filters are applied to a copy of the cached list, so the cache keeps every entry
+            // and a later change to Filter takes effect.
+            List<TemplateType> types = _types;
             if (Filter != null)
             {
                 foreach (Func<TemplateType, bool> subfilter in Filter.GetInvocationList())
                 {
-                    _types = _types.Where(subfilter).ToList();
+                    types = types.Where(subfilter).ToList();
                 }
             }
 
-            return _types;
+            return types;
         }
 
         public static TemplateType Undefined = new TemplateType()
