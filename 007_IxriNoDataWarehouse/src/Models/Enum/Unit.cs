@@ -150,6 +150,7 @@ namespace IxriNo.DataWarehouse.Models.Enum
                 _types.Add(CubicFoot);
                 _types.Add(CubicYard);
                 _types.Add(CubicMile);
+                _types.Add(Ounce);
                 _types.Add(Pint);
                 _types.Add(Quart);
                 _types.Add(Gallon);
@@ -338,8 +339,8 @@ namespace IxriNo.DataWarehouse.Models.Enum
         public static Unit CubicMile = new Unit { _value = CUBICMILE, NumericValue = 27, _translationKeyShort = "CubicMileShort", DisplayName = Configuration.Instance.TranslationCollection.GetTranslation("CubicMile"), _formName = Configuration.Instance.TranslationCollection.GetTranslation("FormPerCubicMile"), _shortName = Configuration.Instance.TranslationCollection.GetTranslation("CubicMileShort") };
 
         /// <summary>
-        /// Ounce is declared with number 28 but is not added in GetUnits. GetUnit(28) therefore
-        /// returns Piece, and GetType("OUNCE") returns null.
+        /// Ounce is declared with number 28 and is added in GetUnits, so GetUnit(28) and
+        /// GetType("OUNCE") both return Ounce.
         /// </summary>
         public static Unit Ounce = new Unit { _value = OUNCE, NumericValue = 28, _translationKeyShort = "OunceShort", DisplayName = Configuration.Instance.TranslationCollection.GetTranslation("Ounce"), _formName = Configuration.Instance.TranslationCollection.GetTranslation("FormPerOunce"), _shortName = Configuration.Instance.TranslationCollection.GetTranslation("OunceShort") };
         public static Unit Pint = new Unit { _value = PINT, NumericValue = 29, _translationKeyShort = "PintShort", DisplayName = Configuration.Instance.TranslationCollection.GetTranslation("Pint"), _formName = Configuration.Instance.TranslationCollection.GetTranslation("FormPerPint"), _shortName = Configuration.Instance.TranslationCollection.GetTranslation("PintShort") };
