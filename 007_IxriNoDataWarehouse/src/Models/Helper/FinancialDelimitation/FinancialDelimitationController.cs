@@ -157,9 +157,9 @@ namespace IxriNo.DataWarehouse.Models.Helper.FinancialDelimitation
 
             // Wenn der Start der Laufzeit den selben Tag wie das Ende des Abgrenzungsmonats hat, zB Laufzeit startet am 01.01. und Abgrenzung im Dezember läuft bis zum 01.01.
             // Dann sollte der Tag ausgeklammert werden, da die Kosten im Januar anfallen
-            if (positionStart.Month == monthEndDate.Month && positionStart.Day == monthEndDate.Day)
+            if (positionStart.Date == monthEndDate.Date)
             {
-                // As with B, the year is ignored. A position starting on the 1st of the month
+                // Unlike B, the year is compared as well. A position starting on the 1st of the month
                 // after the window is counted one day less.
                 daysInDelimitation--;
                 Console.WriteLine("C Es wurde ein Tag abgezogen. Laufzeit Start: {0}; Laufzeit Ende: {1}; Abgrenzung Start: {2}; Abgrenzung Ende: {3}",
