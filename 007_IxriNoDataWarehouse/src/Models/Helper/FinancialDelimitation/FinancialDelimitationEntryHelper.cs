@@ -83,9 +83,8 @@ namespace IxriNo.DataWarehouse.Models.Helper.FinancialDelimitation
                 var dynamicUnit = "";
                 if (Position != null)
                 {
-                    // This dereferences DynamicUnit without a null check, even though Position is
-                    // checked.
-                    dynamicUnit = Position?.DynamicUnit.ShortName;
+                    // DynamicUnit may be missing even when Position is set.
+                    dynamicUnit = Position?.DynamicUnit?.ShortName;
                 }
 
                 return dynamicUnit;
@@ -257,10 +256,10 @@ namespace IxriNo.DataWarehouse.Models.Helper.FinancialDelimitation
                         }
                     }
 
-                    if (total == -1 || total == 0)
+                    if ((total == -1 || total == 0) && Position.LastWorkingDay.HasValue && Position.FirstWorkingDay.HasValue)
                     {
-                        // Both days are known to have a value here only when total was computed.
-                        // If a day is missing, total stays 0 and Value throws.
+                        // Both days are known to have a value here.
+                        // If a day is missing, total stays 0.
                         if (Position.LastWorkingDay.Value.Date == Position.FirstWorkingDay.Value.Date)
                         {
                             total = 1;
