@@ -103,6 +103,12 @@ namespace IxriNo.DataWarehouse.Models
     {
       // Only the index for the changed property is marked dirty; indexes on nested paths such as
       // "A.B" are only matched if the event reports that full name.
+      // A null or empty name means all properties changed, so every index is marked dirty.
+      if (string.IsNullOrEmpty(e.PropertyName))
+      {
+        InvalidateIndizes();
+        return;
+      }
       if (Indizes.ContainsKey(e.PropertyName))
         Indizes[e.PropertyName].IsDirty = true;
     }
