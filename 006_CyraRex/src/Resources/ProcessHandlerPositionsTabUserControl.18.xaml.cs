@@ -49,7 +49,7 @@ namespace CyraRex.Resources {
                     List<Position> newPositions = ProcessController.CreatePositions(
                         _dataCollection,
                         CurrentProcessType,
-                        workingDays, CurrentDayFactorType, CurrentOverwrittenDayFactor, CurrentTax, CurrentPriceGroup, CurrentPricePresentation, CurrentDate, CurrentCustomer, CurrentProcess.Client, CurrentCurrency, CurrencyExchangeFactor, CurrentCustomer.Discounts, new List<ArticleSummary> { _summaryToAdd },
+                        workingDays, CurrentDayFactorType, CurrentOverwrittenDayFactor, CurrentTax, CurrentPriceGroup, CurrentPricePresentation, CurrentDate, CurrentCustomer, CurrentProcess.Client, CurrentCurrency, CurrencyExchangeFactor, CurrentCustomer?.Discounts, new List<ArticleSummary> { _summaryToAdd },
                         GetPlannedInstallationDate, CurrentCostCenter, CurrentCounterCostCenter, CurrentSourceWarehouse, SelectedSubGroups.FirstOrDefault(), CurrentDefaultDiscountForFlatRates, CurrentBillingType, false, false, _dataCollection.GetRentalScale(_process.Person?.RentalScaleHashcode));
 
                     // Taken before the service expansion so that the instance auto-choice further
