@@ -62,7 +62,7 @@ namespace CyraRex.Tests
             Assert.Equal("Office <office@cyrarex.test>", html.To);
             Assert.Equal("<lager@cyrarex.test>", html.Cc);
             Assert.True(html.IsHtml);
-            Assert.Contains("Angebot bitte & Termin", html.Body);
+            Assert.Contains("Angebot bitte &amp; Termin", html.Body);
             Assert.Equal(sent.LocalDateTime, html.DateReceived);
             var plain = _fixture.DataCollection.Mails.Single(m => m.Subject == subject + " (2)");
             Assert.False(plain.IsHtml);
