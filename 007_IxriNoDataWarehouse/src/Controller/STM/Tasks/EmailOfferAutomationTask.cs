@@ -93,6 +93,8 @@ namespace IxriNo.DataWarehouse.Controller.STM.Tasks
                     _errors.Add(new SendMailError(process, ex));
                 }
             }
+            smtpClient.Disconnect(true);
+            smtpClient.Dispose();
 
             SendSummary(amountTries, amountSent, amountErrors);
 
