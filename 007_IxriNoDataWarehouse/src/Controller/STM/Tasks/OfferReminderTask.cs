@@ -87,6 +87,8 @@ namespace IxriNo.DataWarehouse.Controller.STM.Tasks
                     }
                 }
             }
+            client.Disconnect(true);
+            client.Dispose();
         }
 
         public string Validate()
