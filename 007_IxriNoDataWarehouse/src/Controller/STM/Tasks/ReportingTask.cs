@@ -155,6 +155,8 @@ namespace IxriNo.DataWarehouse.Controller.STM.Tasks
                     STMController.SendMimeMailWithAttachment(new MailboxAddress[] { new MailboxAddress(string.Empty, currentRecipient) }, null, null, new MimePart[] { attachment }, mailMessage, subject, String.Empty, false);
                 }
             }
+            client.Disconnect(true);
+            client.Dispose();
         }
 
         /// <summary>
