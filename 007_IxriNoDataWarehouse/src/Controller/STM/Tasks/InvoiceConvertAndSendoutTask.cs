@@ -28,6 +28,8 @@ namespace IxriNo.DataWarehouse.Controller.STM.Tasks
     {
         public string Hashcode { get; set; }
 
+        private static readonly HashSet<string> _runningKeys = new HashSet<string>();
+
         /// <summary>
         /// Failures trigger an e-mail and a restart while the task is still running.
         /// </summary>
@@ -79,12 +81,21 @@ namespace IxriNo.DataWarehouse.Controller.STM.Tasks
 
         public void Run()
         {
+            string runningKey = null;
             try
             {
                 ExceptionLog.Log("InvoiceConvertAndSendoutTask Run()");
                 // Combines user name and session id so parallel runs reserve disjoint rows; a
                 // missing user leaves only "_" and the session id.
                 var executionIdentifier = $"{DataCollection.CurrentInstance.CurrentUser?.Username}_{DataCollection.CurrentInstance.Session.Id}";
+                lock (_runningKeys)
+                {
+                    if (!_runningKeys.Add(executionIdentifier))
+                    {
+                        return;
+                    }
+                }
+                runningKey = executionIdentifier;
                 Template? template = null;
 
                 if (!string.IsNullOrEmpty(TemplateHashcode))
@@ -180,6 +191,16 @@ namespace IxriNo.DataWarehouse.Controller.STM.Tasks
             catch (Exception e)
             {
                 e.Log();
+            }
+            finally
+            {
+                if (runningKey != null)
+                {
+                    lock (_runningKeys)
+                    {
+                        _runningKeys.Remove(runningKey);
+                    }
+                }
             }
         }
 
