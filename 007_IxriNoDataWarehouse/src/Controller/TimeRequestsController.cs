@@ -1610,7 +1610,7 @@ namespace IxriNo.DataWarehouse.Controller
 
             // Multiple recipients are separated by semicolons; each one is trimmed and stripped of
             // control characters.
-            foreach (string email in curTimeRequest.Person.Email.Split(';').ToList())
+            foreach (string email in curTimeRequest.Person.Email.Split(';').Where(e => !string.IsNullOrWhiteSpace(e)).ToList())
             {
                 message.To.Add(new MailboxAddress(Encoding.UTF8, curTimeRequest.Person.FirstnameLastname, email.Trim().RemoveControlCharacters()));
             }
