@@ -272,6 +272,45 @@ namespace CyraRex.Tests
         }
 
         [Fact]
+        public void Datev2ExportWritesTheNegativeBookingOfAnInvoiceToo()
+        {
+            var tax19 = new Tax { Name = "MwSt 19", Value = 19m, TaxKey = "9" };
+            var tax7 = new Tax { Name = "MwSt 7", Value = 7m, TaxKey = "8" };
+            Assert.True(StoringProcessor.HandleStorable(tax19));
+            Assert.True(StoringProcessor.HandleStorable(tax7));
+            var customer = new Customer { Company = "Kunde " + _tag, Lastname = "Berger", AccountNumber = "D" + _tag };
+            Assert.True(StoringProcessor.HandleStorable(customer));
+            // A day of its own (no other test books on a 15th), so other invoices stay out.
+            var date = new DateTime(2030 + Random.Shared.Next(60), Random.Shared.Next(1, 13), 15);
+            var invoice = new Process { IsLoaded = true, Identifier = "RE-" + _tag, ProcessType = ProcessType.SellingProcess, ProcessVariation = ProcessVariation.Invoice, Date = date };
+            invoice.SetPerson(customer);
+            invoice.Positions.Add(NewPosition(1, "Festzelt", 2, 150m, tax19));
+            // The deposit taken back is booked as its own negative row.
+            invoice.Positions.Add(NewPosition(2, "Pfandrückgabe", -5, 2m, tax7));
+            Assert.True(StoringProcessor.HandleStorable(invoice));
+
+            var folder = NewFolder();
+            // The settings dialog's business year start, which the DATEV header record needs.
+            var settings = _fixture.DataCollection.IxriNoSettings;
+            var businessYearStart = settings.BusinessYearStart;
+            settings.BusinessYearStart = new DateTime(2000, 1, 1);
+            try
+            {
+                new ProcessCSVExportTaskDatev2 { ExportPath = folder, CsvDelimiter = ";", DateFormat = "dd.MM.yyyy", StartDate = date, EndDate = date }.Run();
+            }
+            finally
+            {
+                settings.BusinessYearStart = businessYearStart;
+            }
+
+            var file = Directory.GetFiles(folder, "*datev.csv", SearchOption.AllDirectories).Single();
+            var rows = File.ReadAllLines(file).Where(l => l.Contains("RE-" + _tag)).Select(l => l.Split(';').Select(f => f.Trim('"')).ToArray()).ToList();
+            Assert.Equal(2, rows.Count);
+            Assert.Contains(rows, r => r[0].Replace(',', '.') == "357.00");
+            Assert.Contains(rows, r => r[0].Replace(',', '.').TrimStart('-') == "10.70");
+        }
+
+        [Fact]
         public void InvoiceListExportWritesEveryInvoiceNotYetExported()
         {
             var tax = new Tax { Name = "MwSt 19", Value = 19m };
