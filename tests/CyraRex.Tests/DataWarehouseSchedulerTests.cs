@@ -91,6 +91,33 @@ namespace CyraRex.Tests
         }
 
         [Fact]
+        public void DueTaskRunsOnTheTimerTickBesideATaskOfAnUnknownType()
+        {
+            // A task stored by a client that knows a task type this one does not register; it sorts first.
+            var unknown = CreateTask("0 Plugin task", typeof(PersonArchiveProposalTask), typeof(IntervalScheduler), new[] { ("DaysInactive", "36500") }, Hourly);
+            _fixture.Scalar($"UPDATE scheduledtasks SET TaskType = 'CyraRex.Plugins.RemovedTask' WHERE Hashcode = '{unknown.Hashcode}'");
+            var task = CreateTask("Archive proposals", typeof(PersonArchiveProposalTask), typeof(IntervalScheduler), new[] { ("DaysInactive", "36500") }, Hourly);
+            string started = null;
+            EventHandler<SheduledTaskEventArgs> onStart = (s, e) => started = e.ScheduledTask.Hashcode;
+            STMController.TaskStarting += onStart;
+            var enabled = _fixture.Configuration.StmBackgroundActivityIsEnabled;
+            try
+            {
+                _fixture.Configuration.StmBackgroundActivityIsEnabled = true;
+                typeof(STMController).GetMethod("_signal_Elapsed", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { null, null });
+            }
+            finally
+            {
+                _fixture.Configuration.StmBackgroundActivityIsEnabled = enabled;
+                STMController.TaskStarting -= onStart;
+                _fixture.Scalar($"UPDATE scheduledtasks SET Deleted = 1 WHERE Hashcode = '{unknown.Hashcode}'");
+            }
+            Assert.Equal(task.Hashcode, started);
+            _fixture.DataCollection.WaitForQueue();
+            Assert.Equal(TaskState.Waiting, Stored(task.Hashcode).State);
+        }
+
+        [Fact]
         public void TaskThatCannotStartIsMarkedFailedAndReportedToTheErrorAddress()
         {
             // The examination date task requires a client; once the chosen one is gone the run cannot start (FailureBehavior.Default).
