@@ -484,7 +484,7 @@ namespace IxriNo.DataWarehouse.Controller.Export
                     else
                     {
                         replacementList.Add(exportableProperty.RtfPlaceholder,
-                            exportable.GetProperty(exportableProperty.PropertyName).ToString());
+                            exportable.GetProperty(exportableProperty.PropertyName)?.ToString() ?? string.Empty);
                     }
                 }
 
