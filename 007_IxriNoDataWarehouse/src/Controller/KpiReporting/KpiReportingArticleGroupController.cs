@@ -237,6 +237,9 @@ namespace IxriNo.DataWarehouse.Controller.KpiReporting
 			{0}
             {1}
             {2}
+
+            AND pr.Date >= @minDate
+            AND pr.Date <= @maxDate
             
 
             GROUP BY YEAR( pr.Date ), MONTH( pr.Date ), ag.Name
