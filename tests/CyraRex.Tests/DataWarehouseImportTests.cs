@@ -210,5 +210,30 @@ namespace CyraRex.Tests
             Assert.Equal(("Podestbau " + _tag + " GmbH", "Werkstraße 5", "04109", "Leipzig", "DE123456789", "DE02120300000000202051", "rechnung@podestbau.example"),
                 (supplier.Company, supplier.Street, supplier.Zipcode, supplier.City, supplier.VAT, supplier.BankIBAN, supplier.Email));
         }
+
+        [Fact]
+        public void EInvoiceServiceChargeBecomesAPositionOfTheIncomingInvoice()
+        {
+            // The supplier's invoice with a freight charge of 25.00 at 19 % on top of its lines.
+            var xml = SupplierInvoiceXml().Replace("<ram:SpecifiedTradePaymentTerms>",
+                "<ram:SpecifiedLogisticsServiceCharge><ram:Description>Fracht</ram:Description><ram:AppliedAmount>25.00</ram:AppliedAmount><ram:AppliedTradeTax><ram:TypeCode>VAT</ram:TypeCode><ram:CategoryCode>S</ram:CategoryCode><ram:RateApplicablePercent>19</ram:RateApplicablePercent></ram:AppliedTradeTax></ram:SpecifiedLogisticsServiceCharge><ram:SpecifiedTradePaymentTerms>");
+            byte[] pdf;
+            using (var document = new PdfSharp.Pdf.PdfDocument())
+            {
+                document.AddPage();
+                document.AddEmbeddedFile("xrechnung.xml", new MemoryStream(Encoding.UTF8.GetBytes(xml)));
+                using var stream = new MemoryStream();
+                document.Save(stream);
+                pdf = stream.ToArray();
+            }
+            var process = new Process { IsLoaded = true, ProcessType = ProcessType.PurchaseProcess, ProcessVariation = ProcessVariation.IncomingInvoice };
+
+            // ProcessHandlerGeneralTabUserControl.ButtonImportPdfa_Click
+            Assert.True(EInvoiceController.ConvertPdfaToIncomingInvoice(_fixture.DataCollection, new Document { File = pdf, Filename = "LF-" + _tag + ".pdf" }, process, false));
+
+            Assert.Equal(3, process.Positions.Count);
+            var freight = Assert.Single(process.Positions, p => p.Name == "Fracht");
+            Assert.Equal((1m, 25m, 19m), (freight.ChargedAmount, freight.SinglePrice, freight.Tax.Value));
+        }
     }
 }
