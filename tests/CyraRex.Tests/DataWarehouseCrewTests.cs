@@ -159,6 +159,21 @@ namespace CyraRex.Tests
         }
 
         [Fact]
+        public void TimeTrackingFromTheStartOrUpToTheEndOfAnEntryTrimsIt()
+        {
+            var crew = NewCrew("Rand");
+            StoreTrack(Track(crew, 8, 12));
+            StoreTrack(Track(crew, 14, 18));
+
+            // The new entries share the start of the first entry and the end of the second one.
+            SaveCuttingOverlaps(Track(crew, 8, 10));
+            SaveCuttingOverlaps(Track(crew, 16, 18));
+
+            Assert.Equal(new[] { "08-10", "10-12", "14-16", "16-18" }, StoredSpans(crew));
+            Assert.True(NewErrors() == string.Empty, NewErrors());
+        }
+
+        [Fact]
         public void TimeTrackingOverviewSumsEachDayWithTheGapsAsBreaks()
         {
             var crew = NewCrew("Übersicht");
