@@ -112,7 +112,7 @@ namespace IxriNo.DataWarehouse.Controller.Filter
                                 command.Parameters.Add(
                                     dataCollection.Client.CreateParameter(parameterName, variations[i].NumericValue));
 
-                                if ((i + 1) < variations.Count)
+                                if (variations.Skip(i + 1).Any(v => v != null))
                                 {
                                     sqlStringBuilder.Append(" OR ");
                                 }
@@ -142,7 +142,7 @@ namespace IxriNo.DataWarehouse.Controller.Filter
                             command.Parameters.Add(
                                 dataCollection.Client.CreateParameter(parameterName, clients[i].Hashcode));
 
-                            if ((i + 1) < clients.Count)
+                            if (clients.Skip(i + 1).Any(c => c != null))
                             {
                                 sqlStringBuilder.Append(" OR ");
                             }
@@ -177,7 +177,7 @@ namespace IxriNo.DataWarehouse.Controller.Filter
                                 command.Parameters.Add(
                                     dataCollection.Client.CreateParameter(parameterName, processStatus[i].NumericValue));
 
-                                if ((i + 1) < processStatus.Count)
+                                if (processStatus.Skip(i + 1).Any(s => s != null))
                                 {
                                     sqlStringBuilder.Append(" OR ");
                                 }
@@ -210,7 +210,7 @@ namespace IxriNo.DataWarehouse.Controller.Filter
                                 command.Parameters.Add(
                                     dataCollection.Client.CreateParameter(parameterName, agents[i].Hashcode));
 
-                                if ((i + 1) < agents.Count)
+                                if (agents.Skip(i + 1).Any(a => a != null))
                                 {
                                     sqlStringBuilder.Append(" OR ");
                                 }
