@@ -360,10 +360,8 @@ namespace IxriNo.DataWarehouse.Controller.Filter
 									string name = $"@clientHashcode{index}";
 									sql4.Append( $" a.OwningClientHashcode = {name}" );
 									command.Parameters.Add( dataCollection.Client.CreateParameter( name, clients[ index ].Hashcode ) );
-									// The separator check uses the list position, not the next
-									// non-null entry, so null entries in the list must not come
-									// after the last real client.
-									if( index + 1 < clients.Count ) //if it not the last client in the list, append additional text
+									// The separator is added only when a non-null client follows.
+									if( clients.Skip( index + 1 ).Any( c => c != null ) ) //if it not the last client in the list, append additional text
 									{
 										sql4.Append( " OR " );
 									}
