@@ -54,7 +54,7 @@ namespace IxriNo.DataWarehouse.Controller.Filter
                     command.Parameters.Add(dataCollection.Client.CreateParameter("@filterDetail", "%" + filterDetail + "%"));
                 }
 
-                if (groups != null && groups.Count > 0)
+                if (groups != null && groups.Count(g => g != null) > 0)
                 {
                     // One parameter is created per group, e.g. three groups give
                     // @personGroupHashcode0 to @personGroupHashcode2.
@@ -108,7 +108,7 @@ namespace IxriNo.DataWarehouse.Controller.Filter
                     query.Append(" ) ");
                 }
 
-                if (assignments!=null && assignments.Count > 0)
+                if (assignments!=null && assignments.Count(a => a != null) > 0)
                 {
                     query.Append(" AND AssignmentHashcode IN ( ");
 
