@@ -2,8 +2,11 @@ using System;
 using System.Data;
 using System.Linq;
 using IxriNo.DataWarehouse.Controller;
+using IxriNo.DataWarehouse.Controller.Filter;
 using IxriNo.DataWarehouse.Controller.KpiReporting;
+using IxriNo.DataWarehouse.Models;
 using IxriNo.DataWarehouse.Models.Enum;
+using IxriNo.DataWarehouse.Models.Helper.FinancialDelimitation;
 using IxriNo.DataWarehouse.Models.Reporting;
 using IxriNo.DataWarehouse.Models.Storable;
 using Xunit;
@@ -66,6 +69,43 @@ namespace CyraRex.Tests
             Assert.Equal((400m).ToString("N2"), Cell(5));
             Assert.Equal((100m).ToString("N2"), Cell(7));
             Assert.Equal(string.Empty, _fixture.LoggedErrors());
+        }
+
+        [Fact]
+        public void OrdersWithoutIncomingInvoiceListsAnOrderNotYetInvoiced()
+        {
+            var dc = _fixture.DataCollection;
+            using (DataWarehouseInvoices.SignIn(dc))
+            {
+                // The number range of purchase orders, as the settings dialog stores it.
+                if (GenericNumberAssignment.GetGenericNumber(dc.GenericNumberAssignments, GenericNumberTargetType.PurchaseOrder, null) == null)
+                {
+                    var number = new GenericNumber { Name = "Bestellung", Pattern = DataWarehouseInvoices.Unique("BE-$C$-") };
+                    Assert.True(StoringProcessor.HandleStorable(number));
+                    var assignment = new GenericNumberAssignment { GenericNumber = number, TargetType = GenericNumberTargetType.PurchaseOrder };
+                    Assert.True(StoringProcessor.HandleStorable(assignment));
+                    dc.GenericNumberAssignments.Add(assignment);
+                }
+                // A purchase inquiry over 300 converted to an order, no incoming invoice yet: the process screen's report lists it.
+                var supplier = DataWarehouseInvoices.NewSupplier(dc);
+                var inquiry = DataWarehouseInvoices.NewSource(dc, ProcessType.PurchaseProcess, ProcessVariation.Undefined, supplier, 14, false, 300m);
+                var order = DataWarehouseInvoices.Convert(dc, inquiry, ProcessVariation.Order, DateTime.Today);
+
+                var listed = ProcessSqlFilter.FilterNamed(dc, types: new() { ProcessType.PurchaseProcess }, reportType: ProcessReportType.OrdersWithoutIncomingInvoice);
+
+                Assert.Contains(order, listed);
+            }
+        }
+
+        [Fact]
+        public void DelimitationCountsDecemberDaysOfAPositionStartingOnFirstOfJanuary()
+        {
+            // A runtime from 1 January to 20 December counts the same December days as one from 1 to 20 December.
+            var fromJanuary = FinancialDelimitationController.CalculateDurationAndDelimitation(new DateTime(2023, 1, 1), new DateTime(2023, 12, 20), new DateTime(2023, 12, 1));
+            var fromDecember = FinancialDelimitationController.CalculateDurationAndDelimitation(new DateTime(2023, 12, 1), new DateTime(2023, 12, 20), new DateTime(2023, 12, 1));
+
+            Assert.Equal(19, fromDecember.Item1);
+            Assert.Equal(19, fromJanuary.Item1);
         }
     }
 }
