@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using IxriNo.DataWarehouse;
 using IxriNo.DataWarehouse.Controller;
+using IxriNo.DataWarehouse.Controller.NodeNetwork;
 using IxriNo.DataWarehouse.Models.Enum;
 using IxriNo.DataWarehouse.Models.Storable;
 using Xunit;
@@ -36,6 +37,26 @@ namespace CyraRex.Tests
 
             Assert.Equal(invoice.Identifier, _fixture.Scalar($"SELECT Identifier FROM processes WHERE Hashcode = '{invoice.Hashcode}'"));
             Assert.Equal(DateTime.Today.AddDays(10), invoice.InvoiceDueDate);
+        }
+
+        [Fact]
+        public void FollowUpLinkSavedAndRemovedInOneDialogIsStoredAsDeleted()
+        {
+            var customer = DataWarehouseInvoices.NewCustomer(Dc);
+            var first = DataWarehouseInvoices.NewSource(Dc, ProcessType.SellingProcess, ProcessVariation.Confirmation, customer, 10, false, 100m);
+            var second = DataWarehouseInvoices.NewSource(Dc, ProcessType.SellingProcess, ProcessVariation.Confirmation, customer, 10, false, 50m);
+
+            // FollowUpOverviewHandler: one network for the dialog, the link made and saved, then removed and saved again.
+            var storer = new ProcessNodeNetworkStorer(Dc.Client);
+            storer.Load(second, ProcessNodeConnectionType.FollowUp);
+            var link = new BasicNodeNetworkController<Process, ProcessNodeConnection>().ConnectNodes(storer.NodeNetwork, first, second);
+            link.NodeConnectionType = ProcessNodeConnectionType.FollowUp;
+            Assert.True(storer.Save());
+            link.IsDeleted = true;
+            Assert.True(storer.Save());
+
+            Assert.Equal(1L, System.Convert.ToInt64(_fixture.Scalar($"SELECT COUNT(*) FROM processconnections WHERE Hashcode = '{link.Hashcode}'")));
+            Assert.Equal(1L, System.Convert.ToInt64(_fixture.Scalar($"SELECT Deleted FROM processconnections WHERE Hashcode = '{link.Hashcode}'")));
         }
 
         [Fact]
