@@ -279,5 +279,24 @@ namespace CyraRex.Tests
             Assert.Equal(supplier.Hashcode, order.Person.SourceHashcode);
             Assert.Equal(6m, Assert.Single(order.Positions).ChargedAmount);
         }
+
+        [Fact]
+        public void OrderWithNothingReceivedYetHasPositionsNotReceived()
+        {
+            var dc = _fixture.DataCollection;
+            using var signedIn = DataWarehouseInvoices.SignIn(dc);
+            Numbers(GenericNumberTargetType.PurchaseOrder, "Bestellungen", "BE-$C$");
+            var inquiry = DataWarehouseInvoices.NewSource(dc, ProcessType.PurchaseProcess, ProcessVariation.Undefined, DataWarehouseInvoices.NewSupplier(dc), 14, false, 250m);
+            var order = DataWarehouseInvoices.Convert(dc, inquiry, ProcessVariation.Order, DateTime.Today);
+
+            // ProcessHandler's save: the order status is worked out before the order is stored.
+            ProcessController.CalculateOrderStatus(dc, order);
+            order.HasChanged = true;
+            Assert.True(StoringProcessor.HandleStorable(order));
+
+            Assert.False(order.OrderCompletelyReceived);
+            Assert.True(order.HasOrderedPositionsNotReceived);
+            Assert.Equal(1, Convert.ToInt32(Scalar($"SELECT HasOrderedPositionsNotReceived FROM processes WHERE Hashcode = '{order.Hashcode}'")));
+        }
     }
 }
