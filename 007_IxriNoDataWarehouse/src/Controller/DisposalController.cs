@@ -703,10 +703,10 @@ namespace IxriNo.DataWarehouse.Controller
             if (summaries.Count > 0)
             {
                 //Get Confirmations
-                result.AddRange(CalculateRentalReservations(client, input.Keys.ToList(), summaries, isConfirmation: true, revisionBaseName: revisionBaseName, revision: revision));
+                result.AddRange(CalculateRentalReservations(client, input.Keys.Where(s => !sellers.Contains(s)).ToList(), summaries, isConfirmation: true, revisionBaseName: revisionBaseName, revision: revision));
 
                 //Get Offers
-                result.AddRange(CalculateRentalReservations(client, input.Keys.ToList(), summaries, isConfirmation: false, revisionBaseName: revisionBaseName, revision: revision));
+                result.AddRange(CalculateRentalReservations(client, input.Keys.Where(s => !sellers.Contains(s)).ToList(), summaries, isConfirmation: false, revisionBaseName: revisionBaseName, revision: revision));
             }
 
             return result;
