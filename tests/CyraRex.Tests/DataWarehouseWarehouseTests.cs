@@ -298,5 +298,55 @@ namespace CyraRex.Tests
             Assert.True(order.HasOrderedPositionsNotReceived);
             Assert.Equal(1, Convert.ToInt32(Scalar($"SELECT HasOrderedPositionsNotReceived FROM processes WHERE Hashcode = '{order.Hashcode}'")));
         }
+
+        [Fact]
+        public void CountingMoreOfAMassArticleThanStoredAddsOnlyTheDifferenceAtItsPlace()
+        {
+            var dc = _fixture.DataCollection;
+            var (_, places) = NewWarehouse("D-01");
+            var cables = NewSummary("Kabel", ArticleManagementType.MassArticle);
+            // Free stock and stock held for a process on the same place: 8 stored there.
+            var free = new WarehouseStoragePlaceArticle { IsLoaded = true, ArticleSummary = cables, WarehouseStoragePlace = places[0], Amount = 5 };
+            var held = new WarehouseStoragePlaceArticle { IsLoaded = true, ArticleSummary = cables, WarehouseStoragePlace = places[0], ProcessHashcode = Guid.NewGuid().ToString("N"), Amount = 3 };
+            cables.WarehouseStoragePlaces.Add(free);
+            cables.WarehouseStoragePlaces.Add(held);
+            Assert.True(StoringProcessor.HandleStorable(cables));
+
+            var inventory = new Inventory { Name = "Inventur " + _tag, Date = DateTime.Today, EndDate = DateTime.Today.AddDays(1), IsLoaded = true, InventoryArticles = new List<InventoryArticle>() };
+            var counted = new InventoryArticle { IsLoaded = true, Inventory = inventory, IsMassArticle = true, ArticleSummary = cables, WarehouseStoragePlaceHashcode = places[0].Hashcode, DetectedQuantity = 10 };
+            inventory.InventoryArticles.Add(counted);
+            Assert.True(StoringProcessor.HandleStorable(inventory));
+
+            // InventoryOverviewHandler: the counted articles are transferred, then what the action collected is stored.
+            var transfer = ControllerActionExecuter.Execute<IxriNo.DataWarehouse.Controller.Actions.TransferInventoryArticlesAction, InventoryArticle>(new List<InventoryArticle> { counted }, errorLevel: ErrorLevel.Warning);
+            Assert.True(StoringProcessor.HandleStorable(transfer.StorablesToStore));
+
+            Assert.Equal(new[] { 7m, 3m }, new[] { free.Amount, held.Amount });
+            Assert.Equal(10m, Convert.ToDecimal(Scalar($"SELECT SUM(Amount) FROM warehousestorageplacearticles WHERE ArticleHashcode = '{cables.Hashcode}' AND WarehouseStoragePlaceHashcode = '{places[0].Hashcode}' AND Deleted = 0")));
+            Assert.True(NewErrors() == string.Empty, NewErrors());
+        }
+
+        [Fact]
+        public void EachReceiptOfAChartedRentalArticleAddsToItsConfirmedStock()
+        {
+            var dc = _fixture.DataCollection;
+            var (_, places) = NewWarehouse("Rampe");
+            var tents = NewSummary("Zelt", ArticleManagementType.MassArticle);
+            tents.ArticleType = ArticleType.Rental;
+            var order = new Process { ProcessType = ProcessType.CharterProcess, ProcessVariation = ProcessVariation.Order, IsLoaded = true };
+            // What ProcessController.UpdateBookedComingQuantityForArticles books for the ordered 6: a temporary, unconfirmed entry.
+            var ordered = new WarehouseStoragePlaceArticle { IsLoaded = true, ArticleSummary = tents, WarehouseStoragePlace = places[0], Order = order, OrderHashcode = order.Hashcode, IsTemporary = true, IsConfirmed = false, Amount = 6 };
+            tents.WarehouseStoragePlaces.Add(ordered);
+            Assert.True(StoringProcessor.HandleStorable(tents));
+
+            // ProcessSupplyArticleReceiptReturnHandler.HandleQuantityAssignment, for two receipts of 2 each on the same place.
+            ArticleDeliveryController.ArticleAddQuantity(dc, tents, places[0], 2, null, null, order);
+            ArticleDeliveryController.ArticleAddQuantity(dc, tents, places[0], 2, null, null, order);
+
+            var confirmed = Assert.Single(tents.WarehouseStoragePlaces.Where(w => w.IsConfirmed));
+            Assert.Equal(new[] { 2m, 4m }, new[] { ordered.Amount, confirmed.Amount });
+            Assert.Equal(6m, Convert.ToDecimal(Scalar($"SELECT SUM(Amount) FROM warehousestorageplacearticles WHERE ArticleHashcode = '{tents.Hashcode}' AND Deleted = 0")));
+            Assert.True(NewErrors() == string.Empty, NewErrors());
+        }
     }
 }
