@@ -137,6 +137,50 @@ namespace CyraRex.Tests
         }
 
         [Fact]
+        public void OverpaidInvoiceIsFullyPaid()
+        {
+            var customer = DataWarehouseInvoices.NewCustomer(Dc);
+            var transferred = DataWarehouseInvoices.NewInvoice(Dc, customer, DateTime.Today, 14, false, 100m);
+            var recorded = DataWarehouseInvoices.NewInvoice(Dc, customer, DateTime.Today, 14, false, 100m);
+
+            // 150 paid on an invoice of 119: once as a bank line, once entered on the invoice.
+            SaveBookEntry(150m, customer, transferred);
+            RecordPayment(recorded, 150m);
+
+            Assert.True(transferred.FullyPaid);
+            Assert.True(recorded.FullyPaid);
+            Assert.Equal(1L, System.Convert.ToInt64(_fixture.Scalar($"SELECT FullyPaid FROM processes WHERE Hashcode = '{transferred.Hashcode}'")));
+            Assert.Equal(1L, System.Convert.ToInt64(_fixture.Scalar($"SELECT FullyPaid FROM processes WHERE Hashcode = '{recorded.Hashcode}'")));
+        }
+
+        [Fact]
+        public void EarlierBookEntryTakesOverTheInvoicesOfALaterOne()
+        {
+            var customer = DataWarehouseInvoices.NewCustomer(Dc);
+            var older = DataWarehouseInvoices.NewInvoice(Dc, customer, DateTime.Today.AddDays(-30), 14, false, 100m);
+            var newer = DataWarehouseInvoices.NewInvoice(Dc, customer, DateTime.Today.AddDays(-3), 14, false, 100m);
+            var later = SaveBookEntry(119m, customer, older, newer);
+            Assert.Equal(119m, Stored($"SELECT SUM(Value) FROM processpayments WHERE ProcessHashcode = '{older.Hashcode}' AND Deleted = 0"));
+
+            // An entry of yesterday pays both invoices, so the later entry pays nothing any more.
+            var earlier = new BookEntry
+            {
+                ExternalID = DataWarehouseInvoices.Unique("KA-"), Date = DateTime.Today.AddDays(-1), Value = 238m, PersonNumber = customer.AccountNumber,
+                BookEntryType = BookEntryType.Debtor, Text = "Sammelüberweisung", Person = customer, CreatedByHashcode = Dc.CurrentUser.Hashcode,
+            };
+            earlier.Processes.AddRange(new[] { older, newer });
+            Dc.BookEntries.Add(earlier);
+            StoringProcessor.HandleStorable(earlier);
+            ProcessController.UpdateProcessPaidStatus(Dc, earlier.Processes);
+            Dc.WaitForQueue();
+
+            Assert.Equal(119m, Stored($"SELECT SUM(Value) FROM processpayments WHERE ProcessHashcode = '{older.Hashcode}' AND Deleted = 0"));
+            Assert.Equal(119m, Stored($"SELECT SUM(Value) FROM processpayments WHERE ProcessHashcode = '{newer.Hashcode}' AND Deleted = 0"));
+            Assert.Equal(0L, System.Convert.ToInt64(_fixture.Scalar($"SELECT COUNT(*) FROM processpayments WHERE BookEntryHashcode = '{later.Hashcode}' AND Deleted = 0")));
+            Assert.Empty(NewErrors());
+        }
+
+        [Fact]
         public void ImportedBankStatementLinesAreSavedAndSettleTheirInvoices()
         {
             var customer = DataWarehouseInvoices.NewCustomer(Dc);
