@@ -1614,7 +1614,7 @@ namespace IxriNo.Visuals.Handler
         /// </summary>
         private string GetNewAccountNumber(Client client)
         {
-            return GenericNumberAssignment.GetGenericNumber(this._dataCollection.GenericNumberAssignments, this._personType, client, true).ReserveNumber();
+            return GenericNumberAssignment.GetGenericNumber(this._dataCollection.GenericNumberAssignments, this._personType, client, true)?.ReserveNumber();
         }
 
         private void HandleDebtorNumber(Person person)
