@@ -135,7 +135,8 @@ namespace CyraRex.Resources
             // guarded by hasClient.
             var clientOverrideLookup = hasClient
                 ? dataCollection.GetArticleSummaryClientOverrides(CurrentClient)
-                    .ToLookup(t => t.ArticleSummary?.Hashcode, StringComparer.OrdinalIgnoreCase)
+                    .Where(t => t.ArticleSummary?.Hashcode != null)
+                    .ToLookup(t => t.ArticleSummary.Hashcode, StringComparer.OrdinalIgnoreCase)
                     .ToDictionary(kl => kl.Key, kl => kl.First())
                 : null;
 
