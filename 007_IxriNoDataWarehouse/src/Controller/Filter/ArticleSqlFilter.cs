@@ -277,6 +277,7 @@ namespace IxriNo.DataWarehouse.Controller.Filter
 					sql2.AppendLine( "FROM sys_propertyvalues pv" );
 					sql2.AppendLine( "INNER JOIN articleinstances a ON a.Hashcode = pv.OwnerHashcode" );
 					sql2.AppendLine( "INNER JOIN articlesummaries summary ON summary.Hashcode = a.SummaryHashcode" );
+					sql2.AppendLine( "LEFT JOIN scancodes sc ON sc.OwnerHashcode = a.Hashcode AND sc.IsDeleted = 0" );
 					if( limitForDeviceCheckArticles )
 					{
 						// The same joins go into both sql1 and sql2, because the device check
@@ -285,7 +286,10 @@ namespace IxriNo.DataWarehouse.Controller.Filter
                                 ON summary.Hashcode = dct.ArticleSummaryHashcode
                             LEFT JOIN devicecheckprotocolarticles dca
                                 ON dca.ArticleHashcode = a.Hashcode
-                                AND dca.ArticleSummaryDeviceCheckTemplateHashcode = dct.Hashcode";
+                                AND dca.ArticleSummaryDeviceCheckTemplateHashcode = dct.Hashcode
+                                AND dca.Created = ( SELECT MAX( dca2.Created ) FROM devicecheckprotocolarticles dca2
+                                    WHERE dca2.ArticleHashcode = a.Hashcode
+                                    AND dca2.ArticleSummaryDeviceCheckTemplateHashcode = dct.Hashcode )";
 						sql1.AppendLine( sqlToAppend );
 						sql2.AppendLine( sqlToAppend );
 					}
@@ -356,10 +360,8 @@ namespace IxriNo.DataWarehouse.Controller.Filter
 									string name = $"@clientHashcode{index}";
 									sql4.Append( $" a.OwningClientHashcode = {name}" );
 									command.Parameters.Add( dataCollection.Client.CreateParameter( name, clients[ index ].Hashcode ) );
-									// The separator check uses the list position, not the next
-									// non-null entry, so null entries in the list must not come
-									// after the last real client.
-									if( index + 1 < clients.Count ) //if it not the last client in the list, append additional text
+									// The separator is added only when a non-null client follows.
+									if( clients.Skip( index + 1 ).Any( c => c != null ) ) //if it not the last client in the list, append additional text
 									{
 										sql4.Append( " OR " );
 									}
