@@ -77,7 +77,6 @@ namespace IxriNo.DataWarehouse.Controller
 
         public static void RemoveEmptyPositionSubGroups(Process targetProcess)
         {
-            List<Position> positions = new List<Position>();
             List<PositionSubGroup> positionSubGroups = new List<PositionSubGroup>();
             foreach (PositionSubGroup positionSubGroup in targetProcess.PositionSubGroups)
             {
@@ -96,10 +95,9 @@ namespace IxriNo.DataWarehouse.Controller
                     }
                 }
             }
-            // Groups are removed only after the loop, so PositionSubGroups is
-            // not changed while it is being enumerated.
+            // Groups are removed only after the loop, so PositionSubGroups is not changed while it
+            // is being enumerated.
             RemovePositionSubGroups(targetProcess, positionSubGroups);
-            RemovePositions(targetProcess, positions);
         }
 
         public static void RemovePositionSubGroups(Process targetProcess, List<PositionSubGroup> positionSubGroups)
