@@ -121,25 +121,25 @@ namespace IxriNo.DataWarehouse.Controller
                 //currency exchange rate and release all objects.
                 try
                 {
-                releasedPositions.ForEach(p =>
-                {
-                    // Every position passed the lock stage, so the given factor goes to all of
-                    // them; the process factor itself is still looked up again from its own
-                    // currency.
-                    ChangePositionCurrencyFactor(dataCollection, process, p, currencyExchangeFactor);
-                });
+                    releasedPositions.ForEach(p =>
+                    {
+                        // Every position passed the lock stage, so the given factor goes to all of
+                        // them; the process factor itself is still looked up again from its own
+                        // currency.
+                        ChangePositionCurrencyFactor(dataCollection, process, p, currencyExchangeFactor);
+                    });
 
-                process.CurrencyExchangeFactor = dataCollection.GetExchangeRate(process.Currency, dataCollection.IxriNoSettings.DefaultCurrency, process.Hashcode).Factor;
-                process.HasChanged = true;
-                StoringProcessor.HandleStorable(process);
+                    process.CurrencyExchangeFactor = dataCollection.GetExchangeRate(process.Currency, dataCollection.IxriNoSettings.DefaultCurrency, process.Hashcode).Factor;
+                    process.HasChanged = true;
+                    StoringProcessor.HandleStorable(process);
                 }
                 finally
                 {
-                syncLog.ReleaseObject(process);
-                releasedPositions.ForEach(p =>
-                {
-                    syncLog.ReleaseObject(p);
-                });
+                    syncLog.ReleaseObject(process);
+                    releasedPositions.ForEach(p =>
+                    {
+                        syncLog.ReleaseObject(p);
+                    });
                 }
             }
             return allobjectsReleased;
