@@ -671,8 +671,9 @@ namespace IxriNo.DataWarehouse.Controller
                 // All summaries except those of the selling path are passed so that each one gets
                 // its amounts written, but only those in the dictionary have working days. The rest
                 // end up with zero.
-                CalculateRentalReservations(client, summaries.Where(s => !list.Contains(s)), dictionary, isConfirmation: true, revisionBaseName: revisionBaseName, revision: revision);
-                CalculateRentalReservations(client, summaries.Where(s => !list.Contains(s)), dictionary, isConfirmation: false, revisionBaseName: revisionBaseName, revision: revision);
+                var rentalSummaries = summaries.Where(s => !list.Contains(s)).ToList();
+                CalculateRentalReservations(client, rentalSummaries, dictionary, isConfirmation: true, revisionBaseName: revisionBaseName, revision: revision);
+                CalculateRentalReservations(client, rentalSummaries, dictionary, isConfirmation: false, revisionBaseName: revisionBaseName, revision: revision);
             }
         }
 
@@ -702,11 +703,13 @@ namespace IxriNo.DataWarehouse.Controller
 
             if (summaries.Count > 0)
             {
+                var rentalSummaries = input.Keys.Where(s => !sellers.Contains(s)).ToList();
+
                 //Get Confirmations
-                result.AddRange(CalculateRentalReservations(client, input.Keys.Where(s => !sellers.Contains(s)).ToList(), summaries, isConfirmation: true, revisionBaseName: revisionBaseName, revision: revision));
+                result.AddRange(CalculateRentalReservations(client, rentalSummaries, summaries, isConfirmation: true, revisionBaseName: revisionBaseName, revision: revision));
 
                 //Get Offers
-                result.AddRange(CalculateRentalReservations(client, input.Keys.Where(s => !sellers.Contains(s)).ToList(), summaries, isConfirmation: false, revisionBaseName: revisionBaseName, revision: revision));
+                result.AddRange(CalculateRentalReservations(client, rentalSummaries, summaries, isConfirmation: false, revisionBaseName: revisionBaseName, revision: revision));
             }
 
             return result;
