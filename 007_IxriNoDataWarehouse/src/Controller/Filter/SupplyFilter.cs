@@ -53,12 +53,6 @@ namespace IxriNo.DataWarehouse.Controller.Filter
 
         public void FilterByText(string filterText)
         {
-            // Empty text restores the full list.
-            if (String.IsNullOrEmpty(filterText))
-            {
-                _filteredByText.Clear();
-                _filteredByText.AddRange(_supplies);
-            }
             if (!String.IsNullOrEmpty(filterText))
             {
                 _filteredByText.Clear();
@@ -88,6 +82,12 @@ namespace IxriNo.DataWarehouse.Controller.Filter
                         }
                     }
                 }
+            }
+            else
+            {
+                // Empty text restores the full list.
+                _filteredByText.Clear();
+                _filteredByText.AddRange(_supplies);
             }
         }
 
