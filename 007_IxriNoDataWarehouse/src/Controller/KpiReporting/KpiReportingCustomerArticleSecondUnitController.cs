@@ -406,9 +406,9 @@ namespace IxriNo.DataWarehouse.Controller.KpiReporting
             foreach ( CustomerArticleSecondUnitSelectionResultHelper selectionResultHelper in selectionResultHelpers )
             {
                 // A group is one customer name, article name and article hashcode combination. The
-                // first row seen for a pair supplies its numbers, hashcodes, group names and units. The rows arrive
-                // sorted by customer and then article, but this lookup does not depend on that
-                // order.
+                // first row seen for a group supplies its numbers, hashcodes, group names and units.
+                // The rows arrive sorted by customer and then article, but this lookup does not
+                // depend on that order.
                 if ( !selectionResultHelpersGroup.Any( srhg => srhg.CustomerName == selectionResultHelper.CustomerName && srhg.ArticleName == selectionResultHelper.ArticleName && srhg.ArticleHashcode == selectionResultHelper.ArticleHashcode ) )
                 {
                     var selectionResultHelperGroup = new CustomerArticleSecondUnitSelectionResultHelperGroup();
