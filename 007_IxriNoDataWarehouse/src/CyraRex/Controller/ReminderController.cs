@@ -664,7 +664,7 @@ namespace CyraRex.Controller
                                        title,
                                        timeOfExecution,
                                        details,
-                                       personUser != null ? personUser.SingleObjectToStorableDictionary() : null,
+                                       personUser?.SingleObjectToStorableDictionary(),
                                        null,
                                        process,
                                        personCustomer,
