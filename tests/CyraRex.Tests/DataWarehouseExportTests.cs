@@ -42,6 +42,20 @@ namespace CyraRex.Tests
             return position;
         }
 
+        /// <summary>19 % and 7 % taxes with DATEV tax keys and an invoice of a new customer with an account number, dated date.</summary>
+        private (Tax tax19, Tax tax7, Process invoice) NewDatevInvoice(DateTime date)
+        {
+            var tax19 = new Tax { Name = "MwSt 19", Value = 19m, TaxKey = "9" };
+            var tax7 = new Tax { Name = "MwSt 7", Value = 7m, TaxKey = "8" };
+            Assert.True(StoringProcessor.HandleStorable(tax19));
+            Assert.True(StoringProcessor.HandleStorable(tax7));
+            var customer = new Customer { Company = "Kunde " + _tag, Lastname = "Berger", AccountNumber = "D" + _tag };
+            Assert.True(StoringProcessor.HandleStorable(customer));
+            var invoice = new Process { IsLoaded = true, Identifier = "RE-" + _tag, ProcessType = ProcessType.SellingProcess, ProcessVariation = ProcessVariation.Invoice, Date = date };
+            invoice.SetPerson(customer);
+            return (tax19, tax7, invoice);
+        }
+
         private Process NewOffer(params Position[] positions)
         {
             var process = new Process { IsLoaded = true, Identifier = "AN-" + _tag, ProcessType = ProcessType.SellingProcess, ProcessVariation = ProcessVariation.Offer, Date = DateTime.Today };
@@ -230,16 +244,9 @@ namespace CyraRex.Tests
         public void DatevExportWritesOneBookingRowPerTaxAndSkipsExportedInvoices()
         {
             _fixture.ForgetLoggedErrors();
-            var tax19 = new Tax { Name = "MwSt 19", Value = 19m, TaxKey = "9" };
-            var tax7 = new Tax { Name = "MwSt 7", Value = 7m, TaxKey = "8" };
-            Assert.True(StoringProcessor.HandleStorable(tax19));
-            Assert.True(StoringProcessor.HandleStorable(tax7));
-            var customer = new Customer { Company = "Kunde " + _tag, Lastname = "Berger", AccountNumber = "D" + _tag };
-            Assert.True(StoringProcessor.HandleStorable(customer));
             // The export covers one day of its own (no other test books on a 14th), so other invoices stay out.
             var date = new DateTime(2030 + Random.Shared.Next(60), Random.Shared.Next(1, 13), 14);
-            var invoice = new Process { IsLoaded = true, Identifier = "RE-" + _tag, ProcessType = ProcessType.SellingProcess, ProcessVariation = ProcessVariation.Invoice, Date = date };
-            invoice.SetPerson(customer);
+            var (tax19, tax7, invoice) = NewDatevInvoice(date);
             invoice.Positions.Add(NewPosition(1, "Festzelt", 2, 150m, tax19));
             invoice.Positions.Add(NewPosition(2, "Brezel", 10, 2m, tax7));
             invoice.Positions.Add(NewPosition(3, "Bühne", 1, 100m, tax19));
@@ -274,16 +281,9 @@ namespace CyraRex.Tests
         [Fact]
         public void Datev2ExportWritesTheNegativeBookingOfAnInvoiceToo()
         {
-            var tax19 = new Tax { Name = "MwSt 19", Value = 19m, TaxKey = "9" };
-            var tax7 = new Tax { Name = "MwSt 7", Value = 7m, TaxKey = "8" };
-            Assert.True(StoringProcessor.HandleStorable(tax19));
-            Assert.True(StoringProcessor.HandleStorable(tax7));
-            var customer = new Customer { Company = "Kunde " + _tag, Lastname = "Berger", AccountNumber = "D" + _tag };
-            Assert.True(StoringProcessor.HandleStorable(customer));
             // A day of its own (no other test books on a 15th), so other invoices stay out.
             var date = new DateTime(2030 + Random.Shared.Next(60), Random.Shared.Next(1, 13), 15);
-            var invoice = new Process { IsLoaded = true, Identifier = "RE-" + _tag, ProcessType = ProcessType.SellingProcess, ProcessVariation = ProcessVariation.Invoice, Date = date };
-            invoice.SetPerson(customer);
+            var (tax19, tax7, invoice) = NewDatevInvoice(date);
             invoice.Positions.Add(NewPosition(1, "Festzelt", 2, 150m, tax19));
             // The deposit taken back is booked as its own negative row.
             invoice.Positions.Add(NewPosition(2, "Pfandrückgabe", -5, 2m, tax7));

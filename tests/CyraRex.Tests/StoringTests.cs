@@ -138,6 +138,19 @@ namespace CyraRex.Tests
             _controller = StoringDb.Controller(_errors);
         }
 
+        /// <summary>A fresh controller with empty identity maps, so the parts come from the database.</summary>
+        private GenericStorableController ReaderOfParts(Dictionary<object, object> parts)
+        {
+            var reader = StoringDb.Controller(_errors);
+            reader.RegisterIdentityMap(typeof(StoredPart), new DelegateIdentityMap
+            {
+                GetMethod = key => parts.GetValueOrDefault(key),
+                HasKeyMethod = key => parts.ContainsKey(key),
+                AddMethod = part => parts[((StoredPart)part).Hashcode] = part,
+            });
+            return reader;
+        }
+
         private List<StoredItem> Load(Expression<Func<StoredItem, bool>> filter, GenericStorableController controller = null)
             => (controller ?? _controller).LoadAll(null, filter);
 
@@ -147,15 +160,8 @@ namespace CyraRex.Tests
             var item = new StoredItem { Name = "stage", Parts = new List<StoredPart> { new StoredPart { Name = "deck" }, new StoredPart { Name = "rail" } } };
             _controller.Save(item);
 
-            // A fresh controller with empty identity maps, so the parts come from the database.
-            var reader = StoringDb.Controller(_errors);
             var parts = new Dictionary<object, object>();
-            reader.RegisterIdentityMap(typeof(StoredPart), new DelegateIdentityMap
-            {
-                GetMethod = key => parts.GetValueOrDefault(key),
-                HasKeyMethod = key => parts.ContainsKey(key),
-                AddMethod = part => parts[((StoredPart)part).Hashcode] = part,
-            });
+            var reader = ReaderOfParts(parts);
             var loaded = Assert.Single(Load(x => x.Name == "stage", reader));
             Assert.Equal(new[] { "deck", "rail" }, loaded.Parts.Select(p => p.Name).OrderBy(n => n));
             Assert.All(loaded.Parts, p => Assert.Equal(item.Hashcode, p.OwnerHashcode));
@@ -173,14 +179,8 @@ namespace CyraRex.Tests
         {
             _controller.Save(new StoredItem { Name = "tent", Parts = new List<StoredPart> { new StoredPart { Name = "pole" } } });
 
-            var reader = StoringDb.Controller(_errors);
             var parts = new Dictionary<object, object>();
-            reader.RegisterIdentityMap(typeof(StoredPart), new DelegateIdentityMap
-            {
-                GetMethod = key => parts.GetValueOrDefault(key),
-                HasKeyMethod = key => parts.ContainsKey(key),
-                AddMethod = part => parts[((StoredPart)part).Hashcode] = part,
-            });
+            var reader = ReaderOfParts(parts);
             var loaded = Assert.Single(Load(x => x.Name == "tent", reader));
             Assert.Equal("pole", Assert.Single(loaded.Parts).Name);
             loaded.Parts = null;

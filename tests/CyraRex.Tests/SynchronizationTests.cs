@@ -6,7 +6,6 @@ using IxriNo.Core.Synchronization.Attributes;
 using IxriNo.Core.Synchronization.Controller;
 using IxriNo.Core.Synchronization.Interfaces;
 using IxriNo.Core.Synchronization.Models;
-using MySqlConnector;
 using Xunit;
 
 namespace CyraRex.Tests
@@ -39,15 +38,14 @@ namespace CyraRex.Tests
 
     public class SynchronizationTests
     {
+        private static void CreateItemsTable() =>
+            StoringDb.Scalar("DROP TABLE IF EXISTS test_sync_items; CREATE TABLE test_sync_items (Hashcode VARCHAR(32) PRIMARY KEY, " +
+                "IsDeleted TINYINT(1) NOT NULL DEFAULT 0, Created DATETIME(3), Changed DATETIME(3), Name VARCHAR(50), Note VARCHAR(50), Quantity INT, Stock INT);");
+
         [Fact]
         public void SecondSaveFromAnOlderLoadIsReloadedMergedAndSaved()
         {
-            using (var connection = new MySqlConnection(StoringDb.ConnectionString))
-            {
-                connection.Open();
-                new MySqlCommand("DROP TABLE IF EXISTS test_sync_items; CREATE TABLE test_sync_items (Hashcode VARCHAR(32) PRIMARY KEY, " +
-                    "IsDeleted TINYINT(1) NOT NULL DEFAULT 0, Created DATETIME(3), Changed DATETIME(3), Name VARCHAR(50), Note VARCHAR(50), Quantity INT, Stock INT);", connection).ExecuteNonQuery();
-            }
+            CreateItemsTable();
             var errors = new List<Exception>();
             var controller = StoringDb.Controller(errors);
             var updates = new List<int>();
@@ -80,12 +78,7 @@ namespace CyraRex.Tests
         [Fact]
         public void ChangeStoredWhileTheMergedSaveRunsIsCountedOnce()
         {
-            using (var connection = new MySqlConnection(StoringDb.ConnectionString))
-            {
-                connection.Open();
-                new MySqlCommand("CREATE TABLE IF NOT EXISTS test_sync_items (Hashcode VARCHAR(32) PRIMARY KEY, " +
-                    "IsDeleted TINYINT(1) NOT NULL DEFAULT 0, Created DATETIME(3), Changed DATETIME(3), Name VARCHAR(50), Note VARCHAR(50), Quantity INT, Stock INT);", connection).ExecuteNonQuery();
-            }
+            CreateItemsTable();
             var errors = new List<Exception>();
             var controller = StoringDb.Controller(errors);
             SynchronizeController.SetupController(controller);
@@ -117,12 +110,7 @@ namespace CyraRex.Tests
         [Fact]
         public void MergeThatFailsIsReportedToTheCaller()
         {
-            using (var connection = new MySqlConnection(StoringDb.ConnectionString))
-            {
-                connection.Open();
-                new MySqlCommand("CREATE TABLE IF NOT EXISTS test_sync_items (Hashcode VARCHAR(32) PRIMARY KEY, " +
-                    "IsDeleted TINYINT(1) NOT NULL DEFAULT 0, Created DATETIME(3), Changed DATETIME(3), Name VARCHAR(50), Note VARCHAR(50), Quantity INT, Stock INT);", connection).ExecuteNonQuery();
-            }
+            CreateItemsTable();
             var errors = new List<Exception>();
             var controller = StoringDb.Controller(errors);
             SynchronizeController.SetupController(controller);
