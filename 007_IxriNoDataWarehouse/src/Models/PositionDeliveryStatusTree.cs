@@ -34,7 +34,7 @@ namespace IxriNo.DataWarehouse.Models
             StringBuilder exceptionStringBuilder = new StringBuilder();
             foreach (string oneStartPosition in startPositions)
             {
-                if (positionDictionary.ContainsKey(oneStartPosition))
+                if (oneStartPosition != null && positionDictionary.ContainsKey(oneStartPosition))
                 {
                     returnTrees.Add(new PositionDeliveryStatusTree(positionDictionary[oneStartPosition], null, BuildBranches(oneStartPosition, helpers, dataCollection, positionDictionary)));
                 }
