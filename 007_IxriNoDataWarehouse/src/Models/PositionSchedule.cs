@@ -35,7 +35,7 @@ namespace IxriNo.DataWarehouse.Models
                     for (int i = 0; i < positions.Count; i++)
                     {
                         // Prüfe auf Startzeitüberschneidung mit PositionsContainsStartTimeOverlap
-                        if (!PositionsContainsStartTimeOverlap(positions[i], tempPositions))
+                        if (PositionsContainsStartTimeOverlap(positions[i], tempPositions))
                         {
                             startTimeFitFully = false;
                             break;
