@@ -53,9 +53,14 @@ namespace IxriNo.DataWarehouse.Models.Reporting
 
         public int CompareTo(object obj)
         {
-            // A null sort key always orders first, even against another null key.
+            // A null sort key orders first; two null keys compare as equal.
             if (SortValue == null)
+            {
+                var other = obj as SortableObject;
+                if (other != null && other.SortValue == null)
+                    return 0;
                 return -1; // Das geprüfte Objekt kommt vor dem null Objekt.
+            }
 
             var obj2 = obj as SortableObject;
             if (obj2 == null || obj2.SortValue == null)
