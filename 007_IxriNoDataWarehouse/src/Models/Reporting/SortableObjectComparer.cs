@@ -45,9 +45,9 @@ namespace IxriNo.DataWarehouse.Models.Reporting
             if (x.Content is IStorableBase && y.Content is IStorableBase)
                 return ((IStorableBase)x.Content).Hashcode == ((IStorableBase)y.Content).Hashcode;
 
-            // Mixed types such as int against double fall through to reference equality and so
+            // Mixed types such as int against double fall through to object.Equals and so
             // never match.
-            return x.Content == y.Content;
+            return object.Equals(x.Content, y.Content);
         }
 
         /// <summary>
