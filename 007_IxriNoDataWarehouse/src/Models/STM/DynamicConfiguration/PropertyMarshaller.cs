@@ -259,13 +259,16 @@ namespace IxriNo.DataWarehouse.Models.STM.DynamicConfiguration
 
 		public override bool Validate(string configuration)
 		{
-			return true;
+			DateTime result;
+			return (!Mandatory && string.IsNullOrEmpty(configuration)) || DateTime.TryParse(configuration, out result);
 		}
 
 		public override object FromString(string configuration)
 		{
 			// DateTime.Parse uses the current culture, matching the culture used by ToString
-			// below, so both ends should run with the same settings.
+			// below, so both ends should run with the same settings. Empty text reads as no date.
+			if (string.IsNullOrEmpty(configuration))
+				return null;
 			return DateTime.Parse(configuration);
 		}
 
