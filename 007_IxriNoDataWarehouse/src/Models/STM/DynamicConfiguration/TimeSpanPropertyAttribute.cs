@@ -3,8 +3,8 @@ using System;
 namespace IxriNo.DataWarehouse.Models.STM.DynamicConfiguration
 {
     /// <summary>
-    /// Validate only rejects blank text, so malformed text passes it and then makes TimeSpan.Parse
-    /// throw a FormatException in FromString.
+    /// Validate rejects blank text and text that TimeSpan.Parse cannot read, so FromString
+    /// only receives text it can convert.
     /// </summary>
     public class TimeSpanPropertyAttribute : PropertyMarshallerAttributeBase
     {
@@ -17,7 +17,8 @@ namespace IxriNo.DataWarehouse.Models.STM.DynamicConfiguration
             if (string.IsNullOrWhiteSpace(configuration))
                 return false;
 
-            return true;
+            TimeSpan parsed;
+            return TimeSpan.TryParse(configuration, out parsed);
         }
 
         public override object FromString(string configuration)
