@@ -57,8 +57,8 @@ namespace IxriNo.DataWarehouse.Models.STM
             }
             set
             {
-                // The raw text is kept, but UpdateState and the store methods send the getter's
-                // result, so the generic message is what gets written back.
+                // The raw text is kept, and UpdateState and the store methods write back this raw
+                // text rather than the getter's result.
                 _reason = value;
             }
         }
@@ -298,7 +298,7 @@ namespace IxriNo.DataWarehouse.Models.STM
 
                         command.Parameters.Add(_client.CreateParameter("@taskState", State.NumericValue));
                         command.Parameters.Add(_client.CreateParameter("@runningSessionId", RunningSessionId));
-                        command.Parameters.Add(_client.CreateParameter("@reason", Reason));
+                        command.Parameters.Add(_client.CreateParameter("@reason", _reason));
 
                         command.ExecuteNonQuery();
                     });
@@ -347,7 +347,7 @@ namespace IxriNo.DataWarehouse.Models.STM
                         command.Parameters.Add(_client.CreateParameter("@nextExecution", NextExecution));
                         command.Parameters.Add(_client.CreateParameter("@latestExecution", LatestExecution));
                         command.Parameters.Add(_client.CreateParameter("@taskState", State.NumericValue));
-                        command.Parameters.Add(_client.CreateParameter("@reason", Reason));
+                        command.Parameters.Add(_client.CreateParameter("@reason", _reason));
                         
                         command.Parameters.Add(_client.CreateParameter("@enabled", IsEnabled));
 
@@ -421,7 +421,7 @@ namespace IxriNo.DataWarehouse.Models.STM
                         command.Parameters.Add(_client.CreateParameter("@nextExecution", NextExecution));
                         command.Parameters.Add(_client.CreateParameter("@taskState", State.NumericValue));
                         command.Parameters.Add(_client.CreateParameter("@runningSessionId", RunningSessionId));
-                        command.Parameters.Add(_client.CreateParameter("@reason", Reason));
+                        command.Parameters.Add(_client.CreateParameter("@reason", _reason));
 
                         command.Parameters.Add(_client.CreateParameter("@enabled", IsEnabled));
 
