@@ -1039,6 +1039,8 @@ namespace IxriNo.DataWarehouse.Models.Storable
         /// </summary>
         public string GetRootPositionHashcode(List<ArticleDeliveryStatusHelper> allHelpers)
         {
+            if (string.IsNullOrEmpty(this.SourcePositionHashcode))
+                return this.SourcePositionHashcode;
             var higherHelper = allHelpers.FirstOrDefault(adsh => adsh.PositionHashcode == this.SourcePositionHashcode);
             if (higherHelper == null)
                 return this.SourcePositionHashcode;
