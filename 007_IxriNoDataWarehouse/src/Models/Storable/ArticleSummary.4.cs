@@ -487,7 +487,7 @@ namespace IxriNo.DataWarehouse.Models.Storable
             {
                 // A null value joins to an empty string, and the getter then reads that back as a
                 // list with one empty entry.
-                WebShopGroupHashcodes = string.Join(",", value);
+                WebShopGroupHashcodes = string.Join(",", value ?? new List<string>());
             }
         }
         #endregion
@@ -1159,9 +1159,8 @@ namespace IxriNo.DataWarehouse.Models.Storable
         {
             get
             {
-                // ContainerArticleChildren is used without a null check here, unlike in
-                // HasContainerArticleChildren.
-                return ContainerArticleChildren.Where(c => c.ChildSummary != null).ToList();
+                // A missing ContainerArticleChildren list yields an empty list here.
+                return ContainerArticleChildren?.Where(c => c.ChildSummary != null).ToList() ?? new List<ContainerArticleChild>();
             }
         } 
 
