@@ -195,10 +195,9 @@ namespace IxriNo.DataWarehouse.Models.Storable
                 else if (string.Compare(key, "Name", true) == 0)
                 {
                     this.Name = Convert.ToString(value);
-                    // The RTF copy is built from value.ToString(), while Name uses
-                    // Convert.ToString. So a null value leaves Name empty, and this line throws
-                    // and goes to the catch below.
-                    this.FormattedName = IxriNo.DataWarehouse.Controller.Rtf.Export.RtfController.RtfBlockStart + " " + ExportFileController.GetRtfUnicodeEscapedString(value.ToString(), true) + " " + RtfController.RtfBlockEnd;
+                    // The RTF copy is built with Convert.ToString, as Name is. So a null value
+                    // leaves Name empty and gives an RTF block around an empty string.
+                    this.FormattedName = IxriNo.DataWarehouse.Controller.Rtf.Export.RtfController.RtfBlockStart + " " + ExportFileController.GetRtfUnicodeEscapedString(Convert.ToString(value), true) + " " + RtfController.RtfBlockEnd;
                 }
                 else if (string.Compare(key, "Shortname", true) == 0)
                 {
