@@ -151,7 +151,7 @@ namespace IxriNo.DataWarehouse.Models.Storable
                 {
                     Info3 = (string)value;
                 }
-                else if (key.StartsWith("FormatedInfo3Translated"))
+                else if (key.StartsWith("FormattedInfo3Translated") || key.StartsWith("FormatedInfo3Translated"))
                 {
                     FormattedInfo3 = (string)value;
                 }
