@@ -61,6 +61,8 @@ namespace IxriNo.DataWarehouse.Models.Storable
             cloned.PartnerClientHashcode = PartnerClientHashcode;
             cloned.Password = Password;
             cloned.Supplier = Supplier;
+            cloned.PartnerSupplier = PartnerSupplier;
+            cloned.PartnerCustomer = PartnerCustomer;
             cloned.Username = Username;
         }
         #endregion
