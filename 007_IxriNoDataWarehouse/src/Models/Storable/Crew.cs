@@ -64,9 +64,8 @@ namespace IxriNo.DataWarehouse.Models.Storable
                     // Only CrewSkill entries are listed; other ISkill types are skipped without
                     // notice.
                     var all = Skills.Where(skill => skill.GetType() == typeof(CrewSkill)).Cast<CrewSkill>().ToList();
-                    // If Skills holds no CrewSkill, Last throws InvalidOperationException although
-                    // the list is not empty.
-                    var last = all.Last();
+                    // If Skills holds no CrewSkill, last is null and the column stays empty.
+                    var last = all.LastOrDefault();
                     foreach (var item in all)
                     {
                         sb.Append(string.Format("{0}", item.ToString()));
@@ -327,7 +326,7 @@ namespace IxriNo.DataWarehouse.Models.Storable
             base.Clone(ref clonedPerson, cloneImages, cloneDocuments, cloneNotices);
             ((Crew)clonedPerson).HireStatus = HireStatus;
             ((Crew)clonedPerson).Skills = this.Skills;
-            ((Crew)clonedPerson).AddedSkills = this.Skills;
+            ((Crew)clonedPerson).AddedSkills = new List<ISkill>(this.Skills);
             ((Crew)clonedPerson).SkillHashcodes = this.SkillHashcodes;
         }
         public void Update()
