@@ -279,10 +279,9 @@ namespace IxriNo.DataWarehouse.Models.Storable
                 DeviceCheckArticle dca = null;
                 if (DeviceCheckArticles != null && DeviceCheckArticles.Any())
                 {
-                    // Unlike Article, this does not filter out children without an ArticleInstance
-                    // or Summary, so such a child throws here. It can also pick a different entry
-                    // than Article does.
-                    dca = DeviceCheckArticles.OrderBy(d => d.ArticleInstance.Summary.DeviceCheckOrder).First();
+                    // Like Article, this skips children without an ArticleInstance, so it picks
+                    // the same entry as Article does, or null when none has one.
+                    dca = DeviceCheckArticles.Where(d => d.ArticleInstance != null).OrderBy(d => d.ArticleInstance.Summary.DeviceCheckOrder).FirstOrDefault();
                 }
                 return dca;
             }
