@@ -398,11 +398,10 @@ namespace IxriNo.DataWarehouse.Models.Storable
                 return;
             }
 
-            // Released before the due date ends the calculation with nothing owed, even though the
-            // release date would otherwise cap rentEndDate further down.
+            // Released before the due date caps the end of the rent at the release date.
             if (ReleasedDate != null && ReleasedDate.Value.Date < rentEndDate.Date)
             {
-                return;
+                rentEndDate = ReleasedDate.Value;
             }
 
             // Wir beginnen die Berechnung bei dem Buchungsdatum
@@ -421,9 +420,8 @@ namespace IxriNo.DataWarehouse.Models.Storable
                 rentStartDate = RentChargedUntil.Value.AddDays(1);
             }
 
-            // Only a release on or after dueDate reaches this point, so this can only move the end
-            // to that day or later.
-            if (ReleasedDate != null)
+            // A release can only move the end to an earlier day, never past dueDate.
+            if (ReleasedDate != null && ReleasedDate.Value.Date < rentEndDate.Date)
             {
                 rentEndDate = ReleasedDate.Value;
             }
