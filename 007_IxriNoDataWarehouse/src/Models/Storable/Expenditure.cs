@@ -389,9 +389,11 @@ namespace IxriNo.DataWarehouse.Models.Storable
         {
             clonedHelper.Name= Name;
             clonedHelper.Details = Details;
-            // Process and Position are shared with the source, not copied. Hashcode, Tax and
-            // TaxHashcode are not carried over.
+            // Process, Position and Tax are shared with the source, not copied. Hashcode is not
+            // carried over.
             clonedHelper.Process = Process;
+            clonedHelper.Tax = Tax;
+            clonedHelper.TaxHashcode = TaxHashcode;
             clonedHelper.Position = Position;
             clonedHelper.PositionInDocument = PositionInDocument;
             clonedHelper.PurchasingPrice = PurchasingPrice;
