@@ -50,6 +50,7 @@ namespace IxriNo.DataWarehouse.Models.Storable.Generator
 		public void SetObjectList(List<T> objectList)
 		{
 			ObjectList = objectList;
+			_hashcodesChanged = false;
 			RecreateCommaSeparatedHashcodes();
 		}
 		
