@@ -246,9 +246,7 @@ namespace IxriNo.DataWarehouse.Models.Storable.Generic {
                     command.Parameters.Add(_client.CreateParameter("@hashcode", Hashcode));
                     command.Parameters.Add(_client.CreateParameter("@propertyGroupHashcode", PropertyGroupHashcode));
                     command.Parameters.Add(_client.CreateParameter("@name", Name));
-                    // A missing PropertyType is sent as -1 here, but UpdateDefinition reads
-                    // PropertyType.NumericValue directly, so updating a property without a type
-                    // throws a NullReferenceException.
+                    // A missing PropertyType is sent as -1 here, as in UpdateDefinition.
                     command.Parameters.Add(_client.CreateParameter("@propertyType", this.PropertyType != null ? this.PropertyType.NumericValue : -1));
                     command.Parameters.Add(_client.CreateParameter("@isOwnerTypeExtension", IsOwnerTypeExtension));
                     command.Parameters.Add(_client.CreateParameter("@ownerType", OwnerType != null ? OwnerType.NumericValue : -1));
@@ -312,8 +310,8 @@ namespace IxriNo.DataWarehouse.Models.Storable.Generic {
                     command.Parameters.Add(_client.CreateParameter("@hashcode", Hashcode));
                     command.Parameters.Add(_client.CreateParameter("@propertyGroupHashcode", PropertyGroupHashcode));
                     command.Parameters.Add(_client.CreateParameter("@name", Name));
-                    // Unlike StoreDefinition, there is no -1 fallback here.
-                    command.Parameters.Add(_client.CreateParameter("@propertyType", this.PropertyType.NumericValue));
+                    // As in StoreDefinition, a missing PropertyType is sent as -1.
+                    command.Parameters.Add(_client.CreateParameter("@propertyType", this.PropertyType != null ? this.PropertyType.NumericValue : -1));
                     command.Parameters.Add(_client.CreateParameter("@isOwnerTypeExtension", IsOwnerTypeExtension));
                     command.Parameters.Add(_client.CreateParameter("@ownerType", OwnerType != null ? OwnerType.NumericValue : -1));
                     command.Parameters.Add(_client.CreateParameter("@ownerTypeType", OwnerTypeType));
