@@ -163,6 +163,8 @@ namespace IxriNo.DataWarehouse.Models.Storable.Generic
 
                     var queryBuilder = new StringBuilder();
                     var parameters = new List<object>();
+                    var updatedPropertyValues = new List<PropertyValue>();
+                    var storedPropertyValues = new List<PropertyValue>();
 
                     foreach (var propertyValue in chunkedPropertyValues)
                     {
@@ -171,16 +173,13 @@ namespace IxriNo.DataWarehouse.Models.Storable.Generic
                         if (propertyValue.IsStored && propertyValue.HasChanged)
                         {
                             PrepareUpdateDefinition(queryBuilder, propertyValue, client, parameters);
-                            // The flags are reset while the statement is being built, before it
-                            // executes; if the execution throws, these values already look saved.
-                            propertyValue.HasChanged = false;
-                            propertyValue.ValueChanged = false;
+                            // The flags are reset only after the batch has executed.
+                            updatedPropertyValues.Add(propertyValue);
                         }
                         else if (!propertyValue.IsStored)
                         {
                             PrepareStoreDefinition(queryBuilder, propertyValue, client, parameters);
-                            propertyValue.IsStored = true;
-                            propertyValue.ValueChanged = false;
+                            storedPropertyValues.Add(propertyValue);
                         }
                     }
 
@@ -199,6 +198,16 @@ namespace IxriNo.DataWarehouse.Models.Storable.Generic
                                 command.ExecuteNonQuery();
                             }
                         }
+                    }
+                    foreach (var propertyValue in updatedPropertyValues)
+                    {
+                        propertyValue.HasChanged = false;
+                        propertyValue.ValueChanged = false;
+                    }
+                    foreach (var propertyValue in storedPropertyValues)
+                    {
+                        propertyValue.IsStored = true;
+                        propertyValue.ValueChanged = false;
                     }
                     // Example: 1200 pending values run as chunks of 499, 499 and 202.
                     pendingPropertyValues = pendingPropertyValues.Skip(CHUNK_SIZE).ToList();
