@@ -208,8 +208,8 @@ namespace IxriNo.DataWarehouse.Models.Storable
                         using (IDataReader reader = command.ExecuteReader())
                         {
                             // If the hashcode has no row, the fields keep their previous values.
-                            // Failures are logged and swallowed, so the caller continues with
-                            // stale data.
+                            // Failures are logged; without a transaction they are swallowed, so
+                            // the caller continues with stale data.
                             while (reader.Read())
                             {
                                 Counter = ReaderConversion.ToInt32(reader, "Counter");
@@ -224,11 +224,15 @@ namespace IxriNo.DataWarehouse.Models.Storable
             catch (Exception e)
             {
                 e.Log(this);
+                if (transaction != null)
+                {
+                    throw;
+                }
             }
         }
 
         /// <summary>
-        /// Unlike Load, this rethrows after logging, so a failed write aborts ReserveNumber and
+        /// Unlike a non-transactional Load, this rethrows after logging, so a failed write aborts ReserveNumber and
         /// triggers its rollback and retry.
         /// </summary>
         private void Update(IDbTransaction transaction)
