@@ -112,7 +112,7 @@ namespace IxriNo.DataWarehouse.Models.Storable
 
             // Orders by Name using culture-sensitive string comparison. Any non-HireStatus object
             // also sorts before this one.
-            return otherHireStatus != null ? Name.CompareTo(otherHireStatus.Name) : 1;
+            return otherHireStatus != null ? string.Compare(Name, otherHireStatus.Name) : 1;
         }
 
         /// <summary>
