@@ -176,9 +176,9 @@ namespace IxriNo.DataWarehouse.Models.Storable
             newsletterCampaign.CreatedByHashcode = Core.Storing.Controller.ReaderConversion.ToString(reader, "CreatedByHashcode");
             newsletterCampaign.LastModifiedByHashcode = Core.Storing.Controller.ReaderConversion.ToString(reader, "LastModifiedByHashcode");
             newsletterCampaign.Created = Core.Storing.Controller.ReaderConversion.ToDateTime(reader, "Created");
-            // Changed is read from the "Created" column here, so both timestamps always hold the
-            // creation time after a load.
-            newsletterCampaign.Changed = Core.Storing.Controller.ReaderConversion.ToDateTime(reader, "Created");
+            // Changed is read from the "Changed" column, so it holds the last modification time
+            // after a load.
+            newsletterCampaign.Changed = Core.Storing.Controller.ReaderConversion.ToDateTime(reader, "Changed");
         }
 
         public void Store()
