@@ -76,10 +76,10 @@ namespace IxriNo.DataWarehouse.Models.Storable
         {
             get
             {
-                var result = Value.ToString();
-                if (!string.IsNullOrEmpty(_valueDisplayName))
+                var result = _valueDisplayName;
+                if (string.IsNullOrEmpty(result))
                 {
-                    result = _valueDisplayName;
+                    result = Value.ToString();
                 }
                 return result;
             }
@@ -124,7 +124,7 @@ namespace IxriNo.DataWarehouse.Models.Storable
             clone.PropertyValueType = PropertyValueType;
             clone.Value = Value;
             // Reads through the getter, so the clone gets an explicit display name even when the
-            // source only had Value; this throws if Value is null.
+            // source only had Value; this throws if Value is null and no display name is set.
             clone.ValueDisplayName = ValueDisplayName;
         }
 
@@ -372,7 +372,7 @@ namespace IxriNo.DataWarehouse.Models.Storable
                     parameters.Add(client.CreateParameter("@valueDecimal" + suffix, decimalValue.HasValue ? (object)decimalValue.Value : DBNull.Value));
                     parameters.Add(client.CreateParameter("@valueText" + suffix, textValue ?? string.Empty));
                     // Uses the getter, so a value with no display name saves the text of Value,
-                    // and a null Value throws here.
+                    // and a null Value with no display name throws here.
                     parameters.Add(client.CreateParameter("@valueDisplayName" + suffix, newsletterPropertyValue.ValueDisplayName ?? string.Empty));
                     parameters.Add(client.CreateParameter("@createdByHashcode" + suffix, newsletterPropertyValue.CreatedByHashcode ?? string.Empty));
                     parameters.Add(client.CreateParameter("@lastModifiedByHashcode" + suffix, newsletterPropertyValue.LastModifiedByHashcode ?? string.Empty));
