@@ -315,7 +315,7 @@ namespace IxriNo.DataWarehouse.Models.Storable
                                     addressPropertyValue.OwnerType = OwnerType.Customer;
                                     addressPropertyValue.OwnerHashcode = Hashcode;
                                     addressPropertyValue.Property = addressProperty;
-                                    addressPropertyValue.Value = true;
+                                    addressPropertyValue.Value = value;
                                     addressPropertyValue.IsLoaded = true;
                                     addressPropertyValue.IsStored = false;
                                     addressPropertyValue.HasChanged = false;
