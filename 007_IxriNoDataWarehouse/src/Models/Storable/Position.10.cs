@@ -531,12 +531,12 @@ namespace IxriNo.DataWarehouse.Models.Storable
                 {
                     val = TotalColumn;
                 }
-                else if (key.In("SubtotalFirstDay", "SubtotalNetFirstDayDiscounted", "SubtotalFirstDayColumn", "SubtotalNetFirstDayDiscountedColumn"))
+                else if (key.In("SubtotalFirstDay", "SubtotalNetFirstDayDiscounted", "SubTotalNetFirstDayDiscounted", "SubtotalFirstDayColumn", "SubtotalNetFirstDayDiscountedColumn"))
                 {
                     val = SubtotalNetFirstDayDiscountedColumn;
 
                 }
-                else if (key.In("SubtotalGrossFirstDay", "SubtotalGrossFirstDayDiscounted", "SubtotalGrossFirstDayColumn", "SubtotalGrossFirstDayDiscountedColumn"))
+                else if (key.In("SubtotalGrossFirstDay", "SubtotalGrossFirstDayDiscounted", "SubTotalGrossFirstDayDiscounted", "SubtotalGrossFirstDayColumn", "SubtotalGrossFirstDayDiscountedColumn"))
                 {
                     val = SubtotalGrossFirstDayDiscountedColumn;
                 }
