@@ -150,7 +150,7 @@ namespace IxriNo.DataWarehouse.Models.Storable
                         // truncates first, so 10.5 pt becomes \fs20.
                         builder.Append(@"\cf1\fs" + ((int)titleSettings.FontSize * 2));
                         builder.Append(" ");
-                        builder.Append(this.NameTranslated + @" \line");
+                        builder.Append(ExportFileController.GetRtfUnicodeEscapedString(this.NameTranslated ?? string.Empty, true) + @" \line");
                         if (titleSettings.IsBold)
                             builder.Append(@" \b0");
 
@@ -306,13 +306,12 @@ namespace IxriNo.DataWarehouse.Models.Storable
             decimal subtotalnet = new decimal();
             if (isCharged && !isOptional)
             {
-                // This check tests for "NET", while the gross methods test for "GROSS". A null or
-                // unrecognised presentation therefore subtracts the tax here, but adds it in
-                // CalculateSubtotalValueGross.
-                subtotalnet = subtotal - taxValue;
-                if (pricePresentation != null && pricePresentation.Value == "NET")
+                // For gross prices the subtotal includes the tax, so net is subtotal minus tax.
+                // With a null or non-GROSS presentation the subtotal is already net.
+                subtotalnet = subtotal;
+                if (pricePresentation != null && pricePresentation.Value == "GROSS")
                 {
-                    subtotalnet = subtotal;
+                    subtotalnet = subtotal - taxValue;
                 }
             }
 
