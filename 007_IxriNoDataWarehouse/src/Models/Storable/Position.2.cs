@@ -556,7 +556,7 @@ namespace IxriNo.DataWarehouse.Models.Storable
                 {
                     serials = String.Join(", ", Articles.Where(a => a != null && !string.IsNullOrEmpty(a?.Article?.SerialNumber)).Select(a => a.Article.SerialNumber));
                 }
-                else if(!string.IsNullOrEmpty(_serialsPrecalculated))
+                if(string.IsNullOrEmpty(serials) && !string.IsNullOrEmpty(_serialsPrecalculated))
                 {
                     serials = _serialsPrecalculated;
                 }
