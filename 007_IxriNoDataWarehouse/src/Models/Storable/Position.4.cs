@@ -102,11 +102,12 @@ namespace IxriNo.DataWarehouse.Models.Storable
 			get => _isPlannedOrder;
 			set
 			{
-				// Only CanSetPlannedOrder depends on this flag here. IsEnabledAmount also reads it
-				// but is not notified, so bindings to it do not refresh on this change.
+				// CanSetPlannedOrder and IsEnabledAmount depend on this flag, so both are notified
+				// and bindings to them refresh on this change.
 				if (SetPropertyField(ref _isPlannedOrder, value))
 				{
 					OnPropertyChanged(nameof(CanSetPlannedOrder));
+					OnPropertyChanged(nameof(IsEnabledAmount));
 				}
 			}
 		}
