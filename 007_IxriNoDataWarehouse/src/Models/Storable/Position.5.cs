@@ -849,8 +849,8 @@ namespace IxriNo.DataWarehouse.Models.Storable
         /// Returns how many units are short for a line. Negative availability means stock is
         /// already booked on other lines; that overhang is counted as missing but capped at the
         /// charged amount. Examples: available -4, charged 10 gives 4; available -15, charged 10
-        /// gives 10; available 3, charged 10 gives 7. Available exactly 0, or at least the charged
-        /// amount, gives 0.
+        /// gives 10; available 3, charged 10 gives 7; available 0, charged 10 gives 10. Available
+        /// at least the charged amount gives 0.
         /// </summary>
         public static decimal CalculateMissingAmountCount(decimal availableAmount, decimal bookedAmount, decimal chargedAmount)
         {
@@ -866,7 +866,7 @@ namespace IxriNo.DataWarehouse.Models.Storable
                     numberMissing = chargedAmount;
                 }
             }
-            else if (availableAmount > decimal.Zero && availableAmount < chargedAmount)
+            else if (availableAmount >= decimal.Zero && availableAmount < chargedAmount)
             {
                 numberMissing = chargedAmount - availableAmount;
             }
