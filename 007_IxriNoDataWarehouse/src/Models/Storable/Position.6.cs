@@ -677,9 +677,9 @@ namespace IxriNo.DataWarehouse.Models.Storable
             get
             {
                 var content = string.Empty;
-                // Hidden prices give an empty cell here. Unlike the other price columns, this one
-                // does not check the user's READ_PRICES right.
-                if (!PricesAreHidden)
+                // Hidden prices give an empty cell here. Like the other price columns, this one
+                // also checks the user's READ_PRICES right.
+                if (!PricesAreHidden && UserRightsController.ProoveUserRight(Configuration, DataCollection.CurrentInstance.CurrentUser.CombinedRightsBitMask, "PROCESS", "READ_PRICES"))
                 {
                     content = Subtotal.ToString("N2");
                 }
