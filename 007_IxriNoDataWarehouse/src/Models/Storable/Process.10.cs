@@ -405,9 +405,9 @@ namespace IxriNo.DataWarehouse.Models.Storable
                 if (ProcessVariation == ProcessVariation.Confirmation
                     || ProcessVariation == ProcessVariation.Order)
                 {
-                    // The ?? binds to the whole subtraction, so the result is 0 when either
-                    // operand is null, not the full subtotal.
-                    ret = SubtotalDiscountedPrecalculated - TotalInvoicedNetPrecalculated ?? 0;
+                    // A missing invoiced net total counts as zero, so nothing invoiced yields
+                    // the full discounted subtotal.
+                    ret = SubtotalDiscountedPrecalculated - (TotalInvoicedNetPrecalculated ?? 0);
                 }
 
                 return ret;
