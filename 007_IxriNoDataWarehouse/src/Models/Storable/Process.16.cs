@@ -128,11 +128,11 @@ namespace IxriNo.DataWarehouse.Models.Storable
                     //Ausnahmen
                     obj = Shipping.TextTranslated?.Replace(System.Environment.NewLine, " \\line ");
                 }
-                else if (string.Compare(key, "ShippingReturn") == 0 && Shipping != null)
+                else if (string.Compare(key, "ShippingReturn") == 0 && ShippingReturn != null)
                 {
                     obj = ShippingReturn.TextTranslated;
                 }
-                else if (string.Compare(key, "ShippingReturnFormatted") == 0 && Shipping != null)
+                else if (string.Compare(key, "ShippingReturnFormatted") == 0 && ShippingReturn != null)
                 {
                     //Ausnahmen
                     obj = ShippingReturn.TextTranslated?.Replace(System.Environment.NewLine, " \\line ");
@@ -142,7 +142,7 @@ namespace IxriNo.DataWarehouse.Models.Storable
                     //Ausnahmen
                     obj = Shipping.NameTranslated;
                 }
-                else if (string.Compare(key, "ShippingReturnName") == 0 && Shipping != null)
+                else if (string.Compare(key, "ShippingReturnName") == 0 && ShippingReturn != null)
                 {
                     //Ausnahmen
                     obj = ShippingReturn.NameTranslated;
@@ -391,7 +391,7 @@ namespace IxriNo.DataWarehouse.Models.Storable
                     // built from the source process identifier.
                     if (IsCancelled || IsCancelProcess)
                     {
-                        obj = string.Format(Configuration.TranslationCollection.GetTranslation("FinancialAccountingExportCancelledFormatText"), SourceProcess.Identifier);
+                        obj = string.Format(Configuration.TranslationCollection.GetTranslation("FinancialAccountingExportCancelledFormatText"), SourceProcess?.Identifier);
                     }
                     else
                     {
