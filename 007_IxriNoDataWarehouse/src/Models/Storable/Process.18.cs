@@ -388,8 +388,8 @@ namespace IxriNo.DataWarehouse.Models.Storable
             return totalGross;
         }
         /// <summary>
-        /// Unlike the gross version this does not test ConsiderInTotalCalculation, so net and gross
-        /// skonto bases can differ.
+        /// Like the gross version this sums only skonto positions counted in the totals, then
+        /// applies the process discount.
         /// </summary>
         public static decimal CalculateSkontoableValueNet(IEnumerable<Position> positions, decimal processDiscount)
         {
@@ -399,7 +399,7 @@ namespace IxriNo.DataWarehouse.Models.Storable
             {
                 foreach (var position in positions)
                 {
-                    if (position.Skonto)
+                    if (position.Skonto && position.ConsiderInTotalCalculation)
                     {
                         totalNet += position.TotalNet;
                     }
