@@ -850,10 +850,9 @@ namespace IxriNo.DataWarehouse.Models.Storable
             // Es wird für die Übergangszeit eine Prüfung benötigt ob das Datum einen Wert hat oder nicht.
             get
             {
-                // Date.Value throws when Date is null, even if a stored availability date exists.
-                // This is because the computed default is evaluated before the stored value is
-                // checked.
-                var result = CalculateOfferAvailabilityDateTime(Date.Value, OfferAvailabilityWeeks);
+                // The computed default is only evaluated when Date has a value; otherwise it is
+                // null and the stored value is checked next.
+                DateTime? result = Date.HasValue ? CalculateOfferAvailabilityDateTime(Date.Value, OfferAvailabilityWeeks) : (DateTime?)null;
 
                 // A stored date always wins over the one derived from Date plus
                 // OfferAvailabilityWeeks. The derived value only applies to records saved before
