@@ -293,13 +293,12 @@ namespace IxriNo.DataWarehouse.Models.Storable
             get
             {
                 List<ArticlePosition> crew = new List<ArticlePosition>();
-                // The pre-filter uses null-safe access on Summary. The inner check below does not,
-                // so it relies on every crew match here having a Summary.
+                // The pre-filter and the inner check below both use null-safe access on Summary.
                 foreach (var position in Positions.Where(p => p.PositionType.In(PositionType.Article) && p.Articles != null && p.Articles.Count(a => a.Article?.Summary?.ArticleType == ArticleType.Crew) > 0))
                 {
                     foreach (var positionArticle in position.Articles)
                     {
-                        if (positionArticle.Article?.Summary.ArticleType == ArticleType.Crew)
+                        if (positionArticle.Article?.Summary?.ArticleType == ArticleType.Crew)
                         {
                             crew.Add(new ArticlePosition() { Article = positionArticle.Article, PositionArticle = positionArticle, Position = position });
                         }
@@ -324,7 +323,7 @@ namespace IxriNo.DataWarehouse.Models.Storable
                     foreach (var positionArticle in position.Articles)
 
                     {
-                        if (positionArticle.Article?.Summary.ArticleType == ArticleType.Transport)
+                        if (positionArticle.Article?.Summary?.ArticleType == ArticleType.Transport)
                         {
                             transport.Add(new ArticlePosition() { Article = positionArticle.Article, PositionArticle = positionArticle, Position = position });
                         }
@@ -374,7 +373,7 @@ namespace IxriNo.DataWarehouse.Models.Storable
                         service.Add(new ArticlePosition() { Article = positionArticle.Article, PositionArticle = positionArticle, Position = position });
                     }
                 }
-                service = service.OrderBy(a => a.Article != null ? a.Article.Summary.Name : string.Empty).ToList();
+                service = service.OrderBy(a => a.Article != null && a.Article.Summary != null ? a.Article.Summary.Name : string.Empty).ToList();
                 return service;
             }
         }
