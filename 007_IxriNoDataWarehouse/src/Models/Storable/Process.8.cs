@@ -729,6 +729,11 @@ namespace IxriNo.DataWarehouse.Models.Storable
             {
                 // The percent sign is appended to the raw Discount value without number
                 // formatting.
+                if (Payment == null)
+                {
+                    return string.Empty;
+                }
+
                 return Payment.Discount.ToString() + "%";
             }
         }
