@@ -1053,7 +1053,7 @@ namespace IxriNo.DataWarehouse.Models.Storable
         }
         /// <summary>
         /// Dependent records are saved after the project row, so they reference a stored owner.
-        /// Exceptions are logged, not rethrown.
+        /// Exceptions are logged and rethrown.
         /// </summary>
         public void OnObjectStored(StorableEventArgs args)
         {
@@ -1064,6 +1064,7 @@ namespace IxriNo.DataWarehouse.Models.Storable
             catch (Exception e)
             {
                 e.Log();
+                throw;
             }
         }
 
@@ -1076,6 +1077,7 @@ namespace IxriNo.DataWarehouse.Models.Storable
             catch (Exception e)
             {
                 e.Log();
+                throw;
             }
         }
 
