@@ -204,7 +204,7 @@ namespace IxriNo.DataWarehouse.Models.Storable
         public decimal SubtotalNotDiscounted => Processes.Sum(p => Process.CalculateSubtotalDiscounted(p.Process?.Positions));
         public decimal SubtotalDiscounted => Processes.Sum(p => Process.CalculateSubtotalDiscounted(p.Process?.Positions, p.Process?.ProcessDiscount));
         public decimal SubtotalDiscountValue => Processes.Sum(p => Process.CalculateDiscountTotalNet(p.Process));
-        public decimal TotalTaxValue => Processes.Sum(p => Process.CalculateTotalValue(p.Process?.Positions, p.Process?.ProcessDiscount ?? 0));
+        public decimal TotalTaxValue => Processes.Sum(p => Process.CalculateTaxValue(p.Process?.Positions, p.Process?.ProcessDiscount ?? 0));
         public decimal Total => Processes.Sum(p => Process.CalculateTotalValue(p.Process?.Positions, p.Process?.ProcessDiscount ?? 0));
         #endregion
 
