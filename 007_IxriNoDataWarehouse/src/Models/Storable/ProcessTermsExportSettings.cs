@@ -84,7 +84,8 @@ namespace IxriNo.DataWarehouse.Models.Storable
 
         /// <summary>
         /// Copies the rule fields but not Hashcode, audit fields or IsDeleted, so the clone is a
-        /// new record. Owners are assigned last so their setters also set both hashcodes.
+        /// new record. Owners are assigned last, then both hashcodes are copied so the links
+        /// are kept even when an owner object was not resolved.
         /// </summary>
         public void Clone(ref ProcessTermsExportSettings clonedSettings)
         {
@@ -92,7 +93,9 @@ namespace IxriNo.DataWarehouse.Models.Storable
             clonedSettings.TargetProcessType = TargetProcessType;
             clonedSettings.TargetProcessVariation = TargetProcessVariation;
             clonedSettings.SourceOwner = SourceOwner;
+            clonedSettings.SourceOwnerHashcode = SourceOwnerHashcode;
             clonedSettings.TargetOwner = TargetOwner;
+            clonedSettings.TargetOwnerHashcode = TargetOwnerHashcode;
         }
 
 
