@@ -109,8 +109,11 @@ namespace IxriNo.DataWarehouse.Models.Storable
             }
             else
             {
-                // Writes this group's ArticleSummary and Abbreviation onto the shared
-                // customer-specific instance held in the collection, not onto a copy.
+                // Writes this group's ArticleSummary and Abbreviation onto a copy of the
+                // customer-specific instance held in the collection.
+                ReleaseGroup copy = new ReleaseGroup();
+                releaseGroup.Clone(ref copy);
+                releaseGroup = copy;
                 releaseGroup.ArticleSummary = this.ArticleSummary;
                 releaseGroup.Abbreviation = this.Abbreviation;
             }
