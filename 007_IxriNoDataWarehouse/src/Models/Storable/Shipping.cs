@@ -246,12 +246,11 @@ namespace IxriNo.DataWarehouse.Models.Storable
 		}
 
 		/// <summary>
-		/// Orders by the translated display name. A null obj, or a null name on this instance,
-		/// throws.
+		/// Orders by the translated display name. A null obj throws; a null name sorts first.
 		/// </summary>
 		public int CompareTo(object obj)
 		{
-			return this.ToString().CompareTo(obj.ToString());
+			return String.Compare(this.ToString(), obj.ToString());
 		}
 		#endregion
 		#region Associations
