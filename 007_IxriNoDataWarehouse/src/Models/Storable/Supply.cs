@@ -102,10 +102,12 @@ namespace IxriNo.DataWarehouse.Models.Storable
             }
             set
             {
-                if(_summary != value)
+                // A supply that already has an article moves from that article's list to the new
+                // one's. On a first assignment the callers add the supply to the list themselves.
+                if(_summary != value && _summary != null)
                 {
-                    value?.Supplies?.Remove(this);
-                    _summary?.Supplies?.Add(this);
+                    _summary.Supplies?.Remove(this);
+                    value?.Supplies?.Add(this);
                 }
                 _summary = value;
                 if(null != _summary &&
@@ -1406,7 +1408,7 @@ namespace IxriNo.DataWarehouse.Models.Storable
                         if(Summary != null &&
                             Summary.ArticleType.In(ArticleType.Selling, ArticleType.Consumable))
                         {
-                            QuantityPerUnit = Convert.ToInt32(value);
+                            QuantityPerUnit = Convert.ToDecimal(value);
                         }
                     }
                     else if(string.Compare(key, "CostCenter", true) == 0)
