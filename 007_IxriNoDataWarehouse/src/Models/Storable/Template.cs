@@ -161,6 +161,8 @@ namespace IxriNo.DataWarehouse.Models.Storable
             clonedTemplate.TableType = TableType;
             clonedTemplate.PositionFormattingStyle = PositionFormattingStyle;
             clonedTemplate.IndentationWidth = IndentationWidth;
+            clonedTemplate.TemplateDataType = TemplateDataType;
+            clonedTemplate.CellPadding = CellPadding;
             clonedTemplate.IndentContainerChildren = IndentContainerChildren;
             clonedTemplate.IndentInfo = IndentInfo;
             clonedTemplate.IndentReferenceArticles = IndentReferenceArticles;
