@@ -567,7 +567,7 @@ namespace IxriNo.DataWarehouse.Models.Storable
         /// Fills an existing column from the current reader row. Flags are stored as integers and
         /// only the value 1 reads as true. The setters of ExportablePropertyHashcode and
         /// TemplateHashcode are used directly, so the related objects are not set here. The
-        /// vertical alignments are not read, so they keep their default of Top after loading.
+        /// vertical alignments are read from their stored integers like the other alignments.
         /// </summary>
         public static void DefinitionReadDataReader(Configuration configuration, DatabaseApi.Adapter.Database client, TemplateColumn templateColumn, IDataReader reader)
         {
@@ -590,6 +590,7 @@ namespace IxriNo.DataWarehouse.Models.Storable
             templateColumn.HeaderFontSize = ReaderConversion.ToInt32(reader, "HeaderFontSize");
             templateColumn.HeaderFontName = ReaderConversion.ToString(reader, "HeaderFontName");
             templateColumn.HeaderAlignment = (Alignment)ReaderConversion.ToInt32(reader, "HeaderAlignment");
+            templateColumn.HeaderVerticalAlignment = (VerticalAlignment)ReaderConversion.ToInt32(reader, "HeaderVerticalAlignment");
             #endregion
 
             #region Cell properties
@@ -599,6 +600,7 @@ namespace IxriNo.DataWarehouse.Models.Storable
             templateColumn.CellFontSize = ReaderConversion.ToInt32(reader, "CellFontSize");
             templateColumn.CellFontName = ReaderConversion.ToString(reader, "CellFontName");
             templateColumn.CellAlignment = (Alignment)ReaderConversion.ToInt32(reader, "CellAlignment");
+            templateColumn.CellVerticalAlignment = (VerticalAlignment)ReaderConversion.ToInt32(reader, "CellVerticalAlignment");
             #endregion
 
             templateColumn.CreatedByHashcode = ReaderConversion.ToString(reader, "CreatedByHashcode");
