@@ -109,9 +109,9 @@ namespace IxriNo.DataWarehouse.Models.Storable
 
             if(TrackingProvider != null && TrackingNumber != null)
             {
-                // The pattern uses {0} for the number, which is inserted unescaped. A pattern with
+                // The pattern uses {0} for the number, which is inserted HTML-encoded. A pattern with
                 // other placeholders makes string.Format throw.
-                trackingHTML = string.Format(TrackingProvider.TrackingLinkPattern, TrackingNumber);
+                trackingHTML = string.Format(TrackingProvider.TrackingLinkPattern, System.Net.WebUtility.HtmlEncode(TrackingNumber));
             }
 
             return trackingHTML;
