@@ -33,13 +33,13 @@ namespace IxriNo.DataWarehouse.Models.Storable
         }
 
         /// <summary>
-        /// Throws when Number is null, because of the ToString call on it.
+        /// Number and description text formatted as one export row.
         /// </summary>
         public string DescriptionExportRow
         {
             get
             {
-                return string.Format("{0}: {1}", _number.ToString(), _description);
+                return string.Format("{0}: {1}", _number, _description);
             }
         }
 
