@@ -205,8 +205,8 @@ namespace IxriNo.DataWarehouse.Models.Storable
         }
 
         /// <summary>
-        /// Unlike Path, this omits the warehouse name and walks parents in a loop; a parent cycle
-        /// never ends.
+        /// Unlike Path, this omits the warehouse name and walks parents in a loop; a place that is
+        /// its own parent is skipped, but a longer parent cycle never ends.
         /// </summary>
         public static string GetFullPathForWarehouseStoragePlace(DataCollection dataCollection, WarehouseStoragePlace wsp)
         {
@@ -217,7 +217,7 @@ namespace IxriNo.DataWarehouse.Models.Storable
 
             string path = wsp.StoragePlace;
             WarehouseStoragePlace parentWsp = wsp;
-            while (parentWsp != null && parentWsp.ParentWarehouseStoragePlace != null)
+            while (parentWsp != null && parentWsp.ParentWarehouseStoragePlace != null && parentWsp.ParentWarehouseStoragePlace != parentWsp)
             {
                 WarehouseStoragePlace foundParentWsp = parentWsp.ParentWarehouseStoragePlace;
                 // Prepends the parent: "Shelf" with parent "Rack" becomes "Rack > Shelf".
