@@ -410,16 +410,17 @@ namespace IxriNo.DataWarehouse.Models.Storable
                 WorkingDay wd = null;
                 for (int i = 0; i < workingDays.Count; i++)
                 {
-                    // Days match only on the exact Date value, time included. Two entries on the
-                    // same calendar date with different start times are therefore kept apart. On a
-                    // match, the existing entry takes the incoming Date and EndDate when the
-                    // incoming day ends later.
-                    if (workingDaysToAdd[j]?.Date == workingDays[i]?.Date)
+                    // Days match on the calendar date of Date, ignoring the time. Two entries on
+                    // the same calendar date with different start times are therefore merged. On a
+                    // match, the existing entry takes the earlier start and the later end.
+                    if (workingDaysToAdd[j]?.Date.Date == workingDays[i]?.Date.Date)
                     {
-                        if (workingDaysToAdd[j].Date < workingDays[i].Date
-                            || workingDaysToAdd[j].EndDate > workingDays[i].EndDate)
+                        if (workingDaysToAdd[j].Date < workingDays[i].Date)
                         {
                             workingDays[i].Date = workingDaysToAdd[j].Date;
+                        }
+                        if (workingDaysToAdd[j].EndDate > workingDays[i].EndDate)
+                        {
                             workingDays[i].EndDate = workingDaysToAdd[j].EndDate;
                         }
                         wd = workingDays[i];

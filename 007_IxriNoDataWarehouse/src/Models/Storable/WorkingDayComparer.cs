@@ -3,8 +3,7 @@ using System.Collections.Generic;
 namespace IxriNo.DataWarehouse.Models.Storable
 {
     /// <summary>
-    /// Two working days count as equal when their Date values match exactly, time included, the
-    /// same rule GetUniqueWorkingDays merges by.
+    /// Two working days count as equal when their Date values match exactly, time included.
     /// </summary>
     public class WorkingDayComparer : IEqualityComparer<WorkingDay>
     {
