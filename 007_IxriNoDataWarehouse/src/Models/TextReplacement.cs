@@ -115,7 +115,7 @@ namespace IxriNo.DataWarehouse.Models
 
             foreach (TextReplacement replacement in this)
             {
-                replacement.Index = content.IndexOf(replacement.Search);
+                replacement.Index = (replacement.Search.Length > 0) ? content.IndexOf(replacement.Search) : -1;
             }
 
             int lastIndex = 0;
