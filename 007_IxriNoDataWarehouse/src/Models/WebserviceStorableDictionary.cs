@@ -41,8 +41,8 @@ namespace IxriNo.DataWarehouse.Models
                     return _dictionary[key];
                 }
 
-                // A miss loads from the service. EnsureLoaded does not store loaded results in the
-                // dictionary, so repeated misses query the service again.
+                // A miss loads from the service. EnsureLoaded stores loaded results in the
+                // dictionary.
                 return EnsureLoaded(new []{key}).FirstOrDefault();
             }
             set
@@ -93,9 +93,17 @@ namespace IxriNo.DataWarehouse.Models
                             SearchOperator = SearchOperator.IsInList
                         }
                     }).Result;
-                // Loaded entities are mapped but not added to the dictionary and not augmented,
-                // unlike Reload and the single-hashcode overload.
-                result.AddRange(_mapper.Map<List<TStorable>>(loadedEntities));
+                // Loaded entities are mapped, added to the dictionary and augmented, like Reload.
+                var loadedStorables = _mapper.Map<List<TStorable>>(loadedEntities);
+                foreach (var loadedStorable in loadedStorables)
+                {
+                    this[loadedStorable.Hashcode] = loadedStorable;
+                }
+                foreach (var loadedStorable in loadedStorables)
+                {
+                    AugmentSubStorables(loadedStorable);
+                }
+                result.AddRange(loadedStorables);
             }
 
             return result;
