@@ -149,6 +149,10 @@ namespace IxriNo.DataWarehouse.Webservice.Controller
 			}
 			catch (WebException e)
 			{
+				if (e.Response != null)
+				{
+					e.Response.Close();
+				}
 				// Only the message is kept; the status, response body and stack trace are lost to
 				// the caller.
 				throw new System.Exception(e.Message);
