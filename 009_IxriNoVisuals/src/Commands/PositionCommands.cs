@@ -266,10 +266,9 @@ namespace IxriNo.Visuals.Commands
             try
             {
                 DataCollection instance = DataCollection.CurrentInstance;
-                // ToDictionary throws if the same article appears on more than one selected item.
-                // The exception is logged and no process is returned to the post-processor. The
-                // project hashcode is taken from the first item only.
-                Process articleServiceProcess = ArticleUIController.CreateArticleServiceProcess(GetOwner(sender), instance, data.SelectMany(pos => pos.Articles.Select(pa => pa.Article)).ToList(), true, data.FirstOrDefault()?.Process.ProcessProjectHashcode, data.SelectMany(pos => pos.Articles.Select(pa => new { ArticleCondition = pa.ArticleCondition, Article = pa.Article })).ToDictionary(pa => pa.Article, pa => pa.ArticleCondition), true);
+                // If the same article appears on more than one selected item, the condition of its
+                // first occurrence is used. The project hashcode is taken from the first item only.
+                Process articleServiceProcess = ArticleUIController.CreateArticleServiceProcess(GetOwner(sender), instance, data.SelectMany(pos => pos.Articles.Select(pa => pa.Article)).ToList(), true, data.FirstOrDefault()?.Process.ProcessProjectHashcode, data.SelectMany(pos => pos.Articles.Select(pa => new { ArticleCondition = pa.ArticleCondition, Article = pa.Article })).GroupBy(pa => pa.Article).ToDictionary(g => g.Key, g => g.First().ArticleCondition), true);
 
                 // Notify the CommandPostProcessor about the newly created process
                 if (sender is ICommandPostProcessor)
