@@ -107,9 +107,8 @@ namespace IxriNo.Visuals.Commands
                 !DataCollection.CurrentInstance.IxriNoSettings.UseReleaseProcessForInvoice ||
                 data.FirstOrDefault().ReleasedForInvoice);
 
-            // This runs even when data is null or empty, so FirstOrDefault passes null in that
-            // case.
-            bool canBeFurtherHandled = ContextConfirmationRevisionCanBeFurtherHandled(data.FirstOrDefault());
+            // This runs only when the selection holds exactly one process.
+            bool canBeFurtherHandled = data != null && data.Count() == 1 && ContextConfirmationRevisionCanBeFurtherHandled(data.FirstOrDefault());
             
             // CanExecuteGeneral receives the whole selection together with the combined result of
             // every check.
@@ -205,7 +204,7 @@ namespace IxriNo.Visuals.Commands
                 data.FirstOrDefault().ProcessVariation == ProcessVariation.Confirmation &&
                 data.FirstOrDefault().Project != null && data.FirstOrDefault().Project.ProjectType == ProjectType.Delivery;
 
-            bool canBeFurtherHandled = ContextConfirmationRevisionCanBeFurtherHandled(data.FirstOrDefault());
+            bool canBeFurtherHandled = data != null && data.Count() == 1 && ContextConfirmationRevisionCanBeFurtherHandled(data.FirstOrDefault());
 
             // Every check must hold for the command to be enabled. Delivery confirmations are the
             // only case disabled through a true flag.
