@@ -27,7 +27,7 @@ namespace IxriNo.Visuals.Commands
             // FirstOrDefault access, so an empty selection yields false without dereferencing.
             bool selectionValid = data != null && data.Count() == 1 && !data.FirstOrDefault().IsArchived && (data.FirstOrDefault().ProcessVariation == ProcessVariation.Inquiry || (DataCollection.CurrentInstance.BelvidorOthersConfigured && data.FirstOrDefault().ProcessVariation.In(ProcessVariation.Offer, ProcessVariation.Confirmation)));
             bool isNoCounterProcess = data != null && data.Count() == 1 && data.FirstOrDefault().CounterProcess == null;
-            bool isRevisionExisting = ContextConfirmationRevisionCanBeFurtherHandled(data.FirstOrDefault());
+            bool isRevisionExisting = ContextConfirmationRevisionCanBeFurtherHandled(data != null ? data.FirstOrDefault() : null);
             // Rights, selection, missing counter process and revision state must all hold before
             // CanExecuteGeneral gets the final say.
             e.CanExecute = CanExecuteGeneral(data, isFunctionAvailable && selectionValid && isNoCounterProcess && isRevisionExisting);
@@ -104,7 +104,7 @@ namespace IxriNo.Visuals.Commands
                 // does an inquiry when the setting is off.
                 isReleasedForOrder = selectedProcess.ProcessVariation != ProcessVariation.Inquiry || (!DataCollection.CurrentInstance.IxriNoSettings.UseReleaseProcessForOrder || selectedProcess.ReleasedForOrder);
             }
-            bool isRevisionExisting = ContextConfirmationRevisionCanBeFurtherHandled(data.FirstOrDefault());
+            bool isRevisionExisting = ContextConfirmationRevisionCanBeFurtherHandled(selectedProcess);
             // The archived check is repeated here because the flags above stay false only when no
             // process is selected.
             e.CanExecute = selectedProcess != null && !selectedProcess.IsArchived && isFunctionAvailable && isSelectionValid && isNoCounterProcess && isReleasedForOrder && isRevisionExisting;
@@ -242,7 +242,7 @@ namespace IxriNo.Visuals.Commands
 
             // Only a single, non-archived order can receive a down-payment incoming invoice.
             bool selectionValid = data != null && data.Count() == 1 && selectedProcess != null && !selectedProcess.IsArchived && selectedProcess.ProcessVariation == ProcessVariation.Order; 
-            bool isRevisionExisting = ContextConfirmationRevisionCanBeFurtherHandled(data.FirstOrDefault());
+            bool isRevisionExisting = ContextConfirmationRevisionCanBeFurtherHandled(selectedProcess);
             e.CanExecute = CanExecuteGeneral(data, isFunctionAvailable && selectionValid && isRevisionExisting);
         }
         private static void ConvertToDownPaymentIncomingInvoice_Executed(object sender, ExecutedRoutedEventArgs e)
@@ -300,7 +300,7 @@ namespace IxriNo.Visuals.Commands
             // Only a single, non-archived order is accepted as the source of a full or partial
             // incoming invoice.
             bool selectionValid = data != null && data.Count() == 1 && !selectedProcess.IsArchived && selectedProcess.ProcessVariation == ProcessVariation.Order;
-            bool isRevisionExisting = ContextConfirmationRevisionCanBeFurtherHandled(data.FirstOrDefault());
+            bool isRevisionExisting = ContextConfirmationRevisionCanBeFurtherHandled(selectedProcess);
             e.CanExecute = CanExecuteGeneral(data, isFunctionAvailable && selectionValid && isRevisionExisting);
         }
         /// <summary>
@@ -442,7 +442,7 @@ namespace IxriNo.Visuals.Commands
                 UserRightsController.ProoveUserRight(DataCollection.CurrentInstance.Configuration, DataCollection.CurrentInstance.CurrentUser.CombinedRightsBitMask, "PROCESS", "CREATE_INVOICE");
             // A credit note can only be derived from an incoming invoice, never from an order.
             bool selectionValid = data != null && data.Count() == 1 && !data.FirstOrDefault().IsArchived && data.FirstOrDefault().ProcessVariation == ProcessVariation.IncomingInvoice;
-            bool isRevisionExisting = ContextConfirmationRevisionCanBeFurtherHandled(data.FirstOrDefault());
+            bool isRevisionExisting = ContextConfirmationRevisionCanBeFurtherHandled(data != null ? data.FirstOrDefault() : null);
             e.CanExecute = CanExecuteGeneral(data, isFunctionAvailable && selectionValid && isRevisionExisting);
         }
         #endregion
