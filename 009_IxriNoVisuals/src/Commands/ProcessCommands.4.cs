@@ -47,7 +47,7 @@ namespace IxriNo.Visuals.Commands
                 canBeAugmented = true;
             }
             // A null first item, or one in confirmation revision type 1 or 2, blocks the command.
-            bool canBeFurtherhandled = ContextConfirmationRevisionCanBeFurtherHandled(data.FirstOrDefault());
+            bool canBeFurtherhandled = ContextConfirmationRevisionCanBeFurtherHandled(data != null ? data.FirstOrDefault() : null);
             // The three flags are combined with the non-short-circuit &, so every check has
             // already been evaluated at this point.
             e.CanExecute = CanExecuteGeneral(data, hasuserRights & canBeAugmented & canBeFurtherhandled);
@@ -109,7 +109,7 @@ namespace IxriNo.Visuals.Commands
                         {
                             processes.Add(process.SourceProcessBiased);
                         }
-                        else if (process.ProcessVariation == ProcessVariation.Confirmation && process != selectedProcess && !processes.Contains(process))
+                        else if ((process.ProcessVariation == ProcessVariation.Confirmation || process.ProcessVariation == ProcessVariation.Order || process.ProcessVariation == ProcessVariation.ReLi) && process != selectedProcess && !processes.Contains(process))
                         {
                             processes.Add(process);
                         }
@@ -148,7 +148,7 @@ namespace IxriNo.Visuals.Commands
             // manufacturing processes are excluded.
             bool isCorrectProcess = (data != null && data.Count() == 1 && selectedProcess != null && !selectedProcess.IsArchived && !selectedProcess.ProcessType.In(new ProcessType[] { ProcessType.RentalProcess, ProcessType.SellingProcess, ProcessType.ManufacturingProcess }) && selectedProcess.ProcessVariation == ProcessVariation.ReceiptNote);
 
-            bool canBeFurtherhandled = ContextConfirmationRevisionCanBeFurtherHandled(data.FirstOrDefault());
+            bool canBeFurtherhandled = ContextConfirmationRevisionCanBeFurtherHandled(selectedProcess);
             e.CanExecute = CanExecuteGeneral(data, hasuserRights & isCorrectProcess & canBeFurtherhandled);
         }
         /// <summary>
@@ -215,7 +215,7 @@ namespace IxriNo.Visuals.Commands
                     isCorrectProcess = (!process.IsArchived && process.ProcessType == ProcessType.ServiceProcess && (process.ProcessVariation == ProcessVariation.Offer || process.ProcessVariation == ProcessVariation.Confirmation));
                 }
             }
-            bool canBeFurtherhandled = ContextConfirmationRevisionCanBeFurtherHandled(data.FirstOrDefault());
+            bool canBeFurtherhandled = ContextConfirmationRevisionCanBeFurtherHandled(data != null ? data.FirstOrDefault() : null);
             e.CanExecute = CanExecuteGeneral(data, hasuserRights & isCorrectProcess & canBeFurtherhandled);
         }
         /// <summary>
@@ -311,7 +311,7 @@ namespace IxriNo.Visuals.Commands
                 }
             }
 
-            bool canBeFurtherhandled = ContextConfirmationRevisionCanBeFurtherHandled(data.FirstOrDefault());
+            bool canBeFurtherhandled = ContextConfirmationRevisionCanBeFurtherHandled(data != null ? data.FirstOrDefault() : null);
             e.CanExecute = CanExecuteGeneral(data, hasuserRights & canBeFurtherhandled);
         }
         /// <summary>
@@ -375,7 +375,7 @@ namespace IxriNo.Visuals.Commands
                            && data.FirstOrDefault().ProcessVariation == ProcessVariation.Offer;
             // The result is combined again with the confirmation-revision check and passed through
             // CanExecuteGeneral.
-            bool canBeFurtherhandled = ContextConfirmationRevisionCanBeFurtherHandled(data.FirstOrDefault());
+            bool canBeFurtherhandled = ContextConfirmationRevisionCanBeFurtherHandled(data != null ? data.FirstOrDefault() : null);
             e.CanExecute = CanExecuteGeneral(data, e.CanExecute && canBeFurtherhandled);
         }
 
