@@ -112,10 +112,11 @@ namespace IxriNo.Visuals.Commands
             var flags = FlagsController.GetFlags(data, FlagType.SEPAExport);
             bool flagsAreNotSet = data.All(process => !flags.IsSet(process));
             bool blz = SEPAController.HasSEPAData(data);
+            bool userHasData = SEPAController.UserHasSEPAData(data);
 
-            // Unlike the credit transfer, the direct-debit path does not check the user's own SEPA
-            // data before exporting directly.
-            if (flagsAreNotSet && blz && !DataCollection.CurrentInstance.IxriNoSettings.SEPABlockWarnings)
+            // As with the credit transfer, the direct-debit path checks the user's own SEPA data
+            // before exporting directly.
+            if (flagsAreNotSet && blz && userHasData && !DataCollection.CurrentInstance.IxriNoSettings.SEPABlockWarnings)
             {
                 ExportSEPADirectDebitFile(data);
             }
