@@ -472,6 +472,10 @@ namespace IxriNo.Visuals.Commands
             {
                 ex.Log();
             }
+            finally
+            {
+                SplashScreenFactory.StopSplashScreen(true);
+            }
         }
         #endregion
 
