@@ -437,9 +437,9 @@ namespace IxriNo.Visuals.Commands
         }
         private static void ExportExecuted(Window owner, TransportProcess transportProcess, bool isExcelMode)
         {
-            var exportableItems = new List<IExportable>();
             foreach (var shipment in transportProcess.Shipments)
             {
+                var exportableItems = new List<IExportable>();
                 foreach (var package in shipment.TransportPackages)
                 {
                     foreach (var position in package.Positions)
@@ -449,6 +449,10 @@ namespace IxriNo.Visuals.Commands
                         position.TransportPackage = package;
                         exportableItems.Add(position);
                     }
+                }
+                if (exportableItems.Count == 0)
+                {
+                    continue;
                 }
                 ExportIncPositionsHandler exportHandler = new ExportIncPositionsHandler();
                 if (isExcelMode)
@@ -649,9 +653,12 @@ namespace IxriNo.Visuals.Commands
                     warehouseHandler.ComboBoxWarehouse.SelectedItem = currentWarehouse;
                 }
                 warehouseHandler.ShowDialog();
-                // CurrentStorable is read whatever way the dialog was closed.
+                // The pickup is received only when the dialog was saved; cancelling aborts it.
                 var selectedWarehouse = warehouseHandler.CurrentStorable;
-                ReceiveOrderPickupEx(owner, order, selectedWarehouse);
+                if (warehouseHandler.Saved)
+                {
+                    ReceiveOrderPickupEx(owner, order, selectedWarehouse);
+                }
             }
             // A single target warehouse is received directly, without comparing it to the user's
             // current warehouse.
