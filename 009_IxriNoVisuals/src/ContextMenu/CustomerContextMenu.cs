@@ -125,7 +125,7 @@ namespace IxriNo.Visuals.ContextMenu
             List<object> menuItemEditList = new List<object>();
 
             // Stays null unless at least one of NewCustomer, NewCompany or NewAddress is
-            // registered. The null value is still added to the result list further down.
+            // registered. A null value is left out of the result list further down.
             System.Windows.Controls.MenuItem parentMenuItemName = null;
             // The parent only groups its children and has no command of its own, so it is created
             // only when at least one child can be added.
@@ -318,7 +318,7 @@ namespace IxriNo.Visuals.ContextMenu
 
 
             // Hilfs-Menüunterpunkte eintragen
-            menuItemEditList.Add(parentMenuItemName);
+            if (parentMenuItemName != null) menuItemEditList.Add(parentMenuItemName);
             menuItemEditList.Add(menuItemEdit);
             menuItemEditList.Add(menuItemCopy);
             menuItemEditList.Add(menuItemCopyAsSupplier);
