@@ -50,9 +50,9 @@ namespace IxriNo.Visuals.Controller
                 // Items with no source process add no production type here; they are collected in
                 // the null group below.
                 List<ProductionType> productionTypes = handler.SelectedArticleInstances.Where(i => i.ServiceSourceProcess != null).Select(i => i.ServiceSourceProcess.EventProductionType).Distinct().ToList();
-                // With no production type at all, a single null entry keeps one pass of the loop,
-                // so items without a type still get one process.
-                if (productionTypes.Count == 0) productionTypes.Add(null);
+                // With no production type at all, or with items lacking a source process, a single
+                // null entry keeps one pass of the loop, so items without a type still get one process.
+                if ((productionTypes.Count == 0 || handler.SelectedArticleInstances.Any(i => i.ServiceSourceProcess == null)) && !productionTypes.Contains(null)) productionTypes.Add(null);
                 foreach (ProductionType productionType in productionTypes)
                 {
                     List<ArticleInstance> convertArticleInstances = null;
