@@ -121,6 +121,7 @@ namespace IxriNo.Visuals.Controller
 
             if (!(bool)e.NewValue)
             {
+                comboBox.Loaded -= EnableAutocompleteFilterOnComboBoxLoaded;
                 DisableAutocompleteFilter(comboBox);
                 return;
             }
