@@ -23,8 +23,7 @@ public static class CultureControls
 
         /// <summary>
         /// Builds a culture from the translation's ISO code, overlays the configured date patterns
-        /// and separator, and sets it as the UI culture of the calling thread only. CurrentCulture
-        /// is left unchanged.
+        /// and separator, and sets it as the culture and UI culture of the calling thread only.
         /// </summary>
         public static CultureInfo GetInitializedCulture(Configuration configuration)
         {
@@ -32,6 +31,7 @@ public static class CultureControls
             ci.DateTimeFormat.ShortDatePattern = configuration.DateFormat.ShortDateFormat;
             ci.DateTimeFormat.LongDatePattern = configuration.DateFormat.DateFormat;
             ci.DateTimeFormat.DateSeparator = configuration.DateFormat.DateSeparator;
+            Thread.CurrentThread.CurrentCulture = ci;
             Thread.CurrentThread.CurrentUICulture = ci;
             return ci;
         }
