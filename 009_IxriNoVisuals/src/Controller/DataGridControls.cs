@@ -105,6 +105,8 @@ namespace IxriNo.Visuals.Controller
             foreach (var tmp in cleanupList)
             {
                 RemoveHideUnhideContextMenuForDataGrid(tmp);
+                if (tmp is DataGrid reorderedDataGrid) _reorderedDataGridColumnsForDataGrid.Remove(reorderedDataGrid);
+                if (tmp is JTDataGrid reorderedJTDataGrid) _reorderedDataGridColumnsForJTDataGrid.Remove(reorderedJTDataGrid);
             }
         }
 
@@ -2231,9 +2233,9 @@ namespace IxriNo.Visuals.Controller
         }
 
         /// <summary>
-        /// All five dictionaries hold strong references to their grids. Grids leave them only
+        /// All five dictionaries hold strong references to their grids. Grids leave the first three
         /// through RemoveHideUnhideContextMenuForDataGrid, which CleanupOldData calls for closed
-        /// windows. The two reorder dictionaries are never cleared in the code shown.
+        /// windows. CleanupOldData also removes those grids from the two reorder dictionaries.
         /// </summary>
         private static Dictionary<FrameworkElement, ContextMenu> _menuForDataGrid = new Dictionary<FrameworkElement, ContextMenu>();
         private static Dictionary<FrameworkElement, List<GridColumnRepresentative>> _columnsForDataGrid = new Dictionary<FrameworkElement, List<GridColumnRepresentative>>();
