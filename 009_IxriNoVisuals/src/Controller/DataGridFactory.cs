@@ -281,7 +281,7 @@ namespace IxriNo.Visuals.Controller
             checkBoxfactory.SetValue(CheckBox.HorizontalAlignmentProperty, HorizontalAlignment.Center);
             checkBoxfactory.SetValue(CheckBox.IsCheckedProperty, new Binding(isCheckedBinding)
             {
-                Mode = BindingMode.TwoWay,
+                Mode = string.IsNullOrEmpty(isCheckedBinding) ? BindingMode.OneWay : BindingMode.TwoWay,
                 UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged
             });
 
