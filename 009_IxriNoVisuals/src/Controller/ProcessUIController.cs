@@ -1887,7 +1887,7 @@ process, null, null, null, null);
                             // Only credit notes that are not cancelled and come from this invoice
                             // count: outgoing ones for an invoice or ReLi, incoming ones for an
                             // incoming invoice.
-                            relevantProcesses = dataCollection.Processes.Where(p => { return p.SourceProcessHashcode == process.Hashcode && !p.IsCancelled && ((process.ProcessVariation == ProcessVariation.Invoice || process.ProcessVariation == ProcessVariation.ReLi) && p.ProcessVariation == ProcessVariation.CreditNote || (p.ProcessVariation == ProcessVariation.IncomingCreditNote && process.ProcessVariation == ProcessVariation.IncomingInvoice)); });
+                            relevantProcesses = dataCollection.Processes.Where(p => { return p.SourceProcessHashcode == process.Hashcode && !p.IsCancelled && ((process.ProcessVariation == ProcessVariation.Invoice || process.ProcessVariation == ProcessVariation.ReLi) && p.ProcessVariation == ProcessVariation.CreditNote || (p.ProcessVariation == ProcessVariation.IncomingCreditNote && process.ProcessVariation == ProcessVariation.IncomingInvoice)); }).ToList();
                             if (relevantProcesses.Count() > 0)
                             {
                                 if (PopupControls.OkCancelDialogue(owner, dataCollection.Configuration, dataCollection.Configuration.TranslationCollection.GetTranslation("QuestionCancelCreditNotesByInvoice"),
@@ -1986,9 +1986,9 @@ process, null, null, null, null);
                             {
                                 result = ConvertProcess(owner, dataCollection, process, ProcessVariation.CancelledCreditNote, out _, forceCancel, false, forceCancel);
                                 process.LoadPayments(false);
-                                // Payments are removed only if the process is still a credit note
-                                // after the conversion.
-                                if (process.ProcessVariation == ProcessVariation.CreditNote)
+                                // Payments are removed only if the conversion succeeded and the
+                                // process is still a credit note.
+                                if (result && process.ProcessVariation == ProcessVariation.CreditNote)
                                 {
                                     foreach (ProcessPayment paymentHandle in process.ProcessPayments)
                                     {
@@ -2196,8 +2196,8 @@ process, null, null, null, null);
             try
             {
                 Process handledDeliveryOrTaking;
-                ConvertProcess(owner, dataCollection, rootProcess, ProcessVariation.ReceiptNote, out handledDeliveryOrTaking, options);
-                if (handledDeliveryOrTaking != null)
+                bool receiptNoteStored = ConvertProcess(owner, dataCollection, rootProcess, ProcessVariation.ReceiptNote, out handledDeliveryOrTaking, options);
+                if (receiptNoteStored && handledDeliveryOrTaking != null)
                 {
                     SplashScreenFactory.ShowSplashScreen();
                     var processes = CopyProcesses(owner, dataCollection, new List<Process>() { rootProcess });
