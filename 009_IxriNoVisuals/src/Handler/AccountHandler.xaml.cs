@@ -120,6 +120,8 @@ namespace IxriNo.Visuals.Handler
             this.TextBoxNumber.IsReadOnly = isReadOnly;
             this.ComboBoxTax.IsReadOnly = isReadOnly;
             this.ComboBoxTurnoverGroup.IsReadOnly = isReadOnly;
+            this.ComboBoxTax.IsEnabled = !isReadOnly;
+            this.ComboBoxTurnoverGroup.IsEnabled = !isReadOnly;
 
             this.ButtonSave.IsEnabled = !isReadOnly;
             this.ApplyButton.IsEnabled = !isReadOnly;
@@ -281,10 +283,8 @@ namespace IxriNo.Visuals.Handler
 
         private void ComboBoxTax_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            // Tax is written to _current at once when the selection changes, not in
-            // AugmentAccountByForm, so in edit mode the account changes even if the dialog is
-            // closed without saving.
-            this._current.Tax = this.ComboBoxTax.SelectedItem as Tax;
+            // Tax is written to the account in AugmentAccountByForm, so the account changes only
+            // when the form is saved.
         }
 
         private void AddItemsForComboBox(ComboBox comboBox, IList items)
@@ -353,6 +353,7 @@ namespace IxriNo.Visuals.Handler
 
             accountToAugment.LastModifiedByHashcode = _dataCollection.CurrentUser.Hashcode;
             accountToAugment.TurnoverGroup = ComboBoxTurnoverGroup.SelectedItem as TurnoverGroup;
+            accountToAugment.Tax = ComboBoxTax.SelectedItem as Tax;
         }
 
         #region Button logic
