@@ -47,7 +47,7 @@ namespace IxriNo.Visuals.Handler
         }
         public void HandleCommandBindings()
         {
-            CommandBinding commandBindingSave = new CommandBinding(CommandSave, ButtonSave_Click);
+            CommandBinding commandBindingSave = new CommandBinding(CommandSave, ButtonSave_Click, CommandSaveOrApply_CanExecute);
             CommandBindings.Add(commandBindingSave);
             ButtonSave.Command = CommandSave;
 
@@ -55,7 +55,7 @@ namespace IxriNo.Visuals.Handler
             CommandBindings.Add(commandBindingCancel);
             ButtonCancel.Command = CommandCancel;
 
-            CommandBinding commandBindingApply = new CommandBinding(CommandApply, CommandApply_Executed);
+            CommandBinding commandBindingApply = new CommandBinding(CommandApply, CommandApply_Executed, CommandSaveOrApply_CanExecute);
             CommandBindings.Add(commandBindingApply);
             ApplyButton.Command = CommandApply;
 
@@ -67,6 +67,10 @@ namespace IxriNo.Visuals.Handler
             Auxiliaries.AddKeyGesture(this, Key.S, ModifierKeys.Control, CommandApply);
             Auxiliaries.AddKeyGesture(this, Key.Return, ModifierKeys.Control, CommandSave);
             Auxiliaries.AddKeyGesture(this, Key.Escape, ModifierKeys.None, CommandCancel);
+        }
+        private void CommandSaveOrApply_CanExecute(object sender, CanExecuteRoutedEventArgs e)
+        {
+            e.CanExecute = !IsReadOnly;
         }
         private void Initialize(DataCollection dataCollection)
         {
@@ -226,13 +230,21 @@ namespace IxriNo.Visuals.Handler
                         MessageBoxResult mbr = PopupControls.YesNoCancelDialogue(this, _dataCollection.Configuration, _dataCollection.Configuration.TranslationCollection.GetTranslation("QuestionCloseAndSave"), _dataCollection.Configuration.TranslationCollection.GetTranslation("HeadlineCloseAndSave"));
                         if (mbr == MessageBoxResult.Yes)
                         {
-                            Save();
-                            _saved = true;
+                            try
+                            {
+                                Save();
+                                _saved = true;
+                            }
+                            catch (Exception saveEx)
+                            {
+                                // A failed save keeps the window open so the edits remain.
+                                saveEx.Log();
+                                e.Cancel = true;
+                            }
                         }
                         else if (mbr == MessageBoxResult.Cancel)
                         {
-                            // Cancel keeps the window open. If saving throws, the exception is
-                            // only logged and closing still goes ahead.
+                            // Cancel keeps the window open.
                             e.Cancel = true;
                         }
                     }
