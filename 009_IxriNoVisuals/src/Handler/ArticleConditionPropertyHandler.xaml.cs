@@ -68,7 +68,7 @@ public partial class ArticleConditionPropertyHandler : Window {
     #region CommandBindings
 
     public void HandleCommandBindings() {
-        CommandBinding commandBindingSave = new CommandBinding(CommandSave, ButtonSave_Click);
+        CommandBinding commandBindingSave = new CommandBinding(CommandSave, ButtonSave_Click, CanSave);
         CommandBindings.Add(commandBindingSave);
         ButtonSave.Command = CommandSave;
 
@@ -93,6 +93,10 @@ public partial class ArticleConditionPropertyHandler : Window {
     /// </summary>
     private void CanApply(object sender, CanExecuteRoutedEventArgs e) {
         e.CanExecute = ApplyButton.IsEnabled;
+    }
+
+    private void CanSave(object sender, CanExecuteRoutedEventArgs e) {
+        e.CanExecute = !IsReadOnly;
     }
     #endregion
 
@@ -228,7 +232,7 @@ public partial class ArticleConditionPropertyHandler : Window {
 
     private void CommandApply_Executed(object sender, RoutedEventArgs e) {
         try {
-            if (Save()) {
+            if (!IsReadOnly && Save()) {
                 _saved = true;
             }
         } catch (Exception ex) {
