@@ -77,9 +77,10 @@ namespace IxriNo.Visuals.Handler
             TextBoxFlaws.Text = articleConditionTemplate.Flaws;
             TextBoxPackaging.Text = articleConditionTemplate.Packaging;
 
-            // The list is the template's own instance, not a copy; adding or deleting properties
-            // changes the template immediately, even if the dialog is closed without saving.
-            _articleConditionProperties = articleConditionTemplate.ArticleConditionProperties;
+            // The list is a copy of the template's own instance; adding or deleting properties
+            // changes the template only when it is saved.
+            _articleConditionProperties =
+                new List<ArticleConditionProperty>(articleConditionTemplate.ArticleConditionProperties);
             ReRenderDataGrid();
         }
 
@@ -172,6 +173,8 @@ namespace IxriNo.Visuals.Handler
             ButtonConditionPropertyDelete.IsEnabled = !isReadOnly;
             ButtonConditionPropertyEdit.IsEnabled = !isReadOnly;
             ButtonConditionPropertyNew.IsEnabled = !isReadOnly;
+            ButtonSave.IsEnabled = !isReadOnly;
+            ApplyButton.IsEnabled = !isReadOnly && _editMode != EditMode.New;
         }
 
         private void TranslateControls()
@@ -220,9 +223,10 @@ namespace IxriNo.Visuals.Handler
             articleConditionTemplate.Condition = TextBoxCondition.Text;
             articleConditionTemplate.Flaws = TextBoxFlaws.Text;
             articleConditionTemplate.Packaging = TextBoxPackaging.Text;
-            // Assigns the working list by reference, so later edits in this dialog are visible on
-            // the template without another save.
-            articleConditionTemplate.ArticleConditionProperties = _articleConditionProperties;
+            // Assigns a copy of the working list, so later edits in this dialog reach the
+            // template only with another save.
+            articleConditionTemplate.ArticleConditionProperties =
+                new List<ArticleConditionProperty>(_articleConditionProperties);
         }
 
         public void ReRenderDataGrid()
@@ -238,7 +242,7 @@ namespace IxriNo.Visuals.Handler
         {
             try
             {
-                if (Save())
+                if (!IsReadOnly && Save())
                 {
                     _saved = true;
                     this.Close();
@@ -356,7 +360,7 @@ namespace IxriNo.Visuals.Handler
                 // editor, so clicks on headers or empty space are ignored.
                 if (uiElement != null && uiElement is FrameworkElement element)
                 {
-                    if (element.Parent is DataGridCell)
+                    if (element.Parent is DataGridCell && !IsReadOnly)
                         EditConditionPropertyEntry();
                 }
             }
