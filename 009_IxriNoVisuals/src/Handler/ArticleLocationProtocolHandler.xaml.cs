@@ -465,6 +465,7 @@ namespace IxriNo.Visuals.Handler
                     var newDto = await _protocolClient.CreateAsync(dto);
                     var articleLocationProtocol = _mapper.Map<ArticleLocationProtocol>(newDto);
                     DataCollection.CurrentInstance.ArticleLocationProtocols.Add(articleLocationProtocol);
+                    _editMode = EditMode.Edit;
                 }
                 else if (_editMode == EditMode.Edit)
                 {
