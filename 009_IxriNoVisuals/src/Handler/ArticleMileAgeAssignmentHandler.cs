@@ -326,7 +326,7 @@ namespace IxriNo.Visuals.Handler
                 if (DataCollection.CurrentInstance.CurrentUser.ShowSaveQuestionOnClosing && !Saved)
                 {
                     MessageBoxResult result = PopupControls.YesNoCancelDialogue(this, _dataCollection.Configuration, _dataCollection.Configuration.TranslationCollection.GetTranslation("QuestionCloseAndSave"), _dataCollection.Configuration.TranslationCollection.GetTranslation("HeadlineCloseAndSave"), MessageBoxResult.None);
-                    if (result == MessageBoxResult.Yes)
+                    if (result == MessageBoxResult.Yes && !_isReadOnly && _singleMode)
                     {
                         string errorMessage = null;
 
