@@ -543,7 +543,7 @@ namespace IxriNo.Visuals.Handler
                         _dataCollection.Configuration.TranslationCollection.GetTranslation("QuestionCloseAndSave"),
                         _dataCollection.Configuration.TranslationCollection.GetTranslation("HeadlineCloseAndSave"));
 
-                    if (result == MessageBoxResult.Yes)
+                    if (result == MessageBoxResult.Yes && !(this._isReadOnly && this.SelectedArticle != null))
                     {
                         string errorMessage = null;
                         if (this.IsValid(ref errorMessage))
