@@ -437,6 +437,8 @@ namespace IxriNo.Visuals.Handler
                         if (FormIsValid(ref errorMessage))
                         {
                             _saved = Save();
+                            if (!_saved)
+                                e.Cancel = true;
                         }
                         else
                         {
