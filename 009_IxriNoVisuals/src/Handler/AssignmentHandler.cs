@@ -29,6 +29,8 @@ namespace IxriNo.Visuals.Handler
         private ControlTranslator _controlTranslator;
         private Person _keyAccountManagerIndoorService;
         private Person _keyAccountManagerFieldService;
+        private bool _applyEnabled = true;
+        private bool _inserted;
 
         #endregion
 
@@ -100,6 +102,7 @@ namespace IxriNo.Visuals.Handler
             // CanApply mirrors this flag, so the Ctrl+S gesture is blocked too while the button is
             // disabled.
             ApplyButton.IsEnabled = false;
+            _applyEnabled = false;
         }
 
         /// <summary>
@@ -200,7 +203,7 @@ namespace IxriNo.Visuals.Handler
         }
         private void CanApply(object sender, CanExecuteRoutedEventArgs e)
         {
-            e.CanExecute = ApplyButton.IsEnabled;
+            e.CanExecute = _applyEnabled;
         }
         #endregion
 
@@ -264,6 +267,8 @@ namespace IxriNo.Visuals.Handler
             // This also turns Apply on when leaving read-only mode, including for a new
             // assignment.
             ApplyButton.IsEnabled = !isReadOnly;
+            _applyEnabled = !isReadOnly;
+            CommandManager.InvalidateRequerySuggested();
 
         }
         #endregion
@@ -456,32 +461,33 @@ namespace IxriNo.Visuals.Handler
 
                     // The creator is set only on insert. The last modifier is updated on every
                     // save.
-                    if (this._editMode == EditMode.New)
+                    bool firstInsert = this._editMode == EditMode.New && !this._inserted;
+                    if (firstInsert)
                         this._assignment.CreatedByHashcode = this._dataCollection.CurrentUser.Hashcode;
 
                     this._assignment.LastModifiedByHashcode = this._dataCollection.CurrentUser.Hashcode;
 
 
                     // A new assignment is added to the collection exactly once, before it is
-                    // stored. Saving again through Apply finds the edit mode still New, so it
-                    // would add it again unless the mode is changed elsewhere.
-                    if (this._editMode == EditMode.New)
+                    // stored. Saving again through Apply finds it already inserted and skips this.
+                    if (firstInsert)
                         this._dataCollection.Assignments.Add(this._assignment);
 
                     StoringProcessor.HandleStorable(_assignment);
 
                     // Both branches create a "created" history entry. Only the new branch matches
                     // that intent by name.
-                    if (this._editMode == EditMode.New)
+                    if (firstInsert)
                     {
                         HistoryHandlerController.CreateHistoryCreated(
                             _dataCollection,
                             HistoryParticipatorType.Assignment,
                             _assignment);
                     }
-                    else
+                    else if (this._editMode != EditMode.New)
                         HistoryHandlerController.CreateHistoryCreated(_dataCollection,                            HistoryParticipatorType.Assignment,                            _assignment);
 
+                    this._inserted = true;
                     saved = true;
                 }
 
