@@ -220,6 +220,12 @@ namespace IxriNo.Visuals.Handler
 			}
 			accountToAugment.LastModifiedByHashcode = _dataCollection.CurrentUser.Hashcode;
 		}
+		private bool FormDiffersFromAccount()
+		{
+			return TextBoxName.Text != BankAccount.Name
+				|| CheckBoxIsCash.IsChecked.GetValueOrDefault() != BankAccount.IsCash
+				|| TextBoxAccountingAccountNumber.Text != BankAccount.AccountingAccountNumber;
+		}
 		private void ButtonSave_Click(object sender, RoutedEventArgs e)
 		{
 			try
@@ -339,8 +345,8 @@ namespace IxriNo.Visuals.Handler
 			try
 			{
 				// The prompt appears only when the form is editable, the user has enabled the
-				// closing question, and nothing has been saved yet.
-				if (ButtonSave.IsEnabled && DataWarehouse.DataCollection.CurrentInstance.CurrentUser.ShowSaveQuestionOnClosing && !Saved)
+				// closing question, and the form holds values that have not been saved yet.
+				if (ButtonSave.IsEnabled && DataWarehouse.DataCollection.CurrentInstance.CurrentUser.ShowSaveQuestionOnClosing && (!Saved || FormDiffersFromAccount()))
 				{
 					var response = PopupControls.YesNoCancelDialogue(this, _dataCollection.Configuration,
 						_dataCollection.Configuration.TranslationCollection.GetTranslation("QuestionCloseAndSave"),
