@@ -190,7 +190,7 @@ namespace IxriNo.Visuals.Handler
         /// <summary>
         /// Switches the form between read-only and editable. A notice is shown only when the form
         /// is read-only and a non-empty message is given, and hidden in every other case. Passing
-        /// false re-enables Apply, including in create mode.
+        /// false re-enables Apply, except in create mode.
         /// </summary>
         public void EnableReadOnlyForm(bool isReadOnly, string readOnlyMessage = null)
         {
@@ -209,7 +209,7 @@ namespace IxriNo.Visuals.Handler
             // Fields
             TextBoxName.IsReadOnly = isReadOnly;
             ButtonSave.IsEnabled = !isReadOnly;
-            ApplyButton.IsEnabled = !isReadOnly;
+            ApplyButton.IsEnabled = !isReadOnly && _editMode != EditMode.Create;
 
             // Dropdowns
             ComboBoxParent.IsEnabled = !isReadOnly;
@@ -500,11 +500,9 @@ namespace IxriNo.Visuals.Handler
                                 string errorMessage = null;
                                 if (IsValid(ref errorMessage))
                                 {
+                                    e.Cancel = true;
                                     _saved = Save();
-                                    if (!_saved)
-                                    {
-                                        e.Cancel = true;
-                                    }
+                                    e.Cancel = !_saved;
                                 }
                                 else
                                 {
