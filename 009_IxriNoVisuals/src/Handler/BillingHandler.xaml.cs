@@ -196,7 +196,7 @@ namespace IxriNo.Visuals.Handler
                 SplashScreenFactory.StopSplashScreen();
             }
 
-            return true;
+            return IsSaved;
         }
 
         /// <summary>
