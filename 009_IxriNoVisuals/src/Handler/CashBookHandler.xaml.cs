@@ -150,7 +150,7 @@ namespace IxriNo.Visuals.Handler
             CommandBindings.Add(commandBindingShowProcessPayments);
             ButtonProcessPayment.Command = CommandShowProcessPayments;
 
-            CommandBinding commandBindingSave = new CommandBinding(CommandSave, ButtonSave_Click);
+            CommandBinding commandBindingSave = new CommandBinding(CommandSave, ButtonSave_Click, (s, ce) => ce.CanExecute = !IsReadOnly);
             CommandBindings.Add(commandBindingSave);
             ButtonSave.Command = CommandSave;
 
@@ -978,7 +978,7 @@ namespace IxriNo.Visuals.Handler
             {
                 // Uses the global current instance for the user setting but this window's
                 // collection for the texts.
-                if (DataCollection.CurrentInstance.CurrentUser.ShowSaveQuestionOnClosing && !Saved)
+                if (DataCollection.CurrentInstance.CurrentUser.ShowSaveQuestionOnClosing && !Saved && !IsReadOnly)
                 {
                     MessageBoxResult messageBoxResult = PopupControls.YesNoCancelDialogue(this, _dataCollection.Configuration, _dataCollection.Configuration.TranslationCollection.GetTranslation("QuestionCloseAndSave"), _dataCollection.Configuration.TranslationCollection.GetTranslation("HeadlineCloseAndSave"));
 
