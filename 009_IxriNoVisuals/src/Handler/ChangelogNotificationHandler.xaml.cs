@@ -35,6 +35,8 @@ namespace IxriNo.Visuals.Handler
         private DataCollection _dataCollection;
 
         private bool _isShownAfterFreshInstallation;
+
+        private bool _confirmationStored;
         #endregion
 
 
@@ -131,18 +133,7 @@ namespace IxriNo.Visuals.Handler
                     {
                         // The CONFIRMED entry is written before Close is called, so it is stored
                         // even though closing happens afterwards.
-                        StoringProcessor.HandleStorable(new History(_dataCollection.Configuration, _dataCollection.Client, true)
-                        {
-                            IsLoaded = true,
-                            DateTime = System.DateTime.Now,
-                            PersonUser = _dataCollection.CurrentUser,
-                            Action = HistoryAction.GetAction(_dataCollection.Configuration, "CONFIRMED"),
-                            Source = new HistoryParticipator(_dataCollection.Configuration)
-                            {
-                                OverrideName = "Changelog",
-                                Type = HistoryParticipatorType.Changelog
-                            }
-                        });
+                        StoreConfirmation();
                     }
                 }
                 if (shutdown)
@@ -155,6 +146,23 @@ namespace IxriNo.Visuals.Handler
             {
                 ex.Log();
             }
+        }
+
+        private void StoreConfirmation()
+        {
+            StoringProcessor.HandleStorable(new History(_dataCollection.Configuration, _dataCollection.Client, true)
+            {
+                IsLoaded = true,
+                DateTime = System.DateTime.Now,
+                PersonUser = _dataCollection.CurrentUser,
+                Action = HistoryAction.GetAction(_dataCollection.Configuration, "CONFIRMED"),
+                Source = new HistoryParticipator(_dataCollection.Configuration)
+                {
+                    OverrideName = "Changelog",
+                    Type = HistoryParticipatorType.Changelog
+                }
+            });
+            this._confirmationStored = true;
         }
 
         private void Window_Loaded(object sender, RoutedEventArgs e)
@@ -203,6 +211,10 @@ namespace IxriNo.Visuals.Handler
                         // Cancels every close attempt until confirmation, not only the button,
                         // including the window's own close.
                         e.Cancel = true;
+                    }
+                    else if (!this._confirmationStored)
+                    {
+                        StoreConfirmation();
                     }
                 }
             }
