@@ -560,14 +560,25 @@ namespace IxriNo.Visuals.Handler
 
                     if (result == MessageBoxResult.Yes)
                     {
-                        if (Save())
+                        bool saveSucceeded;
+                        try
+                        {
+                            saveSucceeded = Save();
+                        }
+                        catch (Exception saveException)
+                        {
+                            saveException.Log(CurrentStorable);
+                            saveSucceeded = false;
+                        }
+
+                        if (saveSucceeded)
                         {
                             Saved = true;
                         }
                         else
                         {
                             // A failed save keeps the window open so the user can correct the
-                            // input shown in the validation popup.
+                            // input or retry, and the edits are not lost.
                             e.Cancel = true;
                         }
                     }
