@@ -343,6 +343,7 @@ namespace IxriNo.Visuals.Handler
                         if (IsValid(ref errorMessage))
                         {
                             Save();
+                            this.Saved = true;
                         }
                         else
                         {
