@@ -230,9 +230,11 @@ namespace IxriNo.Visuals.Handler
                 if (IsValid(ref errorMessage))
                 {
                     // Saved is set before Close so that the closing question does not run again.
-                    Save();
-                    Saved = true;
-                    Close();
+                    if (Save())
+                    {
+                        Saved = true;
+                        Close();
+                    }
                 }
                 else
                 {
@@ -291,8 +293,8 @@ namespace IxriNo.Visuals.Handler
 
         /// <summary>
         /// The prompt is shown only if Save is enabled, the user wants the question and nothing has
-        /// been saved yet. Yes validates and saves, or cancels the close if validation fails; No
-        /// closes without saving; Cancel keeps the window open.
+        /// been saved yet. Yes validates and saves, or cancels the close if validation or the save
+        /// fails; No closes without saving; Cancel keeps the window open.
         /// </summary>
         private void Window_Closing(object sender, System.ComponentModel.CancelEventArgs e)
         {
@@ -314,8 +316,10 @@ namespace IxriNo.Visuals.Handler
                                 string errorMessage = null;
                                 if (IsValid(ref errorMessage))
                                 {
-                                    Save();
-                                    Saved = true;
+                                    if (Save())
+                                        Saved = true;
+                                    else
+                                        e.Cancel = true;
                                 }
                                 else
                                 {
