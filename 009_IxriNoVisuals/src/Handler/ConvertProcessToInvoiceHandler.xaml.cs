@@ -474,7 +474,7 @@ namespace IxriNo.Visuals.Handler
 				{
 					// The open invoice mark on the source position shrinks by what is billed now
 					// and never goes below zero. Example: 4 marked, 3 billed leaves 1.
-					markedForSource.MarkedForInvoiceAmount = Math.Max(0, articleStatus.Position.MarkedForInvoiceAmount - articleStatus.SelectedQuantity);
+					markedForSource.MarkedForInvoiceAmount = Math.Max(0, markedForSource.MarkedForInvoiceAmount - articleStatus.SelectedQuantity);
 
 				}
 
