@@ -68,6 +68,7 @@ namespace IxriNo.Visuals.Handler
     public CostCenterHandler(DataCollection dataCollection, CostCenter costCenter)
     {
       Initialize(dataCollection);
+      ComboBoxParentCostCenter.SetItems(_dataCollection.CostCenters.Where(c => c.Parent == null && c != costCenter).OrderBy(c => c.Name).ToList(), allowEmpty: true);
       // The form is filled before CurrentStorable and EditMode are set, so the parent
       // SelectionChanged handler fired from here sees them still at their defaults.
       AugmentForm(costCenter);
