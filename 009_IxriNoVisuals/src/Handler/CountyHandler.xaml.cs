@@ -20,6 +20,7 @@ namespace IxriNo.Visuals.Handler
         private bool _saved;
         private EditMode _editMode;
         private County _county;
+        private bool _applyEnabled = true;
 
         private ControlTranslator _controlTranslator;
 
@@ -88,9 +89,9 @@ namespace IxriNo.Visuals.Handler
 
         private void CanApply(object sender, CanExecuteRoutedEventArgs e)
         {
-            // Apply is allowed exactly when its button is enabled, so enabling or disabling
-            // ApplyButton is what switches the Ctrl+S gesture on or off.
-            e.CanExecute = ApplyButton.IsEnabled;
+            // Apply is allowed exactly when the constructor or EnableReadOnlyForm enabled its
+            // button. The flag is read, not ApplyButton.IsEnabled, which this result coerces.
+            e.CanExecute = _applyEnabled;
         }
 
 
@@ -112,6 +113,7 @@ namespace IxriNo.Visuals.Handler
             _county.HasChanged = false;
             _county.IsStored = false;
             ApplyButton.IsEnabled = false;
+            _applyEnabled = false;
 
         }
 
@@ -181,6 +183,8 @@ namespace IxriNo.Visuals.Handler
             // checks ButtonSave.IsEnabled.
             ButtonSave.IsEnabled = !isReadOnly;
             ApplyButton.IsEnabled = !isReadOnly;
+            _applyEnabled = !isReadOnly;
+            CommandManager.InvalidateRequerySuggested();
         }
         #endregion
 
