@@ -38,6 +38,7 @@ namespace IxriNo.Visuals.Handler
         public RoutedCommand CommandSave = new RoutedCommand();
         public RoutedCommand CommandCancel = new RoutedCommand();
         public RoutedCommand CommandApply = new RoutedCommand();
+        private bool _applyEnabled = true;
 
         /// <summary>
         /// Create mode: starts from an empty status with Apply disabled, so CanApply blocks Ctrl+S
@@ -49,6 +50,7 @@ namespace IxriNo.Visuals.Handler
 
             _currentHireStatus = new HireStatus();
             _editMode = EditMode.Create;
+            _applyEnabled = false;
             ApplyButton.IsEnabled = false;
         }
 
@@ -95,7 +97,7 @@ namespace IxriNo.Visuals.Handler
         /// </summary>
         private void CanApply(object sender, CanExecuteRoutedEventArgs e)
         {
-            e.CanExecute = ApplyButton.IsEnabled;
+            e.CanExecute = _applyEnabled;
         }
 
         /// <summary>
@@ -141,7 +143,9 @@ namespace IxriNo.Visuals.Handler
             // Disable controls
             TextBoxName.IsReadOnly = isReadOnly;
             ButtonSave.IsEnabled = !isReadOnly;
+            _applyEnabled = !isReadOnly;
             ApplyButton.IsEnabled = !isReadOnly;
+            CommandManager.InvalidateRequerySuggested();
         }
 
         private void TranslateControls()
