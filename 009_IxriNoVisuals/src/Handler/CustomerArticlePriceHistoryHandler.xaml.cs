@@ -115,8 +115,7 @@ namespace IxriNo.Visuals.Handler
                 cmd.Parameters.Add(database.CreateParameter("@customerHashcode", _customer.Hashcode));
                 cmd.Parameters.Add(database.CreateParameter("@articleSummaryHashcode", _article.Hashcode));
 
-                IDataReader reader = cmd.ExecuteReader();
-
+                using (IDataReader reader = cmd.ExecuteReader())
                 while (reader.Read())
                 {
                     ViewModelCustomerArticlePriceHistory viewModel = new ViewModelCustomerArticlePriceHistory();
