@@ -104,6 +104,7 @@ namespace IxriNo.Visuals.Handler
             DeviceCheckProtocol = new DataWarehouse.Models.Storable.DeviceCheckProtocol();
             DeviceCheckProtocol.DeviceCheckArticles = deviceCheckArticles.ToList();
             DeviceCheckProtocol.DateTimeStart = DateTime.Now;
+            DeviceCheckProtocol.ProcessHashcode = processHashcode;
 
             _editMode = EditMode.NEW;
 
