@@ -409,7 +409,10 @@ namespace IxriNo.Visuals.Handler
                             // conflict with an existing file. Declining aborts the save.
                             string message = _dataCollection.Configuration.TranslationCollection.GetTranslation("GridOverwrite") + "?";
                             if (IxriNo.Visuals.Controller.PopupControls.OkCancelDialogue(this, _dataCollection.Configuration, ex.Message + "\n\n" + message, message) == MessageBoxResult.OK)
+                            {
+                                TextBoxFilePath.Text = Path.Combine(Path.GetDirectoryName(TextBoxFilePath.Text), TextBoxName.Text);
                                 File.Copy(_sourceFilePath, TextBoxFilePath.Text, true);
+                            }
                             else
                                 return false;
                         }
