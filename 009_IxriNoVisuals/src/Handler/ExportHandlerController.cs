@@ -258,7 +258,11 @@ namespace IxriNo.Visuals.Handler
 
                 // exportedFilePath is passed both in and out. The out value replaces it after the
                 // call.
+                // The splash screen is hidden while the export dialog may be open, so it cannot
+                // sit over it.
+                IxriNo.Visuals.Resources.SplashScreenFactory.StopSplashScreen();
                 ShowPdfHandler(owner, dataCollection, printPdfIndex, enablePrintOverride, tabManager, tabIdToRefresh, showOptions, listExportables, exportedFilePath, exportType, exportPdfType, out exportedFilePath, includingAttachments);
+                IxriNo.Visuals.Resources.SplashScreenFactory.ShowSplashScreen(SplashScreenFactory.SplashScreenType.LoadingIndicator);
 
 
 
@@ -416,8 +420,12 @@ namespace IxriNo.Visuals.Handler
             else if (process != null && !string.IsNullOrEmpty(email))
             {
                 // With options shown, the user may cancel. The path is then the process
-                // Identifier, not a real file, yet it is still attached.
+                // Identifier, not a real file, and nothing is sent.
                 var path = ExportHandlerController.ExportPdfPrint(owner, dataCollection, new List<IxriNo.DataWarehouse.Models.Storable.Process>() { process }, 0, enablePrintOverride, tabManager, tabIdToRefresh);
+                if (string.IsNullOrEmpty(path) || !System.IO.File.Exists(path))
+                {
+                    return mapiError;
+                }
 
                 var mapi = new DataWarehouse.Controller.MAPI();
                 mapi.AddAttachment(path);
