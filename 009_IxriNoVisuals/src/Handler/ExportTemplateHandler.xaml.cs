@@ -27,6 +27,11 @@ namespace IxriNo.Visuals.Handler
         /// </summary>
         private DataCollection _dataCollection;
 
+        /// <summary>
+        /// True when Save closes the window, so no close question is asked.
+        /// </summary>
+        private bool _saved;
+
 
         #endregion
 
@@ -110,6 +115,7 @@ namespace IxriNo.Visuals.Handler
                 // Save does not validate, so an empty name is returned as an empty string, not
                 // null.
                 SavedName = TextBoxName.Text;
+                _saved = true;
                 Close();
             }
             catch (Exception ex)
@@ -191,9 +197,8 @@ namespace IxriNo.Visuals.Handler
         {
             try
             {
-                // Unlike the warehouse dialog, there is no "already saved" check, so the question
-                // also appears after Save or Cancel, which both close the window.
-                if (ButtonSave.IsEnabled && DataCollection.CurrentInstance.CurrentUser.ShowSaveQuestionOnClosing)
+                // As in the warehouse dialog, the question does not appear after Save.
+                if (!_saved && ButtonSave.IsEnabled && DataCollection.CurrentInstance.CurrentUser.ShowSaveQuestionOnClosing)
                 {
                     var result = PopupControls.YesNoCancelDialogue(this,
                             _dataCollection.Configuration,
@@ -206,8 +211,8 @@ namespace IxriNo.Visuals.Handler
 
                         if (IsValid(ref errorMessage))
                         {
-                            // Only this path validates. Answering Yes after Cancel or Save
-                            // overwrites SavedName with the current text.
+                            // Only this path validates. Answering Yes after Cancel sets
+                            // SavedName to the current text.
                             SavedName = TextBoxName.Text;
                         }
                         else
