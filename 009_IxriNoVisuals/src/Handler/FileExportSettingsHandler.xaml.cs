@@ -357,6 +357,12 @@ public partial class FileExportSettingsHandler : Window
     private void EnableUIForOwnerType(OwnerType ownerType)
     {
         EnableUi(true);
+        LabelDefaultPath.IsEnabled = !IsReadOnly;
+        TextBoxDefaultPath.IsEnabled = true;
+        LabelSuppressFileSaveDialog.IsEnabled = !IsReadOnly;
+        CheckBoxSuppressFileSaveDialog.IsEnabled = !IsReadOnly;
+        LabelOpenFileAfterExport.IsEnabled = !IsReadOnly;
+        CheckBoxOpenFileAfterExport.IsEnabled = !IsReadOnly;
         if (ownerType == null || ownerType == OwnerType.Undefined)
         {
             ButtonHelpDefaultNamePattern.IsEnabled = false;
