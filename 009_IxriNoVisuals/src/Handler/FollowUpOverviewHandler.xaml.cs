@@ -452,12 +452,10 @@ namespace IxriNo.Visuals.Handler
 
                     FollowUpController.RemovePositionConnections(this._dataCollection, process, CurrentStorable);
 
-                    // Only the first connection whose Node1 is this process is marked deleted. The
-                    // search does not check that Node2 is the current process. If the loaded
-                    // network holds another connection starting at this process, that one may be
-                    // marked instead.
+                    // Only the first connection whose Node1 is this process and whose Node2 is the
+                    // current process is marked deleted.
                     var nodeConnection = this._networkStorer.NodeNetwork.NodeConnections
-                                             .FirstOrDefault(nc => nc.Node1 == process);
+                                             .FirstOrDefault(nc => nc.Node1 == process && nc.Node2 == CurrentStorable);
 
                     if (nodeConnection != null)
                     {
@@ -579,10 +577,9 @@ namespace IxriNo.Visuals.Handler
                     FollowUpController.RemovePositionConnections(this._dataCollection, CurrentStorable, process);
 
                     // Mirrors the preceding case. Only the first connection whose Node2 is this
-                    // process is marked deleted, and Node1 is not checked against the current
-                    // process.
+                    // process and whose Node1 is the current process is marked deleted.
                     var nodeConnection = this._networkStorer.NodeNetwork.NodeConnections
-                                             .FirstOrDefault(nc => nc.Node2 == process);
+                                             .FirstOrDefault(nc => nc.Node2 == process && nc.Node1 == CurrentStorable);
 
                     if (nodeConnection != null)
                     {
