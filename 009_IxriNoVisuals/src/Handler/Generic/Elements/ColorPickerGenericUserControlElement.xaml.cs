@@ -27,9 +27,14 @@ namespace IxriNo.Visuals.Handler.Generic.Elements
         public string Value { get => ColorPicker.SelectedColor.HasValue ? IxriNo.DataWarehouse.Controller.Extensions.ToHexString(ColorPicker.SelectedColor.Value) : null; 
             set
             {
+                if (value == null)
+                {
+                    this.ColorPicker.SelectedColor = null;
+                    return;
+                }
                 try
                 {
-                    // Any value FromHtml cannot parse, including null, falls into the catch.
+                    // Any value FromHtml cannot parse falls into the catch.
                     var mediaColor = ColorTranslator.FromHtml(value).ToMediaColor();
                     this.ColorPicker.SelectedColor = mediaColor;
 
