@@ -70,7 +70,7 @@ namespace IxriNo.Visuals.Handler.Generic.Elements
             }
             set
             {
-                this.TextBox.Text = value?.ToString("N2");
+                this.TextBox.Text = value?.ToString("N5");
                 
             }
         }
