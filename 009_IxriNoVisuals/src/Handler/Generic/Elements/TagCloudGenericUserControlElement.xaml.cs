@@ -89,6 +89,8 @@ namespace IxriNo.Visuals.Handler.Generic.Elements
         public void Save(object target)
         {
             var settingsReminderSettings = DataCollection.SettingsReminderSettings[((IStorableBase)target).Hashcode];
+            if (settingsReminderSettings == null)
+                return;
             settingsReminderSettings.HasChanged = true;
             settingsReminderSettings.IsActive = TagCloud.AlreadySelected.Count > 0;
             settingsReminderSettings.PersonUserHashcodes.Clear();
