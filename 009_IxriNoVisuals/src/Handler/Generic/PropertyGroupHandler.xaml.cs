@@ -37,7 +37,7 @@ namespace IxriNo.Visuals.Handler.Generic
         /// </summary>
         public void HandleCommandBindings()
         {
-            CommandBinding cbSave = new CommandBinding(CommandSave, ButtonSave_Click);
+            CommandBinding cbSave = new CommandBinding(CommandSave, ButtonSave_Click, (s, e) => e.CanExecute = !IsReadOnly);
             this.CommandBindings.Add(cbSave);
             this.ButtonSave.Command = CommandSave;
 
