@@ -355,10 +355,13 @@ namespace IxriNo.Visuals.Handler.Generic
                 GridPersonVariation.Visibility = Visibility.Collapsed;
                 _ownerTypeTypeRequired = false;
                 
-                // A process owner clears any earlier article type to -1. Save only writes
-                // OwnerTypeType again when a ProcessType is picked, and picking one is optional
-                // here because _ownerTypeTypeRequired is false.
-                Property.OwnerTypeType = -1;
+                // Picking a process owner after initialization clears any earlier article type to
+                // -1. Save only writes OwnerTypeType again when a ProcessType is picked, and
+                // picking one is optional here because _ownerTypeTypeRequired is false.
+                if (_isInitialized)
+                {
+                    Property.OwnerTypeType = -1;
+                }
                 
                 ComboBoxOwnerTypeType.ItemsSource= StaticTranslatableEnumCollection<ProcessType>.GetObjects();
             }
@@ -395,6 +398,17 @@ namespace IxriNo.Visuals.Handler.Generic
                     && ComboBoxPersonVariation.Items.Contains(property.PersonVariation))
                 {
                     ComboBoxPersonVariation.SelectedItem = property.PersonVariation;
+                }
+            }
+            else if (ownerType == OwnerType.Process)
+            {
+                foreach (object item in ComboBoxOwnerTypeType.Items)
+                {
+                    if (item is ProcessType processType && processType.NumericValue == property.OwnerTypeType)
+                    {
+                        ComboBoxOwnerTypeType.SelectedItem = item;
+                        break;
+                    }
                 }
             }
         }
