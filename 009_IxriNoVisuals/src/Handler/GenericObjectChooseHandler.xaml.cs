@@ -19,7 +19,7 @@ namespace IxriNo.Visuals.Handler
 
         /// <summary>
         /// Set before Save() runs, so Saved already reads true inside a subclass's Save override
-        /// and stays true even if Save throws.
+        /// and is reset to false if Save throws.
         /// </summary>
         private bool _saved = false;
         /// <summary>
@@ -171,10 +171,18 @@ namespace IxriNo.Visuals.Handler
                 if (DataGrid.SelectedItem != null)
                 {
                     _saved = true;
-                    Save();
+                    try
+                    {
+                        Save();
+                    }
+                    catch
+                    {
+                        _saved = false;
+                        throw;
+                    }
                     // Close is reached only after Save has returned without throwing. An exception
-                    // inside Save is logged and leaves the window open, but Saved is already true
-                    // by then.
+                    // inside Save is logged and leaves the window open, and Saved reads false
+                    // then.
                     Close();
                 }
                 else
