@@ -301,6 +301,7 @@ namespace IxriNo.Visuals.Handler
                 if (_editMode == EditMode.New)
                 {
                     _dataCollection.Holidays.Add(_holiday);
+                    _editMode = EditMode.Edit;
                 }
                 else
                 {
