@@ -143,6 +143,7 @@ namespace IxriNo.Visuals.Handler
       }
       catch (Exception ex)
       {
+        PopupControls.ShowValidationErrorPopup(this, _dataCollection, ex.Message, false, 0, 0);
         ExceptionLogExtensions.Log(ex, null);
       }
     }
@@ -159,7 +160,12 @@ namespace IxriNo.Visuals.Handler
         {
           // Parse reads the _info field, so a pack file must have been chosen with the browse
           // button; typing a path into the text box is not enough.
-          Parse(_info);
+          string packKey = _info.FullName + "|" + TextID.Text;
+          if (packKey != _storedPack)
+          {
+            Parse(_info);
+            _storedPack = packKey;
+          }
           saved = true;
         }
         else
@@ -223,6 +229,7 @@ namespace IxriNo.Visuals.Handler
       }
       catch (Exception ex)
       {
+        PopupControls.ShowValidationErrorPopup(this, _dataCollection, ex.Message, false, 0, 0);
         ExceptionLogExtensions.Log(ex, null);
       }
     }
@@ -267,6 +274,7 @@ namespace IxriNo.Visuals.Handler
     private LanguageItem _langPack;
     private TranslationCollection _translationCollection;
     private FileInfo _info;
+    private string _storedPack;
     private bool _saved;
     private EditMode _editMode;
     private ControlTranslator _controlTranslator;
