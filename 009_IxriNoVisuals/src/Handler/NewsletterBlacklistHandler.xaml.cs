@@ -332,9 +332,11 @@ namespace IxriNo.Visuals.Handler
                         switch (result)
                         {
                             case MessageBoxResult.Yes:
+                                e.Cancel = true;
                                 if (Save())
                                 {
                                     _saved = true;
+                                    e.Cancel = false;
                                 }
                                 else
                                 {
