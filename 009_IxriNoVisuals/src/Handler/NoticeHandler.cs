@@ -369,6 +369,18 @@ namespace IxriNo.Visuals.Handler
             e.CanExecute = !_readOnly && UserRightsController.ProoveUserRight(_dataCollection.Configuration, _dataCollection.CurrentUser.CombinedRightsBitMask, UserRightContainer.NoticeCategory, "EDIT");
         }
 
+        private void CanSaveNoticeCategory(object sender, CanExecuteRoutedEventArgs e)
+        {
+            if (SimpleRessourceCategory.EditMode == EditMode.New)
+            {
+                CanCreateNoticeCategory(sender, e);
+            }
+            else
+            {
+                CanEditNoticeCategory(sender, e);
+            }
+        }
+
         private void CanDeleteNoticeCategory(object sender, CanExecuteRoutedEventArgs e)
         {
             e.CanExecute = !_readOnly && UserRightsController.ProoveUserRight(_dataCollection.Configuration, _dataCollection.CurrentUser.CombinedRightsBitMask, UserRightContainer.NoticeCategory, "DELETE");
@@ -391,7 +403,7 @@ namespace IxriNo.Visuals.Handler
             SimpleRessourceCategory.ButtonEdit.Command = CommandEditCategory;
 
             //Save
-            CommandBinding commandSaveClient = new CommandBinding(CommandSaveCategory, ButtonSaveCategory_Click, CanCreateNoticeCategory);
+            CommandBinding commandSaveClient = new CommandBinding(CommandSaveCategory, ButtonSaveCategory_Click, CanSaveNoticeCategory);
             CommandBindings.Add(commandSaveClient);
             SimpleRessourceCategory.ButtonSave.Command = CommandSaveCategory;
 
