@@ -335,9 +335,8 @@ namespace IxriNo.Visuals.Handler
                         newPosition.SourcePositionHashcode = currentPosition.Hashcode;
                         newPosition.ProcessHashcode = newOrder.Hashcode;
                         newPosition.ChargedAmount = orderModification.SelectedQuantity;
-                        // Because the amount was overwritten above, this records the amount after
-                        // the change, not ChargedAmountBefore.
-                        newPosition.ChargedAmountBefore = currentPosition.ChargedAmount;
+                        // Records the amount the order line had before the change.
+                        newPosition.ChargedAmountBefore = orderModification.Content.ChargedAmountBefore;
 
                         newOrder.Positions.Add(newPosition);
                     }
