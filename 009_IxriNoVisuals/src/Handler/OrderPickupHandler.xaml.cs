@@ -141,6 +141,7 @@ namespace IxriNo.Visuals.Handler
         {
             try
             {
+                Saved = true;
                 Close();
             }
             catch (Exception ex)
