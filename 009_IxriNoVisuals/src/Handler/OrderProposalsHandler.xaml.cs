@@ -147,7 +147,7 @@ namespace IxriNo.Visuals.Handler
             try
             {
                 // Only a successful order closes the dialog. If an exception is thrown, the dialog
-                // stays open and the loading indicator is never stopped here.
+                // stays open, the loading indicator is stopped and the error message is shown.
                 SplashScreenFactory.ShowSplashScreen(SplashScreenFactory.SplashScreenType.LoadingIndicator);
                 CreateOrder();
                 SplashScreenFactory.StopSplashScreen();
@@ -156,6 +156,8 @@ namespace IxriNo.Visuals.Handler
             catch (Exception exception)
             {
                 exception.Log();
+                SplashScreenFactory.StopSplashScreen();
+                PopupControls.ErrorDialogue(this, _dataCollection.Configuration, exception.Message);
             }
         }
 
