@@ -31,6 +31,7 @@ namespace IxriNo.Visuals.Handler
         private EditMode _editMode;
         private string _textBoxWorkingTimeModelPlaceholder;
         private WorkingTimeModelTemplate _currentWorkingTimeModel;
+        private WorkingTimeModelTemplate _replacedWorkingTimeModel;
         private bool _isReadOnly;
         private DataCollection _dataCollection;
 
@@ -170,6 +171,24 @@ namespace IxriNo.Visuals.Handler
                     if (this.CurrentWorkingTimeModel == null)
                     {
                         this.CurrentWorkingTimeModel = new WorkingTimeModelTemplate();
+                        this.CurrentWorkingTimeModel.WagePerHour = contract.WagePerHour;
+                        this.CurrentWorkingTimeModel.VacationDays = contract.VacationDays;
+                        this.CurrentWorkingTimeModel.TargetRatePaidTime = (decimal)contract.TargetRatePaidTime;
+                        decimal fallbackHours = contract.HoursPerDay;
+                        if (contract.WorkOnMonday)
+                            this.CurrentWorkingTimeModel.WorkHoursMonday = fallbackHours;
+                        if (contract.WorkOnTuesday)
+                            this.CurrentWorkingTimeModel.WorkHoursTuesday = fallbackHours;
+                        if (contract.WorkOnWednesday)
+                            this.CurrentWorkingTimeModel.WorkHoursWednesday = fallbackHours;
+                        if (contract.WorkOnThursday)
+                            this.CurrentWorkingTimeModel.WorkHoursThursday = fallbackHours;
+                        if (contract.WorkOnFriday)
+                            this.CurrentWorkingTimeModel.WorkHoursFriday = fallbackHours;
+                        if (contract.WorkOnSaturday)
+                            this.CurrentWorkingTimeModel.WorkHoursSaturday = fallbackHours;
+                        if (contract.WorkOnSunday)
+                            this.CurrentWorkingTimeModel.WorkHoursSunday = fallbackHours;
                     }
                 }
             }
@@ -264,13 +283,13 @@ namespace IxriNo.Visuals.Handler
 
                 if (handler.Saved)
                 {
-                    // The current model's stored record is removed before the chosen one is copied
-                    // in. The call is not awaited, so the dialog carries on while it runs.
-                    var removeAsync = this._modelClient.DeleteAsync(_currentWorkingTimeModel.Hashcode).ConfigureAwait(false);
+                    // The current model is remembered when it is the one linked to the contract.
+                    // Save removes its stored record once the chosen copy has been created.
+                    if (_currentWorkingTimeModel.Hashcode == this.Contract.WorkingTimeModelHashcode)
+                        this._replacedWorkingTimeModel = _currentWorkingTimeModel;
                     CurrentWorkingTimeModel = new WorkingTimeModelTemplate();
-                    // Clearing the hashcode makes it differ from the new template's, so the next
-                    // Save creates a fresh model instead of updating the removed one.
-                    this.Contract.WorkingTimeModelHashcode = null;
+                    // The contract keeps its link until Save. A chosen copy of another template has a
+                    // different hashcode, so the next Save creates a fresh model.
 
                     WorkingTimeModelTemplate model = new WorkingTimeModelTemplate();
                     // The template is cloned so that edits in this dialog change the copy, not the
@@ -551,6 +570,11 @@ namespace IxriNo.Visuals.Handler
                             // The contract points to the server-created model from now on, so the
                             // next Apply takes the update branch.
                             this.Contract.WorkingTimeModelHashcode = result.Hashcode;
+                            if (this._replacedWorkingTimeModel != null)
+                            {
+                                await _modelClient.DeleteAsync(this._replacedWorkingTimeModel.Hashcode);
+                                this._replacedWorkingTimeModel = null;
+                            }
                         }
                         else
                         {
@@ -601,6 +625,7 @@ namespace IxriNo.Visuals.Handler
                     DataWarehouse.Controller.StoringProcessor.HandleStorable(this.Contract);
 
                     DataWarehouse.Controller.HistoryHandlerController.CreateHistoryCreated(this._dataCollection, HistoryParticipatorType.Contract, this.Contract);
+                    this._editMode = EditMode.EDIT;
                 }
                 else
                 {
@@ -747,13 +772,13 @@ namespace IxriNo.Visuals.Handler
 
                     if (result == MessageBoxResult.Yes)
                     {
+                        // The close is cancelled before the await and done again once the save
+                        // succeeded; it is queued, since Save may finish while this handler runs.
+                        e.Cancel = true;
                         if (await this.Save())
                         {
                             Saved = true;
-                        }
-                        else
-                        {
-                            e.Cancel = true;
+                            this.Dispatcher.BeginInvoke(new Action(this.Close));
                         }
                     }
                     else if (result == MessageBoxResult.Cancel)
