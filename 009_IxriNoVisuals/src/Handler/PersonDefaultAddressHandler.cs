@@ -310,6 +310,11 @@ namespace IxriNo.Visuals.Handler
         {
             try
             {
+                if (IsReadOnly)
+                {
+                    return;
+                }
+
                 string errorMessage = null;
 
                 if (IsValid(ref errorMessage))
@@ -346,6 +351,11 @@ namespace IxriNo.Visuals.Handler
         {
             try
             {
+                if (IsReadOnly)
+                {
+                    return;
+                }
+
                 string errorMessage = string.Empty;
 
                 if (IsValid(ref errorMessage))
