@@ -146,6 +146,8 @@ namespace IxriNo.Visuals.Handler
             ComboBoxReminderShipping.IsEnabled = !isReadOnly;
             ComboBoxReminderShippingReturn.IsEnabled = !isReadOnly;
             ComboBoxReminderTerms.IsEnabled = !isReadOnly;
+            ComboBoxDefaultRentalScale.IsEnabled = !isReadOnly;
+            ComboBoxInsuredForTransportation.IsEnabled = !isReadOnly;
             // Blocking the customer is a check box, so it is disabled to keep its state from being
             // toggled.
             CheckBoxBlockCustomer.IsEnabled = !isReadOnly;
