@@ -158,8 +158,8 @@ namespace IxriNo.Visuals.Handler
         public bool IsReadOnly { get; private set; }
 
         /// <summary>
-        /// Only the name box and the Save button are locked here. A disabled Save also switches off
-        /// the unsaved-changes prompt in Window_Closing.
+        /// Only the name box and the Save and Apply buttons are locked here; Apply stays off in add
+        /// mode. A disabled Save also switches off the unsaved-changes prompt in Window_Closing.
         /// </summary>
         public void EnableReadOnlyForm(bool isReadOnly, string readOnlyMessage = null)
         {
@@ -180,6 +180,7 @@ namespace IxriNo.Visuals.Handler
             TextBoxName.IsReadOnly = isReadOnly;
 
             ButtonSave.IsEnabled = !isReadOnly;
+            ApplyButton.IsEnabled = !isReadOnly && _editMode == EditMode.Edit;
         }
 
         #endregion methods
