@@ -107,7 +107,7 @@ namespace IxriNo.Visuals.Handler
 
         private void HandleCommandBindings()
         {
-            CommandBinding CommandBindingSave = new CommandBinding(CommandSave, CommandSave_Executed);
+            CommandBinding CommandBindingSave = new CommandBinding(CommandSave, CommandSave_Executed, (s, args) => args.CanExecute = !IsReadOnly);
             this.CommandBindings.Add(CommandBindingSave);
             ButtonSave.Command = CommandSave as RoutedCommand;
 
@@ -319,8 +319,10 @@ namespace IxriNo.Visuals.Handler
                                 string errorMessage = null;
                                 if (Validate(ref errorMessage))
                                 {
+                                    e.Cancel = true;
                                     Save();
                                     Saved = true;
+                                    e.Cancel = false;
                                 }
                                 else
                                 {
