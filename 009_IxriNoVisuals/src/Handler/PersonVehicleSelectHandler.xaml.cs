@@ -259,11 +259,13 @@ namespace IxriNo.Visuals.Handler
 						string errorMessage = null;
 						if (this.Validate(ref errorMessage))
 						{
-							// Unlike the Save command, this path does not check CanSave, so it can
-							// take a selection of zero or several rows; DataGrid.SelectedItem then
-							// gives the first selected row or null.
-							this.Save();
-                            this.Saved = true;
+							// As with CanSave, a vehicle is taken only when exactly one row is
+							// selected; otherwise the window closes without a choice.
+							if (this.PersonVehicleUserControl.DataGrid.SelectedItems.Count == 1)
+							{
+								this.Save();
+								this.Saved = true;
+							}
 						}
 						else
 						{
