@@ -129,6 +129,11 @@ public partial class PopupYesNoCancelHandler
     {
         try
         {
+            if (!ButtonYes.IsEnabled)
+            {
+                return;
+            }
+
             Yes = true;
             No = false;
             Cancel = false;
