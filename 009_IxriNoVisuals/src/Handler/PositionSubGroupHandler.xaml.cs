@@ -164,7 +164,7 @@ namespace IxriNo.Visuals.Handler
         public void HandleCommandBindings()
         {
             // Save
-            CommandBinding BindingCommandSave = new CommandBinding(CommandSave, ButtonSave_Click);
+            CommandBinding BindingCommandSave = new CommandBinding(CommandSave, ButtonSave_Click, CanSave);
             this.CommandBindings.Add(BindingCommandSave);
             ButtonSave.Command = CommandSave;
             // Cancel
@@ -182,6 +182,11 @@ namespace IxriNo.Visuals.Handler
             Auxiliaries.AddKeyGesture(this, Key.Return, ModifierKeys.Control, CommandSave);
             // Cancel form via Esc
             Auxiliaries.AddKeyGesture(this, Key.Escape, ModifierKeys.None, CommandCancel);
+        }
+
+        private void CanSave(object sender, CanExecuteRoutedEventArgs e)
+        {
+            e.CanExecute = !IsReadOnly;
         }
 
         private void CanApply(object sender, CanExecuteRoutedEventArgs e)
