@@ -146,14 +146,16 @@ namespace IxriNo.Visuals.Handler
         }
 
         /// <summary>
-        /// Close runs whether or not Save succeeded, because Save catches its own exceptions.
+        /// Close runs only when Save reports success. Save catches its own exceptions.
         /// </summary>
         private void CommandSave_Executed(object sender, ExecutedRoutedEventArgs e)
         {
             try
             {
-                Save();
-                Close();
+                if (Save())
+                {
+                    Close();
+                }
             }
             catch (Exception exception)
             {
