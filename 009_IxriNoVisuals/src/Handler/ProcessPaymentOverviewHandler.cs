@@ -35,6 +35,7 @@ namespace Ixrino.Visuals.Handler
         /// runs, so closing without saving leaves them unstored.
         /// </summary>
         List<IStorableBase> _storablesToSave = new List<IStorableBase>();
+        bool _changedAfterSave = false;
 
         public bool Saved { get; private set; } = false;
 
@@ -194,6 +195,7 @@ namespace Ixrino.Visuals.Handler
 
                     // A null result is allowed here; Save skips null entries.
                     _storablesToSave.Add(BookEntryPaymentCalculator.CreateBookEntryForProcessPayment(_dataCollection, currentProcessPaymentHandler.ProcessPayment));
+                    _changedAfterSave = true;
                     RefreshDataGrid(_process);
                 }
             }
@@ -230,6 +232,7 @@ namespace Ixrino.Visuals.Handler
                         currentProcessPaymentHandler.ProcessPayment.LastModifiedByHashcode = _dataCollection.CurrentUser.Hashcode;
                         _storablesToSave.Add(BookEntryPaymentCalculator.EditBookEntryForProcessPayment(_dataCollection, currentProcessPaymentHandler.ProcessPayment));
                     }
+                    _changedAfterSave = true;
                     RefreshDataGrid(_process);
                 }
 
@@ -264,6 +267,18 @@ namespace Ixrino.Visuals.Handler
                                 _storablesToSave.Add(connectedBookEntry); // muss auf IsDeleted geprüft werden, da sonst zuerst änderungen vorgenommen und direkt gelöscht werden
                             }
                         }
+                        else
+                        {
+                            // The book entry of a payment added here is stored when it is made
+                            // and stays in _storablesToSave, so flagging it deleted lets Save
+                            // delete it.
+                            var newBookEntry = _dataCollection.BookEntries[processPaymentToRemove.BookEntryHashcode];
+                            if (newBookEntry != null)
+                            {
+                                newBookEntry.IsDeleted = true;
+                            }
+                        }
+                        _changedAfterSave = true;
                         RefreshDataGrid(_process);
                     }
                 }
@@ -280,6 +295,7 @@ namespace Ixrino.Visuals.Handler
                 if (Save())
                 {
                     this.Saved = true;
+                    this._changedAfterSave = false;
                     this.Close();
                 }
             }
@@ -435,10 +451,11 @@ namespace Ixrino.Visuals.Handler
             try
             {
                 // Apply stores without closing; Saved is set so closing afterwards does not ask
-                // again.
+                // again unless payments change after it.
                 if (this.Save())
                 {
                     this.Saved = true;
+                    this._changedAfterSave = false;
                 }
             }
             catch (Exception ex)
@@ -518,17 +535,25 @@ namespace Ixrino.Visuals.Handler
             {
                 // Asks only for an editable, unarchived process not saved yet and only if the user
                 // wants the prompt; No closes without saving, Cancel keeps the window open.
-                if (CommandSave.CanExecute(null, null) && CommandApply.CanExecute(null, null) && DataCollection.CurrentInstance.CurrentUser.ShowSaveQuestionOnClosing && !this.Saved && this._process != null && !this._process.IsArchived)
+                if (CommandSave.CanExecute(null, null) && CommandApply.CanExecute(null, null) && DataCollection.CurrentInstance.CurrentUser.ShowSaveQuestionOnClosing && (!this.Saved || this._changedAfterSave) && this._process != null && !this._process.IsArchived)
                 {
                     var result = PopupControls.YesNoCancelDialogue(this, _dataCollection.Configuration, _dataCollection.Configuration.TranslationCollection.GetTranslation("QuestionCloseAndSave"), _dataCollection.Configuration.TranslationCollection.GetTranslation("HeadlineCloseAndSave"));
                     if (result == MessageBoxResult.Yes)
                     {
-                        if (Save())
+                        try
                         {
-                            Saved = true;
+                            if (Save())
+                            {
+                                Saved = true;
+                            }
+                            else
+                            {
+                                e.Cancel = true;
+                            }
                         }
-                        else
+                        catch (Exception saveEx)
                         {
+                            saveEx.Log();
                             e.Cancel = true;
                         }
                     }
