@@ -403,9 +403,9 @@ namespace IxriNo.Visuals.Handler
                         _dataCollection.ProcessProjects.AddUnique(CurrentStorable);
                         StoringProcessor.HandleStorable(CurrentStorable);
 
-                        // Saved is set even though only the General tab was stored, so closing
-                        // afterwards skips the save question in Window_Closing.
-                        Saved = true;
+                        // Saved stays false because only the General tab was stored, so closing
+                        // afterwards still asks the save question in Window_Closing.
+                        Saved = false;
                     }
                 }
             }
