@@ -494,7 +494,7 @@ namespace IxriNo.Visuals.Handler
                 // quantity was left over after the listed positions.
                 if(!found || (found  && countLeft != 0)) 
                 {
-                   found = SearchScanCodeAndAddProcess(scanCode, ref countLeft);
+                   found = SearchScanCodeAndAddProcess(scanCode, ref countLeft) || found;
                 }
                 if (_dataCollection.Configuration.PlaySounds)
                 {
@@ -549,10 +549,9 @@ namespace IxriNo.Visuals.Handler
             foreach (ArticleDeliveryStatusHelper adsh in _articleStatusList)
             {
                 
-                // found is overwritten on every pass, so the result reflects the last position
-                // tried. A match only selects its process and position when it used up the whole
-                // count.
-                found = this.RetrieveQuantity(adsh, ref countLeft, scanCode);
+                // found stays true once any position tried has matched. A match only selects its
+                // process and position when it used up the whole count.
+                found = this.RetrieveQuantity(adsh, ref countLeft, scanCode) || found;
                 if (found && countLeft == 0)
                 {
                     ListViewProcesses.SelectedItem = _allSourceProcesses.FirstOrDefault(p => p.RootProcessHashcode == adsh.RootProcessHashcode);
