@@ -174,7 +174,7 @@ namespace IxriNo.Visuals.Handler
                             {
                                 IsStored = true,
                                 IsLoaded = true,
-                                Hashcode = preparingArticleDeliveryStatusHelpers[0].PreparingArticleDeliveryStatusHelperSessionHashcode,
+                                Hashcode = preparingArticleDeliveryStatusHelpers.First(p => p.PreparingArticleDeliveryStatusHelperSessionHashcode != _currentSession.Hashcode).PreparingArticleDeliveryStatusHelperSessionHashcode,
                                 MergedIntoSessionHashcode = _currentSession.Hashcode
                             };
                             mergeSource.PreparingArticleDeliveryStatusHelper = _dataCollection.GenericStorableController.LoadAll<PreparingArticleDeliveryStatusHelper>(LoadingOptions.Default, null, $"PreparingArticleDeliveryStatusHelperSessionHashcode = '{mergeSource.Hashcode?.Replace("'", "''")}'");
@@ -266,8 +266,7 @@ namespace IxriNo.Visuals.Handler
                     {
                         if (!status.Position.IsHelperPosition)
                         {
-                            // Falls back to the source position when no root is set, so the lookup
-                            // below always has a key for mass rows.
+                            // Falls back to the source position when no root is set.
                             if (string.IsNullOrEmpty(status.RootPositionHashcode))
                             {
                                 status.RootPositionHashcode = status.SourcePositionHashcode;
@@ -314,7 +313,7 @@ namespace IxriNo.Visuals.Handler
                             }
                             else
                             {
-                                var preparingArticleDeliveryStatusHelper = _currentSession.PreparingArticleDeliveryStatusHelper.FirstOrDefault(p => !p.IsInstanceArticle && p.SourcePositionHashcode == status.RootPositionHashcode);
+                                var preparingArticleDeliveryStatusHelper = _currentSession.PreparingArticleDeliveryStatusHelper.FirstOrDefault(p => !p.IsInstanceArticle && p.SourcePositionHashcode == status.SourcePositionHashcode);
                                 if (preparingArticleDeliveryStatusHelper == null)
                                 {
                                     preparingArticleDeliveryStatusHelper = new PreparingArticleDeliveryStatusHelper
@@ -339,12 +338,11 @@ namespace IxriNo.Visuals.Handler
                                 if (status.WarehouseStoragePlaceArticles != null && status.WarehouseStoragePlaceArticles.Count > 0)
                                 {
                                     // Only the first storage place is compared. The comparison
-                                    // uses TempTargetStoragePlace, but the value assigned is
-                                    // WarehouseStoragePlace.
+                                    // and the value assigned both use TempTargetStoragePlace.
                                     if (preparingArticleDeliveryStatusHelper.TargetWarehouseStoragePlace != status.WarehouseStoragePlaceArticles[0].TempTargetStoragePlace)
                                     {
                                         preparingArticleDeliveryStatusHelper.HasChanged = true;
-                                        preparingArticleDeliveryStatusHelper.TargetWarehouseStoragePlace = status.WarehouseStoragePlaceArticles[0].WarehouseStoragePlace;
+                                        preparingArticleDeliveryStatusHelper.TargetWarehouseStoragePlace = status.WarehouseStoragePlaceArticles[0].TempTargetStoragePlace;
                                     }
                                 }
                             }
