@@ -199,7 +199,7 @@ namespace IxriNo.Visuals.Handler
                 }
                 else
                 {
-                    // This call rebuilds _helpers from the whole Positions list, not only from
+                    // This call rebuilds the helpers of all non-supply positions, not only of
                     // pos.
                     CalculateDiscountForPositions(valueToDiscount);
                 }
@@ -226,11 +226,11 @@ namespace IxriNo.Visuals.Handler
         /// <param name="valueToDiscount">Der Wert der gewährt werden soll.</param>
         private void CalculateDiscountForPositions(decimal valueToDiscount)
         {
-            _helpers = new List<PositionDiscountCalculationHelper>();
+            _helpers.RemoveAll(h => h.Position.PositionType != PositionType.SupplyArticle);
             // Every position is assumed to belong to the process of the first one; its client
             // selects the maximum discount and the price.
             Process process = Positions.FirstOrDefault()?.Process;
-            foreach (Position pos in Positions)
+            foreach (Position pos in Positions.Where(p => p.PositionType != PositionType.SupplyArticle))
             {
                 PositionDiscountCalculationHelper helper = new PositionDiscountCalculationHelper()
                 {
@@ -307,6 +307,7 @@ namespace IxriNo.Visuals.Handler
                 helper.MaxDiscount = 100;
                 helper.MaxDiscountValue = pos.Subtotal;
             }
+            _helpers.Add(helper);
 
             // Applies the cap to the helpers collected so far in _helpers.
             foreach (PositionDiscountCalculationHelper calcHelper in _helpers)
