@@ -375,7 +375,13 @@ namespace IxriNo.Visuals.Handler {
                     if(messageBoxResult == MessageBoxResult.Yes) {
                         string errorMessage = null;
                         if(IsValid(ref errorMessage)) {
-                            Save();
+                            try {
+                                Save();
+                            } catch {
+                                // Closing is cancelled so the unsaved changes are kept.
+                                e.Cancel = true;
+                                throw;
+                            }
                             Saved = true;
 
                         } else {
