@@ -176,6 +176,10 @@ namespace IxriNo.Visuals.Handler
             NumericUpDownDiscountForFlatRates.IsEnabled = !isReadOnly;
 
             ButtonSave.IsEnabled = !isReadOnly;
+            if (isReadOnly || _editMode == EditMode.Edit)
+            {
+                ApplyButton.IsEnabled = !isReadOnly;
+            }
         }
 
 
