@@ -19,6 +19,7 @@ namespace IxriNo.Visuals.Handler
         private EditMode _editMode;
         private RegularCost _regularCost;
         private ControlTranslator _controlTranslator;
+        private bool _canApply = true;
 
         /// <summary>
         /// This is true once any save or apply has succeeded, even if the dialog was then closed
@@ -41,6 +42,7 @@ namespace IxriNo.Visuals.Handler
             };
             // Apply starts disabled for a new entry and only EnableReadOnlyForm(false) turns it
             // on.
+            _canApply = false;
             ApplyButton.IsEnabled = false;
         }
 
@@ -91,7 +93,7 @@ namespace IxriNo.Visuals.Handler
 
         private void CanApply(object sender, CanExecuteRoutedEventArgs e)
         {
-            e.CanExecute = ApplyButton.IsEnabled;
+            e.CanExecute = _canApply;
         }
 
         private void Initialize(DataCollection dataCollection)
@@ -148,6 +150,7 @@ namespace IxriNo.Visuals.Handler
 
             TextBoxCost.IsReadOnly = isReadOnly;
             ButtonSave.IsEnabled = !isReadOnly;
+            _canApply = !isReadOnly;
             ApplyButton.IsEnabled = !isReadOnly;
         }
 
@@ -229,12 +232,13 @@ namespace IxriNo.Visuals.Handler
                 _regularCost.Costs = TextBoxCost.Text.ToDecimal();
                 // The creator is recorded only for a new entry, while the last modifier is updated
                 // on every save.
-                if (_editMode == EditMode.New)
+                bool isNewEntry = _editMode == EditMode.New && !_dataCollection.RegularCosts.Contains(_regularCost);
+                if (isNewEntry)
                     _regularCost.CreatedByHashcode = _dataCollection.CurrentUser.Hashcode;
                 _regularCost.LastModifiedByHashcode = _dataCollection.CurrentUser.Hashcode;
 
                 // An entry that is being edited is not added to the collection again.
-                if (_editMode == EditMode.New)
+                if (isNewEntry)
                     _dataCollection.RegularCosts.Add(_regularCost);
 
                 StoringProcessor.HandleStorable(_regularCost);
