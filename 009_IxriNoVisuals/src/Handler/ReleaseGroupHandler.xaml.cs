@@ -155,7 +155,7 @@ namespace IxriNo.Visuals.Handler
         private void HandleCommandBindings()
         {
             // Save
-            var save = new CommandBinding(CommandSave, ButtonSave_Click);
+            var save = new CommandBinding(CommandSave, ButtonSave_Click, CanSave);
             this.CommandBindings.Add(save);
             ButtonSave.Command = this.CommandSave;
 
@@ -184,6 +184,14 @@ namespace IxriNo.Visuals.Handler
             // Apply is available only while its button is enabled, so EnableReadOnlyForm also
             // turns off Ctrl+S.
             e.CanExecute = ButtonApply.IsEnabled;
+        }
+
+        /// <summary>
+        /// Decides over the availability of the save command
+        /// </summary>
+        private void CanSave(object sender, CanExecuteRoutedEventArgs e)
+        {
+            e.CanExecute = !IsReadOnly;
         }
 
         /// <summary>
@@ -399,6 +407,7 @@ namespace IxriNo.Visuals.Handler
                     //Es soll die Standardbibliothek erweitert werden
 
                     _dataCollection.ReleaseGroups.Add(CurrentStorable);
+                    this.EditMode = EditMode.Edit;
                 }
                 else
                 {
@@ -510,7 +519,7 @@ namespace IxriNo.Visuals.Handler
                 // Saved stays false until a save succeeds, so closing after an Apply does not ask
                 // again. If the user answers Yes and saving fails on validation, the close is
                 // cancelled and the form stays open. No closes without saving.
-                if (DataWarehouse.DataCollection.CurrentInstance.CurrentUser.ShowSaveQuestionOnClosing && !Saved)
+                if (DataWarehouse.DataCollection.CurrentInstance.CurrentUser.ShowSaveQuestionOnClosing && !Saved && !IsReadOnly)
                 {
 
                     MessageBoxResult messageBoxResult = PopupControls.YesNoCancelDialogue(this, _dataCollection.Configuration, _dataCollection.Configuration.TranslationCollection.GetTranslation("QuestionCloseAndSave"), _dataCollection.Configuration.TranslationCollection.GetTranslation("HeadlineCloseAndSave"));
