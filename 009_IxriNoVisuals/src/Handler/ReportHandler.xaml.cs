@@ -33,6 +33,7 @@ namespace IxriNo.Visuals.Handler
         private EditMode _editMode;
         private ControlTranslator _controlTranslator;
         private bool _saved;
+        private bool _closingAfterSave;
 
         public Report CurrentReport => _currentReport;
 
@@ -248,6 +249,7 @@ namespace IxriNo.Visuals.Handler
                     Save(_currentReport);
                     HistoryHandlerController.CreateHistoryCreated(_dataCollection, HistoryParticipatorType.Report,
                         _currentReport);
+                    _editMode = EditMode.Edit;
                     break;
                 case EditMode.Edit:
                     // Edit mode marks the existing report as changed instead of adding it to the
@@ -296,9 +298,10 @@ namespace IxriNo.Visuals.Handler
                 if (IsValid(ref errorMessage))
                 {
                     Save();
-                    // _saved is set before Close so the Closing handler does not ask again about
-                    // unsaved changes.
+                    // _saved and _closingAfterSave are set before Close so the Closing handler does
+                    // not ask again about unsaved changes.
                     _saved = true;
+                    _closingAfterSave = true;
                     // Close is reached only after a successful save; invalid input shows the popup
                     // and keeps the window open.
                     Close();
@@ -330,8 +333,8 @@ namespace IxriNo.Visuals.Handler
                 string errorMessage = null;
                 if (IsValid(ref errorMessage))
                 {
-                    // Apply saves but leaves the window open; in Create mode a second Apply runs
-                    // the Create branch again and adds the same report once more.
+                    // Apply saves but leaves the window open; after the first save the handler
+                    // switches to Edit mode, so a second Apply updates the same report.
                     Save();
                     _saved = true;
                 }
@@ -389,9 +392,9 @@ namespace IxriNo.Visuals.Handler
             try
             {
                 // Only asks when saving is possible (not read-only), the user wants the prompt and
-                // nothing was saved yet; after Apply, _saved stays true, so later edits close
-                // without asking.
-                if (ButtonSave.IsEnabled && DataCollection.CurrentInstance.CurrentUser.ShowSaveQuestionOnClosing && !Saved)
+                // the window is not closing right after Save; after Apply the question still
+                // appears, so later edits are not lost.
+                if (ButtonSave.IsEnabled && DataCollection.CurrentInstance.CurrentUser.ShowSaveQuestionOnClosing && !_closingAfterSave)
                 {
                     var tmpQuestionCloseAndSave = _dataCollection.Configuration.TranslationCollection
                         .GetTranslation("QuestionCloseAndSave");
