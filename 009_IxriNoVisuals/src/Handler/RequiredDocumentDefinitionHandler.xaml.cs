@@ -455,6 +455,7 @@ namespace IxriNo.Visuals.Handler
                 }
                 else if ((OwnerType)ComboBoxOwnerType.SelectedItem == OwnerType.Process)
                 {
+                    ComboBoxDocumentType.IsEnabled = true;
                     ComboBoxTemplates.IsEnabled = true;
                 }
                 else
