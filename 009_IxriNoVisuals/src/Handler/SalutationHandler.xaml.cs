@@ -155,13 +155,13 @@ namespace IxriNo.Visuals.Handler
         private void Save()
         {
             AugmentProductionTypeByForm(ref _currenSalutation);
-            // Apply can run more than once; in Add mode each run adds and enqueues the same
-            // instance again and records another creation entry, because the mode stays Add after
-            // the first save.
+            // Apply can run more than once; after the first save in Add mode the mode switches to
+            // Edit, so later runs update the same instance instead of adding it again.
             if (_editMode == EditMode.Add)
             {
                 Save(_currenSalutation);
                 HistoryHandlerController.CreateHistoryCreated(_dataCollection, HistoryParticipatorType.Salutation, _currenSalutation);
+                _editMode = EditMode.Edit;
             }
             else if (_editMode == EditMode.Edit)
             {
