@@ -347,8 +347,8 @@ namespace IxriNo.Visuals.Handler
 
                     _scheduledTask.Name = TextBoxName.Text;
                     _scheduledTask.IsEnabled = (bool)CheckBoxIsEnabled.IsChecked;
-                    _scheduledTask.SchedulerParameters = _schedulerContexts.Select(p => p.Parameter).ToList();
-                    _scheduledTask.TaskParameters = _taskContexts.Select(p => p.Parameter).ToList();
+                    _scheduledTask.SchedulerParameters = _schedulerContexts.Where(p => p.Property != null).Select(p => p.Parameter).ToList();
+                    _scheduledTask.TaskParameters = _taskContexts.Where(p => p.Property != null).Select(p => p.Parameter).ToList();
                     _scheduledTask.SchedulerType = ((DataWarehouse.Models.SelectionHelper<Type>)ComboBoxScheduler.SelectedItem).Content.ToString();
                     _scheduledTask.TaskType = ((DataWarehouse.Models.SelectionHelper<Type>)ComboBoxTask.SelectedItem).Content.ToString();
                     // PrepareForExecution comes before NextExecution because the next run is
@@ -566,9 +566,11 @@ namespace IxriNo.Visuals.Handler
 
                             if (result == MessageBoxResult.Yes)
                             {
+                                e.Cancel = true;
                                 if (Save())
                                 {
                                     _saved = true;
+                                    e.Cancel = false;
                                 }
                                 else
                                     e.Cancel = true;
