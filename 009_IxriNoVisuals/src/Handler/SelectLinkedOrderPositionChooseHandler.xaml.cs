@@ -208,10 +208,12 @@ namespace IxriNo.Visuals.Handler
                         selectedProcess = ProcessHandlerManager.SelectProcess(this, _dataCollection, process => process.ProcessVariation.In(ProcessVariation.Order,ProcessVariation.Inquiry));
                     }
                 }
-                // Also called when the selection window returns null or no variation matches. In
-                // that case SelectedProcess is cleared, but the text box and grid keep their old
-                // content.
-                ProcessSelected(selectedProcess);
+                // Not called when the selection window returns null or no variation matches. In
+                // that case the current selection, text box and grid are kept.
+                if (selectedProcess != null)
+                {
+                    ProcessSelected(selectedProcess);
+                }
             }
             catch (Exception exception)
             {
@@ -355,6 +357,7 @@ namespace IxriNo.Visuals.Handler
                 if (sourcePosition?.Process != null)
                 {
                     Position newOrderPosition = new Position();
+                    bool targetCreated = false;
                     OrderConnectionController.Connect(_dataCollection, sourcePosition.Process, SelectedProcess);
 
                     if (targetPositions == null)
@@ -378,6 +381,7 @@ namespace IxriNo.Visuals.Handler
                         newOrderPosition = OrderConnectionController.CreateTargetPositionForOrderConnection(_dataCollection, sourcePosition, SelectedProcess);
                         OrderConnectionController.Connect(_dataCollection, sourcePosition, newOrderPosition);
                         createdPositionConnected = true;
+                        targetCreated = true;
                         // The created position is added to the shared ref list. A later source
                         // position with the same ArticleSummary then connects to it instead of
                         // creating a second one.
@@ -388,23 +392,23 @@ namespace IxriNo.Visuals.Handler
                     if (newOrderPosition == null || newOrderPosition.ArticleSummary == null)
                     {
                         newOrderPosition = targetPositions.Where(tp => tp.ArticleSummary == sourcePosition.ArticleSummary).FirstOrDefault();
+                        // It may be a target created for an earlier source position in this save.
+                        targetCreated = !SelectablePositions.Any(sp => sp.IsSelected && sp.Content == newOrderPosition);
                     }
                     // The transfer direction depends on the position type. For SupplyArticle the
                     // price goes from the source into the target; for Article and Service it goes
                     // from the target into the source.
                     if (sourcePosition.PositionType == PositionType.SupplyArticle)
                     {
-                        // createdPositionConnected is shared across the whole save loop. Once any
-                        // source position has created a target, no later source position transfers
-                        // a price.
-                        if (!createdPositionConnected)
+                        // No price is transferred when the target was created in this save.
+                        if (!targetCreated)
                         {
                             OrderConnectionController.TransferOrderPriceToPlanning(sourcePosition, newOrderPosition);
                         }
                     }
                     else if (sourcePosition.PositionType.In(PositionType.Article, PositionType.Service))
                     {
-                        if (!createdPositionConnected)
+                        if (!targetCreated)
                         {
                             OrderConnectionController.TransferOrderPriceToPlanning(newOrderPosition, sourcePosition);
                         }
