@@ -144,7 +144,8 @@ namespace IxriNo.Visuals.Handler
         public void HandleCommandBindings()
         {
             // Speichern
-            CommandBinding CommandBindingSave = new CommandBinding(CommandSave, ButtonSave_Click);
+            CommandBinding CommandBindingSave = new CommandBinding(CommandSave, ButtonSave_Click,
+                delegate (object s, CanExecuteRoutedEventArgs e) { e.CanExecute = !this.IsReadOnly; });
             this.CommandBindings.Add(CommandBindingSave);
             this.ButtonSave.Command = this.CommandSave;
 
@@ -386,6 +387,12 @@ namespace IxriNo.Visuals.Handler
 
                 this.CurrentStorable.LastModifiedByHashcode = this._dataCollection.CurrentUser.Hashcode;
 
+                // Eingebunde Dokumente speichern
+                if (!this.SaveDocuments(this.CurrentStorable))
+                {
+                    return false;
+                }
+
                 // Entscheidet, ob der DataCollection der CurrentStorable hinzugefügt wird, oder es nur markiert wird, dass das CurrentStorable geändert wurde.
                 if (this._editMode == EditMode.New)
                 {
@@ -396,9 +403,6 @@ namespace IxriNo.Visuals.Handler
                 {
                     CurrentStorable.HasChanged = true;
                 }
-
-                // Eingebunde Dokumente speichern
-                this.SaveDocuments(this.CurrentStorable);
 
                 // Übergibt den CurrentStorable zur Speicherung
                 StoringProcessor.HandleStorable(this.CurrentStorable);
