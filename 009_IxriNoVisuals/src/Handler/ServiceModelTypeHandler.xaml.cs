@@ -192,7 +192,7 @@ namespace IxriNo.Visuals.Handler
             // Disabling Save also removes the close-time save question, which checks this button's
             // state.
             ButtonSave.IsEnabled = !isReadOnly;
-            ApplyButton.IsEnabled = !isReadOnly;
+            ApplyButton.IsEnabled = !isReadOnly && _editMode != EditMode.New;
         }
 
         /// <summary>
