@@ -232,6 +232,7 @@ namespace IxriNo.Visuals.Handler
                 _dataCollection.Storables.Enqueue(shippingCopy);
 
                 _shipping = shippingCopy;
+                _editMode = EditMode.Edit;
 
                 HistoryHandlerController.CreateHistoryDuplicated(_dataCollection, HistoryParticipatorType.Shipping, original, shippingCopy);
             }
