@@ -329,12 +329,12 @@ public partial class ShortOrderLackQuantityHandler : IxrinoWindow
                         CostCenter = costCenter,
                     };
 
-                    // The new supply is stored and registered in both the shared collection and
-                    // the article summary, so a later save of the same article finds and reuses it
-                    // instead of creating a duplicate.
+                    // The new supply is stored and registered in the shared collection and, when
+                    // it has a supply list, the article summary, so a later save of the same
+                    // article finds and reuses it instead of creating a duplicate.
                     StoringProcessor.HandleStorable(supply);
                     _dataCollection.Supplies.Add(supply);
-                    position.ArticleSummary.Supplies.Add(supply);
+                    position.ArticleSummary.Supplies?.Add(supply);
                 }
 
                 var supplyHelper = new SelectionHelper<Supply, Position>() { Content = supply, Content2 = position };
