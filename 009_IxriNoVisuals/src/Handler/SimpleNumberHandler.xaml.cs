@@ -94,8 +94,9 @@ namespace IxriNo.Visuals.Handler
                 // used.
                 NumericUpDownDecimal.Decimals = DataCollection.CurrentInstance.IxriNoSettings.DefaultDecimals;
             }
-            // Unlike the integer path, no getter value is written into the field before the text
+            // As in the integer path, the getter value is written into the field before the text
             // is selected.
+            NumericUpDownDecimal.Value = getter != null ? getter() : 0m;
             NumericUpDownDecimal.TextBox.SelectAll();
             NumericUpDownDecimal.Focus();
 
