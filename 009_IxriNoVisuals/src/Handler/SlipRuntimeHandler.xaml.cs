@@ -238,11 +238,17 @@ namespace IxriNo.Visuals.Handler
                 // and a backward span gives a negative count.
                 int calculatedMinutes = (int)timeSpan.TotalMinutes;
                 SplashScreenFactory.ShowSplashScreen(SplashScreenFactory.SplashScreenType.LoadingIndicator);
-                ProcessController.SlipProcessRuntimes(_process, calculatedMinutes);
-                // Reached only when SlipProcessRuntimes returns normally; if it throws, the
-                // exception goes to CommandSave_Executed, which logs it and leaves the dialog
-                // open.
-                SplashScreenFactory.StopSplashScreen(true, this);
+                try
+                {
+                    ProcessController.SlipProcessRuntimes(_process, calculatedMinutes);
+                }
+                finally
+                {
+                    // Runs whether or not SlipProcessRuntimes returns normally; if it throws, the
+                    // exception goes to CommandSave_Executed, which logs it and leaves the dialog
+                    // open.
+                    SplashScreenFactory.StopSplashScreen(true, this);
+                }
                 this.Saved = true;
                 saved = true;
             }
