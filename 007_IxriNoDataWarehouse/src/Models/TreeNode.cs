@@ -133,10 +133,8 @@ namespace IxriNo.DataWarehouse.Models
             {
                 foreach (TreeNode<T> child in children)
                 {
-                    // Sets the field directly to bypass the Parent setter and avoid the
-                    // Contains/Add round trip; any old parent keeps its reference.
-                    child._parent = this;
-                    this.Children.Add(child);
+                    // The Parent setter detaches the child from any old parent and adds it here.
+                    child.Parent = this;
                 }
             }
         }
@@ -451,7 +449,7 @@ namespace IxriNo.DataWarehouse.Models
 
             // When the item is a direct child, the first child with that value is removed;
             // otherwise each child is tried.
-            if (this.Contains(item))
+            if (this.Children.FirstOrDefault(c => EqualityComparer<T>.Default.Equals(c.Value, item)) != null)
             {
                 found = this.Children.Remove(this.Children.FirstOrDefault(c => EqualityComparer<T>.Default.Equals(c.Value, item)));
             }
@@ -460,6 +458,10 @@ namespace IxriNo.DataWarehouse.Models
                 foreach (ITreeNode<T> child in this.Children)
                 {
                     found = child.Remove(item);
+                    if (found)
+                    {
+                        break;
+                    }
                 }
             }
 
@@ -521,9 +523,9 @@ namespace IxriNo.DataWarehouse.Models
 
             set
             {
-                if (value is IList<ITreeNode<T>>)
+                if (value != null && value.All(n => n is ITreeNode<T>))
                 {
-                    this.Children = value as IList<ITreeNode<T>>;
+                    this.Children = value.Cast<ITreeNode<T>>().ToList();
                 }
                 else
                 {
