@@ -25,10 +25,8 @@ namespace IxriNo.Core.Models.Transfer.Storable
             {
                 foreach (TreeNode<T> c in children)
                 {
-                    // Assigning the field instead of Parent stops the setter from adding c to
-                    // Children before the next line adds it.
-                    c._parent = this;
-                    Children.Add(c);
+                    // The Parent setter detaches c from any old parent and adds it here once.
+                    c.Parent = this;
                 }
             }
         }
@@ -385,9 +383,9 @@ namespace IxriNo.Core.Models.Transfer.Storable
             get => Children.Cast<INode<T>>().ToList();
             set
             {
-                if (value is IList<ITreeNode<T>>)
+                if (value != null && value.All(n => n is ITreeNode<T>))
                 {
-                    Children = value as IList<ITreeNode<T>>;
+                    Children = value.Cast<ITreeNode<T>>().ToList();
                     return;
                 }
                 throw new InvalidOperationException();
