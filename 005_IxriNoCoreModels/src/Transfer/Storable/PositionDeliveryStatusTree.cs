@@ -29,7 +29,7 @@ namespace IxriNo.Core.Models.Transfer.Storable
 
             foreach (var item in mainNodeHashcodes)
             {
-                if (positionDictionary.ContainsKey(item))
+                if (item != null && positionDictionary.ContainsKey(item))
                 {
                     res.Add(new PositionDeliveryStatusTree(positionDictionary[item], null, BuildBranches(item, helpers, positionDictionary)));
                 }
