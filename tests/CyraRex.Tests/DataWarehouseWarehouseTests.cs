@@ -202,6 +202,25 @@ namespace CyraRex.Tests
             Assert.True(NewErrors() == string.Empty, NewErrors());
         }
 
+        [Fact]
+        public void RentOfADeviceReturnedBeforeTheDueDateIsChargedUpToItsReturn()
+        {
+            var dc = _fixture.DataCollection;
+            var (customer, radios, group) = DeviceStock();
+            group.PricePerDay = 2.5m;
+            DeviceMovementController.Book(dc, Placeholders(customer, radios, group, 1, new DateTime(2024, 3, 1, 9, 0, 0)));
+            // Returned on the 20th; the 14 rent-free days end on the 14th.
+            DeviceMovementController.Book(dc, Placeholders(customer, radios, group, -1, new DateTime(2024, 3, 20, 15, 0, 0)));
+            var issue = dc.GetDeviceMovementsForPerson(customer.Hashcode).Single(m => m.Amount > 0);
+            Assert.Equal(new DateTime(2024, 3, 20), issue.ReleasedDate);
+
+            // The rent due today (DeviceMovementController.HandleDueRentals, LongTermRentalsTask).
+            issue.GetRentalPaymentInformation(out var amount, out var days, out var start, out var end, DateTime.Today);
+            Assert.Equal((6, 15m), (days, amount));
+            Assert.Equal((new DateTime(2024, 3, 15), new DateTime(2024, 3, 20)), (start, end));
+            Assert.True(NewErrors() == string.Empty, NewErrors());
+        }
+
         /// <summary>A number range (device check protocols, rental orders), set up as in the settings (GenericNumberAssignmentUserControl) where missing.</summary>
         private GenericNumber Numbers(GenericNumberTargetType targetType, string name, string pattern)
         {
