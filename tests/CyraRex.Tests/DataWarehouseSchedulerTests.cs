@@ -163,6 +163,19 @@ namespace CyraRex.Tests
         }
 
         [Fact]
+        public void FailedTaskKeepsItsOwnReasonInTheDatabase()
+        {
+            var task = CreateTask("Archive proposals", typeof(PersonArchiveProposalTask), typeof(IntervalScheduler), new[] { ("DaysInactive", "36500") }, Hourly, enabled: false);
+            // As STMController does when a run throws: the exception's message becomes the reason.
+            task.State = TaskState.Failed;
+            task.Reason = "Client 'no-such-client' not found";
+            task.UpdateState();
+            _fixture.DataCollection.WaitForQueue();
+
+            Assert.Equal("Client 'no-such-client' not found", _fixture.Scalar($"SELECT Reason FROM scheduledtasks WHERE Hashcode = '{task.Hashcode}'"));
+        }
+
+        [Fact]
         public void ValidationRunsTheTasksCheckUnlessAnotherSessionHoldsTheTask()
         {
             var task = CreateTask("Archive proposals", typeof(PersonArchiveProposalTask), typeof(IntervalScheduler), new[] { ("DaysInactive", "36500") }, Hourly, enabled: false);
