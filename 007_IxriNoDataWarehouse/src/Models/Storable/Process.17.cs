@@ -149,6 +149,8 @@ namespace IxriNo.DataWarehouse.Models.Storable
                     var toWriteChunk = pvToSave.Take(CHUNK_SIZE).ToList();
                     var queryBuilder = new StringBuilder();
                     var parameters = new Dictionary<string, object>();
+                    var updatedPropertyValues = new List<PropertyValue>();
+                    var storedPropertyValues = new List<PropertyValue>();
                     foreach (var propertyValue in toWriteChunk)
                     {
                         // A value that is already stored but has HasChanged false produces no
@@ -156,16 +158,13 @@ namespace IxriNo.DataWarehouse.Models.Storable
                         if (propertyValue.IsStored && propertyValue.HasChanged) // if the definition is already stored and has changed
                         {
                             PrepareUpdateDefinition(queryBuilder, parameters, propertyValue);
-                            // The flags are reset as soon as the statement is appended, which is
-                            // before the command for this chunk runs.
-                            propertyValue.HasChanged = false;
-                            propertyValue.ValueChanged = false;
+                            // The flags are reset only after the command for this chunk has run.
+                            updatedPropertyValues.Add(propertyValue);
                         }
                         else if (!propertyValue.IsStored) // store the definition if it is not stored already
                         {
                             PrepareStoreDefinition(queryBuilder, parameters, propertyValue);
-                            propertyValue.IsStored = true;
-                            propertyValue.ValueChanged = false;
+                            storedPropertyValues.Add(propertyValue);
                         }
                     }
                     var query = queryBuilder.ToString();
@@ -183,6 +182,16 @@ namespace IxriNo.DataWarehouse.Models.Storable
                                 command.ExecuteNonQuery();
                             }
                         }
+                    }
+                    foreach (var propertyValue in updatedPropertyValues)
+                    {
+                        propertyValue.HasChanged = false;
+                        propertyValue.ValueChanged = false;
+                    }
+                    foreach (var propertyValue in storedPropertyValues)
+                    {
+                        propertyValue.IsStored = true;
+                        propertyValue.ValueChanged = false;
                     }
                     // Advances past the processed chunk; for example 250 values with a CHUNK_SIZE
                     // of 100 run as chunks of 100, 100 and 50.
