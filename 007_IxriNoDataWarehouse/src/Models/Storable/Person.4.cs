@@ -1068,6 +1068,8 @@ namespace IxriNo.DataWarehouse.Models.Storable
                     var chunk = treesToStore.Take(CHUNK_SIZE).ToList();
 
                     var queryBuilder = new StringBuilder();
+                    var updatedTrees = new List<PropertyValue>();
+                    var storedTrees = new List<PropertyValue>();
 
                     foreach (var tree in chunk)
                     {
@@ -1078,20 +1080,15 @@ namespace IxriNo.DataWarehouse.Models.Storable
                         {
                             PrepareUpdateDefinition(queryBuilder, tree);
 
-                            // The flags are cleared while the statement is being built, before the
-                            // command runs. If the command throws, these values already read as
-                            // saved, and a retry on the same objects will skip them.
-                            tree.HasChanged = false;
-                            tree.ValueChanged = false;
+                            // The flags are cleared only after the command has run.
+                            updatedTrees.Add(tree);
                         }
                         else if (!tree.IsStored)
                         {
                             PrepareStoreDefinition(queryBuilder, tree);
-                            // The value is marked stored before its insert is executed, so the
-                            // next bulk save for it takes the update path instead of inserting
-                            // again.
-                            tree.IsStored = true;
-                            tree.ValueChanged = false;
+                            // The value is marked stored once its insert has run, so the next
+                            // bulk save for it takes the update path instead of inserting again.
+                            storedTrees.Add(tree);
                         }
 
 
@@ -1111,6 +1108,17 @@ namespace IxriNo.DataWarehouse.Models.Storable
                         {
                             command.ExecuteNonQuery();
                         }
+                    }
+
+                    foreach (var tree in updatedTrees)
+                    {
+                        tree.HasChanged = false;
+                        tree.ValueChanged = false;
+                    }
+                    foreach (var tree in storedTrees)
+                    {
+                        tree.IsStored = true;
+                        tree.ValueChanged = false;
                     }
 
                     treesToStore = nextPage;
