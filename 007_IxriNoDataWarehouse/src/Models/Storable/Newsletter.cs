@@ -259,8 +259,7 @@ namespace IxriNo.DataWarehouse.Models.Storable
             newsletter.CreatedByHashcode = reader.ToString("CreatedByHashcode");
             newsletter.LastModifiedByHashcode = reader.ToString("LastModifiedByHashcode");
             newsletter.Created = reader.ToDateTime("Created");
-            // Changed is taken from the "Created" column, so after a load it equals Created.
-            newsletter.Changed = reader.ToDateTime("Created");
+            newsletter.Changed = reader.ToDateTime("Changed");
         }
 
         #endregion
