@@ -80,6 +80,22 @@ namespace CyraRex.Tests
         }
 
         [Fact]
+        public void ConfiguredPropertyOfAnImportedCustomerKeepsTheValueOfItsColumn()
+        {
+            var colour = new IxriNo.DataWarehouse.Models.Storable.Generic.Property(_fixture.Configuration, _fixture.Client) { Name = "Zeltfarbe" + _tag, PropertyType = IxriNo.DataWarehouse.Models.Storable.Generic.PropertyType.Text, OwnerType = OwnerType.Customer };
+            _fixture.DataCollection.Properties.Add(colour);
+            var file = Path.Combine(Path.GetTempPath(), "customer-properties-" + _tag + ".csv");
+            File.WriteAllText(file, $"Company;CreditLimit;{colour.Name}\nFarbe {_tag};;Blau\nKaputt {_tag};viel;\n", Encoding.UTF8);
+            var properties = Person.ImportableProperties;
+            properties.Add(new ImportableProperty { Property = colour.Name, Name = colour.Name, ConversionType = ImportConversionType.String });
+
+            var importer = Import(typeof(Customer), properties, file);
+
+            var created = (Customer)importer.ImportedObjects.Single();
+            Assert.Equal("Blau", _fixture.Scalar($"SELECT ValueText FROM sys_propertyvalues WHERE OwnerHashcode = '{created.Hashcode}' AND PropertyHashcode = '{colour.Hashcode}'"));
+        }
+
+        [Fact]
         public void ZipCodesAreImportedFromExcelWithTheirCounty()
         {
             var county = new County { Name = "Oberbayern " + _tag };
