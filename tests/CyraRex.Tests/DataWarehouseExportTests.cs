@@ -198,6 +198,27 @@ namespace CyraRex.Tests
         }
 
         [Fact]
+        public void NetSkontoOfAPrintedOfferLeavesOutAPositionNotCountedInTheTotals()
+        {
+            var tax = new Tax { Name = "MwSt", Value = 19m };
+            var template = StoredProcessTemplate(OfferRtf.Replace("$Positions", "Skonto $SkontoPrecalculatedNet"));
+            var decoration = NewPosition(2, "Deko", 1, 100m, tax);
+            decoration.ConsiderInTotalCalculation = false;
+            var process = NewOffer(NewPosition(1, "Festzelt", 1, 1000m, tax), decoration);
+            process.Positions.ForEach(p => p.Skonto = true);
+            process.SetPayment(new Payment { Name = "2 % Skonto", Discount = 2m });
+            var file = Path.Combine(NewFolder(), "skonto.rtf");
+
+            new IxriNoRtfPlaceholderExporter(_fixture.Configuration, template, new List<IExportable> { process }, template.TemplateColumns, file)
+            {
+                AllExportableProperties = _fixture.DataCollection.ExportableProperties.ToList(),
+            }.Export();
+
+            // 2 % of the 1000.00 counted in the totals, as the gross skonto takes it.
+            Assert.Contains("Skonto -20.00", File.ReadAllText(file));
+        }
+
+        [Fact]
         public void CustomerListIsPrintedThroughAMultiTemplate()
         {
             Property Deployed(string name) => _fixture.DataCollection.ExportableProperties.Single(p => p.OwnerType == OwnerType.Customer && p.PropertyName == name && p.SubObject == null);
