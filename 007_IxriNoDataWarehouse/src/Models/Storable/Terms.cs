@@ -189,12 +189,12 @@ namespace IxriNo.DataWarehouse.Models.Storable
         }
 
         /// <summary>
-        /// Compares the translated names, so the order follows the current UI language. A null name
-        /// throws, as does a null obj.
+        /// Compares the translated names, so the order follows the current UI language. A null obj
+        /// throws; a null name sorts first.
         /// </summary>
         public int CompareTo(object obj)
         {
-            return ToString().CompareTo(obj.ToString());
+            return string.Compare(ToString(), obj.ToString());
         }
     }
 }
