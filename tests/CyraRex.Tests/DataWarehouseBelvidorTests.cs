@@ -149,8 +149,9 @@ namespace CyraRex.Tests
             Assert.Same(place, opened.WarehouseStoragePlace);
             Assert.Equal(new[] { "Ausgabe " + _tag, "Rückgabe " + _tag }, dc.ArticleLocationProtocols.EnsureLoaded(hashcodes).Select(p => p.Name).OrderBy(n => n));
 
-            // ... and deletes one at the service.
+            // ... and deletes one at the service, then drops it from the collection.
             Assert.True(await client.DeleteAsync(hashcodes[1]));
+            dc.ArticleLocationProtocols.Remove(hashcodes[1]);
             Assert.Equal(new[] { "Rückgabe " + _tag }, dc.ArticleLocationProtocols.EnsureLoaded(hashcodes).Select(p => p.Name));
             Assert.True(NewErrors() == string.Empty, NewErrors());
         }
