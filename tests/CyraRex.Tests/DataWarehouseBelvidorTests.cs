@@ -157,6 +157,25 @@ namespace CyraRex.Tests
         }
 
         [Fact]
+        public async Task ArticleLocationProtocolLookedUpByHashcodeIsLinkedAndKept()
+        {
+            var dc = _fixture.DataCollection;
+            var warehouse = new Warehouse { Name = "Hauptlager " + _tag, IsLoaded = true };
+            var place = new WarehouseStoragePlace { Warehouse = warehouse, StoragePlace = "Regal 3", IsLoaded = true };
+            Assert.True(StoringProcessor.HandleStorable(new List<IxriNo.DataWarehouse.Models.IStorableBase> { warehouse, place }));
+            dc.WarehouseStoragePlaces.Add(place);
+            var mapper = Own.GetRequiredService<IMapper>();
+            var protocol = new ArticleLocationProtocol { Name = "Leihe " + _tag, Date = new DateTime(2030, 5, 6), WarehouseStoragePlace = place, WarehouseStoragePlaceHashcode = place.Hashcode };
+            var created = await Own.GetRequiredService<ArticleLocationProtocolClient>().CreateAsync(mapper.Map<ArticleLocationProtocolDto>(protocol));
+
+            // A lookup of a protocol the collection does not hold yet loads it from the service, linked and kept.
+            var loaded = dc.ArticleLocationProtocols[created.Hashcode];
+            Assert.Same(place, loaded.WarehouseStoragePlace);
+            Assert.Same(loaded, dc.ArticleLocationProtocols[created.Hashcode]);
+            Assert.True(NewErrors() == string.Empty, NewErrors());
+        }
+
+        [Fact]
         public async Task ScheduledAsyncTransferTakesOverThePersonsAPartnerOffers()
         {
             var dc = _fixture.DataCollection;
