@@ -300,6 +300,16 @@ namespace CyraRex.Tests
         }
 
         [Fact]
+        public void OrderWorkingDaysOfPositionsAtOtherHoursOfOneDayAreMerged()
+        {
+            var dc = _fixture.DataCollection;
+            // CreateProcessesFromSupplies: the order's working days are gathered from its positions.
+            Position At(int fromHour, int toHour) => new Position { IsLoaded = true, PositionType = PositionType.SupplyArticle, WorkingDays = new List<WorkingDay> { new WorkingDay { Date = new DateTime(2030, 6, 1, fromHour, 0, 0), EndDate = new DateTime(2030, 6, 1, toHour, 0, 0) } } };
+            var day = Assert.Single(WorkingDay.GetWorkingDaysForProcessFromPositions(dc.Configuration, dc.Client, new[] { At(10, 18), At(8, 12) }));
+            Assert.Equal((new DateTime(2030, 6, 1, 8, 0, 0), new DateTime(2030, 6, 1, 18, 0, 0)), (day.Date, day.EndDate));
+        }
+
+        [Fact]
         public void OrderWithNothingReceivedYetHasPositionsNotReceived()
         {
             var dc = _fixture.DataCollection;
