@@ -706,7 +706,10 @@ namespace IxriNo.Visuals.Commands
                 }
                 warehouseHandler.ShowDialog();
                 var selectedWarehouse = warehouseHandler.CurrentStorable;
-                ReceiveOrderEx(owner, order, selectedWarehouse);
+                if (warehouseHandler.Saved)
+                {
+                    ReceiveOrderEx(owner, order, selectedWarehouse);
+                }
             }
             else if (resultWarehouses.Count() == 1 && resultWarehouses.First() == currentWarehouse)
             {
