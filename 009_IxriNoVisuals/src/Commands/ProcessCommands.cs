@@ -86,7 +86,7 @@ namespace IxriNo.Visuals.Commands
                                "PROCESS", "COPY") &&
                            !data.First().ProcessVariation.In(ProcessVariation.Invoice, ProcessVariation.IncomingInvoice, ProcessVariation.DeliveryNote, ProcessVariation.ReLi, ProcessVariation.ProformaInvoice, ProcessVariation.Reminder, ProcessVariation.CreditNote, ProcessVariation.ReceiptNote, ProcessVariation.ReturnDelivery, ProcessVariation.IncomingCreditNote, ProcessVariation.CancelledInvoice, ProcessVariation.CancelledIncomingInvoice, ProcessVariation.CancelledCreditNote, ProcessVariation.CancelledIncomingCreditNote);
 
-            var ctxConfOfferCanBeConverted = ContextConfirmationRevisionCanBeFurtherHandled(data.FirstOrDefault());
+            var ctxConfOfferCanBeConverted = ContextConfirmationRevisionCanBeFurtherHandled(data != null ? data.FirstOrDefault() : null);
             // The variation check is combined with the confirmation revision check before the
             // general checks run.
             e.CanExecute = CanExecuteGeneral(data, e.CanExecute & ctxConfOfferCanBeConverted);
@@ -168,7 +168,7 @@ namespace IxriNo.Visuals.Commands
                                  ProcessVariation.Confirmation, ProcessVariation.IncomingInquiry, ProcessVariation.Inquiry, ProcessVariation.Order)
                              && data.FirstOrDefault().ProcessType != ProcessType.AbsenceProcess;
 
-            var ctxConfOfferCanBeConverted = ContextConfirmationRevisionCanBeFurtherHandled(data.FirstOrDefault());
+            var ctxConfOfferCanBeConverted = ContextConfirmationRevisionCanBeFurtherHandled(data != null ? data.FirstOrDefault() : null);
             e.CanExecute = CanExecuteGeneral(data, canConvert && ctxConfOfferCanBeConverted);
         }
 
@@ -348,7 +348,7 @@ namespace IxriNo.Visuals.Commands
                           process.ReleasedForConfirmation);
             }
 
-            var ctxConfOfferCanBeConverted = ContextConfirmationRevisionCanBeFurtherHandled(data.FirstOrDefault());
+            var ctxConfOfferCanBeConverted = ContextConfirmationRevisionCanBeFurtherHandled(data != null ? data.FirstOrDefault() : null);
             e.CanExecute = CanExecuteGeneral(data, canConvert && processType && release && ctxConfOfferCanBeConverted);
         }
 
