@@ -27,7 +27,7 @@ namespace IxriNo.Visuals.Commands
                 && UserRightsController.ProoveUserRight(DataCollection.CurrentInstance.Configuration, DataCollection.CurrentInstance.CurrentUser.CombinedRightsBitMask, "PROCESS", "CREATE_INVOICE");
             // Only a single, non-archived invoice or confirmation qualifies.
             var canCreate = data != null && data.Count() == 1 && !data.FirstOrDefault().IsArchived && data.FirstOrDefault().ProcessVariation.In(ProcessVariation.Invoice, ProcessVariation.Confirmation);
-            var canConvertContextConfirmation = ContextConfirmationRevisionCanBeFurtherHandled(data.FirstOrDefault());
+            var canConvertContextConfirmation = ContextConfirmationRevisionCanBeFurtherHandled(data != null ? data.FirstOrDefault() : null);
             e.CanExecute = CanExecuteGeneral(data, userRightIsGiven && canCreate && canConvertContextConfirmation);
         }
 
@@ -111,7 +111,7 @@ namespace IxriNo.Visuals.Commands
                 && UserRightsController.ProoveUserRight(DataCollection.CurrentInstance.Configuration, DataCollection.CurrentInstance.CurrentUser.CombinedRightsBitMask, "PROCESS", "CREATE_INVOICE");
             // The credit note base accepts a single, non-archived invoice or ReLi.
             var canConvert = data != null && data.Count() == 1 && !data.FirstOrDefault().IsArchived && data.FirstOrDefault().ProcessVariation.In(ProcessVariation.Invoice, ProcessVariation.ReLi);
-            var canConvertContextConfirmation = ContextConfirmationRevisionCanBeFurtherHandled(data.FirstOrDefault());
+            var canConvertContextConfirmation = ContextConfirmationRevisionCanBeFurtherHandled(data != null ? data.FirstOrDefault() : null);
             e.CanExecute = CanExecuteGeneral(data, userRightIsGiven && canConvert && canConvertContextConfirmation);
         }
 
@@ -233,7 +233,7 @@ namespace IxriNo.Visuals.Commands
         
         public static void ConvertToPartialDeliveryNote_CanExecute(object sender, CanExecuteRoutedEventArgs e, IEnumerable<Process> data)
         {
-            var canConvertContextConfirmation = ContextConfirmationRevisionCanBeFurtherHandled(data.FirstOrDefault());
+            var canConvertContextConfirmation = ContextConfirmationRevisionCanBeFurtherHandled(data != null ? data.FirstOrDefault() : null);
             // A partial delivery note needs exactly one qualifying process, the device-assignment
             // setting off, a process that is not a manufacturing process, and no counter process.
             e.CanExecute = (data != null && data.Count() == 1 && CanConvertToDeliveryNoteBase(data, data.FirstOrDefault())
@@ -306,7 +306,7 @@ namespace IxriNo.Visuals.Commands
             // A release is demanded only for confirmations while UseReleaseProcessForInvoice is
             // on. In that case the process must have been released for invoicing.
             var isNoReleaseProcessRequired = data != null && data.Count() == 1 && (data.FirstOrDefault().ProcessVariation != ProcessVariation.Confirmation || !DataCollection.CurrentInstance.IxriNoSettings.UseReleaseProcessForInvoice || data.FirstOrDefault().ReleasedForInvoice);
-            var canConvertContextConfirmation = ContextConfirmationRevisionCanBeFurtherHandled(data.FirstOrDefault());
+            var canConvertContextConfirmation = ContextConfirmationRevisionCanBeFurtherHandled(data != null ? data.FirstOrDefault() : null);
             // The command is disabled whenever delivery notes without assigning devices or partial
             // runtime invoices are enabled, regardless of the other checks.
             e.CanExecute = userRightIsGiven && canCreate && notManuNotTransport && noCounterProcess && !isNoInvoiceBlock && isNoReleaseProcessRequired
@@ -402,7 +402,7 @@ namespace IxriNo.Visuals.Commands
                 || data.FirstOrDefault().ProcessVariation == ProcessVariation.Reminder    
                 || data.FirstOrDefault().ProcessVariation == ProcessVariation.Reminder2
                 || data.FirstOrDefault().ProcessVariation == ProcessVariation.Reminder3);
-            var canConvertContextConfirmation = ContextConfirmationRevisionCanBeFurtherHandled(data.FirstOrDefault());
+            var canConvertContextConfirmation = ContextConfirmationRevisionCanBeFurtherHandled(data != null ? data.FirstOrDefault() : null);
             e.CanExecute = CanExecuteGeneral(data, userRightIsGiven && canCreate && canConvertContextConfirmation);
         }
 
