@@ -270,7 +270,7 @@ namespace CyraRex.ContextMenu
             }
 
             // Insert menu
-            itemsMenu.Add(menuNew);
+            if (menuNew != null) itemsMenu.Add(menuNew);
             // Fixed layout: new/edit/copy/delete, then a separator, then purchase/renting/supply,
             // then a separator, then the optional convert block with its own trailing separator,
             // then the four print and export entries.
