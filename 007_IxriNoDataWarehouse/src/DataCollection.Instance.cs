@@ -152,8 +152,8 @@ namespace IxriNo.DataWarehouse
         }
 
         /// <summary>
-        /// Sets the UI culture of the calling thread to the configured language with the
-        /// configured date patterns.
+        /// Sets the culture and UI culture of the calling thread to the configured language with
+        /// the configured date patterns.
         /// </summary>
         public void InitializeCulture()
         {
@@ -161,6 +161,7 @@ namespace IxriNo.DataWarehouse
             culture.DateTimeFormat.ShortDatePattern = Configuration.DateFormat.ShortDateFormat;
             culture.DateTimeFormat.LongDatePattern = Configuration.DateFormat.DateFormat;
             culture.DateTimeFormat.DateSeparator = Configuration.DateFormat.DateSeparator;
+            Thread.CurrentThread.CurrentCulture = culture;
             Thread.CurrentThread.CurrentUICulture = culture;
         }
 
