@@ -236,6 +236,11 @@ namespace CyraRex
                 if (processForExport != null && processForExport.Count > 0)
                 {
                     printedPdfPath = ExportHandlerController.ExportPdfPrint(owner, dataCollection, processForExport, printPdfIndex, true, TabManager.GetInstantiatedTabManager(), TabManagerTabs.Process.StringValue, false, showOptions, false, exportType, exportPdfType, includingAttachments);
+                    // A cancelled export returns the process identifier, which is no file.
+                    if (!System.IO.File.Exists(printedPdfPath))
+                    {
+                        printedPdfPath = string.Empty;
+                    }
                 }
             }
             catch (ExportException ex)
