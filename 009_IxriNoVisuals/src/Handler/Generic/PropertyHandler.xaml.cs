@@ -31,7 +31,7 @@ namespace IxriNo.Visuals.Handler.Generic
             this.CommandBindings.Add(cb);
             ButtonNewPropertyGroup.Command = CommandNewPropertyGroup;
 
-            cb = new CommandBinding(CommandSave, ButtonSave_Click);
+            cb = new CommandBinding(CommandSave, ButtonSave_Click, (s, e) => e.CanExecute = !IsReadOnly);
             this.CommandBindings.Add(cb);
             ButtonSave.Command = CommandSave;
 
