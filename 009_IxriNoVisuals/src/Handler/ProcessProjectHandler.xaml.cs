@@ -797,13 +797,11 @@ namespace IxriNo.Visuals.Handler
 
                     if (result == MessageBoxResult.Yes)
                     {
+                        e.Cancel = true;
                         if (Save())
                         {
                             Saved = true;
-                        }
-                        else
-                        {
-                            e.Cancel = true;
+                            e.Cancel = false;
                         }
                     }
                     else if (result == MessageBoxResult.Cancel)
