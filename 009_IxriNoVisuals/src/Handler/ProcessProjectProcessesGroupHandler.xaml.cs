@@ -142,13 +142,11 @@ namespace IxriNo.Visuals.Handler
                         _dataCollection.Configuration.TranslationCollection.GetTranslation("HeadlineCloseAndSave"));
                     if (result == MessageBoxResult.Yes)
                     {
+                        e.Cancel = true;
                         if (Save())
                         {
                             Saved = true;
-                        }
-                        else
-                        {
-                            e.Cancel = true;
+                            e.Cancel = false;
                         }
                     }
                     else if (result == MessageBoxResult.Cancel)
