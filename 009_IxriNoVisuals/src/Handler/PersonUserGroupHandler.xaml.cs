@@ -100,7 +100,7 @@ namespace IxriNo.Visuals.Handler
         public void HandleCommandBindings()
         {
             // key bindings -> CommandSave
-            var cmdBindingSave = new CommandBinding(CommandSave, ButtonSave_Click);
+            var cmdBindingSave = new CommandBinding(CommandSave, ButtonSave_Click, (s, args) => args.CanExecute = !IsReadOnly);
             CommandBindings.Add(cmdBindingSave);
             ButtonSave.Command = CommandSave;
 
