@@ -202,6 +202,25 @@ namespace CyraRex.Tests
             Assert.True(NewErrors() == string.Empty, NewErrors());
         }
 
+        [Fact]
+        public void RentOfADeviceReturnedBeforeTheDueDateIsChargedUpToItsReturn()
+        {
+            var dc = _fixture.DataCollection;
+            var (customer, radios, group) = DeviceStock();
+            group.PricePerDay = 2.5m;
+            DeviceMovementController.Book(dc, Placeholders(customer, radios, group, 1, new DateTime(2024, 3, 1, 9, 0, 0)));
+            // Returned on the 20th; the 14 rent-free days end on the 14th.
+            DeviceMovementController.Book(dc, Placeholders(customer, radios, group, -1, new DateTime(2024, 3, 20, 15, 0, 0)));
+            var issue = dc.GetDeviceMovementsForPerson(customer.Hashcode).Single(m => m.Amount > 0);
+            Assert.Equal(new DateTime(2024, 3, 20), issue.ReleasedDate);
+
+            // The rent due today (DeviceMovementController.HandleDueRentals, LongTermRentalsTask).
+            issue.GetRentalPaymentInformation(out var amount, out var days, out var start, out var end, DateTime.Today);
+            Assert.Equal((6, 15m), (days, amount));
+            Assert.Equal((new DateTime(2024, 3, 15), new DateTime(2024, 3, 20)), (start, end));
+            Assert.True(NewErrors() == string.Empty, NewErrors());
+        }
+
         /// <summary>A number range (device check protocols, rental orders), set up as in the settings (GenericNumberAssignmentUserControl) where missing.</summary>
         private GenericNumber Numbers(GenericNumberTargetType targetType, string name, string pattern)
         {
@@ -278,6 +297,16 @@ namespace CyraRex.Tests
             Assert.Equal(ProcessType.CharterProcess, order.ProcessType);
             Assert.Equal(supplier.Hashcode, order.Person.SourceHashcode);
             Assert.Equal(6m, Assert.Single(order.Positions).ChargedAmount);
+        }
+
+        [Fact]
+        public void OrderWorkingDaysOfPositionsAtOtherHoursOfOneDayAreMerged()
+        {
+            var dc = _fixture.DataCollection;
+            // CreateProcessesFromSupplies: the order's working days are gathered from its positions.
+            Position At(int fromHour, int toHour) => new Position { IsLoaded = true, PositionType = PositionType.SupplyArticle, WorkingDays = new List<WorkingDay> { new WorkingDay { Date = new DateTime(2030, 6, 1, fromHour, 0, 0), EndDate = new DateTime(2030, 6, 1, toHour, 0, 0) } } };
+            var day = Assert.Single(WorkingDay.GetWorkingDaysForProcessFromPositions(dc.Configuration, dc.Client, new[] { At(10, 18), At(8, 12) }));
+            Assert.Equal((new DateTime(2030, 6, 1, 8, 0, 0), new DateTime(2030, 6, 1, 18, 0, 0)), (day.Date, day.EndDate));
         }
 
         [Fact]

@@ -403,9 +403,9 @@ namespace IxriNo.Visuals.Handler
                         _dataCollection.ProcessProjects.AddUnique(CurrentStorable);
                         StoringProcessor.HandleStorable(CurrentStorable);
 
-                        // Saved is set even though only the General tab was stored, so closing
-                        // afterwards skips the save question in Window_Closing.
-                        Saved = true;
+                        // Saved stays false because only the General tab was stored, so closing
+                        // afterwards still asks the save question in Window_Closing.
+                        Saved = false;
                     }
                 }
             }
@@ -797,13 +797,11 @@ namespace IxriNo.Visuals.Handler
 
                     if (result == MessageBoxResult.Yes)
                     {
+                        e.Cancel = true;
                         if (Save())
                         {
                             Saved = true;
-                        }
-                        else
-                        {
-                            e.Cancel = true;
+                            e.Cancel = false;
                         }
                     }
                     else if (result == MessageBoxResult.Cancel)
