@@ -420,12 +420,6 @@ namespace IxriNo.DataWarehouse.Models.Storable
                 rentStartDate = RentChargedUntil.Value.AddDays(1);
             }
 
-            // A release can only move the end to an earlier day, never past dueDate.
-            if (ReleasedDate != null && ReleasedDate.Value.Date < rentEndDate.Date)
-            {
-                rentEndDate = ReleasedDate.Value;
-            }
-
             // Both ends are inclusive. For example, a start on the 3rd and an end on the 5th give
             // 3 days; at 2.50 per day that is 7.50. A start after the end leaves 0 days and 0
             // owed.
