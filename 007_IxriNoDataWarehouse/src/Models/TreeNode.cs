@@ -449,9 +449,10 @@ namespace IxriNo.DataWarehouse.Models
 
             // When the item is a direct child, the first child with that value is removed;
             // otherwise each child is tried.
-            if (this.Children.FirstOrDefault(c => EqualityComparer<T>.Default.Equals(c.Value, item)) != null)
+            ITreeNode<T> directChild = this.Children.FirstOrDefault(c => EqualityComparer<T>.Default.Equals(c.Value, item));
+            if (directChild != null)
             {
-                found = this.Children.Remove(this.Children.FirstOrDefault(c => EqualityComparer<T>.Default.Equals(c.Value, item)));
+                found = this.Children.Remove(directChild);
             }
             else
             {
