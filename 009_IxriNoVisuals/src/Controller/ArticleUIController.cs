@@ -51,7 +51,8 @@ namespace IxriNo.Visuals.Controller
                 // the null group below.
                 List<ProductionType> productionTypes = handler.SelectedArticleInstances.Where(i => i.ServiceSourceProcess != null).Select(i => i.ServiceSourceProcess.EventProductionType).Distinct().ToList();
                 // With no production type at all, or with items lacking a source process, a single
-                // null entry keeps one pass of the loop, so items without a type still get one process.
+                // null entry keeps one pass of the loop, so items without a type still get one
+                // process.
                 if ((productionTypes.Count == 0 || handler.SelectedArticleInstances.Any(i => i.ServiceSourceProcess == null)) && !productionTypes.Contains(null)) productionTypes.Add(null);
                 foreach (ProductionType productionType in productionTypes)
                 {

@@ -34,8 +34,8 @@ namespace IxriNo.Visuals.Handler
             if(wildcard!=null)
                 lst = lst.Where(ba => wildcard.MatchAny(ba.Article?.Summary?.Name,ba.ScanCode,ba.Article?.ArticleNumber, ba.Article?.Summary?.GetBarcode(), ba.Article?.SerialNumber)).ToList();
 
-            // Like the filter above, sorting uses null-conditional access on Article.Summary.Name. Ties on name
-            // are ordered by scan code.
+            // Like the filter above, sorting uses null-conditional access on Article.Summary.Name.
+            // Ties on name are ordered by scan code.
             DataGrid.ItemsSource = lst.OrderBy(ba => ba.Article?.Summary?.Name).ThenBy(ba => ba.ScanCode).ToList();
         }
 

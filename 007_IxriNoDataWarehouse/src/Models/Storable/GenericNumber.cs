@@ -232,8 +232,8 @@ namespace IxriNo.DataWarehouse.Models.Storable
         }
 
         /// <summary>
-        /// Unlike a non-transactional Load, this rethrows after logging, so a failed write aborts ReserveNumber and
-        /// triggers its rollback and retry.
+        /// Unlike a non-transactional Load, this rethrows after logging, so a failed write aborts
+        /// ReserveNumber and triggers its rollback and retry.
         /// </summary>
         private void Update(IDbTransaction transaction)
         {

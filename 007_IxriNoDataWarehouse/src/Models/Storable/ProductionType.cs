@@ -78,8 +78,9 @@ namespace IxriNo.DataWarehouse.Models.Storable
 
         public void Clone(ref ProductionType refProductionType)
         {
-            // Copies Name, the same ProjectFeeScale and TimeTableTemplate instances, and DiscountForFlatRates into a
-            // target the caller has created. Hashcode and dates are left unchanged.
+            // Copies Name, the same ProjectFeeScale and TimeTableTemplate instances, and
+            // DiscountForFlatRates into a target the caller has created. Hashcode and dates are
+            // left unchanged.
             refProductionType.Name = Name;
             refProductionType.ProjectFeeScale = ProjectFeeScale;
             refProductionType.TimeTableTemplate = TimeTableTemplate;

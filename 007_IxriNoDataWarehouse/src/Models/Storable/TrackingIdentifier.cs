@@ -109,8 +109,8 @@ namespace IxriNo.DataWarehouse.Models.Storable
 
             if(TrackingProvider != null && TrackingNumber != null)
             {
-                // The pattern uses {0} for the number, which is inserted HTML-encoded. A pattern with
-                // other placeholders makes string.Format throw.
+                // The pattern uses {0} for the number, which is inserted HTML-encoded. A pattern
+                // with other placeholders makes string.Format throw.
                 trackingHTML = string.Format(TrackingProvider.TrackingLinkPattern, System.Net.WebUtility.HtmlEncode(TrackingNumber));
             }
 
