@@ -77,9 +77,9 @@ namespace IxriNo.Visuals.Handler
             CurrentStorable = template;
 
             TextBoxName.Text = CurrentStorable.Name;
-            // The list is shared with the template, not copied, so add, delete and reorder change
-            // the template's sub-groups directly even before saving.
-            SubGroupTemplateSubGroups = CurrentStorable.SubGroups;
+            // The list is copied from the template, so adding and deleting only reach the
+            // template's sub-groups when saving.
+            SubGroupTemplateSubGroups = CurrentStorable.SubGroups.ToList();
 
             SubGroupTreeViewUserControl.AugmentForm(SubGroupTemplateSubGroups.Cast<SubGroupTemplateSubGroup>().ToList());
         }
@@ -356,8 +356,12 @@ namespace IxriNo.Visuals.Handler
                         MessageBoxResult.None) == MessageBoxResult.Yes
                         )
                     {
-                        // Only the selected item is removed; its children stay in the list with
-                        // their parent hashcode still pointing at it.
+                        // Only the selected item is removed; its children move up to its parent.
+                        foreach (SubGroupTemplateSubGroup child in SubGroupTemplateSubGroups.Where(gr => gr.ParentPositionSubGroupHashcode == currentItem.Hashcode).ToList())
+                        {
+                            child.ParentPositionSubGroupHashcode = currentItem.ParentPositionSubGroupHashcode;
+                            child.ParentPositionSubGroup = currentItem.ParentPositionSubGroup;
+                        }
                         SubGroupTemplateSubGroups.Remove(currentItem);
                         SubGroupTreeViewUserControl.AugmentForm(SubGroupTemplateSubGroups.Cast<SubGroupTemplateSubGroup>().ToList());
                     }
@@ -450,9 +454,9 @@ namespace IxriNo.Visuals.Handler
                 CurrentStorable.HasChanged = true;
                 CurrentStorable.LastModifiedByHashcode = _dataCollection.CurrentUser.Hashcode;
 
-                // Hands over the live list, so the template and this dialog keep sharing one list
-                // after saving.
-                CurrentStorable.SubGroups = SubGroupTemplateSubGroups;
+                // Hands over a copy of the list, so later edits in this dialog only reach the
+                // template when saved again.
+                CurrentStorable.SubGroups = SubGroupTemplateSubGroups.ToList();
 
                 // AddUnique keeps a template that has been applied more than once from being
                 // listed twice.
