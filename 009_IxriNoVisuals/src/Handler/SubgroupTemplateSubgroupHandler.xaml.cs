@@ -96,7 +96,7 @@ namespace IxriNo.Visuals.Handler
         {
             // Save and Cancel run the same handlers as their button clicks. Apply also asks
             // CanApply, which ties it to the Apply button's enabled state.
-            CommandBinding commandBindingSave = new CommandBinding(CommandSave, ButtonSave_Click);
+            CommandBinding commandBindingSave = new CommandBinding(CommandSave, ButtonSave_Click, CanSave);
             this.CommandBindings.Add(commandBindingSave);
             ButtonSave.Command = CommandSave;
 
@@ -113,6 +113,11 @@ namespace IxriNo.Visuals.Handler
             Auxiliaries.AddKeyGesture(this, Key.S, ModifierKeys.Control, CommandApply);
             Auxiliaries.AddKeyGesture(this, Key.Return, ModifierKeys.Control, CommandSave);
             Auxiliaries.AddKeyGesture(this, Key.Escape, ModifierKeys.None, CommandCancel);
+        }
+
+        private void CanSave(object sender, CanExecuteRoutedEventArgs e)
+        {
+            e.CanExecute = !this.IsReadOnly;
         }
 
         private void CanApply(object sender, CanExecuteRoutedEventArgs e)
