@@ -276,19 +276,21 @@ namespace IxriNo.Visuals.Handler
             {
                 SplashScreenFactory.ShowSplashScreen(SplashScreenFactory.SplashScreenType.LoadingIndicator);
 
-                var filepath = (((e.OriginalSource as Button).DataContext) as Position)!.FileSystemOfferPath;
+                var offerPosition = (((e.OriginalSource as Button).DataContext) as Position)!;
+                var filepath = offerPosition.FileSystemOfferPath;
+                var sharepointSite = offerPosition.Process?.SharepointSite;
                 
                 // Without a SharePoint site, the offer path is opened locally with the default
                 // application. Otherwise it is opened through a SharePoint session that is logged
                 // out afterwards.
-                if (string.IsNullOrEmpty(Process.SharepointSite))
+                if (string.IsNullOrEmpty(sharepointSite))
                 {
                     FileController.OpenFileByDefaultApplication(filepath);
                 }
                 else
                 {
                     var sharepointController = new SharepointController(_dataCollection);
-                    sharepointController.Login(Process.SharepointSite);
+                    sharepointController.Login(sharepointSite);
                     sharepointController.OpenFile(filepath);
                     sharepointController.Logout();
                 }
@@ -609,6 +611,7 @@ namespace IxriNo.Visuals.Handler
             StoringProcessor.HandleStorable(Process);
             // Saved suppresses the close prompt in Window_Closing.
             Saved = true;
+            _changedAfterSave = false;
             _ignorePropertyChangedEvent = false;
             return true;
         }
@@ -649,9 +652,9 @@ namespace IxriNo.Visuals.Handler
             try
             {
                 // The user is prompted only if saving is possible, the user has enabled the
-                // prompt, and nothing was saved yet. Yes saves, No closes without saving, and
-                // Cancel keeps the window open.
-                if (ButtonSave.IsEnabled && DataCollection.CurrentInstance.CurrentUser.ShowSaveQuestionOnClosing && !Saved)
+                // prompt, and nothing was saved yet or a release changed since the last save. Yes
+                // saves, No closes without saving, and Cancel keeps the window open.
+                if (ButtonSave.IsEnabled && DataCollection.CurrentInstance.CurrentUser.ShowSaveQuestionOnClosing && (!Saved || _changedAfterSave))
                 {
                     var result = PopupControls.YesNoCancelDialogue(this, _dataCollection.Configuration,
                         _dataCollection.Configuration.TranslationCollection.GetTranslation("QuestionCloseAndSave"),
@@ -721,8 +724,8 @@ namespace IxriNo.Visuals.Handler
                     var connections = _positionController.GetConnectionsForNode(_positionStorer.NodeNetwork, selectedPosition).ToList();
                     // This collects the position on the other side of each connection, whichever
                     // end the selected position is on.
-                    var positions = connections.Where(nc => nc.Node1 == selectedPosition && nc.Node2 != null && nc.Node2.Process != null && nc.Node2.Process.ProcessVariation == ProcessVariation.Inquiry || nc.Node1 != null && nc.Node1.Process.ProcessVariation == ProcessVariation.Order).Select(nc => nc.Node2).ToList();
-                    positions.AddRange(connections.Where(nc => nc.Node2 == selectedPosition && nc.Node1 != null && nc.Node1.Process != null && nc.Node1.Process.ProcessVariation == ProcessVariation.Inquiry || nc.Node1 != null && nc.Node1.Process.ProcessVariation == ProcessVariation.Order).Select(nc => nc.Node1).ToList());
+                    var positions = connections.Where(nc => nc.Node1 == selectedPosition && nc.Node2 != null && nc.Node2.Process != null && (nc.Node2.Process.ProcessVariation == ProcessVariation.Inquiry || nc.Node1 != null && nc.Node1.Process != null && nc.Node1.Process.ProcessVariation == ProcessVariation.Order)).Select(nc => nc.Node2).ToList();
+                    positions.AddRange(connections.Where(nc => nc.Node2 == selectedPosition && nc.Node1 != null && nc.Node1.Process != null && (nc.Node1.Process.ProcessVariation == ProcessVariation.Inquiry || nc.Node1 != null && nc.Node1.Process.ProcessVariation == ProcessVariation.Order)).Select(nc => nc.Node1).ToList());
 
                     // Load document comments
                     PositionController.LoadDocumentCommentsForPositions(_dataCollection, positions);
@@ -826,6 +829,7 @@ namespace IxriNo.Visuals.Handler
 
                         foreach (var p in positions)
                         {
+                            p.PropertyChanged -= PositionOnPropertyChanged;
                             p.PropertyChanged += PositionOnPropertyChanged;
                             p.TargetCurrency = position.Currency;
                         }
@@ -886,6 +890,7 @@ namespace IxriNo.Visuals.Handler
 
                         foreach (var p in positions)
                         {
+                            p.PropertyChanged -= PositionOnPropertyChanged;
                             p.PropertyChanged += PositionOnPropertyChanged;
                             p.TargetCurrency = position.Currency;
                         }
@@ -992,6 +997,7 @@ namespace IxriNo.Visuals.Handler
             if (e.PropertyName == nameof(Position.IsCheckedFinancially) || e.PropertyName == nameof(Position.IsCheckedTechnically) || e.PropertyName == nameof(Position.IsPlannedOrder) || e.PropertyName == nameof(Position.IsOrdered))
             {
                 var position = (Position)sender;
+                _changedAfterSave = true;
 
                 // The handler itself assigns IsCheckedFinancially and IsPlannedOrder below. The
                 // flag stops those assignments from re-entering this handler.
@@ -1134,6 +1140,7 @@ namespace IxriNo.Visuals.Handler
         private Dictionary<string, ReleaseStatus> _financialStatus;
         private Dictionary<string, ReleaseStatus> _technicalStatus;
         private bool _ignorePropertyChangedEvent = false;
+        private bool _changedAfterSave;
 
         #endregion
     }
