@@ -178,7 +178,7 @@ namespace IxriNo.Visuals.Handler
 
         /// <summary>
         /// Passing false hides the notice and re-enables every input and both save buttons. In
-        /// create mode this also enables Apply.
+        /// create mode Apply stays disabled.
         /// </summary>
         public void EnableReadOnlyForm(bool isReadOnly, string readOnlyMessage = null)
         {
@@ -201,7 +201,7 @@ namespace IxriNo.Visuals.Handler
             TextBoxText.IsReadOnly = isReadOnly;
             ComboBoxLanguage.IsEnabled = !isReadOnly;
             ButtonSave.IsEnabled = !isReadOnly;
-            ApplyButton.IsEnabled = !isReadOnly;
+            ApplyButton.IsEnabled = !isReadOnly && _editMode != EditMode.Create;
         }
         #endregion
         private void TranslateControls()
@@ -243,6 +243,13 @@ namespace IxriNo.Visuals.Handler
                 _dataCollection.Storables.Enqueue(newTerms);
 
                 this._terms = newTerms;
+                this._editMode = EditMode.Edit;
+
+                if (!ComboBoxDefaultForProcessType.Items.Contains(newTerms.DefaultForProcessType))
+                    ComboBoxDefaultForProcessType.Items.Add(newTerms.DefaultForProcessType);
+                ComboBoxDefaultForProcessType.SelectedItem = newTerms.DefaultForProcessType;
+                TextBoxName.Text = newTerms.NameTranslated;
+                TextBoxText.Text = newTerms.TextTranslated;
 
                 HistoryHandlerController.CreateHistoryDuplicated(_dataCollection, HistoryParticipatorType.Terms, original, newTerms);
             }
