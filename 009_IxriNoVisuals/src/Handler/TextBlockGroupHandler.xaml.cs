@@ -202,10 +202,11 @@ namespace IxriNo.Visuals.Handler
             if (this._editMode == EditMode.New)
             {
                 // A new group is added to the collection on the first save; after that the window
-                // is still in New mode, so a second Apply would add it again.
+                // switches to Edit mode, so later saves only update it.
                 this.Save(this._currenTextBlockGroup);
                 //HistoryhandledController
                 HistoryHandlerController.CreateHistoryCreated(this._dataCollection, HistoryParticipatorType.TextBlockGroup, this._currenTextBlockGroup);
+                this._editMode = EditMode.Edit;
             }
             else if (this._editMode == EditMode.Edit)
             {
