@@ -190,7 +190,7 @@ namespace IxriNo.Visuals.Handler
 
         public void HandleCommandBindings()
         {
-            CommandBinding binding = new CommandBinding(CommandSave, ButtonSave_Click);
+            CommandBinding binding = new CommandBinding(CommandSave, ButtonSave_Click, this.CanSave);
             this.CommandBindings.Add(binding);
             this.ButtonSave.Command = CommandSave;
 
@@ -225,6 +225,11 @@ namespace IxriNo.Visuals.Handler
         private void CanApply(object sender, CanExecuteRoutedEventArgs e)
         {
             e.CanExecute = ApplyButton.IsEnabled;
+        }
+
+        private void CanSave(object sender, CanExecuteRoutedEventArgs e)
+        {
+            e.CanExecute = !IsReadOnly;
         }
 
         /// <summary>
