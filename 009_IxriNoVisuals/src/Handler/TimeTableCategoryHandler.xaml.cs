@@ -108,7 +108,7 @@ namespace IxriNo.Visuals.Handler
 		}
 
 		/// <summary>
-		/// The production type combo box is not disabled here, so it stays editable in read-only
+		/// The production type combo box and the save button are disabled as well in read-only
 		/// mode.
 		/// </summary>
 		public void EnableReadOnlyForm(bool readOnly, string message = null)
@@ -119,6 +119,8 @@ namespace IxriNo.Visuals.Handler
 			TextBoxName.IsEnabled = !readOnly;
 			ColorPicker.IsEnabled = !readOnly;
 			CheckBoxIsRequired.IsEnabled = !readOnly;
+			ComboBoxProductionType.IsEnabled = !readOnly;
+			ButtonSave.IsEnabled = !readOnly;
 		}
 
 		protected override void HandleCommandBindings()
@@ -168,7 +170,7 @@ namespace IxriNo.Visuals.Handler
 
 		public bool Save()
 		{
-			if (Validate())
+			if (!IsReadOnly && Validate())
 			{
 				// Without a loaded category, Save creates a new one so the dialog also works for
 				// adding.
