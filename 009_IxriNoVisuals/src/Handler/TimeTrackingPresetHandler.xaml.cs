@@ -251,11 +251,11 @@ namespace IxriNo.Visuals.Handler
 
         private void UpdatePositionSubgroupComboBox(PositionSubGroup subgroup = null)
         {
-            // The subgroup combo box is hidden when the process does not use subgroups. Nothing
-            // here makes it visible again, so it stays collapsed even after switching to a process
-            // that does use them.
+            // The subgroup combo box is hidden when the process does not use subgroups and shown
+            // again when a process that does use them is chosen.
             if (_filterProcess != null && _filterProcess.UsePositionSubGroups)
             {
+                ComboBoxProcessPositionSubgroup.Visibility = Visibility.Visible;
                 ComboBoxProcessPositionSubgroup.ItemsSource = ComboBoxController.CreateNullableSource(_filterProcess.PositionSubGroups.OrderBy(sg => sg.Order).ToList());
                 ComboBoxProcessPositionSubgroup.SelectedItem = subgroup;
             }
@@ -296,6 +296,7 @@ namespace IxriNo.Visuals.Handler
             try
             {
                 Persons.Remove(PersonDataGrid.SelectedItem);
+                PersonDataGrid.Items.Refresh();
             }
             catch (Exception ex)
             {
