@@ -345,6 +345,7 @@ namespace IxriNo.Visuals.Handler
                 _removedTimeTrackingPresetTemplatePresets.ForEach(t => { t.IsDeleted = true; });
                 StoringProcessor.HandleStorable(_removedTimeTrackingPresetTemplatePresets);
                 StoringProcessor.HandleStorable(_TimeTrackingPresetTemplate);
+                _editMode = EditMode.Update;
 
                 saved = true;
             }
@@ -368,8 +369,8 @@ namespace IxriNo.Visuals.Handler
         }
 
         /// <summary>
-        /// Saves without closing. Because the dialog stays in create mode, a later save of a new
-        /// template would add it to the collection again.
+        /// Saves without closing. A successful save switches the dialog to update mode, so a later
+        /// save of a new template does not add it to the collection again.
         /// </summary>
         private void CommandApply_Executed(object sender, RoutedEventArgs e)
         {
