@@ -95,7 +95,7 @@ namespace IxriNo.Visuals.Handler
             CommandBinding cb3 = new CommandBinding(this.CommandNewTimetableEntryTemplate, this.ButtonNewTimetableentryTemplate_Click);
             this.CommandBindings.Add(cb3);
             this.ButtonNewTimetableEntryTemplate.Command = CommandNewTimetableEntryTemplate;
-            CommandBinding cb12 = new CommandBinding(this.CommandSave, this.ButtonSave_Click);
+            CommandBinding cb12 = new CommandBinding(this.CommandSave, this.ButtonSave_Click, this.CanSave);
             this.CommandBindings.Add(cb12);
             this.ButtonSave.Command = CommandSave;
             CommandBinding cb13 = new CommandBinding(this.CommandCancel, this.ButtonCancel_Click);
@@ -112,12 +112,16 @@ namespace IxriNo.Visuals.Handler
             Auxiliaries.AddKeyGesture(this, Key.Escape, ModifierKeys.None, this.CommandCancel);
         }
         /// <summary>
-        /// Apply is executable exactly when its button is enabled, which lets the constructor's
-        /// IsEnabled setting gate the Ctrl+S gesture too.
+        /// Apply is executable only while its button is enabled and the form is not read-only,
+        /// which lets the constructor's IsEnabled setting gate the Ctrl+S gesture too.
         /// </summary>
         private void CanApply(object sender, CanExecuteRoutedEventArgs e)
         {
-            e.CanExecute = this.ApplyButton.IsEnabled;
+            e.CanExecute = this.ApplyButton.IsEnabled && !this.IsReadOnly;
+        }
+        private void CanSave(object sender, CanExecuteRoutedEventArgs e)
+        {
+            e.CanExecute = !this.IsReadOnly;
         }
         public RoutedCommand CommandDeleteTimetableEntryTemplate = new RoutedCommand();
         public RoutedCommand CommandEditTimetableEntryTemplate = new RoutedCommand();
@@ -300,7 +304,7 @@ namespace IxriNo.Visuals.Handler
         {
             try
             {
-                if (PopupControls.DialogueDeleteObject(this, _dataCollection.Configuration, "TimetableEntryTemplate") == MessageBoxResult.OK)
+                if (!this.IsReadOnly && PopupControls.DialogueDeleteObject(this, _dataCollection.Configuration, "TimetableEntryTemplate") == MessageBoxResult.OK)
                 {
                     // The selection is copied with ToList because removing items changes the list
                     // the grid is bound to.
