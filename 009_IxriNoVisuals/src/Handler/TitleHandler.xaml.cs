@@ -30,7 +30,8 @@ namespace IxriNo.Visuals.Handler
 
         /// <summary>
         /// True once a save has run from Save, Apply or the closing question; callers read it after
-        /// the dialog closes, and Window_Closing skips its question while it is true.
+        /// the dialog closes, and Window_Closing skips its question while it is true and the name
+        /// box still matches the saved title.
         /// </summary>
         public bool Saved { get => _saved; }
 
@@ -118,8 +119,8 @@ namespace IxriNo.Visuals.Handler
         /// </summary>
         public void EnableReadOnlyForm(bool isReadOnly, string readOnlyMessage = null)
         {
-            // Read-only only locks the name box and disables Save and Apply; Escape and the
-            // closing question can still call Save.
+            // Read-only locks the name box and disables Save and Apply; the closing question
+            // is skipped while the form is read-only.
             IsReadOnly = isReadOnly;
             // The notice shows only when the form is read-only and has a non-empty message;
             // otherwise it is hidden, so an old message never stays visible.
@@ -269,6 +270,7 @@ namespace IxriNo.Visuals.Handler
         {
             try
             {
+                if (IsReadOnly) return;
                 string errorMessage = null;
                 if (IsValid(ref errorMessage))
                 {
@@ -308,8 +310,8 @@ namespace IxriNo.Visuals.Handler
                 if(IsValid(ref errorMessage))
                 {
                     Save();
-                    // Apply sets _saved, so after any Apply the closing question no longer
-                    // appears, even if the user edits again afterwards.
+                    // Apply sets _saved, so after an Apply the closing question appears only
+                    // if the user edits the name again afterwards.
                     _saved = true;
                 }
                 else
@@ -360,7 +362,7 @@ namespace IxriNo.Visuals.Handler
             {
                 // This reads the user setting from DataCollection.CurrentInstance, not from the
                 // _dataCollection passed in.
-                if (DataCollection.CurrentInstance.CurrentUser.ShowSaveQuestionOnClosing && !Saved)
+                if (DataCollection.CurrentInstance.CurrentUser.ShowSaveQuestionOnClosing && !IsReadOnly && (!Saved || TextBoxName.Text != _current.Name))
                 {
                     MessageBoxResult question = PopupControls.YesNoCancelDialogue(this, _dataCollection.Configuration, _dataCollection.Configuration.TranslationCollection.GetTranslation("QuestionCloseAndSave"), _dataCollection.Configuration.TranslationCollection.GetTranslation("HeadlineCloseAndSave"));
                     if (question == MessageBoxResult.Yes)
