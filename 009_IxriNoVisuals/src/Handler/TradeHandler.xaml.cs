@@ -35,6 +35,11 @@ namespace IxriNo.Visuals.Handler
         /// </summary>
         private ControlTranslator _controlTranslator;
 
+        /// <summary>
+        /// Gibt an, ob Übernehmen ausgeführt werden darf.
+        /// </summary>
+        private bool _canApply = true;
+
         #endregion Felder
 
         #region Funktionen
@@ -103,6 +108,7 @@ namespace IxriNo.Visuals.Handler
 
             // A new trade starts with Apply disabled. CanApply mirrors this state, so Ctrl+S does
             // nothing until the button is enabled, for example through EnableReadOnlyForm(false).
+            _canApply = false;
             ApplyButton.IsEnabled = false;
         }
 
@@ -134,7 +140,7 @@ namespace IxriNo.Visuals.Handler
             //Aufruf des Speicher-Events mit dem pre-Event für das validieren
             CommandBinding cbSave = new CommandBinding(
                 CommandSave,
-                ButtonSave_Click);
+                ButtonSave_Click, CanSave);
             this.CommandBindings.Add(cbSave);
             ButtonSave.Command = CommandSave;
 
@@ -158,9 +164,14 @@ namespace IxriNo.Visuals.Handler
 
         private void CanApply(object sender, CanExecuteRoutedEventArgs e)
         {
-            // The command's availability is tied to the button's enabled state, so read-only mode
+            // The command's availability is tied to the form's apply state, so read-only mode
             // and new-trade mode block the shortcut as well as the click.
-            e.CanExecute = ApplyButton.IsEnabled;
+            e.CanExecute = _canApply;
+        }
+
+        private void CanSave(object sender, CanExecuteRoutedEventArgs e)
+        {
+            e.CanExecute = !IsReadOnly;
         }
 
         /// <summary>
@@ -210,6 +221,7 @@ namespace IxriNo.Visuals.Handler
             // Disabling Save here also suppresses the unsaved-changes question in Window_Closing,
             // because that check requires ButtonSave.IsEnabled.
             ButtonSave.IsEnabled = !isReadOnly;
+            _canApply = !isReadOnly;
             ApplyButton.IsEnabled = !isReadOnly;
         }
 
