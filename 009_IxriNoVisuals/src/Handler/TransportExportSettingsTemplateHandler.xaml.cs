@@ -87,7 +87,7 @@ namespace IxriNo.Visuals.Handler
         public void HandleCommandBindings()
         {
             CommandBinding cmdBind;
-            cmdBind = new CommandBinding(CommandSave, ButtonSave_Click);
+            cmdBind = new CommandBinding(CommandSave, ButtonSave_Click, CanSave);
             this.CommandBindings.Add(cmdBind);
             ButtonSave.Command = CommandSave;
 
@@ -103,6 +103,11 @@ namespace IxriNo.Visuals.Handler
             Auxiliaries.AddKeyGesture(this, Key.S, ModifierKeys.Control, CommandApply);
             Auxiliaries.AddKeyGesture(this, Key.Enter, ModifierKeys.Control, CommandSave);
             Auxiliaries.AddKeyGesture(this, Key.Escape, ModifierKeys.None, CommandCancel);
+        }
+
+        private void CanSave(object sender, CanExecuteRoutedEventArgs e)
+        {
+            e.CanExecute = !IsReadOnly;
         }
 
         private void CanApply(object sender, CanExecuteRoutedEventArgs e)
