@@ -102,9 +102,9 @@ namespace IxriNo.Visuals.Handler
             // Value is set before MaxValue, so the starting quantity is the full charged amount
             // and has not yet been checked against the cap.
             NumericUpDownMassArticleQuantity.Value = chargedAmount;
-            // MaxValue takes an int, so the cap is the charged amount cut toward zero: with 7.5
-            // charged, the cap is 7 while Value was just set to 7.5 on the line above.
-            NumericUpDownMassArticleQuantity.MaxValue = (int) chargedAmount;
+            // MaxValue takes a decimal, so the cap is the full charged amount: with 7.5 charged,
+            // the cap is 7.5 and the Value set on the line above is kept.
+            NumericUpDownMassArticleQuantity.MaxValue = chargedAmount;
         }
 
         public Position SourcePosition { get; set; }
