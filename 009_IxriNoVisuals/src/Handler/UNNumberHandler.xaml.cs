@@ -187,6 +187,7 @@ public partial class UNNumberHandler : Window, IStorableHandlerUserControl<UNNum
       {
         CurrentStorable.CreatedByHashcode = _dataCollection.CurrentUser.Hashcode;
         _dataCollection.UNNumbers.Add(CurrentStorable);
+        EditMode = EditMode.Edit;
       }
 
       IxriNo.DataWarehouse.Controller.StoringProcessor.HandleStorable(CurrentStorable);
@@ -250,7 +251,7 @@ public partial class UNNumberHandler : Window, IStorableHandlerUserControl<UNNum
     {
       // The prompt setting is read from the current global instance, not from the collection
       // passed to the constructor.
-      if (DataWarehouse.DataCollection.CurrentInstance.CurrentUser.ShowSaveQuestionOnClosing && !Saved)
+      if (DataWarehouse.DataCollection.CurrentInstance.CurrentUser.ShowSaveQuestionOnClosing && !(Saved && TextBoxNumber.Text == CurrentStorable.Number && TextBlockDescriptionText.Text == CurrentStorable.DescriptionText))
       {
         var questionResult = new MessageBoxResult();
 
