@@ -425,7 +425,8 @@ namespace IxriNo.Visuals.Handler
         // lets a user step through properties, storing one record per property.
         if (e.Key == Key.Enter || e.Key == Key.Return)
         {
-          Save();
+          if (!IsReadOnly)
+            Save();
           e.Handled = true;
           ChangeProperty(1);
         }
