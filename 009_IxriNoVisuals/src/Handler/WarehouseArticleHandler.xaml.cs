@@ -124,7 +124,7 @@ namespace IxriNo.Visuals.Handler
         public RoutedCommand CommandNewAssignment = new RoutedCommand();
         public void HandleCommandBindings()
         {
-            CommandBinding commandBindingSave = new CommandBinding(CommandSave, ButtonSave_Click);
+            CommandBinding commandBindingSave = new CommandBinding(CommandSave, ButtonSave_Click, CanSave);
             this.CommandBindings.Add(commandBindingSave);
             ButtonSave.Command = CommandSave;
 
@@ -140,6 +140,11 @@ namespace IxriNo.Visuals.Handler
             Auxiliaries.AddKeyGesture(this, Key.S, ModifierKeys.Control, CommandApply);
             Auxiliaries.AddKeyGesture(this, Key.Enter, ModifierKeys.Control, CommandSave);
             Auxiliaries.AddKeyGesture(this, Key.Escape, ModifierKeys.None, CommandCancel);
+        }
+
+        private void CanSave(object sender, CanExecuteRoutedEventArgs e)
+        {
+            e.CanExecute = !IsReadOnly;
         }
 
         private void CanApply(object sender, CanExecuteRoutedEventArgs e)
