@@ -232,23 +232,31 @@ namespace IxriNo.Visuals.Handler
         /// <summary>
         /// This is async void, so the caller gets control back at the first await, before the
         /// server call finishes. An exception thrown after that point does not reach the try/catch
-        /// in the button or closing handlers.
+        /// in the button or closing handlers, so it is caught and logged here.
         /// </summary>
         private async void Save(WorkingTimeModelTemplate storableToSave, bool isUpdated = false)
         {
-            var dto = _mapper.Map<WorkingTimeModelTemplateDto>(storableToSave);
-            if(isUpdated)
+            try
             {
-                await _workingTimeModelTemplateClient.UpdateAsync(dto);
+                var dto = _mapper.Map<WorkingTimeModelTemplateDto>(storableToSave);
+                if(isUpdated)
+                {
+                    await _workingTimeModelTemplateClient.UpdateAsync(dto);
+                }
+                else
+                {
+                    var workingTimeModelTemplateDto = await _workingTimeModelTemplateClient.CreateAsync(dto);
+                    var workngTimeModelTemplate = _mapper.Map<WorkingTimeModelTemplate>(workingTimeModelTemplateDto);
+                    // Only newly created templates are added to the shared collection, as the
+                    // object mapped back from the server's reply. An update sends the edited
+                    // CurrentStorable and adds nothing.
+                    DataCollection.CurrentInstance.WorkingTimeModelTemplates.Add(workngTimeModelTemplate);
+                }
             }
-            else
+            catch (Exception ex)
             {
-                var workingTimeModelTemplateDto = await _workingTimeModelTemplateClient.CreateAsync(dto);
-                var workngTimeModelTemplate = _mapper.Map<WorkingTimeModelTemplate>(workingTimeModelTemplateDto);
-                // Only newly created templates are added to the shared collection, as the object
-                // mapped back from the server's reply. An update sends the edited CurrentStorable
-                // and adds nothing.
-                DataCollection.CurrentInstance.WorkingTimeModelTemplates.Add(workngTimeModelTemplate);
+                _saved = false;
+                ex.Log(storableToSave);
             }
         }
 
