@@ -166,7 +166,9 @@ namespace IxriNo.Visuals.Handler
         public void HandleCommandBindings()
         {
             // Create CommandBinding and attach to main window
-            var CBSave = new CommandBinding(CommandSave, ButtonSave_Click);
+            var CBSave = new CommandBinding(CommandSave, ButtonSave_Click, (s, e) => {
+                e.CanExecute = !IsReadOnly;
+            });
             CommandBindings.Add(CBSave);
             ButtonSave.Command = CommandSave;
 
@@ -273,6 +275,7 @@ namespace IxriNo.Visuals.Handler
 
             // Disable editing controls
             TextBoxName.IsReadOnly = isReadOnly;
+            TextBoxCode.IsReadOnly = isReadOnly;
             ComboBoxAssignment.IsEnabled = !isReadOnly;
             ComboBoxCounty.IsEnabled = !isReadOnly;
             ButtonSave.IsEnabled = !isReadOnly;
