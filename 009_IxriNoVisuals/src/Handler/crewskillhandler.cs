@@ -326,8 +326,8 @@ namespace IxriNo.Visuals.Handler
                 if (IsValid(ref errorMessage))
                 {
                     Save();
-                    // Apply keeps the window open. Because _saved stays true, later edits are not
-                    // prompted for on closing.
+                    // Apply keeps the window open. Later edits of the name still lead to the
+                    // question on closing.
                     _saved = true;
                 }
                 else
@@ -387,9 +387,9 @@ namespace IxriNo.Visuals.Handler
             {
                 // The prompt appears only when saving is possible, the current user has enabled
                 // the question, and nothing has been saved through Save, Apply or a previous
-                // prompt. The user setting is read from DataCollection.CurrentInstance and not
-                // from _dataCollection.
-                if (ButtonSave.IsEnabled && DataCollection.CurrentInstance.CurrentUser.ShowSaveQuestionOnClosing && !Saved)
+                // prompt, or the name differs from the last saved one. The user setting is read
+                // from DataCollection.CurrentInstance and not from _dataCollection.
+                if (ButtonSave.IsEnabled && DataCollection.CurrentInstance.CurrentUser.ShowSaveQuestionOnClosing && (!Saved || TextBoxName.Text != _currenCrewSkill.Name))
                 {
                     var result = PopupControls.YesNoCancelDialogue(this, _dataCollection.Configuration, _dataCollection.Configuration.TranslationCollection.GetTranslation("QuestionCloseAndSave"), _dataCollection.Configuration.TranslationCollection.GetTranslation("HeadlineCloseAndSave"));
 
