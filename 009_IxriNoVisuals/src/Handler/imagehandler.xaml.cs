@@ -29,6 +29,8 @@ namespace IxriNo.Visuals.Handler
         private Image _image;
         public Image Image { get { return _image; } }
 
+        private Image _pendingFile;
+
         private OwnerType _documentOwnerType;
 
         private EditMode _editMode;
@@ -164,17 +166,12 @@ namespace IxriNo.Visuals.Handler
                     if (file.Length < 5242880)
                     {
                         Image image = FileController.CreateImage(_dataCollection.Configuration, _dataCollection.Client, d.FileName);
-                        // When editing, only the file-related fields are copied onto the existing
-                        // instance. Its description, title, position, owner and identity stay as
-                        // they were, and a caller holding the same reference sees the new file.
+                        // When editing, the picked file is kept aside and only its file-related
+                        // fields are copied onto the existing instance on save. Its description,
+                        // title, position, owner and identity stay as they were, and a caller
+                        // holding the same reference sees the new file once it is saved.
                         if (_image != null)
-                        {
-                            _image.Filename = image.Filename;
-                            _image.Filesize = image.Filesize;
-                            _image.Format = image.Format;
-                            _image.File = image.File;
-                            _image.ImagePreview = image.ImagePreview;
-                        }
+                            _pendingFile = image;
                         else
                             _image = image;
 
@@ -221,6 +218,15 @@ namespace IxriNo.Visuals.Handler
             // returned, leaving the dialog open.
             if (_image != null)
             {
+                if (_pendingFile != null)
+                {
+                    _image.Filename = _pendingFile.Filename;
+                    _image.Filesize = _pendingFile.Filesize;
+                    _image.Format = _pendingFile.Format;
+                    _image.File = _pendingFile.File;
+                    _image.ImagePreview = _pendingFile.ImagePreview;
+                    _pendingFile = null;
+                }
                 // Form values are written onto the image in place; the caller reads them through
                 // Image once Saved is true.
                 _image.Description = TextBoxDescription.Text;
