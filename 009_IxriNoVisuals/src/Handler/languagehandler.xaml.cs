@@ -322,7 +322,7 @@ namespace IxriNo.Visuals.Handler
                     // throws. The exception propagates to the calling handler, which logs it, and
                     // nothing after this point is saved.
                     _language.BaseLanguageID = _dataCollection.Languages.FirstOrDefault(
-                        lang => lang.DisplayName == ComboBoxBaseLanguage.SelectedItem.ToString()).BaseLanguageID;
+                        lang => lang.DisplayName == ComboBoxBaseLanguage.SelectedItem.ToString()).NumericValue;
 
                     // A new language only stores an image when a file was picked, and it does so
                     // before the language itself is stored.
@@ -351,6 +351,11 @@ namespace IxriNo.Visuals.Handler
                     // Marks the language as changed so that HandleStorable stores it as an update
                     // to an existing record.
                     _language.HasChanged = true;
+                    var selectedBaseLanguage = ComboBoxBaseLanguage.SelectedItem as TranslationCollection;
+                    if (selectedBaseLanguage != null)
+                    {
+                        _language.BaseLanguageID = selectedBaseLanguage.NumericValue;
+                    }
                     StoringProcessor.HandleStorable(_language);
 
                     if (_image.Filename != null)
@@ -496,9 +501,11 @@ namespace IxriNo.Visuals.Handler
                     {
                         // If the save fails validation, closing is cancelled so the user can
                         // correct the form. Answering No closes without saving.
+                        e.Cancel = true;
                         if (Save())
                         {
                             _saved = true;
+                            e.Cancel = false;
                         }
                         else
                         {
