@@ -372,12 +372,12 @@ namespace IxriNo.Visuals
                     "EDIT"))
                 TabManager.EditObject(owner, dataCollection, dataCollection.GetPayment(participator.Hashcode));
 
-            // TextBlock entries are looked up with GetTerms in this method.
+            // TextBlock entries are looked up with GetTextBlock in this method.
             if (participator.Type == HistoryParticipatorType.TextBlock &&
                 UserRightsController.ProoveUserRight(dataCollection.Configuration,
                     dataCollection.CurrentUser.CombinedRightsBitMask, UserRightContainer.TextBlock,
                     "EDIT"))
-                TabManager.EditObject(owner, dataCollection, dataCollection.GetTerms(participator.Hashcode));
+                TabManager.EditObject(owner, dataCollection, dataCollection.GetTextBlock(participator.Hashcode));
 
             if (participator.Type == HistoryParticipatorType.Shipping &&
                 UserRightsController.ProoveUserRight(dataCollection.Configuration,
