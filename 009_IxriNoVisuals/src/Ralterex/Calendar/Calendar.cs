@@ -222,7 +222,11 @@ namespace Ralterex.Calendar
 
                 // A day is a holiday if either the customer's or the company's region has one on
                 // that date.
-                var day = new Day { Date = time, Enabled = true, IsTargetMonth = (targetDate.Month == time.Month), DayFactor = DataCollection.CurrentInstance.IxriNoSettings.DefaultConfigurablePositionDayFactor, IsHoliday = HolidayController.GetHolidaysAtDate(time, CustomerCountry, CustomerCounty, Holidays, false).Count > 0 || HolidayController.GetHolidaysAtDate(time, CompanyCountry, CompanyCounty, Holidays, false).Count > 0 };
+                var day = new Day { Date = time, Enabled = true, IsTargetMonth = (targetDate.Month == time.Month), IsHoliday = HolidayController.GetHolidaysAtDate(time, CustomerCountry, CustomerCounty, Holidays, false).Count > 0 || HolidayController.GetHolidaysAtDate(time, CompanyCountry, CompanyCounty, Holidays, false).Count > 0 };
+                if (DataCollection.CurrentInstance != null)
+                {
+                    day.DayFactor = DataCollection.CurrentInstance.IxriNoSettings.DefaultConfigurablePositionDayFactor;
+                }
                 day.PropertyChanged += Day_Changed;
 
                 day.IsToday = time == DateTime.Today;
@@ -245,8 +249,9 @@ namespace Ralterex.Calendar
                     // match.
                     if (SelectedDays[i].Date.ToString("yyyy-MM-dd") == Days[j].Date.ToString("yyyy-MM-dd"))
                     {
+                        var dayFactor = SelectedDays[i].DayFactor;
                         Days[j].WorkingDayType = SelectedDays[i].WorkingDayType;
-                        Days[j].DayFactor = SelectedDays[i].DayFactor;
+                        Days[j].DayFactor = dayFactor;
                     }
                 }
             }
@@ -257,6 +262,11 @@ namespace Ralterex.Calendar
             // Only called after the grid is filled, so Days is never empty here.
             DateTime firstVisibleDay = Days.Min(d => d.Date);
             DateTime lastVisibleDay = Days.Max(d => d.Date);
+
+            if (DataCollection.CurrentInstance == null)
+            {
+                return;
+            }
 
             List<Utilization> utilizations = DataCollection.CurrentInstance.Utilizations.Where(u => u.Start <= lastVisibleDay && u.End >= firstVisibleDay).ToList();
 
@@ -441,6 +451,7 @@ namespace Ralterex.Calendar
                     if (weekendDay != null)
                     {
                         weekendDay.WorkingDayType = WorkingDayType.Uncharged;
+                        MarkSelectedDays();
                     }
                 }
             }
