@@ -362,9 +362,9 @@ namespace IxriNo.Visuals.Resources
             ArticleCondition.Condition = TextBoxCondition.Text;
             ArticleCondition.Flaws = TextBoxFlaws.Text;
             ArticleCondition.Packaging = TextBoxPackaging.Text;
-            // The control's own list instance is handed over, not a copy. A later ClearForm or
-            // template change therefore also empties the list now held by ArticleCondition.
-            ArticleCondition.ArticleConditionProperties = _articleConditionProperties;
+            // A copy of the control's list is handed over, so a later ClearForm or template
+            // change leaves the list now held by ArticleCondition untouched.
+            ArticleCondition.ArticleConditionProperties = _articleConditionProperties.ToList();
             ArticleCondition.Images = ImagesUserControl.Images;
             ArticleCondition.RemovedImages = ImagesUserControl.RemovedImages;
             return true;
