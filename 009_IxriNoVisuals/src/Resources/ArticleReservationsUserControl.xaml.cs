@@ -159,8 +159,8 @@ namespace IxriNo.Visuals.Resources
             // or 0 when there is none.
             _articleSummarySelectionHelpers
                 = _dataCollection.ArticleSummaries
-                .Where(a => a?.IsRestrictedDisposable 
-                    ?? reservedArticleSummaryLookup.Contains(a.Hashcode))
+                .Where(a => a?.IsRestrictedDisposable == true
+                    || reservedArticleSummaryLookup.Contains(a.Hashcode))
                 .CreateSelectableObjectList<ArticleSummary, List<ArticleInstance>>(
                     a => reservedArticleSummaryLookup[a.Hashcode].FirstOrDefault()?.Quantity ?? 0m, 
                     null);
