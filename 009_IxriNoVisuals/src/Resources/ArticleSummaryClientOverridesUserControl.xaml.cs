@@ -184,10 +184,9 @@ namespace IxriNo.Visuals.Resources
                 var dep = e.MouseDevice.DirectlyOver;
                 if (dep != null && dep is FrameworkElement)
                 {
-                    if (((FrameworkElement)dep).FindAncestor<DataGridRow>() is DataGridRow)
+                    if (!IsReadOnly && ((FrameworkElement)dep).FindAncestor<DataGridRow>() is DataGridRow)
                     {
-                        // This bypasses CanEdit, so a double-click opens the editor even when
-                        // IsReadOnly is set.
+                        // A double-click opens the editor only when IsReadOnly is not set.
                         this.ButtonEdit_Click(sender, null);
                     }
                 }
@@ -296,9 +295,10 @@ namespace IxriNo.Visuals.Resources
                     // Do not create and store object if we should not have a new object
                     if (this.EditArticleSummaryClientOverride(asco))
                     {
-                        // This adds the copy after saving but does not call
-                        // ResetClientForHiddenSummaries, unlike the new path.
+                        // This adds the copy after saving and then calls
+                        // ResetClientForHiddenSummaries, like the new path.
                         this.ArticleSummaryClientOverrides.Add(asco);
+                        this.ResetClientForHiddenSummaries();
                         this.RefreshDataGrid();
                     }
 
