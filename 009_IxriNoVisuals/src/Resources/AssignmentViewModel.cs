@@ -113,10 +113,9 @@ namespace IxriNo.Visuals.Resources
                 {
                     foreach (var position in SelectedPositions)
                     {
-                        // Unlike the other overlap checks, the working days are read with .Value
-                        // and no HasValue test, so a selected position without both days throws
-                        // here.
-                        if (ConcurrentTimeRequests.Any(tr => tr.PositionHashcode != position.Hashcode && tr.CrewBookingStatusConfirmed && WorkingDayController.DateRangeOverlap(position.FirstWorkingDay.Value, position.LastWorkingDay.Value, tr.Start, tr.End)))
+                        // As in the other overlap checks, a selected position without both
+                        // working days never counts as overlapping.
+                        if (position.FirstWorkingDay.HasValue && position.LastWorkingDay.HasValue && ConcurrentTimeRequests.Any(tr => tr.PositionHashcode != position.Hashcode && tr.CrewBookingStatusConfirmed && WorkingDayController.DateRangeOverlap(position.FirstWorkingDay.Value, position.LastWorkingDay.Value, tr.Start, tr.End)))
                         {
                             overlappingConfirmation = true;
                             break;
