@@ -99,7 +99,7 @@ namespace IxriNo.Visuals.Resources
         {
             try
             {
-                if (ScannerTimerEnabled)
+                if (ScannerTimerEnabled && ReferenceEquals(sender, TextBoxSerialNewQuick))
                 {
                     // detects scanner input instead of typing manually the message in
                     // if it takes longer than, 50ms the scanner did not type in the see message
