@@ -100,6 +100,7 @@ namespace IxriNo.Visuals.Resources
                     // every position's working days and day factor.
                     Position.LoadPositionsForProcess(_dataCollection.Configuration, _dataCollection.Client, cockpitArticle.Process, false, false, true);
 
+                    SplashScreenFactory.StopSplashScreen();
                     var window = new Handler.WorkingDayHandler(_dataCollection, cockpitArticle.Process.Client, cockpitArticle.Process.Person, cockpitArticle.Process.WorkingDays, false);
                     window.Owner = _owner;
                     window.ShowDialog();
@@ -196,13 +197,16 @@ namespace IxriNo.Visuals.Resources
                                 }
                                 handler.DatePicker.SelectedDate = cockpitArticle.ReturnDeliveryDate;
                                 handler.ShowDialog();
-                                // The handler's notice is added and stored regardless of whether
-                                // the dialog was saved.
-                                if (notice == null)
+                                // The handler's notice is added and stored only when the dialog
+                                // was saved.
+                                if (handler.Saved)
                                 {
-                                    cockpitArticle.Process.Notices.Add(handler.Notice);
+                                    if (notice == null)
+                                    {
+                                        cockpitArticle.Process.Notices.Add(handler.Notice);
+                                    }
+                                    this.HandleSavedNotice(handler.Notice, cockpitArticle);
                                 }
-                                this.HandleSavedNotice(handler.Notice, cockpitArticle);
                             }
                         }
                         DataGrid.Items.Refresh();
