@@ -143,70 +143,79 @@ namespace IxriNo.Visuals.Resources
 
         public void Filter()
         {
-            // The splash is stopped only by RenderComplete; if anything below throws, the caller
-            // logs the exception and that callback is never queued.
+            // The splash is stopped only by RenderComplete; if anything below throws, it is called
+            // right away and the exception is passed on for the caller to log.
             SplashScreenFactory.ShowSplashScreen(SplashScreenFactory.SplashScreenType.LoadingIndicator);
-            CockpitContent.Children.Clear();
-
-            List<Client> clients = ComboBoxClients.SelectedItems.Cast<Client>().ToList();
-            List<Client> currentClients = ComboBoxCurrentClients.SelectedItems.Cast<Client>().ToList();
-            // Group selections come from a hierarchical list, so the controller turns the selected
-            // items into groups instead of a plain cast.
-            List<BaseArticleGroup> baseArticleGroups = BaseArticleGroupController.GetSelectedGroupsFromMultiComboBox(ComboBoxArticleGroups.SelectedItems).ToList<BaseArticleGroup>();
-            List<CockpitArticleStatus> cockpitArticleStatus = ComboBoxStatus.SelectedItems.Cast<CockpitArticleStatus>().ToList();
-            List<CockpitArticleNote> cockpitArticleNotes = ComboBoxNotes.SelectedItems.Cast<CockpitArticleNote>().ToList();
-            List<Warehouse> warehouses = ComboBoxWarehouses.SelectedItems.Cast<Warehouse>().ToList();
-            List<Assignment> assignments = ComboBoxAssignments.SelectedItems.Cast<Assignment>().ToList();
-            // When the assignment box is locked and nothing is selected, null is passed instead of
-            // an empty list, so GenerateData can tell "no assignment restriction" apart from
-            // "restricted to none".
-            if (ComboBoxAssignments.IsEnabled == false && assignments.Count == 0) assignments = null;
-
-            _lastCockpitArticleParents = CockpitArticleController.GenerateData(_dataCollection, clients, currentClients, baseArticleGroups, cockpitArticleStatus, cockpitArticleNotes, warehouses, assignments,
-                TextBoxTextSearch.Text, TextBoxSerialNumber.Text, NumericDaysDeliveryDateBlinking.Value, NumericDaysReturnDeliveryDateBlinking.Value, ChecklBoxShowBlinkingOnly.IsChecked.GetValueOrDefault());
-
-            // READ_ALL overrides READ_ASSIGNMENT here as in AugmentComboBoxAssignments; only users
-            // restricted to their assignment lose the counts in the headers and the overall
-            // totals.
-            bool onlyReadAssignment = UserRightsController.ProoveUserRight(_dataCollection.Configuration, _dataCollection.CurrentUser.CombinedRightsBitMask, UserRightContainer.Cockpit, "READ_ASSIGNMENT");
-            if (UserRightsController.ProoveUserRight(_dataCollection.Configuration, _dataCollection.CurrentUser.CombinedRightsBitMask, UserRightContainer.Cockpit, "READ_ALL")) onlyReadAssignment = false;
-            if (onlyReadAssignment)
+            try
             {
-                LabelOverallResult.Visibility = Visibility.Collapsed;
-                LabelOverallResultValue.Visibility = Visibility.Collapsed;
-            }
+                CockpitContent.Children.Clear();
 
-            foreach (CockpitArticleParent cockpitArticle in _lastCockpitArticleParents)
-            {
-                CockpitExpanderUserControl expander = new CockpitExpanderUserControl(_dataCollection, _owner, ScrollViewer, NumericDaysDeliveryDateBlinking.Value, NumericDaysReturnDeliveryDateBlinking.Value);
-                DataGridControls.RenderDataGridColumns(expander.DataGrid, _dataCollection.Configuration.CockpitArticleColumns, true);
-                expander.HeaderName.Text = cockpitArticle.ArticleName;
-                if (!onlyReadAssignment)
+                List<Client> clients = ComboBoxClients.SelectedItems.Cast<Client>().ToList();
+                List<Client> currentClients = ComboBoxCurrentClients.SelectedItems.Cast<Client>().ToList();
+                // Group selections come from a hierarchical list, so the controller turns the
+                // selected items into groups instead of a plain cast.
+                List<BaseArticleGroup> baseArticleGroups = BaseArticleGroupController.GetSelectedGroupsFromMultiComboBox(ComboBoxArticleGroups.SelectedItems).ToList<BaseArticleGroup>();
+                List<CockpitArticleStatus> cockpitArticleStatus = ComboBoxStatus.SelectedItems.Cast<CockpitArticleStatus>().ToList();
+                List<CockpitArticleNote> cockpitArticleNotes = ComboBoxNotes.SelectedItems.Cast<CockpitArticleNote>().ToList();
+                List<Warehouse> warehouses = ComboBoxWarehouses.SelectedItems.Cast<Warehouse>().ToList();
+                List<Assignment> assignments = ComboBoxAssignments.SelectedItems.Cast<Assignment>().ToList();
+                // When the assignment box is locked and nothing is selected, null is passed instead
+                // of an empty list, so GenerateData can tell "no assignment restriction" apart from
+                // "restricted to none".
+                if (ComboBoxAssignments.IsEnabled == false && assignments.Count == 0) assignments = null;
+
+                _lastCockpitArticleParents = CockpitArticleController.GenerateData(_dataCollection, clients, currentClients, baseArticleGroups, cockpitArticleStatus, cockpitArticleNotes, warehouses, assignments,
+                    TextBoxTextSearch.Text, TextBoxSerialNumber.Text, NumericDaysDeliveryDateBlinking.Value, NumericDaysReturnDeliveryDateBlinking.Value, ChecklBoxShowBlinkingOnly.IsChecked.GetValueOrDefault());
+
+                // READ_ALL overrides READ_ASSIGNMENT here as in AugmentComboBoxAssignments; only
+                // users restricted to their assignment lose the counts in the headers and the
+                // overall totals.
+                bool onlyReadAssignment = UserRightsController.ProoveUserRight(_dataCollection.Configuration, _dataCollection.CurrentUser.CombinedRightsBitMask, UserRightContainer.Cockpit, "READ_ASSIGNMENT");
+                if (UserRightsController.ProoveUserRight(_dataCollection.Configuration, _dataCollection.CurrentUser.CombinedRightsBitMask, UserRightContainer.Cockpit, "READ_ALL")) onlyReadAssignment = false;
+                if (onlyReadAssignment)
                 {
-                    expander.HeaderCount.Text = "(" + cockpitArticle.ArticleCount.ToString() + "x)";
-                    expander.HeaderDetails.Text = _dataCollection.GetTranslation("CockpitHeaderDetails");
-                    // The translated text is a format string with five placeholders, filled in
-                    // this order: available, not available, commissioned, broken, overdue.
-                    expander.HeaderDetails.Text = string.Format(expander.HeaderDetails.Text, cockpitArticle.AvailableCount, cockpitArticle.NotAvailableCount, cockpitArticle.ComissionedCount, cockpitArticle.BrokenCount, cockpitArticle.OverDueCount);
+                    LabelOverallResult.Visibility = Visibility.Collapsed;
+                    LabelOverallResultValue.Visibility = Visibility.Collapsed;
                 }
-                // Children.Count is read before this expander is added, so at most the first
-                // eleven results are expanded even with "expand all" checked; later ones stay
-                // collapsed.
-                expander.Expander.IsExpanded = ChecklBoxExpandAll.IsChecked.GetValueOrDefault() && (CockpitContent.Children.Count <= 10);
-                expander.DataGrid.ItemsSource = cockpitArticle.CockpitArticles;
-                CockpitContent.Children.Add(expander);
+
+                foreach (CockpitArticleParent cockpitArticle in _lastCockpitArticleParents)
+                {
+                    CockpitExpanderUserControl expander = new CockpitExpanderUserControl(_dataCollection, _owner, ScrollViewer, NumericDaysDeliveryDateBlinking.Value, NumericDaysReturnDeliveryDateBlinking.Value);
+                    DataGridControls.RenderDataGridColumns(expander.DataGrid, _dataCollection.Configuration.CockpitArticleColumns, true);
+                    expander.HeaderName.Text = cockpitArticle.ArticleName;
+                    if (!onlyReadAssignment)
+                    {
+                        expander.HeaderCount.Text = "(" + cockpitArticle.ArticleCount.ToString() + "x)";
+                        expander.HeaderDetails.Text = _dataCollection.GetTranslation("CockpitHeaderDetails");
+                        // The translated text is a format string with five placeholders, filled in
+                        // this order: available, not available, commissioned, broken, overdue.
+                        expander.HeaderDetails.Text = string.Format(expander.HeaderDetails.Text, cockpitArticle.AvailableCount, cockpitArticle.NotAvailableCount, cockpitArticle.ComissionedCount, cockpitArticle.BrokenCount, cockpitArticle.OverDueCount);
+                    }
+                    // Children.Count is read before this expander is added, so at most the first
+                    // eleven results are expanded even with "expand all" checked; later ones stay
+                    // collapsed.
+                    expander.Expander.IsExpanded = ChecklBoxExpandAll.IsChecked.GetValueOrDefault() && (CockpitContent.Children.Count <= 10);
+                    expander.DataGrid.ItemsSource = cockpitArticle.CockpitArticles;
+                    CockpitContent.Children.Add(expander);
+                }
+
+                LabelOverallResultValue.Text = _dataCollection.GetTranslation("CockpitHeaderDetails");
+                // Totals are sums over all result parents using the same format string, for example
+                // parents with 3 and 2 available show 5 available.
+                LabelOverallResultValue.Text = string.Format(LabelOverallResultValue.Text, _lastCockpitArticleParents.Sum(c => c.AvailableCount), _lastCockpitArticleParents.Sum(c => c.NotAvailableCount), _lastCockpitArticleParents.Sum(c => c.ComissionedCount), _lastCockpitArticleParents.Sum(c => c.BrokenCount), _lastCockpitArticleParents.Sum(c => c.OverDueCount));
+
+                // RenderComplete runs at ContextIdle so the loading splash stays up until the
+                // dispatcher has processed the newly added expanders, not just until they are
+                // queued.
+                Dispatcher.BeginInvoke(new Action(() =>
+                    RenderComplete()
+                ), DispatcherPriority.ContextIdle);
             }
-
-            LabelOverallResultValue.Text = _dataCollection.GetTranslation("CockpitHeaderDetails");
-            // Totals are sums over all result parents using the same format string, for example
-            // parents with 3 and 2 available show 5 available.
-            LabelOverallResultValue.Text = string.Format(LabelOverallResultValue.Text, _lastCockpitArticleParents.Sum(c => c.AvailableCount), _lastCockpitArticleParents.Sum(c => c.NotAvailableCount), _lastCockpitArticleParents.Sum(c => c.ComissionedCount), _lastCockpitArticleParents.Sum(c => c.BrokenCount), _lastCockpitArticleParents.Sum(c => c.OverDueCount));
-
-            // RenderComplete runs at ContextIdle so the loading splash stays up until the
-            // dispatcher has processed the newly added expanders, not just until they are queued.
-            Dispatcher.BeginInvoke(new Action(() =>
-                RenderComplete()
-            ), DispatcherPriority.ContextIdle);
+            catch
+            {
+                RenderComplete();
+                throw;
+            }
         }
 
 
