@@ -108,6 +108,7 @@ namespace IxriNo.Visuals.Resources
             departmentHandler.Owner = _owner;
             Department department = (Department) DataGrid.SelectedItem;
             _dataCollection.GenericStorableController.Load(department);
+            departmentHandler.AugmentForm(department);
             departmentHandler.ShowDialog();
             ReRenderDataGrid();
         }
