@@ -231,9 +231,9 @@ namespace IxriNo.Visuals.Resources
 				var maxValue = (totalOfferedGrossPrecalculated - sumExistingDownPayments) -
 							 ((_process?.TotalInvoicedGrossPrecalculated ?? decimal.Zero) - sumInvoiced + sumCredited);
 
-				// Only an exact zero is rejected here, so a negative headroom still opens the
+				// Zero or negative headroom is rejected here and does not open the
 				// dialog.
-				if (maxValue != decimal.Zero)
+				if (maxValue > decimal.Zero)
 				{
 					var generateTimedDownPaymentsHandler = new GenerateTimedDownPaymentsHandler(_dataCollection, FirstWorkingDay, LastWorkingDay, maxValue)
 					{
@@ -272,9 +272,9 @@ namespace IxriNo.Visuals.Resources
 				var maxValue = (totalOfferedGrossPrecalculated - sumAlreadyDownPayments) -
 							   ((_process?.TotalInvoicedGrossPrecalculated ?? decimal.Zero) - sumInvoiced + sumCredited);
 
-				// Only an exact zero shows the "no value left" notice, so a negative cap is still
+				// A zero or negative cap shows the "no value left" notice and is not
 				// passed on to the dialog.
-				if(maxValue != decimal.Zero)
+				if(maxValue > decimal.Zero)
 				{
 					var downPaymentPositionHandler = new DownPaymentPositionHandler(_dataCollection, _process, totalOfferedGrossPrecalculated, maxValue)
 					{
