@@ -34,6 +34,7 @@ namespace IxriNo.Visuals.Resources
         private DataCollection _dataCollection;
         private OwnerType _ownerType;
         private string _ownerHashcode;
+        private bool _isReadOnly;
 
         #endregion Properties
 
@@ -72,6 +73,7 @@ namespace IxriNo.Visuals.Resources
 
         public void EnableReadOnlyForm(bool isReadOnly)
         {
+            _isReadOnly = isReadOnly;
             ButtonDelete.IsEnabled = !isReadOnly;
             ButtonEdit.IsEnabled = !isReadOnly;
             ButtonNew.IsEnabled = !isReadOnly;
@@ -146,7 +148,7 @@ namespace IxriNo.Visuals.Resources
             if (DataGrid.SelectedItems.Count > 0 && _ownerType == OwnerType.ArticleInstance)
                 e.CanExecute = false;
             else
-                e.CanExecute = DataGrid.SelectedItems.Count > 0 && UserRightsController.ProoveUserRight(_dataCollection.Configuration, _dataCollection.CurrentUser.CombinedRightsBitMask, UserRightContainer.ExaminationDateGroup, "DELETE");
+                e.CanExecute = !_isReadOnly && DataGrid.SelectedItems.Count > 0 && UserRightsController.ProoveUserRight(_dataCollection.Configuration, _dataCollection.CurrentUser.CombinedRightsBitMask, UserRightContainer.ExaminationDateGroup, "DELETE");
         }
 
         #endregion CommandCanExecute
@@ -181,7 +183,7 @@ namespace IxriNo.Visuals.Resources
 
         /// <summary>
         /// The event args default to null so the double-click handler can call this directly. That
-        /// path does not go through CanEdit.
+        /// path does not go through CanEdit, so the handler checks read-only mode and EDIT itself.
         /// </summary>
         private void EditExecuted(object sender, ExecutedRoutedEventArgs e = null)
         {
@@ -215,7 +217,8 @@ namespace IxriNo.Visuals.Resources
                 var element = e.MouseDevice.DirectlyOver;
                 // Edit opens only when the double-click lands inside a row. Clicks on the header
                 // or on empty grid space are ignored.
-                if (element != null && element is FrameworkElement && (element as FrameworkElement).FindAncestor<DataGridRow>() != null)
+                if (!_isReadOnly && UserRightsController.ProoveUserRight(_dataCollection.Configuration, _dataCollection.CurrentUser.CombinedRightsBitMask, UserRightContainer.ExaminationDateGroup, "EDIT") &&
+                    element != null && element is FrameworkElement && (element as FrameworkElement).FindAncestor<DataGridRow>() != null)
                 {
                     EditExecuted(sender);
                 }
