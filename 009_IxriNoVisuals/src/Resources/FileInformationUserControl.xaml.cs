@@ -69,9 +69,9 @@ namespace IxriNo.Visuals.Resources
                 Process process = storable as Process;
                 GridExportInfos.Visibility = Visibility.Visible;
                 TextBoxLastExportBy.Text     = process.LastExportedBy?.ToString();
-                // A missing export date leaves the box empty. Unlike the fields above, this line
-                // does not check dataCollection for null.
-                TextBoxLastExportDate.Text   = process.LastExportedDate?.ToString(dataCollection.Configuration.DateFormat.DateFormat);
+                // A missing export date leaves the box empty. Like the fields above, a null
+                // dataCollection also leaves it empty.
+                TextBoxLastExportDate.Text   = dataCollection != null ? process.LastExportedDate?.ToString(dataCollection.Configuration.DateFormat.DateFormat) : string.Empty;
                 TextBoxLastExportVia.Text    = process.LastExportedVia;
             }
             else GridExportInfos.Visibility = Visibility.Hidden;
