@@ -72,9 +72,9 @@ namespace IxriNo.Visuals.Resources.Generic
                 }
                 else
                 {
-                    // Any other type, including Both, locks instance values and leaves summary
-                    // values editable.
-                    PropertyValueUserControlInstances.EnableReadOnlyForm(true, null);
+                    // Both leaves instance and summary values editable; any other type locks
+                    // instance values and leaves summary values editable.
+                    PropertyValueUserControlInstances.EnableReadOnlyForm(articleInstanceSummaryManagementType != ArticleInstanceSummaryManagementType.Both, null);
                     PropertyValueUserControlSummaries.EnableReadOnlyForm(false, null);
                 }
             }
