@@ -300,9 +300,8 @@ namespace IxriNo.Visuals.Resources.Generic
                         SplashScreenFactory.ShowSplashScreen(SplashScreenFactory.SplashScreenType.LoadingIndicator);
                         try
                         {
-                            for (int i = 0; i < DataGrid.SelectedItems.Count; i++)
+                            foreach (var property in DataGrid.SelectedItems.Cast<Property>().ToList())
                             {
-                                var property = (Property)DataGrid.SelectedItems[i];
                                 // remove from collection 
                                 _dataCollection.Properties.Remove(property);
 
