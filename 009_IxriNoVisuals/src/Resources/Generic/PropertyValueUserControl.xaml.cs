@@ -70,6 +70,7 @@ namespace IxriNo.Visuals.Resources.Generic
                 // keep their list order.
                 ItemsControl.ItemsSource = PropertyValues.OrderBy(pv => pv.Property.SortIndex); 
                 ItemsControl.Items.Refresh();
+                NoDataLabel.Visibility = Visibility.Collapsed;
             }
             else
             {
