@@ -142,8 +142,9 @@ namespace IxriNo.Visuals.Resources
                 DatePickerHistoryApproved.SelectedDate = person.DateHistoryApproved;
                 DatePickerHistoryRevoked.SelectedDate = person.DateHistoryRevoked;
                 CheckBoxEnableHistory.IsChecked = person.HistoryEnabled;
-                // This reads IsHistoryEnableable before _isPerson is set a few lines below, so the
-                // check still uses the earlier value of _isPerson.
+                // _isPerson is set before IsHistoryEnableable is read, so the check treats this
+                // record as a person.
+                _isPerson = true;
                 CheckBoxEnableHistory.IsEnabled = this.IsHistoryEnableable;
                 OwnerHashcode = person.Hashcode;
                 ParticipatorType = participatorType;
