@@ -116,8 +116,8 @@ namespace IxriNo.Visuals.Resources
             InitializeComponent();
             Cursor = Cursors.Hand;
             // Bindings in the XAML resolve against this control. Bindings a parent sets on this
-            // control also resolve here unless they name a source.
-            DataContext = this;
+            // control resolve against the inherited DataContext.
+            ((FrameworkElement)Content).DataContext = this;
         }
         
         public string Text { get; set; }
