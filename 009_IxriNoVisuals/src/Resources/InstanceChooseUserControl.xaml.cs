@@ -1739,7 +1739,7 @@ namespace IxriNo.Visuals.Resources
 
 								foreach (var article in position.Articles.Select(p => p.Article))
 								{
-									if (existentTimeRequests.Any(t => t.PositionHashcode == position.Hashcode && ((t.Person?.Hashcode == article?.Person?.Hashcode) || (t.Transport?.Hashcode == article?.Transport?.Hashcode))))
+									if (existentTimeRequests.Any(t => t.PositionHashcode == position.Hashcode && ((article?.Person != null && t.Person?.Hashcode == article.Person.Hashcode) || (article?.Transport != null && t.Transport?.Hashcode == article.Transport.Hashcode))))
 									{
 										continue;
 									}
