@@ -180,9 +180,8 @@ namespace IxriNo.Visuals.Resources
                     _lockFilter = true;
                     Ribbon.TextBoxSearchUserControl.TextBoxSearch.Text = string.Empty; 
                     Ribbon.TextBoxSearchUserControl.TextBoxSearch.Focus();
-                    // Here the language is matched on DisplayName, while InitializeFilter matches
-                    // on Name.
-                    Ribbon.ComboBoxLanguage.SelectedItem = _Language.FirstOrDefault(uil => uil.Name == _dataCollection.Configuration.TranslationCollection.DisplayName);
+                    // Here the language is matched on Name, as in InitializeFilter.
+                    Ribbon.ComboBoxLanguage.SelectedItem = _Language.FirstOrDefault(uil => uil.Name == _dataCollection.Configuration.TranslationCollection.Name);
                     _lockFilter = false;
                     ReRenderDataGrid();
                 }
