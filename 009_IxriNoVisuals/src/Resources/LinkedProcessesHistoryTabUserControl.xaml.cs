@@ -145,12 +145,13 @@ namespace IxriNo.Visuals.Resources
         }
 
         /// <summary>
-        /// Only stores the list. History is loaded on the next RefreshHistory, for example when the
-        /// panel becomes visible.
+        /// Stores the list and drops the history of the previous processes. History is loaded on
+        /// the next RefreshHistory, for example when the panel becomes visible.
         /// </summary>
         public void Augment(List<Process> processes)
         {
             _connectedProcesses = processes;
+            _histories = new List<History>();
         }
 
        
@@ -247,11 +248,11 @@ namespace IxriNo.Visuals.Resources
                     {
                         results.AddUnique(history);
                     }
-                    else if(history.Source.Name != null && history.Source.Name.ToLower().Contains(filter))
+                    else if(history.Source?.Name != null && history.Source.Name.ToLower().Contains(filter))
                     {
                         results.AddUnique(history);
                     }
-                    else if(history.Target.Name != null && history.Target.Name.ToLower().Contains(filter))
+                    else if(history.Target?.Name != null && history.Target.Name.ToLower().Contains(filter))
                     {
                         results.AddUnique(history);
                     }
