@@ -150,7 +150,10 @@ namespace IxriNo.Visuals.Resources
                         // unit, even in float mode.
                         if (NumValue < _maxValue)
                         {
-                            NumValue = NumValue + 1;
+                            if (EnableFloat)
+                                FloatValue = FloatValue + 1;
+                            else
+                                NumValue = NumValue + 1;
                         }
 
                         GetValue(true);
@@ -209,6 +212,8 @@ namespace IxriNo.Visuals.Resources
             try
             {
                 GetValue(true);
+                if (MaxValue >= MinValue && MinValue > txtNum.Text.ToDecimal())
+                    NumValue = (int) MinValue;
                 // After the text is reformatted, the selection is collapsed at the end so no text
                 // stays highlighted.
                 txtNum.Select(txtNum.Text.Length, 0);
@@ -222,8 +227,8 @@ namespace IxriNo.Visuals.Resources
         }
         /// <summary>
         /// This runs on every keystroke and also from the NumValue and FloatValue getters. It
-        /// updates the stored numbers without rewriting the text, then clamps out-of-range text to
-        /// the bounds.
+        /// updates the stored numbers without rewriting the text, then clamps text above the
+        /// maximum. Text below the minimum is clamped when focus leaves the text box.
         /// </summary>
         private void txtNum_TextChanged(object sender, TextChangedEventArgs e)
         {
@@ -239,8 +244,6 @@ namespace IxriNo.Visuals.Resources
                 {
                     if (MaxValue < txtNum.Text.ToDecimal())
                         NumValue = (int) MaxValue;
-                    if (MinValue > txtNum.Text.ToDecimal())
-                        NumValue = (int) MinValue;
                 }
             }
             catch (Exception ex)
