@@ -437,7 +437,13 @@ namespace IxriNo.Visuals.Resources
                     // after the main columns, so that list holds both sets. This relies on the tab
                     // control having at least two items.
                     var dynamicColumns = template.TemplateColumns.Where(t => t.ExportableProperty != null && (!t.ExportableProperty.IsDeleted && _dataCollection.ExportableProperties.Where(p => p.Hashcode == t.ExportablePropertyHashcode).Count() > 0 && _dataCollection.ExportableProperties.Where(p => p.Hashcode == t.ExportablePropertyHashcode).First().OwnerType == OwnerType.DownPayment)).ToList();
+                    var mainVisibility = ExportablePropertiesTemplateTabItem.Visibility;
                     RenderListBox(dynamicDataDocumentTemplateListBox, dynamicColumns);
+                    if (mainVisibility == Visibility.Visible && ExportablePropertiesTemplateTabItem.Visibility != Visibility.Visible)
+                    {
+                        ExportablePropertiesTemplateTabItem.Visibility = Visibility.Visible;
+                        GridVisibilityUpdate();
+                    }
 
                     ((TabItem)ObjectPropertiesTabControl.Items[1]).Visibility = Visibility.Visible;
                     ((TabItem)ObjectPropertiesTabControl.Items[1]).Header = _dataCollection.GetTranslation(TranslationConstants.DownPayments);
