@@ -417,11 +417,14 @@ namespace IxriNo.Visuals.Resources
                                                 // The source is set once before the script is
                                                 // registered. If registering throws, the source is
                                                 // set again as a fallback.
-                                                PdfPreviewWindow.Source = new Uri(paths[i]);
-                                                if(!FunctionController.IgnoreExceptionInInvoke(() => { PdfPreviewWindow.CoreWebView2.AddScriptToExecuteOnDocumentCreatedAsync("(function() { 'use strict'; window['adobe_dc_view_sdk.embed_dc_api_view'] = null;} )();"); return true; }))
+                                                this.Dispatcher.Invoke(() =>
                                                 {
-                                                        PdfPreviewWindow.Source = new Uri(paths[i]);
-                                                }
+                                                    PdfPreviewWindow.Source = new Uri(paths[i]);
+                                                    if(!FunctionController.IgnoreExceptionInInvoke(() => { PdfPreviewWindow.CoreWebView2.AddScriptToExecuteOnDocumentCreatedAsync("(function() { 'use strict'; window['adobe_dc_view_sdk.embed_dc_api_view'] = null;} )();"); return true; }))
+                                                    {
+                                                            PdfPreviewWindow.Source = new Uri(paths[i]);
+                                                    }
+                                                });
 
                                             }
                                             catch (Exception ex)
@@ -443,7 +446,9 @@ namespace IxriNo.Visuals.Resources
                     // and the splash screen is stopped straight away.
                     if (waitForTask || !ShowOptions)
                     {
-                        task.Wait();
+                        var frame = new System.Windows.Threading.DispatcherFrame();
+                        task.ContinueWith(_ => frame.Continue = false, TaskScheduler.Default);
+                        System.Windows.Threading.Dispatcher.PushFrame(frame);
                     }
                 }
                 catch (Exception ex)
