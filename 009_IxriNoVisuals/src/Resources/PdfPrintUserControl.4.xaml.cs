@@ -156,10 +156,10 @@ namespace IxriNo.Visuals.Resources
                 }
 
                 // Helper positions are filtered after sorting, so they take no part in deciding
-                // the order. This reads Position on every article and expects it to be set.
+                // the order. Articles without a Position are kept.
                 if (CheckBoxHideHelperPositions.IsChecked == true)
                 {
-                    item.PacklistArticles = item.PacklistArticles.Where(pa => !pa.Position.IsHelperPosition).ToList();
+                    item.PacklistArticles = item.PacklistArticles.Where(pa => pa.Position?.IsHelperPosition != true).ToList();
                 }
 
                 // The same list object is added, so the caller's input list sees these changes as
