@@ -142,6 +142,8 @@ namespace IxriNo.Visuals.Resources
             }));
         }
 
+        private Task _previewGenerationTask = Task.CompletedTask;
+
         private void PrintPdfPreview()
         {
             bool isDocumentDirectView = false;
@@ -150,10 +152,12 @@ namespace IxriNo.Visuals.Resources
             string informationMessage = _previewInformationMessage ?? GetDocumentDataInformationString(isDocumentDirectView);
 
             GeneratePdfFile(isDocumentDirectView);
+            Task previewGenerationTask = _previewGenerationTask;
 
-            // The preview source is set only after the Ghostscript check task completes, and it is
-            // marshalled back to the dispatcher because WPF controls are touched.
-            Task.Run(async () => await PdfGraphicsController.CheckGhostRscriptInstalled()).ContinueWith(t => this.Dispatcher.BeginInvoke(new Action(() =>
+            // The preview source is set only after the PDF generation and the Ghostscript check
+            // tasks complete, and it is marshalled back to the dispatcher because WPF controls are
+            // touched.
+            Task.WhenAll(previewGenerationTask, Task.Run(async () => await PdfGraphicsController.CheckGhostRscriptInstalled())).ContinueWith(t => this.Dispatcher.BeginInvoke(new Action(() =>
             {
                 try
                 {
@@ -199,7 +203,7 @@ namespace IxriNo.Visuals.Resources
             bool printBackground = CheckboxPrintBackground.IsChecked.Value;
             bool exportAttachedDocumentsSingleFile = CheckBoxExportAttachedDocumentsSingleFile.IsChecked.Value;
 
-            await Task.Run(() =>
+            _previewGenerationTask = Task.Run(() =>
             {
                 try
                 {
@@ -262,6 +266,7 @@ namespace IxriNo.Visuals.Resources
                     ex.Log();
                 }
             });
+            await _previewGenerationTask;
         }
     }
 }
