@@ -271,11 +271,6 @@ namespace IxriNo.Visuals.Resources
         {
             EnableUserControls(true);
 
-            // Runs in the background and may start before _listExportables is assigned on the next
-            // line. It polls for the list with increasing sleeps of 1 to 20 ms, waiting about 210
-            // ms in total before giving up.
-            _ = Task.Run(() => LoadTranslationsForExportables());
-
             _print = print;
             _listExportables = listExportables;
             _enablePrintOverride = enablePrintOverride;
@@ -332,6 +327,10 @@ namespace IxriNo.Visuals.Resources
             }
 
 
+
+            // Runs in the background once _listExportables is assigned and the device check
+            // protocols have been split.
+            _ = Task.Run(() => LoadTranslationsForExportables());
 
             List<Template> templates = new List<Template>();
             List<Template> selectableTemplates = new List<Template>();
@@ -560,7 +559,7 @@ namespace IxriNo.Visuals.Resources
                     }
                     else if (exportable is IStorable)
                     {
-                        _controlTranslator.TranslateCheckbox(CheckBoxForceArticleNumber, "CheckBoxArticleNumber");
+                        this.Dispatcher.BeginInvoke(new Action(() => _controlTranslator.TranslateCheckbox(CheckBoxForceArticleNumber, "CheckBoxArticleNumber")));
                     }
                 }
             }
