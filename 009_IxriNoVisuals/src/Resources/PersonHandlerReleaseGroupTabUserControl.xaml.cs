@@ -146,14 +146,17 @@ namespace IxriNo.Visuals.Resources
                     // Nothing is changed unless the user confirms with OK.
                     if (PopupControls.DialogueDeleteObject(_owner, _dataCollection.Configuration, "ReleaseGroups") == MessageBoxResult.OK)
                     {
-                        ReleaseGroup releaseGroup = this.DataGridReleaseGroups.SelectedItem as ReleaseGroup;
-                        // The item is flagged as changed and deleted before HandleStorable, so the
-                        // deletion can be persisted. It is removed from the shared collection
-                        // first, so it leaves the grid even though the object still exists.
-                        releaseGroup.HasChanged = true;
-                        releaseGroup.IsDeleted = true;
-                        _dataCollection.ReleaseGroups.Remove(releaseGroup);
-                        releaseGroup.HandleStorable();
+                        foreach (ReleaseGroup releaseGroup in this.DataGridReleaseGroups.SelectedItems.OfType<ReleaseGroup>().ToList())
+                        {
+                            // The item is flagged as changed and deleted before HandleStorable,
+                            // so the deletion can be persisted. It is removed from the shared
+                            // collection first, so it leaves the grid even though the object
+                            // still exists.
+                            releaseGroup.HasChanged = true;
+                            releaseGroup.IsDeleted = true;
+                            _dataCollection.ReleaseGroups.Remove(releaseGroup);
+                            releaseGroup.HandleStorable();
+                        }
 
                         RefreshDataGrid();
                     }
@@ -186,8 +189,8 @@ namespace IxriNo.Visuals.Resources
 
         private void CanEditReleaseGroup(object sender, CanExecuteRoutedEventArgs e)
         {
-            // Editing requires exactly one selected row. Delete, below, accepts one or more, but
-            // its handler only acts on SelectedItem.
+            // Editing requires exactly one selected row. Delete, below, accepts one or more, and
+            // its handler acts on every selected item.
             e.CanExecute = (this.DataGridReleaseGroups.SelectedItems.Count == 1) && _dataCollection.Configuration.ProoveUserRight(_dataCollection.CurrentUser.CombinedRightsBitMask, "RELEASEGROUP", "EDIT");
         }
 
