@@ -288,7 +288,7 @@ namespace IxriNo.Visuals.Resources
         private void HandleCommandBindings()
         {
             CommandBinding cmdButtonNew = new CommandBinding(
-                this.CommandNewPersonSynchronizeRelation, this.ButtonNewPersonSynchronizeRelation_Click);
+                this.CommandNewPersonSynchronizeRelation, this.ButtonNewPersonSynchronizeRelation_Click, (s, e) => e.CanExecute = !this.IsReadOnly);
             this.CommandBindings.Add(cmdButtonNew);
             _commandCollection.Add("CommandNew", this.CommandNewPersonSynchronizeRelation);
 
