@@ -95,9 +95,8 @@ namespace IxriNo.Visuals.Resources
 
     public void Save()
     {
-      // New persons are stored before the loop below, which checks IsStored to decide whether each
+      // New persons are stored after the loop below, which checks IsStored to decide whether each
       // one is enqueued as an edit or as new.
-      StoringHelper.StoreStorables(_newPersons);
       StoringHelper.DeleteStorables(_removedPersons);
 
       foreach (Person person in _newPersons)
@@ -107,6 +106,7 @@ namespace IxriNo.Visuals.Resources
         else
           PersonStoringController.Enqueue(_dataCollection, EditMode.New, person.PersonType, person);
       }
+      StoringHelper.StoreStorables(_newPersons);
 
       foreach (Person person in _removedPersons)
       {
@@ -170,10 +170,10 @@ namespace IxriNo.Visuals.Resources
         {
           StoringProcessor.HandleStorable(personHandler.CurrentStorable);
           Person.SupplierVehicles.Add(personHandler.CurrentStorable);
-          // Rebuilt from the shared collection using Person.Hashcode only, with no archive-copy
-          // mapping, so the list reflects whatever StoringProcessor added for this person.
+          // Rebuilt from the shared collection with the same archive-copy mapping as AugmentForm,
+          // so the list reflects whatever StoringProcessor added for this person.
           _personVehicles = _dataCollection.PersonVehicles
-          .Where(pv => pv.PersonHashcode == Person.Hashcode).ToList();
+          .Where(pv => pv.PersonHashcode == (Person is IArchiveCopy ? (Person as IArchiveCopy).SourceHashcode : Person.Hashcode)).ToList();
           RefreshDataGrid();
         }
       }
