@@ -255,6 +255,10 @@ namespace IxriNo.Visuals.Resources
                     _positionsSelectionHelper = positions.OrderBy(p => p.ArticleSummary).ThenBy(p => p.FirstWorkingDay).CreateSelectableObjectList(p => false, p => true);
                 }
             }
+            else
+            {
+                _positionsSelectionHelper = positions.OrderBy(p => p.ArticleSummary).ThenBy(p => p.FirstWorkingDay).CreateSelectableObjectList(p => false, p => true);
+            }
 
             if (notSelectetPositionInfoStrList.Any())
             {
