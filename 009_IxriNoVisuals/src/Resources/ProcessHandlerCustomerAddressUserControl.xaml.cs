@@ -184,6 +184,10 @@ namespace IxriNo.Visuals.Resources
                 {
                     TextBoxDeliveryInformation.Text = person.DeliveryInformation;
                 }
+                else
+                {
+                    TextBoxDeliveryInformation.Text = string.Empty;
+                }
 
                 // Only fields left empty on the person are filled from its address parent;
                 // anything the person already holds is shown as is.
