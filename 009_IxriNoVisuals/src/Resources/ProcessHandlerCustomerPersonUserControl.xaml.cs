@@ -23,6 +23,7 @@ namespace IxriNo.Visuals.Resources
         private OwnerType _ownerType;
         private bool _isInitialized;
         private Department _contactDepartment;
+        private bool _isReadOnly;
 
         #endregion Fields
 
@@ -138,6 +139,7 @@ namespace IxriNo.Visuals.Resources
         /// </summary>
         public void EnableReadOnlyForm(Boolean readOnly)
         {
+            _isReadOnly = readOnly;
             ComboBoxGender.IsEnabled = !readOnly;
             ComboBoxTitle.IsEnabled = !readOnly;
             TextBoxFirstname.IsReadOnly = readOnly;
@@ -218,8 +220,9 @@ namespace IxriNo.Visuals.Resources
                 }
             }
             // The form is enabled even when person is null, which leaves every field empty but
-            // editable.
+            // editable unless the form is read-only.
             EnableFormCustomer(true);
+            if (_isReadOnly) EnableReadOnlyForm(true);
         }
 
         private void ResetFormCustomer()
@@ -236,6 +239,7 @@ namespace IxriNo.Visuals.Resources
             TextBoxEmailUserControl.CurrentPerson = null;
             TextBoxEmailUserControl.Email = string.Empty;
             TextBoxWebAddressUserControl.WebAddress = string.Empty;
+            _contactDepartment = null;
         }
 
         public void EnableFormCustomer(Boolean isEnabled)
