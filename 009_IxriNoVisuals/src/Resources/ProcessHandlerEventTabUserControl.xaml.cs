@@ -598,9 +598,9 @@ namespace IxriNo.Visuals.Resources
                 venue.AddressAddition = TextBoxEventAddressExtra.Text;
                 venue.AddressAddition2 = TextBoxEventAddressExtra2.Text;
                 venue.AddressAddition3 = TextBoxEventAddressExtra3.Text;
-                venue.Details = TextBoxDetails.Text;
-                venue.Details2 = TextBoxDetails2.Text;
-                venue.Details3 = TextBoxDetails3.Text;
+                venue.Details = TextBoxVenueDetails.Text;
+                venue.Details2 = TextBoxVenueDetails2.Text;
+                venue.Details3 = TextBoxVenueDetails3.Text;
                 venue.Name = TextBoxVenueName.Text;
                 venue.ContactName = TextBoxVenueContactName.Text;
                 venue.ContactPhone = TextBoxVenueContactPhone.Text;
