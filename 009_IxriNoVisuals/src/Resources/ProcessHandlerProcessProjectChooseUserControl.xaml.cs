@@ -274,9 +274,9 @@ namespace IxriNo.Visuals.Resources
         
         public void Save(ref Process process)
         {
-            // Throws if nothing was chosen; callers are expected to pass IsValid first, or the
-            // field must not be optional for this owner type.
-            process.ProcessProjectHashcode = SelectedProcessProject.Hashcode;
+            // When nothing was chosen the project reference is cleared; callers are expected to
+            // pass IsValid first when the field is required for this owner type.
+            process.ProcessProjectHashcode = SelectedProcessProject?.Hashcode;
         }
     }
 }
