@@ -480,7 +480,11 @@ namespace IxriNo.Visuals.Resources
             set
             {
                 TextBoxSharepointSite.IsReadOnly = value;
-                TextBoxSharepointSite.IsReadOnly = value;
+                TextBoxSharepointConstructionReportsPath.IsReadOnly = value;
+                TextBoxSharepointConstructionReportDailyFolder.IsReadOnly = value;
+                TextBoxSharepointConstructionReportWeeklyFolder.IsReadOnly = value;
+                TextBoxSharepointConstructionReportMonthlyFolder.IsReadOnly = value;
+                TextBoxSharepointConstructionReportDelayFolder.IsReadOnly = value;
                 TextBoxSharepointSupplierPath.IsReadOnly = value;
                 TextBoxSharepointSupplierInquiryFolder.IsReadOnly = value;
                 TextBoxSharepointSupplierOfferFolder.IsReadOnly = value;
