@@ -195,6 +195,7 @@ namespace IxriNo.Visuals.Resources
                 {
                     StoringProcessor.HandleStorable(pstw);
                     CurrentStorable.ProcessSupplierTargetWarehouses.Remove(pstw);
+                    _dataCollection.ProcessSupplierTargetWarehouses.Remove(pstw);
                 }
 
                 // The copy runs last, so connected processes receive the list as it stands after
