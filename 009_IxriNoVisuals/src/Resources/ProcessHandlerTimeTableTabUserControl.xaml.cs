@@ -231,11 +231,12 @@ namespace IxriNo.Visuals.Resources
         public void SetTimeTableEntries(List<TimetableEntry> timeTableEntries)
         {
             // The old entries are first queued for removal, so that Save can pass them on as
-            // RemovedTimetable. The list is then cleared in place before the field is rebound,
-            // which also empties any outside reference to the old list. If the caller passes that
-            // same list back, it ends up empty.
-            _removedTimeTableEntries.AddRange(_timeTableEntries);
-            _timeTableEntries.Clear();
+            // RemovedTimetable. The old list itself is left as it is, so outside references to it
+            // keep their entries. If the caller passes that same list back, nothing is queued.
+            if (!ReferenceEquals(_timeTableEntries, timeTableEntries))
+            {
+                _removedTimeTableEntries.AddRange(_timeTableEntries);
+            }
 
             _timeTableEntries = timeTableEntries;
 
