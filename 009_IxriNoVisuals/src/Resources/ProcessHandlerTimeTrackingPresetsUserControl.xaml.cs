@@ -74,9 +74,10 @@ namespace IxriNo.Visuals.Resources
         public void EnableReadOnlyForm(bool isReadOnly)
         {
             IsReadOnly = isReadOnly;
-            // Disabling the grid clears the selection state that edit and delete depend on; New
-            // stays active because its command has no CanExecute check.
+            // Disabling the grid blocks direct interaction; the New, Edit and Delete commands
+            // check IsReadOnly in their CanExecute handlers.
             DataGrid.IsEnabled = !isReadOnly;
+            CommandManager.InvalidateRequerySuggested();
         }
 
         public void AugmentForm(Process process)
@@ -104,7 +105,8 @@ namespace IxriNo.Visuals.Resources
         /// </summary>
         private void HandleCommandBindings()
         {
-            var nb = new CommandBinding(CommandAddTimeTrackingPreset, CommandAddTimeTrackingPreset_Executed);
+            var nb = new CommandBinding(CommandAddTimeTrackingPreset, CommandAddTimeTrackingPreset_Executed,
+                CanAddConnection);
             CommandBindings.Add(nb);
             ButtonNewTimeTrackingPreset.Command = CommandAddTimeTrackingPreset;
 
@@ -119,14 +121,19 @@ namespace IxriNo.Visuals.Resources
             ButtonDeleteTimeTrackingPreset.Command = CommandDeleteTimeTrackingPreset;
         }
 
+        private void CanAddConnection(object sender, CanExecuteRoutedEventArgs e)
+        {
+            e.CanExecute = !IsReadOnly;
+        }
+
         private void CanEditConnection(object sender, CanExecuteRoutedEventArgs e)
         {
-            e.CanExecute = DataGrid.SelectedItem != null;
+            e.CanExecute = !IsReadOnly && DataGrid.SelectedItem != null;
         }
 
         private void CanDeleteConnection(object sender, CanExecuteRoutedEventArgs e)
         {
-            e.CanExecute = DataGrid.SelectedItem != null;
+            e.CanExecute = !IsReadOnly && DataGrid.SelectedItem != null;
         }
 
         #endregion
