@@ -111,6 +111,15 @@ namespace IxriNo.Visuals.Resources
             // written as a new link.
             if (!CurrentStorable.IsStored)
             {
+                foreach (var prddgOld in requiredDocumentDefinitionGroupsBefore.ToList())
+                {
+                    prddgOld.IsDeleted = true;
+
+                    _dataCollection.ProcessProjectRequiredDocumentDefinitionGroups.Remove(prddgOld);
+
+                    DataWarehouse.Controller.StoringProcessor.HandleStorable(prddgOld);
+                }
+
                 requiredDocumentDefinitionGroupsBefore.Clear();
             }
 
