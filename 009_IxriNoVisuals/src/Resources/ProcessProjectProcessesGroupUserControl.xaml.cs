@@ -295,7 +295,7 @@ namespace IxriNo.Visuals.Resources
 
                 // The selected list is taken once, because _selectedPGProcesses builds a new list
                 // on each read; ordering and saving must act on the same instances.
-                var selectedPGProcesses = _selectedPGProcesses;
+                var selectedPGProcesses = _selectedPGProcesses ?? new List<SelectionHelper<ProcessProjectProcessesGroupProcess>>();
                 // The row order is copied into the entries before renumbering, so the saved
                 // Processes carry the order the user arranged.
                 selectedPGProcesses.ForEach(sh => sh.Content.Order = sh.Order);
