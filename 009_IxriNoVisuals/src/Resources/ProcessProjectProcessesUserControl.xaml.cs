@@ -394,10 +394,9 @@ namespace IxriNo.Visuals.Resources
                 if (this._processProject != null)
                 {
                     var process = e.Storable as Process;
-                    // A deleted process leaves the list only if it no longer points at this
-                    // project. A deleted process that still carries this project's hashcode stays
-                    // in the list.
-                    if (process != null && Processes.Contains(process) && process.ProcessProjectHashcode != this._processProject.Hashcode)
+                    // A deleted process leaves the list whenever it is present, whatever project
+                    // hashcode it still carries.
+                    if (process != null && Processes.Contains(process))
                     {
                         Processes.Remove(process);
                         RerenderProcesses((List<Process>)null);
