@@ -731,11 +731,11 @@ namespace IxriNo.Visuals.Resources {
         }
 
         private void CanExport(object sender, CanExecuteRoutedEventArgs e) {
-            bool canExport = false;
+            bool canExport = true;
             if (this.DataGridProcesses.SelectedItems != null && this.DataGridProcesses.SelectedItems.Count > 0) {
                 foreach (object process in this.DataGridProcesses.SelectedItems) {
                     if (((Process)process).ExportLocked) {
-                        canExport = true;
+                        canExport = false;
                     }
                 }
                 e.CanExecute = (canExport && UserRightsController.ProoveUserRight(this._dataCollection.Configuration, this._dataCollection.CurrentUser.CombinedRightsBitMask, "PROCESS", "EXPORT"));
