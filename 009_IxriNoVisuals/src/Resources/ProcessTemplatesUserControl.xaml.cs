@@ -66,6 +66,8 @@ namespace IxriNo.Visuals.Resources
                 // The links stored for this owner before editing decide which checked rows are
                 // new, so an already linked template is not stored twice.
                 var processTemplatesBefore = _dataCollection.GetProcessTemplatesForOwnerHashcode(IProcessTemplateList.Hashcode);
+                if (IProcessTemplateList.ProcessTemplates == null)
+                    IProcessTemplateList.ProcessTemplates = new List<ProcessTemplate>();
                 var selectedTemplates = ProcessTemplatesList.Where(pt => pt?.IsSelected == true).Select(pth => pth.Content).ToList();
                 // A null Content yields a null hashcode here, which matches no stored link.
                 var unselectedTemplateHashcodes = ProcessTemplatesList.Where(pt => !pt.IsSelected == true).Select(pth => pth.Content?.Hashcode).ToList();
