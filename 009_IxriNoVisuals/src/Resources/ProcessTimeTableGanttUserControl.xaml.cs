@@ -187,10 +187,10 @@ namespace IxriNo.Visuals.Resources
       {
         SplashScreenFactory.ShowSplashScreen(SplashScreenFactory.SplashScreenType.LoadingIndicator);
 
-        // If a picker is empty, the start falls back to today and the end falls back to the start
+        // If a picker is empty, the start falls back to today and the end falls back to the end
         // of the Next14Days period.
         DateTime startDate = FilterDatePickerStart.SelectedDate ?? DateTime.Now.Date;
-        DateTime endDate = FilterDatePickerEnd.SelectedDate ?? SpecialDateRelativeToToday.Next14Days.GetStart();
+        DateTime endDate = FilterDatePickerEnd.SelectedDate ?? SpecialDateRelativeToToday.Next14Days.GetEnd();
         bool showNotRequired = FilterCheckBoxShowNotRequired.IsChecked == true;
         List<TimeTableCategory> categories = FilterMultiSelectComboBoxTimeTableCategory.SelectedItems.OfType<TimeTableCategory>().ToList();
         List<TimetableEntry> filteredTimeTableEntries = new List<TimetableEntry>();
