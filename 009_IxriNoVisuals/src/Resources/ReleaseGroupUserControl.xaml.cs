@@ -335,7 +335,7 @@ namespace IxriNo.Visuals.Resources
                                 // person-bound copies the grid hides. Removing from ReleaseGroups
                                 // while iterating this Where query changes the collection under
                                 // the enumerator. Materialize it first with ToList().
-                                foreach (ReleaseGroup relatedGroup in _dataCollection.ReleaseGroups.Where(r => r.Name == releaseGroup.Name))
+                                foreach (ReleaseGroup relatedGroup in _dataCollection.ReleaseGroups.Where(r => r.Name == releaseGroup.Name).ToList())
                                 {
                                     // HasChanged together with IsDeleted marks the related group
                                     // for deletion when StoringProcessor handles it. The selected
