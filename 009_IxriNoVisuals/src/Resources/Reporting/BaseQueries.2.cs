@@ -88,12 +88,12 @@ namespace IxriNo.Visuals.Resources.Reporting
                 ComposeMethod = ReportField.ComposeStringConcat
             });
 
-            // Unlike the quantity fields, this column is not wrapped in SUM. Under the GROUP BY it
-            // yields one value per article summary group.
+            // Like the quantity fields, this column is wrapped in SUM. Under the GROUP BY it
+            // yields the total per article summary group.
             q.ReportFields.Add(new ReportField
             {
                 TranslationCode = "ReportFieldChargedAmount",
-                Query = "pos.ChargedAmount",
+                Query = "SUM(pos.ChargedAmount)",
                 ComposeMethod = ReportField.ComposeSum,
                 Format = "N0",
                 IsNumeric = true
