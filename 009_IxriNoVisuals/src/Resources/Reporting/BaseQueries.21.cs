@@ -34,7 +34,7 @@ namespace IxriNo.Visuals.Resources.Reporting
                     ON wspa.ArticleHashcode = a.Hashcode
 
                 LEFT JOIN (
-	                SELECT adsh2.ArticleHashcode, SUM( adsh2.DeliveredQuantity ) as delta, adsh2.WarehouseStoragePlaceHashcode
+	                SELECT adsh2.ArticleHashcode, SUM( adsh2.DeliveredQuantity ) as delta, w.Hashcode AS WarehouseHashcode
 	                FROM articledeliverystatushelper adsh2
 	                LEFT JOIN warehousestorageplace wsp
 		                ON wsp.Hashcode = adsh2.WarehouseStoragePlaceHashcode
@@ -46,7 +46,7 @@ namespace IxriNo.Visuals.Resources.Reporting
 	                GROUP BY adsh2.ArticleHashcode, w.Hashcode
                 ) AS cumulatedAdsh 
 	                ON cumulatedAdsh.ArticleHashcode = wspa.ArticleHashcode
-	                AND cumulatedAdsh.WarehouseStoragePlaceHashcode = wspa.WarehouseStoragePlaceHashcode
+	                AND cumulatedAdsh.WarehouseHashcode = ( SELECT wsp3.WarehouseHashcode FROM warehousestorageplace wsp3 WHERE wsp3.Hashcode = wspa.WarehouseStoragePlaceHashcode )
 
                 LEFT JOIN warehousestorageplace wsp
 	                ON wsp.Hashcode = wspa.WarehouseStoragePlaceHashcode
@@ -142,7 +142,7 @@ namespace IxriNo.Visuals.Resources.Reporting
                     new ReportFilter()
                     {
                         TranslationCode = "ReportFilterArticle",
-                        Query = "a.Hashcode = '{0}'",
+                        Query = "a.SummaryHashcode = '{0}'",
                         IsEnabled = true,
                         UserEditable = true,
                         Modifier = new ReportArticleSummaryFilterUserControl( DataCollection.CurrentInstance, s => s != null && s.ManagementType == ArticleManagementType.MassArticle && !s.UseSerials )
