@@ -124,11 +124,15 @@ FROM (
          WHERE p1.ProcessType = 4
          AND p1.ProcessVariation = 10
          AND p2.ProcessVariation = 17
+         AND p1.Deleted = 0
+         AND p2.Deleted = 0
          AND EXISTS (
              SELECT 1
              FROM positions pos
              INNER JOIN positionserials ps ON ps.PositionHashcode = pos.Hashcode
              WHERE pos.ProcessHashcode = p1.Hashcode
+             AND pos.Deleted = 0
+             AND ps.Deleted = 0
              AND ps.SerialHashcode = s.Hashcode
          )
          LIMIT 1
