@@ -100,9 +100,9 @@ namespace IxriNo.Visuals.Resources.Reporting
         {
             NumberFormatInfo nfi = new NumberFormatInfo();
             nfi.NumberDecimalSeparator = ".";
-            // A null template or a null FilterString returns an empty string, not a formatted
-            // condition.
-            if (input == null || FilterString == null) return string.Empty;
+            // A null template or a null or empty FilterString returns an empty string, not a
+            // formatted condition.
+            if (input == null || string.IsNullOrEmpty(FilterString)) return string.Empty;
 
             return string.Format(input, FilterString.ToDecimal().ToString(nfi));
         }
