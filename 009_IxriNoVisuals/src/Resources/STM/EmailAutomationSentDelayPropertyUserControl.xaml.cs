@@ -180,9 +180,9 @@ namespace IxriNo.Visuals.Resources.STM
             try
             {
                 var checkBox = e.OriginalSource as System.Windows.Controls.CheckBox;
-                // The row comes from SelectedItem, not from the checkbox's own row, so a click
-                // only updates the model when that row is the selected one.
-                var pvm = (AutomationEmailSentHelper)DataGrid.SelectedItem;
+                // The row comes from the checkbox's own data context, so a click updates the
+                // model of the row it belongs to.
+                var pvm = checkBox != null ? checkBox.DataContext as AutomationEmailSentHelper : null;
                 if (pvm != null && checkBox != null)
                 {
                     // Throws if IsChecked is null; the catch only logs it.
