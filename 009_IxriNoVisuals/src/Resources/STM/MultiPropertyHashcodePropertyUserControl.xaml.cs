@@ -39,9 +39,9 @@ namespace IxriNo.Visuals.Resources.STM
       try
       {
         var checkBox = e.OriginalSource as CheckBox;
-        // The view model is taken from the grid's selected row, not from the checkbox itself, so
-        // the click only lands on the right row if that row is selected.
-        var propertyViewModel = (PropertyViewModel)DataGridProperties.SelectedItem;
+        // The view model is taken from the checkbox's own row, not from the grid's selected row,
+        // so the click lands on the row that was clicked.
+        var propertyViewModel = checkBox != null ? checkBox.DataContext as PropertyViewModel : null;
 
         if (propertyViewModel != null && checkBox != null)
         {
