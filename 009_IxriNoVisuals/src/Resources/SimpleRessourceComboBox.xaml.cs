@@ -126,7 +126,8 @@ namespace IxriNo.Visuals.Resources
                     _dataCollection.Remove(SelectedStorable);
                     StoringProcessor.HandleStorable(SelectedStorable);
                     // Drops the deleted entry from the list by matching Hashcode.
-                    ComboBox.ItemsSource = ComboBox.ItemsSource.Cast<StorableBaseNamed>().ToList().Where(s => s.Hashcode != SelectedStorable.Hashcode);
+                    var deletedHashcode = SelectedStorable.Hashcode;
+                    ComboBox.ItemsSource = ComboBox.ItemsSource.Cast<StorableBaseNamed>().Where(s => s.Hashcode != deletedHashcode).ToList();
                 }
             }
             catch (Exception ex) { ex.Log(); }
