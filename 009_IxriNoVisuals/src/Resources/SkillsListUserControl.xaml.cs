@@ -159,12 +159,12 @@ namespace IxriNo.Visuals.Resources
         {
             // The selection is read before the try block so the same instance is locked, edited
             // and released even if the grid selection changes while the dialog is open.
-            var workingCrewSkill = (CrewSkill)DataGrid.SelectedItem;
+            var workingCrewSkill = DataGrid.SelectedItem as CrewSkill;
             var lockObject = false;
 
             try
             {
-                if (DataGrid.SelectedItem != null)
+                if (workingCrewSkill != null)
                 {
                     var handler = new CrewSkillHandler(_dataCollection, workingCrewSkill);
                     handler.Owner = _owner;
@@ -422,13 +422,13 @@ namespace IxriNo.Visuals.Resources
         {
             if (_dataCollection != null)
             {
-                DataGridControls.AssignDataToDataGrid(DataGrid, _dataCollection.SkillsCollection);
-
                 // Sort column, direction and selection are captured before FilterDataGrid replaces
                 // ItemsSource, because rebinding drops both.
                 var column = DataGridFactory.GetDataGridSortColumn(DataGrid);
                 var direction = DataGridFactory.GetDataGridSortDirection(DataGrid);
                 _selected = DataGrid.SelectedItem;
+
+                DataGridControls.AssignDataToDataGrid(DataGrid, _dataCollection.SkillsCollection);
 
                 FilterDataGrid(Ribbon.TextBoxSearchUserControl.TextBoxSearch.Text);
 
