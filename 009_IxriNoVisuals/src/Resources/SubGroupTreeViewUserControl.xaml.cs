@@ -210,8 +210,16 @@ namespace IxriNo.Visuals.Resources
             {
                 if (positionSubGroup != newParent)
                 {
-                    ((T)positionSubGroup).ParentPositionSubGroup = (T)newParent;
-                    positionSubGroup.Order = order;
+                    var ancestor = (T)newParent;
+                    while (ancestor != null && ancestor != positionSubGroup)
+                    {
+                        ancestor = ancestor.ParentPositionSubGroup;
+                    }
+                    if (ancestor == null)
+                    {
+                        ((T)positionSubGroup).ParentPositionSubGroup = (T)newParent;
+                        positionSubGroup.Order = order;
+                    }
                 }
             }
             else
@@ -411,9 +419,9 @@ namespace IxriNo.Visuals.Resources
                 }
             }
 
-            // Only PositionSubGroup items can match here. For other group types and the "Alle"
-            // root, the lookup key is null, so they are never re-selected in the tree.
-            if (selectedGroups != null && selectedGroups.Where(g => g is not null).Select(g => g.Hashcode).Contains((item.DataContext as PositionSubGroup)?.Hashcode))
+            // Any SubGroupBase item can match here. For the "Alle" root, the lookup key is null,
+            // so it is never re-selected in the tree.
+            if (selectedGroups != null && selectedGroups.Where(g => g is not null).Select(g => g.Hashcode).Contains((item.DataContext as SubGroupBase)?.Hashcode))
             {
                 SubGroupTreeView.SelectedItems.Add(item);
             }
