@@ -189,11 +189,11 @@ namespace IxriNo.Visuals.Resources
                     else
                     {
                         // more text left that we need to insert into a Run
-                        var caretIndex = replRun.Text.IndexOf(inputText) + inputText.Length;
-                        // Keeps the text after the first match. For a Run "abcab" with inputText
-                        // "ab", IndexOf gives 0, so the new Run holds "cab".
-                        var otherRun = new Run(replRun.Text.Substring(caretIndex));
-                        paragraph.Inlines.InsertAfter(replRun, otherRun);
+                        var caretIndex = replRun.Text.Length - inputText.Length;
+                        // Keeps the text before the match at the end of the Run. For a Run "abcab"
+                        // with inputText "ab", the new Run holds "abc" and sits before the token.
+                        var otherRun = new Run(replRun.Text.Substring(0, caretIndex));
+                        paragraph.Inlines.InsertBefore(uiContainer, otherRun);
                         paragraph.Inlines.Remove(replRun);
                     }
                 }
