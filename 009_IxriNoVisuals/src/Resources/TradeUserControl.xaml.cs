@@ -146,14 +146,14 @@ namespace IxriNo.Visuals.Resources
         {
             if (_dataCollection != null)
             {
-                // The full trade list is assigned before filtering; the sort and selection are
-                // captured next, since FilterDataGrid replaces the ItemsSource and loses both.
-                DataGridControls.AssignDataToDataGrid(DataGrid, _dataCollection.Trades);
-
+                // The sort and selection are captured first, since assigning the full trade list
+                // and FilterDataGrid replace the ItemsSource and lose both.
                 var sortColumn = DataGridFactory.GetDataGridSortColumn(DataGrid);
                 var sortedDirection = DataGridFactory.GetDataGridSortDirection(DataGrid);
 
                 _selected = this.DataGrid.SelectedItem;
+
+                DataGridControls.AssignDataToDataGrid(DataGrid, _dataCollection.Trades);
 
                 FilterDataGrid(Ribbon.TextBoxSearchUserControl.TextBoxSearch.Text);
 
@@ -407,19 +407,20 @@ namespace IxriNo.Visuals.Resources
                     {
                         if (PopupControls.DialogueDeleteObject(this._owner, _dataCollection.Configuration, "Trade") == MessageBoxResult.OK)
                         {
-                            // SelectedItems is read by index while trades leave the collection;
-                            // only Trades changes here, and the grid is refreshed once after the
-                            // loop.
-                            for (int i = 0; i < DataGrid.SelectedItems.Count; i++)
+                            // A copy of SelectedItems is read by index while trades leave the
+                            // collection; only Trades changes here, and the grid is refreshed once
+                            // after the loop.
+                            var selectedTrades = DataGrid.SelectedItems.Cast<Trade>().ToList();
+                            for (int i = 0; i < selectedTrades.Count; i++)
                             {
-                                if (_dataCollection.Trades.Contains((Trade)DataGrid.SelectedItems[i]))
+                                if (_dataCollection.Trades.Contains(selectedTrades[i]))
                                 {
                                     // History is written before removal and the IsDeleted flag,
                                     // and the trade is then stored so the deletion is persisted.
-                                    HistoryHandlerController.CreateHistoryDeleted(_dataCollection, HistoryParticipatorType.Trade, (Trade)DataGrid.SelectedItems[i]);
-                                    _dataCollection.Trades.Remove((Trade)DataGrid.SelectedItems[i]);
-                                    ((Trade)DataGrid.SelectedItems[i]).IsDeleted = true;
-                                    StoringProcessor.HandleStorable((Trade)DataGrid.SelectedItems[i]);
+                                    HistoryHandlerController.CreateHistoryDeleted(_dataCollection, HistoryParticipatorType.Trade, selectedTrades[i]);
+                                    _dataCollection.Trades.Remove(selectedTrades[i]);
+                                    selectedTrades[i].IsDeleted = true;
+                                    StoringProcessor.HandleStorable(selectedTrades[i]);
                                 }
                             }
 
