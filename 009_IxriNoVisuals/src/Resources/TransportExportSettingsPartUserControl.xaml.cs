@@ -85,8 +85,12 @@ namespace IxriNo.Visuals.Resources
                 {
                     if (((FrameworkElement)source).FindAncestor<DataGridRow>() != null)
                     {
-                        // Passes null args; ButtonEdit_Click does not read them.
-                        this.ButtonEdit_Click(sender, null);
+                        // Goes through CommandEdit so that CanEdit decides whether editing is
+                        // allowed.
+                        if (this.CommandEdit.CanExecute(null, this))
+                        {
+                            this.CommandEdit.Execute(null, this);
+                        }
                     }
                 }
             }
