@@ -237,8 +237,7 @@ namespace IxriNo.Visuals.Resources
                     var warehouse = warehouseGroup.Key;
 
                     // Processes without a warehouse are grouped under a placeholder whose Hashcode
-                    // is null, so that item's Uid is null and matches any earlier selected item
-                    // whose Uid is also null.
+                    // is null; the item's Uid still carries its parent and variation.
                     if (warehouse == null)
                     {
                         warehouse = new Warehouse();
@@ -249,7 +248,7 @@ namespace IxriNo.Visuals.Resources
                     var warehouseItem = new TreeViewItem();
                     warehouseItem.Header = warehouse.Name;
                     warehouseItem.DataContext = warehouse;
-                    warehouseItem.Uid = warehouse.Hashcode;
+                    warehouseItem.Uid = $"{parentItem.Uid}|{processVariation.TranslationKey}|{warehouse.Hashcode}";
                     warehouseItem.IsExpanded = true;
                     warehouseItem.IsSelected = preSelectedItems.Any(i => i.Uid == warehouseItem.Uid);
 
@@ -261,7 +260,7 @@ namespace IxriNo.Visuals.Resources
                     {
                         var productionType = productionTypeGroup.Key;
                         // Processes without a production type get a placeholder just like missing
-                        // warehouses, with the same null Uid.
+                        // warehouses, with a null Hashcode.
                         if (productionType == null)
                         {
                             productionType = new ProductionType();
@@ -272,7 +271,7 @@ namespace IxriNo.Visuals.Resources
                         var productionTypeItem = new TreeViewItem();
                         productionTypeItem.Header = productionType.Name;
                         productionTypeItem.DataContext = productionType;
-                        productionTypeItem.Uid = productionType.Hashcode;
+                        productionTypeItem.Uid = $"{warehouseItem.Uid}|{productionType.Hashcode}";
                         productionTypeItem.IsExpanded = true;
                         productionTypeItem.IsSelected = preSelectedItems.Any(i => i.Uid == productionTypeItem.Uid);
 
