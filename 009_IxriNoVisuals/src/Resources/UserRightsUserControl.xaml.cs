@@ -257,7 +257,7 @@ namespace IxriNo.Visuals.Resources
 
         /// <summary>
         /// Rebuilds both masks from the grid rows, split by UseAdditionalRights, and writes them to
-        /// the person. Returns true when either mask differs from the person's combined masks. The
+        /// the person. Returns true when either mask differs from the person's own masks. The
         /// masks are written whether or not anything changed.
         /// </summary>
         public bool Save(PersonUser person)
@@ -267,7 +267,7 @@ namespace IxriNo.Visuals.Resources
 
             // This check runs before the new masks are assigned. Otherwise it would compare each
             // mask with itself.
-            var rightsChanged = rightsBitMask != person.CombinedRightsBitMask || additionalRightsBitMask != person.CombinedAdditionalRightsBitMask;
+            var rightsChanged = rightsBitMask != person.RightsBitMask || additionalRightsBitMask != person.AdditionalRightsBitMask;
 
             person.RightsBitMask = rightsBitMask;
             person.AdditionalRightsBitMask = additionalRightsBitMask;
