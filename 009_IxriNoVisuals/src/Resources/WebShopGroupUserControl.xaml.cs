@@ -162,13 +162,14 @@ namespace IxriNo.Visuals.Resources
         private void CommandEditWebShopGroupExecuted(object sender, ExecutedRoutedEventArgs e)
         {
             // The splash screen is shown before the try so the finally always stops it, even when
-            // the lookup on the next line throws because nothing is selected.
+            // the lookup inside the try throws because nothing is selected.
             SplashScreenFactory.ShowSplashScreen();
-            WebShopGroup webShopGroup = _dataCollection.GetWebShopGroup((TreeViewWebShopGroup.SelectedItem as TreeViewItem).Uid);
+            WebShopGroup webShopGroup = null;
             var objectLocked = false;
 
             try
             {
+                webShopGroup = _dataCollection.GetWebShopGroup((TreeViewWebShopGroup.SelectedItem as TreeViewItem).Uid);
                 if (RibbonBaseArticleGroup.EditButton.IsEnabled && webShopGroup != null)
                 {
                     var groupingHandler = new BaseArticleGroupingHandler(_owner, _dataCollection, webShopGroup, WebShopGroup.AllGroups, true);
