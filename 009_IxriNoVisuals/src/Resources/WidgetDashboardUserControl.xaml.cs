@@ -664,8 +664,12 @@ namespace IxriNo.Visuals.Resources
                     }
                     else if (result == MessageBoxResult.No)
                     {
-                        // Choosing No discards edits by rebuilding the grid from the stored
-                        // dashboard, which also restarts the refresh timer.
+                        // Choosing No discards edits by resetting the widgets and rebuilding the
+                        // grid from the stored dashboard, which also restarts the refresh timer.
+                        foreach (var widget in _dashboard.Widgets)
+                        {
+                            widget.ResetChanges();
+                        }
                         this.AugmentForm(_dashboard);
                     }
                     else
