@@ -205,8 +205,8 @@ public partial class ProcessSidebarDetails
         RestrictionController.EnableRestrictionChecks(TextBoxWebAddressUserControl, OwnerType.Process, "Person.WebAddress");
         // The working-day rows use the names of the precalculated process properties as keys.
         // Renaming those properties means updating these strings.
-        RestrictionController.EnableRestrictionChecks(LabelWorkingDays, OwnerType.Process, "ProcessProjectWorkingDays");
-        RestrictionController.EnableRestrictionChecks(TextBoxWorkingDays, OwnerType.Process, "ProcessProjectWorkingDays");
+        RestrictionController.EnableRestrictionChecks(LabelWorkingDays, OwnerType.Process, "WorkingDaysPrecalculated");
+        RestrictionController.EnableRestrictionChecks(TextBoxWorkingDays, OwnerType.Process, "WorkingDaysPrecalculated");
         RestrictionController.EnableRestrictionChecks(LabelAmountDays, OwnerType.Process, "AmountTotalDaysPrecalculated");
         RestrictionController.EnableRestrictionChecks(TextBoxAmountDays, OwnerType.Process,
             "AmountTotalDaysPrecalculated");
