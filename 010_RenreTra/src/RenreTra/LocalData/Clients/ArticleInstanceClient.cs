@@ -39,9 +39,12 @@ namespace RenreTra.LocalData.Clients
 
         public async Task<List<ArticleBookingStatusDto>> CheckBookingStatusAsync(CheckArticleBookingStatusRequest request, CancellationToken cancellationToken = default)
         {
-            // Unlike the other calls, the status code is not checked, so on failure this returns
-            // whatever content the response holds.
+            // As with the other calls, any non-success status gives an empty list.
             var response = await _articleInstanceApiClient.CheckBookingStatusAsync(request, await tokenProvider.GetTokenAsync(), cancellationToken).ConfigureAwait(false);
+            if (!response.IsSuccessStatusCode)
+            {
+                return new List<ArticleBookingStatusDto>();
+            }
 
             return response.Content;
         }
