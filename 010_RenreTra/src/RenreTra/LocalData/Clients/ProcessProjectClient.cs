@@ -45,9 +45,12 @@ public class ProcessProjectClient: BaseCrudClient<ProcessProjectDto>, IProcessPr
     /// </summary>
     public async Task<ProcessDto> CreateConfirmationAsync(string processProjectHashcode, CancellationToken cancellationToken)
     {
-        // Returns the content of the confirmation response directly, without checking the status
-        // code.
-        return (await _processProjectClient.CreateConfirmationAsync(processProjectHashcode, await tokenProvider.GetTokenAsync(), cancellationToken).ConfigureAwait(false)).Content;
+        // Returns the content of the confirmation response, throwing when the status code is not
+        // successful.
+        var response = await _processProjectClient.CreateConfirmationAsync(processProjectHashcode, await tokenProvider.GetTokenAsync(), cancellationToken).ConfigureAwait(false);
+        if (!response.IsSuccessStatusCode)
+            throw new HttpRequestException($"Confirmation request failed with status {response.StatusCode}.");
+        return response.Content;
     }
 
 }
