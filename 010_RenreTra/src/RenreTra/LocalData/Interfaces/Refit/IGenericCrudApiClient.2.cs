@@ -34,11 +34,11 @@ public interface IGenericCrudApiClient<T> where T : EntityDto
   Task<ApiResponse<HttpResponseMessage>> PatchAsync(string hashcode, [Body] Dictionary<string, object> body, [Authorize] string bearerToken, CancellationToken cancellationToken);
 
   /// <summary>
-  /// This is the only method whose bearerToken lacks [Authorize]; Refit will not turn it into an
+  /// As in the other methods, bearerToken carries [Authorize]; Refit turns it into an
   /// Authorization header.
   /// </summary>
   [Delete($"/{nameof(T)}/delete/{{hashcode}}")]
-  Task<ApiResponse<HttpResponseMessage>> DeleteAsync(string hashcode, string bearerToken, CancellationToken cancellationToken);
+  Task<ApiResponse<HttpResponseMessage>> DeleteAsync(string hashcode, [Authorize] string bearerToken, CancellationToken cancellationToken);
 
   /// <summary>
   /// A POST is used, so the filter list can be sent in the request rather than in the URL.
