@@ -16,23 +16,23 @@ namespace RenreTra.LocalData.Interfaces.Refit
     public interface IGenericCrudApiClient<T> where T : EntityDto
     {
         [Get("/GetById")]
-        Task<ApiResponse<T>> GetByIdAsync(string hashcode, string bearerToken, CancellationToken cancellationToken = default);
+        Task<ApiResponse<T>> GetByIdAsync(string hashcode, [Authorize("Bearer")] string bearerToken, CancellationToken cancellationToken = default);
 
         [Post("/Create")]
-        Task<ApiResponse<T>> CreateAsync(T body, string bearerToken, CancellationToken cancellationToken = default);
+        Task<ApiResponse<T>> CreateAsync(T body, [Authorize("Bearer")] string bearerToken, CancellationToken cancellationToken = default);
 
         [Put("/Update")]
-        Task<ApiResponse<HttpResponseMessage>> UpdateAsync(T body, string bearerToken, CancellationToken cancellationToken = default);
+        Task<ApiResponse<HttpResponseMessage>> UpdateAsync(T body, [Authorize("Bearer")] string bearerToken, CancellationToken cancellationToken = default);
 
         /// <summary>
         /// Sends only the named fields in the dictionary, keyed by field name, and uses PUT rather
         /// than PATCH.
         /// </summary>
         [Put("/Patch")]
-        Task<ApiResponse<HttpResponseMessage>> PatchAsync(string hashcode, Dictionary<string, object> body, string bearerToken, CancellationToken cancellationToken = default);
+        Task<ApiResponse<HttpResponseMessage>> PatchAsync(string hashcode, Dictionary<string, object> body, [Authorize("Bearer")] string bearerToken, CancellationToken cancellationToken = default);
 
         [Delete("/Delete")]
-        Task<ApiResponse<HttpResponseMessage>> DeleteAsync(string hashcode, string bearerToken, CancellationToken cancellationToken = default);
+        Task<ApiResponse<HttpResponseMessage>> DeleteAsync(string hashcode, [Authorize("Bearer")] string bearerToken, CancellationToken cancellationToken = default);
 
         /// <summary>
         /// Start and limit page the results; limit defaults to the shared display maximum, so pass
@@ -40,7 +40,7 @@ namespace RenreTra.LocalData.Interfaces.Refit
         /// </summary>
         [Get("/Search")]
         Task<ApiResponse<List<T>>> SearchAsync(
-            string bearerToken,
+            [Authorize("Bearer")] string bearerToken,
             int start = 0,
             int? limit = Constants.Constants.DefaultMaxDisplayRecords,
             List<SearchParameter>? filter = null,
@@ -53,7 +53,7 @@ namespace RenreTra.LocalData.Interfaces.Refit
         /// </summary>
         [Get("/PaginatedSearch")]
         Task<ApiResponse<PaginatedSearchResponse<T>>> PaginatedSearchAsync(
-            string bearerToken,
+            [Authorize("Bearer")] string bearerToken,
             int start = 0,
             int? limit = Constants.Constants.DefaultMaxDisplayRecords,
             List<SearchParameter>? filter = null,
