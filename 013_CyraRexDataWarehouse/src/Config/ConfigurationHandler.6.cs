@@ -206,7 +206,7 @@ namespace CyraRex.DataWarehouse.Config
                        new GridColumnRepresentative("Shipping", "GridShippingCost", numberFormat, false, 1),
                        new GridColumnRepresentative("Skonto", "GridSkonto", numberFormat, false, 1),
                        new GridColumnRepresentative("CalculatedPrice", "GridCalculatedPrice", numberFormat, true, 1),
-                       new GridColumnRepresentative("DeliveryTiume", "GridDeliveryTime"),
+                       new GridColumnRepresentative("DeliveryTime", "GridDeliveryTime"),
                        new GridColumnRepresentative("MinimumQuantity", "GridMinimumQuantity"),
                        new GridColumnRepresentative("Details", "GridDetails", false),
                         // We have all the article columns, too.
