@@ -800,8 +800,8 @@ namespace IxriNo.Visuals.Handler
                     {
                         // Load connected positions
                         var connections = _positionController.GetConnectionsForNode(_positionStorer.NodeNetwork, position).ToList();
-                        positions.AddRange(connections.Where(nc => nc.Node1 == position && nc.Node2 != null && nc.Node2.Process != null && nc.Node2.Process.ProcessVariation == ProcessVariation.Inquiry || nc.Node1.Process.ProcessVariation == ProcessVariation.Order).Select(nc => nc.Node2).ToList());
-                        positions.AddRange(connections.Where(nc => nc.Node2 == position && nc.Node1 != null && nc.Node1.Process != null && nc.Node1.Process.ProcessVariation == ProcessVariation.Inquiry || nc.Node1.Process.ProcessVariation == ProcessVariation.Order).Select(nc => nc.Node1).ToList());
+                        positions.AddRange(connections.Where(nc => nc.Node1 == position && nc.Node2 != null && nc.Node2.Process != null && (nc.Node2.Process.ProcessVariation == ProcessVariation.Inquiry || nc.Node1.Process != null && nc.Node1.Process.ProcessVariation == ProcessVariation.Order)).Select(nc => nc.Node2).ToList());
+                        positions.AddRange(connections.Where(nc => nc.Node2 == position && nc.Node1 != null && nc.Node1.Process != null && (nc.Node1.Process.ProcessVariation == ProcessVariation.Inquiry || nc.Node1.Process.ProcessVariation == ProcessVariation.Order)).Select(nc => nc.Node1).ToList());
 
                         // Load document comments
                         PositionController.LoadDocumentCommentsForPositions(_dataCollection, positions);
@@ -859,8 +859,8 @@ namespace IxriNo.Visuals.Handler
                     {
                         // Load connected positions
                         var connections = _positionController.GetConnectionsForNode(_positionStorer.NodeNetwork, position).ToList();
-                        positions.AddRange(connections.Where(nc => nc.Node1 == position && nc.Node2 != null && nc.Node2.Process != null && nc.Node2.Process.ProcessVariation == ProcessVariation.Inquiry || nc.Node1.Process.ProcessVariation == ProcessVariation.Order).Select(nc => nc.Node2).ToList());
-                        positions.AddRange(connections.Where(nc => nc.Node2 == position && nc.Node1 != null && nc.Node1.Process != null && nc.Node1.Process.ProcessVariation == ProcessVariation.Inquiry || nc.Node1.Process.ProcessVariation == ProcessVariation.Order).Select(nc => nc.Node1).ToList());
+                        positions.AddRange(connections.Where(nc => nc.Node1 == position && nc.Node2 != null && nc.Node2.Process != null && (nc.Node2.Process.ProcessVariation == ProcessVariation.Inquiry || nc.Node1.Process != null && nc.Node1.Process.ProcessVariation == ProcessVariation.Order)).Select(nc => nc.Node2).ToList());
+                        positions.AddRange(connections.Where(nc => nc.Node2 == position && nc.Node1 != null && nc.Node1.Process != null && (nc.Node1.Process.ProcessVariation == ProcessVariation.Inquiry || nc.Node1.Process.ProcessVariation == ProcessVariation.Order)).Select(nc => nc.Node1).ToList());
 
                         // Load document comments
                         PositionController.LoadDocumentCommentsForPositions(_dataCollection, positions);
