@@ -285,12 +285,13 @@ namespace IxriNo.Visuals.Handler
             //Übernahme der Änderungen im Gewerk
             AugmentTradeByForm(CurrentStorable);
             // The mode decides whether the trade is added to the collection and which history
-            // entry gets written. A trade created in New mode stays in New mode, so a second Apply
-            // adds the same object again.
+            // entry gets written. A trade created in New mode switches to Edit mode, so a second
+            // Apply only updates it.
             if (_editMode == EditMode.New)
             {
                 Save(CurrentStorable);
                 HistoryHandlerController.CreateHistoryCreated(_dataCollection, HistoryParticipatorType.Trade, CurrentStorable);
+                _editMode = EditMode.Edit;
             }
             else if (_editMode == EditMode.Edit)
             {
