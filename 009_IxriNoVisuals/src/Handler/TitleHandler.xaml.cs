@@ -224,6 +224,7 @@ namespace IxriNo.Visuals.Handler
             {
                 Save(_current);
                 HistoryHandlerController.CreateHistoryCreated(_dataCollection, HistoryParticipatorType.Title, _current);
+                _editMode = EditMode.UPDATE;
             }
             else if (_editMode == EditMode.UPDATE)
             {
@@ -245,8 +246,8 @@ namespace IxriNo.Visuals.Handler
             else
             {
                 titleToSave.IsStored = false;
-                // After Apply in create mode the edit mode stays CREATE, so a second Apply or Save
-                // adds the same title to Titles again and logs another "created" entry.
+                // After Apply in create mode the edit mode switches to UPDATE, so a second Apply or
+                // Save does not add the same title to Titles again.
                 _dataCollection.Titles.Add(titleToSave);
             }
             titleToSave.IsLoaded = true;
