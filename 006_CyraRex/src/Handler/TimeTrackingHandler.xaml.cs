@@ -459,6 +459,7 @@ namespace CyraRex.Handler
         {
             if (_filterProcess != null && _filterProcess.UsePositionSubGroups)
             {
+                ComboBoxProcessPositionSubgroup.Visibility = Visibility.Visible;
                 ComboBoxProcessPositionSubgroup.ItemsSource = _filterProcess.PositionSubGroups.OrderBy(sg => sg.Order).ToList();
                 ComboBoxProcessPositionSubgroup.SelectedItem = subgroup;
             }
