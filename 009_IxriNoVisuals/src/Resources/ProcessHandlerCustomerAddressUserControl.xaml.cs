@@ -26,6 +26,7 @@ namespace IxriNo.Visuals.Resources
         private DataCollection _dataCollection;
         private OwnerType _ownerType;
         private bool _isInitialized;
+        private bool _isReadOnly;
 
         public ProcessHandlerCustomerAddressUserControl()
         {
@@ -139,6 +140,7 @@ namespace IxriNo.Visuals.Resources
 
         public void EnableReadOnlyForm(bool readOnly)
 		{
+            _isReadOnly = readOnly;
             TextBoxCompany.IsReadOnly = readOnly;
             TextBoxName2.IsReadOnly = readOnly;
             TextBoxStreet.IsReadOnly = readOnly;
@@ -235,6 +237,7 @@ namespace IxriNo.Visuals.Resources
                 ResetFormCustomer();
             }
             EnableFormCustomer(true);
+            if (_isReadOnly) EnableReadOnlyForm(true);
         }
 
         private void ResetFormCustomer()
