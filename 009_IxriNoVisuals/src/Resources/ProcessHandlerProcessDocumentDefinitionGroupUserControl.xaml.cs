@@ -80,10 +80,16 @@ namespace IxriNo.Visuals.Resources
             // CurrentStorable.ProcessRequiredDocumentDefinitionGroups, so the removals and
             // additions below also change this snapshot.
             var requiredDocumentDefinitionGroupsBefore = CurrentStorable.ProcessRequiredDocumentDefinitionGroups;
-            // A record that is not yet stored keeps no persisted links, so every selected group is
-            // treated as new and added again.
+            // A record that is not yet stored has its old links deleted, so every selected group
+            // is treated as new and added again.
             if (!CurrentStorable.IsStored)
             {
+                foreach (var itemOld in requiredDocumentDefinitionGroupsBefore.ToList())
+                {
+                    itemOld.IsDeleted = true;
+                    _dataCollection.ProcessRequiredDocumentDefinitionGroups.Remove(itemOld);
+                    StoringProcessor.HandleStorable(itemOld);
+                }
                 requiredDocumentDefinitionGroupsBefore.Clear();
             }
 
