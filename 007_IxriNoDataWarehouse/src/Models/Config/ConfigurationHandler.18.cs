@@ -25,7 +25,7 @@ namespace IxriNo.DataWarehouse.Models.Config
                 new GridColumnRepresentative("Shipping","GridShippingCost",numberFormat,false),
                 new GridColumnRepresentative("Skonto","GridSkonto",numberFormat,false),
                 new GridColumnRepresentative("CalculatedPrice","GridCalculatedPrice",numberFormat,true),
-                new GridColumnRepresentative("DeliveryTiume","GridDeliveryTime",true),
+                new GridColumnRepresentative("DeliveryTime","GridDeliveryTime",true),
                 new GridColumnRepresentative("MinimumQuantity","GridMinimumQuantity",true),
                 new GridColumnRepresentative("Details","GridDetails",false),
                 new GridColumnRepresentative("NationalExpenseAccount","GridNationalExpenseAccount",false),
