@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Net.Http;
 using System.Threading.Tasks;
 using AutoMapper;
 using BelviDorService;
@@ -11,6 +12,7 @@ using Microsoft.Extensions.DependencyInjection;
 using RenreTra.LocalData.Clients;
 using RenreTra.LocalData.Interfaces;
 using RenreTra.TransferModels.DTOs;
+using RenreTra.TransferModels.Requests;
 using Xunit;
 
 namespace CyraRex.Tests
@@ -95,6 +97,15 @@ namespace CyraRex.Tests
             {
                 await tokens.SetTokenAsync(signedIn);
             }
+        }
+
+        [Fact]
+        public async Task BookingStatusAndConfirmationAnsweredWithAnErrorGiveTheFailureValues()
+        {
+            // The stand-in serves neither call, so both are answered with an error status: the
+            // booking status check gives an empty list and the confirmation throws, neither a null.
+            Assert.Empty(await Own.GetRequiredService<ArticleInstanceClient>().CheckBookingStatusAsync(new CheckArticleBookingStatusRequest()));
+            await Assert.ThrowsAsync<HttpRequestException>(() => Own.GetRequiredService<ProcessProjectClient>().CreateConfirmationAsync("unknown", default));
         }
 
         [Fact]
