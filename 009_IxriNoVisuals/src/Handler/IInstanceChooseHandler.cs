@@ -40,7 +40,8 @@ namespace IxriNo.Visuals.Handler
         bool AddArticleToPositionRecursive(Window owner, Position selectedPosition, ArticleInstance article);
 
         /// <summary>
-        /// Returns whether the lock was taken; ReleaseWindow undoes it.
+        /// Returns true when another holder has the process locked (the form turns read-only);
+        /// otherwise it takes the lock, which ReleaseWindow undoes.
         /// </summary>
         bool LockWindow();
         void ReleaseWindow();
