@@ -212,11 +212,11 @@ namespace DatabaseApi.Adapter
             {
                 while (true)
                 {
+                    // SearchTimedOutConnections returns a snapshot list, so Remove below does
+                    // not change the collection being iterated.
                     var overdue = _connections.SearchTimedOutConnections();
 
-                    // Copied to a list first, because Remove changes the collection being
-                    // searched.
-                    foreach (var connection in overdue.ToList())
+                    foreach (var connection in overdue)
                     {
                         try
                         {
