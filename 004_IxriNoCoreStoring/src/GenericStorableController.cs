@@ -1619,15 +1619,14 @@ namespace IxriNo.Core.Storing
                 catch
                 {
                     transaction?.Rollback();
+                    throw;
+                }
+                finally
+                {
                     if (disposeCommand)
                     {
                         command.Connection.Close();
                     }
-                    throw;
-                }
-                if (disposeCommand)
-                {
-                    command.Connection.Close();
                 }
             }
             catch (Exception ex)
