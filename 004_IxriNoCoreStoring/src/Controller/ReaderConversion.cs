@@ -12,8 +12,8 @@ namespace IxriNo.Core.Storing.Controller {
         /// <summary>
         /// Column positions are cached per reader instance and keyed by column name, so GetOrdinal
         /// runs once per name per reader, and again when the cached position no longer holds that
-        /// name, as after moving to another result set. Entries stay until a cleanup pass finds their reader
-        /// closed.
+        /// name, as after moving to another result set. Entries stay until a cleanup pass finds
+        /// their reader closed.
         /// </summary>
         private static ConcurrentDictionary<IDataReader, ConcurrentDictionary<string, int>> _ordinalCache = new ConcurrentDictionary<IDataReader, ConcurrentDictionary<string, int>>();
         private static int _ordinalRequestCount;
