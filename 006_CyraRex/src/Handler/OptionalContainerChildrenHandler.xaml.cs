@@ -122,9 +122,9 @@ namespace CyraRex.Handler
         }
 
         /// <summary>
-        /// Writes the typed amount into PositionAmounts for the text box's own row. Text that does not
-        /// parse, negative values and a missing row item leave the stored amount as it was. The
-        /// Uid check skips text boxes that have no Uid.
+        /// Writes the typed amount into PositionAmounts for the text box's own row. Text that does
+        /// not parse, negative values and a missing row item leave the stored amount as it was.
+        /// The Uid check skips text boxes that have no Uid.
         /// </summary>
         private void TextBoxSummaryAmount_LostFocus(object sender, RoutedEventArgs e)
         {
