@@ -8,7 +8,8 @@ namespace DatabaseApi.Cryptography
     {
         public static string GetMD5Hash(string input)
         {
-            // Returns the MD5 hash of the UTF-8 bytes of the input as a 32-character lowercase hex string.
+            // Returns the MD5 hash of the UTF-8 bytes of the input as a 32-character lowercase
+            // hex string.
             return Convert.ToHexStringLower(global::System.Security.Cryptography.MD5.HashData(Encoding.UTF8.GetBytes(input)));
         }
 
