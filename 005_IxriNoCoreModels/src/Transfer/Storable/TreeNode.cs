@@ -268,11 +268,8 @@ namespace IxriNo.Core.Models.Transfer.Storable
         }
         public void AddNode(ITreeNode<T> item)
         {
+            // The Parent setter adds the item to Children when it is not there yet.
             item.Parent = this;
-            if (!Children.Contains(item))
-            {
-                Children.Add(item);
-            }
         }
 
         /// <summary>
