@@ -241,10 +241,6 @@ namespace IxriNo.Core.Models.Enum
             NumericValue = 27,
             DisplayName = CurrentTranslator.GetTranslation("NotificationProcessReturnDeliveryOverDueAutomation")
         };
-        /// <summary>
-        /// DisplayName is resolved through the translator like the other entries, so ToString and
-        /// sorting by display name treat this entry like every other setting.
-        /// </summary>
         public static SettingsReminderSettingName PausedPartialRuntimeInvoice  = new SettingsReminderSettingName
         {
             _value = "PAUSED_PARTIAL_RUNTIME_INVOICE",
