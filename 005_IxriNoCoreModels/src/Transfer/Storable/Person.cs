@@ -190,10 +190,6 @@ namespace IxriNo.Core.Models.Transfer.Storable
 	    }
 
 
-	    /// <summary>
-	    /// Country is saved with the other address fields, and its setter goes through
-	    /// SetPropertyField.
-	    /// </summary>
 	    private string _country;
 
 	    [StorableProperty]
