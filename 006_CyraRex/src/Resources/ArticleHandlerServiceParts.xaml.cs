@@ -75,7 +75,7 @@ namespace CyraRex.Resources
         {
             try
             {
-                if (!IsReadOnly && DataGrid.SelectedItem != null)
+                if (DataGrid.SelectedItem != null)
                 {
                     // Every item is expected to be an ArticleServicePartHelper. Anything else
                     // throws, and the exception is caught and logged below.
@@ -102,8 +102,8 @@ namespace CyraRex.Resources
                 if (element is FrameworkElement frameworkElement && frameworkElement.FindAncestor<DataGridRow>() != null)
                 {
                     // Execute with a null target routes from the element that has keyboard focus,
-                    // so this binding is reached when focus is inside this control. CanExecute is
-                    // not consulted on this path.
+                    // so this binding is reached when focus is inside this control. The binding
+                    // runs CanEditProcess before the handler, so its checks apply here too.
                     CommandEditProcess.Execute(null, null);
                 }
             }
