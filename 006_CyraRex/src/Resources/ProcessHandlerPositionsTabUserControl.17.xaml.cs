@@ -346,6 +346,8 @@ namespace CyraRex.Resources
                 }
                 else
                 {
+                    // Re-enables the field, since an earlier pick of a non-rented article may have
+                    // locked it.
                     this.NumCounterQuickDayFactor.IsEnabled = true;
 
                     if (_summaryToAdd.RentalScale != null &&
@@ -369,9 +371,6 @@ namespace CyraRex.Resources
                             personalizedRentalScale == null
                                 ? _summaryToAdd.RentalScale
                                 : personalizedRentalScale, positionWorkingDays, 0);
-                        // Re-enables the field, since an earlier pick of a non-rented article may
-                        // have locked it.
-                        this.NumCounterQuickDayFactor.IsEnabled = true;
                     }
                 }
             }
