@@ -219,7 +219,6 @@ namespace IxriNo.DataWarehouse.Controller.Export.PDF
                     }
 
                     // build xref
-                    var xref = (int)bw.BaseStream.Length;
                     var sbXref = new StringBuilder();
                     // The free entry for object 0 is followed by one row per object number up to
                     // the highest ID.
