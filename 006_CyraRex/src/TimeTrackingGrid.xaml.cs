@@ -197,7 +197,7 @@ namespace CyraRex
                 {
                     // Every selected row is checked for ownership, since every selected row is
                     // deleted.
-                    if (DataGrid.SelectedItems.Cast<object>().Any(item => (item as TimeTracking).Person != _dataCollection.CurrentUser.SynchronizedWith))
+                    if (DataGrid.SelectedItems.Cast<TimeTracking>().Any(t => t.Person != _dataCollection.CurrentUser.SynchronizedWith))
                     {
                         e.CanExecute = false;
                     }
