@@ -651,9 +651,10 @@ namespace CyraRex.Resources
 
     /// <summary>
     /// Returns the selected time requests, expanded per selected position, and caches the result.
-    /// The cache is rebuilt only when a row's selection helper has raised PropertyChanged since the
-    /// last call; otherwise the same list instance is returned. Callers receive that shared list,
-    /// so it must not be kept across a rebuild, because the next rebuild clears it in place.
+    /// The cache is rebuilt only when a row's selection helper has raised PropertyChanged or the
+    /// grid was refreshed since the last call; otherwise the same list instance is returned.
+    /// Callers receive that shared list, so it must not be kept across a rebuild, because the next
+    /// rebuild clears it in place.
     /// </summary>
     private List<TimeRequest> GetSelectedTimeRequests()
     {
