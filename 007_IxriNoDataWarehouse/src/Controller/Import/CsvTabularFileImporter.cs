@@ -115,8 +115,8 @@ namespace IxriNo.DataWarehouse.Controller.Import
                     {
                         // Every cell is written inside double quotes. An empty cell leaves the
                         // line empty, so the next cell is written without a delimiter in front of
-                        // it. Inner quote characters are doubled, as CSV quoting requires, and no other
-                        // characters.
+                        // it. Inner quote characters are doubled, as CSV quoting requires; no
+                        // other characters are changed.
                         if (string.IsNullOrEmpty(normalizedLine))
                             normalizedLine = string.Format("\"{0}\"", (item ?? string.Empty).Replace("\"", "\"\""));
                         else
