@@ -53,16 +53,16 @@ namespace IxriNo.DataWarehouse.Models.Reporting
 
         public int CompareTo(object obj)
         {
+            var obj2 = obj as SortableObject;
+
             // A null sort key orders first; two null keys compare as equal.
             if (SortValue == null)
             {
-                var other = obj as SortableObject;
-                if (other != null && other.SortValue == null)
+                if (obj2 != null && obj2.SortValue == null)
                     return 0;
                 return -1; // Das geprüfte Objekt kommt vor dem null Objekt.
             }
 
-            var obj2 = obj as SortableObject;
             if (obj2 == null || obj2.SortValue == null)
                 return 1; // Das geprüfte Objekt kommt nach dem null Objekt.
 
