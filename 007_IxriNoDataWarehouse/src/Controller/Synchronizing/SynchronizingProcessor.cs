@@ -130,8 +130,8 @@ namespace IxriNo.DataWarehouse.Controller.Synchronizing
                     lastID = nextqueueItem.Id;
                     if (nextqueueItem.IsDuplicate)
                         continue;
-                    // Later NEW/EDIT rows for the same hashcode, up to its next DELETE, are flagged, so one reload covers
-                    // several edits queued in this round.
+                    // Later NEW/EDIT rows for the same hashcode, up to its next DELETE, are flagged,
+                    // so one reload covers several edits queued in this round.
                     DeduplicateSyncLogQueue(nextqueueItem, ref items);
                     try
                     {
