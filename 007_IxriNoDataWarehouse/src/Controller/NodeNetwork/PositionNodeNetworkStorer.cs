@@ -203,7 +203,7 @@ namespace IxriNo.DataWarehouse.Controller.NodeNetwork
 							// Da wir nach objekten suchen, die mindestens einen der zu ladenden hashcodes enthalten, geht die übereinstimmung mit den gesuchten hascodes nicht verloren
 							if (!hashcodesDone.Contains(connection.Node1Hashcode))
 							{
-								// A link seen in several rows can add the same hashcode twice in
+								// Links sharing an endpoint can add the same hashcode twice in
 								// one round; the duplicate only adds an extra parameter.
 								hashcodesToLoad.Add(connection.Node1Hashcode);
 							}
