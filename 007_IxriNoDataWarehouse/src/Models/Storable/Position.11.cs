@@ -150,7 +150,7 @@ namespace IxriNo.DataWarehouse.Models.Storable
                         // truncates first, so 10.5 pt becomes \fs20.
                         builder.Append(@"\cf1\fs" + ((int)titleSettings.FontSize * 2));
                         builder.Append(" ");
-                        builder.Append(ExportFileController.GetRtfUnicodeEscapedString(this.NameTranslated ?? string.Empty, true) + @" \line");
+                        builder.Append(ExportFileController.GetRtfUnicodeEscapedString(this.NameTranslated, true) + @" \line");
                         if (titleSettings.IsBold)
                             builder.Append(@" \b0");
 
