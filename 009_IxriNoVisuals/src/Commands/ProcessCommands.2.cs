@@ -107,8 +107,7 @@ namespace IxriNo.Visuals.Commands
                 !DataCollection.CurrentInstance.IxriNoSettings.UseReleaseProcessForInvoice ||
                 data.FirstOrDefault().ReleasedForInvoice);
 
-            // This runs only when the selection holds exactly one process.
-            bool canBeFurtherHandled = data != null && data.Count() == 1 && ContextConfirmationRevisionCanBeFurtherHandled(data.FirstOrDefault());
+            bool canBeFurtherHandled = ContextConfirmationRevisionCanBeFurtherHandled(data != null ? data.FirstOrDefault() : null);
             
             // CanExecuteGeneral receives the whole selection together with the combined result of
             // every check.
@@ -204,7 +203,7 @@ namespace IxriNo.Visuals.Commands
                 data.FirstOrDefault().ProcessVariation == ProcessVariation.Confirmation &&
                 data.FirstOrDefault().Project != null && data.FirstOrDefault().Project.ProjectType == ProjectType.Delivery;
 
-            bool canBeFurtherHandled = data != null && data.Count() == 1 && ContextConfirmationRevisionCanBeFurtherHandled(data.FirstOrDefault());
+            bool canBeFurtherHandled = ContextConfirmationRevisionCanBeFurtherHandled(data != null ? data.FirstOrDefault() : null);
 
             // Every check must hold for the command to be enabled. Delivery confirmations are the
             // only case disabled through a true flag.
