@@ -109,7 +109,7 @@ namespace IxriNo.Visuals.Commands
                         {
                             processes.Add(process.SourceProcessBiased);
                         }
-                        else if ((process.ProcessVariation == ProcessVariation.Confirmation || process.ProcessVariation == ProcessVariation.Order || process.ProcessVariation == ProcessVariation.ReLi) && process != selectedProcess && !processes.Contains(process))
+                        else if (process.ProcessVariation.In(ProcessVariation.Confirmation, ProcessVariation.Order, ProcessVariation.ReLi) && process != selectedProcess && !processes.Contains(process))
                         {
                             processes.Add(process);
                         }
