@@ -67,8 +67,7 @@ namespace IxriNo.Visuals.Handler
 
     public CostCenterHandler(DataCollection dataCollection, CostCenter costCenter)
     {
-      Initialize(dataCollection);
-      ComboBoxParentCostCenter.SetItems(_dataCollection.CostCenters.Where(c => c.Parent == null && c != costCenter).OrderBy(c => c.Name).ToList(), allowEmpty: true);
+      Initialize(dataCollection, costCenter);
       // The form is filled before CurrentStorable and EditMode are set, so the parent
       // SelectionChanged handler fired from here sees them still at their defaults.
       AugmentForm(costCenter);
@@ -82,14 +81,14 @@ namespace IxriNo.Visuals.Handler
     /// Initializes the UserControl. E.g. Sets some ItemsSource... 
     /// </summary>
     /// <param name="dataCollection"></param>
-    private void Initialize(DataCollection dataCollection)
+    private void Initialize(DataCollection dataCollection, CostCenter costCenter = null)
     {
       InitializeComponent();
       _dataCollection = dataCollection;
 
       // Only top-level cost centers can be picked as parent, so the hierarchy is limited to two
-      // levels.
-      ComboBoxParentCostCenter.SetItems(_dataCollection.CostCenters.Where(c => c.Parent == null).OrderBy(c => c.Name).ToList(), allowEmpty: true);
+      // levels. The edited cost center itself is left out.
+      ComboBoxParentCostCenter.SetItems(_dataCollection.CostCenters.Where(c => c.Parent == null && c != costCenter).OrderBy(c => c.Name).ToList(), allowEmpty: true);
       ComboBoxWarehouse.SetItems(_dataCollection.Warehouse.OrderBy(c => c.Name).ToList(), allowEmpty: false);
 
 
