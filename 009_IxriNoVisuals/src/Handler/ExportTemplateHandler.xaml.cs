@@ -27,11 +27,6 @@ namespace IxriNo.Visuals.Handler
         /// </summary>
         private DataCollection _dataCollection;
 
-        /// <summary>
-        /// True when Save closes the window, so no close question is asked.
-        /// </summary>
-        private bool _saved;
-
 
         #endregion
 
@@ -115,7 +110,6 @@ namespace IxriNo.Visuals.Handler
                 // Save does not validate, so an empty name is returned as an empty string, not
                 // null.
                 SavedName = TextBoxName.Text;
-                _saved = true;
                 Close();
             }
             catch (Exception ex)
@@ -197,8 +191,9 @@ namespace IxriNo.Visuals.Handler
         {
             try
             {
-                // As in the warehouse dialog, the question does not appear after Save.
-                if (!_saved && ButtonSave.IsEnabled && DataCollection.CurrentInstance.CurrentUser.ShowSaveQuestionOnClosing)
+                // As in the warehouse dialog, the question does not appear after Save, which is the
+                // only way SavedName is set before closing.
+                if (SavedName == null && ButtonSave.IsEnabled && DataCollection.CurrentInstance.CurrentUser.ShowSaveQuestionOnClosing)
                 {
                     var result = PopupControls.YesNoCancelDialogue(this,
                             _dataCollection.Configuration,
