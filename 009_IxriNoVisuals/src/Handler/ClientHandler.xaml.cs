@@ -560,26 +560,14 @@ namespace IxriNo.Visuals.Handler
 
                     if (result == MessageBoxResult.Yes)
                     {
-                        bool saveSucceeded;
-                        try
-                        {
-                            saveSucceeded = Save();
-                        }
-                        catch (Exception saveException)
-                        {
-                            saveException.Log(CurrentStorable);
-                            saveSucceeded = false;
-                        }
-
-                        if (saveSucceeded)
+                        // A failed save keeps the window open so the user can correct the
+                        // input or retry, and the edits are not lost. If Save throws, the catch
+                        // below logs it with the close still cancelled.
+                        e.Cancel = true;
+                        if (Save())
                         {
                             Saved = true;
-                        }
-                        else
-                        {
-                            // A failed save keeps the window open so the user can correct the
-                            // input or retry, and the edits are not lost.
-                            e.Cancel = true;
+                            e.Cancel = false;
                         }
                     }
                     else if (result == MessageBoxResult.Cancel)
