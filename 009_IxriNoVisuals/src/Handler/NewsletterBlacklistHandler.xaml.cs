@@ -338,10 +338,6 @@ namespace IxriNo.Visuals.Handler
                                     _saved = true;
                                     e.Cancel = false;
                                 }
-                                else
-                                {
-                                    e.Cancel = true;
-                                }
                                 break;
 
                             case MessageBoxResult.Cancel:
