@@ -572,8 +572,6 @@ namespace IxriNo.Visuals.Handler
                                     _saved = true;
                                     e.Cancel = false;
                                 }
-                                else
-                                    e.Cancel = true;
                             }
                             else if (result == MessageBoxResult.Cancel)
                                 e.Cancel = true;
