@@ -402,13 +402,10 @@ namespace IxriNo.Visuals.Handler.Generic
             }
             else if (ownerType == OwnerType.Process)
             {
-                foreach (object item in ComboBoxOwnerTypeType.Items)
+                ProcessType processType = ProcessType.GetObject(property.OwnerTypeType);
+                if (ComboBoxOwnerTypeType.Items.Contains(processType))
                 {
-                    if (item is ProcessType processType && processType.NumericValue == property.OwnerTypeType)
-                    {
-                        ComboBoxOwnerTypeType.SelectedItem = item;
-                        break;
-                    }
+                    ComboBoxOwnerTypeType.SelectedItem = processType;
                 }
             }
         }
