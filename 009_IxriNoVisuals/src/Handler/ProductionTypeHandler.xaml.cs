@@ -176,10 +176,7 @@ namespace IxriNo.Visuals.Handler
             NumericUpDownDiscountForFlatRates.IsEnabled = !isReadOnly;
 
             ButtonSave.IsEnabled = !isReadOnly;
-            if (isReadOnly || _editMode == EditMode.Edit)
-            {
-                ApplyButton.IsEnabled = !isReadOnly;
-            }
+            ApplyButton.IsEnabled = !isReadOnly && _editMode == EditMode.Edit;
         }
 
 
