@@ -403,9 +403,8 @@ namespace IxriNo.Visuals.Handler
                         _dataCollection.ProcessProjects.AddUnique(CurrentStorable);
                         StoringProcessor.HandleStorable(CurrentStorable);
 
-                        // Saved stays false because only the General tab was stored, so closing
+                        // Saved is not set because only the General tab was stored, so closing
                         // afterwards still asks the save question in Window_Closing.
-                        Saved = false;
                     }
                 }
             }
