@@ -298,8 +298,8 @@ namespace IxriNo.Visuals.Handler
                 if (IsValid(ref errorMessage))
                 {
                     Save();
-                    // _saved and _closingAfterSave are set before Close so the Closing handler does
-                    // not ask again about unsaved changes.
+                    // _closingAfterSave is set before Close so the Closing handler does not ask
+                    // again about unsaved changes.
                     _saved = true;
                     _closingAfterSave = true;
                     // Close is reached only after a successful save; invalid input shows the popup
