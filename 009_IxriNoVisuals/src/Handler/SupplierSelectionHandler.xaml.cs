@@ -724,8 +724,8 @@ namespace IxriNo.Visuals.Handler
                     var connections = _positionController.GetConnectionsForNode(_positionStorer.NodeNetwork, selectedPosition).ToList();
                     // This collects the position on the other side of each connection, whichever
                     // end the selected position is on.
-                    var positions = connections.Where(nc => nc.Node1 == selectedPosition && nc.Node2 != null && nc.Node2.Process != null && (nc.Node2.Process.ProcessVariation == ProcessVariation.Inquiry || nc.Node1 != null && nc.Node1.Process != null && nc.Node1.Process.ProcessVariation == ProcessVariation.Order)).Select(nc => nc.Node2).ToList();
-                    positions.AddRange(connections.Where(nc => nc.Node2 == selectedPosition && nc.Node1 != null && nc.Node1.Process != null && (nc.Node1.Process.ProcessVariation == ProcessVariation.Inquiry || nc.Node1 != null && nc.Node1.Process.ProcessVariation == ProcessVariation.Order)).Select(nc => nc.Node1).ToList());
+                    var positions = connections.Where(nc => nc.Node1 == selectedPosition && nc.Node2 != null && nc.Node2.Process != null && (nc.Node2.Process.ProcessVariation == ProcessVariation.Inquiry || nc.Node1.Process != null && nc.Node1.Process.ProcessVariation == ProcessVariation.Order)).Select(nc => nc.Node2).ToList();
+                    positions.AddRange(connections.Where(nc => nc.Node2 == selectedPosition && nc.Node1 != null && nc.Node1.Process != null && (nc.Node1.Process.ProcessVariation == ProcessVariation.Inquiry || nc.Node1.Process.ProcessVariation == ProcessVariation.Order)).Select(nc => nc.Node1).ToList());
 
                     // Load document comments
                     PositionController.LoadDocumentCommentsForPositions(_dataCollection, positions);
