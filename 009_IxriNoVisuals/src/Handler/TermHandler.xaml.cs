@@ -79,6 +79,11 @@ namespace IxriNo.Visuals.Handler
             _terms.HasChanged = true;
             _terms.IsStored = true;
 
+            AugmentForm(terms);
+        }
+
+        private void AugmentForm(Terms terms)
+        {
             // The item list built in Initialize drops every process type already claimed by a term
             // in the collection, and that includes the term being edited. Without this re-add, its
             // own type could not be selected and would be lost on the next save.
@@ -88,8 +93,8 @@ namespace IxriNo.Visuals.Handler
             // The combo is filled in Initialize, so the saved type must already be an item before
             // it can be selected here.
             ComboBoxDefaultForProcessType.SelectedItem = terms.DefaultForProcessType;
-            TextBoxName.Text = _terms.NameTranslated;
-            TextBoxText.Text = _terms.TextTranslated;
+            TextBoxName.Text = terms.NameTranslated;
+            TextBoxText.Text = terms.TextTranslated;
         }
 
         public void HandleCommandBindings()
@@ -244,12 +249,7 @@ namespace IxriNo.Visuals.Handler
 
                 this._terms = newTerms;
                 this._editMode = EditMode.Edit;
-
-                if (!ComboBoxDefaultForProcessType.Items.Contains(newTerms.DefaultForProcessType))
-                    ComboBoxDefaultForProcessType.Items.Add(newTerms.DefaultForProcessType);
-                ComboBoxDefaultForProcessType.SelectedItem = newTerms.DefaultForProcessType;
-                TextBoxName.Text = newTerms.NameTranslated;
-                TextBoxText.Text = newTerms.TextTranslated;
+                AugmentForm(newTerms);
 
                 HistoryHandlerController.CreateHistoryDuplicated(_dataCollection, HistoryParticipatorType.Terms, original, newTerms);
             }
