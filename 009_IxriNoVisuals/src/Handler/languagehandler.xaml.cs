@@ -507,10 +507,6 @@ namespace IxriNo.Visuals.Handler
                             _saved = true;
                             e.Cancel = false;
                         }
-                        else
-                        {
-                            e.Cancel = true;
-                        }
                     }
                     else if (result == MessageBoxResult.Cancel)
                     {
