@@ -142,15 +142,12 @@ namespace IxriNo.Visuals.Resources
                 DatePickerHistoryApproved.SelectedDate = person.DateHistoryApproved;
                 DatePickerHistoryRevoked.SelectedDate = person.DateHistoryRevoked;
                 CheckBoxEnableHistory.IsChecked = person.HistoryEnabled;
-                // _isPerson is set before IsHistoryEnableable is read, so the check treats this
-                // record as a person.
+                // This marks the control as a person record, which makes a missing approval date
+                // block history. It is set before IsHistoryEnableable is read.
                 _isPerson = true;
                 CheckBoxEnableHistory.IsEnabled = this.IsHistoryEnableable;
                 OwnerHashcode = person.Hashcode;
                 ParticipatorType = participatorType;
-                // This marks the control as a person record, which makes a missing approval date
-                // block history.
-                _isPerson = true;
                 EnableRestrictionChecks(person.PersonType);
             }
         }
