@@ -439,10 +439,9 @@ namespace IxriNo.Visuals.Resources
                     var dynamicColumns = template.TemplateColumns.Where(t => t.ExportableProperty != null && (!t.ExportableProperty.IsDeleted && _dataCollection.ExportableProperties.Where(p => p.Hashcode == t.ExportablePropertyHashcode).Count() > 0 && _dataCollection.ExportableProperties.Where(p => p.Hashcode == t.ExportablePropertyHashcode).First().OwnerType == OwnerType.DownPayment)).ToList();
                     var mainVisibility = ExportablePropertiesTemplateTabItem.Visibility;
                     RenderListBox(dynamicDataDocumentTemplateListBox, dynamicColumns);
-                    if (mainVisibility == Visibility.Visible && ExportablePropertiesTemplateTabItem.Visibility != Visibility.Visible)
+                    if (mainVisibility == Visibility.Visible)
                     {
                         ExportablePropertiesTemplateTabItem.Visibility = Visibility.Visible;
-                        GridVisibilityUpdate();
                     }
 
                     ((TabItem)ObjectPropertiesTabControl.Items[1]).Visibility = Visibility.Visible;
