@@ -142,8 +142,6 @@ namespace IxriNo.Visuals.Resources
             }));
         }
 
-        private Task _previewGenerationTask = Task.CompletedTask;
-
         private void PrintPdfPreview()
         {
             bool isDocumentDirectView = false;
@@ -151,8 +149,7 @@ namespace IxriNo.Visuals.Resources
             // over a freshly built one.
             string informationMessage = _previewInformationMessage ?? GetDocumentDataInformationString(isDocumentDirectView);
 
-            GeneratePdfFile(isDocumentDirectView);
-            Task previewGenerationTask = _previewGenerationTask;
+            Task previewGenerationTask = GeneratePdfFile(isDocumentDirectView);
 
             // The preview source is set only after the PDF generation and the Ghostscript check
             // tasks complete, and it is marshalled back to the dispatcher because WPF controls are
@@ -196,14 +193,14 @@ namespace IxriNo.Visuals.Resources
         /// Builds the preview PDF from the exportables and optional attachments, writing it to a
         /// new temp file whose name is stored in _previewFileName.
         /// </summary>
-        private async void GeneratePdfFile(bool isDocumentDirectView)
+        private async Task GeneratePdfFile(bool isDocumentDirectView)
         {
             // Checkbox values are read here on the UI thread, because WPF controls cannot be
             // accessed from inside Task.Run.
             bool printBackground = CheckboxPrintBackground.IsChecked.Value;
             bool exportAttachedDocumentsSingleFile = CheckBoxExportAttachedDocumentsSingleFile.IsChecked.Value;
 
-            _previewGenerationTask = Task.Run(() =>
+            await Task.Run(() =>
             {
                 try
                 {
@@ -266,7 +263,6 @@ namespace IxriNo.Visuals.Resources
                     ex.Log();
                 }
             });
-            await _previewGenerationTask;
         }
     }
 }
