@@ -182,7 +182,7 @@ namespace IxriNo.Visuals.Resources.STM
                 var checkBox = e.OriginalSource as System.Windows.Controls.CheckBox;
                 // The row comes from the checkbox's own data context, so a click updates the
                 // model of the row it belongs to.
-                var pvm = checkBox != null ? checkBox.DataContext as AutomationEmailSentHelper : null;
+                var pvm = checkBox?.DataContext as AutomationEmailSentHelper;
                 if (pvm != null && checkBox != null)
                 {
                     // Throws if IsChecked is null; the catch only logs it.

@@ -41,7 +41,7 @@ namespace IxriNo.Visuals.Resources.STM
         var checkBox = e.OriginalSource as CheckBox;
         // The view model is taken from the checkbox's own row, not from the grid's selected row,
         // so the click lands on the row that was clicked.
-        var propertyViewModel = checkBox != null ? checkBox.DataContext as PropertyViewModel : null;
+        var propertyViewModel = checkBox?.DataContext as PropertyViewModel;
 
         if (propertyViewModel != null && checkBox != null)
         {
