@@ -421,8 +421,9 @@ namespace IxriNo.Visuals.Handler
           ChangeProperty(1);
           e.Handled = true;
         }
-        // Enter saves and then moves to the next property whether or not the save succeeded. This
-        // lets a user step through properties, storing one record per property.
+        // Enter saves (except in read-only mode) and then moves to the next property whether or
+        // not the save succeeded. This lets a user step through properties, storing one record per
+        // property.
         if (e.Key == Key.Enter || e.Key == Key.Return)
         {
           if (!IsReadOnly)
