@@ -280,8 +280,8 @@ namespace IxriNo.Visuals.Resources
         }
 
         /// <summary>
-        /// Same as the person overload, but compares against the group's own masks and has no
-        /// process type rights. Requires that Initialize has already filled _userRightContainers.
+        /// Same as the person overload, but for the group's masks and without process type rights.
+        /// Requires that Initialize has already filled _userRightContainers.
         /// </summary>
         public bool Save(PersonUserGroup group)
         {
