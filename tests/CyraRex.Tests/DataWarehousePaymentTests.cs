@@ -98,12 +98,14 @@ namespace CyraRex.Tests
             Assert.Equal(0L, System.Convert.ToInt64(_fixture.Scalar($"SELECT COUNT(*) FROM bookentries WHERE Hashcode = '{bookEntry.Hashcode}' AND Deleted = 0")));
         }
 
+        private BookEntry SaveBookEntry(decimal value, Person person, params Process[] processes) => SaveBookEntry(DateTime.Today, value, person, processes);
+
         /// <summary>BookEntryHandler.Save for a new incoming payment, then BookEntryChooseTypeHandler recalculates the processes.</summary>
-        private BookEntry SaveBookEntry(decimal value, Person person, params Process[] processes)
+        private BookEntry SaveBookEntry(DateTime date, decimal value, Person person, params Process[] processes)
         {
             var bookEntry = new BookEntry
             {
-                ExternalID = DataWarehouseInvoices.Unique("KA-"), Date = DateTime.Today, Value = value, PersonNumber = person.AccountNumber,
+                ExternalID = DataWarehouseInvoices.Unique("KA-"), Date = date, Value = value, PersonNumber = person.AccountNumber,
                 BookEntryType = BookEntryType.Debtor, Text = "Sammelüberweisung", Person = person, CreatedByHashcode = Dc.CurrentUser.Hashcode,
             };
             bookEntry.Processes.AddRange(processes);
@@ -163,15 +165,7 @@ namespace CyraRex.Tests
             Assert.Equal(119m, Stored($"SELECT SUM(Value) FROM processpayments WHERE ProcessHashcode = '{older.Hashcode}' AND Deleted = 0"));
 
             // An entry of yesterday pays both invoices, so the later entry pays nothing any more.
-            var earlier = new BookEntry
-            {
-                ExternalID = DataWarehouseInvoices.Unique("KA-"), Date = DateTime.Today.AddDays(-1), Value = 238m, PersonNumber = customer.AccountNumber,
-                BookEntryType = BookEntryType.Debtor, Text = "Sammelüberweisung", Person = customer, CreatedByHashcode = Dc.CurrentUser.Hashcode,
-            };
-            earlier.Processes.AddRange(new[] { older, newer });
-            Dc.BookEntries.Add(earlier);
-            StoringProcessor.HandleStorable(earlier);
-            ProcessController.UpdateProcessPaidStatus(Dc, earlier.Processes);
+            SaveBookEntry(DateTime.Today.AddDays(-1), 238m, customer, older, newer);
             Dc.WaitForQueue();
 
             Assert.Equal(119m, Stored($"SELECT SUM(Value) FROM processpayments WHERE ProcessHashcode = '{older.Hashcode}' AND Deleted = 0"));
