@@ -46,13 +46,13 @@ namespace CyraRex.Resources
                 if (processVariation == ProcessVariation.Confirmation
                     || (processVariation == ProcessVariation.Offer && _dataCollection.IxriNoSettings.EnableReservationForOffers))
                 {
-                    ButtonReserve.Visibility = (Visibility)Visibility.Visible;
-                    ButtonUnReserve.Visibility = (Visibility)Visibility.Visible;
+                    ButtonReserve.Visibility = Visibility.Visible;
+                    ButtonUnReserve.Visibility = Visibility.Visible;
                 }
                 else
                 {
-                    ButtonReserve.Visibility = (Visibility)Visibility.Collapsed;
-                    ButtonUnReserve.Visibility = (Visibility)Visibility.Collapsed;
+                    ButtonReserve.Visibility = Visibility.Collapsed;
+                    ButtonUnReserve.Visibility = Visibility.Collapsed;
                 }
 
                 // This check uses the current variation property rather than the parameter, so
