@@ -32,8 +32,7 @@ namespace CyraRex.Resources
 				// OfType.
 				using (IEnumerator<IGrouping<string, Position>> enumerator = (from t in selectedGanttTasks.Select(delegate(GanttTask t)
 					{
-						object item = t.Item;
-						return item;
+						return t.Item;
 					}).OfType<Position>()
 					group t by t.ProcessHashcode).GetEnumerator())
 				{
@@ -92,8 +91,7 @@ namespace CyraRex.Resources
 				// Mirrors SetCharged, clearing the billed flag instead of setting it.
 				using (IEnumerator<IGrouping<string, Position>> enumerator = (from t in selectedGanttTasks.Select(delegate(GanttTask t)
 					{
-						object item = t.Item;
-						return item;
+						return t.Item;
 					}).OfType<Position>()
 					group t by t.ProcessHashcode).GetEnumerator())
 				{
