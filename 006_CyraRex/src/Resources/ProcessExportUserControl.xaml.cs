@@ -193,9 +193,9 @@ namespace CyraRex.Resources
             // null here.
             if (e.CanExecute)
                 e.CanExecute =
-                    ((ProcessExportConfiguration)DataGridProcessExport.SelectedItem).ProcessExportTypeNumericValue == 1 ||
-                    ((ProcessExportConfiguration)DataGridProcessExport.SelectedItem).ProcessExportTypeNumericValue == 3 ||
-                    ((ProcessExportConfiguration)DataGridProcessExport.SelectedItem).ProcessExportTypeNumericValue == 4;
+                    ((ProcessExportConfiguration)DataGridProcessExport.SelectedItem).ProcessExportTypeNumericValue == ProcessExportType.Json.NumericValue ||
+                    ((ProcessExportConfiguration)DataGridProcessExport.SelectedItem).ProcessExportTypeNumericValue == ProcessExportType.Exchange.NumericValue ||
+                    ((ProcessExportConfiguration)DataGridProcessExport.SelectedItem).ProcessExportTypeNumericValue == ProcessExportType.JsonPositionBased.NumericValue;
         }
 
         /// <summary>
