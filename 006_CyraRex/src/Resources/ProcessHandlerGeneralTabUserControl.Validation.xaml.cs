@@ -106,7 +106,6 @@ namespace CyraRex.Resources
                     }
                 }
 
-                //#1608 - Visibility Collapsed
                 if (!ProcessHandlerCustomerPersonUserControl.IsValid(ref errorMessage))
                 {
                     valid = false;
@@ -181,7 +180,6 @@ namespace CyraRex.Resources
                 //                        Abholung
                 if (ComboBoxShippingReturn.SelectedItem == null && Process != null)
                 {
-                    //#809: RentalProcess hinzugefügt (wurde für den entsprechenden Config-Eintrag gebraucht)
                     if (Process.ProcessType == ProcessType.RentalProcess || Process.ProcessType == ProcessType.InstallationProcess
                            || Process.ProcessType == ProcessType.ManufacturingProcess || Process.ProcessType == ProcessType.CharterProcess
                            || Process.ProcessType == ProcessType.ServiceProcess)
@@ -203,7 +201,7 @@ namespace CyraRex.Resources
                     stringBuilder.AppendLine(_dataCollection.Configuration.TranslationCollection.GetTranslation("ErrorMessageInvalidTerms"));
                 }
 
-                //#153 - Prioritiy, Kostenstelle, Kostenträger
+                //Prioritiy, Kostenstelle, Kostenträger
 
                 //Priorität ist Pflichtfeld
                 RequiredFieldValidationController.ValidateRequiredField(ComboBoxPriority.SelectedItem, OwnerType.Process, "Priority", ref stringBuilder, ref valid);
@@ -217,14 +215,12 @@ namespace CyraRex.Resources
                 //Lieferdatum
                 RequiredFieldValidationController.ValidateRequiredField(DatePickerDeliveryDate.SelectedDate, OwnerType.Process, "DeliveryDate", ref stringBuilder, ref valid);
                 
-                // #361
                 if (ProcessVariationComboBox.SelectedItem != null && ((ProcessVariation)ProcessVariationComboBox.SelectedItem).In(ProcessVariation.Offer, ProcessVariation.Confirmation))
                 {
                     //Wahrscheinlichkeit
                     RequiredFieldValidationController.ValidateRequiredField(NumericUpDownProbability.Value, OwnerType.Process, "Probability", 1, 100, ref stringBuilder, ref valid);
                 }
 
-                // #361
                 if (ProcessVariationComboBox.SelectedItem != null && ((ProcessVariation)ProcessVariationComboBox.SelectedItem).In(ProcessVariation.Order, ProcessVariation.Offer, ProcessVariation.Confirmation))
                 {
                     // The expected invoice date is validated only for orders, offers and
