@@ -539,9 +539,9 @@ namespace CyraRex.Resources
             // In this branch the value passed as installed is the total over the stored values
             // only. Left is the charged amount minus that total, e.g. charged 10 with 4 installed
             // gives 6.
-            var amountLeft = (decimal)PositionWorkUnitController.CalculateTotalAmount(_dataCollection.InstallationPropertyPositionValues.ToList(), _position, extractedInstallationProperties);
+            var installed = (decimal)PositionWorkUnitController.CalculateTotalAmount(_dataCollection.InstallationPropertyPositionValues.ToList(), _position, extractedInstallationProperties);
 
-            ResetLabels(_position.AmountInTargetStorage, amountLeft, _position.ChargedAmount - amountLeft);
+            ResetLabels(_position.AmountInTargetStorage, installed, _position.ChargedAmount - installed);
         }
 
         private void RefreshAmountLabelsAnonymous()
