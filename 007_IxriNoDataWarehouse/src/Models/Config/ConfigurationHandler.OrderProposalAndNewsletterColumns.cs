@@ -14,7 +14,7 @@ namespace IxriNo.DataWarehouse.Models.Config
     {
         #region Grid column methods
 
-		#region 1584 Warenwirtschaft/Bestellvorschlag
+		#region Warenwirtschaft/Bestellvorschlag
 		/// <summary>
 		/// Builds the default columns for the order proposal position grid. Every binding path
 		/// except DayFactorColumn starts with "Content.", so each row is a wrapper whose Content
@@ -117,7 +117,7 @@ namespace IxriNo.DataWarehouse.Models.Config
         }
 		#endregion
 
-		#region 1585 Warenwirtschaft/Artikelbestellung
+		#region Warenwirtschaft/Artikelbestellung
 		/// <summary>
 		/// Builds the default columns for the supplier offers of a proposed order. Most paths read
 		/// from Content, but direct delivery reads from Content2, so each row exposes two separate
@@ -156,7 +156,7 @@ namespace IxriNo.DataWarehouse.Models.Config
         }
 		#endregion
 
-		#region 1587 Warenwirtschaft/Artikelbestellung/Verlinkte Bestellungen
+		#region Warenwirtschaft/Artikelbestellung/Verlinkte Bestellungen
 		/// <summary>
 		/// Builds the default columns for the orders linked to a position. The paths carry no
 		/// "Content." prefix, so the rows are the position objects themselves.
@@ -180,7 +180,7 @@ namespace IxriNo.DataWarehouse.Models.Config
         }
 		#endregion
 
-		#region 1538 Warenwirtschaft/Buchungen
+		#region Warenwirtschaft/Buchungen
 		/// <summary>
 		/// Builds the default columns for imported bank bookings. Value is fixed to "N2" instead of
 		/// using numberFormat, so amounts always show two decimals. InvoiceNumber is shown under
@@ -214,7 +214,7 @@ namespace IxriNo.DataWarehouse.Models.Config
         }
 		#endregion
 
-		#region 1529 Auftrag/Zeiterfassung
+		#region Auftrag/Zeiterfassung
 		/// <summary>
 		/// Builds the default columns for time tracking entries. This is one of the few builders
 		/// that also takes dateFormat. Start, End and their rounded values use that format, while
@@ -253,7 +253,7 @@ namespace IxriNo.DataWarehouse.Models.Config
         }
 		#endregion
 		
-		#region 1596 Zahlungsvorschläge
+		#region Zahlungsvorschläge
 		/// <summary>
 		/// Builds the default columns for payment suggestions. Booking data is read through
 		/// Content, while Status and Hints bind to the row wrapper itself. That is where the
@@ -284,7 +284,7 @@ namespace IxriNo.DataWarehouse.Models.Config
 		#endregion
 
 		#region Warehouse
-		#region 1586 Warenwirtschaft/Baufahrzeuge
+		#region Warenwirtschaft/Baufahrzeuge
 		/// <summary>
 		/// Builds the default columns for the construction vehicle location protocol. Only Date
 		/// takes shortDateFormat; Created and Changed use the overload that takes no format.
@@ -303,7 +303,7 @@ namespace IxriNo.DataWarehouse.Models.Config
         }
 		#endregion
 
-		#region 1588 Warenwirtschaft/Artikelwandlungen
+		#region Warenwirtschaft/Artikelwandlungen
 		/// <summary>
 		/// Builds the default columns for article conversions. Every path goes through Summary, so
 		/// each row must expose a Summary object, or these bindings show nothing. The
@@ -329,7 +329,7 @@ namespace IxriNo.DataWarehouse.Models.Config
         }
 		#endregion
 
-		#region 1590 Warenwirtschaft/Baufahrzeuge/Artikelwandlungen
+		#region Warenwirtschaft/Baufahrzeuge/Artikelwandlungen
 		/// <summary>
 		/// Builds the columns for the serial numbers and storage places used in article conversions
 		/// on construction vehicles.
@@ -347,7 +347,7 @@ namespace IxriNo.DataWarehouse.Models.Config
 		#endregion
 
 		#region Email
-		#region 1620
+		#region NewsletterCampaign
 		/// <summary>
 		/// Builds the default columns for newsletter campaigns; only name and description are
 		/// shown.
@@ -364,7 +364,7 @@ namespace IxriNo.DataWarehouse.Models.Config
         }
 		#endregion
 
-		#region 1621
+		#region Newsletter
 		/// <summary>
 		/// Builds the default columns for newsletters. NewsletterCampaign binds to the campaign
 		/// object itself, so the cell shows whatever text that object gives.
@@ -382,7 +382,7 @@ namespace IxriNo.DataWarehouse.Models.Config
         }
 		#endregion
 
-		#region 1624
+		#region NewsletterPropertyValue
 		/// <summary>
 		/// Builds the columns for newsletter property values. Property and value are bound through
 		/// their display name properties rather than the raw values.
@@ -401,7 +401,7 @@ namespace IxriNo.DataWarehouse.Models.Config
         }
 		#endregion
 
-		#region 1625
+		#region NewsletterBlacklist
 		/// <summary>
 		/// Builds the columns for the newsletter blacklist: each address together with the reason
 		/// it is blocked.
@@ -419,7 +419,7 @@ namespace IxriNo.DataWarehouse.Models.Config
 		#endregion
 
 		#region Operation
-		#region 1628
+		#region ServiceModelType
 		/// <summary>
 		/// Builds the default columns for service model types: the name plus the creation and
 		/// change stamps.
@@ -437,7 +437,7 @@ namespace IxriNo.DataWarehouse.Models.Config
         }
 		#endregion
 
-		#region 1629
+		#region ServiceModelErrorSolution
 		/// <summary>
 		/// Builds the default columns for known service errors and their solutions, including the
 		/// helpfulness score.
@@ -460,7 +460,7 @@ namespace IxriNo.DataWarehouse.Models.Config
 		#endregion
 		
 		#region JusPersonal
-		#region 1631
+		#region GenericPropertyGroup
 		/// <summary>
 		/// Builds the default columns for generic property groups.
 		/// </summary>
@@ -476,7 +476,7 @@ namespace IxriNo.DataWarehouse.Models.Config
         }
 		#endregion
 		
-		#region 1634
+		#region PaymentPlanInstalmentOverview
 		/// <summary>
 		/// Builds the default columns for the instalment overview of a payment plan. The due date
 		/// uses shortDateFormat, and the invoice and total due amounts use numberFormat.
@@ -498,7 +498,7 @@ namespace IxriNo.DataWarehouse.Models.Config
         }
 		#endregion
 
-		#region 1636
+		#region PersonUserGroup
 		/// <summary>
 		/// Builds the default columns for person user groups. The created and changed timestamps
 		/// use longDateFormat, which this builder takes in addition to the short date format.
@@ -549,7 +549,7 @@ namespace IxriNo.DataWarehouse.Models.Config
 		#endregion
 
 		#region GlobalMenu
-		#region 1647
+		#region Language
 		/// <summary>
 		/// Builds the default columns for languages, with the timestamps in longDateFormat.
 		/// </summary>
@@ -566,7 +566,7 @@ namespace IxriNo.DataWarehouse.Models.Config
         }
 		#endregion
 
-		#region 1648
+		#region Trade
 		/// <summary>
 		/// Builds the default columns for trades.
 		/// </summary>
@@ -582,7 +582,7 @@ namespace IxriNo.DataWarehouse.Models.Config
         }
 		#endregion
 
-		#region 1649
+		#region Langpack
 		/// <summary>
 		/// Builds the default columns for language pack entries. The translated text is shown next
 		/// to OriginalContent so the two can be compared. Code is shown under the GridNotification
@@ -603,7 +603,7 @@ namespace IxriNo.DataWarehouse.Models.Config
         }
 		#endregion
 
-		#region 1632
+		#region SelectionCountry
 		/// <summary>
 		/// Columns for choosing a country. The display name is read through Content.
 		/// </summary>
@@ -617,7 +617,7 @@ namespace IxriNo.DataWarehouse.Models.Config
         }
 		#endregion
 
-		#region 1633
+		#region RequiredDocumentDefinition
 		/// <summary>
 		/// Builds the default columns for required document definitions.
 		/// </summary>
