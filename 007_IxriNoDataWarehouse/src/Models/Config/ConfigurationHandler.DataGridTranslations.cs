@@ -924,7 +924,7 @@ namespace IxriNo.DataWarehouse.Models.Config
 
 			// The builder name here is spelled "Coumns". Calls and renames have to use that
 			// spelling as it stands.
-			List<GridColumnRepresentative> articleLocationProtocolColumns = GetArticleLocationProtocolCoumns(shortDateFormat, longNumberFormat);
+			List<GridColumnRepresentative> articleLocationProtocolColumns = GetArticleLocationProtocolColumns(shortDateFormat, longNumberFormat);
 			configuration.ArticleLocationProtocolColumns = GridColumnRepresentative.AugmentColumnChanges(configuration.ArticleLocationProtocolColumns, articleLocationProtocolColumns);
 			AugmentColumnRepresenativesWithTranslation(configuration, configuration.ArticleLocationProtocolColumns);
 

@@ -289,7 +289,7 @@ namespace IxriNo.DataWarehouse.Models.Config
 		/// Builds the default columns for the construction vehicle location protocol. Only Date
 		/// takes shortDateFormat; Created and Changed use the overload that takes no format.
 		/// </summary>
-		private static List<GridColumnRepresentative> GetArticleLocationProtocolCoumns(string shortDateFormat, string numberFormat)
+		private static List<GridColumnRepresentative> GetArticleLocationProtocolColumns(string shortDateFormat, string numberFormat)
         {
             // Name and Identifier are the first two columns and the lead of this grid.
             return new List<GridColumnRepresentative>()
