@@ -26,25 +26,25 @@ namespace IxriNo.DataWarehouse.Models.Config
                 shortDateFormat = configuration.DateFormat.ShortDateFormat;
             }
 
-            var att = (List<GridColumnRepresentative>)configuration.GetPropertyByPath(name);
+            var storedColumns = (List<GridColumnRepresentative>)configuration.GetPropertyByPath(name);
 
-            if (att == null)
+            if (storedColumns == null)
             {
-                att = new List<GridColumnRepresentative>();
-                configuration.SetPropertyByPath(name, att);
+                storedColumns = new List<GridColumnRepresentative>();
+                configuration.SetPropertyByPath(name, storedColumns);
             }
             // The reflection lookup returns null when no such method exists, so the Invoke call
             // then throws. The defaults receive the short date, date-time and number formats, in
             // that order.
-            var mColumns = (List<GridColumnRepresentative>)typeof(ConfigurationHandler).GetMethod("Get" + name, BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, new object[] { shortDateFormat, dateTimeFormat, numberFormat });
+            var defaultColumns = (List<GridColumnRepresentative>)typeof(ConfigurationHandler).GetMethod("Get" + name, BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, new object[] { shortDateFormat, dateTimeFormat, numberFormat });
 
-            var mergedColumns = GridColumnRepresentative.AugmentColumnChanges(att, mColumns).ToList();
-            // The merge is materialised with ToList before clearing, so att is never cleared while
+            var mergedColumns = GridColumnRepresentative.AugmentColumnChanges(storedColumns, defaultColumns).ToList();
+            // The merge is materialised with ToList before clearing, so storedColumns is never cleared while
             // still being enumerated.
-            att.Clear();
-            att.AddRange(mergedColumns);
+            storedColumns.Clear();
+            storedColumns.AddRange(mergedColumns);
 
-            AugmentColumnRepresenativesWithTranslation(configuration, att);
+            AugmentColumnRepresenativesWithTranslation(configuration, storedColumns);
         }
     }
 }
