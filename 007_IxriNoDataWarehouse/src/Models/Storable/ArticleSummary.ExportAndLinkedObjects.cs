@@ -540,16 +540,14 @@ namespace IxriNo.DataWarehouse.Models.Storable
         {
             get
             {
-                var volume = UnitFormat.CalculateVolume(Height, Width, Length);
-                return volume;        
+                return UnitFormat.CalculateVolume(Height, Width, Length);
             }
         }
         public decimal CaseVolume
         {
             get
             {
-                var caseVolume = UnitFormat.CalculateVolume(CaseHeight, CaseWidth, CaseLength);
-                return caseVolume;
+                return UnitFormat.CalculateVolume(CaseHeight, CaseWidth, CaseLength);
             }
         }
         public string WebShopNameShopInjectionValue
