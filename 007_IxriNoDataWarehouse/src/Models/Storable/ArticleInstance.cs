@@ -250,8 +250,7 @@ namespace IxriNo.DataWarehouse.Models.Storable
             {
                 if (this.ScanCodes != null && this.ScanCodes.Count > 0)
                 {
-                    String result = String.Join(", ", this.ScanCodes.OrderBy(sc => sc.Code).ToList());
-                    return result;
+                    return String.Join(", ", this.ScanCodes.OrderBy(sc => sc.Code).ToList());
                 }
 
                 return null;
