@@ -36,8 +36,7 @@ namespace IxriNo.DataWarehouse.Models.Storable
         {
             get
             {
-                var result = DataCollection.CurrentInstance.WebShopGroups.ToList<BaseArticleGroup>();
-                return result;
+                return DataCollection.CurrentInstance.WebShopGroups.ToList<BaseArticleGroup>();
             }
         }
 
