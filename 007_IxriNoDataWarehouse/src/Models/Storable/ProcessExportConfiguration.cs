@@ -140,8 +140,7 @@ namespace IxriNo.DataWarehouse.Models.Storable
 
         public string GetUniqueListStringProperty(string key, List<IExportable> exportables)
         {
-            string result = string.Empty;
-            return result;
+            return string.Empty;
         }
         #endregion
 
