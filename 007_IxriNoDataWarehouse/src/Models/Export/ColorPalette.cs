@@ -47,8 +47,7 @@ namespace IxriNo.DataWarehouse.Models.Export
         public static SolidColorBrush ConvertColorToMediaBrush(this Color color)
         {
             var mediaColor = System.Windows.Media.Color.FromArgb(color.A, color.R, color.G, color.B);
-            var mediaBrush = new SolidColorBrush(mediaColor);
-            return mediaBrush;
+            return new SolidColorBrush(mediaColor);
         }
 
         /// <summary>
@@ -57,8 +56,7 @@ namespace IxriNo.DataWarehouse.Models.Export
         public static SolidColorBrush ConvertColorToHalfTransparentMediaBrush(this Color color)
         {
             var mediaColor = System.Windows.Media.Color.FromArgb(128, color.R, color.G, color.B);
-            var mediaBrush = new SolidColorBrush(mediaColor);
-            return mediaBrush;
+            return new SolidColorBrush(mediaColor);
         }
     }
 }
