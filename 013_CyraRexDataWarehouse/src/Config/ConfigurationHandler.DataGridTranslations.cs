@@ -342,10 +342,10 @@ namespace CyraRex.DataWarehouse.Config
 
             // The result is merged into ReportColumns. The stored report settings are replaced by
             // the merged list before translation.
-            var selectedDungReptDataetRepresentatives = GetReportColumns(dateFormatShortFormat, decimalFormat);
+            var selectedReportRepresentatives = GetReportColumns(dateFormatShortFormat, decimalFormat);
 
             // Get the sizes that the user has configured that are overridden.
-            configuration.ReportColumns = GridColumnRepresentative.AugmentColumnChanges(configuration.ReportColumns, selectedDungReptDataetRepresentatives);
+            configuration.ReportColumns = GridColumnRepresentative.AugmentColumnChanges(configuration.ReportColumns, selectedReportRepresentatives);
             
             AugmentColumnRepresenativesWithTranslation(configuration, configuration.ReportColumns);
             #endregion
