@@ -100,7 +100,7 @@ namespace IxriNo.DataWarehouse.Controller
         /// position's summary. Positions without a summary, or that are neither Article nor
         /// Service, use the Undefined rule.
         /// </summary>
-        public static void CalculateKickbackValues(IxriNo.DataWarehouse.Models.Storable.Process process, Models.Storable.Person einseinseinseins, IxriNo.DataWarehouse.Models.Storable.Person zweizweizweizweizwei, out decimal kickback, out decimal kickback2, out decimal kichbackableSum, out decimal db1KichbackableSum)
+        public static void CalculateKickbackValues(IxriNo.DataWarehouse.Models.Storable.Process process, Models.Storable.Person partner, IxriNo.DataWarehouse.Models.Storable.Person partner2, out decimal kickback, out decimal kickback2, out decimal kichbackableSum, out decimal db1KichbackableSum)
         {
             kickback = 0;
             kickback2 = 0;
@@ -109,7 +109,7 @@ namespace IxriNo.DataWarehouse.Controller
 
             // muss einer gesetzt sein, wird geprüft bevor diese Methode aufgerufen wird
 
-            if (einseinseinseins != null)
+            if (partner != null)
             {
                 foreach (Models.Storable.Position position in process.Positions)
                 {
@@ -131,79 +131,79 @@ namespace IxriNo.DataWarehouse.Controller
                             {
                                 // An article type not handled below leaves IsKickbackable and the
                                 // commission fields as the reset left them, and adds zero.
-                                position.IsKickbackable = einseinseinseins.RentalArticleIsKickbackable;
+                                position.IsKickbackable = partner.RentalArticleIsKickbackable;
                                 if (position.IsKickbackable)
                                 {
-                                    positionKickback = CalculateKickbackValue(einseinseinseins.RentalArticleKickbackMarge, einseinseinseins.RentalArticleKickbackBaseIsTurnover, posSubtotalDiscounted, posDb1);
-                                    position.KickbackMarge = einseinseinseins.RentalArticleKickbackMarge;
-                                    position.KickbackBaseIsTurnover = einseinseinseins.RentalArticleKickbackBaseIsTurnover;
+                                    positionKickback = CalculateKickbackValue(partner.RentalArticleKickbackMarge, partner.RentalArticleKickbackBaseIsTurnover, posSubtotalDiscounted, posDb1);
+                                    position.KickbackMarge = partner.RentalArticleKickbackMarge;
+                                    position.KickbackBaseIsTurnover = partner.RentalArticleKickbackBaseIsTurnover;
                                     position.KickbackValue = positionKickback;
                                 }
                             }
                             else if (summary.ArticleType == Models.Enum.ArticleType.Selling)
                             {
-                                position.IsKickbackable = einseinseinseins.SellingArticleIsKickbackable;
+                                position.IsKickbackable = partner.SellingArticleIsKickbackable;
                                 if (position.IsKickbackable)
                                 {
-                                    positionKickback = CalculateKickbackValue(einseinseinseins.SellingArticleKickbackMarge, einseinseinseins.SellingArticleKickbackBaseIsTurnover, posSubtotalDiscounted, posDb1);
-                                    position.KickbackMarge = einseinseinseins.SellingArticleKickbackMarge;
-                                    position.KickbackBaseIsTurnover = einseinseinseins.SellingArticleKickbackBaseIsTurnover;
+                                    positionKickback = CalculateKickbackValue(partner.SellingArticleKickbackMarge, partner.SellingArticleKickbackBaseIsTurnover, posSubtotalDiscounted, posDb1);
+                                    position.KickbackMarge = partner.SellingArticleKickbackMarge;
+                                    position.KickbackBaseIsTurnover = partner.SellingArticleKickbackBaseIsTurnover;
                                     position.KickbackValue = positionKickback;
                                 }
                             }
                             else if (summary.ArticleType == Models.Enum.ArticleType.Crew)
                             {
-                                position.IsKickbackable = einseinseinseins.CrewArticleIsKickbackable;
+                                position.IsKickbackable = partner.CrewArticleIsKickbackable;
                                 if (position.IsKickbackable)
                                 {
-                                    positionKickback = CalculateKickbackValue(einseinseinseins.CrewArticleKickbackMarge, einseinseinseins.CrewArticleKickbackBaseIsTurnover, posSubtotalDiscounted, posDb1);
-                                    position.KickbackMarge = einseinseinseins.CrewArticleKickbackMarge;
-                                    position.KickbackBaseIsTurnover = einseinseinseins.CrewArticleKickbackBaseIsTurnover;
+                                    positionKickback = CalculateKickbackValue(partner.CrewArticleKickbackMarge, partner.CrewArticleKickbackBaseIsTurnover, posSubtotalDiscounted, posDb1);
+                                    position.KickbackMarge = partner.CrewArticleKickbackMarge;
+                                    position.KickbackBaseIsTurnover = partner.CrewArticleKickbackBaseIsTurnover;
                                     position.KickbackValue = positionKickback;
                                 }
                             }
                             else if (summary.ArticleType == Models.Enum.ArticleType.Transport)
                             {
-                                position.IsKickbackable = einseinseinseins.TransportArticleIsKickbackable;
+                                position.IsKickbackable = partner.TransportArticleIsKickbackable;
                                 if (position.IsKickbackable)
                                 {
-                                    positionKickback = CalculateKickbackValue(einseinseinseins.TransportArticleKickbackMarge, einseinseinseins.TransportArticleKickbackBaseIsTurnover, posSubtotalDiscounted, posDb1);
-                                    position.KickbackMarge = einseinseinseins.TransportArticleKickbackMarge;
-                                    position.KickbackBaseIsTurnover = einseinseinseins.TransportArticleKickbackBaseIsTurnover;
+                                    positionKickback = CalculateKickbackValue(partner.TransportArticleKickbackMarge, partner.TransportArticleKickbackBaseIsTurnover, posSubtotalDiscounted, posDb1);
+                                    position.KickbackMarge = partner.TransportArticleKickbackMarge;
+                                    position.KickbackBaseIsTurnover = partner.TransportArticleKickbackBaseIsTurnover;
                                     position.KickbackValue = positionKickback;
                                 }
                             }
                             else if (summary.ArticleType == Models.Enum.ArticleType.Consumable)
                             {
-                                position.IsKickbackable = einseinseinseins.ConsumableArticleIsKickbackable;
+                                position.IsKickbackable = partner.ConsumableArticleIsKickbackable;
                                 if (position.IsKickbackable)
                                 {
-                                    positionKickback = CalculateKickbackValue(einseinseinseins.ConsumableArticleKickbackMarge, einseinseinseins.ConsumableArticleKickbackBaseIsTurnover, posSubtotalDiscounted, posDb1);
-                                    position.KickbackMarge = einseinseinseins.ConsumableArticleKickbackMarge;
-                                    position.KickbackBaseIsTurnover = einseinseinseins.ConsumableArticleKickbackBaseIsTurnover;
+                                    positionKickback = CalculateKickbackValue(partner.ConsumableArticleKickbackMarge, partner.ConsumableArticleKickbackBaseIsTurnover, posSubtotalDiscounted, posDb1);
+                                    position.KickbackMarge = partner.ConsumableArticleKickbackMarge;
+                                    position.KickbackBaseIsTurnover = partner.ConsumableArticleKickbackBaseIsTurnover;
                                     position.KickbackValue = positionKickback;
                                 }
                             }
                             else if (summary.ArticleType == Models.Enum.ArticleType.Stockless)
                             {
-                                position.IsKickbackable = einseinseinseins.StocklessArticleIsKickbackable;
+                                position.IsKickbackable = partner.StocklessArticleIsKickbackable;
                                 if (position.IsKickbackable)
                                 {
-                                    positionKickback = CalculateKickbackValue(einseinseinseins.StocklessArticleKickbackMarge, einseinseinseins.StocklessArticleKickbackBaseIsTurnover, posSubtotalDiscounted, posDb1);
-                                    position.KickbackMarge = einseinseinseins.StocklessArticleKickbackMarge;
-                                    position.KickbackBaseIsTurnover = einseinseinseins.StocklessArticleKickbackBaseIsTurnover;
+                                    positionKickback = CalculateKickbackValue(partner.StocklessArticleKickbackMarge, partner.StocklessArticleKickbackBaseIsTurnover, posSubtotalDiscounted, posDb1);
+                                    position.KickbackMarge = partner.StocklessArticleKickbackMarge;
+                                    position.KickbackBaseIsTurnover = partner.StocklessArticleKickbackBaseIsTurnover;
                                     position.KickbackValue = positionKickback;
                                 }
                             }
                         }
                         else
                         {
-                            position.IsKickbackable = einseinseinseins.UndefinedArticleIsKickbackable;
+                            position.IsKickbackable = partner.UndefinedArticleIsKickbackable;
                             if (position.IsKickbackable)
                             {
-                                positionKickback = CalculateKickbackValue(einseinseinseins.UndefinedArticleKickbackMarge, einseinseinseins.UndefinedArticleKickbackBaseIsTurnover, posSubtotalDiscounted, posDb1);
-                                position.KickbackMarge = einseinseinseins.UndefinedArticleKickbackMarge;
-                                position.KickbackBaseIsTurnover = einseinseinseins.UndefinedArticleKickbackBaseIsTurnover;
+                                positionKickback = CalculateKickbackValue(partner.UndefinedArticleKickbackMarge, partner.UndefinedArticleKickbackBaseIsTurnover, posSubtotalDiscounted, posDb1);
+                                position.KickbackMarge = partner.UndefinedArticleKickbackMarge;
+                                position.KickbackBaseIsTurnover = partner.UndefinedArticleKickbackBaseIsTurnover;
                                 position.KickbackValue = positionKickback;
                             }
                         }
@@ -212,7 +212,7 @@ namespace IxriNo.DataWarehouse.Controller
 
                 }
             }
-            if (zweizweizweizweizwei != null)
+            if (partner2 != null)
             {
                 // The second partner is paid from what remains after the first commission.
                 // Example: process subtotal 1000 and first commission 50 leave 950 to share out.
@@ -233,7 +233,7 @@ namespace IxriNo.DataWarehouse.Controller
                             Models.Storable.ArticleSummary summary = position.ArticleSummary;
                             if (summary.ArticleType == Models.Enum.ArticleType.Rental)
                             {
-                                position.IsKickbackable2 = zweizweizweizweizwei.RentalArticleIsKickbackable;
+                                position.IsKickbackable2 = partner2.RentalArticleIsKickbackable;
                                 if (position.IsKickbackable2)
                                 {
                                     // A position that earned no first commission gets the plain
@@ -242,130 +242,130 @@ namespace IxriNo.DataWarehouse.Controller
                                     // process subtotal.
                                     if (position.KickbackValue == 0)
                                     {
-                                        positionKickback2 = CalculateKickbackValue(zweizweizweizweizwei.RentalArticleKickbackMarge, zweizweizweizweizwei.RentalArticleKickbackBaseIsTurnover, posSubtotalDiscounted, posDb1);
+                                        positionKickback2 = CalculateKickbackValue(partner2.RentalArticleKickbackMarge, partner2.RentalArticleKickbackBaseIsTurnover, posSubtotalDiscounted, posDb1);
                                     }
                                     else
                                     {
-                                        positionKickback2 = CalculateKickback2(zweizweizweizweizwei.RentalArticleKickbackMarge, zweizweizweizweizwei.RentalArticleKickbackBaseIsTurnover, subTotalDiscounted, subTotalDiscounted2, posSubtotalDiscounted, posDb1);
+                                        positionKickback2 = CalculateKickback2(partner2.RentalArticleKickbackMarge, partner2.RentalArticleKickbackBaseIsTurnover, subTotalDiscounted, subTotalDiscounted2, posSubtotalDiscounted, posDb1);
                                     }
 
-                                    position.Kickback2Marge = zweizweizweizweizwei.RentalArticleKickbackMarge;
-                                    position.Kickback2BaseIsTurnover = zweizweizweizweizwei.RentalArticleKickbackBaseIsTurnover;
+                                    position.Kickback2Marge = partner2.RentalArticleKickbackMarge;
+                                    position.Kickback2BaseIsTurnover = partner2.RentalArticleKickbackBaseIsTurnover;
                                     position.Kickback2Value = positionKickback2;
                                 }
                             }
                             else if (summary.ArticleType == Models.Enum.ArticleType.Selling)
                             {
-                                position.IsKickbackable2 = zweizweizweizweizwei.SellingArticleIsKickbackable;
+                                position.IsKickbackable2 = partner2.SellingArticleIsKickbackable;
                                 if (position.IsKickbackable2)
                                 {
                                     if (position.KickbackValue == 0)
                                     {
-                                        positionKickback2 = CalculateKickbackValue(zweizweizweizweizwei.SellingArticleKickbackMarge, zweizweizweizweizwei.SellingArticleKickbackBaseIsTurnover, posSubtotalDiscounted, posDb1);
+                                        positionKickback2 = CalculateKickbackValue(partner2.SellingArticleKickbackMarge, partner2.SellingArticleKickbackBaseIsTurnover, posSubtotalDiscounted, posDb1);
                                     }
                                     else
                                     {
-                                        positionKickback2 = CalculateKickback2(zweizweizweizweizwei.SellingArticleKickbackMarge, zweizweizweizweizwei.SellingArticleKickbackBaseIsTurnover, subTotalDiscounted, subTotalDiscounted2, posSubtotalDiscounted, posDb1);
+                                        positionKickback2 = CalculateKickback2(partner2.SellingArticleKickbackMarge, partner2.SellingArticleKickbackBaseIsTurnover, subTotalDiscounted, subTotalDiscounted2, posSubtotalDiscounted, posDb1);
                                     }
 
-                                    position.Kickback2Marge = zweizweizweizweizwei.SellingArticleKickbackMarge;
-                                    position.Kickback2BaseIsTurnover = zweizweizweizweizwei.SellingArticleKickbackBaseIsTurnover;
+                                    position.Kickback2Marge = partner2.SellingArticleKickbackMarge;
+                                    position.Kickback2BaseIsTurnover = partner2.SellingArticleKickbackBaseIsTurnover;
                                     position.Kickback2Value = positionKickback2;
                                 }
                             }
                             else if (summary.ArticleType == Models.Enum.ArticleType.Crew)
                             {
-                                position.IsKickbackable2 = zweizweizweizweizwei.CrewArticleIsKickbackable;
+                                position.IsKickbackable2 = partner2.CrewArticleIsKickbackable;
                                 if (position.IsKickbackable2)
                                 {
                                     if (position.KickbackValue == 0)
                                     {
-                                        positionKickback2 = CalculateKickbackValue(zweizweizweizweizwei.CrewArticleKickbackMarge, zweizweizweizweizwei.CrewArticleKickbackBaseIsTurnover, posSubtotalDiscounted, posDb1);
+                                        positionKickback2 = CalculateKickbackValue(partner2.CrewArticleKickbackMarge, partner2.CrewArticleKickbackBaseIsTurnover, posSubtotalDiscounted, posDb1);
                                     }
                                     else
                                     {
-                                        positionKickback2 = CalculateKickback2(zweizweizweizweizwei.CrewArticleKickbackMarge, zweizweizweizweizwei.CrewArticleKickbackBaseIsTurnover, subTotalDiscounted, subTotalDiscounted2, posSubtotalDiscounted, posDb1);
+                                        positionKickback2 = CalculateKickback2(partner2.CrewArticleKickbackMarge, partner2.CrewArticleKickbackBaseIsTurnover, subTotalDiscounted, subTotalDiscounted2, posSubtotalDiscounted, posDb1);
                                     }
 
-                                    position.Kickback2Marge = zweizweizweizweizwei.CrewArticleKickbackMarge;
-                                    position.Kickback2BaseIsTurnover = zweizweizweizweizwei.CrewArticleKickbackBaseIsTurnover;
+                                    position.Kickback2Marge = partner2.CrewArticleKickbackMarge;
+                                    position.Kickback2BaseIsTurnover = partner2.CrewArticleKickbackBaseIsTurnover;
                                     position.Kickback2Value = positionKickback2;
                                 }
                             }
                             else if (summary.ArticleType == Models.Enum.ArticleType.Transport)
                             {
-                                position.IsKickbackable2 = zweizweizweizweizwei.TransportArticleIsKickbackable;
+                                position.IsKickbackable2 = partner2.TransportArticleIsKickbackable;
                                 if (position.IsKickbackable2)
                                 {
                                     if (position.KickbackValue == 0)
                                     {
-                                        positionKickback2 = CalculateKickbackValue(zweizweizweizweizwei.TransportArticleKickbackMarge, zweizweizweizweizwei.TransportArticleKickbackBaseIsTurnover, posSubtotalDiscounted, posDb1);
+                                        positionKickback2 = CalculateKickbackValue(partner2.TransportArticleKickbackMarge, partner2.TransportArticleKickbackBaseIsTurnover, posSubtotalDiscounted, posDb1);
                                     }
                                     else
                                     {
-                                        positionKickback2 = CalculateKickback2(zweizweizweizweizwei.TransportArticleKickbackMarge, zweizweizweizweizwei.TransportArticleKickbackBaseIsTurnover, subTotalDiscounted, subTotalDiscounted2, posSubtotalDiscounted, posDb1);
+                                        positionKickback2 = CalculateKickback2(partner2.TransportArticleKickbackMarge, partner2.TransportArticleKickbackBaseIsTurnover, subTotalDiscounted, subTotalDiscounted2, posSubtotalDiscounted, posDb1);
                                     }
 
-                                    position.Kickback2Marge = zweizweizweizweizwei.TransportArticleKickbackMarge;
-                                    position.Kickback2BaseIsTurnover = zweizweizweizweizwei.TransportArticleKickbackBaseIsTurnover;
+                                    position.Kickback2Marge = partner2.TransportArticleKickbackMarge;
+                                    position.Kickback2BaseIsTurnover = partner2.TransportArticleKickbackBaseIsTurnover;
                                     position.Kickback2Value = positionKickback2;
                                 }
                             }
                             else if (summary.ArticleType == Models.Enum.ArticleType.Consumable)
                             {
-                                position.IsKickbackable2 = zweizweizweizweizwei.ConsumableArticleIsKickbackable;
+                                position.IsKickbackable2 = partner2.ConsumableArticleIsKickbackable;
                                 if (position.IsKickbackable2)
                                 {
                                     if (position.KickbackValue == 0)
                                     {
-                                        positionKickback2 = CalculateKickbackValue(zweizweizweizweizwei.ConsumableArticleKickbackMarge, zweizweizweizweizwei.ConsumableArticleKickbackBaseIsTurnover, posSubtotalDiscounted, posDb1);
+                                        positionKickback2 = CalculateKickbackValue(partner2.ConsumableArticleKickbackMarge, partner2.ConsumableArticleKickbackBaseIsTurnover, posSubtotalDiscounted, posDb1);
                                     }
                                     else
                                     {
-                                        positionKickback2 = CalculateKickback2(zweizweizweizweizwei.ConsumableArticleKickbackMarge, zweizweizweizweizwei.ConsumableArticleKickbackBaseIsTurnover, subTotalDiscounted, subTotalDiscounted2, posSubtotalDiscounted, posDb1);
+                                        positionKickback2 = CalculateKickback2(partner2.ConsumableArticleKickbackMarge, partner2.ConsumableArticleKickbackBaseIsTurnover, subTotalDiscounted, subTotalDiscounted2, posSubtotalDiscounted, posDb1);
                                     }
 
-                                    position.Kickback2Marge = zweizweizweizweizwei.ConsumableArticleKickbackMarge;
-                                    position.Kickback2BaseIsTurnover = zweizweizweizweizwei.ConsumableArticleKickbackBaseIsTurnover;
+                                    position.Kickback2Marge = partner2.ConsumableArticleKickbackMarge;
+                                    position.Kickback2BaseIsTurnover = partner2.ConsumableArticleKickbackBaseIsTurnover;
                                     position.Kickback2Value = positionKickback2;
                                 }
                             }
                             else if (summary.ArticleType == Models.Enum.ArticleType.Stockless)
                             {
-                                position.IsKickbackable2 = zweizweizweizweizwei.StocklessArticleIsKickbackable;
+                                position.IsKickbackable2 = partner2.StocklessArticleIsKickbackable;
                                 if (position.IsKickbackable2)
                                 {
                                     if (position.KickbackValue == 0)
                                     {
-                                        positionKickback2 = CalculateKickbackValue(zweizweizweizweizwei.StocklessArticleKickbackMarge, zweizweizweizweizwei.StocklessArticleKickbackBaseIsTurnover, posSubtotalDiscounted, posDb1);
+                                        positionKickback2 = CalculateKickbackValue(partner2.StocklessArticleKickbackMarge, partner2.StocklessArticleKickbackBaseIsTurnover, posSubtotalDiscounted, posDb1);
                                     }
                                     else
                                     {
-                                        positionKickback2 = CalculateKickback2(zweizweizweizweizwei.StocklessArticleKickbackMarge, zweizweizweizweizwei.StocklessArticleKickbackBaseIsTurnover, subTotalDiscounted, subTotalDiscounted2, posSubtotalDiscounted, posDb1);
+                                        positionKickback2 = CalculateKickback2(partner2.StocklessArticleKickbackMarge, partner2.StocklessArticleKickbackBaseIsTurnover, subTotalDiscounted, subTotalDiscounted2, posSubtotalDiscounted, posDb1);
                                     }
 
-                                    position.Kickback2Marge = zweizweizweizweizwei.StocklessArticleKickbackMarge;
-                                    position.Kickback2BaseIsTurnover = zweizweizweizweizwei.StocklessArticleKickbackBaseIsTurnover;
+                                    position.Kickback2Marge = partner2.StocklessArticleKickbackMarge;
+                                    position.Kickback2BaseIsTurnover = partner2.StocklessArticleKickbackBaseIsTurnover;
                                     position.Kickback2Value = positionKickback2;
                                 }
                             }
                         }
                         else
                         {
-                            position.IsKickbackable2 = zweizweizweizweizwei.UndefinedArticleIsKickbackable;
+                            position.IsKickbackable2 = partner2.UndefinedArticleIsKickbackable;
                             if (position.IsKickbackable2)
                             {
                                 if (position.KickbackValue == 0)
                                 {
-                                    positionKickback2 = CalculateKickbackValue(zweizweizweizweizwei.UndefinedArticleKickbackMarge, zweizweizweizweizwei.UndefinedArticleKickbackBaseIsTurnover, posSubtotalDiscounted, posDb1);
+                                    positionKickback2 = CalculateKickbackValue(partner2.UndefinedArticleKickbackMarge, partner2.UndefinedArticleKickbackBaseIsTurnover, posSubtotalDiscounted, posDb1);
                                 }
                                 else
                                 {
-                                    positionKickback2 = CalculateKickback2(zweizweizweizweizwei.UndefinedArticleKickbackMarge, zweizweizweizweizwei.UndefinedArticleKickbackBaseIsTurnover, subTotalDiscounted, subTotalDiscounted2, posSubtotalDiscounted, posDb1);
+                                    positionKickback2 = CalculateKickback2(partner2.UndefinedArticleKickbackMarge, partner2.UndefinedArticleKickbackBaseIsTurnover, subTotalDiscounted, subTotalDiscounted2, posSubtotalDiscounted, posDb1);
                                 }
 
-                                position.Kickback2Marge = zweizweizweizweizwei.UndefinedArticleKickbackMarge;
-                                position.Kickback2BaseIsTurnover = zweizweizweizweizwei.UndefinedArticleKickbackBaseIsTurnover;
+                                position.Kickback2Marge = partner2.UndefinedArticleKickbackMarge;
+                                position.Kickback2BaseIsTurnover = partner2.UndefinedArticleKickbackBaseIsTurnover;
                                 position.Kickback2Value = positionKickback2;
                             }
                         }
