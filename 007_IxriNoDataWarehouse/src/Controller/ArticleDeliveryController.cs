@@ -942,7 +942,7 @@ namespace IxriNo.DataWarehouse.Controller
             foreach (Position p in targetProcessPositions.OrderBy(p => p.Pos))
             {
 
-                ArticleSummary selummary = p.ArticleSummary;
+                ArticleSummary summary = p.ArticleSummary;
 
                 // The tree is picked by the position's source hashcode. SingleOrDefault throws if
                 // two trees contain it.
@@ -950,13 +950,13 @@ namespace IxriNo.DataWarehouse.Controller
 
                 // Instance summaries get a helper with selectable instance entries. Positions
                 // ignored for dispo are skipped unless they are amount-limited container children.
-                if (selummary != null && selummary.ManagementType == ArticleManagementType.Instance)
+                if (summary != null && summary.ManagementType == ArticleManagementType.Instance)
                 {
                     if (!p.IgnoreForDispo || p.IsAmountLimitedContainerChild)
                     {
                         List<WarehouseStoragePlaceArticle> wspaList = ArticleDeliveryController.ExtractWarehouseStoragePlacesForRentalArticle(dataCollection, p.Articles.Where(pa => pa.Article != null).Select(pa => pa.Article).ToList(), oldHelper, checkAvailability, p);
 
-                        ArticleDeliveryStatusHelper newHelper = ArticleDeliveryStatusHelperFactory.CreateArticleDeliveryStatusHelperForPositionSummary(dataCollection, connectedHelper, p, selummary, wspaList);
+                        ArticleDeliveryStatusHelper newHelper = ArticleDeliveryStatusHelperFactory.CreateArticleDeliveryStatusHelperForPositionSummary(dataCollection, connectedHelper, p, summary, wspaList);
                         newHelper.InstanceEnabled = true;
                         articleDeliveryStatusHelperList.Add(newHelper);
                         continue;
@@ -964,11 +964,11 @@ namespace IxriNo.DataWarehouse.Controller
                 }
 
                 // Other summaries get a quantity helper without storage entries.
-                if (selummary != null)
+                if (summary != null)
                 {
                     if (!p.IgnoreForDispo || p.IsAmountLimitedContainerChild)
                     {
-                        ArticleDeliveryStatusHelper newHelper = ArticleDeliveryStatusHelperFactory.CreateArticleDeliveryStatusHelperForPositionSummary(dataCollection, connectedHelper, p, selummary, null);
+                        ArticleDeliveryStatusHelper newHelper = ArticleDeliveryStatusHelperFactory.CreateArticleDeliveryStatusHelperForPositionSummary(dataCollection, connectedHelper, p, summary, null);
                         articleDeliveryStatusHelperList.Add(newHelper);
                         continue;
                     }
@@ -983,10 +983,10 @@ namespace IxriNo.DataWarehouse.Controller
                 else if (p.ArticleSummary != null)
                 {
                     // Remaining summary positions are shown read-only with nothing selected.
-                    ArticleDeliveryStatusHelper asdf = ArticleDeliveryStatusHelperFactory.CreateArticleDeliveryStatusHelperForPosition(p);
-                    asdf.IsReadOnly = true;
-                    asdf.SelectedQuantity = 0;
-                    articleDeliveryStatusHelperList.Add(asdf);
+                    ArticleDeliveryStatusHelper readOnlyHelper = ArticleDeliveryStatusHelperFactory.CreateArticleDeliveryStatusHelperForPosition(p);
+                    readOnlyHelper.IsReadOnly = true;
+                    readOnlyHelper.SelectedQuantity = 0;
+                    articleDeliveryStatusHelperList.Add(readOnlyHelper);
                 }
                 else
                 {
@@ -1038,11 +1038,11 @@ namespace IxriNo.DataWarehouse.Controller
 
             foreach (Position p in targetProcess.Positions.OrderBy(p => p.Pos).ToList())
             {
-                ArticleSummary selummary = p.ArticleSummary;
+                ArticleSummary summary = p.ArticleSummary;
 
                 List<ArticleDeliveryStatusHelper> connectedHelper = ArticleDeliveryTreeController.GetConnectedHelperForRootPosition(dataCollection, p, oldHelper, deliveryStatusTrees.SingleOrDefault(t => t.Value.Hashcode == p.Hashcode));
 
-                if (selummary != null && selummary.ManagementType == ArticleManagementType.Instance)
+                if (summary != null && summary.ManagementType == ArticleManagementType.Instance)
                 {
                     if (!p.IgnoreForDispo || p.IsAmountLimitedContainerChild)
                     {
@@ -1052,18 +1052,18 @@ namespace IxriNo.DataWarehouse.Controller
                             .Select(pa => pa.Article).ToList(),
                             oldHelper, checkAvailability, p);
 
-                        ArticleDeliveryStatusHelper newHelper = ArticleDeliveryStatusHelperFactory.CreateArticleDeliveryStatusHelperForPositionSummary(dataCollection, connectedHelper, p, selummary, wspaList);
+                        ArticleDeliveryStatusHelper newHelper = ArticleDeliveryStatusHelperFactory.CreateArticleDeliveryStatusHelperForPositionSummary(dataCollection, connectedHelper, p, summary, wspaList);
                         newHelper.InstanceEnabled = true;
                         articleDeliveryStatusHelperList.Add(newHelper);
                         continue;
                     }
                 }
 
-                if (selummary != null)
+                if (summary != null)
                 {
                     if (!p.IgnoreForDispo || p.IsAmountLimitedContainerChild)
                     {
-                        ArticleDeliveryStatusHelper newHelper = ArticleDeliveryStatusHelperFactory.CreateArticleDeliveryStatusHelperForPositionSummary(dataCollection, connectedHelper, p, selummary, null);
+                        ArticleDeliveryStatusHelper newHelper = ArticleDeliveryStatusHelperFactory.CreateArticleDeliveryStatusHelperForPositionSummary(dataCollection, connectedHelper, p, summary, null);
                         articleDeliveryStatusHelperList.Add(newHelper);
                         continue;
                     }
@@ -2041,11 +2041,11 @@ namespace IxriNo.DataWarehouse.Controller
                 }
                 else if (p.ArticleSummary != null)
                 {
-                    ArticleDeliveryStatusHelper asdf = ArticleDeliveryStatusHelperFactory.CreateArticleDeliveryStatusHelperForPosition(p);
-                    asdf.IsReadOnly = true;
-                    asdf.IsHelperPosition = false;
-                    asdf.SelectedQuantity = 0;
-                    articleDeliveryStatusHelperList.Add(asdf);
+                    ArticleDeliveryStatusHelper readOnlyHelper = ArticleDeliveryStatusHelperFactory.CreateArticleDeliveryStatusHelperForPosition(p);
+                    readOnlyHelper.IsReadOnly = true;
+                    readOnlyHelper.IsHelperPosition = false;
+                    readOnlyHelper.SelectedQuantity = 0;
+                    articleDeliveryStatusHelperList.Add(readOnlyHelper);
                 }
                 else
                 {
