@@ -408,11 +408,11 @@ namespace IxriNo.DataWarehouse.Controller.STM
                     if (DataCollection.CurrentInstance.IxriNoSettings.StmSmtp != null && !String.IsNullOrEmpty(DataCollection.CurrentInstance.IxriNoSettings.StmErrorMail))
                     {
                         var client = GetStmMimeSmtpClient();
-                        var dtnw = new StringBuilder();
-                        dtnw.AppendLine(String.Format(DataCollection.CurrentInstance.Configuration.TranslationCollection.GetTranslation("StmTaskError"), scheduledTask.Name, ex.Message));
-                        dtnw.AppendLine(" ");
-                        dtnw.AppendLine(DataCollection.CurrentInstance.Configuration.TranslationCollection.GetTranslation("StmTaskFooter"));
-                        var body = dtnw.ToString();
+                        var bodyBuilder = new StringBuilder();
+                        bodyBuilder.AppendLine(String.Format(DataCollection.CurrentInstance.Configuration.TranslationCollection.GetTranslation("StmTaskError"), scheduledTask.Name, ex.Message));
+                        bodyBuilder.AppendLine(" ");
+                        bodyBuilder.AppendLine(DataCollection.CurrentInstance.Configuration.TranslationCollection.GetTranslation("StmTaskFooter"));
+                        var body = bodyBuilder.ToString();
 
                         var msg = new MimeMessage();
                         msg.From.Add(new MailboxAddress(DataCollection.CurrentInstance.IxriNoSettings.StmSmtp.Name, DataCollection.CurrentInstance.IxriNoSettings.StmSmtp.MailAddress));
@@ -621,10 +621,10 @@ namespace IxriNo.DataWarehouse.Controller.STM
                     }
                 }
                 message.Subject = subject;
-                var dtnw = new StringBuilder();
-                dtnw.AppendLine(body);
-                dtnw.AppendLine(footer);
-                message.Body = new TextPart(isHtml ? MimeKit.Text.TextFormat.Html : MimeKit.Text.TextFormat.Plain) { Text = dtnw.ToString() };
+                var bodyBuilder = new StringBuilder();
+                bodyBuilder.AppendLine(body);
+                bodyBuilder.AppendLine(footer);
+                message.Body = new TextPart(isHtml ? MimeKit.Text.TextFormat.Html : MimeKit.Text.TextFormat.Plain) { Text = bodyBuilder.ToString() };
                 // With attachments, the text part becomes the first part of a multipart/mixed
                 // body, followed by each attachment.
                 if (attachments != null && attachments.Length > 0)
