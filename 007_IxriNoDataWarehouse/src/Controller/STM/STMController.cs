@@ -545,7 +545,7 @@ namespace IxriNo.DataWarehouse.Controller.STM
                         // during the scan is still noticed.
                         Session[] sessions = SessionController.GetActiveSessions(DataCollection.CurrentInstance.Client);
                         task.Load();
-                        bool sessionDoesNotExist = !sessions.Any(sesson => sesson.Id == task.RunningSessionId);
+                        bool sessionDoesNotExist = !sessions.Any(session => session.Id == task.RunningSessionId);
                         bool hasCurrentTaskSessionId = task.RunningSessionId == DataCollection.CurrentInstance.Session.Id;
                         bool isNotInRunningTasks = !_runningTasks.Any(t => t.Hashcode == task.Hashcode);
                         if ((task.State == TaskState.Running && sessionDoesNotExist) || (hasCurrentTaskSessionId && isNotInRunningTasks))
