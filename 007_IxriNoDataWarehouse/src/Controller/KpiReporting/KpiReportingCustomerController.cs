@@ -182,9 +182,9 @@ namespace IxriNo.DataWarehouse.Controller.KpiReporting
                 // added, never removed, so cells come out in key order.
                 foreach (var kvp in dictToDisplay)
                 {
-                    var theProt = new ReportData();
-                    theProt.Content = new SortableObject(kvp.Value);
-                    row.Items.Add(theProt);
+                    var reportData = new ReportData();
+                    reportData.Content = new SortableObject(kvp.Value);
+                    row.Items.Add(reportData);
                 }
             }
             return rows;
