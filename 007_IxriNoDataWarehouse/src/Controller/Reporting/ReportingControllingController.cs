@@ -93,10 +93,10 @@ namespace IxriNo.DataWarehouse.Controller.Reporting
             output.Columns.Add(dataColumnNovember);
 
             // 12. Dezember
-            var dataColumnDember = new DataColumn();
-            dataColumnDember.DataType = typeof(decimal);
-            dataColumnDember.ColumnName = dataCollection.Configuration.TranslationCollection.GetTranslation("GridDecember");
-            output.Columns.Add(dataColumnDember);
+            var dataColumnDecember = new DataColumn();
+            dataColumnDecember.DataType = typeof(decimal);
+            dataColumnDecember.ColumnName = dataCollection.Configuration.TranslationCollection.GetTranslation("GridDecember");
+            output.Columns.Add(dataColumnDecember);
 
             //Datenzeilen hinzufügen
 
