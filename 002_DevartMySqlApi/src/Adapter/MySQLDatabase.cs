@@ -359,8 +359,7 @@ namespace DevartMySqlApi.Adapter
 
 		public override IDataParameter CreateParameter(string parameterName, object parameterValue)
 		{
-			MySqlParameter mySqlParameter = new MySqlParameter(parameterName, parameterValue);
-			return mySqlParameter;
+			return new MySqlParameter(parameterName, parameterValue);
 		}
 
 		[Obsolete("Inhalt auskommentiert, da zu faul alle einzelnen Aufrufe zu entfernen. Methode ASAP ganz rausschmeissen.")]
