@@ -171,8 +171,7 @@ namespace IxriNo.DataWarehouse.Controller
             }
 
             var historyAction = HistoryAction.GetAction(dataCollection.Configuration, action);
-            History history = CreateHistoryObject(dataCollection, historyAction, source, target);
-            return history;
+            return CreateHistoryObject(dataCollection, historyAction, source, target);
         }
 
         /// <summary>
