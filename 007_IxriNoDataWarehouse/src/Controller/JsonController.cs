@@ -14,8 +14,7 @@ namespace IxriNo.DataWarehouse.Controller
     {
         public string ConvertToJson(object file)
         {
-            var json = JsonConvert.SerializeObject(file);
-            return json;
+            return JsonConvert.SerializeObject(file);
         }
         /// <summary>
         /// The export string is sent exactly as given, and the method defaults to POST. Callers
