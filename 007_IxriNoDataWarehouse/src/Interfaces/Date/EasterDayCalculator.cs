@@ -45,8 +45,7 @@ namespace IxriNo.DataWarehouse.Interfaces.Date
             int m = 3 + (l + 40) / 44;
             int d = l + 28 - 31 * (m / 4);
 
-            var easter = new DateTime(year, m, d);
-            return easter;
+            return new DateTime(year, m, d);
         }
 
         /// <summary>
