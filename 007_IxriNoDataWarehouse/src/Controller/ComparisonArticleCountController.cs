@@ -27,8 +27,7 @@ namespace IxriNo.DataWarehouse.Controller
                         tempComparison.Article = inventories[i].InventoryArticles[j].Name;
                         returnValue.Add(tempComparison);
                     }
-                    decimal tempDetectedCount = inventories[i].InventoryArticles[j].DetectedQuantity;
-                    ComparisonArticleCount.IncreaseCount(tempComparison, i, tempDetectedCount);
+                    ComparisonArticleCount.IncreaseCount(tempComparison, i, inventories[i].InventoryArticles[j].DetectedQuantity);
                 }
             }
             return returnValue;
