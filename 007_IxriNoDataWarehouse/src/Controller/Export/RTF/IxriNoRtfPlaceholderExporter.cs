@@ -147,8 +147,7 @@ namespace IxriNo.DataWarehouse.Controller.Export.RTF
 
             content = RtfController.InjectDocumentFonts( _rtfDocument.FontTable, content );
             content = RtfController.InjectDocumentColors( _rtfDocument.ColorTable, content );
-            var tmpCount = _listExportables != null ? _listExportables.Count : 0;
-            content = ExportableController.ReplaceSpecialProperties( content, tmpCount );
+            content = ExportableController.ReplaceSpecialProperties( content, _listExportables != null ? _listExportables.Count : 0 );
             FileController.StoreFile( content, this._filename, false );
         }
 
