@@ -23,8 +23,7 @@ namespace IxriNo.DataWarehouse.Controller
         {
             if (articles == null) articles = DataCollection.CurrentInstance.ArticleInstances.ToList();
             List<ArticleSummary> tempReturnList = new List<ArticleSummary>();
-            IEnumerable<IGrouping<ArticleSummary, ArticleInstance>> tempGroupedArticles = articles.GroupBy(a => a.Summary);
-            foreach (IGrouping<ArticleSummary, ArticleInstance> group in tempGroupedArticles)
+            foreach (IGrouping<ArticleSummary, ArticleInstance> group in articles.GroupBy(a => a.Summary))
             {
                 if (group.Key.ArticleType == ArticleType.Service)
                 {
