@@ -302,8 +302,7 @@ namespace IxriNo.DataWarehouse.Controller
 
             if (temp.Length > 1)
             {
-                var test = String.Join("/", temp, 1, temp.Length - 1);
-                return this.CreateFolderbyParentFolder(newFolder, test);
+                return this.CreateFolderbyParentFolder(newFolder, String.Join("/", temp, 1, temp.Length - 1));
             }
             return newFolder;
         }
