@@ -751,8 +751,7 @@ namespace IxriNo.DataWarehouse.Controller
                             // Single quotes are doubled because the hashcode is inlined into the
                             // SQL filter text.
                             var escapedSummaryHashcode = (summary.Hashcode ?? "").Replace("'", "''");
-                            var tempInstances = dataCollection.GenericStorableController.LoadAll<ArticleInstance>(null, null, "SummaryHashcode = '" + escapedSummaryHashcode + "'");
-                            articleSummary.ArticleInstances = tempInstances;
+                            articleSummary.ArticleInstances = dataCollection.GenericStorableController.LoadAll<ArticleInstance>(null, null, "SummaryHashcode = '" + escapedSummaryHashcode + "'");
                             articleSummary.Supplies = dataCollection.Supplies.Where(s => s.ArticleSummaryHashcode == summary.Hashcode).ToList();
                             if (articleSummary.ArticleVariation == ArticleVariation.Container)
                             {
