@@ -17,12 +17,12 @@ namespace IxriNo.DataWarehouse.Controller
     {
         private DataCollection _dataCollection;
 
-        private TransportExportSettingsTemplate _test;
-        public TransportExportSettingsPartController(DataCollection dataCollection, TransportExportSettingsTemplate test)
+        private TransportExportSettingsTemplate _template;
+        public TransportExportSettingsPartController(DataCollection dataCollection, TransportExportSettingsTemplate template)
         {
             _dataCollection = dataCollection;
 
-            _test = test;
+            _template = template;
         }
         public List<TransportExportSettingsPartDataSourceHelper> GenerateDataSource(TransportExportSettingsPart transportExportSettingpart)
         {
@@ -83,13 +83,13 @@ namespace IxriNo.DataWarehouse.Controller
         {
             // Both parts are replaced before reading, so values held in memory are lost even if
             // the query fails.
-            _test.TemporaryExport = new TransportExportSettingsPart();
-            _test.PermanentExport = new TransportExportSettingsPart();
+            _template.TemporaryExport = new TransportExportSettingsPart();
+            _template.PermanentExport = new TransportExportSettingsPart();
             try
             {
                 _dataCollection.Client.QueueDbStoredProcCommand("PUBLIC_TRANSPORTEXPORTSETTINGSPARTS_GET_ALL_FOR_TRANSPORTEXPORTSETTING", (command) =>
                 {
-                    command.Parameters.Add(_dataCollection.Client.CreateParameter("@transportExportSettingsTemplateHashcode", _test.Hashcode));
+                    command.Parameters.Add(_dataCollection.Client.CreateParameter("@transportExportSettingsTemplateHashcode", _template.Hashcode));
                     using (IDataReader reader = command.ExecuteReader())
                     {
                         while (reader.Read())
@@ -105,11 +105,11 @@ namespace IxriNo.DataWarehouse.Controller
                                 {
                                     if (propertyName == TransportExportSettingsPart.CARRIERTEMPLATE)
                                     {
-                                        _test.TemporaryExport.CarrierTemplate = states;
+                                        _template.TemporaryExport.CarrierTemplate = states;
                                     }
                                     else if (propertyName == TransportExportSettingsPart.EXPORTIMAGES)
                                     {
-                                        _test.TemporaryExport.ExportImages = states;
+                                        _template.TemporaryExport.ExportImages = states;
                                     }
                                 }
                                 else
@@ -117,7 +117,7 @@ namespace IxriNo.DataWarehouse.Controller
                                     // Dictionary.Add throws on a duplicate language row, and the
                                     // indexer lookup depends on the hashcode being in Languages.
                                     var exportLanguage = _dataCollection.Languages[translationCollectionHashcode];
-                                    _test.TemporaryExport.ExportLanguages.Add(exportLanguage, states);
+                                    _template.TemporaryExport.ExportLanguages.Add(exportLanguage, states);
                                 }
                             }
                             else
@@ -126,17 +126,17 @@ namespace IxriNo.DataWarehouse.Controller
                                 {
                                     if (propertyName == TransportExportSettingsPart.CARRIERTEMPLATE)
                                     {
-                                        _test.PermanentExport.CarrierTemplate = states;
+                                        _template.PermanentExport.CarrierTemplate = states;
                                     }
                                     else if (propertyName == TransportExportSettingsPart.EXPORTIMAGES)
                                     {
-                                        _test.PermanentExport.ExportImages = states;
+                                        _template.PermanentExport.ExportImages = states;
                                     }
                                 }
                                 else
                                 {
                                     var exportLanguage = _dataCollection.Languages[translationCollectionHashcode];
-                                    _test.PermanentExport.ExportLanguages.Add(exportLanguage, states);
+                                    _template.PermanentExport.ExportLanguages.Add(exportLanguage, states);
                                 }
                             }
                         }
@@ -150,8 +150,8 @@ namespace IxriNo.DataWarehouse.Controller
             }
 
             // Languages with no stored row come back as Undefined.
-            FillExportLanguageGaps(_test.TemporaryExport);
-            FillExportLanguageGaps(_test.PermanentExport);
+            FillExportLanguageGaps(_template.TemporaryExport);
+            FillExportLanguageGaps(_template.PermanentExport);
         }
 
         /// <summary>
@@ -167,19 +167,19 @@ namespace IxriNo.DataWarehouse.Controller
                 queryBuilder.Append("DELETE FROM transportexportsettingsparts WHERE ");
                 queryBuilder.Append("TransportExportSettingsTemplateHashcode = ");
                 // Every value goes in as a parameter, so none of it is spliced into the SQL text.
-                queryBuilder.Append(AddParameter(parameters, _test.Hashcode));
+                queryBuilder.Append(AddParameter(parameters, _template.Hashcode));
                 queryBuilder.Append(";");
 
-                BuildInsert(queryBuilder, parameters, null, TransportExportSettingsPart.CARRIERTEMPLATE, _test.TemporaryExport.CarrierTemplate, true);
-                BuildInsert(queryBuilder, parameters, null, TransportExportSettingsPart.EXPORTIMAGES, _test.TemporaryExport.ExportImages, true);
-                foreach (var pair in _test.TemporaryExport.ExportLanguages)
+                BuildInsert(queryBuilder, parameters, null, TransportExportSettingsPart.CARRIERTEMPLATE, _template.TemporaryExport.CarrierTemplate, true);
+                BuildInsert(queryBuilder, parameters, null, TransportExportSettingsPart.EXPORTIMAGES, _template.TemporaryExport.ExportImages, true);
+                foreach (var pair in _template.TemporaryExport.ExportLanguages)
                 {
                     BuildInsert(queryBuilder, parameters, pair.Key.Hashcode, null, pair.Value, true);
                 }
 
-                BuildInsert(queryBuilder, parameters, null, TransportExportSettingsPart.CARRIERTEMPLATE, _test.PermanentExport.CarrierTemplate, false);
-                BuildInsert(queryBuilder, parameters, null, TransportExportSettingsPart.EXPORTIMAGES, _test.PermanentExport.ExportImages, false);
-                foreach (var pair in _test.PermanentExport.ExportLanguages)
+                BuildInsert(queryBuilder, parameters, null, TransportExportSettingsPart.CARRIERTEMPLATE, _template.PermanentExport.CarrierTemplate, false);
+                BuildInsert(queryBuilder, parameters, null, TransportExportSettingsPart.EXPORTIMAGES, _template.PermanentExport.ExportImages, false);
+                foreach (var pair in _template.PermanentExport.ExportLanguages)
                 {
                     BuildInsert(queryBuilder, parameters, pair.Key.Hashcode, null, pair.Value, false);
                 }
@@ -232,7 +232,7 @@ namespace IxriNo.DataWarehouse.Controller
             queryBuilder.Append(AddParameter(parameters, Guid.NewGuid().ToString("N")));
             queryBuilder.Append(",");
 
-            queryBuilder.Append(AddParameter(parameters, _test.Hashcode));
+            queryBuilder.Append(AddParameter(parameters, _template.Hashcode));
             queryBuilder.Append(",");
 
             // Nulls are stored as empty strings, which matches the IsNullOrEmpty check used when
