@@ -34,14 +34,14 @@ namespace IxriNo.Core.Models.Enum
         /// </summary>
         public static List<ArticleManagementType> GetTypes()
         {
-            var test = _types;
+            var types = _types;
 
 
             if (Filter != null)
                 foreach (Func<ArticleManagementType, bool> filter in Filter.GetInvocationList())
-                    test = test.Where(filter).ToList();
+                    types = types.Where(filter).ToList();
 
-            return test;
+            return types;
         }
 
         public ArticleManagementType()
