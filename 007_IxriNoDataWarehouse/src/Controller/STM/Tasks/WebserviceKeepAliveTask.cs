@@ -87,8 +87,8 @@ namespace IxriNo.DataWarehouse.Controller.STM.Tasks
         {
             try
             {
-                HttpResponseMessage test = await client.GetAsync(WebserviceUrl);
-                test.EnsureSuccessStatusCode();
+                HttpResponseMessage response = await client.GetAsync(WebserviceUrl);
+                response.EnsureSuccessStatusCode();
 
                 return true;
             }
