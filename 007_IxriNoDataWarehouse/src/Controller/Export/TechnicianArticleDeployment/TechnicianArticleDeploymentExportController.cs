@@ -248,8 +248,8 @@ namespace IxriNo.DataWarehouse.Controller.Export.TechnicianArticleDeployment
 
 			// Cuts the time to midnight so every call with the same calendar day sends the same
 			// parameter. The query applies DATE() to it as well.
-			var start8 = new DateTime( start.Year, start.Month, start.Day, 0, 0, 0 );
-			GetSelectionResultHelperByExecutingQuery( result, query, start8 );
+			var startOfDay = new DateTime( start.Year, start.Month, start.Day, 0, 0, 0 );
+			GetSelectionResultHelperByExecutingQuery( result, query, startOfDay );
 
 			return result;
 		}
