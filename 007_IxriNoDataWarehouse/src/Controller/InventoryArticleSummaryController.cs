@@ -13,39 +13,39 @@ namespace IxriNo.DataWarehouse.Controller
     {
         public static List<InventoryArticleSummary> CreateInventoryArticleSummaries(List<InventoryArticle> inventoryArticles)
         {
-            var iaS = new List<InventoryArticleSummary>();
+            var result = new List<InventoryArticleSummary>();
             // Groups by the ArticleSummary reference, so articles with a null summary form one
             // group that falls into the per-article branch below.
             var inventoryArticlesByArticleSummary = inventoryArticles.GroupBy(ia => ia.ArticleSummary);
             foreach(var inventoryArticleByArticleSummary in inventoryArticlesByArticleSummary)
             {
-                var as1 = inventoryArticleByArticleSummary.Key;
-                var iAs = inventoryArticleByArticleSummary.ToList();
+                var articleSummary = inventoryArticleByArticleSummary.Key;
+                var groupArticles = inventoryArticleByArticleSummary.ToList();
                 // Instance-managed articles collapse into one row that holds all entries and the
                 // summed amount, for example amounts 2 and 3 give one row with 5.
-                if(as1 != null && as1.ManagementType == ArticleManagementType.Instance)
+                if(articleSummary != null && articleSummary.ManagementType == ArticleManagementType.Instance)
                 {
-                    InventoryArticleSummary iAS = new InventoryArticleSummary(as1);
-                    iAS.InventoryArticles = iAs;
-                    iAS.Amount = iAs.Sum(ia => ia.Amount);
-                    iaS.Add(iAS);
+                    InventoryArticleSummary row = new InventoryArticleSummary(articleSummary);
+                    row.InventoryArticles = groupArticles;
+                    row.Amount = groupArticles.Sum(ia => ia.Amount);
+                    result.Add(row);
                 } else
                 {
                     // Every other article gets its own row that keeps its storage place, so the
                     // same article in two places yields two rows.
-                    foreach (var iA in iAs)
+                    foreach (var inventoryArticle in groupArticles)
                     {
-                        InventoryArticleSummary iAS = new InventoryArticleSummary(as1);
-                        iAS.Amount = iA.Amount;
-                        iAS.WarehouseStoragePlace = iA.WarehouseStoragePlace;
-                        iAS.InventoryArticles.Add(iA);
-                        iaS.Add(iAS);
+                        InventoryArticleSummary row = new InventoryArticleSummary(articleSummary);
+                        row.Amount = inventoryArticle.Amount;
+                        row.WarehouseStoragePlace = inventoryArticle.WarehouseStoragePlace;
+                        row.InventoryArticles.Add(inventoryArticle);
+                        result.Add(row);
 
                     }
                 }
 
             }
-            return iaS;
+            return result;
         }
     }
 }
