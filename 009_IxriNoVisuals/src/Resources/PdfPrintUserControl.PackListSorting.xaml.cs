@@ -247,11 +247,11 @@ namespace IxriNo.Visuals.Resources
                 {
                     // 350 is the opened height and 27 leaves only the header visible; the state is
                     // saved in the configuration so the panel reopens the same way.
-                    ExpanderSettings.Height = 350;
+                    ExpanderSettings.Height = EXPANDER_SETTINGS_EXPANDED;
                 }
                 else
                 {
-                    ExpanderSettings.Height = 27;
+                    ExpanderSettings.Height = EXPANDER_SETTINGS_COLLAPSED;
                 }
                 _dataCollection.Configuration.PdfHandlerSettingsIsExpanded = ExpanderSettings.IsExpanded;
             }
