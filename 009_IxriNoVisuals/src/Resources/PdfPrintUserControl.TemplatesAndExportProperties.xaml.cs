@@ -323,7 +323,7 @@ namespace IxriNo.Visuals.Resources
         /// lists can always be exported. Only the first item is checked, even when several are
         /// exported.
         /// </summary>
-        private void CanExport(Object sende, CanExecuteRoutedEventArgs e)
+        private void CanExport(Object sender, CanExecuteRoutedEventArgs e)
         {
             if (_listExportables != null && _listExportables.Count > 0 && _listExportables.First() is Process)
             {
