@@ -12,7 +12,7 @@ namespace IxriNo.Visuals.Resources.Reporting
     public partial class BaseQueries
     {
         // Stichtagsbestand – Lagerbewegung mit Einkaufspreis pro Artikel
-        // Datei: Resources/Reporting/BaseQueries.cs
+        // Datei: Resources/Reporting/BaseQueries.KeyDateMassStockAndKpiReports.cs
 
         public static ReportQuery PrepareKeyDateMassStockQuery()
         {
