@@ -106,12 +106,12 @@ namespace IxriNo.Visuals.Resources
             {
                 Owner = this._owner
             };
-            var upack = (Models.Storable.ProjectFeeScale)DataGrid.SelectedItem;
+            var projectFeeScale = (Models.Storable.ProjectFeeScale)DataGrid.SelectedItem;
             // The selected item is loaded in full before the form is filled, because rows in the
             // list may hold only partial data.
-            _dataCollection.GenericStorableController.Load(upack);
+            _dataCollection.GenericStorableController.Load(projectFeeScale);
 
-            window.AugmentForm(upack);
+            window.AugmentForm(projectFeeScale);
             window.ShowDialog();
             ReRenderDataGrid();
         }
