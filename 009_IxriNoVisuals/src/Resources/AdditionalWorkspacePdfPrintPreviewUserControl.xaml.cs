@@ -116,35 +116,35 @@ namespace IxriNo.Visuals.Resources
                 // state.
                 var forceLivePreview = this.PdfPrintUserControl.CheckBoxForceLivePreview.IsChecked.Value;
 
-                var equalsForceLivePreview = new[]
+                var receiptDocumentVariations = new[]
                 {
                     ProcessVariation.IncomingInvoice,
                     ProcessVariation.IncomingCreditNote
                 };
 
-                var equalsForceLivePreview2 = new[]
+                var offerVariations = new[]
                 {
                     ProcessVariation.Inquiry,
                 };
 
-                var equalsForceLivePreview3 = new[]
+                var orderConfirmationVariations = new[]
                 {
                     ProcessVariation.Order,
                 };
                 // Unless live preview is forced, incoming invoices and incoming credit notes show
                 // their stored receipt document, inquiries show the offer, and orders show the
                 // order confirmation. Every other variation is rendered live from the process.
-                if (!forceLivePreview && process.ProcessVariation.In(equalsForceLivePreview))
+                if (!forceLivePreview && process.ProcessVariation.In(receiptDocumentVariations))
                 {
                     // The translated text is used as a format string, and the process identifier
                     // is inserted into it.
                     this.PdfPrintUserControl.Render(process.ReceiptDocument, string.Format(_dataCollection.Configuration.TranslationCollection.GetTranslation("InformationPreviewIncomingReceipt"), process.Identifier));
                 }
-                else if (!forceLivePreview && process.ProcessVariation.In(equalsForceLivePreview2))
+                else if (!forceLivePreview && process.ProcessVariation.In(offerVariations))
                 {
                     this.PdfPrintUserControl.Render(process.Offer, string.Format(_dataCollection.Configuration.TranslationCollection.GetTranslation("InformationPreviewOffer"), process.Identifier));
                 }
-                else if (!forceLivePreview && process.ProcessVariation.In(equalsForceLivePreview3))
+                else if (!forceLivePreview && process.ProcessVariation.In(orderConfirmationVariations))
                 {
                     this.PdfPrintUserControl.Render(process.OrderConfirmation, string.Format(_dataCollection.Configuration.TranslationCollection.GetTranslation("InformationPreviewOrder"), process.Identifier));
                 }
