@@ -71,9 +71,9 @@ namespace IxriNo.Visuals.Resources
                             // _multiPrintAutoChooseTemplate has a value, later refreshes reuse the
                             // answer and do not ask again. It applies only to multi-print where
                             // the first record is a Process.
-                            if (_multiPrintAutoChooseTemplate == null && _listExportables.Count > 1 && _listExportables.FirstOrDefault() is Process) // #6828/#7964: only show the dialogue if the multi print exportables shares the same template
+                            if (_multiPrintAutoChooseTemplate == null && _listExportables.Count > 1 && _listExportables.FirstOrDefault() is Process) // only show the dialogue if the multi print exportables shares the same template
                             {
-                                // #10177: Check the user setting instead of the global client setting
+                                // Check the user setting instead of the global client setting
                                 if (_dataCollection.IxriNoSettings.AllowDeliveryNotesWithoutAssigningDevices)
                                 {
                                     _multiPrintAutoChooseTemplate = true;
@@ -131,7 +131,6 @@ namespace IxriNo.Visuals.Resources
                                             if (c.LastExportableHashcode != proc.Hashcode)
                                             {
                                                 c.IsSelected = false;
-                                                // see #6640
                                                 if (!c.IsSelectable || (c.IsSelectable && c.IsSelectedByDefault))
                                                 {
                                                     c.IsSelected = true;
@@ -165,7 +164,6 @@ namespace IxriNo.Visuals.Resources
 
                         foreach (var tc in _templateColumns)
                         {
-                            // #7844
                             tc.ColumnWidth = 100;
                         }
                     }
@@ -182,7 +180,6 @@ namespace IxriNo.Visuals.Resources
                     // list.
                     if (_exportTemplate.OwnerType == OwnerType.PackList)
                     {
-                        // #19817
                         // This method splits each packing list into multiple packing lists, one for each container.
                         // This gives the HTML exporter enough information to group the packing list positions by container.
                         if (_exportTemplate.ContainerExportSplit)
@@ -211,9 +208,8 @@ namespace IxriNo.Visuals.Resources
                         // Letter processes hide the additional-information override grid. The
                         // day-factor and working-day options are shown only for the listed process
                         // types.
-                        if (proc.ProcessType != ProcessType.LetterProcess) // #15616
+                        if (proc.ProcessType != ProcessType.LetterProcess)
                         {
-                            // #15975
                             CheckBoxForceDayFactor.Visibility = proc.ProcessType == ProcessType.RentalProcess || proc.ProcessType == ProcessType.InstallationProcess || proc.ProcessType == ProcessType.ManufacturingProcess || proc.ProcessType == ProcessType.AbsenceProcess || proc.ProcessType == ProcessType.CharterProcess ? Visibility.Visible : Visibility.Collapsed;
                             CheckBoxForceDayFactorDiscount.Visibility = proc.ProcessType == ProcessType.RentalProcess || proc.ProcessType == ProcessType.InstallationProcess || proc.ProcessType == ProcessType.ManufacturingProcess || proc.ProcessType == ProcessType.AbsenceProcess || proc.ProcessType == ProcessType.CharterProcess ? Visibility.Visible : Visibility.Collapsed;
                             CheckBoxForceWorkingDays.Visibility = proc.ProcessType == ProcessType.RentalProcess || proc.ProcessType == ProcessType.InstallationProcess || proc.ProcessType == ProcessType.ManufacturingProcess || proc.ProcessType == ProcessType.AbsenceProcess || proc.ProcessType == ProcessType.CharterProcess ? Visibility.Visible : Visibility.Collapsed;
@@ -272,7 +268,7 @@ namespace IxriNo.Visuals.Resources
                                 {
                                     if (_listExportables.Count > 1)
                                     {
-                                        if (_multiPrintAutoChooseTemplate == true) //#6828
+                                        if (_multiPrintAutoChooseTemplate == true)
                                         {
 
                                             // All generated files are merged into one temporary
@@ -477,7 +473,7 @@ namespace IxriNo.Visuals.Resources
                         path;
                     if (_exportTemplate.ContainerExportSplit)
                     {
-                        // #16154: We need to export each container packing list separately 
+                        // We need to export each container packing list separately 
                         // and merge the individual documents into a single package list.
                         // Otherwise we run into a system limit on the number of hyperlinks.
                         List<string> tmpPaths = new List<string>();
@@ -510,7 +506,7 @@ namespace IxriNo.Visuals.Resources
                                 {
                                     mergedFile = RtfController.MergeRTFs(mergedFile, File.ReadAllText(tmpPaths[j]), RtfController.RtfPageBreak);
 
-                                    //#15107 remove each temp directory
+                                    //remove each temp directory
                                     if (File.Exists(tmpPaths[j]))
                                     {
                                         File.Delete(tmpPaths[j]);
@@ -536,7 +532,7 @@ namespace IxriNo.Visuals.Resources
                     rtfToPdfExporter.ErrorMessageInvalidRtfFile = this._dataCollection.Configuration.TranslationCollection.GetTranslation("ErrorMessagePdfExportInvalidRtfFile");
                     rtfToPdfExporter.ErrorMessageInvalidOutputFile = this._dataCollection.Configuration.TranslationCollection.GetTranslation("ErrorMessagePdfExportInvalidOutputFile");
                     rtfToPdfExporter.ErrorMessageExportFailed = this._dataCollection.Configuration.TranslationCollection.GetTranslation("ErrorMessagePdfExportFailed");
-                    if (AddWatermark) //#14283
+                    if (AddWatermark)
                         rtfToPdfExporter.AddWatermark = true;
                     // The background images are only set when printing the background is requested
                     // and the template has a primary image. The secondary image is copied together
