@@ -61,10 +61,10 @@ namespace IxriNo.Visuals.Resources
                 // The date can be null when the picker has no selection. It is passed on
                 // unchanged.
                 var bDate = DatePickerPlanBillingDate.SelectedDate;
-                decimal bonusPP = NumericUpDownPlanBillingFactor.Value;
+                decimal dayFactor = NumericUpDownPlanBillingFactor.Value;
                 partialRuntimeBill = PartialRuntimeController.GeneratePartialRuntimeProcess(_dataCollection, processes, variation,
                     _selectedBillingBasket, isInvoicePreview, null, bDate,
-                    bonusPP, partialRuntimePositions);
+                    dayFactor, partialRuntimePositions);
                 if (partialRuntimeBill != null && !isInvoicePreview)
                 {
                     Di.Get<IProcessHandlerManager>().OpenProcess(_owner, _dataCollection, partialRuntimeBill);
