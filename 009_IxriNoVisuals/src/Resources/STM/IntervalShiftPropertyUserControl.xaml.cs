@@ -70,8 +70,7 @@ namespace IxriNo.Visuals.Resources.STM
             {
                 // Convert.ToInt32 accepts any convertible type the marshaller returns, unlike a
                 // direct cast.
-                int vValue = Convert.ToInt32(storable.Marshaller.FromString(storable.Parameter.Value));
-                NumericIntervalShift.Value = vValue;
+                NumericIntervalShift.Value = Convert.ToInt32(storable.Marshaller.FromString(storable.Parameter.Value));
             }
         }
         #endregion
