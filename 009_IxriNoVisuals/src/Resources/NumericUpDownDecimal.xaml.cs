@@ -31,8 +31,8 @@ namespace IxriNo.Visuals.Resources
         /// </summary>
         private static void DecimalsProperty_Changed(DependencyObject sender, DependencyPropertyChangedEventArgs e)
         {
-            var calendar = (NumericUpDownDecimal)sender;
-            calendar.NumericTextBox.Decimals = (int)e.NewValue;
+            var numericUpDown = (NumericUpDownDecimal)sender;
+            numericUpDown.NumericTextBox.Decimals = (int)e.NewValue;
         }
 
 
