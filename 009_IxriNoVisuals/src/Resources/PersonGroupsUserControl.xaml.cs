@@ -308,8 +308,8 @@ namespace IxriNo.Visuals.Resources
                     SplashScreenFactory.ShowSplashScreen();
                     SplashScreenFactory.SetCurrentStateInfo(_dataCollection.Configuration.TranslationCollection.GetTranslation("InfoMessageCopy"));
                     PersonGroup personGroup = (PersonGroup)DataGrid.SelectedItem;
-                    PersonGroupHandler contractHandler = new PersonGroupHandler(_dataCollection, personGroup);
-                    contractHandler.Copy(personGroup);
+                    PersonGroupHandler personGroupHandler = new PersonGroupHandler(_dataCollection, personGroup);
+                    personGroupHandler.Copy(personGroup);
                     ReRenderDataGrid();
                 }
             }
