@@ -125,8 +125,8 @@ namespace IxriNo.Visuals.Resources
 
 
 
-            CommandBinding sundryFind = new CommandBinding(CommandFind, FindExecuted);
-            CommandBindings.Add(sundryFind);
+            CommandBinding findCommandBinding = new CommandBinding(CommandFind, FindExecuted);
+            CommandBindings.Add(findCommandBinding);
             Auxiliaries.AddKeyGesture(this, Key.F, CommandFind);
             CommandCollection.Add("Find", CommandFind);
 
