@@ -118,15 +118,15 @@ namespace IxriNo.Visuals.Resources
 
         public override void Edit()
         {
-            var patientForm = new PrintServerHandler(_dataCollection) { Owner = _owner };
+            var printServerHandler = new PrintServerHandler(_dataCollection) { Owner = _owner };
             var printserver = (PrintServer)DataGrid.SelectedItem;
             // The record is loaded in full before the form is filled, since grid rows may hold
             // only partial data.
             _dataCollection.GenericStorableController.Load(printserver);
-            patientForm.AugmentForm(printserver);
+            printServerHandler.AugmentForm(printserver);
             // Only this screen also fills the handler's grid from the record.
-            patientForm.AugmentGrid(printserver);
-            patientForm.ShowDialog();
+            printServerHandler.AugmentGrid(printserver);
+            printServerHandler.ShowDialog();
             ReRenderDataGrid();
         }
 
