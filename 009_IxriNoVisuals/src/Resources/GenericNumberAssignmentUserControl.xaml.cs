@@ -154,17 +154,17 @@ namespace IxriNo.Visuals.Resources
                 GenericNumber newNumber = new GenericNumber();
                 newNumber.Client = Client;
                 newNumber.OwnerGroup = OwnerGroup;
-                GenericNumberHandler ptHandler = new GenericNumberHandler(_dataCollection, newNumber);
-                ptHandler.Owner = _owner;
-                ptHandler.ShowDialog();
-                if (ptHandler.Saved)
+                GenericNumberHandler genericNumberHandler = new GenericNumberHandler(_dataCollection, newNumber);
+                genericNumberHandler.Owner = _owner;
+                genericNumberHandler.ShowDialog();
+                if (genericNumberHandler.Saved)
                 {
                     RerenderComboBox();
                     // The new number is selected only if the filter kept it, for example when it
                     // has the same owner group.
-                    if (ComboBoxGenericNumber.Items.Contains(ptHandler.GenericNumber))
+                    if (ComboBoxGenericNumber.Items.Contains(genericNumberHandler.GenericNumber))
                     {
-                        ComboBoxGenericNumber.SelectedItem = ptHandler.GenericNumber;
+                        ComboBoxGenericNumber.SelectedItem = genericNumberHandler.GenericNumber;
                     }
                     GenericNumberChanged?.Invoke(this, e);
                 }
@@ -187,10 +187,10 @@ namespace IxriNo.Visuals.Resources
                 GenericNumber selectedNumber = ComboBoxGenericNumber.SelectedItem as GenericNumber;
                 if (selectedNumber != null)
                 {
-                    var ptHandler = new GenericNumberHandler(_dataCollection, selectedNumber);
-                    ptHandler.Owner = _owner;
-                    ptHandler.ShowDialog();
-                    if (ptHandler.Saved)
+                    var genericNumberHandler = new GenericNumberHandler(_dataCollection, selectedNumber);
+                    genericNumberHandler.Owner = _owner;
+                    genericNumberHandler.ShowDialog();
+                    if (genericNumberHandler.Saved)
                     {
                         RerenderComboBox();
                         GenericNumberChanged?.Invoke(this, e);
