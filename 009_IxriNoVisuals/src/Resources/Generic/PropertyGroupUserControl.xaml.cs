@@ -413,24 +413,24 @@ namespace IxriNo.Visuals.Resources.Generic
     {
       if (this.DataGrid.SelectedItem != null)
       {
-        PropertyGroup editControl = (PropertyGroup)DataGrid.SelectedItem;
+        PropertyGroup propertyGroup = (PropertyGroup)DataGrid.SelectedItem;
         bool lockObject = false;
 
         try
         {
-          PropertyGroupHandler handler = new PropertyGroupHandler(this._dataCollection, editControl);
+          PropertyGroupHandler handler = new PropertyGroupHandler(this._dataCollection, propertyGroup);
           handler.Owner = this._owner;
 
           // A group that is already locked opens read-only with a notice and is not locked again.
           // Only a lock taken here is released in the finally block, so another user's lock is
           // never released from this screen.
-          if (_syncLogDao.ObjectIsLocked(editControl))
+          if (_syncLogDao.ObjectIsLocked(propertyGroup))
           {
             handler.EnableReadOnlyForm(true, this._dataCollection.Configuration.TranslationCollection.GetTranslation("InfoNoticeObjectLocked"));
           }
           else
           {
-            _syncLogDao.LockObject(editControl);
+            _syncLogDao.LockObject(propertyGroup);
             lockObject = true;
           }
           handler.ShowDialog();
@@ -453,7 +453,7 @@ namespace IxriNo.Visuals.Resources.Generic
           // and a failure in the dialog. lockObject is set only after LockObject returns, so a
           // failed lock attempt is never released.
           if (lockObject)
-            _syncLogDao.ReleaseObject(editControl);
+            _syncLogDao.ReleaseObject(propertyGroup);
         }
       }
     }
