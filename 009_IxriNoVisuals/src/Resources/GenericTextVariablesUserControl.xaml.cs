@@ -72,23 +72,23 @@ namespace IxriNo.Visuals.Resources
             {
                 // The variable is removed from the exportable properties first, whether or not the
                 // collection still contains it.
-                var tpt = (GenericTextVariable) DataGrid.SelectedItem;
+                var genericTextVariable = (GenericTextVariable) DataGrid.SelectedItem;
 
-                GenericTextVariableController.RemoveGenericTextVariableFromExportableProperties(tpt);
+                GenericTextVariableController.RemoveGenericTextVariableFromExportableProperties(genericTextVariable);
 
 
                 // The history entry, soft delete and store only run when the item is still in the
                 // collection, so a second delete of the same object writes nothing.
-                if (_dataCollection.GenericTextVariables.Contains(tpt))
+                if (_dataCollection.GenericTextVariables.Contains(genericTextVariable))
                 {
-                    _dataCollection.GenericTextVariables.Remove(tpt);
+                    _dataCollection.GenericTextVariables.Remove(genericTextVariable);
                     HistoryHandlerController.CreateHistoryDeleted(_dataCollection,
-                        HistoryParticipatorType.GenericTextVariable, tpt);
+                        HistoryParticipatorType.GenericTextVariable, genericTextVariable);
 
                     // Deletion is soft: the object is flagged and handed to storage instead of
                     // being dropped from the store.
-                    tpt.IsDeleted = true;
-                    StoringProcessor.HandleStorable(tpt);
+                    genericTextVariable.IsDeleted = true;
+                    StoringProcessor.HandleStorable(genericTextVariable);
                 }
 
                 ReRenderDataGrid();
