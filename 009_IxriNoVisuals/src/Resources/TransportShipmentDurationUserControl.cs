@@ -103,11 +103,11 @@ namespace IxriNo.Visuals.Resources
             {
                 Owner = this._owner
             };
-            var upack = (Models.Storable.TransportShipmentDuration)DataGrid.SelectedItem;
+            var transportShipmentDuration = (Models.Storable.TransportShipmentDuration)DataGrid.SelectedItem;
             // The entry is loaded in full before it is passed to the edit form.
-            _dataCollection.GenericStorableController.Load(upack);
+            _dataCollection.GenericStorableController.Load(transportShipmentDuration);
 
-            window.AugmentForm(upack);
+            window.AugmentForm(transportShipmentDuration);
             window.ShowDialog();
             ReRenderDataGrid();
         }
