@@ -130,7 +130,7 @@ namespace IxriNo.Visuals.Resources
             // Name matching uses string.Contains, which is case-sensitive; an empty search box
             // shows every entry.
             if (!string.IsNullOrEmpty(filterText))
-                DataGrid.ItemsSource = _dataCollection.ProjectFeeScales.Where(tpt => ((Models.Storable.ProjectFeeScale)tpt).Name.Contains(filterText));
+                DataGrid.ItemsSource = _dataCollection.ProjectFeeScales.Where(tpt => tpt.Name.Contains(filterText));
             else
                 DataGrid.ItemsSource = _dataCollection.ProjectFeeScales;
 
