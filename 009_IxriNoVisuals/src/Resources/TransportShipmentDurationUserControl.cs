@@ -126,7 +126,7 @@ namespace IxriNo.Visuals.Resources
             // The filter is a case-sensitive substring match on Name; an empty search text shows
             // the whole list.
             if (!string.IsNullOrEmpty(filterText))
-                DataGrid.ItemsSource = _dataCollection.TransportShipmentDurations.Where(tpt => ((Models.Storable.TransportShipmentDuration)tpt).Name.Contains(filterText));
+                DataGrid.ItemsSource = _dataCollection.TransportShipmentDurations.Where(tpt => tpt.Name.Contains(filterText));
             else
                 DataGrid.ItemsSource = _dataCollection.TransportShipmentDurations;
 
