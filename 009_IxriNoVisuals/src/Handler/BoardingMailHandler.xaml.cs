@@ -169,7 +169,7 @@ public partial class BoardingMailHandler : Window
                 MAPI email = new MAPI();
                 // The current user is the visible To recipient. The crew members go in BCC so they
                 // don't see each other's addresses.
-                email.AddRecipientTo(((Person)_dataCollection.CurrentUser).Email);
+                email.AddRecipientTo(_dataCollection.CurrentUser.Email);
                 List<string> mailos =new List<string>();
                 // Only positions whose article type is Crew and that have at least one article
                 // contribute recipients.
