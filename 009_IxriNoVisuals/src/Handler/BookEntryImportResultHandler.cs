@@ -378,15 +378,15 @@ namespace IxriNo.Visuals.Handler
 
       var positions = ProcessController.CreatePositions(_dataCollection, confirmation.ProcessType,
                                                             confirmation.WorkingDays, confirmation.DayFactorType,
-                                                            confirmation.OverwrittenDayFactor, (Tax)confirmation.Tax,
+                                                            confirmation.OverwrittenDayFactor, confirmation.Tax,
                                                             confirmation.PriceGroup,
                                                             PricePresentation.GetPricePresentation(_dataCollection.Configuration,
                                                                                                    confirmation
                                                                                                      .IsGrossPrice),
-                                                            confirmation.Date, (Person)confirmation.Person,
+                                                            confirmation.Date, confirmation.Person,
                                                             confirmation.Client, confirmation.Currency,
                                                             confirmation.CurrencyExchangeFactor,
-                                                            ((Person)confirmation.Person).Discounts,
+                                                            confirmation.Person.Discounts,
                                                             new List<ArticleSummary> {summary},
                                                             confirmation.LastPlannedInstallationDate,
                                                             confirmation.CostCenter, confirmation.CounterCostCenter,
