@@ -119,11 +119,11 @@ namespace IxriNo.Visuals.Handler
         {
             CommandBinding CommandBindingSave = new CommandBinding(CommandSave, ButtonSave_Click);
             this.CommandBindings.Add(CommandBindingSave);
-            ButtonSave.Command = CommandSave as RoutedCommand;
+            ButtonSave.Command = CommandSave;
 
             CommandBinding CommandBindingCancel = new CommandBinding(CommandCancel, ButtonCancel_Click);
             this.CommandBindings.Add(CommandBindingCancel);
-            ButtonCancel.Command = CommandCancel as RoutedCommand;
+            ButtonCancel.Command = CommandCancel;
 
             Auxiliaries.AddKeyGesture(this, Key.Return, ModifierKeys.Control, CommandSave);
             Auxiliaries.AddKeyGesture(this, Key.Escape, ModifierKeys.None, CommandCancel);
@@ -199,9 +199,9 @@ namespace IxriNo.Visuals.Handler
                 {
                     // Immediate storing path: the source process, the target process and the
                     // helper are stored before the payments that reference the target.
-                    StoringProcessor.HandleStorable((IStorable)_sourceProcess);
-                    StoringProcessor.HandleStorable((IStorable)_targetProcess);
-                    StoringProcessor.HandleStorable((IStorable)articleDeliveryStatusHelper);
+                    StoringProcessor.HandleStorable(_sourceProcess);
+                    StoringProcessor.HandleStorable(_targetProcess);
+                    StoringProcessor.HandleStorable(articleDeliveryStatusHelper);
 
                     foreach (var processPayment in processPayments)
                     {
