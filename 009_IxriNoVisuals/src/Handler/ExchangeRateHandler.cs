@@ -437,7 +437,7 @@ namespace IxriNo.Visuals.Handler
                     // or not the save succeeded.
                     _saved = true;
                 }
-                PopupControls.InformationDialogue(this as Window, _dataCollection.Configuration, _dataCollection.Configuration.TranslationCollection.GetTranslation("InfoMessageRestartApplication"), _dataCollection.Configuration.TranslationCollection.GetTranslation("CaptureRestartApplication"));
+                PopupControls.InformationDialogue(this, _dataCollection.Configuration, _dataCollection.Configuration.TranslationCollection.GetTranslation("InfoMessageRestartApplication"), _dataCollection.Configuration.TranslationCollection.GetTranslation("CaptureRestartApplication"));
             }
             catch (Exception ex)
             {
