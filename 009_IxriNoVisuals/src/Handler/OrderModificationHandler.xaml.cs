@@ -362,7 +362,7 @@ namespace IxriNo.Visuals.Handler
             if (!string.IsNullOrEmpty(reminderContent))
             {
                 // The reminder is attached to the current process and its person.
-                CyraRex.Controller.ReminderController.CreateAndStoreReminderForReminderSettings(DataCollection.CurrentInstance, ReminderType.Notification, reminderHeadline, null, reminderContent, settingsReminderSettingName, CurrentStorable, (Person)CurrentStorable.Person, null, null, null);
+                CyraRex.Controller.ReminderController.CreateAndStoreReminderForReminderSettings(DataCollection.CurrentInstance, ReminderType.Notification, reminderHeadline, null, reminderContent, settingsReminderSettingName, CurrentStorable, CurrentStorable.Person, null, null, null);
             }
 
             // The result dialog is modal and owned by this window, so Save does not return until
