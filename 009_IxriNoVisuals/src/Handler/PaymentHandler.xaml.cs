@@ -265,13 +265,13 @@ namespace IxriNo.Visuals.Handler
             if (string.IsNullOrEmpty(TextBoxName.Text))
             {
                 valid = false;
-                msg.AppendLine((string)_dataCollection.Configuration.TranslationCollection.GetTranslation("ErrorMessageInvalidName"));
+                msg.AppendLine(_dataCollection.Configuration.TranslationCollection.GetTranslation("ErrorMessageInvalidName"));
             }
 
             if (NumericUpDownDays.Value < 0)
             {
                 valid = false;
-                msg.AppendLine((string)_dataCollection.Configuration.TranslationCollection.GetTranslation("ErrorMessageInvalidDateOfPayments"));
+                msg.AppendLine(_dataCollection.Configuration.TranslationCollection.GetTranslation("ErrorMessageInvalidDateOfPayments"));
             }
             decimal discount = 0;
             // decimal.TryParse uses the current culture, which Initialize sets, so the decimal
@@ -280,7 +280,7 @@ namespace IxriNo.Visuals.Handler
                 !decimal.TryParse(TextBoxDiscount.Text, out discount))
             {
                 valid = false;
-                msg.AppendLine((string)_dataCollection.Configuration.TranslationCollection.GetTranslation("ErrorMessageInvalidDiscountSkonto"));
+                msg.AppendLine(_dataCollection.Configuration.TranslationCollection.GetTranslation("ErrorMessageInvalidDiscountSkonto"));
             }
 
             errorMessage = msg.ToString();
