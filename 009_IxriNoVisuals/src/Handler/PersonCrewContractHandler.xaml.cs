@@ -113,7 +113,7 @@ namespace IxriNo.Visuals.Handler
                 // In edit mode the person is replaced with the instance held in the data
                 // collection, looked up by hashcode. Later code such as ChangeWorkingTimeModelName
                 // reads that instance.
-                contract.Person = (Person)this._dataCollection.GetPersonCrew(contract.Person.Hashcode);
+                contract.Person = this._dataCollection.GetPersonCrew(contract.Person.Hashcode);
             }
 
             this.Contract = contract;
@@ -173,7 +173,7 @@ namespace IxriNo.Visuals.Handler
                         this.CurrentWorkingTimeModel = new WorkingTimeModelTemplate();
                         this.CurrentWorkingTimeModel.WagePerHour = contract.WagePerHour;
                         this.CurrentWorkingTimeModel.VacationDays = contract.VacationDays;
-                        this.CurrentWorkingTimeModel.TargetRatePaidTime = (decimal)contract.TargetRatePaidTime;
+                        this.CurrentWorkingTimeModel.TargetRatePaidTime = contract.TargetRatePaidTime;
                         decimal fallbackHours = contract.HoursPerDay;
                         if (contract.WorkOnMonday)
                             this.CurrentWorkingTimeModel.WorkHoursMonday = fallbackHours;
@@ -204,7 +204,7 @@ namespace IxriNo.Visuals.Handler
                     {
                         this.CurrentWorkingTimeModel.WagePerHour = contract.WagePerHour;
                         this.CurrentWorkingTimeModel.VacationDays = contract.VacationDays;
-                        this.CurrentWorkingTimeModel.TargetRatePaidTime = (decimal)contract.TargetRatePaidTime;
+                        this.CurrentWorkingTimeModel.TargetRatePaidTime = contract.TargetRatePaidTime;
                         // Every ticked workday gets the same HoursPerDay value. Unticked days keep
                         // the template's default. For example, Monday to Friday ticked with 8
                         // hours per day gives 8 on each of those days and a weekly total of 40.
