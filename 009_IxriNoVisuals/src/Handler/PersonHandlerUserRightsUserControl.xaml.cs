@@ -260,7 +260,7 @@ namespace IxriNo.Visuals.Handler
                         // "admin" clash. The record's own hashcode is excluded from the match.
                         if (string.Compare(user.Username, TextBoxUsername.Text, true) == 0 &&
                             _editMode == EditMode.New &&
-                            string.Compare(user.Hashcode, ((Person)CurrentPerson).Hashcode, true) != 0)
+                            string.Compare(user.Hashcode, CurrentPerson.Hashcode, true) != 0)
                         {
                             usernameIsInvalid = true;
                             break;
