@@ -109,15 +109,15 @@ namespace IxriNo.Visuals.Handler
         {
             CommandBinding CommandBindingSave = new CommandBinding(CommandSave, CommandSave_Executed, (s, args) => args.CanExecute = !IsReadOnly);
             this.CommandBindings.Add(CommandBindingSave);
-            ButtonSave.Command = CommandSave as RoutedCommand;
+            ButtonSave.Command = CommandSave;
 
             CommandBinding CommandBindingCancel = new CommandBinding(CommandCancel, CommandCancel_Executed);
             this.CommandBindings.Add(CommandBindingCancel);
-            ButtonCancel.Command = CommandCancel as RoutedCommand;
+            ButtonCancel.Command = CommandCancel;
 
             CommandBinding CommandBindingApply = new CommandBinding(CommandApply, CommandApply_Executed, CanApply);
             this.CommandBindings.Add(CommandBindingApply);
-            ButtonApply.Command = CommandApply as RoutedCommand;
+            ButtonApply.Command = CommandApply;
 
             // Ctrl+S applies without closing, Ctrl+Return saves and closes, and Escape cancels.
             Auxiliaries.AddKeyGesture(this, Key.S, ModifierKeys.Control, CommandApply);
