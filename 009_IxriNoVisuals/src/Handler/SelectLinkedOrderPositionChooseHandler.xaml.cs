@@ -416,14 +416,14 @@ namespace IxriNo.Visuals.Handler
                         // Reuses the first supply entry of the selected process's person for this
                         // article, and adds one only when none exists. Repeated saves therefore do
                         // not create duplicate supply entries.
-                        Supply supply = SupplyController.GetSuppliesForArticle((Person)SelectedProcess.Person, sourcePosition.ArticleSummary).FirstOrDefault();
+                        Supply supply = SupplyController.GetSuppliesForArticle(SelectedProcess.Person, sourcePosition.ArticleSummary).FirstOrDefault();
                         if (supply != null)
                         {
                             newOrderPosition.Supply = supply;
                         }
                         else
                         {
-                            newOrderPosition.Supply = SupplyController.AddSupplyForSupplier((Person)SelectedProcess.Person, sourcePosition.ArticleSummary);
+                            newOrderPosition.Supply = SupplyController.AddSupplyForSupplier(SelectedProcess.Person, sourcePosition.ArticleSummary);
                         }
                         // The target's process is stored here, after the supply is assigned, so
                         // that the assignment is included.
