@@ -401,7 +401,7 @@ namespace IxriNo.Visuals.Handler
             {
                 if (ComboBoxScheduler.SelectedItem != null)
                 {
-                    Type selectedType = (Type)((DataWarehouse.Models.SelectionHelper<Type>)ComboBoxScheduler.SelectedItem).Content;
+                    Type selectedType = ((DataWarehouse.Models.SelectionHelper<Type>)ComboBoxScheduler.SelectedItem).Content;
 
                     // A new scheduler instance is created only when the type really changes, so
                     // reselecting the current type keeps the existing parameter values.
@@ -463,7 +463,7 @@ namespace IxriNo.Visuals.Handler
             {
                 // Unlike the scheduler handler, this one has no null check on SelectedItem; a null
                 // selection throws here and the exception is logged.
-                Type selectedType = (Type)((DataWarehouse.Models.SelectionHelper<Type>)ComboBoxTask.SelectedItem).Content;
+                Type selectedType = ((DataWarehouse.Models.SelectionHelper<Type>)ComboBoxTask.SelectedItem).Content;
 
                 if (_scheduledTask != null && _scheduledTask.TaskType != selectedType.FullName)
                 {
