@@ -234,7 +234,7 @@ namespace IxriNo.Visuals.Handler
                 _image.AltText = TextBoxAltText.Text;
                 _image.Caption = TextBoxCaption.Text;
                 _image.Title = TextBoxTitle.Text;
-                _image.Position = (int)this.NumericPosition.NumValue;
+                _image.Position = this.NumericPosition.NumValue;
 
                 if (_editMode == EditMode.New)
                 {
