@@ -128,8 +128,8 @@ namespace IxriNo.Visuals.Handler
           // helper list that the caller reads after Saved.
           foreach (var item in DataGridProperties.Items)
           {
-            var xx = (PositionArticleDifferenceHelperValue)item;
-            xx.OverwritePositionValue = true;
+            var propertyValue = (PositionArticleDifferenceHelperValue)item;
+            propertyValue.OverwritePositionValue = true;
           }
           // Rebinding is what makes the check boxes show the new values.
           RefreshDataGridProperties(helper);
