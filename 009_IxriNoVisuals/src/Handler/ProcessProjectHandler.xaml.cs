@@ -553,13 +553,13 @@ namespace IxriNo.Visuals.Handler
 
                         if (processes.Any())
                         {
-                            var fapwdch = new ProcessProjectWorkingDaysChangedHandler(_dataCollection, processes,
+                            var workingDaysChangedHandler = new ProcessProjectWorkingDaysChangedHandler(_dataCollection, processes,
                                 CurrentStorable.WorkingDays, newWorkingDays) {Owner = this};
-                            fapwdch.ShowDialog();
+                            workingDaysChangedHandler.ShowDialog();
 
                             // The job grids are redrawn only when the dialog reports a save; a
                             // dismissed dialog leaves them as they were.
-                            if (fapwdch.Saved)
+                            if (workingDaysChangedHandler.Saved)
                             {
                                 ProcessProjectProcessesUserControl.RerenderProcesses();
                                 ProcessProjectLockedProcessesUserControl.RerenderDataGridProcesses();
