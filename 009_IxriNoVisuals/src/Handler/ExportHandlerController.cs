@@ -217,7 +217,7 @@ namespace IxriNo.Visuals.Handler
         /// the saved file path, or the first process's Identifier when nothing was saved. If
         /// processes is null, the List constructor throws before the null check below.
         /// </summary>
-        public static string ExportPdfPrint(Window owner, DataCollection dataCollection, List<IxriNo.DataWarehouse.Models.Storable.Process> processes, int printPdfIndex, bool enablePrintOverride, ITabManager tabManager, string tabIdToRefresh, bool loadPosition = true, bool showOptions = true, bool loadProcesses = true, IxriNo.DataWarehouse.Models.Enum.ExportType exportType = 0, IxriNo.DataWarehouse.Models.Enum.ExportPdfType exportPdfType = null, bool includingAttachments = true)
+        public static string ExportPdfPrint(Window owner, DataCollection dataCollection, List<IxriNo.DataWarehouse.Models.Storable.Process> processes, int printPdfIndex, bool enablePrintOverride, ITabManager tabManager, string tabIdToRefresh, bool loadPosition = true, bool showOptions = true, bool loadProcesses = true, IxriNo.DataWarehouse.Models.Enum.ExportType exportType = IxriNo.DataWarehouse.Models.Enum.ExportType.Pdf, IxriNo.DataWarehouse.Models.Enum.ExportPdfType exportPdfType = null, bool includingAttachments = true)
         {
             string exportedFilePath = string.Empty;
             IxriNo.Visuals.Resources.SplashScreenFactory.ShowSplashScreen(SplashScreenFactory.SplashScreenType.LoadingIndicator);
@@ -287,7 +287,7 @@ namespace IxriNo.Visuals.Handler
         public static string ExportPdfPrint(Window owner, DataCollection dataCollection, List<DataWarehouse.Models.Export.IExportable> listExportables, int printPdfIndex, bool enablePrintOverride, ITabManager tabManager, string tabIdtoRefresh, bool showOptions = true)
         {
             string returnFilePath;
-            ShowPdfHandler(owner, dataCollection, printPdfIndex, enablePrintOverride, tabManager, tabIdtoRefresh, showOptions, listExportables, null, 0, DataWarehouse.Models.Enum.ExportPdfType.Standard, out returnFilePath);
+            ShowPdfHandler(owner, dataCollection, printPdfIndex, enablePrintOverride, tabManager, tabIdtoRefresh, showOptions, listExportables, null, DataWarehouse.Models.Enum.ExportType.Pdf, DataWarehouse.Models.Enum.ExportPdfType.Standard, out returnFilePath);
             return returnFilePath;
         }
 
@@ -299,9 +299,9 @@ namespace IxriNo.Visuals.Handler
         private static void ShowPdfHandler(Window owner, DataCollection dataCollection, int printPdfIndex, bool enablePrintOverride, ITabManager tabManager, string tabIdToRefresh, bool showOptions, List<DataWarehouse.Models.Export.IExportable> listExportables, string filePath, IxriNo.DataWarehouse.Models.Enum.ExportType exportType, IxriNo.DataWarehouse.Models.Enum.ExportPdfType exportPdfType, out string returnFilePath, bool includingAttachments = true)
         {
             var showBackground = GetShowBackground(dataCollection, printPdfIndex);
-            if ((listExportables.Count <= 1 && exportType == 0) || printPdfIndex == 1)
+            if ((listExportables.Count <= 1 && exportType == DataWarehouse.Models.Enum.ExportType.Pdf) || printPdfIndex == 1)
             {
-                var pdfHandler = new PdfHandler(dataCollection, owner, listExportables, printPdfIndex == 1, enablePrintOverride, showBackground, 0, includingAttachments);
+                var pdfHandler = new PdfHandler(dataCollection, owner, listExportables, printPdfIndex == 1, enablePrintOverride, showBackground, DataWarehouse.Models.Enum.ExportType.Pdf, includingAttachments);
 
                 returnFilePath = filePath;
                 // If the handler could not initialise, nothing is shown and returnFilePath stays
