@@ -225,8 +225,7 @@ namespace IxriNo.Visuals.Handler
         public bool Validate()
         {
             string errorMessage = string.Empty;
-            bool formIsValid = FormIsValid(ref errorMessage);
-            return formIsValid;
+            return FormIsValid(ref errorMessage);
         }
 
         /// <summary>
