@@ -165,8 +165,7 @@ public partial class UNNumberHandler : Window, IStorableHandlerUserControl<UNNum
   {
     // Validation here is silent; only Save shows the error popup.
     var message = string.Empty;
-    var success = FormIsValid(ref message);
-    return success;
+    return FormIsValid(ref message);
   }
 
   public bool Save()
