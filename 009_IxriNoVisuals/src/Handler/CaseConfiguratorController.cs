@@ -30,8 +30,7 @@ namespace IxriNo.Visuals.Handler
         /// </summary>
         public static decimal CalculateAreaForTent(decimal width, decimal depth, decimal height)
         {
-            var area = width * depth;
-            return area;
+            return width * depth;
         }
 
         public static decimal CalculateCircumference1(decimal width, decimal height)
