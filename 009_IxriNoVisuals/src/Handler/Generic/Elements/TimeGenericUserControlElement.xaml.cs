@@ -47,8 +47,7 @@ namespace IxriNo.Visuals.Handler.Generic.Elements
                 if (ComboBox.SelectedItem != null) Int32.TryParse(ComboBox.SelectedItem.ToString(), out hour);
                 if (ComboBox2.SelectedItem != null) Int32.TryParse(ComboBox2.SelectedItem.ToString(), out minute);
 
-                var calculatedValue = new DateTime(2000, 08, 23, hour, minute, 00);
-                return calculatedValue;
+                return new DateTime(2000, 08, 23, hour, minute, 00);
             }
             set
             {
