@@ -611,8 +611,7 @@ namespace IxriNo.Visuals.Handler
         /// <returns>True, wenn alle Eingaben korrekt sind, False wenn eine Eingabe fehlerhaft ist.</returns>
         private bool TabDocumentsIsValid(ref string errorMessage)
         {
-            var formIsValid = this.DocumentUserControl.IsValid(ref errorMessage);
-            return formIsValid;
+            return this.DocumentUserControl.IsValid(ref errorMessage);
         }
 
 
