@@ -19,10 +19,10 @@ namespace IxriNo.Visuals.Handler
         /// </summary>
         public static decimal CalculateArea(decimal width, decimal depth, decimal height)
         {
-            var data1 = width * height;
-            var data2 = width * depth;
-            var data3 = height * depth;
-            return 2 * (data1 + data2 + data3);
+            var widthByHeight = width * height;
+            var widthByDepth = width * depth;
+            var heightByDepth = height * depth;
+            return 2 * (widthByHeight + widthByDepth + heightByDepth);
         }
 
         /// <summary>
