@@ -32,13 +32,13 @@ public class TimeTrackingClient : BaseCrudClient<TimeTrackingDto>, ITimeTracking
         CancellationToken cancellationToken = default)
     {
         TimeTrackingReportDto? result = null;
-        var result2 = await _timeTrackingApiClient.GetTimeTrackingReportAsync(trackingReportRequest, await tokenProvider.GetTokenAsync(), cancellationToken)
+        var response = await _timeTrackingApiClient.GetTimeTrackingReportAsync(trackingReportRequest, await tokenProvider.GetTokenAsync(), cancellationToken)
             .ConfigureAwait(false);
         // A failed request and a successful one with no body both yield null, so callers cannot
         // tell them apart.
-        if (result2.IsSuccessStatusCode && result2.Content != null)
+        if (response.IsSuccessStatusCode && response.Content != null)
         {
-            result = result2.Content;
+            result = response.Content;
         }
 
         return result;
@@ -48,12 +48,12 @@ public class TimeTrackingClient : BaseCrudClient<TimeTrackingDto>, ITimeTracking
         CancellationToken cancellationToken = default)
     {
         TimeTrackingReportListDto? result = null;
-        var result2 = await _timeTrackingApiClient.GetTimeTrackingReportsAsync(trackingReportsRequest, await tokenProvider.GetTokenAsync(), cancellationToken)
+        var response = await _timeTrackingApiClient.GetTimeTrackingReportsAsync(trackingReportsRequest, await tokenProvider.GetTokenAsync(), cancellationToken)
             .ConfigureAwait(false);
 
-        if (result2.IsSuccessStatusCode && result2.Content != null)
+        if (response.IsSuccessStatusCode && response.Content != null)
         {
-            result = result2.Content;
+            result = response.Content;
         }
 
         return result;
@@ -63,12 +63,12 @@ public class TimeTrackingClient : BaseCrudClient<TimeTrackingDto>, ITimeTracking
         TimeTrackingReportMonthlyRequest trackingReportMonthlyRequest, CancellationToken cancellationToken = default)
     {
         TimeTrackingReportMonthlyDto? result = null;
-        var result2 = await _timeTrackingApiClient.GetTimeTrackingReportMonthlyAsync(trackingReportMonthlyRequest,
+        var response = await _timeTrackingApiClient.GetTimeTrackingReportMonthlyAsync(trackingReportMonthlyRequest,
             await tokenProvider.GetTokenAsync(), cancellationToken).ConfigureAwait(false);
 
-        if (result2.IsSuccessStatusCode && result2.Content != null)
+        if (response.IsSuccessStatusCode && response.Content != null)
         {
-            result = result2.Content;
+            result = response.Content;
         }
 
         return result;
@@ -126,11 +126,11 @@ public class TimeTrackingClient : BaseCrudClient<TimeTrackingDto>, ITimeTracking
         List<TimeTrackingDto>? result = null;
         // No ConfigureAwait(false) here, so the continuation resumes on the caller's context,
         // unlike the report methods.
-        var result2 = await _timeTrackingApiClient.GetPersonTimeTrackingsAsync(crewHashcode, await tokenProvider.GetTokenAsync(), cancellationToken);
+        var response = await _timeTrackingApiClient.GetPersonTimeTrackingsAsync(crewHashcode, await tokenProvider.GetTokenAsync(), cancellationToken);
 
-        if (result2.IsSuccessStatusCode && result2.Content != null)
+        if (response.IsSuccessStatusCode && response.Content != null)
         {
-            result = result2.Content;
+            result = response.Content;
         }
 
         return result;
@@ -146,11 +146,11 @@ public class TimeTrackingClient : BaseCrudClient<TimeTrackingDto>, ITimeTracking
         PersonDayTimeTrackingsRequest personDayTimeTrackingsRequest, CancellationToken cancellationToken = default)
     {
         List<TimeTrackingDto>? result = null;
-        var result2 = await _timeTrackingApiClient.GetPersonDayTimeTrackingsAsync(personDayTimeTrackingsRequest, await tokenProvider.GetTokenAsync(), cancellationToken);
+        var response = await _timeTrackingApiClient.GetPersonDayTimeTrackingsAsync(personDayTimeTrackingsRequest, await tokenProvider.GetTokenAsync(), cancellationToken);
 
-        if (result2.IsSuccessStatusCode && result2.Content != null)
+        if (response.IsSuccessStatusCode && response.Content != null)
         {
-            result = result2.Content;
+            result = response.Content;
         }
 
         return result;
@@ -167,12 +167,12 @@ public class TimeTrackingClient : BaseCrudClient<TimeTrackingDto>, ITimeTracking
         CancellationToken cancellationToken = default)
     {
         List<TimeTrackingDto>? result = null;
-        var result2 = await _timeTrackingApiClient.GetPersonTimeSpanTimeTrackingsAsync(personTimeSpanTimeTrackingsRequest,
+        var response = await _timeTrackingApiClient.GetPersonTimeSpanTimeTrackingsAsync(personTimeSpanTimeTrackingsRequest,
             await tokenProvider.GetTokenAsync(), cancellationToken);
 
-        if (result2.IsSuccessStatusCode && result2.Content != null)
+        if (response.IsSuccessStatusCode && response.Content != null)
         {
-            result = result2.Content;
+            result = response.Content;
         }
 
         return result;
