@@ -65,8 +65,7 @@ namespace RenreTra.LocalData.Clients
             {
                 // The body arrives with double quotes around it, so every quote is stripped;
                 // "\"ABC\"" becomes ABC.
-                var newArticleBarcode = response.Content.Replace("\"", "");
-                return newArticleBarcode;
+                return response.Content.Replace("\"", "");
             }
 
             // On failure the raw content is returned unchanged, not an empty string.
