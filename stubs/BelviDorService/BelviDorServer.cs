@@ -164,8 +164,7 @@ public sealed class BelviDorServer : IAsyncDisposable
         IEnumerable<JsonObject> items = Store(resource).Values.ToList();
         foreach (var filter in filters?.OfType<JsonObject>() ?? Enumerable.Empty<JsonObject>())
         {
-            var f = filter;
-            items = items.Where(i => Matches(i, f)).ToList();
+            items = items.Where(i => Matches(i, filter)).ToList();
         }
         var query = ctx.Request.Query;
         var orderBy = query["orderBy"].ToString();
