@@ -16,7 +16,7 @@ public class PersonClient : BaseCrudClient<PersonDto>, IPersonClient
     /// <summary>
     /// Local instance of the REST client interface for performing person-related operations.
     /// </summary>
-    private IPersonApiClient _personClient;  
+    private IPersonApiClient _personApiClient;  
 
     /// <summary>
     /// Initializes a new instance of the PersonClient class with the specified API client.
@@ -27,7 +27,7 @@ public class PersonClient : BaseCrudClient<PersonDto>, IPersonClient
     {
         // The same instance is kept typed as IPersonApiClient so that person-specific endpoints
         // are reachable beyond the base CRUD interface.
-        _personClient = apiClient;
+        _personApiClient = apiClient;
     }
 
     /// <summary>
@@ -41,7 +41,7 @@ public class PersonClient : BaseCrudClient<PersonDto>, IPersonClient
         // The token is awaited before the request is sent, so a failing token provider means no
         // request is made. The response content is returned as is, without checking the status
         // code.
-        var response = await _personClient.CreateContactAsync(request, await tokenProvider.GetTokenAsync(), cancellationToken).ConfigureAwait(false);
+        var response = await _personApiClient.CreateContactAsync(request, await tokenProvider.GetTokenAsync(), cancellationToken).ConfigureAwait(false);
         return response.Content;
     }
 
@@ -55,7 +55,7 @@ public class PersonClient : BaseCrudClient<PersonDto>, IPersonClient
     {
         // Same pattern as contact creation: the token is fetched first and the content is returned
         // whatever the status code is.
-        var response = await _personClient.CreateCompanyAddressAsync(request, await tokenProvider.GetTokenAsync(), cancellationToken).ConfigureAwait(false);
+        var response = await _personApiClient.CreateCompanyAddressAsync(request, await tokenProvider.GetTokenAsync(), cancellationToken).ConfigureAwait(false);
         return response.Content;
     }
 
@@ -71,7 +71,7 @@ public class PersonClient : BaseCrudClient<PersonDto>, IPersonClient
     public async Task<string?> GetPersonNumberAsync(string personType, CancellationToken cancellationToken = default) 
     {
         // The token is awaited inline, so it is resolved before the API call starts.
-        var response = await _personClient.GetCustomerNumberAsync(
+        var response = await _personApiClient.GetCustomerNumberAsync(
             personType,
             await tokenProvider.GetTokenAsync(),
             cancellationToken
@@ -92,7 +92,7 @@ public class PersonClient : BaseCrudClient<PersonDto>, IPersonClient
     public async Task<List<PersonDto>> GetBelvidorOthersPersonsAsync(CancellationToken cancellationToken = default)
     {
         // The content is returned without a status check.
-        var response = await _personClient.GetBelvidorOthersPersonsAsync(await tokenProvider.GetTokenAsync(), cancellationToken).ConfigureAwait(false);
+        var response = await _personApiClient.GetBelvidorOthersPersonsAsync(await tokenProvider.GetTokenAsync(), cancellationToken).ConfigureAwait(false);
         return response.Content;
     }
 }
