@@ -13,12 +13,12 @@ namespace RenreTra.LocalData.Clients;
 /// </summary>
 public class ProcessClient : BaseCrudClient<ProcessDto>, IProcessClient
 {
-    private readonly IProcessApiClient _processClient;
+    private readonly IProcessApiClient _processApiClient;
 
     public ProcessClient(IProcessApiClient processClient, ITokenProvider tokenProvider) : base(processClient, tokenProvider)
     {
         // Kept typed as IProcessApiClient so the process-specific endpoints are reachable.
-        _processClient = processClient;
+        _processApiClient = processClient;
     }
 
     /// <summary>
@@ -31,7 +31,7 @@ public class ProcessClient : BaseCrudClient<ProcessDto>, IProcessClient
     {
         // The customer is identified by its hashcode string. The content may be null and is
         // returned without a status check.
-        var response = await _processClient.GetForCustomerAsync(personHashcode, await tokenProvider.GetTokenAsync(), cancellationToken).ConfigureAwait(false);
+        var response = await _processApiClient.GetForCustomerAsync(personHashcode, await tokenProvider.GetTokenAsync(), cancellationToken).ConfigureAwait(false);
         return response.Content;
     }
 
@@ -45,7 +45,7 @@ public class ProcessClient : BaseCrudClient<ProcessDto>, IProcessClient
     {
         // The token is resolved before the request is sent. The result is null when the response
         // has no content.
-        var response = await _processClient.CreateNewAsync(request, await tokenProvider.GetTokenAsync(), cancellationToken).ConfigureAwait(false);
+        var response = await _processApiClient.CreateNewAsync(request, await tokenProvider.GetTokenAsync(), cancellationToken).ConfigureAwait(false);
         return response.Content;
     }
 
@@ -59,7 +59,7 @@ public class ProcessClient : BaseCrudClient<ProcessDto>, IProcessClient
     {
         // Same pattern as CreateNewAsync: the content is returned without checking the status
         // code.
-        var response = await _processClient.CreateFastDeliveryNoteAsync(request, await tokenProvider.GetTokenAsync(), cancellationToken).ConfigureAwait(false);
+        var response = await _processApiClient.CreateFastDeliveryNoteAsync(request, await tokenProvider.GetTokenAsync(), cancellationToken).ConfigureAwait(false);
         return response.Content;
     }
 
@@ -72,7 +72,7 @@ public class ProcessClient : BaseCrudClient<ProcessDto>, IProcessClient
     public async Task<ProcessDto?> ConvertAsync(ConvertProcessRequest request, CancellationToken cancellationToken = default)
     {
         // The content is returned as is, and may be null if the conversion response has no body.
-        var response = await _processClient.ConvertAsync(request, await tokenProvider.GetTokenAsync(), cancellationToken).ConfigureAwait(false);
+        var response = await _processApiClient.ConvertAsync(request, await tokenProvider.GetTokenAsync(), cancellationToken).ConfigureAwait(false);
         return response.Content;
     }
 
@@ -83,7 +83,7 @@ public class ProcessClient : BaseCrudClient<ProcessDto>, IProcessClient
     public async Task<List<ProcessDto>?> GetForArticleSummaryAsync(string articleSummaryHashcode, CancellationToken cancellationToken = default)
     {
         // The token is awaited inline before the request is sent.
-        var response = await _processClient.GetForArticleSummaryAsync(articleSummaryHashcode, await tokenProvider.GetTokenAsync(), cancellationToken).ConfigureAwait(false);
+        var response = await _processApiClient.GetForArticleSummaryAsync(articleSummaryHashcode, await tokenProvider.GetTokenAsync(), cancellationToken).ConfigureAwait(false);
         return response.Content;
     }
 
@@ -102,7 +102,7 @@ public class ProcessClient : BaseCrudClient<ProcessDto>, IProcessClient
     {
         // The enum values are sent by their names via ToString, so renaming an enum member changes
         // the value sent to the API.
-        var response = await _processClient.GetIdentifierAsync(processType.ToString(), processVariation.ToString(), await tokenProvider.GetTokenAsync(), cancellationToken).ConfigureAwait(false);
+        var response = await _processApiClient.GetIdentifierAsync(processType.ToString(), processVariation.ToString(), await tokenProvider.GetTokenAsync(), cancellationToken).ConfigureAwait(false);
         // On success the JSON string quotes are removed. On failure the raw body is returned, so
         // an error text can look like an identifier.
         return response.IsSuccessStatusCode ? response.Content.Replace("\"", "") : response.Content;
@@ -118,7 +118,7 @@ public class ProcessClient : BaseCrudClient<ProcessDto>, IProcessClient
     {
         // The request sends only the token, so which processes get converted is decided by the
         // server.
-        var response = await _processClient.BulkConvertToInvoiceAsync(await tokenProvider.GetTokenAsync(), cancellationToken).ConfigureAwait(false);
+        var response = await _processApiClient.BulkConvertToInvoiceAsync(await tokenProvider.GetTokenAsync(), cancellationToken).ConfigureAwait(false);
         return response.Content;
     }
 }
