@@ -12,12 +12,12 @@ namespace RenreTra.LocalData.Clients;
 /// </summary>
 public class ProcessProjectClient: BaseCrudClient<ProcessProjectDto>, IProcessProjectClient
 {
-    private readonly IProcessProjectApiClient _processProjectClient;
+    private readonly IProcessProjectApiClient _processProjectApiClient;
 
     public ProcessProjectClient(IProcessProjectApiClient apiClient, ITokenProvider tokenProvider) : base(apiClient, tokenProvider)
     {
         // Kept typed as IProcessProjectApiClient so the project-specific endpoints are reachable.
-        _processProjectClient = apiClient;
+        _processProjectApiClient = apiClient;
     }
 
     /// <summary>
@@ -30,7 +30,7 @@ public class ProcessProjectClient: BaseCrudClient<ProcessProjectDto>, IProcessPr
     public async Task<string?> GetNumberAsync(CancellationToken cancellationToken = default)
     {
         // The token is awaited before the call starts.
-        var response = await _processProjectClient.GetNumberAsync(
+        var response = await _processProjectApiClient.GetNumberAsync(
             await tokenProvider.GetTokenAsync(),
             cancellationToken
         ).ConfigureAwait(false);
@@ -47,7 +47,7 @@ public class ProcessProjectClient: BaseCrudClient<ProcessProjectDto>, IProcessPr
     {
         // Returns the content of the confirmation response, throwing when the status code is not
         // successful.
-        var response = await _processProjectClient.CreateConfirmationAsync(processProjectHashcode, await tokenProvider.GetTokenAsync(), cancellationToken).ConfigureAwait(false);
+        var response = await _processProjectApiClient.CreateConfirmationAsync(processProjectHashcode, await tokenProvider.GetTokenAsync(), cancellationToken).ConfigureAwait(false);
         if (!response.IsSuccessStatusCode)
             throw new HttpRequestException($"Confirmation request failed with status {response.StatusCode}.");
         return response.Content;
