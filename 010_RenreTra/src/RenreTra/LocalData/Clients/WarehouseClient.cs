@@ -11,10 +11,10 @@ namespace RenreTra.LocalData.Clients;
 /// </summary>
 public class WarehouseClient : BaseCrudClient<WarehouseDto>, IWarehouseClient
 {
-    private readonly IWarehouseApiClient _warehouseProcessClient;
+    private readonly IWarehouseApiClient _warehouseApiClient;
 
     public WarehouseClient(IWarehouseApiClient apiClient, ITokenProvider tokenProvider) : base(apiClient, tokenProvider)
     {
-        _warehouseProcessClient = apiClient;
+        _warehouseApiClient = apiClient;
     }
 }
