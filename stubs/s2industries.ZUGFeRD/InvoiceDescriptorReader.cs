@@ -18,40 +18,40 @@ namespace s2industries.ZUGFeRD
                 throw new NotSupportedException("Only Cross Industry Invoice (CII) documents can be read; the root element is " + root?.Name.LocalName + ".");
             }
 
-            var d = new InvoiceDescriptor();
+            var descriptor = new InvoiceDescriptor();
             XElement document = Child(root, "ExchangedDocument");
             XElement transaction = Child(root, "SupplyChainTradeTransaction");
             XElement agreement = Child(transaction, "ApplicableHeaderTradeAgreement");
             XElement delivery = Child(transaction, "ApplicableHeaderTradeDelivery");
             XElement settlement = Child(transaction, "ApplicableHeaderTradeSettlement");
 
-            d.BusinessProcess = Text(root, "ExchangedDocumentContext", "BusinessProcessSpecifiedDocumentContextParameter", "ID");
-            d.InvoiceNo = Text(document, "ID");
-            d.InvoiceDate = Date(Child(document, "IssueDateTime"));
-            d.Type = ParseEnum<InvoiceType>(Text(document, "TypeCode"));
+            descriptor.BusinessProcess = Text(root, "ExchangedDocumentContext", "BusinessProcessSpecifiedDocumentContextParameter", "ID");
+            descriptor.InvoiceNo = Text(document, "ID");
+            descriptor.InvoiceDate = Date(Child(document, "IssueDateTime"));
+            descriptor.Type = ParseEnum<InvoiceType>(Text(document, "TypeCode"));
             foreach (var note in Children(document, "IncludedNote"))
             {
-                d.Notes.Add(new Note(Text(note, "Content")));
+                descriptor.Notes.Add(new Note(Text(note, "Content")));
             }
 
-            d.ReferenceOrderNo = Text(agreement, "BuyerReference") ?? Text(agreement, "BuyerOrderReferencedDocument", "IssuerAssignedID");
-            d.Seller = ReadParty(Child(agreement, "SellerTradeParty"));
-            d.SellerContact = ReadContact(Child(agreement, "SellerTradeParty", "DefinedTradeContact"));
-            d.SellerTaxRegistration.AddRange(ReadTaxRegistrations(Child(agreement, "SellerTradeParty")));
-            d.Buyer = ReadParty(Child(agreement, "BuyerTradeParty"));
-            d.BuyerContact = ReadContact(Child(agreement, "BuyerTradeParty", "DefinedTradeContact"));
-            d.BuyerTaxRegistration.AddRange(ReadTaxRegistrations(Child(agreement, "BuyerTradeParty")));
+            descriptor.ReferenceOrderNo = Text(agreement, "BuyerReference") ?? Text(agreement, "BuyerOrderReferencedDocument", "IssuerAssignedID");
+            descriptor.Seller = ReadParty(Child(agreement, "SellerTradeParty"));
+            descriptor.SellerContact = ReadContact(Child(agreement, "SellerTradeParty", "DefinedTradeContact"));
+            descriptor.SellerTaxRegistration.AddRange(ReadTaxRegistrations(Child(agreement, "SellerTradeParty")));
+            descriptor.Buyer = ReadParty(Child(agreement, "BuyerTradeParty"));
+            descriptor.BuyerContact = ReadContact(Child(agreement, "BuyerTradeParty", "DefinedTradeContact"));
+            descriptor.BuyerTaxRegistration.AddRange(ReadTaxRegistrations(Child(agreement, "BuyerTradeParty")));
 
-            d.ActualDeliveryDate = Date(Child(delivery, "ActualDeliverySupplyChainEvent", "OccurrenceDateTime"));
+            descriptor.ActualDeliveryDate = Date(Child(delivery, "ActualDeliverySupplyChainEvent", "OccurrenceDateTime"));
 
-            d.Currency = ParseEnum<CurrencyCodes>(Text(settlement, "InvoiceCurrencyCode"));
+            descriptor.Currency = ParseEnum<CurrencyCodes>(Text(settlement, "InvoiceCurrencyCode"));
             foreach (var means in Children(settlement, "SpecifiedTradeSettlementPaymentMeans"))
             {
-                d.PaymentMeansTypeCode = ParseEnum<PaymentMeansTypeCodes>(Text(means, "TypeCode"));
+                descriptor.PaymentMeansTypeCode = ParseEnum<PaymentMeansTypeCodes>(Text(means, "TypeCode"));
                 XElement institution = Child(means, "PayeeSpecifiedCreditorFinancialInstitution");
                 foreach (var account in Children(means, "PayeePartyCreditorFinancialAccount"))
                 {
-                    d.CreditorBankAccounts.Add(new BankAccount
+                    descriptor.CreditorBankAccounts.Add(new BankAccount
                     {
                         IBAN = Text(account, "IBANID"),
                         Name = Text(account, "AccountName"),
@@ -63,25 +63,25 @@ namespace s2industries.ZUGFeRD
                 }
                 foreach (var account in Children(means, "PayerPartyDebtorFinancialAccount"))
                 {
-                    d.DebitorBankAccounts.Add(new BankAccount { IBAN = Text(account, "IBANID"), ID = Text(account, "ProprietaryID") });
+                    descriptor.DebitorBankAccounts.Add(new BankAccount { IBAN = Text(account, "IBANID"), ID = Text(account, "ProprietaryID") });
                 }
             }
             foreach (var tax in Children(settlement, "ApplicableTradeTax"))
             {
-                d.Taxes.Add(ReadTax(tax));
+                descriptor.Taxes.Add(ReadTax(tax));
             }
             XElement period = Child(settlement, "BillingSpecifiedPeriod");
-            d.BillingPeriodStart = Date(Child(period, "StartDateTime"));
-            d.BillingPeriodEnd = Date(Child(period, "EndDateTime"));
+            descriptor.BillingPeriodStart = Date(Child(period, "StartDateTime"));
+            descriptor.BillingPeriodEnd = Date(Child(period, "EndDateTime"));
             foreach (var charge in Children(settlement, "SpecifiedTradeAllowanceCharge"))
             {
-                var allowanceCharge = ReadAllowanceCharge(charge, d.Currency);
+                var allowanceCharge = ReadAllowanceCharge(charge, descriptor.Currency);
                 allowanceCharge.Tax = ReadTax(Child(charge, "CategoryTradeTax"));
-                d.TradeAllowanceCharges.Add(allowanceCharge);
+                descriptor.TradeAllowanceCharges.Add(allowanceCharge);
             }
             foreach (var serviceCharge in Children(settlement, "SpecifiedLogisticsServiceCharge"))
             {
-                d.ServiceCharges.Add(new ServiceCharge
+                descriptor.ServiceCharges.Add(new ServiceCharge
                 {
                     Description = Text(serviceCharge, "Description"),
                     Amount = Decimal(Text(serviceCharge, "AppliedAmount")) ?? 0m,
@@ -90,10 +90,10 @@ namespace s2industries.ZUGFeRD
             }
             foreach (var terms in Children(settlement, "SpecifiedTradePaymentTerms"))
             {
-                d.AddTradePaymentTerms(Text(terms, "Description"), Date(Child(terms, "DueDateDateTime")));
+                descriptor.AddTradePaymentTerms(Text(terms, "Description"), Date(Child(terms, "DueDateDateTime")));
             }
             XElement totals = Child(settlement, "SpecifiedTradeSettlementHeaderMonetarySummation");
-            d.SetTotals(
+            descriptor.SetTotals(
                 Decimal(Text(totals, "LineTotalAmount")),
                 Decimal(Text(totals, "ChargeTotalAmount")),
                 Decimal(Text(totals, "AllowanceTotalAmount")),
@@ -105,9 +105,9 @@ namespace s2industries.ZUGFeRD
 
             foreach (var line in Children(transaction, "IncludedSupplyChainTradeLineItem"))
             {
-                d.TradeLineItems.Add(ReadLine(line, d.Currency));
+                descriptor.TradeLineItems.Add(ReadLine(line, descriptor.Currency));
             }
-            return d;
+            return descriptor;
         }
 
         private static TradeLineItem ReadLine(XElement line, CurrencyCodes currency)
