@@ -16,14 +16,14 @@ namespace s2industries.ZUGFeRD
         internal const string NsUdt = "urn:un:unece:uncefact:data:standard:UnqualifiedDataType:100";
         internal const string NsQdt = "urn:un:unece:uncefact:data:standard:QualifiedDataType:100";
 
-        private readonly InvoiceDescriptor _d;
+        private readonly InvoiceDescriptor _descriptor;
         private readonly ZUGFeRDVersion _version;
         private readonly Profile _profile;
-        private XmlWriter _w;
+        private XmlWriter _writer;
 
         public InvoiceDescriptorWriter(InvoiceDescriptor descriptor, ZUGFeRDVersion version, Profile profile)
         {
-            _d = descriptor;
+            _descriptor = descriptor;
             _version = version;
             _profile = profile;
         }
@@ -44,57 +44,57 @@ namespace s2industries.ZUGFeRD
         {
             string guideline = GuidelineID;
             var settings = new XmlWriterSettings { Encoding = new UTF8Encoding(false), Indent = true };
-            using (_w = XmlWriter.Create(stream, settings))
+            using (_writer = XmlWriter.Create(stream, settings))
             {
-                _w.WriteStartDocument();
-                _w.WriteStartElement("rsm", "CrossIndustryInvoice", NsRsm);
-                _w.WriteAttributeString("xmlns", "qdt", null, NsQdt);
-                _w.WriteAttributeString("xmlns", "ram", null, NsRam);
-                _w.WriteAttributeString("xmlns", "udt", null, NsUdt);
+                _writer.WriteStartDocument();
+                _writer.WriteStartElement("rsm", "CrossIndustryInvoice", NsRsm);
+                _writer.WriteAttributeString("xmlns", "qdt", null, NsQdt);
+                _writer.WriteAttributeString("xmlns", "ram", null, NsRam);
+                _writer.WriteAttributeString("xmlns", "udt", null, NsUdt);
 
-                _w.WriteStartElement("rsm", "ExchangedDocumentContext", NsRsm);
-                if (!string.IsNullOrEmpty(_d.BusinessProcess))
+                _writer.WriteStartElement("rsm", "ExchangedDocumentContext", NsRsm);
+                if (!string.IsNullOrEmpty(_descriptor.BusinessProcess))
                 {
                     Start("BusinessProcessSpecifiedDocumentContextParameter");
-                    Element("ID", _d.BusinessProcess);
+                    Element("ID", _descriptor.BusinessProcess);
                     End();
                 }
                 Start("GuidelineSpecifiedDocumentContextParameter");
                 Element("ID", guideline);
                 End();
-                _w.WriteEndElement();
+                _writer.WriteEndElement();
 
-                _w.WriteStartElement("rsm", "ExchangedDocument", NsRsm);
-                Element("ID", _d.InvoiceNo);
-                Element("TypeCode", ((int)_d.Type).ToString(CultureInfo.InvariantCulture));
-                Date("IssueDateTime", _d.InvoiceDate);
-                foreach (var note in _d.Notes.Where(n => !string.IsNullOrEmpty(n.Content)))
+                _writer.WriteStartElement("rsm", "ExchangedDocument", NsRsm);
+                Element("ID", _descriptor.InvoiceNo);
+                Element("TypeCode", ((int)_descriptor.Type).ToString(CultureInfo.InvariantCulture));
+                Date("IssueDateTime", _descriptor.InvoiceDate);
+                foreach (var note in _descriptor.Notes.Where(n => !string.IsNullOrEmpty(n.Content)))
                 {
                     Start("IncludedNote");
                     Element("Content", note.Content);
                     End();
                 }
-                _w.WriteEndElement();
+                _writer.WriteEndElement();
 
-                _w.WriteStartElement("rsm", "SupplyChainTradeTransaction", NsRsm);
-                foreach (var item in _d.TradeLineItems)
+                _writer.WriteStartElement("rsm", "SupplyChainTradeTransaction", NsRsm);
+                foreach (var item in _descriptor.TradeLineItems)
                 {
                     WriteLine(item);
                 }
                 WriteAgreement();
                 Start("ApplicableHeaderTradeDelivery");
-                if (_d.ActualDeliveryDate.HasValue)
+                if (_descriptor.ActualDeliveryDate.HasValue)
                 {
                     Start("ActualDeliverySupplyChainEvent");
-                    Date("OccurrenceDateTime", _d.ActualDeliveryDate);
+                    Date("OccurrenceDateTime", _descriptor.ActualDeliveryDate);
                     End();
                 }
                 End();
                 WriteSettlement();
-                _w.WriteEndElement();
+                _writer.WriteEndElement();
 
-                _w.WriteEndElement();
-                _w.WriteEndDocument();
+                _writer.WriteEndElement();
+                _writer.WriteEndDocument();
             }
         }
 
@@ -167,9 +167,9 @@ namespace s2industries.ZUGFeRD
         private void WriteAgreement()
         {
             Start("ApplicableHeaderTradeAgreement");
-            OptionalElement("BuyerReference", _d.ReferenceOrderNo);
-            WriteParty("SellerTradeParty", _d.Seller, _d.SellerContact, _d.SellerElectronicAddress, _d.SellerTaxRegistration);
-            WriteParty("BuyerTradeParty", _d.Buyer, _d.BuyerContact, _d.BuyerElectronicAddress, _d.BuyerTaxRegistration);
+            OptionalElement("BuyerReference", _descriptor.ReferenceOrderNo);
+            WriteParty("SellerTradeParty", _descriptor.Seller, _descriptor.SellerContact, _descriptor.SellerElectronicAddress, _descriptor.SellerTaxRegistration);
+            WriteParty("BuyerTradeParty", _descriptor.Buyer, _descriptor.BuyerContact, _descriptor.BuyerElectronicAddress, _descriptor.BuyerTaxRegistration);
             End();
         }
 
@@ -227,19 +227,19 @@ namespace s2industries.ZUGFeRD
             if (address != null && !string.IsNullOrEmpty(address.Address))
             {
                 Start("URIUniversalCommunication");
-                _w.WriteStartElement("ram", "URIID", NsRam);
-                _w.WriteAttributeString("schemeID", ((int)address.ElectronicAddressSchemeID).ToString("D4", CultureInfo.InvariantCulture));
-                _w.WriteString(address.Address);
-                _w.WriteEndElement();
+                _writer.WriteStartElement("ram", "URIID", NsRam);
+                _writer.WriteAttributeString("schemeID", ((int)address.ElectronicAddressSchemeID).ToString("D4", CultureInfo.InvariantCulture));
+                _writer.WriteString(address.Address);
+                _writer.WriteEndElement();
                 End();
             }
             foreach (var registration in taxRegistrations.Where(r => !string.IsNullOrEmpty(r.No)))
             {
                 Start("SpecifiedTaxRegistration");
-                _w.WriteStartElement("ram", "ID", NsRam);
-                _w.WriteAttributeString("schemeID", registration.SchemeID.ToString());
-                _w.WriteString(registration.No);
-                _w.WriteEndElement();
+                _writer.WriteStartElement("ram", "ID", NsRam);
+                _writer.WriteAttributeString("schemeID", registration.SchemeID.ToString());
+                _writer.WriteString(registration.No);
+                _writer.WriteEndElement();
                 End();
             }
             End();
@@ -248,19 +248,19 @@ namespace s2industries.ZUGFeRD
         private void WriteSettlement()
         {
             Start("ApplicableHeaderTradeSettlement");
-            Element("InvoiceCurrencyCode", _d.Currency.ToString());
+            Element("InvoiceCurrencyCode", _descriptor.Currency.ToString());
 
-            if (_d.PaymentMeansTypeCode != PaymentMeansTypeCodes.Unknown || _d.CreditorBankAccounts.Count > 0 || _d.DebitorBankAccounts.Count > 0)
+            if (_descriptor.PaymentMeansTypeCode != PaymentMeansTypeCodes.Unknown || _descriptor.CreditorBankAccounts.Count > 0 || _descriptor.DebitorBankAccounts.Count > 0)
             {
                 Start("SpecifiedTradeSettlementPaymentMeans");
-                Element("TypeCode", ((int)_d.PaymentMeansTypeCode).ToString(CultureInfo.InvariantCulture));
-                foreach (var account in _d.DebitorBankAccounts.Where(a => !string.IsNullOrEmpty(a.IBAN)))
+                Element("TypeCode", ((int)_descriptor.PaymentMeansTypeCode).ToString(CultureInfo.InvariantCulture));
+                foreach (var account in _descriptor.DebitorBankAccounts.Where(a => !string.IsNullOrEmpty(a.IBAN)))
                 {
                     Start("PayerPartyDebtorFinancialAccount");
                     Element("IBANID", account.IBAN);
                     End();
                 }
-                foreach (var account in _d.CreditorBankAccounts)
+                foreach (var account in _descriptor.CreditorBankAccounts)
                 {
                     Start("PayeePartyCreditorFinancialAccount");
                     OptionalElement("IBANID", account.IBAN);
@@ -277,7 +277,7 @@ namespace s2industries.ZUGFeRD
                 End();
             }
 
-            foreach (var tax in _d.Taxes)
+            foreach (var tax in _descriptor.Taxes)
             {
                 Start("ApplicableTradeTax");
                 Element("CalculatedAmount", Amount(tax.TaxAmount));
@@ -288,20 +288,20 @@ namespace s2industries.ZUGFeRD
                 End();
             }
 
-            if (_d.BillingPeriodStart.HasValue || _d.BillingPeriodEnd.HasValue)
+            if (_descriptor.BillingPeriodStart.HasValue || _descriptor.BillingPeriodEnd.HasValue)
             {
                 Start("BillingSpecifiedPeriod");
-                if (_d.BillingPeriodStart.HasValue) Date("StartDateTime", _d.BillingPeriodStart);
-                if (_d.BillingPeriodEnd.HasValue) Date("EndDateTime", _d.BillingPeriodEnd);
+                if (_descriptor.BillingPeriodStart.HasValue) Date("StartDateTime", _descriptor.BillingPeriodStart);
+                if (_descriptor.BillingPeriodEnd.HasValue) Date("EndDateTime", _descriptor.BillingPeriodEnd);
                 End();
             }
 
-            foreach (var charge in _d.TradeAllowanceCharges)
+            foreach (var charge in _descriptor.TradeAllowanceCharges)
             {
                 WriteAllowanceCharge(charge);
             }
 
-            foreach (var serviceCharge in _d.ServiceCharges)
+            foreach (var serviceCharge in _descriptor.ServiceCharges)
             {
                 Start("SpecifiedLogisticsServiceCharge");
                 Element("Description", serviceCharge.Description ?? string.Empty);
@@ -314,7 +314,7 @@ namespace s2industries.ZUGFeRD
                 End();
             }
 
-            foreach (var terms in _d.PaymentTerms)
+            foreach (var terms in _descriptor.PaymentTerms)
             {
                 Start("SpecifiedTradePaymentTerms");
                 OptionalElement("Description", terms.Description);
@@ -323,20 +323,20 @@ namespace s2industries.ZUGFeRD
             }
 
             Start("SpecifiedTradeSettlementHeaderMonetarySummation");
-            OptionalAmount("LineTotalAmount", _d.LineTotalAmount);
-            OptionalAmount("ChargeTotalAmount", _d.ChargeTotalAmount);
-            OptionalAmount("AllowanceTotalAmount", _d.AllowanceTotalAmount);
-            OptionalAmount("TaxBasisTotalAmount", _d.TaxBasisAmount);
-            if (_d.TaxTotalAmount.HasValue)
+            OptionalAmount("LineTotalAmount", _descriptor.LineTotalAmount);
+            OptionalAmount("ChargeTotalAmount", _descriptor.ChargeTotalAmount);
+            OptionalAmount("AllowanceTotalAmount", _descriptor.AllowanceTotalAmount);
+            OptionalAmount("TaxBasisTotalAmount", _descriptor.TaxBasisAmount);
+            if (_descriptor.TaxTotalAmount.HasValue)
             {
-                _w.WriteStartElement("ram", "TaxTotalAmount", NsRam);
-                _w.WriteAttributeString("currencyID", _d.Currency.ToString());
-                _w.WriteString(Amount(_d.TaxTotalAmount.Value));
-                _w.WriteEndElement();
+                _writer.WriteStartElement("ram", "TaxTotalAmount", NsRam);
+                _writer.WriteAttributeString("currencyID", _descriptor.Currency.ToString());
+                _writer.WriteString(Amount(_descriptor.TaxTotalAmount.Value));
+                _writer.WriteEndElement();
             }
-            OptionalAmount("GrandTotalAmount", _d.GrandTotalAmount);
-            OptionalAmount("TotalPrepaidAmount", _d.TotalPrepaidAmount);
-            OptionalAmount("DuePayableAmount", _d.DuePayableAmount);
+            OptionalAmount("GrandTotalAmount", _descriptor.GrandTotalAmount);
+            OptionalAmount("TotalPrepaidAmount", _descriptor.TotalPrepaidAmount);
+            OptionalAmount("DuePayableAmount", _descriptor.DuePayableAmount);
             End();
 
             End();
@@ -346,7 +346,7 @@ namespace s2industries.ZUGFeRD
         {
             Start("SpecifiedTradeAllowanceCharge");
             Start("ChargeIndicator");
-            _w.WriteElementString("udt", "Indicator", NsUdt, charge.ChargeIndicator ? "true" : "false");
+            _writer.WriteElementString("udt", "Indicator", NsUdt, charge.ChargeIndicator ? "true" : "false");
             End();
             if (charge.ChargePercentage.HasValue) Element("CalculationPercent", Percent(charge.ChargePercentage.Value));
             OptionalAmount("BasisAmount", charge.BasisAmount);
@@ -366,17 +366,17 @@ namespace s2industries.ZUGFeRD
 
         private void Start(string name)
         {
-            _w.WriteStartElement("ram", name, NsRam);
+            _writer.WriteStartElement("ram", name, NsRam);
         }
 
         private void End()
         {
-            _w.WriteEndElement();
+            _writer.WriteEndElement();
         }
 
         private void Element(string name, string value)
         {
-            _w.WriteElementString("ram", name, NsRam, value ?? string.Empty);
+            _writer.WriteElementString("ram", name, NsRam, value ?? string.Empty);
         }
 
         private void OptionalElement(string name, string value)
@@ -398,19 +398,19 @@ namespace s2industries.ZUGFeRD
         private void Date(string name, DateTime? value)
         {
             Start(name);
-            _w.WriteStartElement("udt", "DateTimeString", NsUdt);
-            _w.WriteAttributeString("format", "102");
-            _w.WriteString(value?.ToString("yyyyMMdd", CultureInfo.InvariantCulture) ?? string.Empty);
-            _w.WriteEndElement();
+            _writer.WriteStartElement("udt", "DateTimeString", NsUdt);
+            _writer.WriteAttributeString("format", "102");
+            _writer.WriteString(value?.ToString("yyyyMMdd", CultureInfo.InvariantCulture) ?? string.Empty);
+            _writer.WriteEndElement();
             End();
         }
 
         private void Quantity(string name, decimal? value, QuantityCodes unit)
         {
-            _w.WriteStartElement("ram", name, NsRam);
-            _w.WriteAttributeString("unitCode", UnitCode(unit));
-            _w.WriteString((value ?? 1m).ToString("0.####", CultureInfo.InvariantCulture));
-            _w.WriteEndElement();
+            _writer.WriteStartElement("ram", name, NsRam);
+            _writer.WriteAttributeString("unitCode", UnitCode(unit));
+            _writer.WriteString((value ?? 1m).ToString("0.####", CultureInfo.InvariantCulture));
+            _writer.WriteEndElement();
         }
 
         internal static string UnitCode(QuantityCodes unit)
