@@ -165,8 +165,7 @@ namespace SautinSoft
             foreach (string line in lines)
             {
                 WriteLatin(content, "(");
-                byte[] encoded = _winAnsi.GetBytes(line);
-                foreach (byte b in encoded)
+                foreach (byte b in _winAnsi.GetBytes(line))
                 {
                     if (b == (byte)'(' || b == (byte)')' || b == (byte)'\\')
                     {
