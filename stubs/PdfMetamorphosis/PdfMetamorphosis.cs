@@ -98,8 +98,7 @@ namespace SautinSoft
 
         private byte[] Convert(string rtf)
         {
-            RtfText text = RtfText.Parse(rtf);
-            return new PlainPdfWriter(text, PdfSettings.Compression).Write();
+            return new PlainPdfWriter(RtfText.Parse(rtf), PdfSettings.Compression).Write();
         }
 
         public class PdfSettingsOptions
