@@ -81,7 +81,7 @@ public sealed class BelviDorServer : IAsyncDisposable
 
         // The persons this database offers its partners: every person it holds.
         app.MapGet("/person/jaasotherspersons", (HttpContext ctx) =>
-            Authorized(ctx, out _) ? Results.Json(new JsonArray(Store("person").Values.Select(i => (JsonNode)i.DeepClone()).ToArray())) : Results.Unauthorized());
+            Authorized(ctx, out _) ? Results.Json(new JsonArray(Store("person").Values.Select(i => i.DeepClone()).ToArray())) : Results.Unauthorized());
         app.MapGet("/{resource}/{hashcode}", (HttpContext ctx, string resource, string hashcode) =>
         {
             if (!Authorized(ctx, out _)) return Results.Unauthorized();
