@@ -30,8 +30,7 @@ namespace SevenZip.Compression.LZMA
 
         public void Code(Stream inStream, Stream outStream, long inSize, long outSize, ICodeProgress progress)
         {
-            var sink = new KeepOpenStream(outStream);
-            using (var lzma = new LzmaStream(CreateProperties(), false, sink))
+            using (var lzma = new LzmaStream(CreateProperties(), false, new KeepOpenStream(outStream)))
             {
                 byte[] buffer = new byte[1 << 16];
                 long total = 0;
