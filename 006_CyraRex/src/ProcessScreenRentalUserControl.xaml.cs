@@ -299,16 +299,16 @@ namespace CyraRex
                     {
                         // Only a row that is a Process opens anything. A double-click with no
                         // selected row does nothing.
-                        Process syntaxViolationProcess = dataGrid.SelectedItem as Process;
+                        Process selectedProcess = dataGrid.SelectedItem as Process;
 
-                        if (syntaxViolationProcess != null)
+                        if (selectedProcess != null)
                         {
                             // Either the general process edit right or an edit authorisation for
                             // this particular process is enough to open it.
                             if (UserRightsController.ProoveUserRight(this._dataCollection.Configuration, this._dataCollection.CurrentUser.CombinedRightsBitMask, UserRightContainer.Process, "EDIT") ||
-                                ProcessController.AuthorisedForProcess(this._dataCollection, syntaxViolationProcess, "EDIT"))
+                                ProcessController.AuthorisedForProcess(this._dataCollection, selectedProcess, "EDIT"))
                             {
-                                ProcessHandlerManager.Instance.OpenProcess(this._owner, this._dataCollection, syntaxViolationProcess, false, false, false);
+                                ProcessHandlerManager.Instance.OpenProcess(this._owner, this._dataCollection, selectedProcess, false, false, false);
                             }
                         }
                     }
