@@ -470,10 +470,10 @@ namespace CyraRex
                             // both the export and the file name.
                             string name = process.Person?.Company;
                             string projectIdentifier = process.Identifier;
-                            string estimationEventName = process.EventName;
+                            string eventName = process.EventName;
 
                             // One file is written per selected process into the chosen folder.
-                            TimeTrackingExportController.Export(trackingPool, name, pathHandler.Start, pathHandler.End, projectIdentifier, estimationEventName, pathHandler.Path, TimeTrackingExportController.GetFilename(name, projectIdentifier));
+                            TimeTrackingExportController.Export(trackingPool, name, pathHandler.Start, pathHandler.End, projectIdentifier, eventName, pathHandler.Path, TimeTrackingExportController.GetFilename(name, projectIdentifier));
                         }
                     }
                 }
