@@ -464,7 +464,7 @@ namespace CyraRex.Login
 
             return database;
         }
-        private static void Base64EncodedToFile(string bas64String, string filePath)
+        private static void Base64EncodedToFile(string base64String, string filePath)
         {
             // Any existing certificate file is replaced, so files from an earlier login are never
             // combined with new ones.
@@ -474,7 +474,7 @@ namespace CyraRex.Login
             }
 
             // Invalid Base64 throws here, and GetCloudLogin reports it as a general error.
-            var bytes = Convert.FromBase64String(bas64String);
+            var bytes = Convert.FromBase64String(base64String);
             File.WriteAllBytes(filePath, bytes);
         }
 
