@@ -126,11 +126,11 @@ namespace CyraRex
         {
             try
             {
-                var framwork = e.MouseDevice.DirectlyOver;
+                var element = e.MouseDevice.DirectlyOver;
 
                 // Only a double-click that lands inside a list row opens the editor; clicks on
                 // headers, scrollbars or empty space are ignored.
-                if (framwork != default(IInputElement) && (framwork is FrameworkElement) && (framwork as FrameworkElement).FindAncestor<ListViewItem>() != default(ListViewItem))
+                if (element != default(IInputElement) && (element is FrameworkElement) && (element as FrameworkElement).FindAncestor<ListViewItem>() != default(ListViewItem))
                 {
                     CommandEdit.Execute(null, null);
                 }
