@@ -592,8 +592,7 @@ namespace CyraRex
                 // Any other child makes the cast throw, and the exception is logged, so the groups
                 // before it stay changed.
                 StackPanel stackPanel = (StackPanel)GetDescendantByType(DataGridProcesses, typeof(StackPanel));
-                var childrenrenren = stackPanel.Children;
-                foreach (var child in childrenrenren)
+                foreach (var child in stackPanel.Children)
                 {
                     var expander = (Expander)GetDescendantByType((GroupItem)child, typeof(Expander));
                     expander.IsExpanded = true;
@@ -617,8 +616,7 @@ namespace CyraRex
                 // Same walk as expand all. An ungrouped grid with no matching panel or expander
                 // throws, and the exception is logged.
                 StackPanel stackPanel = (StackPanel)GetDescendantByType(DataGridProcesses, typeof(StackPanel));
-                var childrenrenren = stackPanel.Children;
-                foreach (var child in childrenrenren)
+                foreach (var child in stackPanel.Children)
                 {
                     var expander = (Expander)GetDescendantByType((GroupItem)child, typeof(Expander));
                     expander.IsExpanded = false;
