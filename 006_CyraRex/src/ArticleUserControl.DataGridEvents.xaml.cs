@@ -80,9 +80,7 @@ namespace CyraRex
                         // The Cast assumes every selected row is an ArticleSummary, so a mixed
                         // selection would throw here and be logged by the catch below. Example:
                         // two summaries with amounts 3 and 4.5 show a total of 7.5.
-                        var totalSummaResult =   DataGridArticle.SelectedItems.Cast<ArticleSummary>().ToList().Sum(s=>s.Amount);
-
-                        SetSelectedTextes(totalSummaResult);
+                        SetSelectedTextes(DataGridArticle.SelectedItems.Cast<ArticleSummary>().ToList().Sum(s=>s.Amount));
                     }
 
                     else
