@@ -478,7 +478,7 @@ namespace CyraRex
                 }
                 ReRenderDataGrid();
                 //refresh Ressources
-                var resUc = (RessourcesUserControl)((AvalonDock.Layout.LayoutContent)TabManager.GetInstantiatedTabManager().GetLayoutDocument(TabManagerTabs.Ressources, false)).Content;
+                var resUc = (RessourcesUserControl)TabManager.GetInstantiatedTabManager().GetLayoutDocument(TabManagerTabs.Ressources, false).Content;
                 resUc.RefreshDataGridAll();
             }
             catch (Exception ex) { ex.Log(); }
@@ -501,7 +501,7 @@ namespace CyraRex
                 }
                 ReRenderDataGrid();
                 //refresh Ressources
-                var resUc = (RessourcesUserControl)((AvalonDock.Layout.LayoutContent)TabManager.GetInstantiatedTabManager().GetLayoutDocument(TabManagerTabs.Ressources, false)).Content;
+                var resUc = (RessourcesUserControl)TabManager.GetInstantiatedTabManager().GetLayoutDocument(TabManagerTabs.Ressources, false).Content;
                 resUc.RefreshDataGridAll();
             }
             catch (Exception ex) { ex.Log(); }
@@ -556,11 +556,11 @@ namespace CyraRex
                     ReRenderDataGrid();
 
                     //refresh Ressources
-                    var resUc = (RessourcesUserControl)((AvalonDock.Layout.LayoutContent)TabManager.GetInstantiatedTabManager().GetLayoutDocument(TabManagerTabs.Ressources, false)).Content;
+                    var resUc = (RessourcesUserControl)TabManager.GetInstantiatedTabManager().GetLayoutDocument(TabManagerTabs.Ressources, false).Content;
                     resUc.RefreshDataGridAll();
                     // Supplies also appear on the supplier tab, so it is re-rendered along with
                     // the resources tab.
-                    var suppUc = (SupplierUserControl)((AvalonDock.Layout.LayoutContent)TabManager.GetInstantiatedTabManager().GetLayoutDocument(TabManagerTabs.Supplier, false)).Content;
+                    var suppUc = (SupplierUserControl)TabManager.GetInstantiatedTabManager().GetLayoutDocument(TabManagerTabs.Supplier, false).Content;
                     suppUc.ReRenderDataGrid();
                 }
             }
@@ -580,9 +580,9 @@ namespace CyraRex
                     ReRenderDataGrid();
 
                     //refresh Ressources
-                    var resUc = (RessourcesUserControl)((AvalonDock.Layout.LayoutContent)TabManager.GetInstantiatedTabManager().GetLayoutDocument(TabManagerTabs.Ressources, false)).Content;
+                    var resUc = (RessourcesUserControl)TabManager.GetInstantiatedTabManager().GetLayoutDocument(TabManagerTabs.Ressources, false).Content;
                     resUc.RefreshDataGridAll();
-                    var suppUc = (SupplierUserControl)((AvalonDock.Layout.LayoutContent)TabManager.GetInstantiatedTabManager().GetLayoutDocument(TabManagerTabs.Supplier, false)).Content;
+                    var suppUc = (SupplierUserControl)TabManager.GetInstantiatedTabManager().GetLayoutDocument(TabManagerTabs.Supplier, false).Content;
                     suppUc.ReRenderDataGrid();
                 }
             }
