@@ -205,7 +205,7 @@ namespace CyraRex
             {
                 // Only a double-click that lands inside a DataGridRow opens the editor. Clicks on
                 // headers or empty grid space are ignored.
-                IInputElement element = (IInputElement)e.MouseDevice.DirectlyOver;
+                IInputElement element = e.MouseDevice.DirectlyOver;
                 if (element != null && element is FrameworkElement)
                 {
                     if (((FrameworkElement)element).FindAncestor<DataGridRow>() != null)
@@ -477,7 +477,7 @@ namespace CyraRex
         {
             try
             {
-                IInputElement element = (IInputElement)e.MouseDevice.DirectlyOver;
+                IInputElement element = e.MouseDevice.DirectlyOver;
                 if (element != null && element is FrameworkElement)
                 {
                     if (((FrameworkElement)element).FindAncestor<DataGridRow>() != null)
@@ -780,7 +780,7 @@ namespace CyraRex
         {
             try
             {
-                IInputElement element = (IInputElement)e.MouseDevice.DirectlyOver;
+                IInputElement element = e.MouseDevice.DirectlyOver;
                 if (element != null && element is FrameworkElement)
                 {
                     if (((FrameworkElement)element).FindAncestor<DataGridRow>() != null)
