@@ -225,7 +225,7 @@ namespace CyraRex
             {
                 if (_processProjectUserControl == null)
                 {
-                    _processProjectUserControl = new ProcessProjectUserControl(_owner, _dataCollection, _threadUtilities, TabManagerTabs.ProcessProject.StringValue, (ITabManager)this);
+                    _processProjectUserControl = new ProcessProjectUserControl(_owner, _dataCollection, _threadUtilities, TabManagerTabs.ProcessProject.StringValue, this);
                 }
 
                 return _processProjectUserControl;
@@ -466,7 +466,7 @@ namespace CyraRex
                         // added again.
                         if (!_widgetDashboards.ContainsKey(uid) || forceInstantiateUserControls)
                         {
-                            var newWidgetDashboardUserControl = new WidgetDashboardUserControl(_owner, _dataCollection, _threadUtilities, uid, (ITabManager)this, TabManagerTabs.Dashboard.StringValue, dashboard);
+                            var newWidgetDashboardUserControl = new WidgetDashboardUserControl(_owner, _dataCollection, _threadUtilities, uid, this, TabManagerTabs.Dashboard.StringValue, dashboard);
 
                             if (_widgetDashboards.ContainsKey(uid))
                             {
@@ -1043,7 +1043,7 @@ namespace CyraRex
                     if (_processProjectUserControl == null || forceInstantiateUserControls)
                     {
                         _processProjectUserControl = null;
-                        _processProjectUserControl = new ProcessProjectUserControl(_owner, _dataCollection, _threadUtilities, TabManagerTabs.ProcessProject.StringValue, (ITabManager)this);
+                        _processProjectUserControl = new ProcessProjectUserControl(_owner, _dataCollection, _threadUtilities, TabManagerTabs.ProcessProject.StringValue, this);
                     }
 
                     layoutDocument = new LayoutDocument();
