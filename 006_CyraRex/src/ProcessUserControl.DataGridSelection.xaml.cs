@@ -645,7 +645,7 @@ namespace CyraRex
 
             if (element.GetType() == type)
             {
-                return element as Visual;
+                return element;
             }
 
             Visual foundElement = null;
@@ -656,9 +656,9 @@ namespace CyraRex
                 (element as FrameworkElement).ApplyTemplate();
             }
 
-            for (int i = 0; i < VisualTreeHelper.GetChildrenCount((DependencyObject)element); i++)
+            for (int i = 0; i < VisualTreeHelper.GetChildrenCount(element); i++)
             {
-                Visual visual = VisualTreeHelper.GetChild((DependencyObject)element, i) as Visual;
+                Visual visual = VisualTreeHelper.GetChild(element, i) as Visual;
                 foundElement = GetDescendantByType(visual, type);
                 if (foundElement != null)
                 {

@@ -436,7 +436,7 @@ namespace CyraRex
             // Recording the button here is what makes the click handler's later check see an open
             // sidebar and store this button's name.
             _currentExpanderButton = expanderButton;
-            _currentContent = (Border)expanderButton.Content;
+            _currentContent = expanderButton.Content;
         }
 
         /// <summary>
@@ -500,10 +500,10 @@ namespace CyraRex
                 ScrollViewerNotices.Width = 360;
             }
 
-            // The button's Content is cast to Border, so every expander content element assigned
+            // The button's Content is a Border, so every expander content element assigned
             // in InitializeExpanderButtons must be a Border.
             _currentExpanderButton = expanderButton;
-            _currentContent = (Border)expanderButton.Content;
+            _currentContent = expanderButton.Content;
         }
 
         /// <summary>
