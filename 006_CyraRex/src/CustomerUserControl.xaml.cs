@@ -103,7 +103,7 @@ namespace CyraRex
       // InitializeFilter may run twice: once now, and again when all data has loaded. Each run
       // adds another set of event handlers to the ribbon controls, so a later selection change can
       // trigger more than one re-query.
-      InitialLoading.CheckLoaded(null, () => InitialLoading.AllLoaded, () => this.Dispatcher.Invoke((Action)(this.InitializeFilter)));
+      InitialLoading.CheckLoaded(null, () => InitialLoading.AllLoaded, () => this.Dispatcher.Invoke(this.InitializeFilter));
       this.InitializeFilter();
 
       // Order matters here. The command bindings build the context menu and the ShowContacts
@@ -1388,7 +1388,7 @@ namespace CyraRex
       // The current button and content are recorded only after the swipe-in completes. A swipe-out
       // started from another panel would otherwise animate the wrong storyboard.
       _currentExpanderButton = expanderButton;
-      _currentContent = (Border)expanderButton.Content;
+      _currentContent = expanderButton.Content;
     }
 
     private void LockButtonsEventHandler(bool isLocked)
@@ -1428,7 +1428,7 @@ namespace CyraRex
       }
 
       _currentExpanderButton = expanderButton;
-      _currentContent = (Border)expanderButton.Content;
+      _currentContent = expanderButton.Content;
     }
 
     /// <summary>
@@ -1486,7 +1486,7 @@ namespace CyraRex
         pvs.Add(PersonVariation.CompanyAddress);
         if (ShowContacts) { pvs.Add(PersonVariation.Contact); }
 
-        this.DataGridCustomer.ItemsSource = CustomerSqlFilter.Filter(_dataCollection, filterText, filterColumn, filterDetail, personGroups, null, pvs, assignments, _dataCollection.CurrentClient, (int)this.Ribbon.NumericUpDownLimit.Value, out resultCount);
+        this.DataGridCustomer.ItemsSource = CustomerSqlFilter.Filter(_dataCollection, filterText, filterColumn, filterDetail, personGroups, null, pvs, assignments, _dataCollection.CurrentClient, this.Ribbon.NumericUpDownLimit.Value, out resultCount);
 
         this.DataGridCustomer.Items.Refresh();
         // A Company sort is added on every run. ReRenderDataGrid then reapplies the user's column
@@ -1494,7 +1494,7 @@ namespace CyraRex
         this.DataGridCustomer.Items.SortDescriptions.Add(new SortDescription(nameof(Customer.Company), ListSortDirection.Ascending));
       }
 
-      _dataCollection.Configuration.CustomerUserControlSQLLimit = (int)this.Ribbon.NumericUpDownLimit.Value;
+      _dataCollection.Configuration.CustomerUserControlSQLLimit = this.Ribbon.NumericUpDownLimit.Value;
       this.SetTotalTextes(resultCount);
       // This label sits behind the grid at ZIndex -1. It is therefore only visible when the grid
       // has no rows, so setting "NoDataFound" after each query is enough.
