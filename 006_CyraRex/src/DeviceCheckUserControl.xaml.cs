@@ -292,7 +292,7 @@ namespace CyraRex
                         // control's MinValue before the query runs.
                         if (String.IsNullOrEmpty(DeviceCheckArticleRibbon.NumericUpDownLimit.TextBox.Text) || DeviceCheckArticleRibbon.NumericUpDownLimit.Value == 0)
                         {
-                            DeviceCheckArticleRibbon.NumericUpDownLimit.Value                = (int)DeviceCheckArticleRibbon.NumericUpDownLimit.MinValue;
+                            DeviceCheckArticleRibbon.NumericUpDownLimit.Value                = DeviceCheckArticleRibbon.NumericUpDownLimit.MinValue;
                         }
 
                         RefreshDataGridDeviceCheckArticles();
@@ -766,7 +766,7 @@ namespace CyraRex
                         // search always returns rows when data exists.
                         if (String.IsNullOrEmpty(DeviceCheckProcolRibbon.NumericUpDownLimit.TextBox.Text) || DeviceCheckProcolRibbon.NumericUpDownLimit.Value == 0)
                         {
-                            DeviceCheckProcolRibbon.NumericUpDownLimit.Value                = (int)DeviceCheckProcolRibbon.NumericUpDownLimit.MinValue;
+                            DeviceCheckProcolRibbon.NumericUpDownLimit.Value                = DeviceCheckProcolRibbon.NumericUpDownLimit.MinValue;
                         }
 
                         RefreshDataGridDeviceCheckProtocols();
