@@ -330,7 +330,7 @@ namespace CyraRex
                         csvAndExcelHandler.InitializeCsvMode(this._dataCollection, exports);
                     }
                     csvAndExcelHandler.Owner = this._owner;
-                    ((Window)csvAndExcelHandler).ShowDialog();
+                    csvAndExcelHandler.ShowDialog();
 
                     // An export history record is written for each entry only when the dialog
                     // reports a save.
