@@ -62,7 +62,7 @@ namespace CyraRex.Login
         private void UpdateUIAuthentication()
         {
             if (ComboBoxAuthentication.SelectedItem != null &&
-                ((Authentication)ComboBoxAuthentication.SelectedItem).NumericValue == (int)Authentication.AuthenticationDomain)
+                ((Authentication)ComboBoxAuthentication.SelectedItem).NumericValue == Authentication.AuthenticationDomain)
             {
                 // Switching to Windows sign-in overwrites any typed user name, and switching away
                 // clears it.
@@ -166,7 +166,7 @@ namespace CyraRex.Login
                 {
                     // Own-account sign-in requires both user name and password; either missing
                     // makes the form invalid and adds its own message.
-                    case (int)Authentication.AuthenticationBasic:
+                    case Authentication.AuthenticationBasic:
                         if (String.IsNullOrEmpty(TextBoxUserName.Text))
                         {
                             valid = false;
@@ -180,7 +180,7 @@ namespace CyraRex.Login
                         break;
                     // Windows sign-in needs no typed credentials; the user name is filled from the
                     // current Windows identity.
-                    case (int)Authentication.AuthenticationDomain:
+                    case Authentication.AuthenticationDomain:
                         break;
                 }
             }
