@@ -60,10 +60,10 @@ namespace CyraRex
             InitialLoading.CheckLoaded(null, () => InitialLoading.AllLoaded,
                 () =>
                 {
-                    this.Dispatcher.Invoke((Action)(() =>
+                    this.Dispatcher.Invoke(() =>
                     {
                         this.Initialize();
-                    }));
+                    });
                 });
         }
 
