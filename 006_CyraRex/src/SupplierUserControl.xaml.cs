@@ -927,8 +927,8 @@ namespace CyraRex
 					// content.
 					ReRenderDataGrid();
 
-					((RessourcesUserControl)((LayoutContent)TabManager.GetInstantiatedTabManager()
-						.GetLayoutDocument(TabManagerTabs.Ressources, false)).Content).RefreshDataGridAll();
+					((RessourcesUserControl)TabManager.GetInstantiatedTabManager()
+						.GetLayoutDocument(TabManagerTabs.Ressources, false).Content).RefreshDataGridAll();
 				}
 			}
 			catch (Exception ex)
