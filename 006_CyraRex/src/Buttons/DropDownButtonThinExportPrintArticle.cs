@@ -24,8 +24,8 @@ namespace CyraRex.Buttons
         /// </summary>
         public new String Text
         {
-            get => ((((Button as DropDownButton).Content as Grid).Children[1] as TextBlock).Text);
-            set => ((((Button as DropDownButton).Content as Grid).Children[1] as TextBlock).Text) = value;
+            get => (((Button.Content as Grid).Children[1] as TextBlock).Text);
+            set => (((Button.Content as Grid).Children[1] as TextBlock).Text) = value;
         }
 
         /// <summary>
@@ -34,8 +34,8 @@ namespace CyraRex.Buttons
         /// </summary>
         public ICommand Command
         {
-            get { return (Button as DropDownButton).Command; }
-            set { (Button as DropDownButton).Command = value; }
+            get { return Button.Command; }
+            set { Button.Command = value; }
         }
 
         /// <summary>
@@ -43,8 +43,8 @@ namespace CyraRex.Buttons
         /// </summary>
         public String ToolTip
         {
-            get { return (Button as DropDownButton).ToolTip as String; }
-            set { (Button as DropDownButton).ToolTip = value; }
+            get { return Button.ToolTip as String; }
+            set { Button.ToolTip = value; }
         }
 
         /// <summary>
