@@ -305,19 +305,19 @@ namespace CyraRex {
                         // history entry is written. The queue holds the change until it is stored,
                         // so the flag must be set before the object is enqueued.
                         for (int i = 0; i < DataGridSalutation.SelectedItems.Count; i++) {
-                            Salutation td = (Salutation)DataGridSalutation.SelectedItems[i];
+                            Salutation salutation = (Salutation)DataGridSalutation.SelectedItems[i];
 
                             //Remove object from collection.
-                            _dataCollection.Salutation.Remove(td);
+                            _dataCollection.Salutation.Remove(salutation);
 
                             // The object stays queued as a storable even after it leaves the
                             // collection. The flag marks it for removal rather than for saving.
-                            td.IsDeleted = true;
+                            salutation.IsDeleted = true;
 
-                            _dataCollection.Storables.Enqueue(td);
+                            _dataCollection.Storables.Enqueue(salutation);
                             // The history entry is written per object, so a delete of three rows
                             // makes three entries.
-                            HistoryHandlerController.CreateHistoryDeleted(_dataCollection, HistoryParticipatorType.Salutation, td);
+                            HistoryHandlerController.CreateHistoryDeleted(_dataCollection, HistoryParticipatorType.Salutation, salutation);
                         }
                     } finally {
                         // The grid is refreshed in this inner finally so that rows already deleted
