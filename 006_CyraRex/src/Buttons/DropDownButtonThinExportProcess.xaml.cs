@@ -25,8 +25,7 @@ namespace CyraRex.Buttons
                 // The label lives in the second child of the Grid that is the button's content, so
                 // the XAML layout must keep that order. A cast failure throws, and a non-TextBlock
                 // child there gives a null and a NullReferenceException.
-                string result = (((Grid)Button.Content).Children[1] as TextBlock).Text;
-                return result;
+                return (((Grid)Button.Content).Children[1] as TextBlock).Text;
             }
             set
             {
