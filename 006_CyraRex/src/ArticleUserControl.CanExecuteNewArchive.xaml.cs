@@ -101,16 +101,14 @@ namespace CyraRex
 
         private void CanCopyArticle(object sender, CanExecuteRoutedEventArgs e)
         {
-            bool canExecute = DataGridArticle.SelectedItems.Count == 1 && UserRightsController.ProoveUserRight(_dataCollection.Configuration, _dataCollection.CurrentUser.CombinedRightsBitMask, "ARTICLE", "CREATE");
-            e.CanExecute = canExecute;
+            e.CanExecute = DataGridArticle.SelectedItems.Count == 1 && UserRightsController.ProoveUserRight(_dataCollection.Configuration, _dataCollection.CurrentUser.CombinedRightsBitMask, "ARTICLE", "CREATE");
         }
 
         private void CanDuplicateToContainer(object sender, CanExecuteRoutedEventArgs e)
         {
             // Only selling, rental and consumable summaries may be duplicated into a container;
             // selected instances are not checked by the type filter.
-            bool canExecute = DataGridArticle.SelectedItems.Count > 0 && UserRightsController.ProoveUserRight(_dataCollection.Configuration, _dataCollection.CurrentUser.CombinedRightsBitMask, "ARTICLE", "CREATE") && DataGridArticle.SelectedItems.OfType<ArticleSummary>().All(a => a?.ArticleType == IxriNo.DataWarehouse.Models.Enum.ArticleType.Selling || a?.ArticleType == IxriNo.DataWarehouse.Models.Enum.ArticleType.Rental || a?.ArticleType == IxriNo.DataWarehouse.Models.Enum.ArticleType.Consumable);
-            e.CanExecute = canExecute;
+            e.CanExecute = DataGridArticle.SelectedItems.Count > 0 && UserRightsController.ProoveUserRight(_dataCollection.Configuration, _dataCollection.CurrentUser.CombinedRightsBitMask, "ARTICLE", "CREATE") && DataGridArticle.SelectedItems.OfType<ArticleSummary>().All(a => a?.ArticleType == IxriNo.DataWarehouse.Models.Enum.ArticleType.Selling || a?.ArticleType == IxriNo.DataWarehouse.Models.Enum.ArticleType.Rental || a?.ArticleType == IxriNo.DataWarehouse.Models.Enum.ArticleType.Consumable);
         }
 
         private void CanCreateNewContainer(object sender, CanExecuteRoutedEventArgs e)
