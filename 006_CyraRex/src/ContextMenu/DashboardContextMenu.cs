@@ -28,11 +28,11 @@ namespace CyraRex.ContextMenu
         public System.Windows.Controls.ContextMenu GetContextMenuSupplier(IList selectedItems)
         {
             System.Windows.Controls.ContextMenu contextMenu = new System.Windows.Controls.ContextMenu();
-            MenuItem removeMenuTEwm = new MenuItem();
-            removeMenuTEwm.Header = _dataCollection.Configuration.TranslationCollection.GetTranslation("ContextMenuRemoveSupplier");
-            removeMenuTEwm.Command = _commandCollection["Remove"];
-            removeMenuTEwm.InputGestureText = _dataCollection.Configuration.TranslationCollection.GetTranslation("Del");
-            contextMenu.Items.Add(removeMenuTEwm);
+            MenuItem removeMenuItem = new MenuItem();
+            removeMenuItem.Header = _dataCollection.Configuration.TranslationCollection.GetTranslation("ContextMenuRemoveSupplier");
+            removeMenuItem.Command = _commandCollection["Remove"];
+            removeMenuItem.InputGestureText = _dataCollection.Configuration.TranslationCollection.GetTranslation("Del");
+            contextMenu.Items.Add(removeMenuItem);
             return contextMenu;
         }
 
