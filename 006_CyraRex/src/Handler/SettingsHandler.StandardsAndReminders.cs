@@ -22,38 +22,38 @@ namespace CyraRex.Handler
             // Only cost centres without a warehouse are offered, sorted by Number. Each box needs
             // its items before SelectedItem is set, because WPF can only select an object that is
             // already in the Items collection.
-            this.AddItemsForComboBox(this.ComboBoxCostCenterStandardRentalProcess, (IList)this._dataCollection.CostCenters.Where<CostCenter>((Func<CostCenter, bool>)(c => c.Warehouse == null)).OrderBy<CostCenter, string>((Func<CostCenter, string>)(c => c.Number)).ToList<CostCenter>(), true);
+            this.AddItemsForComboBox(this.ComboBoxCostCenterStandardRentalProcess, this._dataCollection.CostCenters.Where<CostCenter>(c => c.Warehouse == null).OrderBy<CostCenter, string>(c => c.Number).ToList<CostCenter>(), true);
             // If the stored value matches no listed cost centre, nothing is selected. Saving then
             // writes null for this process type.
-            this.ComboBoxCostCenterStandardRentalProcess.SelectedItem = (object)this._dataCollection.GetCostCenter(settings.CostCenterStandardRentalProcess);
-            this.AddItemsForComboBox(this.ComboBoxCostCenterStandardSellingProcess, (IList)this._dataCollection.CostCenters.Where<CostCenter>((Func<CostCenter, bool>)(c => c.Warehouse == null)).OrderBy<CostCenter, string>((Func<CostCenter, string>)(c => c.Number)).ToList<CostCenter>(), true);
-            this.ComboBoxCostCenterStandardSellingProcess.SelectedItem = (object)this._dataCollection.GetCostCenter(settings.CostCenterStandardSellingProcess);
-            this.AddItemsForComboBox(this.ComboBoxCostCenterStandardCharterProcess, (IList)this._dataCollection.CostCenters.Where<CostCenter>((Func<CostCenter, bool>)(c => c.Warehouse == null)).OrderBy<CostCenter, string>((Func<CostCenter, string>)(c => c.Number)).ToList<CostCenter>(), true);
-            this.ComboBoxCostCenterStandardCharterProcess.SelectedItem = (object)this._dataCollection.GetCostCenter(settings.CostCenterStandardCharterProcess);
-            this.AddItemsForComboBox(this.ComboBoxCostCenterStandardPurchaseProcess, (IList)this._dataCollection.CostCenters.Where<CostCenter>((Func<CostCenter, bool>)(c => c.Warehouse == null)).OrderBy<CostCenter, string>((Func<CostCenter, string>)(c => c.Number)).ToList<CostCenter>(), true);
-            this.ComboBoxCostCenterStandardPurchaseProcess.SelectedItem = (object)this._dataCollection.GetCostCenter(settings.CostCenterStandardPurchaseProcess);
-            this.AddItemsForComboBox(this.ComboBoxCostCenterStandardServiceProcess, (IList)this._dataCollection.CostCenters.Where<CostCenter>((Func<CostCenter, bool>)(c => c.Warehouse == null)).OrderBy<CostCenter, string>((Func<CostCenter, string>)(c => c.Number)).ToList<CostCenter>(), true);
-            this.ComboBoxCostCenterStandardServiceProcess.SelectedItem = (object)this._dataCollection.GetCostCenter(settings.CostCenterStandardServiceProcess);
-            this.AddItemsForComboBox(this.ComboBoxCostCenterStandardInstallationProcess, (IList)this._dataCollection.CostCenters.Where<CostCenter>((Func<CostCenter, bool>)(c => c.Warehouse == null)).OrderBy<CostCenter, string>((Func<CostCenter, string>)(c => c.Number)).ToList<CostCenter>(), true);
-            this.ComboBoxCostCenterStandardInstallationProcess.SelectedItem = (object)this._dataCollection.GetCostCenter(settings.CostCenterStandardInstallationProcess);
-            this.AddItemsForComboBox(this.ComboBoxCostCenterStandardManufacturingProcess, (IList)this._dataCollection.CostCenters.Where<CostCenter>((Func<CostCenter, bool>)(c => c.Warehouse == null)).OrderBy<CostCenter, string>((Func<CostCenter, string>)(c => c.Number)).ToList<CostCenter>(), true);
-            this.ComboBoxCostCenterStandardManufacturingProcess.SelectedItem = (object)this._dataCollection.GetCostCenter(settings.CostCenterStandardManufacturingProcess);
+            this.ComboBoxCostCenterStandardRentalProcess.SelectedItem = this._dataCollection.GetCostCenter(settings.CostCenterStandardRentalProcess);
+            this.AddItemsForComboBox(this.ComboBoxCostCenterStandardSellingProcess, this._dataCollection.CostCenters.Where<CostCenter>(c => c.Warehouse == null).OrderBy<CostCenter, string>(c => c.Number).ToList<CostCenter>(), true);
+            this.ComboBoxCostCenterStandardSellingProcess.SelectedItem = this._dataCollection.GetCostCenter(settings.CostCenterStandardSellingProcess);
+            this.AddItemsForComboBox(this.ComboBoxCostCenterStandardCharterProcess, this._dataCollection.CostCenters.Where<CostCenter>(c => c.Warehouse == null).OrderBy<CostCenter, string>(c => c.Number).ToList<CostCenter>(), true);
+            this.ComboBoxCostCenterStandardCharterProcess.SelectedItem = this._dataCollection.GetCostCenter(settings.CostCenterStandardCharterProcess);
+            this.AddItemsForComboBox(this.ComboBoxCostCenterStandardPurchaseProcess, this._dataCollection.CostCenters.Where<CostCenter>(c => c.Warehouse == null).OrderBy<CostCenter, string>(c => c.Number).ToList<CostCenter>(), true);
+            this.ComboBoxCostCenterStandardPurchaseProcess.SelectedItem = this._dataCollection.GetCostCenter(settings.CostCenterStandardPurchaseProcess);
+            this.AddItemsForComboBox(this.ComboBoxCostCenterStandardServiceProcess, this._dataCollection.CostCenters.Where<CostCenter>(c => c.Warehouse == null).OrderBy<CostCenter, string>(c => c.Number).ToList<CostCenter>(), true);
+            this.ComboBoxCostCenterStandardServiceProcess.SelectedItem = this._dataCollection.GetCostCenter(settings.CostCenterStandardServiceProcess);
+            this.AddItemsForComboBox(this.ComboBoxCostCenterStandardInstallationProcess, this._dataCollection.CostCenters.Where<CostCenter>(c => c.Warehouse == null).OrderBy<CostCenter, string>(c => c.Number).ToList<CostCenter>(), true);
+            this.ComboBoxCostCenterStandardInstallationProcess.SelectedItem = this._dataCollection.GetCostCenter(settings.CostCenterStandardInstallationProcess);
+            this.AddItemsForComboBox(this.ComboBoxCostCenterStandardManufacturingProcess, this._dataCollection.CostCenters.Where<CostCenter>(c => c.Warehouse == null).OrderBy<CostCenter, string>(c => c.Number).ToList<CostCenter>(), true);
+            this.ComboBoxCostCenterStandardManufacturingProcess.SelectedItem = this._dataCollection.GetCostCenter(settings.CostCenterStandardManufacturingProcess);
             // The counter cost centre boxes use the same filter and order as the default boxes
             // above.
-            this.AddItemsForComboBox(this.ComboBoxCounterCostCenterStandardRentalProcess, (IList)this._dataCollection.CostCenters.Where<CostCenter>((Func<CostCenter, bool>)(c => c.Warehouse == null)).OrderBy<CostCenter, string>((Func<CostCenter, string>)(c => c.Number)).ToList<CostCenter>(), true);
-            this.ComboBoxCounterCostCenterStandardRentalProcess.SelectedItem = (object)this._dataCollection.GetCostCenter(settings.CounterCostCenterStandardRentalProcess);
-            this.AddItemsForComboBox(this.ComboBoxCounterCostCenterStandardSellingProcess, (IList)this._dataCollection.CostCenters.Where<CostCenter>((Func<CostCenter, bool>)(c => c.Warehouse == null)).OrderBy<CostCenter, string>((Func<CostCenter, string>)(c => c.Number)).ToList<CostCenter>(), true);
-            this.ComboBoxCounterCostCenterStandardSellingProcess.SelectedItem = (object)this._dataCollection.GetCostCenter(settings.CounterCostCenterStandardSellingProcess);
-            this.AddItemsForComboBox(this.ComboBoxCounterCostCenterStandardCharterProcess, (IList)this._dataCollection.CostCenters.Where<CostCenter>((Func<CostCenter, bool>)(c => c.Warehouse == null)).OrderBy<CostCenter, string>((Func<CostCenter, string>)(c => c.Number)).ToList<CostCenter>(), true);
-            this.ComboBoxCounterCostCenterStandardCharterProcess.SelectedItem = (object)this._dataCollection.GetCostCenter(settings.CounterCostCenterStandardCharterProcess);
-            this.AddItemsForComboBox(this.ComboBoxCounterCostCenterStandardPurchaseProcess, (IList)this._dataCollection.CostCenters.Where<CostCenter>((Func<CostCenter, bool>)(c => c.Warehouse == null)).OrderBy<CostCenter, string>((Func<CostCenter, string>)(c => c.Number)).ToList<CostCenter>(), true);
-            this.ComboBoxCounterCostCenterStandardPurchaseProcess.SelectedItem = (object)this._dataCollection.GetCostCenter(settings.CounterCostCenterStandardPurchaseProcess);
-            this.AddItemsForComboBox(this.ComboBoxCounterCostCenterStandardServiceProcess, (IList)this._dataCollection.CostCenters.Where<CostCenter>((Func<CostCenter, bool>)(c => c.Warehouse == null)).OrderBy<CostCenter, string>((Func<CostCenter, string>)(c => c.Number)).ToList<CostCenter>(), true);
-            this.ComboBoxCounterCostCenterStandardServiceProcess.SelectedItem = (object)this._dataCollection.GetCostCenter(settings.CounterCostCenterStandardServiceProcess);
-            this.AddItemsForComboBox(this.ComboBoxCounterCostCenterStandardInstallationProcess, (IList)this._dataCollection.CostCenters.Where<CostCenter>((Func<CostCenter, bool>)(c => c.Warehouse == null)).OrderBy<CostCenter, string>((Func<CostCenter, string>)(c => c.Number)).ToList<CostCenter>(), true);
-            this.ComboBoxCounterCostCenterStandardInstallationProcess.SelectedItem = (object)this._dataCollection.GetCostCenter(settings.CounterCostCenterStandardInstallationProcess);
-            this.AddItemsForComboBox(this.ComboBoxCounterCostCenterStandardManufacturingProcess, (IList)this._dataCollection.CostCenters.Where<CostCenter>((Func<CostCenter, bool>)(c => c.Warehouse == null)).OrderBy<CostCenter, string>((Func<CostCenter, string>)(c => c.Number)).ToList<CostCenter>(), true);
-            this.ComboBoxCounterCostCenterStandardManufacturingProcess.SelectedItem = (object)this._dataCollection.GetCostCenter(settings.CounterCostCenterStandardManufacturingProcess);
+            this.AddItemsForComboBox(this.ComboBoxCounterCostCenterStandardRentalProcess, this._dataCollection.CostCenters.Where<CostCenter>(c => c.Warehouse == null).OrderBy<CostCenter, string>(c => c.Number).ToList<CostCenter>(), true);
+            this.ComboBoxCounterCostCenterStandardRentalProcess.SelectedItem = this._dataCollection.GetCostCenter(settings.CounterCostCenterStandardRentalProcess);
+            this.AddItemsForComboBox(this.ComboBoxCounterCostCenterStandardSellingProcess, this._dataCollection.CostCenters.Where<CostCenter>(c => c.Warehouse == null).OrderBy<CostCenter, string>(c => c.Number).ToList<CostCenter>(), true);
+            this.ComboBoxCounterCostCenterStandardSellingProcess.SelectedItem = this._dataCollection.GetCostCenter(settings.CounterCostCenterStandardSellingProcess);
+            this.AddItemsForComboBox(this.ComboBoxCounterCostCenterStandardCharterProcess, this._dataCollection.CostCenters.Where<CostCenter>(c => c.Warehouse == null).OrderBy<CostCenter, string>(c => c.Number).ToList<CostCenter>(), true);
+            this.ComboBoxCounterCostCenterStandardCharterProcess.SelectedItem = this._dataCollection.GetCostCenter(settings.CounterCostCenterStandardCharterProcess);
+            this.AddItemsForComboBox(this.ComboBoxCounterCostCenterStandardPurchaseProcess, this._dataCollection.CostCenters.Where<CostCenter>(c => c.Warehouse == null).OrderBy<CostCenter, string>(c => c.Number).ToList<CostCenter>(), true);
+            this.ComboBoxCounterCostCenterStandardPurchaseProcess.SelectedItem = this._dataCollection.GetCostCenter(settings.CounterCostCenterStandardPurchaseProcess);
+            this.AddItemsForComboBox(this.ComboBoxCounterCostCenterStandardServiceProcess, this._dataCollection.CostCenters.Where<CostCenter>(c => c.Warehouse == null).OrderBy<CostCenter, string>(c => c.Number).ToList<CostCenter>(), true);
+            this.ComboBoxCounterCostCenterStandardServiceProcess.SelectedItem = this._dataCollection.GetCostCenter(settings.CounterCostCenterStandardServiceProcess);
+            this.AddItemsForComboBox(this.ComboBoxCounterCostCenterStandardInstallationProcess, this._dataCollection.CostCenters.Where<CostCenter>(c => c.Warehouse == null).OrderBy<CostCenter, string>(c => c.Number).ToList<CostCenter>(), true);
+            this.ComboBoxCounterCostCenterStandardInstallationProcess.SelectedItem = this._dataCollection.GetCostCenter(settings.CounterCostCenterStandardInstallationProcess);
+            this.AddItemsForComboBox(this.ComboBoxCounterCostCenterStandardManufacturingProcess, this._dataCollection.CostCenters.Where<CostCenter>(c => c.Warehouse == null).OrderBy<CostCenter, string>(c => c.Number).ToList<CostCenter>(), true);
+            this.ComboBoxCounterCostCenterStandardManufacturingProcess.SelectedItem = this._dataCollection.GetCostCenter(settings.CounterCostCenterStandardManufacturingProcess);
         }
 
         /// <summary>
@@ -86,8 +86,8 @@ namespace CyraRex.Handler
         /// </summary>
         private void RenderFormAccountStandards(Settings settings)
         {
-            this.AddItemsForComboBox(this.ComboBoxAccountStandardCollectivePayment, (IList)this._dataCollection.BankAccounts.OrderBy<BankAccount, string>((Func<BankAccount, string>)(c => c.Name)).ToList<BankAccount>(), true);
-            this.ComboBoxAccountStandardCollectivePayment.SelectedItem = (object)this._dataCollection.GetBankAccount(settings.AccountStandardCollectivePayment);
+            this.AddItemsForComboBox(this.ComboBoxAccountStandardCollectivePayment, this._dataCollection.BankAccounts.OrderBy<BankAccount, string>(c => c.Name).ToList<BankAccount>(), true);
+            this.ComboBoxAccountStandardCollectivePayment.SelectedItem = this._dataCollection.GetBankAccount(settings.AccountStandardCollectivePayment);
         }
 
         /// <summary>
@@ -108,7 +108,7 @@ namespace CyraRex.Handler
             // Clearing first lets the form be rendered again without the entries piling up twice.
             comboBox.Items.Clear();
             if (insertEmptyEntry)
-                comboBox.Items.Add((object)string.Empty);
+                comboBox.Items.Add(string.Empty);
             // Items are added in the order given, so the caller's sorting is the display order,
             // after the optional empty entry.
             for (int index = 0; index < items.Count; ++index)
@@ -190,10 +190,10 @@ namespace CyraRex.Handler
             SettingsReminderSettingName settingName = SettingsReminderSettingName.ArticleUsedAsPosition;
             // Stays null when no stored entry exists for this setting name. The check below covers
             // that case.
-            SettingsReminderSettings settingsReminderSettings = this._dataCollection.SettingsReminderSettings.FirstOrDefault<SettingsReminderSettings>((Func<SettingsReminderSettings, bool>)(s => s.SettingName == settingName));
+            SettingsReminderSettings settingsReminderSettings = this._dataCollection.SettingsReminderSettings.FirstOrDefault<SettingsReminderSettings>(s => s.SettingName == settingName);
             this.SettingsReminderArticleUsedAsPosition.Initialize(this._dataCollection, settingName);
             // The picker only offers stockless articles.
-            this.ArticleSelectionArticleUsedAsPosition.Initialize((System.Windows.Window)this, this._dataCollection, (List<ArticleVariation>)null, new List<ArticleType>()
+            this.ArticleSelectionArticleUsedAsPosition.Initialize(this, this._dataCollection, null, new List<ArticleType>()
       {
         ArticleType.Stockless
       });
