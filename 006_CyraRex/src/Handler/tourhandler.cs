@@ -139,13 +139,13 @@ namespace CyraRex.Handler
       // Each command is bound to the window, recorded under its own name and attached to its
       // button. Running this twice would throw, because the dictionary rejects a key that is
       // already present.
-      var cmdSave = new CommandBinding(CommandUp, CommandUpExecuted, CanChangeOrderUp);
-      this.CommandBindings.Add(cmdSave);
+      var cmdUp = new CommandBinding(CommandUp, CommandUpExecuted, CanChangeOrderUp);
+      this.CommandBindings.Add(cmdUp);
       _commandCollection.Add("CommandUp", CommandUp);
       this.ButtonUp.Command = CommandUp;
 
-      var cmdNext = new CommandBinding(CommandDown, CommandDownExecuted, CanChangeOrderDown);
-      this.CommandBindings.Add(cmdNext);
+      var cmdDown = new CommandBinding(CommandDown, CommandDownExecuted, CanChangeOrderDown);
+      this.CommandBindings.Add(cmdDown);
       _commandCollection.Add("CommandDown", CommandDown);
       this.ButtonDown.Command = CommandDown;
 
@@ -159,8 +159,8 @@ namespace CyraRex.Handler
       _commandCollection.Add("CommandDelete", CommandDelete);
       this.ButtonDelete.Command = CommandDelete;
 
-      var cmdSave2 = new CommandBinding(CommandSave, CommandSaveExecuted);
-      this.CommandBindings.Add(cmdSave2);
+      var cmdSave = new CommandBinding(CommandSave, CommandSaveExecuted);
+      this.CommandBindings.Add(cmdSave);
       _commandCollection.Add("CommandSave", CommandSave);
       this.ButtonSave.Command = CommandSave;
 
@@ -169,8 +169,8 @@ namespace CyraRex.Handler
       _commandCollection.Add("CommandCancel", CommandCancel);
       this.ButtonCancel.Command = CommandCancel;
 
-      var cmdUpdate = new CommandBinding(CommandApply, CommandApplyExecuted);
-      this.CommandBindings.Add(cmdUpdate);
+      var cmdApply = new CommandBinding(CommandApply, CommandApplyExecuted);
+      this.CommandBindings.Add(cmdApply);
       _commandCollection.Add("CommandApply", CommandApply);
       this.ButtonApply.Command = CommandApply;
 
