@@ -780,8 +780,8 @@ namespace CyraRex.Handler
             // Erzeugen des TableAccess's für die Logdatenbank
             this._syncLogDao = new SynchronizingLogDataAccessObject(this._dataCollection);
 
-            CommandBinding commandBindingCommandGoTo = new CommandBinding(this.CommandClearLock, this.CommandClearLock_Executed, this.CanClearLock);
-            CommandBindings.Add(commandBindingCommandGoTo);
+            CommandBinding commandBindingClearLock = new CommandBinding(this.CommandClearLock, this.CommandClearLock_Executed, this.CanClearLock);
+            CommandBindings.Add(commandBindingClearLock);
             this.ButtonClearLock.Command = this.CommandClearLock;
             this.ButtonClearLock.Text = this._dataCollection.Configuration.TranslationCollection.GetTranslation("ButtonClearLock");
         }
