@@ -219,9 +219,9 @@ namespace CyraRex.Handler
         {
             _commandCollection = new Dictionary<string, RoutedCommand>();
 
-            CommandBinding comNew = new CommandBinding(CommandSave, ButtonSave_Click, CanSave);
+            CommandBinding comSave = new CommandBinding(CommandSave, ButtonSave_Click, CanSave);
             SaveButton.Command = CommandSave;
-            this.CommandBindings.Add(comNew);
+            this.CommandBindings.Add(comSave);
 
             CommandBinding comCancel = new CommandBinding(CommandCancel, ButtonCancel_Click);
             CancelButton.Command = CommandCancel;
