@@ -67,9 +67,9 @@ namespace CyraRex.Handler {
             this._commandCollection = new Dictionary<string, RoutedCommand>();
 
             // Handle Edit Command
-            CommandBinding commandSave = new CommandBinding(this.CommandEdit, this.ButtonEdit_Click);
+            CommandBinding commandEdit = new CommandBinding(this.CommandEdit, this.ButtonEdit_Click);
             this.EditButton.Command = this.CommandEdit;
-            this.CommandBindings.Add(commandSave);
+            this.CommandBindings.Add(commandEdit);
 
             // Handle Choose Command
             CommandBinding commandChoose = new CommandBinding(this.CommandChoose, this.ButtonChoose_Click);
