@@ -67,8 +67,8 @@ namespace CyraRex.Handler
 
         public void HandleCommandBindings()
         {
-            CommandBinding businessButtonBinding = new CommandBinding(CommandSave, SaveButton_Click);
-            CommandBindings.Add(businessButtonBinding);
+            CommandBinding saveButtonBinding = new CommandBinding(CommandSave, SaveButton_Click);
+            CommandBindings.Add(saveButtonBinding);
             SaveButton.Command = CommandSave;
 
             CommandBinding cancelButtonBinding = new CommandBinding(CommandCancel, CancelButton_Click);
