@@ -482,25 +482,25 @@ namespace CyraRex.Handler
 			return returnValue;
 		}
 
-		private bool SavePositions(Process _process)
+		private bool SavePositions(Process process)
 		{
-			return ProcessHandlerPositionsTabUserControl.SavePositions(_process);
+			return ProcessHandlerPositionsTabUserControl.SavePositions(process);
 		}
 
-		private bool SavePositionCalculation(Process _process)
+		private bool SavePositionCalculation(Process process)
 		{
-			return PositionCalculationUserControl.Save(_process);
+			return PositionCalculationUserControl.Save(process);
 		}
 
 		/// <summary>
 		/// If the event tab fails to save, it is brought to the front so the user sees what stopped
 		/// the save.
 		/// </summary>
-		private bool SaveEvent(Process _process)
+		private bool SaveEvent(Process process)
 		{
 
 
-			var result = ProcessHandlerEventTabUserControl.SaveEvent(_process, _processType);
+			var result = ProcessHandlerEventTabUserControl.SaveEvent(process, _processType);
 			if (!result)
 			{
 				TabControl.SelectedItem = TabItemEvent;
@@ -508,14 +508,14 @@ namespace CyraRex.Handler
 			return result;
 		}
 
-		private bool SaveTimeTable(Process _process)
+		private bool SaveTimeTable(Process process)
 		{
-			return ProcessHandlerTimeTableTabUserControl.Save(_process);
+			return ProcessHandlerTimeTableTabUserControl.Save(process);
 		}
 
-		private bool SaveProcess(Process _process)
+		private bool SaveProcess(Process process)
 		{
-			return ProcessHandlerGeneralTabUserControl.SaveProcess(_process);			
+			return ProcessHandlerGeneralTabUserControl.SaveProcess(process);			
 		}
 
 		/// <summary>
