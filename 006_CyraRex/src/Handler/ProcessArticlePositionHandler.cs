@@ -41,8 +41,7 @@ namespace CyraRex.Handler
 			// an empty list, or one where every entry equals 2, collapses the border.
 			if ((from r in restrictions.Where(delegate(InterfaceRestriction r)
 			{
-				InterfaceRestriction interfaceRestriction = r;
-				return ((interfaceRestriction != null) ? new int?(interfaceRestriction.NumericValue) : null) != 2;
+				return ((r != null) ? new int?(r.NumericValue) : null) != 2;
 			})
 			select r).Any<InterfaceRestriction>())
 			{
