@@ -1104,8 +1104,7 @@ namespace CyraRex.Handler
         /// <returns>true, falls die Eingabefelder im Tab "Documents" gültig sind, andernfalls false</returns>
         private bool TabDocumentsIsValid(ref string errorMessage)
         {
-            bool saveSuccessfull = DocumentUserControl.IsValid(ref errorMessage);
-            return saveSuccessfull;
+            return DocumentUserControl.IsValid(ref errorMessage);
         }
 
         /// <summary>
