@@ -39,8 +39,8 @@ namespace CyraRex.Handler {
             // Only event days make up the performance period. With no working days, the text stays
             // as it was.
             if (_workingDays != null && _workingDays.Count > 0) {
-                var evetingDays = _workingDays.Where(wd => wd.IsEventDay).ToList();
-                PerformancePeriodTextBox.Text = WorkingDay.GetWorkingDaysTimeSpanString(evetingDays, false);
+                var eventDays = _workingDays.Where(wd => wd.IsEventDay).ToList();
+                PerformancePeriodTextBox.Text = WorkingDay.GetWorkingDaysTimeSpanString(eventDays, false);
             }
         }
 
