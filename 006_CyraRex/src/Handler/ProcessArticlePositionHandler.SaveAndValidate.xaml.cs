@@ -622,7 +622,7 @@ namespace CyraRex.Handler
         /// </summary>
         private void DeleteSerialsFromPosition(List<Serial> serials)
         {
-            var useInUse = false;
+            var serialInUse = false;
             foreach (var serial in serials)
             {
                 if (serial !=null && SerialDeliveryController.CanRemoveSerial(_dataCollection.Client, serial, _process))
@@ -633,7 +633,7 @@ namespace CyraRex.Handler
                 }
                 else 
                 {
-                    useInUse = true;
+                    serialInUse = true;
                 }
 
                 
@@ -642,7 +642,7 @@ namespace CyraRex.Handler
             // The precalculated serial text is rebuilt so it matches the remaining serials.
             _position.SerialsPrecalculated = Serial.GetSerialsString(_position.Serials);
 
-            if (useInUse)
+            if (serialInUse)
             {
                 PopupControls.InformationDialogue(this, _dataCollection.Configuration, _dataCollection.Configuration.TranslationCollection.GetTranslation( "ValidationErrorSerialInUse"), _dataCollection.Configuration.TranslationCollection.GetTranslation( "Error"));
             }
