@@ -326,7 +326,7 @@ namespace CyraRex.Handler
         private void InitializeTabGeneral()
         {
             this.ArticleHandlerDefinitionUserControl.Initialize(this, this._dataCollection, this._type);
-            this.ArticleHandlerDefinitionUserControl.ArticleVariationComboBox.IsEnabled = false;//bestehende Artikel sollen nicht bearbeitet werden können #23331
+            this.ArticleHandlerDefinitionUserControl.ArticleVariationComboBox.IsEnabled = false;//bestehende Artikel sollen nicht bearbeitet werden können
             this.ArticleHandlerIdentificationUserControl.Initialize(this, this._dataCollection, this._type, EditMode.Edit);
             this.ArticleHandlerWarehouseStoragePlaceUserControl.Initialize(this, this._dataCollection, this._type, true);
             this.ArticleHandlerMileageUserControl.Initialize(this, this._dataCollection, this._type, true);

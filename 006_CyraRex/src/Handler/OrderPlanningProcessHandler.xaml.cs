@@ -1197,7 +1197,6 @@ namespace CyraRex.Handler
                 NoticeUserControl.ExportedMode();
                 NoticeUserControlPerson.ExportedMode();
 
-                //#344
                 //Exports have to be edited to have an UP_ID for returns on processing
                 if (_process.ProcessVariation != ProcessVariation.ReceiptNote)
                 {

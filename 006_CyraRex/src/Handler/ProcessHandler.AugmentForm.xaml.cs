@@ -502,7 +502,6 @@ namespace CyraRex.Handler
                 // not incoming invoices.
                 if (_process.ProcessVariation == ProcessVariation.IncomingInvoice)
                 {
-                    // fix implicit on #55665 
                     ProcessHandlerPositionsTabUserControl.EnableArticlePositionButtons(true);
                     _enableArticleVisibilityCheckboxes = true;
 

@@ -38,7 +38,7 @@ namespace IxriNo.DataWarehouse.Controller
 			if (columns.Count(c => c.TemplateName == "DataGridTemplateColumnPositionStatusSourceWarehouse"
 								&& c.TranslationCode == "GridStatusSourceWarehouseHeadline") > 1)
 			{
-				//Remove Columns in case of Multiple occurences. Situation was described in IxriNo#8562
+				//Remove Columns in case of Multiple occurences.
 				columns.RemoveAll(c => c.TemplateName == "DataGridTemplateColumnPositionStatusSourceWarehouse"
 								&& c.TranslationCode == "GridStatusSourceWarehouseHeadline");
 			}

@@ -716,7 +716,6 @@ namespace IxriNo.DataWarehouse.Models.Storable
 
         public static Decimal CalculateSubtotalDiscounted(Decimal subtotal, Decimal discount, Decimal discount2, bool isCharged, bool isOptional, BillingType billingType)
         {
-            //Bugfix#2395
             decimal subtotalDiscounted = new decimal();
 
             // A position that is not charged, or that is optional, contributes 0, whatever its
