@@ -15,10 +15,8 @@ using CyraRex.Models;
 namespace CyraRex.Handler
 {
 	using ContextMenu = System.Windows.Controls.ContextMenu;
-	// Token: 0x02000064 RID: 100
 	public partial class ProcessArticlePositionHandler : Window, INotificationWindow, IResizableWindow
 	{
-		// Token: 0x0600032D RID: 813 RVA: 0x000162CC File Offset: 0x000144CC
 		private object MultiVisibilityConvert(object[] values, Type targetType, object paramaeter)
 		{
 			// Multi-value visibility: the result is Visible as soon as any one input is Visible,
@@ -33,7 +31,6 @@ namespace CyraRex.Handler
 			return Visibility.Collapsed;
 		}
 
-		// Token: 0x0600032E RID: 814 RVA: 0x00016360 File Offset: 0x00014560
 		private Visibility CheckBorderContentRestrictions(List<InterfaceRestriction> restrictions)
 		{
 			// The border shows when at least one restriction has a NumericValue other than 2. A
@@ -50,7 +47,6 @@ namespace CyraRex.Handler
 			return Visibility.Collapsed;
 		}
 
-		// Token: 0x0600032F RID: 815 RVA: 0x000163E8 File Offset: 0x000145E8
 		private void ComboBoxLanguage_SelectionChanged(object sender, SelectionChangedEventArgs e)
 		{
 			try
@@ -87,7 +83,6 @@ namespace CyraRex.Handler
 			}
 		}
 
-		// Token: 0x06000330 RID: 816 RVA: 0x000164C0 File Offset: 0x000146C0
 		public void SetFullEditStatus(bool fullEdit)
 		{
 			// Full edit controls only the source article and the amount. The amount box is also
