@@ -457,12 +457,12 @@ namespace IxriNo.Visuals.Resources
         {
             try
             {
-                var test = e.MouseDevice.DirectlyOver;
+                var element = e.MouseDevice.DirectlyOver;
                 // Only a double-click that lands inside a DataGridRow opens the editor. Clicks on
                 // headers or empty space are ignored.
-                if ((test != null) && (test is FrameworkElement))
+                if ((element != null) && (element is FrameworkElement))
                 {
-                    if (((FrameworkElement)test).FindAncestor<DataGridRow>() != null)
+                    if (((FrameworkElement)element).FindAncestor<DataGridRow>() != null)
                     {
                         CommandEdit.Execute(null, null);
                     }
