@@ -589,9 +589,9 @@ namespace CyraRex.Login
 
         private void UpdateUIAuthentication()
         {
-            // NumericValue 1 is the domain entry, the same value ReadAuthenticationFile maps to
-            // Domain. Domain login always fills in the current Windows account name.
-            if (ComboBoxAuthentication.SelectedItem != null && ((Authentication)ComboBoxAuthentication.SelectedItem).NumericValue == 1)
+            // AuthenticationDomain is the domain entry, the same value ReadAuthenticationFile
+            // maps to Domain. Domain login always fills in the current Windows account name.
+            if (ComboBoxAuthentication.SelectedItem != null && ((Authentication)ComboBoxAuthentication.SelectedItem).NumericValue == Authentication.AuthenticationDomain)
             {
                 this.TextBoxUserName.Text = WindowsIdentity.GetCurrent().Name;
             }
