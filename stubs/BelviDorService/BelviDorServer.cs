@@ -81,7 +81,7 @@ public sealed class BelviDorServer : IAsyncDisposable
 
         // The persons this database offers its partners: every person it holds.
         app.MapGet("/person/jaasotherspersons", (HttpContext ctx) =>
-            Authorized(ctx, out _) ? Results.Json(new JsonArray(Store("person").Values.Select(i => (JsonNode)i.DeepClone()).ToArray())) : Results.Unauthorized());
+            Authorized(ctx, out _) ? Results.Json(new JsonArray(Store("person").Values.Select(i => i.DeepClone()).ToArray())) : Results.Unauthorized());
         app.MapGet("/{resource}/{hashcode}", (HttpContext ctx, string resource, string hashcode) =>
         {
             if (!Authorized(ctx, out _)) return Results.Unauthorized();
@@ -164,8 +164,7 @@ public sealed class BelviDorServer : IAsyncDisposable
         IEnumerable<JsonObject> items = Store(resource).Values.ToList();
         foreach (var filter in filters?.OfType<JsonObject>() ?? Enumerable.Empty<JsonObject>())
         {
-            var f = filter;
-            items = items.Where(i => Matches(i, f)).ToList();
+            items = items.Where(i => Matches(i, filter)).ToList();
         }
         var query = ctx.Request.Query;
         var orderBy = query["orderBy"].ToString();

@@ -326,7 +326,7 @@ namespace CyraRex.Handler
         private void InitializeTabGeneral()
         {
             this.ArticleHandlerDefinitionUserControl.Initialize(this, this._dataCollection, this._type);
-            this.ArticleHandlerDefinitionUserControl.ArticleVariationComboBox.IsEnabled = false;//bestehende Artikel sollen nicht bearbeitet werden können #23331
+            this.ArticleHandlerDefinitionUserControl.ArticleVariationComboBox.IsEnabled = false;//bestehende Artikel sollen nicht bearbeitet werden können
             this.ArticleHandlerIdentificationUserControl.Initialize(this, this._dataCollection, this._type, EditMode.Edit);
             this.ArticleHandlerWarehouseStoragePlaceUserControl.Initialize(this, this._dataCollection, this._type, true);
             this.ArticleHandlerMileageUserControl.Initialize(this, this._dataCollection, this._type, true);
@@ -780,8 +780,8 @@ namespace CyraRex.Handler
             // Erzeugen des TableAccess's für die Logdatenbank
             this._syncLogDao = new SynchronizingLogDataAccessObject(this._dataCollection);
 
-            CommandBinding commandBindingCommandGoTo = new CommandBinding(this.CommandClearLock, this.CommandClearLock_Executed, this.CanClearLock);
-            CommandBindings.Add(commandBindingCommandGoTo);
+            CommandBinding commandBindingClearLock = new CommandBinding(this.CommandClearLock, this.CommandClearLock_Executed, this.CanClearLock);
+            CommandBindings.Add(commandBindingClearLock);
             this.ButtonClearLock.Command = this.CommandClearLock;
             this.ButtonClearLock.Text = this._dataCollection.Configuration.TranslationCollection.GetTranslation("ButtonClearLock");
         }

@@ -106,12 +106,12 @@ namespace IxriNo.Visuals.Resources
             {
                 Owner = this._owner
             };
-            var upack = (Models.Storable.ProjectFeeScale)DataGrid.SelectedItem;
+            var projectFeeScale = (Models.Storable.ProjectFeeScale)DataGrid.SelectedItem;
             // The selected item is loaded in full before the form is filled, because rows in the
             // list may hold only partial data.
-            _dataCollection.GenericStorableController.Load(upack);
+            _dataCollection.GenericStorableController.Load(projectFeeScale);
 
-            window.AugmentForm(upack);
+            window.AugmentForm(projectFeeScale);
             window.ShowDialog();
             ReRenderDataGrid();
         }
@@ -130,7 +130,7 @@ namespace IxriNo.Visuals.Resources
             // Name matching uses string.Contains, which is case-sensitive; an empty search box
             // shows every entry.
             if (!string.IsNullOrEmpty(filterText))
-                DataGrid.ItemsSource = _dataCollection.ProjectFeeScales.Where(tpt => ((Models.Storable.ProjectFeeScale)tpt).Name.Contains(filterText));
+                DataGrid.ItemsSource = _dataCollection.ProjectFeeScales.Where(tpt => tpt.Name.Contains(filterText));
             else
                 DataGrid.ItemsSource = _dataCollection.ProjectFeeScales;
 

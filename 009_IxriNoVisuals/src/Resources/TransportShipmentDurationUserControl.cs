@@ -103,11 +103,11 @@ namespace IxriNo.Visuals.Resources
             {
                 Owner = this._owner
             };
-            var upack = (Models.Storable.TransportShipmentDuration)DataGrid.SelectedItem;
+            var transportShipmentDuration = (Models.Storable.TransportShipmentDuration)DataGrid.SelectedItem;
             // The entry is loaded in full before it is passed to the edit form.
-            _dataCollection.GenericStorableController.Load(upack);
+            _dataCollection.GenericStorableController.Load(transportShipmentDuration);
 
-            window.AugmentForm(upack);
+            window.AugmentForm(transportShipmentDuration);
             window.ShowDialog();
             ReRenderDataGrid();
         }
@@ -126,7 +126,7 @@ namespace IxriNo.Visuals.Resources
             // The filter is a case-sensitive substring match on Name; an empty search text shows
             // the whole list.
             if (!string.IsNullOrEmpty(filterText))
-                DataGrid.ItemsSource = _dataCollection.TransportShipmentDurations.Where(tpt => ((Models.Storable.TransportShipmentDuration)tpt).Name.Contains(filterText));
+                DataGrid.ItemsSource = _dataCollection.TransportShipmentDurations.Where(tpt => tpt.Name.Contains(filterText));
             else
                 DataGrid.ItemsSource = _dataCollection.TransportShipmentDurations;
 

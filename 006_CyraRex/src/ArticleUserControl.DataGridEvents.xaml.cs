@@ -80,9 +80,7 @@ namespace CyraRex
                         // The Cast assumes every selected row is an ArticleSummary, so a mixed
                         // selection would throw here and be logged by the catch below. Example:
                         // two summaries with amounts 3 and 4.5 show a total of 7.5.
-                        var totalSummaResult =   DataGridArticle.SelectedItems.Cast<ArticleSummary>().ToList().Sum(s=>s.Amount);
-
-                        SetSelectedTextes(totalSummaResult);
+                        SetSelectedTextes(DataGridArticle.SelectedItems.Cast<ArticleSummary>().ToList().Sum(s=>s.Amount));
                     }
 
                     else
@@ -126,11 +124,11 @@ namespace CyraRex
         {
             try
             {
-                var framwork = e.MouseDevice.DirectlyOver;
+                var element = e.MouseDevice.DirectlyOver;
 
                 // Only a double-click that lands inside a list row opens the editor; clicks on
                 // headers, scrollbars or empty space are ignored.
-                if (framwork != default(IInputElement) && (framwork is FrameworkElement) && (framwork as FrameworkElement).FindAncestor<ListViewItem>() != default(ListViewItem))
+                if (element != default(IInputElement) && (element is FrameworkElement) && (element as FrameworkElement).FindAncestor<ListViewItem>() != default(ListViewItem))
                 {
                     CommandEdit.Execute(null, null);
                 }
