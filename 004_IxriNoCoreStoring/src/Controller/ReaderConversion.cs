@@ -106,7 +106,7 @@ namespace IxriNo.Core.Storing.Controller {
         public static decimal? ToNullableDecimal(IDataReader reader, string key) {
             try {
                 int i = GetCachedOrdinal(reader, key);
-                return reader.IsDBNull(i) ? (decimal?)null : reader.GetDecimal(i);
+                return reader.IsDBNull(i) ? null : reader.GetDecimal(i);
             } catch (Exception e) {
                 OnConversionError?.Invoke(new ConversionErrorEventArgs("Error converting to decimal. Key = " + key, e));
 
@@ -141,7 +141,7 @@ namespace IxriNo.Core.Storing.Controller {
         public static int? ToNullableInt32(IDataReader reader, string key) {
             try {
                 int i = GetCachedOrdinal(reader, key);
-                return reader.IsDBNull(i) ? (int?)null : reader.GetInt32(i);
+                return reader.IsDBNull(i) ? null : reader.GetInt32(i);
             } catch (Exception e) {
                 OnConversionError?.Invoke(new ConversionErrorEventArgs("Error converting to nullable int32. Key = " + key, e));
 
@@ -179,7 +179,7 @@ namespace IxriNo.Core.Storing.Controller {
             try {
                 int i = GetCachedOrdinal(reader, key);
 
-                return reader.IsDBNull(i) ? (bool?)null : reader.GetBoolean(i);
+                return reader.IsDBNull(i) ? null : reader.GetBoolean(i);
             } catch (Exception e) {
                 OnConversionError?.Invoke(new ConversionErrorEventArgs("Error converting to bool. Key = " + key, e));
 
