@@ -598,7 +598,7 @@ namespace IxriNo.Core.Storing
         {
             // Marks the object as loading before any setter runs, so property logic can use
             // IsLoading to tell a load from a user change.
-            LoadingObjects.TryAdd(objectToFill.GetHashCode(), (byte)0);
+            LoadingObjects.TryAdd(objectToFill.GetHashCode(), 0);
 
             // Only Direct properties are read here. References and collections are collected
             // separately and resolved after the reader is closed.
