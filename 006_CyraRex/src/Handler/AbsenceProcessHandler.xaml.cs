@@ -309,10 +309,10 @@ namespace CyraRex.Handler
 
             // Client
             this.ComboBoxClients.ItemsSource = ClientController.GetClientsByPersonUser(dataCollection.CurrentUser).OrderBy(c => c.Company).ToList();
-            // The indexer result is cast directly. The default client is chosen only if the
-            // current user's client list contains it, otherwise the first client is chosen. With
-            // no clients nothing is selected and FormIsValid rejects the form.
-            Client configurationDefaultClient = (Client)dataCollection.Clients[dataCollection.Configuration.DefaultClientHashcode];
+            // The default client is chosen only if the current user's client list contains it,
+            // otherwise the first client is chosen. With no clients nothing is selected and
+            // FormIsValid rejects the form.
+            Client configurationDefaultClient = dataCollection.Clients[dataCollection.Configuration.DefaultClientHashcode];
             if (configurationDefaultClient != null && ComboBoxClients.Items.Contains(configurationDefaultClient))
                 ComboBoxClients.SelectedItem = configurationDefaultClient;
             else if (ComboBoxClients.Items.Count > 0)
