@@ -576,7 +576,7 @@ namespace CyraRex.Handler
                     ComboBoxCounterCostCenter.SelectedItem = preValue;
                     // The resources tab is assumed to be open; if GetLayoutDocument returns null
                     // this throws and is logged, but the combo boxes are already updated.
-                    RessourcesUserControl resUserControl = (RessourcesUserControl)((LayoutDocument)TabManager.GetInstantiatedTabManager().GetLayoutDocument(TabManagerTabs.Ressources, false)).Content;
+                    RessourcesUserControl resUserControl = (RessourcesUserControl)TabManager.GetInstantiatedTabManager().GetLayoutDocument(TabManagerTabs.Ressources, false).Content;
                     resUserControl.RefreshDataGridAll();
                 }
             }
@@ -605,7 +605,7 @@ namespace CyraRex.Handler
                     var preValue = ComboBoxCostCenter.SelectedItem;
                     AddItemsForComboBox(ComboBoxCostCenter, _dataCollection.CostCenters.OrderBy(c => { return c.Number; }).ToList(), true);
                     ComboBoxCostCenter.SelectedItem = preValue;
-                    RessourcesUserControl resUserControl = (RessourcesUserControl)((LayoutDocument)TabManager.GetInstantiatedTabManager().GetLayoutDocument(TabManagerTabs.Ressources, false)).Content;
+                    RessourcesUserControl resUserControl = (RessourcesUserControl)TabManager.GetInstantiatedTabManager().GetLayoutDocument(TabManagerTabs.Ressources, false).Content;
                     resUserControl.RefreshDataGridAll();
                 }
             }
