@@ -248,13 +248,13 @@ namespace CyraRex.Handler
             InitializeTabDirectoryDocuments(sharepointController);
             InitializeTabImages();
             InitializeTabProcesses();
-            ArticleSummaryEmploymentUserControl.Initialize(this, _dataCollection, tabManager: (ITabManager)TabManager.GetInstantiatedTabManager(), revisionBaseName: "", revision: 0);
+            ArticleSummaryEmploymentUserControl.Initialize(this, _dataCollection, tabManager: TabManager.GetInstantiatedTabManager(), revisionBaseName: "", revision: 0);
             ArticleHandlerStatisticUserControl.Initialize(_dataCollection, this);
             ArticlePropertyValueUserControl.Initialize(_dataCollection, this);
             ArticleHandlerPositionPresetUserControl.Initialize(this, _dataCollection, _type, false);
             ExaminationDatesUserControl.Initialize(_dataCollection, this);
             WebShopUserControl.Initialize(this, _dataCollection);
-            SummaryAvailabilitiesUserControl.Initialize(_dataCollection, this, ArticleChooseManager.Instance, (ITabManager)TabManager.GetInstantiatedTabManager());
+            SummaryAvailabilitiesUserControl.Initialize(_dataCollection, this, ArticleChooseManager.Instance, TabManager.GetInstantiatedTabManager());
             // At this point CurrentStorable is null for a new article. AugmentForm sets the filter
             // again once _summary exists.
             SummaryAvailabilitiesUserControl.SetArticleSummaryFilter(CurrentStorable);
