@@ -306,7 +306,7 @@ namespace CyraRex.Handler
             AugmentFormDeviceChecks(article);
 
             //Generic Property Values Tab
-            ArticlePropertyValueUserControl.AugmentForm(article, OwnerType.ArticleInstance, ((TranslatableEnum)ArticleType.Transport).NumericValue, ArticleInstanceSummaryManagementType.Instance, article.Summary.ManagementType);
+            ArticlePropertyValueUserControl.AugmentForm(article, OwnerType.ArticleInstance, ArticleType.Transport.NumericValue, ArticleInstanceSummaryManagementType.Instance, article.Summary.ManagementType);
 
             //Verlaufstab
             ArticleHandlerStatisticUserControl.PrepareData(article);
