@@ -373,31 +373,31 @@ namespace CyraRex.Handler
         {
             CommandBinding _cmdSelectPerson = new CommandBinding(CommandSelectPerson, CommandSelectPerson_Executed);
             this.CommandBindings.Add(_cmdSelectPerson);
-            ButtonSelectPerson.Command = CommandSelectPerson as ICommand;
+            ButtonSelectPerson.Command = CommandSelectPerson;
 
             CommandBinding _cmdEditPerson = new CommandBinding(CommandEditPerson, CommandEditPerson_Executed, CanEditPerson);
             this.CommandBindings.Add(_cmdEditPerson);
-            ImageEditCustomer.Command = CommandEditPerson as ICommand;
+            ImageEditCustomer.Command = CommandEditPerson;
 
             CommandBinding _cmdEditPersonWhereIs = new CommandBinding(CommandEditWhereIsPerson, CommandEditPersonWhereCurrentlySelectedArticleIs_Executed);
             CommandBindings.Add(_cmdEditPersonWhereIs);
-            ImageEditWhereIsCustomer.Command = CommandEditWhereIsPerson as ICommand;
+            ImageEditWhereIsCustomer.Command = CommandEditWhereIsPerson;
 
             CommandBinding _cmdSelectProcess = new CommandBinding(CommandSelectProcess, CommandSelectProcess_Executed);
             this.CommandBindings.Add(_cmdSelectProcess);
-            ButtonSelectProcess.Command = CommandSelectProcess as ICommand;
+            ButtonSelectProcess.Command = CommandSelectProcess;
 
             CommandBinding _cmdSelectArticle = new CommandBinding(CommandSelectArticle, CommandSelectArticle_Executed);
             this.CommandBindings.Add(_cmdSelectArticle);
-            ButtonSelectArticle.Command = CommandSelectArticle as ICommand;
+            ButtonSelectArticle.Command = CommandSelectArticle;
 
             CommandBinding _cmdSave = new CommandBinding(CommandSave, CommandSave_Executed);
             this.CommandBindings.Add(_cmdSave);
-            ButtonSave.Command = CommandSave as ICommand;
+            ButtonSave.Command = CommandSave;
 
             CommandBinding _cmdCancel = new CommandBinding(CommandCancel, CommandCancel_Executed);
             this.CommandBindings.Add(_cmdCancel);
-            ButtonCancel.Command = CommandCancel as ICommand;
+            ButtonCancel.Command = CommandCancel;
 
             // Ctrl+S and Ctrl+Enter both save, and Escape cancels.
             Auxiliaries.AddKeyGesture(this, Key.S, ModifierKeys.Control, CommandSave);
