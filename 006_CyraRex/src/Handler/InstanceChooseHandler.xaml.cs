@@ -316,7 +316,7 @@ namespace CyraRex.Handler
             {
                 // Dropped amounts must be set before the grid refresh, because automatic
                 // assignment and the progress subtract them.
-                pos.DroppedAmount = (decimal)PositionController.GetDroppedQuantitiy(currentProcess.Positions, pos);
+                pos.DroppedAmount = PositionController.GetDroppedQuantitiy(currentProcess.Positions, pos);
             }
 
             RefreshDataGridPositions();
