@@ -199,7 +199,7 @@ namespace CyraRex.Handler
             }
             else
             {
-                wsps = filterWarehouse is null ? _dataCollection.WarehouseStoragePlaces : (IEnumerable<WarehouseStoragePlace>)_dataCollection.WarehouseStoragePlaces.Where(wps => wps.Warehouse == filterWarehouse);
+                wsps = filterWarehouse is null ? _dataCollection.WarehouseStoragePlaces : _dataCollection.WarehouseStoragePlaces.Where(wps => wps.Warehouse == filterWarehouse);
             }
             
             foreach (ArticleSummary summary in inventoryArticleSummaries.Where(s => s.ManagementType == ArticleManagementType.MassArticle))
@@ -307,7 +307,7 @@ namespace CyraRex.Handler
                         if (e.PropertyName == nameof(InventoryArticle.IsDetected) || e.PropertyName == nameof(InventoryArticle.DetectedQuantity))
                         {
 
-                            WarehouseStoragePlace wsp = (WarehouseStoragePlace)ComboBoxWarehouseStoragePlace.SelectedItem;
+                            WarehouseStoragePlace wsp = ComboBoxWarehouseStoragePlace.SelectedItem;
                             // A detected instance moves to the selected storage place. The
                             // previous place is kept as the old place only when it differs, so
                             // detecting the same row twice does not overwrite the first recorded
@@ -978,7 +978,7 @@ namespace CyraRex.Handler
             // FilterDataGridAndChooseRow selects and scrolls to it.
             ResetFilterGuiLocked();
 
-            WarehouseStoragePlace wsp = (WarehouseStoragePlace)ComboBoxWarehouseStoragePlace.SelectedItem;
+            WarehouseStoragePlace wsp = ComboBoxWarehouseStoragePlace.SelectedItem;
 
             // With InventoryDisableInstanceSummarySearch set, only serial numbers and scan codes
             // match. Barcode and article number identify a summary rather than one instance, so
