@@ -980,7 +980,7 @@ namespace CyraRex.Handler
                 ComboBoxPhone.Items.Add(new ComboBoxItem()
                 {
                     Content = _dataCollection.Configuration.TranslationCollection.GetTranslation("FormTel") + " " + person.Tel,
-                    Tag = (int)1,
+                    Tag = 1,
                 });
             }
 
@@ -989,7 +989,7 @@ namespace CyraRex.Handler
                 ComboBoxPhone.Items.Add(new ComboBoxItem()
                 {
                     Content = _dataCollection.Configuration.TranslationCollection.GetTranslation("FormTel2") + " " + person.Tel2,
-                    Tag = (int)2,
+                    Tag = 2,
                 });
             }
 
@@ -998,7 +998,7 @@ namespace CyraRex.Handler
                 ComboBoxPhone.Items.Add(new ComboBoxItem()
                 {
                     Content = _dataCollection.Configuration.TranslationCollection.GetTranslation("FormMobile") + " " + person.Mobile,
-                    Tag = (int)3,
+                    Tag = 3,
                 });
             }
 
