@@ -420,8 +420,8 @@ namespace CyraRex.Handler
                 {
                     if (EnableMultiselect)
                     {
-                        this._currentPerson = ((List<Person>)DataGridPersons.SelectedItems.Cast<Person>().ToList()).FirstOrDefault();
-                        this.SelectedPersons = ((List<Person>)DataGridPersons.SelectedItems.Cast<Person>().ToList()).ToList();
+                        this._currentPerson = DataGridPersons.SelectedItems.Cast<Person>().ToList().FirstOrDefault();
+                        this.SelectedPersons = DataGridPersons.SelectedItems.Cast<Person>().ToList().ToList();
                     }
                     else
                     {
@@ -623,25 +623,25 @@ namespace CyraRex.Handler
 
             if (_personType == PersonType.Customer)
             {
-                persons = ((List<Customer>)CustomerSqlFilter.Filter(_dataCollection, TextBoxFilterSearchMaterial.Text, columnName, detailText, ((PersonGroup)ComboBoxFilterGroup.SelectedItem).SingleObjectToList(), blockFilter , _personVariations, assignments: null, client: ForClient, limit: 0, resultCount: out totalCount)).ToList<Customer>();
+                persons = CustomerSqlFilter.Filter(_dataCollection, TextBoxFilterSearchMaterial.Text, columnName, detailText, ((PersonGroup)ComboBoxFilterGroup.SelectedItem).SingleObjectToList(), blockFilter , _personVariations, assignments: null, client: ForClient, limit: 0, resultCount: out totalCount).ToList<Customer>();
                 persons = AddMatchingContactRelations(persons.ToList(), this._personType, columnName, detailText);
             }
             else if (_personType == PersonType.Supplier)
             {
-                persons = ((List<Supplier>)SupplierSqlFilter.Filter(_dataCollection, TextBoxFilterSearchMaterial.Text, columnName, detailText, ((PersonGroup)ComboBoxFilterGroup.SelectedItem).SingleObjectToList(), blockFilter , _personVariations, assignments: null, client: ForClient, limit: 0, resultCount: out totalCount)).ToList<Supplier>();
+                persons = SupplierSqlFilter.Filter(_dataCollection, TextBoxFilterSearchMaterial.Text, columnName, detailText, ((PersonGroup)ComboBoxFilterGroup.SelectedItem).SingleObjectToList(), blockFilter , _personVariations, assignments: null, client: ForClient, limit: 0, resultCount: out totalCount).ToList<Supplier>();
                 persons = AddMatchingContactRelations(persons.ToList(), this._personType, columnName, detailText);
             }
             else if (_personType == PersonType.Crew)
             {
-                persons = ((List<Crew>)CrewSqlFilter.Filter(_dataCollection, TextBoxFilterSearchMaterial.Text, columnName, detailText, group: this.ComboBoxFilterGroup.SelectedItem as PersonGroup, hireStatus: null, skill: this.ComboBoxFilterSkills.SelectedItem as CrewSkill, workingDay: null, availableStatus: null)).ToList<Crew>().Where(p => this._personVariations.Contains(p.PersonVariation));
+                persons = CrewSqlFilter.Filter(_dataCollection, TextBoxFilterSearchMaterial.Text, columnName, detailText, group: this.ComboBoxFilterGroup.SelectedItem as PersonGroup, hireStatus: null, skill: this.ComboBoxFilterSkills.SelectedItem as CrewSkill, workingDay: null, availableStatus: null).ToList<Crew>().Where(p => this._personVariations.Contains(p.PersonVariation));
             }
             else if (_personType == PersonType.User)
             {
-                persons = ((List<PersonUser>)PersonUserSqlFilter.Filter(_dataCollection, TextBoxFilterSearchMaterial.Text, columnName, detailText)).ToList<PersonUser>().Where(p => this._personVariations.Contains(p.PersonVariation));
+                persons = PersonUserSqlFilter.Filter(_dataCollection, TextBoxFilterSearchMaterial.Text, columnName, detailText).ToList<PersonUser>().Where(p => this._personVariations.Contains(p.PersonVariation));
             }
             else if (_personType == null)
             {
-                persons = ((List<Person>)PersonSqlFilter.Filter(_dataCollection, TextBoxFilterSearchMaterial.Text, columnName, detailText, ComboBoxFilterGroup.SelectedItem as PersonGroup, ForClient, IncludePersonUser)).ToList<Person>().Where( p => _personVariations.Contains(p.PersonVariation) );
+                persons = PersonSqlFilter.Filter(_dataCollection, TextBoxFilterSearchMaterial.Text, columnName, detailText, ComboBoxFilterGroup.SelectedItem as PersonGroup, ForClient, IncludePersonUser).ToList<Person>().Where( p => _personVariations.Contains(p.PersonVariation) );
                 persons = AddMatchingContactRelations( persons.ToList(), this._personType , columnName, detailText );
             }
 
@@ -800,8 +800,8 @@ namespace CyraRex.Handler
 
                 if (this.EnableMultiselect)
                 {
-                    selectedPerson = ((List<Person>)DataGridPersons.SelectedItems.Cast<Person>().ToList()).FirstOrDefault();
-                    this.SelectedPersons = ((List<Person>)DataGridPersons.SelectedItems.Cast<Person>().ToList()).ToList();
+                    selectedPerson = DataGridPersons.SelectedItems.Cast<Person>().ToList().FirstOrDefault();
+                    this.SelectedPersons = DataGridPersons.SelectedItems.Cast<Person>().ToList().ToList();
                 }
                 else
                 {
