@@ -131,7 +131,7 @@ namespace CyraRex.Handler
 				{
 					item.Process = _process;
 					_dataCollection.PositionSubGroups.Add(item);
-					StoringProcessor.HandleStorable((IStorableBase)item);
+					StoringProcessor.HandleStorable(item);
 				}
 				// positionSubGroups is a deferred query, so it is run again here and once more for
 				// the positions below, over the same source list.
@@ -164,7 +164,7 @@ namespace CyraRex.Handler
 			try
 			{
 				SynchronizingLogDataAccessObject synchronizingLogDataAccessObject = new SynchronizingLogDataAccessObject(_dataCollection);
-				UserOnlineImage.ToolTip = string.Join(", \r\n", from s in synchronizingLogDataAccessObject.GetUserObjectOpen((IStorableBase)_process)
+				UserOnlineImage.ToolTip = string.Join(", \r\n", from s in synchronizingLogDataAccessObject.GetUserObjectOpen(_process)
 					orderby s
 					select s);
 			}
@@ -234,7 +234,7 @@ namespace CyraRex.Handler
 			ProcessHandlerPositionsTabUserControl.SelectedSubGroups.Clear();
 			// Groups are matched by hashcode, not by reference, so the tab's own instances get
 			// selected even when the passed list holds other objects for the same groups.
-			ProcessHandlerPositionsTabUserControl.SelectedSubGroups.AddRange(ProcessHandlerPositionsTabUserControl.PositionSubGroups.Where((PositionSubGroup g) => selectedGroups.Select((PositionSubGroup sg) => ((StorableBase)sg).Hashcode).Contains(((StorableBase)g).Hashcode)));
+			ProcessHandlerPositionsTabUserControl.SelectedSubGroups.AddRange(ProcessHandlerPositionsTabUserControl.PositionSubGroups.Where((PositionSubGroup g) => selectedGroups.Select((PositionSubGroup sg) => sg.Hashcode).Contains(g.Hashcode)));
 			ProcessHandlerPositionsTabUserControl.RefreshDataGridPositions();
 		}
 
@@ -359,7 +359,7 @@ namespace CyraRex.Handler
 				{
 					Owner = Owner
 				};
-				((Window)csvImportHandler).ShowDialog();
+				csvImportHandler.ShowDialog();
 				// The rows are read after the dialog closes, whether the user confirmed it or not.
 				foreach (DataRow item in csvImportHandler.DataRowsDirect)
 				{
@@ -371,7 +371,7 @@ namespace CyraRex.Handler
 				{
 					ProcessHandlerPositionsTabUserControl.UseSubGroups = true;
 					CurrentStorable.UsePositionSubGroups = true;
-					StoringProcessor.HandleStorable((IStorable)CurrentStorable);
+					StoringProcessor.HandleStorable(CurrentStorable);
 				}
 				ProcessHandlerPositionsTabUserControl.SubGroupsChanged?.Invoke(this, ProcessHandlerPositionsTabUserControl.Positions);
 			}
@@ -450,13 +450,13 @@ namespace CyraRex.Handler
 		private void TranslateControls()
 		{
 			Title = ProcessHandler.TranslateTitle(_dataCollection);
-			_controlTranslator.TranslateButton((IButton)ButtonAddArticle, "ButtonArticle");
-			_controlTranslator.TranslateButton((IButton)ButtonExportExcel, "ButtonExportExcel");
-			_controlTranslator.TranslateButton((IButton)ButtonImportCsv, "ButtonImportSubGroups");
-			_controlTranslator.TranslateButton((IButton)ButtonOrderProposal, "ButtonOrder");
-			_controlTranslator.TranslateButton((IButton)SaveButton, "ButtonSave");
-			_controlTranslator.TranslateButton((IButton)CancelButton, "ButtonCancel");
-			_controlTranslator.TranslateButton((IButton)ApplyButton, "ButtonApply");
+			_controlTranslator.TranslateButton(ButtonAddArticle, "ButtonArticle");
+			_controlTranslator.TranslateButton(ButtonExportExcel, "ButtonExportExcel");
+			_controlTranslator.TranslateButton(ButtonImportCsv, "ButtonImportSubGroups");
+			_controlTranslator.TranslateButton(ButtonOrderProposal, "ButtonOrder");
+			_controlTranslator.TranslateButton(SaveButton, "ButtonSave");
+			_controlTranslator.TranslateButton(CancelButton, "ButtonCancel");
+			_controlTranslator.TranslateButton(ApplyButton, "ButtonApply");
 		}
 
 		private void RemoveStorableEvents()
@@ -482,24 +482,24 @@ namespace CyraRex.Handler
 				// Otherwise any earlier open entry for this process is closed before a new one is
 				// opened, so the same user does not end up with duplicate open entries.
 				string lockingUser = null;
-				if (_syncLog.ObjectIsLocked((IStorableBase)process, ref lockingUser))
+				if (_syncLog.ObjectIsLocked(process, ref lockingUser))
 				{
 					EnableReadOnlyForm(isReadOnly: true, $"{_dataCollection.Configuration.TranslationCollection.GetTranslation("InfoNoticeObjectLocked")} ({lockingUser})");
 				}
 				else
 				{
-					_syncLog.CloseObject((IStorableBase)process);
-					_syncLog.OpenObject((IStorableBase)process);
+					_syncLog.CloseObject(process);
+					_syncLog.OpenObject(process);
 				}
 			}
 			// Callbacks are removed before they are registered so that augmenting the form again
 			// does not register each handler twice. The filters accept only positions and groups
 			// whose process hashcode matches the process passed in.
 			RemoveStorableEvents();
-			StorableEventDispatcher.RegisterStorableEventCallback(typeof(Position), EventType.Added, PositionAdded, (object p) => ((Position)p).ProcessHashcode == ((StorableBase)process).Hashcode);
-			StorableEventDispatcher.RegisterStorableEventCallback(typeof(Position), EventType.Deleted, PositionDeleted, (object p) => ((Position)p).ProcessHashcode == ((StorableBase)process).Hashcode);
-			StorableEventDispatcher.RegisterStorableEventCallback(typeof(PositionSubGroup), EventType.Added, GroupAdded, (object p) => ((PositionSubGroup)p).ProcessHashcode == ((StorableBase)process).Hashcode);
-			StorableEventDispatcher.RegisterStorableEventCallback(typeof(PositionSubGroup), EventType.Deleted, GroupDeleted, (object p) => ((PositionSubGroup)p).ProcessHashcode == ((StorableBase)process).Hashcode);
+			StorableEventDispatcher.RegisterStorableEventCallback(typeof(Position), EventType.Added, PositionAdded, (object p) => ((Position)p).ProcessHashcode == process.Hashcode);
+			StorableEventDispatcher.RegisterStorableEventCallback(typeof(Position), EventType.Deleted, PositionDeleted, (object p) => ((Position)p).ProcessHashcode == process.Hashcode);
+			StorableEventDispatcher.RegisterStorableEventCallback(typeof(PositionSubGroup), EventType.Added, GroupAdded, (object p) => ((PositionSubGroup)p).ProcessHashcode == process.Hashcode);
+			StorableEventDispatcher.RegisterStorableEventCallback(typeof(PositionSubGroup), EventType.Deleted, GroupDeleted, (object p) => ((PositionSubGroup)p).ProcessHashcode == process.Hashcode);
 			// The read-only checks for cancelled and archived run after the lock check. A later
 			// call can replace the lock notice with its own message, but the form stays read-only
 			// in every case.
@@ -644,16 +644,16 @@ namespace CyraRex.Handler
 						// written only on result 0.
 						if (mapiResult != 0)
 						{
-							new IxriNo.DataWarehouse.Controller.ExceptionLog($"Notice: MAPI result code is not 0. MAPI result: {mapiResult}. Process: {((StorableBase)_process).Hashcode} | {_process.Identifier}.", _dataCollection.Configuration.LogPath, CurrentStorable);
+							new IxriNo.DataWarehouse.Controller.ExceptionLog($"Notice: MAPI result code is not 0. MAPI result: {mapiResult}. Process: {_process.Hashcode} | {_process.Identifier}.", _dataCollection.Configuration.LogPath, CurrentStorable);
 						}
 						else
 						{
-							HistoryHandlerController.CreateHistoryExportedEmail(_dataCollection, _process.GetHistoryParticipatorType(_dataCollection.Configuration), (IStorableBase)_process, true);
+							HistoryHandlerController.CreateHistoryExportedEmail(_dataCollection, _process.GetHistoryParticipatorType(_dataCollection.Configuration), _process, true);
 						}
 					}
 					else
 					{
-						new IxriNo.DataWarehouse.Controller.ExceptionLog($"Notice: Unable to send file via MAPI because the path is null oder empty. Process: {((StorableBase)_process).Hashcode} | {_process.Identifier}.", _dataCollection.Configuration.LogPath, CurrentStorable);
+						new IxriNo.DataWarehouse.Controller.ExceptionLog($"Notice: Unable to send file via MAPI because the path is null oder empty. Process: {_process.Hashcode} | {_process.Identifier}.", _dataCollection.Configuration.LogPath, CurrentStorable);
 					}
 				}
 			}
@@ -771,19 +771,19 @@ namespace CyraRex.Handler
 			// A process that was never stored is added to the collection as new with the current
 			// user as creator; an existing one is marked as changed so the storing layer updates
 			// it.
-			if (!((StorableBase)_process).IsStored)
+			if (!_process.IsStored)
 			{
-				((StorableBase)_process).IsStored = false;
-				((StorableBase)_process).HasChanged = false;
-				((StorableBase)_process).CreatedByHashcode = ((StorableBase)_dataCollection.CurrentUser).Hashcode;
+				_process.IsStored = false;
+				_process.HasChanged = false;
+				_process.CreatedByHashcode = _dataCollection.CurrentUser.Hashcode;
 				_dataCollection.Processes.Add(_process);
 			}
 			else
 			{
-				((StorableBase)_process).IsStored = true;
-				((StorableBase)_process).HasChanged = true;
+				_process.IsStored = true;
+				_process.HasChanged = true;
 			}
-			((StorableBase)_process).LastModifiedByHashcode = ((StorableBase)_dataCollection.CurrentUser).Hashcode;
+			_process.LastModifiedByHashcode = _dataCollection.CurrentUser.Hashcode;
 			// Order status is recalculated after the stored flags are set and before the process
 			// is stored, so the stored record carries the current status.
 			ProcessController.CalculateOrderStatus(_dataCollection, _process);
@@ -794,7 +794,7 @@ namespace CyraRex.Handler
 				ArticleDeliveryController.CheckRentalArticleReturnCountsForProcessTimeless(IxriNo.DataWarehouse.DataCollection.CurrentInstance.Configuration, IxriNo.DataWarehouse.DataCollection.CurrentInstance.Client, _process);
 				FollowUpController.FillArticleDisposition(_dataCollection, _process);
 				FollowUpController.FillFollowUpWorkingDays(_dataCollection, _process, store: true);
-				StoringProcessor.HandleStorable((IStorable)_process);
+				StoringProcessor.HandleStorable(_process);
 				History history = null;
 				history = ProcessController.CreateHistoryForProcess(_dataCollection, _process, HistoryAction.GetAction(_dataCollection.Configuration, "EDITED"));
 				histories.Add(history);
@@ -848,8 +848,8 @@ namespace CyraRex.Handler
 			string title = dataCollection.Configuration.TranslationCollection.GetTranslation("ProcessHandler");
 			if (process != null)
 			{
-				title = $"{title} | {((TranslatableEnum)process.ProcessType).DisplayName}";
-				title = $"{title} | {((TranslatableEnum)process.ProcessVariation).DisplayName}";
+				title = $"{title} | {process.ProcessType.DisplayName}";
+				title = $"{title} | {process.ProcessVariation.DisplayName}";
 				if (!string.IsNullOrEmpty(process.ProjectPrecalculated))
 				{
 					title = $"{title} | {process.ProjectPrecalculated}";
@@ -929,7 +929,7 @@ namespace CyraRex.Handler
 				_dispatcherTimer?.Stop();
 				if (_process != null && _syncLog != null)
 				{
-					_syncLog.CloseObject((IStorableBase)_process);
+					_syncLog.CloseObject(_process);
 				}
 				RemoveStorableEvents();
 				ProcessHandlerPositionsTabUserControl?.Close(Saved);
@@ -955,9 +955,9 @@ namespace CyraRex.Handler
 
 		private void CleanUpCommandBindings()
 		{
-			Auxiliaries.ClearCommandsForButton((IButton)SaveButton);
-			Auxiliaries.ClearCommandsForButton((IButton)CancelButton);
-			Auxiliaries.ClearCommandsForButton((IButton)ApplyButton);
+			Auxiliaries.ClearCommandsForButton(SaveButton);
+			Auxiliaries.ClearCommandsForButton(CancelButton);
+			Auxiliaries.ClearCommandsForButton(ApplyButton);
 			ProcessHandlerPositionsTabUserControl.SelectedGroupChanged -= PositionsTab_SelectedGroupChanged;
 		}
 	}
