@@ -653,12 +653,12 @@ namespace CyraRex.Handler
                             _articleSummaryFilter.FilterByArticleGroup(null);
                         }
 
-                        articleSummaries = _articleSummaryFilter.FinalFilteredList(_dataCollection, true, false, true, (int)NumericFilterLimit.Value, CurrentProcess?.Client);
+                        articleSummaries = _articleSummaryFilter.FinalFilteredList(_dataCollection, true, false, true, NumericFilterLimit.Value, CurrentProcess?.Client);
                     }
                     else
                     {
                         _articleSummaryFilter.FilterByArticleSummary(summary);
-                        articleSummaries = _articleSummaryFilter.FinalFilteredList(_dataCollection, true, false, true, (int)NumericFilterLimit.Value, CurrentProcess?.Client);
+                        articleSummaries = _articleSummaryFilter.FinalFilteredList(_dataCollection, true, false, true, NumericFilterLimit.Value, CurrentProcess?.Client);
 
                         // The amount is copied onto the reloaded entry only when exactly one
                         // summary comes back, so a typed amount survives the reload.
@@ -1028,7 +1028,7 @@ namespace CyraRex.Handler
                 {
                     // Unknown hashcodes are ignored, and a hashcode already in the list is not
                     // added again.
-                    var instance = (ArticleInstance)_dataCollection.ArticleInstances[checkbox.Uid];
+                    var instance = _dataCollection.ArticleInstances[checkbox.Uid];
                     if (instance != null && !_selectedPiecesHashcodes.Contains(instance.Hashcode))
                     {
                         _selectedPiecesHashcodes.Add(instance.Hashcode);
