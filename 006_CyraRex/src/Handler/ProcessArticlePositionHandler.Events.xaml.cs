@@ -756,11 +756,11 @@ namespace CyraRex.Handler
             {
                 if (CheckBoxPurchaseQuantityEqualsSalesQuantity.IsChecked == true)
                 {
-                    ((UIElement)NumericUpDownPurchasingAmount).IsEnabled = false;
+                    NumericUpDownPurchasingAmount.IsEnabled = false;
                     NumericUpDownPurchasingAmount.NumValue = NumericUpDownAmount.NumValue;
                 }
                 else
-                    ((UIElement)NumericUpDownPurchasingAmount).IsEnabled = true;
+                    NumericUpDownPurchasingAmount.IsEnabled = true;
             }
             catch (Exception ex)
             {
@@ -777,8 +777,8 @@ namespace CyraRex.Handler
             try
             {
                 _useTargetMargin = true;
-                ((UIElement)TextBoxSinglePrice).IsEnabled = false;
-                ((UIElement)TextBoxTargetMargin).IsEnabled = IsReadOnly == false;
+                TextBoxSinglePrice.IsEnabled = false;
+                TextBoxTargetMargin.IsEnabled = IsReadOnly == false;
                 ComboBoxBillingType.IsEnabled = false;
             }
             catch (Exception ex)
@@ -792,8 +792,8 @@ namespace CyraRex.Handler
             try
             {
                 _useTargetMargin = false;
-                ((UIElement)TextBoxSinglePrice).IsEnabled = IsReadOnly == false;
-                ((UIElement)TextBoxTargetMargin).IsEnabled = false;
+                TextBoxSinglePrice.IsEnabled = IsReadOnly == false;
+                TextBoxTargetMargin.IsEnabled = false;
                 ComboBoxBillingType.IsEnabled = IsReadOnly == false;
             }
             catch (Exception ex)
@@ -842,7 +842,7 @@ namespace CyraRex.Handler
                         PanelSinglePrice.Visibility = Visibility.Collapsed;
 
                         CheckBoxUseTargetMargin.IsEnabled = false;
-                        ((UIElement)CheckBoxHidePrices).IsEnabled = false;
+                        CheckBoxHidePrices.IsEnabled = false;
 
                         CheckBoxHidePrices.IsChecked = true;
 
@@ -859,16 +859,16 @@ namespace CyraRex.Handler
 
                         CheckBoxUseTargetMargin.IsEnabled = (IsReadOnly == false);
 
-                        ((UIElement)CheckBoxHidePrices).IsEnabled = false; 
+                        CheckBoxHidePrices.IsEnabled = false; 
 
                         if (newBillingType == BillingType.Free)
                         {
-                            ((UIElement)CheckBoxHidePrices).IsEnabled = false;
+                            CheckBoxHidePrices.IsEnabled = false;
                             CheckBoxHidePrices.IsChecked = false;
                         }
                         else if (newBillingType == BillingType.Normal)
                         {
-                            ((UIElement)CheckBoxHidePrices).IsEnabled = !IsReadOnly;
+                            CheckBoxHidePrices.IsEnabled = !IsReadOnly;
                         }
                     }
                     CalculatePrice();

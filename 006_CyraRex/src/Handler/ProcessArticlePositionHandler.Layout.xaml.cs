@@ -485,7 +485,7 @@ namespace CyraRex.Handler
             TextBoxDailyFlatRate.ValueChanged += ValidateTextBoxDecimal_ValueChanged;
             TextBoxExchangeDailyFlatRate.ValueChanged += ValidateTextBoxExchangeDailyFlatRateDecimal_ValueChanged;
             TextBoxDiscount.ValueChanged += ValidateTextBoxDecimal_ValueChanged;
-            ((System.Windows.UIElement)TextBoxDiscount).KeyUp += TextBoxDiscount_KeyUp;
+            TextBoxDiscount.KeyUp += TextBoxDiscount_KeyUp;
             ComboBoxAccount.SelectionChanged += ComboBoxAccount_SelectionChanged;
             ComboBoxTax.SelectionChanged += ComboBoxTax_SelectionChanged_1;
 
@@ -641,13 +641,13 @@ namespace CyraRex.Handler
                 ImagesUserControl);
 
             // Connected orders tab
-            ((System.Windows.UIElement)ConnectedOrdersTabUserControl).IsVisibleChanged += ConnectedOrdersTabUserControl_IsVisibleChanged;
+            ConnectedOrdersTabUserControl.IsVisibleChanged += ConnectedOrdersTabUserControl_IsVisibleChanged;
             TabItemConnectedOrders.Content = CreateLayoutStack(
                 ButtonSelectConnectedPosition,
                 ConnectedOrdersTabUserControl);
 
             // Stock movement tab
-            ((System.Windows.UIElement)StockMovementUserControl).IsVisibleChanged += StockMovementUserControl_IsVisibleChanged;
+            StockMovementUserControl.IsVisibleChanged += StockMovementUserControl_IsVisibleChanged;
             TabItemStockMovement.Content = StockMovementUserControl;
 
             TabControl.SelectionChanged += TabControl_SelectionChanged_1;

@@ -455,7 +455,7 @@ namespace CyraRex.Handler
                 }
                 // This assumes the resources tab is open and holds a RessourcesUserControl. The
                 // cast throws if the layout document or its content differs.
-                RessourcesUserControl ressourcesUserControl = (RessourcesUserControl)((AvalonDock.Layout.LayoutContent)TabManager.GetInstantiatedTabManager().GetLayoutDocument(TabManagerTabs.Ressources)).Content;
+                RessourcesUserControl ressourcesUserControl = (RessourcesUserControl)TabManager.GetInstantiatedTabManager().GetLayoutDocument(TabManagerTabs.Ressources).Content;
                 ressourcesUserControl.RefreshDataGridAll();
             }
         }

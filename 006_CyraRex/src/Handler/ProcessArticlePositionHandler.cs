@@ -92,7 +92,7 @@ namespace CyraRex.Handler
 			this.TextBoxSourceArticle.IsEnabled = fullEdit;
 			this.ImageChooseSourceArticle.IsEnabled = fullEdit;
 			this.LabelAmount.IsEnabled = fullEdit;
-			((UIElement)this.NumericUpDownAmount).IsEnabled = fullEdit;
+			this.NumericUpDownAmount.IsEnabled = fullEdit;
 		}
 
 		public void HandleCommandBindings()
@@ -310,13 +310,13 @@ namespace CyraRex.Handler
 			this.TextBoxExchangePrice.IsReadOnly = isReadOnly;
 			this.TextBoxDailyFlatRate.IsReadOnly = isReadOnly;
 			this.TextBoxExchangeDailyFlatRate.IsReadOnly = isReadOnly;
-			((UIElement)this.CheckBoxCharge).IsEnabled = !isReadOnly;
-			((UIElement)this.CheckBoxHidePrices).IsEnabled = !isReadOnly;
-			((UIElement)this.CheckBoxHideOnPacklist).IsEnabled = !isReadOnly;
+			this.CheckBoxCharge.IsEnabled = !isReadOnly;
+			this.CheckBoxHidePrices.IsEnabled = !isReadOnly;
+			this.CheckBoxHideOnPacklist.IsEnabled = !isReadOnly;
 			this.CheckBoxFreezeExchangeFactor.IsEnabled = !isReadOnly;
 			this.ComboBoxRentalScale.IsEnabled = !isReadOnly;
 			this.ComboBoxDayFactorType.IsEnabled = !isReadOnly;
-			((UIElement)this.TextBoxFactor).IsEnabled = !isReadOnly;
+			this.TextBoxFactor.IsEnabled = !isReadOnly;
 			this.NumericUpDownDynamicAmount.IsReadOnly = isReadOnly;
 			this.NumericUpDownAmount.IsReadOnly = isReadOnly;
 
@@ -324,7 +324,7 @@ namespace CyraRex.Handler
 			// Non-short-circuit | here gives the same result as ||, since both operands are plain
 			// bools without side effects.
 			this.SaveButton.IsEnabled = (!isReadOnly | confirmationEditable) || invoiceEditable;
-			((UIElement)this.ApplyButton).IsEnabled = (!isReadOnly | confirmationEditable) || invoiceEditable;
+			this.ApplyButton.IsEnabled = (!isReadOnly | confirmationEditable) || invoiceEditable;
 
 			this.ComboBoxCalculationBase.IsEnabled = !isReadOnly;
 			this.ComboBoxNetGross.IsEnabled = !isReadOnly;
@@ -350,23 +350,23 @@ namespace CyraRex.Handler
 			this.ButtonChooseWorkingDays.IsEnabled = !isReadOnly;
 			this.CheckBoxUseCentralizedOrderPosition.IsEnabled = !isReadOnly;
 			this.CheckBoxIsCentralizedOrderPosition.IsEnabled = !isReadOnly;
-			((UIElement)this.CheckBoxOptionalPosition).IsEnabled = !isReadOnly;
+			this.CheckBoxOptionalPosition.IsEnabled = !isReadOnly;
 			this.CheckBoxSkonto.IsEnabled = !isReadOnly;
 			this.CheckBoxUseTransportInsurance.IsEnabled = !isReadOnly;
 			this.CheckBoxIsDirectDelivery.IsEnabled = !isReadOnly;
 			this.CheckBoxIsSecondHand.IsEnabled = !isReadOnly;
 			this.CheckBoxIsGeneralKickbackable.IsEnabled = !isReadOnly;
-			((UIElement)this.CheckBoxIgnoreForDispo).IsEnabled = !isReadOnly;
-			((UIElement)this.CheckBoxIgnoreForDelivery).IsEnabled = !isReadOnly;
+			this.CheckBoxIgnoreForDispo.IsEnabled = !isReadOnly;
+			this.CheckBoxIgnoreForDelivery.IsEnabled = !isReadOnly;
 			this.DirectoryDocumentsUserControl.IsReadOnly = isReadOnly;
-			((UIElement)this.TextBoxTargetMargin).IsEnabled = !isReadOnly;
+			this.TextBoxTargetMargin.IsEnabled = !isReadOnly;
 			this.CheckBoxUseTargetMargin.IsEnabled = !isReadOnly;
 			this.ImagePicker.EnableReadOnlyForm(isReadOnly);
 			// IsChecked.Value throws if the checkbox is in the indeterminate (null) state. The
 			// purchasing price is re-enabled only while the target margin is in use.
 			if (this.CheckBoxUseTargetMargin.IsChecked.Value)
 			{
-				((UIElement)this.TextBoxPurchasingPriceNormalized).IsEnabled = !isReadOnly;
+				this.TextBoxPurchasingPriceNormalized.IsEnabled = !isReadOnly;
 			}
 			this.ComboBoxBillingType.IsEnabled = !isReadOnly;
 			this.CheckBoxIsRoom.IsEnabled = !isReadOnly;
@@ -385,11 +385,11 @@ namespace CyraRex.Handler
 			this.TextBoxExchangeDailyFlatRate.IsReadOnly = true;
 			this.ComboBoxRentalScale.IsEnabled = false;
 			this.ComboBoxDayFactorType.IsEnabled = false;
-			((UIElement)this.TextBoxFactor).IsEnabled = false;
+			this.TextBoxFactor.IsEnabled = false;
 			this.NumericUpDownDynamicAmount.IsReadOnly = true;
 			this.NumericUpDownAmount.IsReadOnly = true;
 			this.ButtonChooseWorkingDays.IsEnabled = false;
-			((UIElement)this.TextBoxTargetMargin).IsEnabled = false;
+			this.TextBoxTargetMargin.IsEnabled = false;
 			this.CheckBoxUseTargetMargin.IsEnabled = false;
 		}
 	}
