@@ -377,7 +377,7 @@ namespace CyraRex.Handler
                             // set it.
                             if (CheckBoxCrewBrainExport.IsChecked == null && _dataCollection.IxriNoSettings.CrewBrainActivated && GridCrewBrainExport.Visibility == Visibility.Visible)
                             {
-                                CheckBoxCrewBrainExport.IsChecked = (_positions.Any(p => p.ArticleSummary?.ArticleType == ArticleType.Crew)) ? (bool?)true : null;
+                                CheckBoxCrewBrainExport.IsChecked = (_positions.Any(p => p.ArticleSummary?.ArticleType == ArticleType.Crew)) ? true : null;
                             }
                         }
                     }

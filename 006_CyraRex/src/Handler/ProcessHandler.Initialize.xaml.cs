@@ -420,7 +420,7 @@ namespace CyraRex.Handler
                             CurrentStorable.WorkingDays,
                             CurrentStorable.DayFactorType,
                             CurrentStorable.OverwrittenDayFactor,
-                            (Tax)CurrentStorable.Tax,
+                            CurrentStorable.Tax,
                             CurrentStorable.PriceGroup,
                             PricePresentation.GetPricePresentation(_dataCollection.Configuration, CurrentStorable.IsGrossPrice),
                             CurrentStorable.Date,

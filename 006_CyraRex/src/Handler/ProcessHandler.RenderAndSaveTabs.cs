@@ -365,7 +365,7 @@ namespace CyraRex.Handler
             ExpendituresUserControl.SetKickbackPartner(process.KickbackReceiver);
             ExpendituresUserControl.SetKickback2Partner(process.KickbackReceiver2);
             ExpendituresUserControl.ProcessKickbackProfitShareResults = process.ProcessKickbackProfitShareResults;
-            ExpendituresUserControl.AlternativeInvoiceRecipient = (Person)process.AlternativeInvoiceRecipient;
+            ExpendituresUserControl.AlternativeInvoiceRecipient = process.AlternativeInvoiceRecipient;
         }
 
         #endregion
@@ -459,7 +459,7 @@ namespace CyraRex.Handler
 
             // The recipient is read back after SetAlternativeInvoiceRecipient, so the control
             // shows whatever the process now holds.
-            ExpendituresUserControl.AlternativeInvoiceRecipient = (Person)process.AlternativeInvoiceRecipient;
+            ExpendituresUserControl.AlternativeInvoiceRecipient = process.AlternativeInvoiceRecipient;
 
             if (ExpendituresUserControl.RemovedAlternativeInvoiceRecipient != null)
             {

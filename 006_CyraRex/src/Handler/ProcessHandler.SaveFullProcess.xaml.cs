@@ -346,7 +346,7 @@ namespace CyraRex.Handler
 						TabManager.Instance(Owner, null, _dataCollection).RefreshDataGrid(TabManagerTabs.Process);
 					else
 					{
-						((ListView)TabManager.Instance(Owner, null, _dataCollection).ProcessUserControlInstance.DataGridProcesses).Items.Refresh();
+						TabManager.Instance(Owner, null, _dataCollection).ProcessUserControlInstance.DataGridProcesses.Items.Refresh();
 					}
 				}
 				catch (Exception ex)
