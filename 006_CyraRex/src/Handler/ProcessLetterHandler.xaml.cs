@@ -92,7 +92,7 @@ namespace CyraRex.Handler
             if (!string.IsNullOrEmpty(processProject.Customer?.SourceHashcode))
             {
                 _isFirstPerson = false;
-                ProcessHandlerCustomerChooseUserControl.SelectedCustomer = (Person)processProject.Customer;
+                ProcessHandlerCustomerChooseUserControl.SelectedCustomer = processProject.Customer;
                 EnableFormCustomer(true);
                 RenderFormCustomer(ProcessHandlerCustomerChooseUserControl.SelectedCustomer);
             }
