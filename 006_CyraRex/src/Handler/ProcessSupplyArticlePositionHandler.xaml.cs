@@ -625,7 +625,7 @@ namespace CyraRex.Handler
             ValidationController.EnableTextBoxValidationDecimalN5(this.TextBoxDiscount);
             TextBoxDiscount.Text = 0.ToString("N5");
 
-            ConnectedOrdersTabUserControl.Initialize(this, _dataCollection, (ITabManager)TabManager.GetInstantiatedTabManager(), TabManagerTabs.Process.StringValue, true, null);
+            ConnectedOrdersTabUserControl.Initialize(this, _dataCollection, TabManager.GetInstantiatedTabManager(), TabManagerTabs.Process.StringValue, true, null);
 
             ComboBoxIncoTerms.ItemsSource = StaticTranslatableEnumCollection<IncoTerms>.GetObjects();
 
