@@ -293,7 +293,7 @@ namespace CyraRex.Handler
                     discounts = DataCollection.CurrentInstance.GetPerson(_sourceProcess.Person.SourceHashcode).Discounts;
                 }
 
-                ProcessArticlePositionHandler handler = new ProcessArticlePositionHandler(_dataCollection, _sourceProcess.ProcessType, _sourceProcess.ProcessVariation, ArticleType.GetArticleTypesForProcessType(_sourceProcess.ProcessType), null, _sourceProcess.WorkingDays, null, null, _sourceProcess.BillingType, _sourceProcess.PriceGroup, PricePresentation.GetPricePresentation(_dataCollection.Configuration, _sourceProcess.IsGrossPrice), (Tax)_sourceProcess.Tax, _sourceProcess.Currency, discounts, _sourceProcess.DefaultDiscountForFlatRates, _sourceProcess.CurrencyExchangeFactor, null, _sourceProcess.CostCenter, _sourceProcess.CounterCostCenter, _sourceProcess.SourceWarehouse);
+                ProcessArticlePositionHandler handler = new ProcessArticlePositionHandler(_dataCollection, _sourceProcess.ProcessType, _sourceProcess.ProcessVariation, ArticleType.GetArticleTypesForProcessType(_sourceProcess.ProcessType), null, _sourceProcess.WorkingDays, null, null, _sourceProcess.BillingType, _sourceProcess.PriceGroup, PricePresentation.GetPricePresentation(_dataCollection.Configuration, _sourceProcess.IsGrossPrice), _sourceProcess.Tax, _sourceProcess.Currency, discounts, _sourceProcess.DefaultDiscountForFlatRates, _sourceProcess.CurrencyExchangeFactor, null, _sourceProcess.CostCenter, _sourceProcess.CounterCostCenter, _sourceProcess.SourceWarehouse);
                 handler.Owner = this;
                 handler.ShowDialog();
 
@@ -329,7 +329,7 @@ namespace CyraRex.Handler
 
                     // This overload passes the selected position and the target process. It is
                     // edited in place in the list, so after a save the grid only needs a refresh.
-                    ProcessArticlePositionHandler handler = new ProcessArticlePositionHandler(_dataCollection, _sourceProcess.ProcessType, _sourceProcess.ProcessVariation, ArticleType.GetArticleTypesForProcessType(_sourceProcess.ProcessType), null, null, (Tax)_sourceProcess.Tax, _sourceProcess.Currency, discounts, _sourceProcess.CurrencyExchangeFactor, selectedPosition, this.TargetProcess, _sourceProcess.SourceWarehouse);
+                    ProcessArticlePositionHandler handler = new ProcessArticlePositionHandler(_dataCollection, _sourceProcess.ProcessType, _sourceProcess.ProcessVariation, ArticleType.GetArticleTypesForProcessType(_sourceProcess.ProcessType), null, null, _sourceProcess.Tax, _sourceProcess.Currency, discounts, _sourceProcess.CurrencyExchangeFactor, selectedPosition, this.TargetProcess, _sourceProcess.SourceWarehouse);
                     handler.Owner = this;
                     handler.ShowDialog();
 
