@@ -320,10 +320,10 @@ namespace CyraRex.Handler
                     // Invoke blocks this thread until the render finishes on the UI thread, so
                     // renders never overlap and the next one starts at least five seconds after
                     // the previous one finished.
-                    Dispatcher.Invoke((Action) (() =>
+                    Dispatcher.Invoke(() =>
                     {
                         ReRenderDataGrid();
-                    }));
+                    });
                     Thread.Sleep(5000);
                 }
             })
