@@ -163,9 +163,9 @@ namespace CyraRex.Handler
             // passed to this method.
             ArticleBarcodeGenericNumberUserControl.Initialize(this, _dataCollection, GenericNumberType.ArticleBarcode);
             StorageBarcodeGenericNumberUserControl.Initialize(this, _dataCollection, GenericNumberType.StoragePlaceBarcode);
-            // A null Client, cast so the call matches the Client overload, is passed to the
-            // process-assignment panel; what it does with a null client is up to that control.
-            GenericNumberProcessAssignmentsUserControl.Initialize(this, _dataCollection, (Client)null);
+            // A null Client is passed to the process-assignment panel; what it does with a null
+            // client is up to that control.
+            GenericNumberProcessAssignmentsUserControl.Initialize(this, _dataCollection, null);
         }
     }
 }

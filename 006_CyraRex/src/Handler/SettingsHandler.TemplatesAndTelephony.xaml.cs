@@ -661,7 +661,7 @@ namespace CyraRex.Handler
             // Der Tapikomponente neu starten bzw. initialisieren - an der Stelle, 
             // da sonst die Einstellungen im settings-Handler aktuallisiert werden --> einstellungen fehlerhaft
             if (_tapiEnabledStatusChanged)
-                ((DashboardUserControl)((LayoutDocument)TabManager.GetInstantiatedTabManager().GetLayoutDocument(TabManagerTabs.Dashboard))
+                ((DashboardUserControl)TabManager.GetInstantiatedTabManager().GetLayoutDocument(TabManagerTabs.Dashboard)
                     .Content).EnableRestrictionChecks();
         }
 

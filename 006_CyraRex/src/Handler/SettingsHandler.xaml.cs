@@ -664,7 +664,7 @@ namespace CyraRex.Handler
                 //Client Order
                 ct.TranslateLabel(LabelProcessShowCustomerBalance, "FormProcessShowCustomerBalance");
                 ct.TranslateLabel(LabelClientOrder, "FormActivateClientOrder");
-                ((TextBlock)ImageInfoClientOrderTextBlock).Text = _dataCollection.Configuration.TranslationCollection.GetTranslation("ToolTipActivateClientOrder");
+                ImageInfoClientOrderTextBlock.Text = _dataCollection.Configuration.TranslationCollection.GetTranslation("ToolTipActivateClientOrder");
 
                 // WebClient
                 ct.TranslateLabel(LabelAllowedLoginAttemps, "FormAllowedLoginAttempts");
