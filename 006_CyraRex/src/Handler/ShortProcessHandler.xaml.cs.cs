@@ -1910,7 +1910,7 @@ namespace CyraRex.Handler
                 // never null.
                 if (DatePickerDate.SelectedDate != null)
                 {
-                    process.Date = DatePickerDate.SelectedDate as DateTime?;
+                    process.Date = DatePickerDate.SelectedDate;
                 }
                 else
                     process.Date = DateTime.Now.Date;
@@ -1976,9 +1976,9 @@ namespace CyraRex.Handler
             process.Person.DiscountStaff = selectedCustomer.DiscountStaff;
             process.Person.DiscountTransport = selectedCustomer.DiscountTransport;
             process.Person.DiscountService = selectedCustomer.DiscountService;
-            ((Person)process.Person).TargetMargin = selectedCustomer.TargetMargin;
-            ((Person)process.Person).Delcredere = selectedCustomer.Delcredere;
-            ((Person)process.Person).CentralRegulationDiscount = selectedCustomer.CentralRegulationDiscount;
+            process.Person.TargetMargin = selectedCustomer.TargetMargin;
+            process.Person.Delcredere = selectedCustomer.Delcredere;
+            process.Person.CentralRegulationDiscount = selectedCustomer.CentralRegulationDiscount;
             process.Person.CreditLimit = selectedCustomer.CreditLimit;
             process.Person.PhoneIsBlocked = selectedCustomer.PhoneIsBlocked;
             process.Person.PersonGroupHashcode = selectedCustomer.PersonGroupHashcode;
