@@ -1329,7 +1329,7 @@ namespace CyraRex.Handler {
 
       // Preselecting always switches to this supplier's currency, even when other suppliers are
       // already listed.
-      ComboBoxCurrency.SelectedItem = ((Person)supplier).Currency;
+      ComboBoxCurrency.SelectedItem = supplier.Currency;
     }
 
     private void CommandSelectSupplier_Executed(object sender, RoutedEventArgs e) {
