@@ -271,8 +271,8 @@ namespace CyraRex.Handler
                 CurrentStorable.TargetWarehouse = (Warehouse)ComboBoxTargetWarehouse.SelectedItem;
                 CurrentStorable.TransportShippingType = (TransportType)ComboBoxShippingType.SelectedItem;
                 CurrentStorable.ShippingDays = NumericUpDownShippingDays.Value;
-                CurrentStorable.ShippingDate = (DateTime?)DatePickerShippingDate.SelectedDate;
-                CurrentStorable.TargetDate = (DateTime?)DatePickerTargetDate.SelectedDate;
+                CurrentStorable.ShippingDate = DatePickerShippingDate.SelectedDate;
+                CurrentStorable.TargetDate = DatePickerTargetDate.SelectedDate;
 
 
                 // The record's lists are rebuilt from the dialog lists. Processes removed in the
