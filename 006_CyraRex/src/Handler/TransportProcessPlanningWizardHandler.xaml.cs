@@ -546,9 +546,9 @@ namespace CyraRex.Handler
             // then show it again as unplanned.
             if (data.Target == DataGridSourcePositions)
             {
-                foreach (var d in (List<object>)data.Data)
+                foreach (var d in data.Data)
                 {
-                    var quant = GetAmount(d, ((List<object>)data.Data).Count == 1);
+                    var quant = GetAmount(d, data.Data.Count == 1);
                     RemoveAmountFromSource(d, quant);
                 }
                 RefreshDataGrids();
@@ -561,9 +561,9 @@ namespace CyraRex.Handler
                 var targetIndex = data.TargetRowIndex;
                 if (targetIndex >= 0)
                 {
-                    foreach (var d in (List<object>)data.Data)
+                    foreach (var d in data.Data)
                     {
-                        var quant = GetAmount(d, ((List<object>)data.Data).Count == 1);
+                        var quant = GetAmount(d, data.Data.Count == 1);
                         RemoveAmountFromSource(d, quant);
                         // The target row is taken from the grid's current items, which are
                         // filtered by the selected warehouses, so the index matches what the user
@@ -579,9 +579,9 @@ namespace CyraRex.Handler
                 var targetIndex = data.TargetRowIndex;
                 if (targetIndex >= 0)
                 {
-                    foreach (var d in (List<object>)data.Data)
+                    foreach (var d in data.Data)
                     {
-                        var quant = GetAmount(d, ((List<object>)data.Data).Count == 1);
+                        var quant = GetAmount(d, data.Data.Count == 1);
                         RemoveAmountFromSource(d, quant);
                         AddAmountToObject((TransportShipment)DataGridTransportShipments.Items[targetIndex], GetSourcePosition(d), quant);
                         RefreshDataGrids();
@@ -594,9 +594,9 @@ namespace CyraRex.Handler
                 var targetIndex = data.TargetRowIndex;
                 if (targetIndex >= 0)
                 {
-                    foreach (var d in (List<object>)data.Data)
+                    foreach (var d in data.Data)
                     {
-                        var quant = GetAmount(d, ((List<object>)data.Data).Count == 1);
+                        var quant = GetAmount(d, data.Data.Count == 1);
                         RemoveAmountFromSource(d, quant);
                         AddAmountToObject((TransportPackage)DataGridTransportPackages.Items[targetIndex], GetSourcePosition(d), quant);
                         RefreshDataGrids();
@@ -610,9 +610,9 @@ namespace CyraRex.Handler
             if (data.Target == DataGridPlannedPositions)
             {
 
-                foreach (var d in (List<object>)data.Data)
+                foreach (var d in data.Data)
                 {
-                    var quant = GetAmount(d, ((List<object>)data.Data).Count == 1);
+                    var quant = GetAmount(d, data.Data.Count == 1);
                     RemoveAmountFromSource(d, quant);
 
                     if (SelectedObject is TransportProcess)
