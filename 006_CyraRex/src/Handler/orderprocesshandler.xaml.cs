@@ -1473,7 +1473,7 @@ namespace CyraRex.Handler
             try
             {
                 var element = e.MouseDevice.DirectlyOver as FrameworkElement;
-                if (element != null && element is FrameworkElement && ((FrameworkElement)element).FindAncestor<DataGridRow>() != null)
+                if (element != null && element is FrameworkElement && element.FindAncestor<DataGridRow>() != null)
                 {
                     EditProcess();
                 }
