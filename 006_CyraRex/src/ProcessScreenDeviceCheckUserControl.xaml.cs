@@ -119,16 +119,16 @@ namespace CyraRex
             {
                 int articleCount;
                 var articleInstances = ArticleSqlFilter.Filter(_dataCollection, null, null, null
-                    , (ArticleGroup)null
-                    , (List<ArticleType>)null
-                    , (ArticleVariation)null
-                    , (List<WorkingDay>)null
-                    , (AvailableStatus)null, true
+                    , null
+                    , null
+                    , null
+                    , null
+                    , null, true
                     , false
                     , true
-                    , 0, (Trade)null, (ArticleSelectionGroup)null
+                    , 0, null, null
                     , out articleCount
-                    , (List<Client>)null, (List<WarehouseStoragePlace>)null);
+                    , null, null);
 
                 var articlesNeedToBeChecked = DeviceCheckController.GetArticlesNeedToBeChecked(_dataCollection, articleInstances);
 
