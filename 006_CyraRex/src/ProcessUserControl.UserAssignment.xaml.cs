@@ -38,10 +38,9 @@ namespace CyraRex
         /// </summary>
         private bool IsUserAssignedInProcess(Process p)
         {
-            // The current user is cast directly to Person, so the cast throws InvalidCastException
-            // if CurrentUser holds any other type. A null CurrentUser passes through the cast as
-            // null, and how a null user or a null process is handled is left to ProcessController.
-            return ProcessController.IsUserAssignedInProcess((Person)_dataCollection.CurrentUser, p);
+            // A null CurrentUser is passed on as null, and how a null user or a null process is
+            // handled is left to ProcessController.
+            return ProcessController.IsUserAssignedInProcess(_dataCollection.CurrentUser, p);
         }
     }
 }
