@@ -862,10 +862,10 @@ namespace CyraRex.Resources
             TextBoxShortname.Text = summary.ShortnameTranslated;
             TextBoxManufacturer.Text = summary.Manufacturer;
             TextBoxManufacturerName.Text = summary.ManufacturerName;
-            CheckBoxIsNotVisible.IsChecked = (bool)summary.IsNotVisible;
-            CheckBoxIsChecked.IsChecked = (bool)summary.IsChecked;
-            CreateNotificationCheckBox.IsChecked = (bool)summary.CreateNotification;
-            CheckBoxScanRequired.IsChecked = (bool)summary.IsScanRequired;
+            CheckBoxIsNotVisible.IsChecked = summary.IsNotVisible;
+            CheckBoxIsChecked.IsChecked = summary.IsChecked;
+            CreateNotificationCheckBox.IsChecked = summary.CreateNotification;
+            CheckBoxScanRequired.IsChecked = summary.IsScanRequired;
             CheckBoxIsAccessories.IsChecked = summary.IsAccessories;
             CheckBoxIsRestrictedDisposable.IsChecked = summary.IsRestrictedDisposable;
             CheckBoxIsAutomaticDisposal.IsChecked = summary.IsAutomaticDisposal;
@@ -967,7 +967,7 @@ namespace CyraRex.Resources
             }
             else
             {
-                summary.SortingNumber = (int)SortingNumberNumericUpDown.Value;
+                summary.SortingNumber = SortingNumberNumericUpDown.Value;
             }
             // Direct (bool) casts throw on an indeterminate checkbox. The GetValueOrDefault calls
             // nearby treat that state as false.
