@@ -1231,7 +1231,7 @@ namespace CyraRex.Resources
                 {
                     depreciationPeriodYears = depreciationPeriodYears / selectedArticleInstances.Count;
                     valuedWorkingDaysYear = valuedWorkingDaysYear / selectedArticleInstances.Count;
-                    profitFactor = profitFactor / (decimal)selectedArticleInstances.Count;
+                    profitFactor = profitFactor / selectedArticleInstances.Count;
                 }
 
                 depreciation = new Depreciation();
