@@ -591,7 +591,7 @@ namespace CyraRex.Resources
         /// </summary>
         private void AccountSelector_AccountCreated(object sender, RoutedEventArgs e)
         {
-            ((RessourcesUserControl)((LayoutDocument)TabManager.GetInstantiatedTabManager().GetLayoutDocument(TabManagerTabs.Ressources)).Content).RefreshDataGridAll();
+            ((RessourcesUserControl)TabManager.GetInstantiatedTabManager().GetLayoutDocument(TabManagerTabs.Ressources).Content).RefreshDataGridAll();
         }
 
 
