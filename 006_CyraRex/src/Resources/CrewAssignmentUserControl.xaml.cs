@@ -304,7 +304,7 @@ namespace CyraRex.Resources
                         // would hide it and clear its selection. Setting IsChecked fires the
                         // checked handler, which re-renders the grid, so PositionsHelperList must
                         // already be assigned here.
-                        if ((decimal) positionUpdated.Content.Amount == positionUpdated.Content.ChargedAmount)
+                        if (positionUpdated.Content.Amount == positionUpdated.Content.ChargedAmount)
                             CheckBoxFilterShowFullDisposedEntries.IsChecked = true;
                     }
                 }
@@ -327,10 +327,10 @@ namespace CyraRex.Resources
             }
             else
             {
-                PositionsHelperList.Where(p => (decimal)p.Content.Amount == p.Content.ChargedAmount)
+                PositionsHelperList.Where(p => p.Content.Amount == p.Content.ChargedAmount)
                                    .ToList()
                                    .ForEach(p => p.IsSelected = false);
-                DataGridPositions.ItemsSource = PositionsHelperList.Where(p => (decimal)p.Content.Amount != p.Content.ChargedAmount);
+                DataGridPositions.ItemsSource = PositionsHelperList.Where(p => p.Content.Amount != p.Content.ChargedAmount);
             }
         }   
 
@@ -395,9 +395,9 @@ namespace CyraRex.Resources
             {
                 // Case-insensitive substring match on first name, last name or email. Requests
                 // without a person are dropped.
-                timeRequestsToShow = timeRequestsToShow.Where(tr => tr.Person != null && (((Person) tr.Person).Firstname.ToLower().Contains(TextBoxFilterText.Text.ToLower())
-                                                                                           || ((Person) tr.Person).Lastname.ToLower().Contains(TextBoxFilterText.Text.ToLower())
-                                                                                           || ((Person) tr.Person).Email.ToLower().Contains(TextBoxFilterText.Text.ToLower())))
+                timeRequestsToShow = timeRequestsToShow.Where(tr => tr.Person != null && (tr.Person.Firstname.ToLower().Contains(TextBoxFilterText.Text.ToLower())
+                                                                                           || tr.Person.Lastname.ToLower().Contains(TextBoxFilterText.Text.ToLower())
+                                                                                           || tr.Person.Email.ToLower().Contains(TextBoxFilterText.Text.ToLower())))
                                                        .ToList();
             }
 
@@ -436,7 +436,7 @@ namespace CyraRex.Resources
         {
             try
             {
-                var wdh = new WorkingDayHandler(_dataCollection, CurrentStorable.Process?.Client, (Person) CurrentStorable.Process?.Person, CurrentStorable.WorkingDays, false);
+                var wdh = new WorkingDayHandler(_dataCollection, CurrentStorable.Process?.Client, CurrentStorable.Process?.Person, CurrentStorable.WorkingDays, false);
                 wdh.Owner = _owner;
                 wdh.ShowDialog();
 
