@@ -354,7 +354,7 @@ namespace CyraRex.Resources
 
                 if (originalSource != null)
                 {
-                    var element = (FrameworkElement)originalSource;
+                    var element = originalSource;
                     var scrollBar = element.FindAncestor<ScrollBar>();
                     if (scrollBar == null)
                     {
