@@ -232,7 +232,7 @@ namespace CyraRex.Resources
                 {
                     
                     // Dialog zum Löschen anzeigen
-                    if (PopupControls.DialogueDeleteObject(this._owner, this._dataCollection.Configuration, ((TranslatableEnum)OwnerType.ArticleInstance).DisplayName) == MessageBoxResult.OK)
+                    if (PopupControls.DialogueDeleteObject(this._owner, this._dataCollection.Configuration, OwnerType.ArticleInstance.DisplayName) == MessageBoxResult.OK)
                     {
                         List<History> histories = new List<History>();
                         // SelectedItems stays stable inside this loop, because the grid is only
