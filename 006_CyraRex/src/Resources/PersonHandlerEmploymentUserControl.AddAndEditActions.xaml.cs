@@ -341,7 +341,7 @@ namespace CyraRex.Resources
                             , skilledPositionTypes
                             , selectedProcess.Date
                             , person
-                            , (Tax)selectedProcess.Tax
+                            , selectedProcess.Tax
                             , selectedProcess.Currency
                             , GetDiscountsForPerson(person)
                             , selectedProcess.CurrencyExchangeFactor
@@ -381,7 +381,7 @@ namespace CyraRex.Resources
                         , selectedProcess.ProcessType
                         , selectedProcess.ProcessVariation
                         , skilledPositionTypes
-                        , (Tax)selectedProcess.Tax
+                        , selectedProcess.Tax
                         , selectedProcess.Currency
                         , selectedProcess.CurrencyExchangeFactor
                         , selectedPosition

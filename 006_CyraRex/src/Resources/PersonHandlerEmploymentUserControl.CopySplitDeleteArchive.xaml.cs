@@ -430,7 +430,7 @@ namespace CyraRex.Resources
                                     // The dialog's amount is converted to decimal; the change is
                                     // saved through the job, which is also flagged as changed so
                                     // the position is written with it.
-                                    positionOriginal.ChargedAmount = (decimal)positionAmountHandler.Amount;
+                                    positionOriginal.ChargedAmount = positionAmountHandler.Amount;
                                     positionOriginal.HasChanged = true;
                                     process.HasChanged = true;
                                     StoringProcessor.HandleStorable(process);

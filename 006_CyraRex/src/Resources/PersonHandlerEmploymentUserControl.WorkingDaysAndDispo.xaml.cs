@@ -47,7 +47,7 @@ namespace CyraRex.Resources
                             {
                                 // The dialog starts from the first position's working days only,
                                 // even when several positions are selected.
-                                WorkingDayHandler workingDayHandler = new WorkingDayHandler(_dataCollection, selectedProcess?.Client, (Person)selectedProcess?.Person, positionsToEdit[0].WorkingDays);
+                                WorkingDayHandler workingDayHandler = new WorkingDayHandler(_dataCollection, selectedProcess?.Client, selectedProcess?.Person, positionsToEdit[0].WorkingDays);
 
                                 workingDayHandler.Owner = _owner;
                                 workingDayHandler.ShowDialog();
