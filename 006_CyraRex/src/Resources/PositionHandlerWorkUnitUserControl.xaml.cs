@@ -548,7 +548,7 @@ namespace CyraRex.Resources
         {
             // Reads the running total of the most recent work unit, or zero when there is none.
             var latest = _positionWorkUnits.OrderBy(u => u.WorkUnitDate).LastOrDefault();
-            decimal installed = latest != null ? (decimal)latest.AmountTotal : 0m;
+            decimal installed = latest != null ? latest.AmountTotal : 0m;
             ResetLabels(_position.AmountInTargetStorage, installed, _position.ChargedAmount - installed);
         }
 
