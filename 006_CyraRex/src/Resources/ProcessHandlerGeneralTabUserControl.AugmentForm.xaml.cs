@@ -106,7 +106,7 @@ namespace CyraRex.Resources
             ComboBoxCycle.SelectedItem = process.CycleProcess;
             CheckBoxIsAdditionalProcess.IsChecked = process.IsAdditionalProcess;
 
-            ProcessHandlerCustomerChooseUserControl.SelectedCustomer = (Person)process.Person;
+            ProcessHandlerCustomerChooseUserControl.SelectedCustomer = process.Person;
             AugmentCustomerForm(ProcessHandlerCustomerChooseUserControl.SelectedCustomer, false, true);
 
             _alternateShippingAddress = process.AlternateShippingAddress;
@@ -389,9 +389,9 @@ namespace CyraRex.Resources
             _workingDays = process.WorkingDays;
             _dayFactorType = process.DayFactorType;
             _overwrittenDayFactor = process.OverwrittenDayFactor;
-            ProcessWorkingDaysUserControl.AugmentForm(_workingDays, process.DayFactorType, process.OverwrittenDayFactor, ComboBoxClient.SelectedItem as Client, (Person)process.Person, skipWorkingDays);
+            ProcessWorkingDaysUserControl.AugmentForm(_workingDays, process.DayFactorType, process.OverwrittenDayFactor, ComboBoxClient.SelectedItem as Client, process.Person, skipWorkingDays);
 
-            FileInformationUserControl.DisplayFileInformationForStorable((IStorableBase)process);
+            FileInformationUserControl.DisplayFileInformationForStorable(process);
 
             DatePickerValidUntilDate.SelectedDate = process.ValidUntil;
             CheckBoxMarkForStocktaking.IsChecked = process.MarkForStocktaking;

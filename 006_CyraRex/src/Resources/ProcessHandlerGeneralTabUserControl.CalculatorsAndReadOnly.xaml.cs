@@ -69,7 +69,7 @@ namespace CyraRex.Resources
                 // still opens.
                 var cashDiscountCalculator = new CashDiscountCalculator(_dataCollection,
                     _process.TotalPrecalculated, _process.Payment?.Discount ?? 0, _process.Currency,
-                    (Tax)_process.Tax, true);
+                    _process.Tax, true);
 
                 cashDiscountCalculator.Owner = _owner;
                 cashDiscountCalculator.ShowDialog();

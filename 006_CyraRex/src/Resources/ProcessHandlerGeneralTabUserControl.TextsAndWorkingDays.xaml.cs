@@ -37,14 +37,14 @@ namespace CyraRex.Resources
                 object selectedItem1 = this.ComboBoxCounterCostCenter.SelectedItem;
                 // Both cost center lists hold the same set: cost centers without a warehouse,
                 // ordered by Number.
-                this.AddItemsForComboBox(this.ComboBoxCounterCostCenter, this._dataCollection.CostCenters.Where<CostCenter>((Func<CostCenter, bool>)(c => c.Warehouse == null)).OrderBy<CostCenter, string>((Func<CostCenter, string>)(c => c.Number)).ToList<CostCenter>(), true);
+                this.AddItemsForComboBox(this.ComboBoxCounterCostCenter, this._dataCollection.CostCenters.Where<CostCenter>(c => c.Warehouse == null).OrderBy<CostCenter, string>(c => c.Number).ToList<CostCenter>(), true);
                 this.ComboBoxCounterCostCenter.SelectedItem = selectedItem1;
-                this.AddItemsForComboBox(this.ComboBoxCostCenter, this._dataCollection.CostCenters.Where<CostCenter>((Func<CostCenter, bool>)(c => c.Warehouse == null)).OrderBy<CostCenter, string>((Func<CostCenter, string>)(c => c.Number)).ToList<CostCenter>(), true);
+                this.AddItemsForComboBox(this.ComboBoxCostCenter, this._dataCollection.CostCenters.Where<CostCenter>(c => c.Warehouse == null).OrderBy<CostCenter, string>(c => c.Number).ToList<CostCenter>(), true);
                 // The new cost center is selected only if it passed the filter (no Warehouse);
                 // otherwise the previous selection in this box is left as the refill leaves it.
-                if (!this.ComboBoxCostCenter.Items.Contains((object)handler.CurrentStorable))
+                if (!this.ComboBoxCostCenter.Items.Contains(handler.CurrentStorable))
                     return;
-                this.ComboBoxCostCenter.SelectedItem = (object)handler.CurrentStorable;
+                this.ComboBoxCostCenter.SelectedItem = handler.CurrentStorable;
             }
             catch (Exception ex)
             {
@@ -64,13 +64,13 @@ namespace CyraRex.Resources
                     return;
                 // Same as the cost center handler with the two combo boxes swapped: the other box
                 // keeps its selection, this one gets the new entry.
-                object selectedItem1 = (object)this.ComboBoxCostCenter.SelectedItem;
-                this.AddItemsForComboBox(this.ComboBoxCostCenter, this._dataCollection.CostCenters.Where<CostCenter>((Func<CostCenter, bool>)(c => c.Warehouse == null)).OrderBy<CostCenter, string>((Func<CostCenter, string>)(c => c.Number)).ToList<CostCenter>(), true);
+                object selectedItem1 = this.ComboBoxCostCenter.SelectedItem;
+                this.AddItemsForComboBox(this.ComboBoxCostCenter, this._dataCollection.CostCenters.Where<CostCenter>(c => c.Warehouse == null).OrderBy<CostCenter, string>(c => c.Number).ToList<CostCenter>(), true);
                 this.ComboBoxCostCenter.SelectedItem = selectedItem1;
-                this.AddItemsForComboBox(this.ComboBoxCounterCostCenter, this._dataCollection.CostCenters.Where<CostCenter>((Func<CostCenter, bool>)(c => c.Warehouse == null)).OrderBy<CostCenter, string>((Func<CostCenter, string>)(c => c.Number)).ToList<CostCenter>(), true);
-                if (!this.ComboBoxCounterCostCenter.Items.Contains((object)handler.CurrentStorable))
+                this.AddItemsForComboBox(this.ComboBoxCounterCostCenter, this._dataCollection.CostCenters.Where<CostCenter>(c => c.Warehouse == null).OrderBy<CostCenter, string>(c => c.Number).ToList<CostCenter>(), true);
+                if (!this.ComboBoxCounterCostCenter.Items.Contains(handler.CurrentStorable))
                     return;
-                this.ComboBoxCounterCostCenter.SelectedItem = (object)handler.CurrentStorable;
+                this.ComboBoxCounterCostCenter.SelectedItem = handler.CurrentStorable;
             }
             catch (Exception ex)
             {
@@ -81,18 +81,18 @@ namespace CyraRex.Resources
         {
             try
             {
-                CashBookHandler cashBookHandler = new CashBookHandler(this._dataCollection, (IProcessHandlerManager)ProcessHandlerManager.Instance, (ITabManager)TabManager.GetInstantiatedTabManager())
+                CashBookHandler cashBookHandler = new CashBookHandler(this._dataCollection, ProcessHandlerManager.Instance, TabManager.GetInstantiatedTabManager())
                 {
                     Owner = this._owner
                 };
                 cashBookHandler.ShowDialog();
                 if (!cashBookHandler.Saved)
                     return;
-                this.AddItemsForComboBox(this.ComboBoxCashBook, this._dataCollection.CashBooks.OrderBy<CashBook, string>((Func<CashBook, string>)(o => o.Name)).ToList<CashBook>(), true);
+                this.AddItemsForComboBox(this.ComboBoxCashBook, this._dataCollection.CashBooks.OrderBy<CashBook, string>(o => o.Name).ToList<CashBook>(), true);
                 // The new cash book is selected only when it appears in the refreshed list.
-                if (!this.ComboBoxCashBook.Items.Contains((object)cashBookHandler.CurrentStorable))
+                if (!this.ComboBoxCashBook.Items.Contains(cashBookHandler.CurrentStorable))
                     return;
-                this.ComboBoxCashBook.SelectedItem = (object)cashBookHandler.CurrentStorable;
+                this.ComboBoxCashBook.SelectedItem = cashBookHandler.CurrentStorable;
             }
             catch (Exception ex)
             {
@@ -121,7 +121,7 @@ namespace CyraRex.Resources
         {
             // Shown before the try block; an exception from ShowSplashScreen itself is not logged
             // here.
-            SplashScreenFactory.ShowSplashScreen(SplashScreenFactory.SplashScreenType.ProcessingData, (string)null, (string)null, (string)null, (string)null, false);
+            SplashScreenFactory.ShowSplashScreen(SplashScreenFactory.SplashScreenType.ProcessingData, null, null, null, null, false);
             SplashScreenFactory.SetCurrentStateInfo(this._dataCollection.Configuration.TranslationCollection.GetTranslation("InfoMessageGetNumber"));
             try
             {
@@ -134,11 +134,11 @@ namespace CyraRex.Resources
                 }
                 else
                 {
-                    this._genericNumber = GenericNumberAssignment.GetGenericNumber((IEnumerable<GenericNumberAssignment>)this._dataCollection.GenericNumberAssignments, this.ComboBoxClient.SelectedItem as Client, this._processType, this.ProcessVariationComboBox.SelectedItem as ProcessVariation);
+                    this._genericNumber = GenericNumberAssignment.GetGenericNumber(this._dataCollection.GenericNumberAssignments, this.ComboBoxClient.SelectedItem as Client, this._processType, this.ProcessVariationComboBox.SelectedItem as ProcessVariation);
                     // Once a number is reserved, client and variation are locked, because the
                     // number generator was chosen from exactly that client, process type and
                     // variation.
-                    this.TextBoxIdentifier.Text = this._genericNumber.ReserveNumber((TextReplacementList)null, 0);
+                    this.TextBoxIdentifier.Text = this._genericNumber.ReserveNumber(null, 0);
                     this.ProcessVariationComboBox.IsEnabled = false;
                     this.ComboBoxClient.IsEnabled = false;
                     this.SetTextBoxIdentifierAndImageGetProcessNumberState();
@@ -152,7 +152,7 @@ namespace CyraRex.Resources
             {
                 // The splash screen is stopped in finally so it closes even when saving or
                 // reserving throws.
-                SplashScreenFactory.StopSplashScreen(false, (Window)null);
+                SplashScreenFactory.StopSplashScreen(false, null);
             }
         }
         private void ButtonSaveDiscountToCustomerDataClick_Executed(object sender, RoutedEventArgs e)
@@ -191,7 +191,7 @@ namespace CyraRex.Resources
                 string salutationNameString = this.ProcessHandlerCustomerPersonUserControl.GetSalutationNameString();
                 TextBlockHandler textBlockHandler = new TextBlockHandler(this._dataCollection, salutationNameString, false, true)
                 {
-                    Exportable = (IExportable)this._process
+                    Exportable = this._process
                 };
                 // The "PreText" hashcode is set before the dialog opens, so the text block is
                 // saved under the process's key.
@@ -217,7 +217,7 @@ namespace CyraRex.Resources
                     return;
                 TextBlockHandler textBlockHandler = new TextBlockHandler(this._dataCollection, this._preText, false, true)
                 {
-                    Exportable = (IExportable)this._process
+                    Exportable = this._process
                 };
                 textBlockHandler.Owner = this._owner;
                 textBlockHandler.ShowDialog();
@@ -271,7 +271,7 @@ namespace CyraRex.Resources
                 // Unlike the intro text, no salutation string is passed in for the closing text.
                 TextBlockHandler textBlockHandler = new TextBlockHandler(this._dataCollection, false, true)
                 {
-                    Exportable = (IExportable)this._process
+                    Exportable = this._process
                 };
                 if (this._process != null)
                     textBlockHandler.TextBlock.Hashcode = this._process.Hashcode + "PostText";
@@ -295,7 +295,7 @@ namespace CyraRex.Resources
                     return;
                 TextBlockHandler textBlockHandler = new TextBlockHandler(this._dataCollection, this._postText, false, true)
                 {
-                    Exportable = (IExportable)this._process
+                    Exportable = this._process
                 };
                 textBlockHandler.Owner = this._owner;
                 textBlockHandler.ShowDialog();
@@ -316,7 +316,7 @@ namespace CyraRex.Resources
             {
                 ProcessVariation processVariation = this.ProcessVariationComboBox.SelectedItem as ProcessVariation;
                 ProcessUIController.ChangePositionSubGroupWorkingDays(this._owner, this._dataCollection, this.Process, this.PositionSubGroups, this._workingDays, newWorkingDays);
-                bool positionsChanged = ProcessUIController.ChangePositionWorkingDays(this._owner, this._dataCollection, this.Process, (IEnumerable<IxriNo.DataWarehouse.Models.Storable.Position>)this.Positions, this._workingDays, newWorkingDays);
+                bool positionsChanged = ProcessUIController.ChangePositionWorkingDays(this._owner, this._dataCollection, this.Process, this.Positions, this._workingDays, newWorkingDays);
                 // Must be assigned after both Change...WorkingDays calls, which receive the old
                 // list as _workingDays to compare against newWorkingDays; assigning earlier would
                 // pass identical old and new lists.
@@ -340,7 +340,7 @@ namespace CyraRex.Resources
                 // is rental, installation or manufacturing, and the user agrees in the popup. The
                 // popup is evaluated last, so it is never shown unless all other conditions hold.
                 if (positionsChanged && (this._dataCollection.IxriNoSettings.AutomateCalculateCollisionsConfirmation && processVariation == ProcessVariation.Confirmation || this._dataCollection.IxriNoSettings.AutomateCalculateCollisionsOffer && processVariation == ProcessVariation.Offer) && this._processType.In<ProcessType>(ProcessType.RentalProcess, ProcessType.InstallationProcess, ProcessType.ManufacturingProcess) && PopupControls.OpenCollisionTab(this._owner, this._dataCollection))
-                    this.OpenCollisionTab((object)null, (RoutedEventArgs)null);
+                    this.OpenCollisionTab(null, null);
             }
             catch (Exception ex)
             {
@@ -357,7 +357,7 @@ namespace CyraRex.Resources
             EventHandler<decimal> factorChanged = this.OverwrittenDayFactorChanged;
             if (factorChanged == null)
                 return;
-            factorChanged((object)this, e);
+            factorChanged(this, e);
         }
         private void ProcessWorkingDaysUserControl_OnDayFactorTypeChanged(
           object sender,
@@ -368,7 +368,7 @@ namespace CyraRex.Resources
             EventHandler<PositionDayFactorType> dayFactorTypeChanged = this.DayFactorTypeChanged;
             if (dayFactorTypeChanged == null)
                 return;
-            dayFactorTypeChanged((object)this, e);
+            dayFactorTypeChanged(this, e);
         }
     }
 }
