@@ -472,7 +472,7 @@ namespace CyraRex.Resources
                 process.PaymentPlan.InvoiceMostRecentDate = _mostRecentDay;
                 process.PaymentPlan.State = _state;
 
-                ((StorableBase)process.PaymentPlan).HasChanged = true;
+                process.PaymentPlan.HasChanged = true;
 
                 _isSaving = false;
             }
@@ -520,11 +520,11 @@ namespace CyraRex.Resources
                     helper.DeliveredQuantity = 0;
                     helper.HasChanged = true;
                     helper.Position.ChargedAmount = helper.BilledQuantity;
-                    ((StorableBase)helper.Position).HasChanged = true;
+                    helper.Position.HasChanged = true;
 
                     if (helper.Article != null)
                     {
-                        helper.ArticleInstanceHashcode = ((StorableBase)helper.Article).Hashcode;
+                        helper.ArticleInstanceHashcode = helper.Article.Hashcode;
                     }
 
                     // Only billed, visible, non-configurable helpers are queued for storage as
