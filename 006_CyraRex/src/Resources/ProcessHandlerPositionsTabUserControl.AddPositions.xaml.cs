@@ -313,7 +313,7 @@ namespace CyraRex.Resources
                     // The quick-created article is wrapped as a single summary, and its amount is
                     // taken from the quick-add counter.
                     var summaries = _dataCollection.ArticleSummaries[articleHandler.CurrentStorable.Hashcode].SingleObjectToList();
-                    summaries.ForEach(s => { s.ChargedAmount = (decimal)NumCounterQuickAdd.NumValue; });
+                    summaries.ForEach(s => { s.ChargedAmount = NumCounterQuickAdd.NumValue; });
                     if (summaries != null)
                     {
                         var newPositions = ProcessController.CreatePositions(_dataCollection,

@@ -407,7 +407,7 @@ namespace CyraRex.Resources
                 {
                     // The grid is treated as a ListBox to read its multi-selection. Every selected
                     // item must be a Position, or Cast throws.
-                    DeletePositions(((ListBox)DataGridArticles).SelectedItems.Cast<Position>().ToList());
+                    DeletePositions(DataGridArticles.SelectedItems.Cast<Position>().ToList());
                 }
             }
             , CanCutPosition);

@@ -199,7 +199,7 @@ namespace CyraRex.Resources
                         var oldCurrency = _dataCollection.IxriNoSettings.DefaultCurrency?.Symbol;
                         var newCurrency = CurrentProcess.Currency?.Symbol;
                         var oldPrice = position.SinglePrice;
-                        var newPrice = position.ArticleSummary?.GetPrice(CurrentDate, position.CalculationBase, position.PriceGroup, CurrentProcess.Person as Person, CurrentProcess.Client, position.ChargedAmount).Value;
+                        var newPrice = position.ArticleSummary?.GetPrice(CurrentDate, position.CalculationBase, position.PriceGroup, CurrentProcess.Person, CurrentProcess.Client, position.ChargedAmount).Value;
 
                         // The process must be set before pricing because the price call reads the
                         // date, person and client from position.Process.
@@ -207,7 +207,7 @@ namespace CyraRex.Resources
 
                         if (position.ArticleSummary != null && position.PriceGroup != null)
                         {
-                            position.SinglePrice = ArticleController.GetPriceForPriceGroup(_dataCollection.Configuration, position.ArticleSummary, position.PriceGroup, position.CalculationBase, position.PricePresentation, position.Tax as Tax, position.Process.Date, position.Process.Person as Person, position.Process.Client, position.ChargedAmount, out _, out var skonto, out var discount);
+                            position.SinglePrice = ArticleController.GetPriceForPriceGroup(_dataCollection.Configuration, position.ArticleSummary, position.PriceGroup, position.CalculationBase, position.PricePresentation, position.Tax, position.Process.Date, position.Process.Person, position.Process.Client, position.ChargedAmount, out _, out var skonto, out var discount);
                             position.Skonto = skonto;
                             position.Discount = discount;
                         }
@@ -238,7 +238,7 @@ namespace CyraRex.Resources
                             }
                             else
                             {
-                                position.SetTax(CurrentProcess.Tax as Tax, false);
+                                position.SetTax(CurrentProcess.Tax, false);
                             }
                         }
                     }

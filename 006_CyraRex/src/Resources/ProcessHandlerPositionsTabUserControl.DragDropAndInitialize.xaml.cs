@@ -92,9 +92,9 @@ namespace CyraRex.Resources
                 // A drop is accepted only if the dragged data holds at least one position or
                 // position group and every dragged object is already stored; unstored objects, or
                 // objects that are not storable at all, block the whole drop.
-                if (((List<object>)data.Data).Any(o => o is Position || o is PositionSubGroup)) //Position or Position group
+                if (data.Data.Any(o => o is Position || o is PositionSubGroup)) //Position or Position group
                 {
-                    return ((List<object>)data.Data).All(o => o is IStorable && ((IStorable)o).IsStored);
+                    return data.Data.All(o => o is IStorable && ((IStorable)o).IsStored);
                 }
             }
 
@@ -127,7 +127,7 @@ namespace CyraRex.Resources
             {
                 // Each dragged item is moved or copied on its own; Move is checked before Copy, so
                 // when both flags are set, the item is moved.
-                foreach (var draggedItem in (List<object>)data.Data)
+                foreach (var draggedItem in data.Data)
                 {
                     if (draggedItem is Position)
                     {
@@ -467,7 +467,7 @@ namespace CyraRex.Resources
         {
             // The critical-position filter and the two fully-ordered filters are never offered in
             // this tab.
-            var positionFilters = ((List<PositionFilter>)PositionFilter.GetObjects()).Where(p => p.In(
+            var positionFilters = PositionFilter.GetObjects().Where(p => p.In(
                 PositionFilter.ShowCriticalPosition,
                 PositionFilter.ShowOnlyFullyOrdered,
                 PositionFilter.ShowOnlyNotFullyOrdered) == false);

@@ -609,7 +609,7 @@ namespace CyraRex.Resources
 
                 // The dialog receives the selected lines and edits their linked orders itself, so
                 // only storing and refreshing are left to do here after a save.
-                var selectPositionHandler = new SelectLinkedOrderPositionChooseHandler(_dataCollection, selectedPositions, (IProcessHandlerManager)ProcessHandlerManager.Instance) { Owner = _owner };
+                var selectPositionHandler = new SelectLinkedOrderPositionChooseHandler(_dataCollection, selectedPositions, ProcessHandlerManager.Instance) { Owner = _owner };
                 selectPositionHandler.ShowDialog();
 
                 if (selectPositionHandler.Saved)

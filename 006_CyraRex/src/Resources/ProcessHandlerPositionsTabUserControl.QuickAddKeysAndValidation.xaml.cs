@@ -423,7 +423,7 @@ namespace CyraRex.Resources {
 
             // The planning view lists every position filter and restores its own saved selection,
             // kept apart from the full view's selection.
-            var filters = StaticTranslatableEnumCollection<PositionFilter>.GetObjects((List<PositionFilter>)null);
+            var filters = StaticTranslatableEnumCollection<PositionFilter>.GetObjects(null);
 
             MultiComboBoxPositionsFilter.ItemsSource = filters;
             if (_dataCollection.Configuration.SelectedPositionsFilterForPlanningUI != null) {

@@ -146,7 +146,7 @@ namespace CyraRex.Resources
                 if (CurrentProcess != null && selectedPositions.Count > 0)
                 {
                     var process = CurrentProcess;
-                    ValidationController.Validate(DataCollection.CurrentInstance.Configuration, DataCollection.CurrentInstance.Client, process, process.ProcessType, process.ProcessVariation, selectedPositions, (Person)process.Person, DataCollection.CurrentInstance.ArticleInstances, DataCollection.CurrentInstance.TransportCollection, process.ProcessDiscount, process.EventCountry);
+                    ValidationController.Validate(DataCollection.CurrentInstance.Configuration, DataCollection.CurrentInstance.Client, process, process.ProcessType, process.ProcessVariation, selectedPositions, process.Person, DataCollection.CurrentInstance.ArticleInstances, DataCollection.CurrentInstance.TransportCollection, process.ProcessDiscount, process.EventCountry);
 
                 }
 
@@ -458,7 +458,7 @@ namespace CyraRex.Resources
                             // In charter processes, the container contents are built straight into
                             // newPositions right after each position is added.
                             if (_process.ProcessType == ProcessType.CharterProcess)
-                                ProcessController.HandleContainerArticle(_dataCollection, WorkingDays, CurrentDayFactorType, CurrentOverwrittenDayFactor, CurrentPriceGroup, CurrentPricePresentation, null, (Person)_process.Person, CurrentClient, CurrentCurrency, _currencyExchangeFactor, null, CurrentCostCenter, CurrentCounterCostCenter, CurrentSourceWarehouse, false, newPositions, newPosition.ArticleSummary, CurrentTax, newPosition.ChargedAmount, newPosition);
+                                ProcessController.HandleContainerArticle(_dataCollection, WorkingDays, CurrentDayFactorType, CurrentOverwrittenDayFactor, CurrentPriceGroup, CurrentPricePresentation, null, _process.Person, CurrentClient, CurrentCurrency, _currencyExchangeFactor, null, CurrentCostCenter, CurrentCounterCostCenter, CurrentSourceWarehouse, false, newPositions, newPosition.ArticleSummary, CurrentTax, newPosition.ChargedAmount, newPosition);
 
                             if (OK)
                             {

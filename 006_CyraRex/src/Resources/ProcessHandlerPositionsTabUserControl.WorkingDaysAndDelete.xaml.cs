@@ -386,7 +386,7 @@ namespace CyraRex.Resources
                     }
                     else
                     {
-                        mbResult = PopupControls.DialogueDeleteObject(_owner, _dataCollection.Configuration, ((TranslatableEnum)IxriNo.DataWarehouse.Models.Enum.OwnerType.Position).DisplayName);
+                        mbResult = PopupControls.DialogueDeleteObject(_owner, _dataCollection.Configuration, OwnerType.Position.DisplayName);
                     }
 
                     if (mbResult == MessageBoxResult.OK)

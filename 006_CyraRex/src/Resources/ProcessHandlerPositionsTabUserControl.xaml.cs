@@ -138,7 +138,7 @@ namespace CyraRex.Resources
                         // A zero flat rate is first seeded from the undiscounted first-day net
                         // subtotal, so switching to flat rate starts from the current day price
                         // instead of zero.
-                        if (position.DailyFlatRate == (decimal)0)
+                        if (position.DailyFlatRate == 0)
                         {
                             position.DailyFlatRate = position.SubtotalNetFirstDayNotDiscounted;
                         }
@@ -147,7 +147,7 @@ namespace CyraRex.Resources
                         // so the seeding above only survives when the new type is flat rate.
                         if (billingType != BillingType.FlatRate)
                         {
-                            position.DailyFlatRate = (decimal)0;
+                            position.DailyFlatRate = 0;
                         }
 
                         if (position.IsStored)
