@@ -534,8 +534,8 @@ namespace CyraRex.Resources
             GanttControl.AllowUserSelection = true;
             GanttControl.GanttRowAreaSelected += ganttControl1_GanttRowAreaSelected;
 
-            _ganttTaskContextMenuItems.Add(new ContextMenuItem((ContextMenuItemClick)EditClicked, CanEdit, _dataCollection.Configuration.TranslationCollection.GetTranslation("ContextMenuEdit")));
-            _ganttTaskContextMenuItems.Add(new ContextMenuItem((ContextMenuItemClick)DeleteClicked, CanDelete, _dataCollection.Configuration.TranslationCollection.GetTranslation("ContextMenuDelete")));
+            _ganttTaskContextMenuItems.Add(new ContextMenuItem(EditClicked, CanEdit, _dataCollection.Configuration.TranslationCollection.GetTranslation("ContextMenuEdit")));
+            _ganttTaskContextMenuItems.Add(new ContextMenuItem(DeleteClicked, CanDelete, _dataCollection.Configuration.TranslationCollection.GetTranslation("ContextMenuDelete")));
 
             GanttControl.GanttTaskContextMenuItems = _ganttTaskContextMenuItems;
             GanttControl.GroupContextMenuItems = _groupContextMenuItems;
@@ -957,7 +957,7 @@ namespace CyraRex.Resources
                 Start = reminder.Date.Value,
                 End = reminder.DateEnd ?? reminder.Date.Value,
                 OverrideToolTip = toolTipText,
-                Item = (object)reminder,
+                Item = reminder,
                 Name = taskText,
                 BackgroundBrush = background,
             };
@@ -1016,7 +1016,7 @@ namespace CyraRex.Resources
                         }
                         else
                         {
-                            DatePickerStart.SelectedDate = s.GetStart((DateTime?)null);
+                            DatePickerStart.SelectedDate = s.GetStart(null);
                         }
 
                         if (s.GetEnd == null)
@@ -1025,7 +1025,7 @@ namespace CyraRex.Resources
                         }
                         else
                         {
-                            DatePickerEnd.SelectedDate = s.GetEnd((DateTime?)null);
+                            DatePickerEnd.SelectedDate = s.GetEnd(null);
                         }
 
                         _filtering = false;
