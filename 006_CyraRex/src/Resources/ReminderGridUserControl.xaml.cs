@@ -445,7 +445,7 @@ namespace CyraRex.Resources
 				this._reminders = this.GetPreFilteredReminders();
 
 				Client clientFilter = this.ComboBoxReminderFilterClient.SelectedItem as Client;
-				List<string> clientHashcodes = ((Person)this._dataCollection.CurrentUser).PersonClients.Select(p => p.ClientHashcode).ToList();
+				List<string> clientHashcodes = this._dataCollection.CurrentUser.PersonClients.Select(p => p.ClientHashcode).ToList();
 				var filteredReminders = new List<Reminder>();
 				var personFilteredPersonUserHashcodes = new List<string>();
 				var personFilteredPersonUserGroupHashcodes = new List<string>();
