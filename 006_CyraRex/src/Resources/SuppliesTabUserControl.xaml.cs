@@ -454,7 +454,7 @@ namespace CyraRex.Resources
                         // becomes one unit before positions are built. For example, selecting
                         // three supplies yields three positions, each with an amount of 1 taken
                         // from the ChargedAmount selector below.
-                        Supplies.ForEach(s => s.ChargedAmount = (decimal)1);
+                        Supplies.ForEach(s => s.ChargedAmount = 1);
 
                         // The variation is preselected before the warehouses are read from the
                         // general tab, so the combo boxes are read in whatever state the handler
@@ -504,7 +504,7 @@ namespace CyraRex.Resources
                 {
                     if (Supplies.All(s => !s.IsPurchase))
                     {
-                        Supplies.ForEach(s => s.ChargedAmount = (decimal)1);
+                        Supplies.ForEach(s => s.ChargedAmount = 1);
 
                         processHandler.PreselectVariation(ProcessVariation.Order);
 
@@ -542,7 +542,7 @@ namespace CyraRex.Resources
                 {
                     if (Supplies.All(s => s.IsPurchase))
                     {
-                        Supplies.ForEach(s => s.ChargedAmount = (decimal)1);
+                        Supplies.ForEach(s => s.ChargedAmount = 1);
 
                         processHandler.PreselectVariation(ProcessVariation.Inquiry);
                         var SWH = processHandler.ProcessHandlerGeneralTabUserControl.ComboBoxSourceWarehouse.SelectedItem as Warehouse;
@@ -579,7 +579,7 @@ namespace CyraRex.Resources
                 {
                     if (Supplies.All(s => s.IsPurchase))
                     {
-                        Supplies.ForEach(s => s.ChargedAmount = (decimal)1);
+                        Supplies.ForEach(s => s.ChargedAmount = 1);
 
                         processHandler.PreselectVariation(ProcessVariation.Order);
 
