@@ -320,7 +320,7 @@ namespace CyraRex.Resources
                 // The recursive result also holds package and position rows. Children keeps only
                 // entries whose content is one of this transport's shipments. Where is deferred,
                 // so this is evaluated again on each enumeration.
-                topLevelElement.Children = shipmentWarehouseUserControlEntry.Where(c => ((IEnumerable<object>)transportProcess.Shipments).Contains(c.Content));
+                topLevelElement.Children = shipmentWarehouseUserControlEntry.Where(c => transportProcess.Shipments.Contains(c.Content));
 
                 result.AddRange(shipmentWarehouseUserControlEntry);
 
@@ -350,7 +350,7 @@ namespace CyraRex.Resources
 
                     List<WarehouseUserControlEntry> packageWarehouseUserControlEntry = FlattenHierarchy(shipment.TransportPackages);
 
-                    topLevelElement.Children = packageWarehouseUserControlEntry.Where((c) => { return ((IEnumerable<object>)shipment.TransportPackages).Contains(c.Content); });
+                    topLevelElement.Children = packageWarehouseUserControlEntry.Where((c) => { return shipment.TransportPackages.Contains(c.Content); });
 
                     result.AddRange(packageWarehouseUserControlEntry);
                 }
@@ -380,7 +380,7 @@ namespace CyraRex.Resources
 
                     List<WarehouseUserControlEntry> positionWarehouseUserControlEntry = FlattenHierarchy(package.Positions);
 
-                    topLevelElement.Children = positionWarehouseUserControlEntry.Where((c) => { return ((IEnumerable<object>)package.Positions).Contains(c.Content); });
+                    topLevelElement.Children = positionWarehouseUserControlEntry.Where((c) => { return package.Positions.Contains(c.Content); });
 
                     result.AddRange(positionWarehouseUserControlEntry);
                 }
@@ -632,13 +632,13 @@ namespace CyraRex.Resources
                 // Enumerating the view yields the entries in grouped order; each must be
                 // IExportable or Cast throws. Before the first refresh ItemsSource is null and
                 // Cast throws; the exception is logged here.
-                List<IExportable> objectsForExport = (DataGrid.ItemsSource as IEnumerable).Cast<IExportable>().ToList();
+                List<IExportable> objectsForExport = DataGrid.ItemsSource.Cast<IExportable>().ToList();
 
                 PdfHandler pdfHandler = new PdfHandler(_dataCollection, _owner, objectsForExport, pdfPrintSelectorSelectedIndex == 1, false, true, ExportType.Pdf, true, true);
 
                 if (pdfHandler.FullyInitialized == true)
                 {
-                    ((System.Windows.Window)pdfHandler).Owner = _owner;
+                    pdfHandler.Owner = _owner;
                     pdfHandler.PdfPrintSelector.SelectedIndex = pdfPrintSelectorSelectedIndex;
 
                     // Falls back to the system default printer when no last used printer is
@@ -674,7 +674,7 @@ namespace CyraRex.Resources
         {
             // Same cast rule as for PDF. The exception from a null ItemsSource reaches the
             // caller's catch.
-            List<IExportable> objectsForExport = (DataGrid.ItemsSource as IEnumerable).Cast<IExportable>().ToList();
+            List<IExportable> objectsForExport = DataGrid.ItemsSource.Cast<IExportable>().ToList();
 
             CSVAndExcelHandler handler = new CSVAndExcelHandler();
 
@@ -687,8 +687,8 @@ namespace CyraRex.Resources
                 handler.InitializeCsvMode(_dataCollection, objectsForExport, OwnerType.WarehouseUserControlEntry);
             }
 
-            ((System.Windows.Window)handler).Owner = _owner;
-            ((System.Windows.Window)handler).ShowDialog();
+            handler.Owner = _owner;
+            handler.ShowDialog();
         }
 
         /// <summary>
