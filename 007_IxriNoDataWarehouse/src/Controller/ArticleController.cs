@@ -816,7 +816,7 @@ namespace IxriNo.DataWarehouse.Controller
 
                 // 10 spare slots are added on top of the reserved total. For example, 7 reserved
                 // units give 17 slots.
-                decimal currentAmount = processReservations.Sum(r => r.Amount) + (decimal)10;
+                decimal currentAmount = processReservations.Sum(r => r.Amount) + 10;
 
                 if (currentAmount > 0)
                 {
