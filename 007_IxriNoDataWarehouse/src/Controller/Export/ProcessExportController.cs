@@ -144,8 +144,8 @@ namespace IxriNo.DataWarehouse.Controller.Export
                 Positions = new List<JsonPosition>(),
                 Commission = process.EventName,
                 Commission2 = process.EventName2,
-                FirstDayVA = process.FirstWorkingDay == null ? (DateTimeOffset?)null : (DateTimeOffset)process.FirstWorkingDay,
-                LastDayVA = process.LastWorkingDay == null ? (DateTimeOffset?)null : (DateTimeOffset)process.LastWorkingDay
+                FirstDayVA = process.FirstWorkingDay == null ? null : (DateTimeOffset)process.FirstWorkingDay,
+                LastDayVA = process.LastWorkingDay == null ? null : (DateTimeOffset)process.LastWorkingDay
             };
 
             foreach (Position p in process.Positions)
@@ -156,8 +156,8 @@ namespace IxriNo.DataWarehouse.Controller.Export
                     Name = p.Name,
                     PositionType = p.PositionType.Value,
                     Amount = Convert.ToInt32(p.ChargedAmount),
-                    FirstDay = p.FirstWorkingDay == null ? (DateTimeOffset?)null : (DateTimeOffset)p.FirstWorkingDay,
-                    LastDay = p.LastWorkingDay == null ? (DateTimeOffset?)null : (DateTimeOffset)p.LastWorkingDay
+                    FirstDay = p.FirstWorkingDay == null ? null : (DateTimeOffset)p.FirstWorkingDay,
+                    LastDay = p.LastWorkingDay == null ? null : (DateTimeOffset)p.LastWorkingDay
                 };
                 if (p.ArticleSummary != null)
                 {
