@@ -38,7 +38,7 @@ namespace IxriNo.DataWarehouse.Controller
             biImg.StreamSource = ms;
             biImg.EndInit();
 
-            System.Windows.Media.ImageSource imgSrc = biImg as System.Windows.Media.ImageSource;
+            System.Windows.Media.ImageSource imgSrc = biImg;
 
             return imgSrc;
         }
