@@ -111,7 +111,7 @@ namespace IxriNo.DataWarehouse.Controller.Filter
             // The availability group is wrapped into a one-element list of base groups because the
             // SQL filter takes a list. Working days and availability status are passed as null and
             // the boolean flag as false.
-            var filteredSearch = ArticleSummarySqlFilter.Filter(dataCollection, filterText, articleGroup, availabilityGroup.SingleObjectToList<AvailabilityGroup>().Cast<BaseArticleGroup>().ToList(), articleTypes, articleVariation, (List<WorkingDay>)null, (AvailableStatus)null, false, trade, articleSelectionGroup, limit);
+            var filteredSearch = ArticleSummarySqlFilter.Filter(dataCollection, filterText, articleGroup, availabilityGroup.SingleObjectToList<AvailabilityGroup>().Cast<BaseArticleGroup>().ToList(), articleTypes, articleVariation, null, null, false, trade, articleSelectionGroup, limit);
             // Summaries that already have a charged amount above zero replace their database copy,
             // matched by Hashcode. This keeps the in-memory charged amounts in the result.
             // Summaries that the query did not return are not added.
@@ -301,12 +301,12 @@ namespace IxriNo.DataWarehouse.Controller.Filter
         public static List<ArticleSummary> FilterSummariesByArticleGroup(List<ArticleSummary> input, ArticleGroup filterArticleGroup)
         {
             var outputList = new List<ArticleSummary>();
-            // The group and all its descendants are matched. The cast assumes
-            // GetAllChildrenOfGroup returns a List, because the own group is appended to it
-            // directly. Each summary is added at most once, even when it matches several groups.
-            var currentChildGroups = BaseArticleGroupController.GetAllChildrenOfGroup((BaseArticleGroup)filterArticleGroup);
-            var listWithOwnGroup = (List<BaseArticleGroup>)currentChildGroups;
-            listWithOwnGroup.Add((BaseArticleGroup)filterArticleGroup);
+            // The group and all its descendants are matched; the own group is appended to the
+            // list GetAllChildrenOfGroup returns. Each summary is added at most once, even when it
+            // matches several groups.
+            var currentChildGroups = BaseArticleGroupController.GetAllChildrenOfGroup(filterArticleGroup);
+            var listWithOwnGroup = currentChildGroups;
+            listWithOwnGroup.Add(filterArticleGroup);
             foreach (ArticleGroup group in listWithOwnGroup)
             {
                 for (var i = 0; i < input.Count; i++)
@@ -340,9 +340,9 @@ namespace IxriNo.DataWarehouse.Controller.Filter
             var outputList = new List<ArticleSummary>();
             // Same scheme as the article group filter. A summary matches if any of its
             // availability groups has the Hashcode of the group or of one of its descendants.
-            var currentChildGroups = BaseArticleGroupController.GetAllChildrenOfGroup((BaseArticleGroup)filterAvailabilityGroup);
-            var listWithOwnGroup = (List<BaseArticleGroup>)currentChildGroups;
-            listWithOwnGroup.Add((BaseArticleGroup)filterAvailabilityGroup);
+            var currentChildGroups = BaseArticleGroupController.GetAllChildrenOfGroup(filterAvailabilityGroup);
+            var listWithOwnGroup = currentChildGroups;
+            listWithOwnGroup.Add(filterAvailabilityGroup);
             foreach (AvailabilityGroup group in listWithOwnGroup)
             {
                 for (var i = 0; i < input.Count; i++)
