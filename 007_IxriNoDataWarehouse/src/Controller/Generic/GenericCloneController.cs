@@ -46,7 +46,7 @@ namespace IxriNo.DataWarehouse.Controller.Generic
 
         public static T2 Clone<T1, T2>(T1 source)
         {
-            return GenericCloneController.Clone<T1, T2>(source, (T2)Activator.CreateInstance<T2>(), null);
+            return GenericCloneController.Clone<T1, T2>(source, Activator.CreateInstance<T2>(), null);
         }
 
         /// <summary>
