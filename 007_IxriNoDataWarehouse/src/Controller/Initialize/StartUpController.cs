@@ -116,7 +116,7 @@ namespace IxriNo.DataWarehouse.Controller.Initialize
 				initialTask.ContinueWith(t => {
 					System.Windows.Forms.MessageBox.Show("A critical error while loading data has occured. The program terminates.", "Critical error while loading data", MessageBoxButtons.OK, MessageBoxIcon.Hand);
 					t.Exception.Log();
-					System.Windows.Application.Current.Dispatcher.Invoke((Action)(() => System.Windows.Application.Current.Shutdown(0)));
+					System.Windows.Application.Current.Dispatcher.Invoke(() => System.Windows.Application.Current.Shutdown(0));
 				}, TaskContinuationOptions.OnlyOnFaulted);
 				initialTask.Start();
 			} catch (Exception ex) {
