@@ -333,8 +333,8 @@ namespace IxriNo.DataWarehouse.Controller.KpiReporting
                         {
                             var helper = new AccountSelectionResultHelper();
 
-                            helper.Year = (int)IxriNo.Core.Storing.Controller.ReaderConversion.ToInt32( reader, "Year" );
-                            helper.Month = (int)IxriNo.Core.Storing.Controller.ReaderConversion.ToInt32( reader, "Month" );
+                            helper.Year = IxriNo.Core.Storing.Controller.ReaderConversion.ToInt32( reader, "Year" );
+                            helper.Month = IxriNo.Core.Storing.Controller.ReaderConversion.ToInt32( reader, "Month" );
 
                             if( !reader.IsDBNull( reader.GetOrdinal( "AccountName" ) ) )
                             {
