@@ -229,7 +229,7 @@ namespace IxriNo.DataWarehouse.Controller
                 // override of 10 over 5 working days, with 2 days billed, gives 10 / 5 * 2 = 4.
                 // The zero checks prevent division by zero and avoid wiping the value when nothing
                 // is billed.
-                position.DayFactorOverrideValue = position.DayFactorOverrideValue / (decimal)amountPositionWorkingDays * workingDaysToBill.Count;
+                position.DayFactorOverrideValue = position.DayFactorOverrideValue / amountPositionWorkingDays * workingDaysToBill.Count;
             }
         }
 
