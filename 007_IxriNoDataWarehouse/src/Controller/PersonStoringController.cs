@@ -187,7 +187,7 @@ namespace IxriNo.DataWarehouse.Controller
         dataCollection.AllPersons.AddUnique(person);
       }
 
-      StoringProcessor.HandleStorable((IStorable)person);
+      StoringProcessor.HandleStorable(person);
 
       if (genericNumber != null)
       {
@@ -195,7 +195,7 @@ namespace IxriNo.DataWarehouse.Controller
         // is stored.
         genericNumber.Counter = genericNumber.Counter + 1;
         genericNumber.DbCounter = genericNumber.Counter;
-        StoringProcessor.HandleStorable((IStorableBase)genericNumber);
+        StoringProcessor.HandleStorable(genericNumber);
       }
     }
   }
