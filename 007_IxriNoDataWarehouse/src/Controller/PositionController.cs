@@ -789,7 +789,7 @@ namespace IxriNo.DataWarehouse.Controller
             {
                 // ADR points are multiplied by the charged amount, for example 1.5 points times 4
                 // gives 6. Without an article summary the result is 0.
-                sum += (decimal)position.ArticleSummary.ADRPoints * position.ChargedAmount;
+                sum += position.ArticleSummary.ADRPoints * position.ChargedAmount;
             }
             return sum;
         }
