@@ -57,7 +57,7 @@ namespace IxriNo.DataWarehouse.Controller
                     {
                         // A supplied connector is used instead of the controller, letting callers
                         // batch or capture connections.
-                        positionConnector.Connect((Position)supplyHelpers[i].Content2, (Position)order, con => con.NodeConnectionType = PositionNodeConnectionType.Order);
+                        positionConnector.Connect(supplyHelpers[i].Content2, order, con => con.NodeConnectionType = PositionNodeConnectionType.Order);
                     }
                     else
                     {
@@ -89,7 +89,7 @@ namespace IxriNo.DataWarehouse.Controller
                 {
                     if (eSProductionElement.Content3 != null)
                     {
-                        order.TargetWarehouse = (Warehouse)eSProductionElement.Content3;
+                        order.TargetWarehouse = eSProductionElement.Content3;
                     }
 
                     order.InternalNote = eSProductionElement.Content4;

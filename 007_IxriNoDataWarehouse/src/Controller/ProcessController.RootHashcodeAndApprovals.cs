@@ -289,7 +289,7 @@ namespace IxriNo.DataWarehouse.Controller
             // checked for variation and export.
             positionStorer.Load(positions, PositionNodeConnectionType.Order);
 
-            var subPositions = dataCollection.Positions.EnsureLoaded(positionStorer.NodeNetwork.Nodes.Select(n => n.Hashcode), (Core.Storing.Models.LoadingOptions)null);
+            var subPositions = dataCollection.Positions.EnsureLoaded(positionStorer.NodeNetwork.Nodes.Select(n => n.Hashcode), null);
             // Wir laden ausserdem noch alle Vorgänge der Positionen, damit RootProcessHashcodes ausgewertet werden können
             OrderConnectionController.LoadProcessesForPositions(dataCollection, subPositions);
 

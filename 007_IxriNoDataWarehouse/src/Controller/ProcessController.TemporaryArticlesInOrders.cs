@@ -290,7 +290,7 @@ namespace IxriNo.DataWarehouse.Controller
                             // The open quantity is converted to int, which rounds to the nearest
                             // whole number (banker's rounding), then back to decimal; it can be
                             // negative when more was ordered than charged.
-                            oneResultItem.SelectedQuantity = (decimal) Convert.ToInt32(position.ChargedAmount - position.OrderedQuantity);
+                            oneResultItem.SelectedQuantity = Convert.ToInt32(position.ChargedAmount - position.OrderedQuantity);
                             resultItems.Add(oneResultItem);
                         }
                     }
