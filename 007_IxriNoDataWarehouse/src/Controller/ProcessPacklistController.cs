@@ -544,7 +544,7 @@ namespace IxriNo.DataWarehouse.Controller
                 InternationalIncomeAccount = position.Account,
                 FiscalUnityIncomeAccount = position.Account,
                 EconomicUnionIncomeAccount = position.Account
-            }, (decimal)((int)position.ChargedAmount));
+            }, (int)position.ChargedAmount);
             // Positions are offset by 100, so Pos 7 gets SortIndex 107. Headlines take the minimum
             // SortIndex of their group, so they sort to the group's start.
             packlistArticle.SortIndex = 100 + position.Pos;
