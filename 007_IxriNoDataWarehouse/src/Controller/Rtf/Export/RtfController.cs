@@ -271,7 +271,7 @@ namespace IxriNo.DataWarehouse.Controller.Rtf.Export
             System.Collections.Generic.List<string> doc2Fonts = RtfController.ExtractRTFFonts(rtfblock2);
             // Union keeps doc1's entries first, then doc2's unseen ones; an entry counts as a
             // duplicate only when its whole text matches.
-            System.Collections.Generic.List<string> list = new System.Collections.Generic.List<string>((System.Collections.Generic.IEnumerable<string>)doc1Fonts.Union<string>((System.Collections.Generic.IEnumerable<string>)doc2Fonts));
+            System.Collections.Generic.List<string> list = new System.Collections.Generic.List<string>(doc1Fonts.Union<string>(doc2Fonts));
             string newBlock = @"{\fonttbl";
             foreach (string val in list)
                 newBlock += val;
