@@ -290,7 +290,7 @@ namespace IxriNo.DataWarehouse.Controller.STM
                 // Without a transaction, check and lock are two separate steps, so two sessions
                 // can both pass the check. This path relies on the state double-check that
                 // follows.
-                _syncLogDao.LockObject(scheduledTask, (IDbTransaction)null);
+                _syncLogDao.LockObject(scheduledTask, null);
                 tthrow = false;
             }
             else
@@ -445,7 +445,7 @@ namespace IxriNo.DataWarehouse.Controller.STM
             {
                 try
                 {
-                    _syncLogDao.LockObject(task, (IDbTransaction)null);
+                    _syncLogDao.LockObject(task, null);
                     task.Load();
                     task.PrepareForExecution();
                     if (task.State == TaskState.Failed || task.State == TaskState.Waiting)
