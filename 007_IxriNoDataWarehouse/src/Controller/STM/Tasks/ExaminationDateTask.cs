@@ -154,7 +154,7 @@ namespace IxriNo.DataWarehouse.Controller.STM.Tasks
 
                             // The reminder is due on the new next examination date. The reminder
                             // settings are looked up by the examination date's hashcode.
-                            ReminderController.CreateAndStoreReminderForReminderSettings(dataCollection, ReminderType.Reminder, subject, examinationDate.NextExaminationDate, details, reminderSettings, (Process)null, person, (Process)null, (ArticleSummary)null, article);
+                            ReminderController.CreateAndStoreReminderForReminderSettings(dataCollection, ReminderType.Reminder, subject, examinationDate.NextExaminationDate, details, reminderSettings, null, person, null, null, article);
 
 
                             #endregion Create Reminder
