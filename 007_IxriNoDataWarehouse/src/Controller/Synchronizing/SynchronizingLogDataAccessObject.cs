@@ -944,7 +944,7 @@ namespace IxriNo.DataWarehouse.Controller.Synchronizing
                             AddReferencesForPersonClient(storable as PersonClient);
                         }
                     })
-                , (object[])null);
+                , null);
                 }
             }
             else
