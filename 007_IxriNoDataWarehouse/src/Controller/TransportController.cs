@@ -120,7 +120,7 @@ namespace IxriNo.DataWarehouse.Controller
                     // amount rather than one to be summed. With no work units the installed amount
                     // is 0.
                     PositionWorkUnit pwu_actual = dataCollection.PositionWorkUnits.Where(pwu => pwu.PositionHashcode == position.Hashcode).OrderBy(pwu => pwu.WorkUnitDate).LastOrDefault();
-                    position.AmountInstalled = (decimal)(pwu_actual?.AmountTotal ?? 0);
+                    position.AmountInstalled = pwu_actual?.AmountTotal ?? 0;
                     position.AmountOrderedForSite = dataCollection.SiteOrderEntries.Where(soe => soe.PositionHashcode == position.Hashcode).Sum(soe => soe.Quantity);
                     // Total charged amount of all positions in this set that share the same
                     // article summary, compared by reference. Fractions are truncated by the int
