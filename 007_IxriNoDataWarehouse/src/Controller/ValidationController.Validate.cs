@@ -551,7 +551,7 @@ namespace IxriNo.DataWarehouse.Controller
                                 // The reference supplier is the one with the lowest Position, ties
                                 // broken by the lowest price. Example: a supplier price of 40 with
                                 // 25% margin requires at least 50.
-                                if (price < pos.ArticleSummary.Supplies.OrderBy(s => s.Position).ThenBy(s => s.CalculatedPriceNormalized).First().CalculatedPriceNormalized * (decimal.One + (pos.ArticleSummary.MinimumMargin / (decimal)100)))
+                                if (price < pos.ArticleSummary.Supplies.OrderBy(s => s.Position).ThenBy(s => s.CalculatedPriceNormalized).First().CalculatedPriceNormalized * (decimal.One + (pos.ArticleSummary.MinimumMargin / 100)))
                                 {
 
                                     ValidationError err = new ValidationError();
