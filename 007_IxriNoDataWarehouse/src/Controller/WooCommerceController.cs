@@ -1441,8 +1441,8 @@ namespace IxriNo.DataWarehouse.Controller
 
       if (!String.IsNullOrEmpty(rentalStart) && !String.IsNullOrEmpty(rentalEnd))
       {
-        DateTime? mietbeginnDt = !String.IsNullOrEmpty(rentalStart) ? DateTime.Parse(rentalStart) : (DateTime?)null;
-        DateTime? mietendeDt = !String.IsNullOrEmpty(rentalEnd) ? DateTime.Parse(rentalEnd) : (DateTime?)null;
+        DateTime? mietbeginnDt = !String.IsNullOrEmpty(rentalStart) ? DateTime.Parse(rentalStart) : null;
+        DateTime? mietendeDt = !String.IsNullOrEmpty(rentalEnd) ? DateTime.Parse(rentalEnd) : null;
 
         // An end date without a time is taken as inclusive: 05.03 becomes 05.03 23:59.
         if (mietendeDt != null && rentalEnd.Contains(":") == false)
