@@ -24,7 +24,7 @@ namespace IxriNo.DataWarehouse
             }
             IEnumerable<BaseArticleGroup> siblings = group is AvailabilityGroup ? AvailabilityGroups
                 : group is WebShopGroup ? WebShopGroups
-                : (IEnumerable<BaseArticleGroup>)ArticleGroups;
+                : ArticleGroups;
             foreach (var child in siblings.Where(child => child.ParentHashcode == group.Hashcode).ToList())
             {
                 child.Parent = null;
