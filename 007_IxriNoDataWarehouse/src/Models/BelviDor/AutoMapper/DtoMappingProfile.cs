@@ -64,7 +64,7 @@ namespace IxriNo.DataWarehouse.Models.BelviDor.AutoMapper
             // enums handling
             .ForMember(s => s.ProcessType, exp => exp.MapFrom((src, dto) => IxriNo.DataWarehouse.Models.Enum.ProcessType.GetObject((int)src.ProcessType)))
             .ForMember(s => s.ProcessVariation, exp => exp.MapFrom((src, dto) => IxriNo.DataWarehouse.Models.Enum.ProcessVariation.GetObject((int)src.ProcessVariation)))
-            .ForMember(s => s.AbsenceProcessType, exp => exp.MapFrom((src, dto) => src.AbsenceProcessType==null?(IxriNo.DataWarehouse.Models.Enum.AbsenceProcessType)null:IxriNo.DataWarehouse.Models.Enum.StaticTranslatableEnumCollection<IxriNo.DataWarehouse.Models.Enum.AbsenceProcessType>.GetObject((int)src.AbsenceProcessType.Value)))
+            .ForMember(s => s.AbsenceProcessType, exp => exp.MapFrom((src, dto) => src.AbsenceProcessType==null?null:IxriNo.DataWarehouse.Models.Enum.StaticTranslatableEnumCollection<IxriNo.DataWarehouse.Models.Enum.AbsenceProcessType>.GetObject((int)src.AbsenceProcessType.Value)))
 
             // relationship handling, mapped in separate maps
              .ForMember(s => s.Person, exp => exp.MapFrom((src, dto) => src.Customer)) // needs to be mapped here too, else customer wont be copied directly over person
@@ -99,25 +99,24 @@ namespace IxriNo.DataWarehouse.Models.BelviDor.AutoMapper
                 .ForMember(s => s.Gender, exp => exp.Ignore())
                 // reverse map
                 .ReverseMap()
-                .ForMember(s => s.PersonType, exp => exp.MapFrom((src, dto) => (int)src.PersonType.NumericValue))
-                .ForMember(s => s.PersonVariation, exp => exp.MapFrom((src, dto) => (int)src.PersonVariation.NumericValue))
+                .ForMember(s => s.PersonType, exp => exp.MapFrom((src, dto) => src.PersonType.NumericValue))
+                .ForMember(s => s.PersonVariation, exp => exp.MapFrom((src, dto) => src.PersonVariation.NumericValue))
                 .ForMember(s => s.Country, exp => exp.MapFrom((src, dto) => src.Country?.IsoCode))
                 ;
 
-            // Same pattern as the person copy, but the DTO-to-copy members read their values
-            // through a cast of the source to PersonUserDto.
+            // Same pattern as the person copy.
             CreateMap<ProcessAgentCopy, PersonUserCopyDto>()
                 .ReverseMap()
                                 .ForMember(dest => dest.PersonType,
-                    opt => opt.MapFrom((s, d) => IxriNo.DataWarehouse.Models.Enum.PersonType.GetType(((PersonUserDto)s).PersonType)))
+                    opt => opt.MapFrom((s, d) => IxriNo.DataWarehouse.Models.Enum.PersonType.GetType(s.PersonType)))
                 .ForMember(s => s.PersonVariation,
-                    exp => exp.MapFrom((s, d) => IxriNo.DataWarehouse.Models.Enum.PersonVariation.GetVariation(DataCollection.CurrentInstance.Configuration, ((PersonUserDto)s).PersonVariation)))
-                .ForMember(s => s.Country, exp => exp.MapFrom((s, d) => IxriNo.DataWarehouse.Models.Enum.Country.GetCountry(((PersonUserDto)s).Country)))
+                    exp => exp.MapFrom((s, d) => IxriNo.DataWarehouse.Models.Enum.PersonVariation.GetVariation(DataCollection.CurrentInstance.Configuration, s.PersonVariation)))
+                .ForMember(s => s.Country, exp => exp.MapFrom((s, d) => IxriNo.DataWarehouse.Models.Enum.Country.GetCountry(s.Country)))
                 .ForMember(s => s.Gender, exp => exp.Ignore())
                 // reverse map
                 .ReverseMap()
-                .ForMember(s => s.PersonType, exp => exp.MapFrom((src, dto) => (int)src.PersonType.NumericValue))
-                .ForMember(s => s.PersonVariation, exp => exp.MapFrom((src, dto) => (int)src.PersonVariation.NumericValue))
+                .ForMember(s => s.PersonType, exp => exp.MapFrom((src, dto) => src.PersonType.NumericValue))
+                .ForMember(s => s.PersonVariation, exp => exp.MapFrom((src, dto) => src.PersonVariation.NumericValue))
                 .ForMember(s => s.Country, exp => exp.MapFrom((src, dto) => src.Country?.IsoCode))
                 ;
 
@@ -255,7 +254,7 @@ namespace IxriNo.DataWarehouse.Models.BelviDor.AutoMapper
                 .ForMember(s => s.ArticleType, exp => exp.MapFrom((src, dto) => IxriNo.DataWarehouse.Models.Enum.ArticleType.GetType((int)src.ArticleType, false)))
                 .ForMember(s => s.ManagementType, exp => exp.MapFrom((src, dto) => IxriNo.DataWarehouse.Models.Enum.ArticleManagementType.GetType((int)src.ManagementType, false)))
                 .ForMember(s => s.ArticleVariation, exp => exp.MapFrom((src, dto) => IxriNo.DataWarehouse.Models.Enum.ArticleVariation.GetVariation((int)src.ArticleVariation)))
-                .ForMember(s => s.Unit, exp => exp.MapFrom((src, dto) => src.Unit.HasValue ? IxriNo.DataWarehouse.Models.Enum.Unit.GetUnit((int)src.Unit.Value) : null));
+                .ForMember(s => s.Unit, exp => exp.MapFrom((src, dto) => src.Unit.HasValue ? IxriNo.DataWarehouse.Models.Enum.Unit.GetUnit(src.Unit.Value) : null));
 
             // This must stay in step with the ArticleSummaryDto map above. Its members and
             // conversions are identical, only the target type differs.
