@@ -19,7 +19,7 @@ namespace IxriNo.DataWarehouse.Models.Enum
                     // The stored value arrives boxed as object and is unboxed straight to int, so
                     // it must be a boxed int; a boxed long or short would throw an
                     // InvalidCastException here.
-                    return (GenericNumberTargetType) GetObject((int) numericValue);
+                    return GetObject((int) numericValue);
                 });
 
             // Undefined is registered first so that a stored value meaning "no target" can still
