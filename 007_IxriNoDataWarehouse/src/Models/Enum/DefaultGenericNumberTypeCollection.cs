@@ -13,7 +13,7 @@ namespace IxriNo.DataWarehouse.Models.Enum
             DataCollection.CurrentInstance.GenericStorableController.RegisterGetMethod(
                 typeof(GenericNumberType), delegate(object numericValue)
                 {
-                    return (GenericNumberType) GetObject((int) numericValue);
+                    return GetObject((int) numericValue);
                 });
 
             // Only these four formats can be restored from storage.
