@@ -11,7 +11,7 @@ namespace IxriNo.DataWarehouse.Models.Enum
                 typeof(HistoryAction), delegate(object numericValue)
                 {
                     // Finds only actions registered through RegisterObject.
-                    return (HistoryAction) GetObject((int) numericValue);
+                    return GetObject((int) numericValue);
                 });
         }
     }
