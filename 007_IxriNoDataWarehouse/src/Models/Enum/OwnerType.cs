@@ -184,7 +184,7 @@ namespace IxriNo.DataWarehouse.Models.Enum
         public static List<OwnerType> GetTemplateOwnerTypes(Configuration configuration)
         {
             List<OwnerType> list = new List<OwnerType>();
-            list = OwnerType._types.Where<OwnerType>((Func<OwnerType, bool>)(ot => ot.TemplateOwner)).ToList<OwnerType>();
+            list = OwnerType._types.Where<OwnerType>(ot => ot.TemplateOwner).ToList<OwnerType>();
             if (OwnerType.Filter != null)
             {
                 // Each filter is applied separately for the same reason as in GetTypes.
@@ -218,7 +218,7 @@ namespace IxriNo.DataWarehouse.Models.Enum
         /// </summary>
         public static OwnerType GetType(int numericValue)
         {
-            OwnerType ownerType = (OwnerType)null;
+            OwnerType ownerType = null;
             List<OwnerType> types = OwnerType.GetTypes();
             for (int index = 0; index < types.Count; ++index)
             {
@@ -242,7 +242,7 @@ namespace IxriNo.DataWarehouse.Models.Enum
         /// </summary>
         public static OwnerType GetType(string value)
         {
-            OwnerType ownerType = (OwnerType)null;
+            OwnerType ownerType = null;
             List<OwnerType> types = OwnerType.GetTypes();
             for (int index = 0; index < types.Count; ++index)
             {
@@ -294,7 +294,7 @@ namespace IxriNo.DataWarehouse.Models.Enum
                 objType = typeof(IxriNo.DataWarehouse.Models.Storable.Process);
             // Entries without a class have a null ForType. Because objType is never null, they can
             // never be returned here.
-            OwnerType ownerType = OwnerType._types.FirstOrDefault<OwnerType>((Func<OwnerType, bool>)(t => t.ForType == objType));
+            OwnerType ownerType = OwnerType._types.FirstOrDefault<OwnerType>(t => t.ForType == objType);
             if (ownerType == null)
                 ownerType = OwnerType.Undefined;
             // Letter shares Process as its ForType. If Letter is registered ahead of Process, it
