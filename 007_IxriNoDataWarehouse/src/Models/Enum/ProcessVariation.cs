@@ -161,7 +161,7 @@ namespace IxriNo.DataWarehouse.Models.Enum
       // Rental, installation and manufacturing processes get every variation except purchase-side
       // ones, inquiry, letter and template; a process type not matched by any branch gets an empty
       // list.
-      if ((ProcessType) type == ProcessType.RentalProcess || (ProcessType) type == ProcessType.InstallationProcess || (ProcessType) type == ProcessType.ManufacturingProcess)
+      if (type == ProcessType.RentalProcess || type == ProcessType.InstallationProcess || type == ProcessType.ManufacturingProcess)
       {
         // AddRange copies into a separate list, so the removals below leave the shared collection
         // untouched.
@@ -179,7 +179,7 @@ namespace IxriNo.DataWarehouse.Models.Enum
         types.Remove(types.Where((v => v.Value == CANCELLEDINCOMINGINVOICE)).First());
         types.Remove(types.Where((v => v.Value == CANCELLEDINCOMINGCREDITNOTE)).First());
       }
-      else if ((ProcessType) type == ProcessType.SellingProcess)
+      else if (type == ProcessType.SellingProcess)
       {
         types.AddRange(objects);
         types.Remove(types.Where((v => v.Value == INQUIRY)).First());
@@ -191,7 +191,7 @@ namespace IxriNo.DataWarehouse.Models.Enum
         types.Remove(types.Where((v => v.Value == CANCELLEDINCOMINGINVOICE)).First());
         types.Remove(types.Where((v => v.Value == CANCELLEDINCOMINGCREDITNOTE)).First());
       }
-      else if ((ProcessType) type == ProcessType.PurchaseProcess)
+      else if (type == ProcessType.PurchaseProcess)
       {
         types.Add(objects.Where((v => v.Value == INQUIRY)).First());
         types.Add(objects.Where((v => v.Value == ORDER)).First());
@@ -202,7 +202,7 @@ namespace IxriNo.DataWarehouse.Models.Enum
         types.Add(objects.Where((v => v.Value == CANCELLEDINCOMINGINVOICE)).First());
         types.Add(objects.Where((v => v.Value == CANCELLEDINCOMINGCREDITNOTE)).First());
       }
-      else if ((ProcessType) type == ProcessType.CharterProcess)
+      else if (type == ProcessType.CharterProcess)
       {
         types.Add(objects.Where((v => v.Value == INQUIRY)).First());
         types.Add(objects.Where((v => v.Value == ORDER)).First());
@@ -213,7 +213,7 @@ namespace IxriNo.DataWarehouse.Models.Enum
         types.Add(objects.Where((v => v.Value == CANCELLEDINCOMINGINVOICE)).First());
         types.Add(objects.Where((v => v.Value == CANCELLEDINCOMINGCREDITNOTE)).First());
       }
-      else if ((ProcessType) type == ProcessType.ServiceProcess)
+      else if (type == ProcessType.ServiceProcess)
       {
         types.AddRange(objects);
       }
@@ -228,28 +228,28 @@ namespace IxriNo.DataWarehouse.Models.Enum
     {
       List<ProcessVariation> types = new List<ProcessVariation>();
       List<ProcessVariation> objects = StaticTranslatableEnumCollection<ProcessVariation>.GetObjects(null);
-      if ((ProcessType) type == ProcessType.RentalProcess || (ProcessType) type == ProcessType.InstallationProcess || (ProcessType) type == ProcessType.ManufacturingProcess)
+      if (type == ProcessType.RentalProcess || type == ProcessType.InstallationProcess || type == ProcessType.ManufacturingProcess)
       {
         types.Add(objects.Where((v => v.Value == TEMPLATE)).First());
         types.Add(objects.Where((v => v.Value == OFFER)).First());
         types.Add(objects.Where((v => v.Value == CONFIRMATION)).First());
       }
-      else if ((ProcessType) type == ProcessType.SellingProcess)
+      else if (type == ProcessType.SellingProcess)
       {
         types.Add(objects.Where((v => v.Value == OFFER)).First());
         types.Add(objects.Where((v => v.Value == CONFIRMATION)).First());
       }
-      else if ((ProcessType) type == ProcessType.PurchaseProcess)
+      else if (type == ProcessType.PurchaseProcess)
       {
         types.Add(objects.Where((v => v.Value == INQUIRY)).First());
         types.Add(objects.Where((v => v.Value == ORDER)).First());
       }
-      else if ((ProcessType) type == ProcessType.CharterProcess)
+      else if (type == ProcessType.CharterProcess)
       {
         types.Add(objects.Where((v => v.Value == INQUIRY)).First());
         types.Add(objects.Where((v => v.Value == ORDER)).First());
       }
-      else if ((ProcessType) type == ProcessType.ServiceProcess)
+      else if (type == ProcessType.ServiceProcess)
       {
         types.Add(objects.Where((v => v.Value == OFFER)).First());
         types.Add(objects.Where((v => v.Value == CONFIRMATION)).First());
