@@ -415,7 +415,7 @@ namespace IxriNo.DataWarehouse.Models.STM.DynamicConfiguration
 
 		public override object FromString(string configuration)
 		{
-			return (string)configuration;
+			return configuration;
 		}
 
 		public override string ToString(object property)
