@@ -81,7 +81,7 @@ namespace IxriNo.DataWarehouse.Models.Storable
             {
                 // Compares by reference, so a match needs the same instance that GetTypes returns,
                 // not just an equal one.
-                isValid = (object)dbItem.ArticleType == (object)valueArticleType;
+                isValid = dbItem.ArticleType == valueArticleType;
             }
 
             return isValid;

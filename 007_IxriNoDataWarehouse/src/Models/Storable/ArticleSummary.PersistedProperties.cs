@@ -950,14 +950,14 @@ namespace IxriNo.DataWarehouse.Models.Storable
                 {
 
                     // Reload the value for the cache            
-                    decimal quantitySum = ((List<ContainerArticleChild>)
+                    decimal quantitySum =
                         (from cac in ContainerArticleChildrenController.GetParents(DataCollection.CurrentInstance, this)
                          where
                          cac.ParentArticle == null && // do not consider containers which are only used as part of other containers
                          (cac.ParentSummary?.IsOffsetContainer ?? false) &&
                          cac.UseOffset
                          select cac)
-                     .ToList())
+                     .ToList()
                     .Sum(cac => cac.Quantity * cac.ParentSummary.ArticleInstances.Count(ai => !ai.IsArchived));
 
                     // if its also a container in another kind of container calculation

@@ -88,7 +88,7 @@ namespace IxriNo.DataWarehouse.Models.Storable
             {
                 // Only bulk prices belonging to this article are taken, and AddUniqueRange keeps
                 // entries that are already present from being added twice.
-                this.BulkPrices.AddUniqueRange<BulkPrice>(allBulkPrices.Where<BulkPrice>((Func<BulkPrice, bool>)(bp => bp.ArticleSummaryHashcode == this.Hashcode)));
+                this.BulkPrices.AddUniqueRange<BulkPrice>(allBulkPrices.Where<BulkPrice>(bp => bp.ArticleSummaryHashcode == this.Hashcode));
             }
             this.RebuildPrices();
         }
