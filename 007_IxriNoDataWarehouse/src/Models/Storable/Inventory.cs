@@ -70,7 +70,7 @@ namespace IxriNo.DataWarehouse.Models.Storable
             {
                 // Once the end date has passed, the getter sets the flag to true without raising a
                 // change notification; it never sets it back to false.
-                if (!_isFinished && (DateTime?)EndDate != null && EndDate < DateTime.Now)
+                if (!_isFinished && EndDate != null && EndDate < DateTime.Now)
                     _isFinished = true;
 
                 return _isFinished;
