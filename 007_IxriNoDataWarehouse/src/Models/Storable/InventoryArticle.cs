@@ -842,7 +842,7 @@ namespace IxriNo.DataWarehouse.Models.Storable
 				}
 				else if (!string.IsNullOrEmpty(key))
 				{
-					dataObject = ((object)this).GetPropertyByPath(key);
+					dataObject = this.GetPropertyByPath(key);
 					bool b = false;
 					if (dataObject != null && bool.TryParse(dataObject.ToString(), out b))
 					{
