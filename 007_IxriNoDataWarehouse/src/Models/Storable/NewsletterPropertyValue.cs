@@ -368,8 +368,8 @@ namespace IxriNo.DataWarehouse.Models.Storable
                     parameters.Add(client.CreateParameter("@propertyDisplayName" + suffix, newsletterPropertyValue.PropertyDisplayName ?? string.Empty));
                     // Only the integer and decimal columns may be NULL, depending on which typed
                     // value the property type produced.
-                    parameters.Add(client.CreateParameter("@valueInteger" + suffix, integerValue.HasValue ? (object)integerValue.Value : DBNull.Value));
-                    parameters.Add(client.CreateParameter("@valueDecimal" + suffix, decimalValue.HasValue ? (object)decimalValue.Value : DBNull.Value));
+                    parameters.Add(client.CreateParameter("@valueInteger" + suffix, integerValue.HasValue ? integerValue.Value : DBNull.Value));
+                    parameters.Add(client.CreateParameter("@valueDecimal" + suffix, decimalValue.HasValue ? decimalValue.Value : DBNull.Value));
                     parameters.Add(client.CreateParameter("@valueText" + suffix, textValue ?? string.Empty));
                     // Uses the getter, so a value with no display name saves the text of Value,
                     // and a null Value with no display name throws here.
