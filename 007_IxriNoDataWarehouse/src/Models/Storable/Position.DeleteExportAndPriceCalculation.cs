@@ -277,7 +277,7 @@ namespace IxriNo.DataWarehouse.Models.Storable
                     RtfImage rtfImage = new RtfImage() { PaddingLeft = 20, PaddingTop = 100, PaddingRight = 20, PaddingBottom = 0, Image = System.Drawing.Image.FromStream(new MemoryStream(Image.ImagePreview)), Width = 2000 };
                     // The height keeps the image's aspect ratio at a fixed width of 2000. Example:
                     // an 800x600 preview becomes 2000 wide and 1500 high.
-                    rtfImage.Height = ((float)rtfImage.Image.Height / (float)rtfImage.Image.Width) * 2000;
+                    rtfImage.Height = (rtfImage.Image.Height / (float)rtfImage.Image.Width) * 2000;
                     returnValue.Append(rtfImage.Render());
                 }
 

@@ -707,7 +707,7 @@ namespace IxriNo.DataWarehouse.Models.Storable
                         // factor 2.5 gives (3−2.5)/3×100 ≈ 16.67%.
                         if (len > 0 && defaultFactor > 0)
                         {
-                            var val = (((((decimal)len) * defaultFactor) - positions[j].DayFactor) / (decimal)len) * 100;
+                            var val = (((len * defaultFactor) - positions[j].DayFactor) / len) * 100;
                             if (positions[j].DayFactorDiscount != val)
                             {
                                 positions[j].DayFactorDiscount = val;
