@@ -1103,7 +1103,7 @@ namespace IxriNo.DataWarehouse.Models.Storable
                     // On a charter return delivery, every temporary article is moved into the
                     // removed list and flagged deleted. The live list is then emptied, so no
                     // article is in both lists.
-                    position.RemovedTemporaryArticles.AddRange((IEnumerable<ArticleInstance>)position.TemporaryArticles);
+                    position.RemovedTemporaryArticles.AddRange(position.TemporaryArticles);
                     // This loop covers the whole removed list, including entries already there
                     // before this conversion, and flags every one as deleted.
                     for (int index = 0; index < position.RemovedTemporaryArticles.Count; ++index)
@@ -1132,7 +1132,7 @@ namespace IxriNo.DataWarehouse.Models.Storable
                             // document.
                             position1.EffectiveSinglePrice = new decimal?(position.SinglePrice);
                             position1.HasChanged = true;
-                            StoringProcessor.HandleStorable((IStorable)position1);
+                            StoringProcessor.HandleStorable(position1);
                         }
                     }
                 }
@@ -1141,8 +1141,8 @@ namespace IxriNo.DataWarehouse.Models.Storable
             {
                 // Confirming an offer resets disposed quantity to zero on every source position
                 // and stores the source, so the offer is changed as well as copied.
-                source.Positions.ForEach<string, Position>((Action<Position>)(p => p.DisposedQuantity = 0M));
-                StoringProcessor.HandleStorable((IStorable)source);
+                source.Positions.ForEach<string, Position>(p => p.DisposedQuantity = 0M);
+                StoringProcessor.HandleStorable(source);
                 process.CrewBrainExport = source.CrewBrainExport;
             }
             else if (targetVariation.Value == "DELIVERYNOTE")

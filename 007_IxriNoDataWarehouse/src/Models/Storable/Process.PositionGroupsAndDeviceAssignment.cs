@@ -684,13 +684,12 @@ namespace IxriNo.DataWarehouse.Models.Storable
                     {
                         if (valutaDate == null)
                         {
-                            // The payment value is read as a number of days and cast to double
-                            // because AddDays takes a double.
-                            invoiceDueDate = date.Value.AddDays((double)payment.Value);
+                            // The payment value is read as a number of days.
+                            invoiceDueDate = date.Value.AddDays(payment.Value);
                         }
                         else
                         {
-                            invoiceDueDate = valutaDate.Value.AddDays((double)payment.Value);
+                            invoiceDueDate = valutaDate.Value.AddDays(payment.Value);
                         }
                     }
                 }
@@ -698,7 +697,7 @@ namespace IxriNo.DataWarehouse.Models.Storable
                 // the invoice was received, not from the date printed on it.
                 if (receiptDate != null && processVariation.In(ProcessVariation.IncomingInvoice, ProcessVariation.CancelledIncomingInvoice))
                 {
-                    invoiceDueDate = receiptDate.Value.AddDays((double)payment.Value);
+                    invoiceDueDate = receiptDate.Value.AddDays(payment.Value);
                 }
             }
             return invoiceDueDate;
@@ -718,11 +717,11 @@ namespace IxriNo.DataWarehouse.Models.Storable
                 {
                     if (valutaDate == null)
                     {
-                        invoiceDueDate = date.Value.AddDays((double)payment.Value);
+                        invoiceDueDate = date.Value.AddDays(payment.Value);
                     }
                     else
                     {
-                        invoiceDueDate = valutaDate.Value.AddDays((double)payment.Value);
+                        invoiceDueDate = valutaDate.Value.AddDays(payment.Value);
                     }
                 }
             }

@@ -852,7 +852,7 @@ namespace IxriNo.DataWarehouse.Models.Storable
             {
                 // The computed default is only evaluated when Date has a value; otherwise it is
                 // null and the stored value is checked next.
-                DateTime? result = Date.HasValue ? CalculateOfferAvailabilityDateTime(Date.Value, OfferAvailabilityWeeks) : (DateTime?)null;
+                DateTime? result = Date.HasValue ? CalculateOfferAvailabilityDateTime(Date.Value, OfferAvailabilityWeeks) : null;
 
                 // A stored date always wins over the one derived from Date plus
                 // OfferAvailabilityWeeks. The derived value only applies to records saved before

@@ -199,7 +199,7 @@ namespace IxriNo.DataWarehouse.Models.Storable
                     DataCollection.CurrentInstance.SettingsReminderSettings.FirstOrDefault(srs => srs.SettingName.Value == "OFFER_TO_CONFIRMATION_CONVERSION")?.SettingName
                     ,
                     this,
-                    (Person)null, (Process)null, (ArticleSummary)null, (ArticleInstance)null);
+                    null, null, null, null);
             }
 
             // Only billing-type variations take their number prefix from the payment copy, and

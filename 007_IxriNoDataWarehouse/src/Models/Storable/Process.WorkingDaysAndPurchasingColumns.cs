@@ -773,13 +773,12 @@ namespace IxriNo.DataWarehouse.Models.Storable
                         // is 15 March.
                         if (ValutaDate == null)
                         {
-                            // DiscountValue is cast to double, so a fractional value adds part of
-                            // a day. With no Payment the result stays null.
-                            result = Date.Value.AddDays((double)Payment.DiscountValue);
+                            // DiscountValue is read as a number of days. With no Payment the result stays null.
+                            result = Date.Value.AddDays(Payment.DiscountValue);
                         }
                         else
                         {
-                            result = ValutaDate.Value.AddDays((double)Payment.DiscountValue);
+                            result = ValutaDate.Value.AddDays(Payment.DiscountValue);
                         }
                     }
                 }
@@ -812,7 +811,7 @@ namespace IxriNo.DataWarehouse.Models.Storable
                 // zero discount period yields null here rather than the invoice date itself.
                 if (ExpectedInvoiceDate != null && Payment != null && Payment.DiscountValue > 0)
                 {
-                    result = ExpectedInvoiceDate.Value.AddDays((double)Payment.DiscountValue);
+                    result = ExpectedInvoiceDate.Value.AddDays(Payment.DiscountValue);
                 }
 
                 return result;
