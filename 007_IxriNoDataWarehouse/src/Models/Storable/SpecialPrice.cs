@@ -180,7 +180,7 @@ namespace IxriNo.DataWarehouse.Models.Storable
             }
             else if (string.Compare(key, "TimelimitEnd", true) == 0)
             {
-                this.TimelimitEnd = value == null ? (DateTime?)null : Convert.ToDateTime(value);
+                this.TimelimitEnd = value == null ? null : Convert.ToDateTime(value);
             }
             else if (string.Compare(key, "IsDiscountable", true) == 0)
             {
