@@ -25,8 +25,8 @@ namespace IxriNo.Visuals.Buttons
         {
             // Children[1] is the TextBlock in the second grid column of the XAML; the Image sits
             // at index 0, so reordering the grid children breaks this cast.
-            get => ((TextBlock) ((Grid) ((ContentControl) Button).Content).Children[1]).Text;
-            set => ((TextBlock) ((Grid) ((ContentControl) Button).Content).Children[1]).Text = value;
+            get => ((TextBlock) ((Grid)Button.Content).Children[1]).Text;
+            set => ((TextBlock) ((Grid)Button.Content).Children[1]).Text = value;
         }
         public ICommand Command
         {
@@ -48,8 +48,8 @@ namespace IxriNo.Visuals.Buttons
         }
         public string ToolTip
         {
-            get => (string) ((System.Windows.FrameworkElement) Button).ToolTip;
-            set => ((System.Windows.FrameworkElement) Button).ToolTip = value;
+            get => (string)Button.ToolTip;
+            set => Button.ToolTip = value;
         }
 
         public void Translate(ControlTranslator controlTranslator)
