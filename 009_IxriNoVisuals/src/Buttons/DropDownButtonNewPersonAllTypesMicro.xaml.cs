@@ -48,8 +48,8 @@ namespace IxriNo.Visuals.Buttons
         /// </summary>
         public string ToolTip
         {
-            get => (string) ((System.Windows.FrameworkElement) Button).ToolTip;
-            set => ((System.Windows.FrameworkElement) Button).ToolTip = value;
+            get => (string)Button.ToolTip;
+            set => Button.ToolTip = value;
         }
 
         /// <summary>
