@@ -215,9 +215,7 @@ namespace IxriNo.Visuals.Commands
                 // process hashcode when the process is not loaded, then sorted by position number.
                 foreach (var pos in data.OrderBy(pos => pos.Process?.Identifier ?? pos.ProcessHashcode).ThenBy(pos => pos.Pos))
                 {
-                    // A direct cast, so an item that is not IExportable throws. The catch below
-                    // logs it and no dialog opens.
-                    exportables.Add((IExportable)pos);
+                    exportables.Add(pos);
                 }
 
                 var finalExportableProperties = Position.GetExportablePropertiesIncludingTranslatables();
