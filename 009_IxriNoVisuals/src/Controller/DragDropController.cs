@@ -95,7 +95,7 @@ namespace IxriNo.Visuals.Controller
             var element = (FrameworkElement)sender;
             // A press on a scroll bar scrolls and never starts a drag.
             var onScrollBar = (e.OriginalSource as DependencyObject).FindAncestor<ScrollBar>() != null;
-            _dragSources[element].StartPoint = onScrollBar ? (Point?)null : e.GetPosition(element);
+            _dragSources[element].StartPoint = onScrollBar ? null : e.GetPosition(element);
         }
 
         private static void DragSource_PreviewMouseMove(object sender, MouseEventArgs e)
