@@ -242,7 +242,7 @@ namespace IxriNo.Visuals.Handler
                     // other type keeps the fixed amount of 1.
                     if (targetType.Value == "RENTAL") 
                     {
-                        amount = (decimal)NumericUpDownQuantity.Value;
+                        amount = NumericUpDownQuantity.Value;
                     }
 
                     // Clamps the amount to the stock of the selected storage place, e.g. a spinner
@@ -376,7 +376,7 @@ namespace IxriNo.Visuals.Handler
 
                             if (targetType.Value == "RENTAL")
                             {
-                                amount = (decimal)NumericUpDownQuantity.Value;
+                                amount = NumericUpDownQuantity.Value;
                             }
 
                             if (warehouseStoragePlaceSelected != null && amount > warehouseStoragePlaceSelected.Amount)
