@@ -437,7 +437,7 @@ namespace IxriNo.Visuals.Handler
                 // taken per place.
                 if (deliveryStatus.InstanceEnabled)
                 {
-                    deliveryStatus.SelectedQuantity = (decimal)deliveryStatus.WarehouseStoragePlaceArticles.Count(w => w.IsSelected);
+                    deliveryStatus.SelectedQuantity = deliveryStatus.WarehouseStoragePlaceArticles.Count(w => w.IsSelected);
                 }
                 else
                 {
@@ -1075,7 +1075,7 @@ namespace IxriNo.Visuals.Handler
 
                 // For articles with serials, the selected serial count must equal the selected
                 // quantity exactly. Example: 3 pieces need 3 ticked serials.
-                if (deliveryStatus.Summary != default && deliveryStatus.Summary.Serials != default && deliveryStatus.Summary.Serials.Count > 0 && (decimal)serialCount != deliveryStatus.SelectedQuantity)
+                if (deliveryStatus.Summary != default && deliveryStatus.Summary.Serials != default && deliveryStatus.Summary.Serials.Count > 0 && serialCount != deliveryStatus.SelectedQuantity)
                 {
                     retval = false;
                     errorMessages.Append(string.Format(_dataCollection.Configuration.TranslationCollection.GetTranslation("ConvertProcessToDeliveryNoteWrongSerialQuantity"), deliveryStatus.Summary.Name, deliveryStatus.Position != default ? deliveryStatus.Position.Pos : 0));
