@@ -409,9 +409,9 @@ namespace IxriNo.Visuals.Handler
 					// is on, the check is skipped.
 					if (articleStatus.Summary != null && articleStatus.Summary.ArticleVariation.Value == "REGULAR" && articleStatus.Summary.UseSerials && _targetProcess.ProcessVariation != ProcessVariation.IncomingInvoice)
 					{
-						if (!_dataCollection.IxriNoSettings.IgnoreSerialsValidationForInvoices || (decimal)selectedSerials.Count(s => s.IsSelected) <= articleStatus.SelectedQuantity)
+						if (!_dataCollection.IxriNoSettings.IgnoreSerialsValidationForInvoices || selectedSerials.Count(s => s.IsSelected) <= articleStatus.SelectedQuantity)
 						{
-							if (_dataCollection.IxriNoSettings.IgnoreSerialsValidationForInvoices || (decimal)selectedSerials.Count(s => s.IsSelected) == articleStatus.SelectedQuantity)
+							if (_dataCollection.IxriNoSettings.IgnoreSerialsValidationForInvoices || selectedSerials.Count(s => s.IsSelected) == articleStatus.SelectedQuantity)
 							{
 								continue;
 							}
