@@ -91,8 +91,7 @@ namespace IxriNo.Visuals.Handler
             try
             {
                 _saved = true;
-                // The explicit cast fails at run time when NumValue holds no value.
-                Value = (decimal)NumericUpDown.NumValue;
+                Value = NumericUpDown.NumValue;
                 Close();
             }
             catch (Exception ex)
