@@ -270,7 +270,7 @@ namespace IxriNo.Visuals.Handler
             }
 
             //Ensures that the PersonType is valid.
-            if (ComboBoxPersonType.SelectedItem == null || ComboBoxPersonType.SelectedItem == (object)PersonType.Undefined)
+            if (ComboBoxPersonType.SelectedItem == null || ComboBoxPersonType.SelectedItem == PersonType.Undefined)
             {
                 errorMessageBuilder.AppendLine(_dataCollection.Configuration.TranslationCollection.GetTranslation("ErrorMessageInvalidPersonType"));
                 isValid = false;
@@ -333,7 +333,7 @@ namespace IxriNo.Visuals.Handler
             //Case Configurator
             if (_dataCollection.IxriNoSettings.CaseConfigurator)
             {
-                if(ComboBoxPersonType.SelectedItem == (object)PersonType.Customer)
+                if(ComboBoxPersonType.SelectedItem == PersonType.Customer)
                 {
                     // The all-customers question is asked only when the entered margin differs
                     // from the group's stored value. Unchanged margins, or a No answer, update the
@@ -447,7 +447,7 @@ namespace IxriNo.Visuals.Handler
                 //Case Configurator
                 if (_dataCollection.IxriNoSettings.CaseConfigurator)
                 {
-                    if (ComboBoxPersonType.SelectedItem == (object)PersonType.Customer)
+                    if (ComboBoxPersonType.SelectedItem == PersonType.Customer)
                     {
                         HandleControlVisibility(true);
                     }
