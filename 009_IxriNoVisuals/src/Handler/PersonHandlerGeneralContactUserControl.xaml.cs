@@ -96,7 +96,7 @@ namespace IxriNo.Visuals.Handler
 			// Clearing ItemsSource first makes the ComboBox rebuild its items even when the new
 			// source is equal to the old one.
 			ComboBoxPreferredContact.ItemsSource = null;
-			ComboBoxPreferredContact.ItemsSource = IxriNo.DataWarehouse.Models.Enum.StaticTranslatableEnumCollection<IxriNo.DataWarehouse.Models.Enum.Contact>.GetObjects((System.Collections.Generic.List<IxriNo.DataWarehouse.Models.Enum.Contact>)null);
+			ComboBoxPreferredContact.ItemsSource = IxriNo.DataWarehouse.Models.Enum.StaticTranslatableEnumCollection<IxriNo.DataWarehouse.Models.Enum.Contact>.GetObjects(null);
 		}
 
 		public void UpdateGenderItemSources()
@@ -319,18 +319,17 @@ namespace IxriNo.Visuals.Handler
 		public void AugmentForm(IxriNo.DataWarehouse.Models.Storable.Person person)
 		{
 			ComboBoxSex.SelectedItem = person.Sex;
-			// The cast to object forces a reference null check and skips any overloaded == on the
-			// model type. The item is selected only when the list holds it, so a stored value
-			// missing from the list leaves the current selection as it is.
-			if ((object)person.Gender != null && ComboBoxGender.Items.Contains(person.Gender))
+			// The item is selected only when the list holds it, so a stored value missing from
+			// the list leaves the current selection as it is.
+			if (person.Gender != null && ComboBoxGender.Items.Contains(person.Gender))
 			{
 				ComboBoxGender.SelectedItem = person.Gender;
 			}
-			if ((object)person.Title != null && ComboBoxTitle.Items.Contains(person.Title))
+			if (person.Title != null && ComboBoxTitle.Items.Contains(person.Title))
 			{
 				ComboBoxTitle.SelectedItem = person.Title;
 			}
-			if ((object)person.Department != null && ComboBoxDepartment.Items.Contains(person.Department))
+			if (person.Department != null && ComboBoxDepartment.Items.Contains(person.Department))
 			{
 				ComboBoxDepartment.SelectedItem = person.Department;
 			}
@@ -408,7 +407,7 @@ namespace IxriNo.Visuals.Handler
 				person.Title = (IxriNo.DataWarehouse.Models.Storable.Title)ComboBoxTitle.SelectedItem;
 			}
 			var department = ComboBoxDepartment.SelectedItem as IxriNo.DataWarehouse.Models.Storable.Department;
-			if ((object)department != null)
+			if (department != null)
 			{
 				person.Department = department;
 			}
