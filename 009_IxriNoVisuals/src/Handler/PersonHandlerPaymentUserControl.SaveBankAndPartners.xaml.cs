@@ -226,19 +226,17 @@ namespace IxriNo.Visuals.Handler
 
             person.Kickback2Partner = SelectedKickback2Partner;
 
-            // These casts assume each up-down control holds a value; a cleared control yields null
-            // and the explicit cast to decimal throws.
-            person.DiscountRentalMaterial = (decimal)NumericUpDownDiscountMaterialRental.Value;
+            person.DiscountRentalMaterial = NumericUpDownDiscountMaterialRental.Value;
 
-            person.DiscountSaleMaterial = (decimal)NumericUpDownDiscountMaterialSelling.Value;
+            person.DiscountSaleMaterial = NumericUpDownDiscountMaterialSelling.Value;
 
-            person.DiscountConsumables = (decimal)NumericUpDownDiscountConsumablesRental.Value;
+            person.DiscountConsumables = NumericUpDownDiscountConsumablesRental.Value;
 
-            person.DiscountStaff = (decimal)NumericUpDownDiscountStaffRental.Value;
+            person.DiscountStaff = NumericUpDownDiscountStaffRental.Value;
 
-            person.DiscountTransport = (decimal)NumericUpDownDiscountTransportRental.Value;
+            person.DiscountTransport = NumericUpDownDiscountTransportRental.Value;
 
-            person.DiscountService = (decimal)NumericUpDownDiscountService.Value;
+            person.DiscountService = NumericUpDownDiscountService.Value;
 
             person.TargetMargin = NumericUpDownTargetMargin.Value;
 
