@@ -141,7 +141,7 @@ namespace IxriNo.Visuals.Handler {
                     // Only whole numbers are taken; text that does not parse, such as "2.5" or an
                     // empty box, leaves the previous quantity unchanged.
                     if (Int32.TryParse(textBox.Text, out result)) {
-                        selectableQuantity.SelectedQuantity = (Decimal)result;
+                        selectableQuantity.SelectedQuantity = result;
                     }
                 }
             }
