@@ -203,10 +203,10 @@ namespace IxriNo.Visuals.Handler
                     {
                         // The editor is updated through the window's dispatcher so the change runs
                         // on the UI thread.
-                        Dispatcher.Invoke((Action)(() =>
+                        Dispatcher.Invoke(() =>
                         {
                             RtfTextBlockUserControl.SetRtfText(_position.FormattedTextTranslated);
-                        }));
+                        });
                     }
                 }
             }
