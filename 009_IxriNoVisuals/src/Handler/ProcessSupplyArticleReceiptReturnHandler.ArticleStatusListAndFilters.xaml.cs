@@ -111,7 +111,7 @@ namespace IxriNo.Visuals.Handler
                     // quantities entered per storage place.
                     if (status.InstanceEnabled)
                     {
-                        status.SelectedQuantity = (decimal)status.WarehouseStoragePlaceArticles.Count(w => w.IsSelected);
+                        status.SelectedQuantity = status.WarehouseStoragePlaceArticles.Count(w => w.IsSelected);
                     }
                     else
                     {
@@ -310,7 +310,7 @@ namespace IxriNo.Visuals.Handler
                             }
                             if (adsh.InstanceEnabled)
                             {
-                                adsh.SelectedQuantity = (decimal)adsh.WarehouseStoragePlaceArticles.Count(w => w.IsSelected);
+                                adsh.SelectedQuantity = adsh.WarehouseStoragePlaceArticles.Count(w => w.IsSelected);
                             }
                             else
                             {

@@ -20,7 +20,7 @@ namespace IxriNo.Visuals.Handler
         private WarehouseStoragePlace TargetStoragePlaceFor(ArticleDeliveryStatusHelper status, WarehouseStoragePlaceArticle wspa)
         {
             return wspa.TempTargetStoragePlace
-                   ?? BarcodeTargetWarehouseStoragePlaceComboBox.SelectedItem as WarehouseStoragePlace
+                   ?? BarcodeTargetWarehouseStoragePlaceComboBox.SelectedItem
                    ?? ArticleDeliveryController.GetBestMatchingWarehouseStoragePlaceForReceiptReturn(_dataCollection, wspa, status);
         }
 
