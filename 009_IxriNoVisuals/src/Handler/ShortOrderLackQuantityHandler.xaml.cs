@@ -341,7 +341,7 @@ public partial class ShortOrderLackQuantityHandler : IxrinoWindow
                 // Shortfall is the charged amount minus the amount already on the position; e.g.
                 // 10 charged and 6 present gives 4 to order. Zero or negative means nothing is
                 // missing and the position is skipped.
-                supplyHelper.SelectedQuantity = position.ChargedAmount - (decimal)position.Amount;
+                supplyHelper.SelectedQuantity = position.ChargedAmount - position.Amount;
                 // Only positions with a real shortfall update the supply price, purchasing amount,
                 // day factor and cost centre, so a reused supply is changed only when it is
                 // actually ordered.
