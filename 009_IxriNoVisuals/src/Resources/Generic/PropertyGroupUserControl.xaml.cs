@@ -469,7 +469,7 @@ namespace IxriNo.Visuals.Resources.Generic
       {
         if (this.DataGrid.SelectedItem != null)
         {
-          if (PopupControls.DialogueDeleteObject(this._owner, this._dataCollection.Configuration, ((TranslatableEnum)OwnerType.Property).DisplayName) == MessageBoxResult.OK)
+          if (PopupControls.DialogueDeleteObject(this._owner, this._dataCollection.Configuration, OwnerType.Property.DisplayName) == MessageBoxResult.OK)
           {
             SplashScreenFactory.ShowSplashScreen(SplashScreenFactory.SplashScreenType.LoadingIndicator);
             try
