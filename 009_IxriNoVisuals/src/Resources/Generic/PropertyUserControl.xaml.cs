@@ -222,7 +222,7 @@ namespace IxriNo.Visuals.Resources.Generic
         {
             try
             {
-                PropertyHandler form = new PropertyHandler(_dataCollection, (OwnerType)null, (PropertyType)null);
+                PropertyHandler form = new PropertyHandler(_dataCollection, null, null);
                 form.Owner = _owner;
                 form.ShowDialog();
                 // The grid is refreshed only when the form reports a save, so cancelling leaves
