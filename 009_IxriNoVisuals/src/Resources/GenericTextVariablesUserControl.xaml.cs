@@ -68,7 +68,7 @@ namespace IxriNo.Visuals.Resources
 
         public override void Delete()
         {
-            if (Controller.PopupControls.DialogueDeleteObject(_owner, _dataCollection.Configuration, ((TranslatableEnum)OwnerType.GenericTextVariable).DisplayName) == System.Windows.MessageBoxResult.OK)
+            if (Controller.PopupControls.DialogueDeleteObject(_owner, _dataCollection.Configuration, OwnerType.GenericTextVariable.DisplayName) == System.Windows.MessageBoxResult.OK)
             {
                 // The variable is removed from the exportable properties first, whether or not the
                 // collection still contains it.
