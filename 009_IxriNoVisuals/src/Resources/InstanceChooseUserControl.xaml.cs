@@ -387,7 +387,7 @@ namespace IxriNo.Visuals.Resources
 
 				if (child is IStorableHandlerUserControl)
 				{
-					if ((child as IStorableHandlerUserControl).Saved)
+					if (child.Saved)
 					{
 						Position.Name = ArticleSummary.Name;
 						Position.FormattedName = ArticleSummary.FormattedName;
@@ -418,7 +418,7 @@ namespace IxriNo.Visuals.Resources
 				content.Owner = _owner;
 				content.ShowDialog();
 
-				if (child is IStorableHandlerUserControl && (child as IStorableHandlerUserControl).Saved)
+				if (child is IStorableHandlerUserControl && child.Saved)
 				{
 					var newPosition = ProcessController.CreatePositions(
 						_dataCollection,
@@ -1234,7 +1234,7 @@ namespace IxriNo.Visuals.Resources
 			dialogueDeviceCheck.Owner = _owner;
 			dialogueDeviceCheck.ShowDialog();
 
-			return (dialogueDeviceCheck as IStorableHandler<DeviceCheckProtocol>).Saved;
+			return dialogueDeviceCheck.Saved;
 		}
 
 		public void RemoveArticleFromPositionRecursive(Position selectedPosition, ArticleInstance article)
