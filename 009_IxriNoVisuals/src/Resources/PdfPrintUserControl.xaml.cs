@@ -399,7 +399,7 @@ namespace IxriNo.Visuals.Resources
                     if (((Process)sampleExportable).Person != null && !string.IsNullOrEmpty(((Process)sampleExportable).Person.SourceHashcode))
                     {
                         TranslationCollection personLanguage = _dataCollection.IxriNoSettings.DefaultUILanguage;
-                        Person person = _dataCollection.GetPerson(((Process)sampleExportable).Person.SourceHashcode) as Person;
+                        Person person = _dataCollection.GetPerson(((Process)sampleExportable).Person.SourceHashcode);
                         if (sampleExportable is Process)
                         {
                             Process process = (Process)sampleExportable;
