@@ -138,7 +138,7 @@ namespace IxriNo.Visuals.Resources
                 return;
 
             decimal budget = TextBoxBudget.Text.ToDecimal();
-            decimal? discount = string.IsNullOrWhiteSpace(TextBoxDefaultDiscountForFlatRates.Text) ? (decimal?)null : TextBoxDefaultDiscountForFlatRates.Text.ToDecimal();
+            decimal? discount = string.IsNullOrWhiteSpace(TextBoxDefaultDiscountForFlatRates.Text) ? null : TextBoxDefaultDiscountForFlatRates.Text.ToDecimal();
             var billingType = ComboBoxBillingType.SelectedItem as BillingType;
             var usage = ComboBoxWorkingDaysUsageVariation.SelectedItem as WorkingDaysUsageVariation;
 
