@@ -171,7 +171,7 @@ namespace IxriNo.Visuals.Resources
                     // single prices and not the flat rate.
                     Position.CalculatePrice(pos.SinglePrice, pos.DailyFlatRate, BillingType.Normal, decimal.One, pos.ChargedAmount, pos.DynamicAmount,
                                             pos.Discount, pos.Discount2, pos.RentalScale, pos.WorkingDays, pos.DayFactorType, pos.DayFactorOverrideValue,
-                                            pos.ConsiderInTotalCalculation, pos.OptionalPosition, (Tax)pos.Tax, pos.PricePresentation,
+                                            pos.ConsiderInTotalCalculation, pos.OptionalPosition, pos.Tax, pos.PricePresentation,
                                             out _, out _, out _, out var positionSpotPrice, out _, out _, pos.PositionType);
                     return positionSpotPrice;
                 });
@@ -180,7 +180,7 @@ namespace IxriNo.Visuals.Resources
                 {
                     Position.CalculatePrice(pos.SinglePrice, pos.DailyFlatRate, BillingType.Normal, decimal.One, pos.ChargedAmount, pos.DynamicAmount,
                                             pos.Discount, pos.Discount2, pos.RentalScale, pos.WorkingDays, pos.DayFactorType, pos.DayFactorOverrideValue,
-                                            pos.ConsiderInTotalCalculation, pos.OptionalPosition, (Tax)pos.Tax, pos.PricePresentation,
+                                            pos.ConsiderInTotalCalculation, pos.OptionalPosition, pos.Tax, pos.PricePresentation,
                                             out _, out _, out _, out _, out var positionSpotPriceDiscounted, out _, pos.PositionType);
                     return positionSpotPriceDiscounted;
                 });
