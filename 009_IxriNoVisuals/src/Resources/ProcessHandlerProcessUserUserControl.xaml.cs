@@ -83,7 +83,7 @@ namespace IxriNo.Visuals.Resources
 
         private void AugmentForm(Client client, bool isProcessCreation)
         {
-            ProcessUserList = (CurrentStorable as IEnumerable<ProcessUser>).CreateSelectableObjectList(pu => true);
+            ProcessUserList = CurrentStorable.CreateSelectableObjectList(pu => true);
             // Stored assignments whose user has no link to this client start unselected; a
             // following Save would then delete them, because only selected rows are kept.
             foreach (var processUser in from processUser in ProcessUserList let user = processUser.Content?.User where user?.PersonClients == null || !user.PersonClients.Any(puc => puc.Client == client) select processUser)
