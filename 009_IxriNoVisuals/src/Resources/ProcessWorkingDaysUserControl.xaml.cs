@@ -106,7 +106,7 @@ namespace IxriNo.Visuals.Resources
 
             // An empty-named scale heads the list as the "no scale" entry; index 0 always means no
             // scale, and the save and selection handlers read an empty name as null.
-            rentalScales.Add(new RentalScale((Configuration)null, (Database)null)
+            rentalScales.Add(new RentalScale(null, null)
             {
                 Name = ""
             });
@@ -281,7 +281,7 @@ namespace IxriNo.Visuals.Resources
 
                 if (((Person)_personCopy)?.RentalScale != null)
                 {
-                    NumericUpDownFactor.Value = RentalScale.CalculateFactor(((Person)_personCopy).RentalScale, this.WorkingDays);
+                    NumericUpDownFactor.Value = RentalScale.CalculateFactor(_personCopy.RentalScale, this.WorkingDays);
                 }
                 else
                 {
@@ -390,11 +390,11 @@ namespace IxriNo.Visuals.Resources
                     if (ComboBoxDefaultRentalScale.SelectedItem != null &&
                         !string.IsNullOrEmpty((ComboBoxDefaultRentalScale.SelectedItem as RentalScale).Name))
                     {
-                        ((Person)_personCopy).RentalScale = ComboBoxDefaultRentalScale.SelectedItem as RentalScale;
+                        _personCopy.RentalScale = ComboBoxDefaultRentalScale.SelectedItem as RentalScale;
                     }
                     else
                     {
-                        ((Person)_personCopy).RentalScale = null;
+                        _personCopy.RentalScale = null;
                     }
 
                     SetDefaultRentalScale();
@@ -415,17 +415,17 @@ namespace IxriNo.Visuals.Resources
             {
                 // A copy that carries only the hashcode gets its scale object loaded here; without
                 // it the default scales would be used even though the person has one.
-                if (_personCopy.RentalScaleHashcode != null && ((Person)_personCopy).RentalScale == null)
+                if (_personCopy.RentalScaleHashcode != null && _personCopy.RentalScale == null)
                 {
-                    ((Person)_personCopy).RentalScale = _dataCollection.GetRentalScale(_personCopy.RentalScaleHashcode);
+                    _personCopy.RentalScale = _dataCollection.GetRentalScale(_personCopy.RentalScaleHashcode);
                 }
 
                 // With no scale on the person the factor falls back to the default rental scales,
                 // the same rule SetWorkingDays and SetDayFactorType use.
                 decimal newDefaultFactor = 0;
-                if (((Person)_personCopy).RentalScale != null)
+                if (_personCopy.RentalScale != null)
                 {
-                    newDefaultFactor = RentalScale.CalculateFactor(((Person)_personCopy).RentalScale, WorkingDays);
+                    newDefaultFactor = RentalScale.CalculateFactor(_personCopy.RentalScale, WorkingDays);
                 }
                 else
                 {
