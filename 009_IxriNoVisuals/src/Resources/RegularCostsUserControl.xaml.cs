@@ -236,16 +236,16 @@ namespace IxriNo.Visuals.Resources
                             // Only items still held in the collection are processed, which skips
                             // nulls and entries already removed. The history entry is written
                             // before the item is flagged deleted and stored.
-                            if (regularCost != null && ((ConcurrentDictionaryList<string, RegularCost>)_dataCollection.RegularCosts).Contains(regularCost))
+                            if (regularCost != null && _dataCollection.RegularCosts.Contains(regularCost))
                             {
                                 HistoryHandlerController.CreateHistoryDeleted(_dataCollection, HistoryParticipatorType.RegularCost, regularCost);
-                                ((StorableBase)regularCost).IsDeleted = true;
+                                regularCost.IsDeleted = true;
                                 StoringProcessor.HandleStorable(regularCost);
                                 deasslocRegularCosts.Add(regularCost);
                             }
                         }
                         deasslocRegularCosts.ForEach(drc => {
-                            ((ConcurrentDictionaryList<string, RegularCost>)_dataCollection.RegularCosts).Remove(drc);
+                            _dataCollection.RegularCosts.Remove(drc);
                         });
                         this.ReRenderDataGrid();
                     }
