@@ -208,7 +208,7 @@ namespace IxriNo.Visuals.Resources
                         List<object> dataRowList = new List<object>();
                         dataRowList.Add(new SortableObject(
                             String.Format("{0} {1}",
-                            _dataCollection.Configuration.TranslationCollection.GetTranslation(((ReportQueryObject)(ComboBoxAxisY.SelectedItem as ReportField)).TranslationCode),
+                            _dataCollection.Configuration.TranslationCollection.GetTranslation((ComboBoxAxisY.SelectedItem as ReportField).TranslationCode),
                             (i + 1))));
                         for (int j = 0; j < 12; j++)
                         {
