@@ -157,7 +157,7 @@ namespace IxriNo.Visuals.Resources.Reporting
                 Query="( asum.ArticleGroupHashcode IN({0}) )",
                 IsEnabled=true,
                 UserEditable=true,
-                Modifier=new ReportArticleGroupFilterUserControl(DataCollection, (List<ArticleType>)null) 
+                Modifier=new ReportArticleGroupFilterUserControl(DataCollection, null) 
             });
 
             return query;

@@ -247,7 +247,7 @@ namespace IxriNo.Visuals.Resources.Reporting
                 Query = "( asum.ArticleGroupHashcode IN({0}) )",
                 IsEnabled = true,
                 UserEditable = true,
-                Modifier = new ReportArticleGroupFilterUserControl(IxriNo.DataWarehouse.DataCollection.CurrentInstance, (List<ArticleType>)null)
+                Modifier = new ReportArticleGroupFilterUserControl(IxriNo.DataWarehouse.DataCollection.CurrentInstance, null)
             });
 
             return result;

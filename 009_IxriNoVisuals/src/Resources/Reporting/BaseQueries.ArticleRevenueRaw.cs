@@ -325,7 +325,7 @@ namespace IxriNo.Visuals.Resources.Reporting
                 Query = "( asum.ArticleGroupHashcode IN({0}) )",
                 IsEnabled = true,
                 UserEditable = true,
-                Modifier = new ReportArticleGroupFilterUserControl(DataWarehouse.DataCollection.CurrentInstance, (List<ArticleType>)null)
+                Modifier = new ReportArticleGroupFilterUserControl(DataWarehouse.DataCollection.CurrentInstance, null)
             });
             result.ReportFilter.Add(new ReportFilter()
             {

@@ -205,7 +205,7 @@ namespace IxriNo.Visuals.Resources.Reporting
                     Query = "( asum.ArticleGroupHashcode IN({0}) )",
                     IsEnabled = true,
                     UserEditable = true,
-                    Modifier = new ReportArticleGroupFilterUserControl(DataCollection, (List<ArticleType>)null)
+                    Modifier = new ReportArticleGroupFilterUserControl(DataCollection, null)
                 });
 
             // Agent of the process, taken from the agent copy. Because of the LEFT JOIN, rows
