@@ -204,13 +204,13 @@ namespace IxriNo.Visuals.Resources
 #pragma warning disable IDISP001 // Dispose created.
                     ReportHandler reportHandler = new ReportHandler(_dataCollection, selectedReport)
                     {
-                        Owner = (Window)_owner
+                        Owner = _owner
                     };
 #pragma warning restore IDISP001 // Dispose created.
 
                     // A report locked elsewhere still opens, but read-only with a notice, rather
                     // than being refused.
-                    if (_syncLogDao.ObjectIsLocked((IStorableBase)selectedReport))
+                    if (_syncLogDao.ObjectIsLocked(selectedReport))
                     {
                         reportHandler.EnableReadOnlyForm(true, _dataCollection.Configuration.TranslationCollection.GetTranslation("InfoNoticeObjectLocked"));
                     }
