@@ -80,7 +80,7 @@ namespace IxriNo.Visuals.Resources.STM
             // into the list.
             if (someObject != null && ComboBoxObject.Items.Contains(someObject))
             {
-                ComboBoxObject.SelectedItem = (IStorableBase)someObject;
+                ComboBoxObject.SelectedItem = someObject;
             }
 
             ControlTranslator controlTranslator = ControlTranslator.Instance(DataCollection.CurrentInstance);
