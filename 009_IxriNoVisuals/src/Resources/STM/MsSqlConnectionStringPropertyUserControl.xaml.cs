@@ -57,7 +57,7 @@ namespace IxriNo.Visuals.Resources.STM
     {
       // Casting to object selects the general ToString overload of the marshaller for the raw
       // text.
-      return _storable.Marshaller.ToString((object)TextBoxProperty.Text);
+      return _storable.Marshaller.ToString(TextBoxProperty.Text);
     }
 
     public void AugmentForm(Context storable)
