@@ -117,7 +117,7 @@ namespace IxriNo.Visuals.Resources.STM
       // only the matching owner and property type.
       if (ownerTypeValue != -1 && propertyTypeValue != -1)
       {
-        properties = DataCollection.CurrentInstance.Properties.Where(t => t.OwnerType.NumericValue == (Int32)ownerTypeValue && t.PropertyType.NumericValue == (Int32)propertyTypeValue).ToList();
+        properties = DataCollection.CurrentInstance.Properties.Where(t => t.OwnerType.NumericValue == ownerTypeValue && t.PropertyType.NumericValue == propertyTypeValue).ToList();
       }
       else
       {
