@@ -88,7 +88,7 @@ namespace IxriNo.Visuals.Resources.STM
       // A value of -1 on either type disables filtering, so every property is listed.
       if (_ownerTypeValue != -1 && _propertyTypeValue != -1)
       {
-        properties = DataCollection.CurrentInstance.Properties.Where(t => t.OwnerType.NumericValue == (Int32)_ownerTypeValue && t.PropertyType.NumericValue == (Int32)_propertyTypeValue).ToList();
+        properties = DataCollection.CurrentInstance.Properties.Where(t => t.OwnerType.NumericValue == _ownerTypeValue && t.PropertyType.NumericValue == _propertyTypeValue).ToList();
       }
       else
       {
