@@ -67,7 +67,7 @@ namespace CyraRex.Tests
             Assert.Equal(InvoiceReminderType.Reminder, overdue.InvoiceReminderType);
             Assert.Equal(5m, overdue.LatePaymentFeesValue);
             Assert.Equal(1L, System.Convert.ToInt64(_fixture.Scalar($"SELECT COUNT(*) FROM processes WHERE SourceProcessHashcode = '{overdue.Hashcode}' AND Deleted = 0")));
-            Assert.Equal((long)InvoiceReminderType.Reminder.NumericValue, System.Convert.ToInt64(_fixture.Scalar($"SELECT InvoiceReminderType FROM processes WHERE Hashcode = '{overdue.Hashcode}'")));
+            Assert.Equal(InvoiceReminderType.Reminder.NumericValue, System.Convert.ToInt64(_fixture.Scalar($"SELECT InvoiceReminderType FROM processes WHERE Hashcode = '{overdue.Hashcode}'")));
 
             // Within Days2 of the first reminder nothing happens; once that has passed, the second level follows.
             task.Run();
