@@ -304,8 +304,7 @@ namespace IxriNo.DataWarehouse.Controller.Filter
             // The group and all its descendants are matched; the own group is appended to the
             // list GetAllChildrenOfGroup returns. Each summary is added at most once, even when it
             // matches several groups.
-            var currentChildGroups = BaseArticleGroupController.GetAllChildrenOfGroup(filterArticleGroup);
-            var listWithOwnGroup = currentChildGroups;
+            var listWithOwnGroup = BaseArticleGroupController.GetAllChildrenOfGroup(filterArticleGroup);
             listWithOwnGroup.Add(filterArticleGroup);
             foreach (ArticleGroup group in listWithOwnGroup)
             {
@@ -340,8 +339,7 @@ namespace IxriNo.DataWarehouse.Controller.Filter
             var outputList = new List<ArticleSummary>();
             // Same scheme as the article group filter. A summary matches if any of its
             // availability groups has the Hashcode of the group or of one of its descendants.
-            var currentChildGroups = BaseArticleGroupController.GetAllChildrenOfGroup(filterAvailabilityGroup);
-            var listWithOwnGroup = currentChildGroups;
+            var listWithOwnGroup = BaseArticleGroupController.GetAllChildrenOfGroup(filterAvailabilityGroup);
             listWithOwnGroup.Add(filterAvailabilityGroup);
             foreach (AvailabilityGroup group in listWithOwnGroup)
             {
