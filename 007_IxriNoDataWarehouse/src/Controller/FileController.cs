@@ -38,9 +38,7 @@ namespace IxriNo.DataWarehouse.Controller
             biImg.StreamSource = ms;
             biImg.EndInit();
 
-            System.Windows.Media.ImageSource imgSrc = biImg;
-
-            return imgSrc;
+            return biImg;
         }
 
         #endregion
