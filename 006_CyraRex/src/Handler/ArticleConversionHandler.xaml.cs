@@ -53,6 +53,8 @@ namespace CyraRex.Handler
 
 		List<IStorableBase> StorablesToStore { get; set; }
 
+		bool _conversionApplied;
+
 		public bool Saved { get; set; }
 
 		#endregion Members
@@ -247,15 +249,20 @@ namespace CyraRex.Handler
 				// All inputs are checked out before any output is checked in, and stock is written
 				// only after both passes. A failure anywhere jumps to the catch, which logs it and
 				// leaves the window open with Saved false, but in-memory changes made before the
-				// failure stay on the shared objects.
-				foreach (var input in InputArticles)
+				// failure stay on the shared objects. Once both passes are through, a later Save
+				// skips them and only writes and stores the collected storables again.
+				if (!_conversionApplied)
 				{
-					CheckOutConversionInputArticle(input);
-				}
+					foreach (var input in InputArticles)
+					{
+						CheckOutConversionInputArticle(input);
+					}
 
-				foreach (var output in OutputArticles)
-				{
-					CheckInConversionArticle(output);
+					foreach (var output in OutputArticles)
+					{
+						CheckInConversionArticle(output);
+					}
+					_conversionApplied = true;
 				}
 				// Only ArticleSummary entries are written here, and Distinct collapses the repeats
 				// that the check-in and check-out steps add once per changed place or serial. This
