@@ -823,7 +823,7 @@ namespace CyraRex.Handler
                 _currentArticleGroup.IsStored = false;
                 _dataCollection.ArticleGroups.Add(_currentArticleGroup);
 
-                HistoryHandlerController.CreateHistoryEdited(_dataCollection, HistoryParticipatorType.ArticleGroup, _currentArticleGroup);
+                HistoryHandlerController.CreateHistoryCreated(_dataCollection, HistoryParticipatorType.ArticleGroup, _currentArticleGroup);
             }
             else if (_editMode == EditMode.Edit)
             {
@@ -961,7 +961,7 @@ namespace CyraRex.Handler
                 // Forces the edited group to be written even when the storage layer would not see
                 // a change.
                 _currentArticleGroup.HasChanged = true;
-                HistoryHandlerController.CreateHistoryCreated(_dataCollection, HistoryParticipatorType.ArticleGroup, _currentArticleGroup);
+                HistoryHandlerController.CreateHistoryEdited(_dataCollection, HistoryParticipatorType.ArticleGroup, _currentArticleGroup);
 
                 SplashScreenFactory.StopSplashScreen(false);
             }
