@@ -63,15 +63,15 @@ namespace CyraRex.Handler
                 }
                 else if (_currentShownGrid == GridRequiredFields)
                 {
-                    SetContent(BUTTON_GENERIC_NUMBERS);
+                    SetContent(BUTTON_WORKFLOW);
                 }
                 else if (_currentShownGrid == GridWorkflow)
                 {
-                    SetContent(BUTTON_REQUIRED_FIELDS);
+                    SetContent(BUTTON_GENERIC_NUMBERS);
                 }
                 else if (_currentShownGrid == GridExportSettings)
                 {
-                    SetContent(BUTTON_WORKFLOW);
+                    SetContent(BUTTON_REQUIRED_FIELDS);
                 }
                 else if (_currentShownGrid == GridNetworkPathSettings)
                 {
@@ -150,15 +150,15 @@ namespace CyraRex.Handler
                 }
                 else if (_currentShownGrid == GridWorkflow)
                 {
-                    SetContent(BUTTON_EXPORT_SETTINGS);
+                    SetContent(BUTTON_REQUIRED_FIELDS);
                 }
                 else if (_currentShownGrid == GridExportSettings)
                 {
-                    SetContent(BUTTON_REQUIRED_FIELDS);
+                    SetContent(BUTTON_NETWORK_PATH_SETTINGS);
                 }
                 else if (_currentShownGrid == GridRequiredFields)
                 {
-                    SetContent(BUTTON_NETWORK_PATH_SETTINGS);
+                    SetContent(BUTTON_EXPORT_SETTINGS);
                 }
                 else if (_currentShownGrid == GridNetworkPathSettings)
                 {
