@@ -40,6 +40,10 @@ namespace CyraRex.Handler
                     assignment.GenericNumber = ComboBoxGenericNumberConsumableArticle.SelectedItem as GenericNumber;
                 if (assignment.TargetType == GenericNumberTargetType.InventoryArticle)
                     assignment.GenericNumber = ComboBoxGenericNumberInventoryArticle.SelectedItem as GenericNumber;
+                if (assignment.TargetType == GenericNumberTargetType.ServiceArticle)
+                    assignment.GenericNumber = ComboBoxGenericNumberServiceArticle.SelectedItem as GenericNumber;
+                if (assignment.TargetType == GenericNumberTargetType.StocklessArticle)
+                    assignment.GenericNumber = ComboBoxGenericNumberStocklessArticle.SelectedItem as GenericNumber;
                 if (assignment.TargetType == GenericNumberTargetType.CustomerNumber)
                     assignment.GenericNumber = ComboBoxGenericNumberCustomerNumber.SelectedItem as GenericNumber;
                 if (assignment.TargetType == GenericNumberTargetType.SupplierNumber)
