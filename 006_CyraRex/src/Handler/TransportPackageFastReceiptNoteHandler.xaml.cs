@@ -144,9 +144,11 @@ namespace CyraRex.Handler {
                     // FullConversion asks for the whole delivery note to be carried over into the
                     // receipt note.
                     options.FullConversion = true;
-                    // The status change and the store only happen after the conversion call
-                    // returns. The conversion result is discarded and is not checked here.
-                    ProcessUIController.ConvertProcess(this, this._dataCollection, deliverNote, ProcessVariation.ReceiptNote, out _, options);
+                    // The status change and the store only happen after the conversion stored a
+                    // receipt note. If it failed or was cancelled, the dialog stays open.
+                    if (!ProcessUIController.ConvertProcess(this, this._dataCollection, deliverNote, ProcessVariation.ReceiptNote, out _, options)) {
+                        return;
+                    }
 
                     package.Status = TransportPackageStatus.Shipped;
                     package.HasChanged = true;
