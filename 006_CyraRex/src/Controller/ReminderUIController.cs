@@ -79,7 +79,7 @@ namespace CyraRex.Controller
 
         /// <summary>
         /// The loop checks StopRunning only between one-minute sleeps, so stopping can take up to a
-        /// minute. An exception is logged and the loop retries at once, without sleeping.
+        /// minute. An exception is logged and the loop still sleeps before it retries.
         /// </summary>
         private void DoWork(object state)
         {
@@ -95,14 +95,14 @@ namespace CyraRex.Controller
                 {
                     RefreshReminders(mainWindow);
                     RefreshMails(mainWindow, mailController);
-
-                    //Always idle a while, because this is not realtime data
-                    Thread.Sleep(IDLE_TIMEOUT_MILLISECONDS);
                 }
                 catch (Exception ex)
                 {
                    ex.Log();
                 }
+
+                //Always idle a while, because this is not realtime data
+                Thread.Sleep(IDLE_TIMEOUT_MILLISECONDS);
             }
 
             mailController.Dispose();
