@@ -480,13 +480,12 @@ namespace CyraRex
                         SplashScreenFactory.SetCurrentStateInfo(
                             dataCollection.Configuration.TranslationCollection.GetTranslation("InfoMessageLoad"));
 
-                        // No subgroups are passed here. Unlike the packing list export, the
-                        // display index is worked out before Load, so it runs on whatever
-                        // positions the process already holds.
-                        Position.CalculatePositionDisplayIndex(dataCollection.Configuration, process.Positions, null);
-
                         process.Load(true, true, true, false, false, false, false, true, false,
                             true);
+
+                        // The display index is worked out after Load, on the loaded positions.
+                        // Unlike the packing list export, no subgroups are passed here.
+                        Position.CalculatePositionDisplayIndex(dataCollection.Configuration, process.Positions, null);
 
                         var rapportExportable = new RapportExportable(process);
 
