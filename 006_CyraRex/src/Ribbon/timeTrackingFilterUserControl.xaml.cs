@@ -108,14 +108,14 @@ namespace CyraRex.Ribbon
                 NumericUpDownLimit.Value = _dataCollection.Configuration.TimeTrackingUserControlSQLLimit == 0 ?  1000 : _dataCollection.Configuration.TimeTrackingUserControlSQLLimit;
             }
 
+            // Seeds FilterLimit so that a reload before any search writes back the configured
+            // limit rather than 0.
+            FilterLimit = NumericUpDownLimit.Value;
+
             ComboBoxPeriod.ItemsSource = SpecialDateRelativeToToday.GetSpecialDates();
 
             ComboBoxIsPaid.ItemsSource = PaidType.GetPaidTypes();
             ComboBoxIsPaid.SelectedItem = PaidType.Undefined;
-
-            // Seeds FilterLimit so that a reload before any search writes back the configured
-            // limit rather than 0.
-            FilterLimit = NumericUpDownLimit.Value;
         }
 
         #region Events
