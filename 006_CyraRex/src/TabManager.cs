@@ -2318,7 +2318,7 @@ namespace CyraRex
                     }
                     else
                     {
-                        _widgetDashboards?[uid].RefreshWidgetDataGrid();
+                        ((WidgetDashboardUserControl)layoutDocument.Content).RefreshWidgetDataGrid();
                     }
                 }
                 else if (uid == TabManagerTabs.BookEntry)
