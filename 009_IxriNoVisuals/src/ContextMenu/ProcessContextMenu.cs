@@ -1367,11 +1367,8 @@ namespace IxriNo.Visuals.ContextMenu
                 Command = _commandCollection["CommandConvertToProformaInvoice"],
                 CommandTarget = target
             };
-            // Registers "ButtonConvert" on the parent a second time. The proforma entry gets its
-            // own key only after the credit-note item is built.
-            if (processConvert != null) RestrictionController.EnableRestrictionChecks(processConvert, OwnerType.ProcessRibbon, "ButtonConvert");
+            if (processConvertToProformaInvoice != null) RestrictionController.EnableRestrictionChecks(processConvertToProformaInvoice, OwnerType.ProcessRibbon, "ConvertToProformaInvoice");
 
-            // The plain credit-note entry is the one conversion here with no restriction check.
             var processConvertToCreditNote = new MenuItem()
             {
                 Foreground = new SolidColorBrush(Color.FromRgb(0, 0, 0)),
@@ -1379,7 +1376,7 @@ namespace IxriNo.Visuals.ContextMenu
                 Command = _commandCollection["CommandConvertToCreditNote"],
                 CommandTarget = target
             };
-            if (processConvertToProformaInvoice != null) RestrictionController.EnableRestrictionChecks(processConvertToProformaInvoice, OwnerType.ProcessRibbon, "ConvertToProformaInvoice");
+            if (processConvertToCreditNote != null) RestrictionController.EnableRestrictionChecks(processConvertToCreditNote, OwnerType.ProcessRibbon, "ConvertToCreditNote");
 
             var processConvertToConfigurableCreditNote = new MenuItem()
             {
