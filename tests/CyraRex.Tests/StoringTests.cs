@@ -211,6 +211,16 @@ namespace CyraRex.Tests
         }
 
         [Fact]
+        public void PositionTotalAndTotalPrecalculatedStoreTheLastValueSetInTheirOneColumn()
+        {
+            StoringDb.Scalar("DROP TABLE IF EXISTS positions; CREATE TABLE positions (Hashcode VARCHAR(32) PRIMARY KEY, TotalPrecalculated DECIMAL(25,15))");
+            var position = new IxriNo.Core.Models.Transfer.Storable.Position { TotalPrecalculated = 10m, Total = 20m };
+            _controller.Store(position, GenericStorableUtils.GetPropertiesWithAttributes(position).Where(p => p.PropertyInfo.Name is "Hashcode" or "TotalPrecalculated" or "Total").ToList());
+            Assert.Equal(20m, Convert.ToDecimal(StoringDb.Scalar($"SELECT TotalPrecalculated FROM positions WHERE Hashcode = '{position.Hashcode}'")));
+            Assert.Equal(20m, position.TotalPrecalculated);
+        }
+
+        [Fact]
         public void ColumnIsReadByItsNameInEachResultSetOfOneReader()
         {
             using var connection = new MySqlConnection(StoringDb.ConnectionString);

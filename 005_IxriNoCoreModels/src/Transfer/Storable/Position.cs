@@ -45,7 +45,6 @@ namespace IxriNo.Core.Models.Transfer.Storable
         private bool _optionalPosition;
         private decimal _dynamicAmount;
         private bool _useProcessWorkingDays;
-        private decimal _total;
         private CostCenter _costCenter;
         private WarehouseStoragePlace _targetWarehouseStoragePlace;
         private bool _ignoreForDispo;
@@ -339,14 +338,14 @@ namespace IxriNo.Core.Models.Transfer.Storable
         }
 
         /// <summary>
-        /// Total maps onto the TotalPrecalculated column, so both properties read and write the
-        /// same stored value.
+        /// Total maps onto the TotalPrecalculated column and field, so both properties read and
+        /// write the same value.
         /// </summary>
         [StorableProperty(ColumnOverrideName = nameof(Position.TotalPrecalculated))]
         public decimal Total
         {
-            get { return _total; }
-            set { SetPropertyField(ref _total, value); }
+            get { return _totalPrecalculated; }
+            set { SetPropertyField(ref _totalPrecalculated, value); }
         }
 
         [StorableProperty]
