@@ -91,7 +91,7 @@ namespace CyraRex.Tests
         public void RunningInventoryHoldsItsArticlesInOneProcessPerWarehouseUntilFinished()
         {
             var dc = _fixture.DataCollection;
-            var (warehouse, places) = NewWarehouse("C-03");
+            var (warehouse, places) = NewWarehouse("C-03", "C-04");
             var speakers = NewSummary("Boxen", ArticleManagementType.Instance);
             var speaker1 = NewInstance(speakers, "BX1-", places[0]);
             var speaker2 = NewInstance(speakers, "BX2-", places[0]);
@@ -123,6 +123,13 @@ namespace CyraRex.Tests
 
                 // The inventory holds its articles while it runs (ConvertProcessToDeliveryNoteHandler locks them).
                 Assert.True(ArticleDeliveryInventoryController.ArticleIsInCurrentInventory(dc, new[] { speaker1 })[speaker1], Scalar($"SELECT CONCAT_WS('|', i.Date, i.EndDate, i.IsFinished, i.Deleted, ia.ArticleHashcode, NOW()) FROM inventoryarticles ia LEFT JOIN inventory i ON i.Hashcode=ia.InventoryHashcode WHERE ia.InventoryHashcode = '{inventory.Hashcode}' LIMIT 1")?.ToString() + "/" + speaker1.Hashcode + "/" + NewErrors());
+                // The cables are counted at C-03 only, so only that slot is locked. (The helper is made without
+                // its constructor, whose WPF brushes cannot be made here.)
+                var cableRows = (ArticleDeliveryStatusHelper)System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(typeof(ArticleDeliveryStatusHelper));
+                cableRows.Summary = cables;
+                cableRows.WarehouseStoragePlaceArticles = places.Select(p => new WarehouseStoragePlaceArticle { WarehouseStoragePlace = p }).ToList();
+                ArticleDeliveryInventoryController.LockInventoryInstances(dc, new List<ArticleDeliveryStatusHelper> { cableRows });
+                Assert.Equal(new[] { false, true }, cableRows.WarehouseStoragePlaceArticles.Select(w => w.IsSelectable));
 
                 // Finishing: InventoryHandler.Save with IsFinished.
                 inventory.IsFinished = true;

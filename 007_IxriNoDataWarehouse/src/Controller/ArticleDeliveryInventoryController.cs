@@ -129,7 +129,7 @@ namespace IxriNo.DataWarehouse.Controller
                     {
                         while (reader.Read())
                         {
-                            usedSummaries.Add(new Tuple<string, string>(reader.GetString(0), reader.GetString(1)));
+                            usedSummaries.Add(new Tuple<string, string>(reader.GetString(0), reader.IsDBNull(1) ? null : reader.GetString(1)));
                         }
                     }
                 });
@@ -173,18 +173,18 @@ namespace IxriNo.DataWarehouse.Controller
             // ArticleInstance on such a storage-place row becomes a dictionary key and the
             // dictionary constructor throws.
             Dictionary<ArticleInstance, bool> instanceIsInCurrentInventory = ArticleIsInCurrentInventory(dataCollection, helper.Where(h => h.Summary?.ManagementType == ArticleManagementType.Instance).SelectMany(h => h.WarehouseStoragePlaceArticles.Select(wspa => wspa.ArticleInstance)));
-            // Every non-null summary that is not instance-managed is checked here, but only
-            // MassArticle helpers read the result below.
-            Dictionary<ArticleSummary, bool> massSummaryIsInCurrentInventory = ArticleIsInCurrentInventory(dataCollection, helper.Where(h => h.Summary != null && h.Summary.ManagementType != ArticleManagementType.Instance).Select(h => h.Summary));
+            // Every non-null summary that is not instance-managed is checked here with each of its
+            // storage places, but only MassArticle helpers read the result below.
+            Dictionary<Tuple<ArticleSummary, WarehouseStoragePlace>, bool> massSummaryIsInCurrentInventory = ArticleIsInCurrentInventory(dataCollection, helper.Where(h => h.Summary != null && h.Summary.ManagementType != ArticleManagementType.Instance).SelectMany(h => h.WarehouseStoragePlaceArticles.Select(wspa => Tuple.Create(h.Summary, wspa.WarehouseStoragePlace))));
             foreach (var h in helper)
             {
                 if (h.Summary?.ManagementType == ArticleManagementType.MassArticle)
                 {
                     foreach (var wspa in h.WarehouseStoragePlaceArticles)
                     {
-                        var summary = h.Summary;
-                        // A summary missing from the dictionary counts as not in an inventory, so
-                        // its rows are made selectable again.
+                        var summary = Tuple.Create(h.Summary, wspa.WarehouseStoragePlace);
+                        // A summary and place missing from the dictionary count as not in an
+                        // inventory, so the row is made selectable again.
                         if (massSummaryIsInCurrentInventory.ContainsKey(summary) && massSummaryIsInCurrentInventory[summary])
                         {
                             wspa.IsSelectable = false;
