@@ -36,7 +36,7 @@ namespace CyraRex.DataWarehouse.Config
         Configuration Deserialize(string filePath)
         {
             Configuration config = null;
-            IFormatter binaryFormatter = new BinaryFormatter();
+            IFormatter binaryFormatter = new BinaryFormatter { Binder = new KnownTypesBinder(typeof(Configuration)) };
 
             using (Stream fileStream = new FileStream(filePath, FileMode.Open, FileAccess.Read, FileShare.Read))
             {

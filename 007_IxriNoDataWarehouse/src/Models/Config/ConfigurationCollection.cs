@@ -7,6 +7,7 @@ using System.Runtime.Serialization.Formatters.Binary;
 using System.Threading;
 using System.Threading.Tasks;
 using IxriNo.DataWarehouse.Controller;
+using CyraRex.DataWarehouse.Config;
 
 namespace IxriNo.DataWarehouse.Models.Config
 {
@@ -110,7 +111,7 @@ namespace IxriNo.DataWarehouse.Models.Config
                 new ExceptionLog("Restore backup config", AppDataFiles.LOG_FILE_PATH, null);
                 try
                 {
-                    IFormatter formatter = new BinaryFormatter();
+                    IFormatter formatter = new BinaryFormatter { Binder = new KnownTypesBinder(typeof(Configuration)) };
                     var file = new FileInfo(filePath);
                     using (Stream stream = new FileStream(Path.Combine(file.DirectoryName, AppDataFiles.BACKUP_PATH, file.Name), FileMode.Open, FileAccess.Read, FileShare.Read))
                     {
@@ -149,7 +150,7 @@ namespace IxriNo.DataWarehouse.Models.Config
         private static Configuration DeserializeConfig(string filePath)
         {
             Configuration configuration;
-            IFormatter formatter = new BinaryFormatter();
+            IFormatter formatter = new BinaryFormatter { Binder = new KnownTypesBinder(typeof(Configuration)) };
             using (Stream stream = new FileStream(filePath, FileMode.Open, FileAccess.Read, FileShare.Read))
             {
                 configuration = (Configuration)formatter.Deserialize(stream);

@@ -4,6 +4,7 @@ using System.Runtime.Serialization.Formatters.Binary;
 using System.Runtime.Serialization;
 using System.IO;
 using CyraRex.DataWarehouse;
+using CyraRex.DataWarehouse.Config;
 
 namespace IxriNo.DataWarehouse.Models.Config
 {
@@ -28,7 +29,7 @@ namespace IxriNo.DataWarehouse.Models.Config
 		public static CyraRex.DataWarehouse.Configuration DeserializeCyraRexConfiguration(string filePath)
 		{
 			CyraRex.DataWarehouse.Configuration cyraRexConfiguration = null;
-			IFormatter bf = new BinaryFormatter();
+			IFormatter bf = new BinaryFormatter { Binder = new KnownTypesBinder(typeof(CyraRex.DataWarehouse.Configuration)) };
 
 			using (Stream stream = new FileStream(filePath,
 						FileMode.Open,
