@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Security;
+using CyraRex.DataWarehouse.Config;
 
 namespace IxriNo.DataWarehouse.Controller
 {
@@ -32,7 +33,7 @@ namespace IxriNo.DataWarehouse.Controller
 
                 using (var memStream = new MemoryStream())
                 {
-                    var binForm = new BinaryFormatter();
+                    var binForm = new BinaryFormatter { Binder = new KnownTypesBinder(typeof(T)) };
                     memStream.Write(arrBytes, 0, arrBytes.Length);
                     memStream.Seek(0, SeekOrigin.Begin);
 
