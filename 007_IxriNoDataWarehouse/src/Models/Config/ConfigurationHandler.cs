@@ -17,6 +17,7 @@ using System.Globalization;
 using IxriNo.DataWarehouse.Models;
 using IxriNo.Core.Storing.Controller;
 using IxriNo.DataWarehouse.Controller;
+using CyraRex.DataWarehouse.Config;
 
 namespace IxriNo.DataWarehouse.Models.Config
 {
@@ -279,7 +280,7 @@ namespace IxriNo.DataWarehouse.Models.Config
                             {
                                 using (var ms = new MemoryStream())
                                 {
-                                    BinaryFormatter formatter = new BinaryFormatter();
+                                    BinaryFormatter formatter = new BinaryFormatter { Binder = new KnownTypesBinder(typeof(Dictionary<OwnerTypeExportableTemplateName, List<string>>)) };
                                     ms.Write(data, 0, data.Length);
                                     ms.Seek(0, System.IO.SeekOrigin.Begin);
                                     object objectToDeserialize = formatter.Deserialize(ms);
