@@ -146,6 +146,21 @@ namespace CyraRex.Tests
             Assert.Equal(62.5m, process.Positions.Sum(p => p.TotalNet));
         }
 
+        [Fact]
+        public void PythaPartsListWithoutAnOpenProcessBecomesARentalOffer()
+        {
+            var dc = _fixture.DataCollection;
+            using var signedIn = DataWarehouseInvoices.SignIn(dc);
+            var number = new GenericNumber { Name = "Angebote " + _tag, Pattern = "AN-" + _tag + "-$C$", IsLoaded = true };
+            Assert.True(StoringProcessor.HandleStorable(number));
+
+            // ProcessImportHandler with no open process: a new rental offer under the number reserved for it.
+            var process = ProcessImportController.CreateProcess(dc, ProcessImportType.Pytha, ProcessType.RentalProcess, ProcessVariation.Offer, dc.CurrentClient, new List<ProcessImportHelper>(), number);
+
+            Assert.Equal(ProcessVariation.Offer, process.ProcessVariation);
+            Assert.StartsWith("AN-" + _tag, process.Identifier);
+        }
+
         /// <summary>A supplier's XRechnung invoice (CII, as other invoicing software writes it).</summary>
         private string SupplierInvoiceXml() => $@"<?xml version=""1.0"" encoding=""UTF-8""?>
 <rsm:CrossIndustryInvoice xmlns:rsm=""urn:un:unece:uncefact:data:standard:CrossIndustryInvoice:100"" xmlns:ram=""urn:un:unece:uncefact:data:standard:ReusableAggregateBusinessInformationEntity:100"" xmlns:udt=""urn:un:unece:uncefact:data:standard:UnqualifiedDataType:100"">

@@ -125,19 +125,18 @@ namespace IxriNo.DataWarehouse.Controller
         {
             var process = new Models.Storable.Process { IsLoaded = true };
 
-            // The variation passed in counts only in two cases: as Confirmation when the default
-            // is Offer, and indirectly when it is Undefined for charter or purchase. Any other
-            // value is replaced, so an explicit Order or Inquiry becomes Confirmation here.
+            // An Undefined variation becomes Inquiry for charter or purchase, else the default
+            // Offer or Confirmation; any other variation passed in is kept.
             if ((variation == ProcessVariation.Undefined) && (type.In(ProcessType.CharterProcess, ProcessType.PurchaseProcess)))
             {
                 variation = ProcessVariation.Inquiry;
             }
             else if ((dataCollection.IxriNoSettings.DefaultProcessVariation == ProcessVariation.Offer) &&
-                     (variation != ProcessVariation.Confirmation))
+                     (variation == ProcessVariation.Undefined))
             {
                 variation = ProcessVariation.Offer;
             }
-            else
+            else if (variation == ProcessVariation.Undefined)
             {
                 variation = ProcessVariation.Confirmation;
             }
