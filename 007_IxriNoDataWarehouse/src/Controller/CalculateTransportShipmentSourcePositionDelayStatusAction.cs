@@ -100,10 +100,8 @@ namespace IxriNo.DataWarehouse.Controller
                     }
 
                     List<ArticleDeliveryStatusHelper> helpers = ArticleDeliveryStatusHelper.LoadHelperForRootProcess(DataCollection.Configuration, DataCollection.Client, data.Content.Process.RootProcessHashcode, false);
-                    ValidationController.ValidateUnderbooking(DataCollection.Configuration, DataCollection.Client, data.Content.Process, helpers, new List<Position>() { data.Content });
-                    // This depends on ValidationErrors of this action, so errors left over from
-                    // earlier positions also mark later ones as underbooked.
-                    if (ValidationErrors.Count > 0)
+                    var underbookingErrors = ValidationController.ValidateUnderbooking(DataCollection.Configuration, DataCollection.Client, data.Content.Process, helpers, new List<Position>() { data.Content });
+                    if (underbookingErrors.Count > 0)
                     {
                         data.StatusOK = false;
                         statusReasons.Add(DataCollection.Configuration.TranslationCollection.GetTranslation("ErrorMessageTransportPositionUnderbooking"));

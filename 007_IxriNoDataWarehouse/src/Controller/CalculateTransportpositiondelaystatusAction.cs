@@ -92,11 +92,8 @@ namespace IxriNo.DataWarehouse.Controller
 					}
 
 					List<ArticleDeliveryStatusHelper> underbookingHelpers = ArticleDeliveryStatusHelper.LoadHelperForRootProcess(DataCollection.Configuration, DataCollection.Client, position.Process.RootProcessHashcode, false);
-					ValidationController.ValidateUnderbooking(DataCollection.Configuration, DataCollection.Client, position.Process, underbookingHelpers, new List<IxriNo.DataWarehouse.Models.Storable.Position>() { position });
-					// This reads the action's own validation error list, which holds errors
-					// collected on earlier items too, so after one underbooking every later item
-					// is flagged as well.
-					if (ValidationErrors.Count > 0)
+					var underbookingErrors = ValidationController.ValidateUnderbooking(DataCollection.Configuration, DataCollection.Client, position.Process, underbookingHelpers, new List<IxriNo.DataWarehouse.Models.Storable.Position>() { position });
+					if (underbookingErrors.Count > 0)
 					{
 						data.StatusOK = false;
 						points.Add(this.DataCollection.Configuration.TranslationCollection.GetTranslation("ErrorMessageTransportPositionUnderbooking"));
