@@ -198,6 +198,37 @@ namespace CyraRex.Tests
         }
 
         [Fact]
+        public void CsvExportOfAnExcelTemplateFillsItsCells()
+        {
+            using var xlsx = new OfficeOpenXml.ExcelPackage();
+            var sheet = xlsx.Workbook.Worksheets.Add("Vorlage");
+            sheet.Cells[1, 1].Value = "Kunde";
+            sheet.Cells[1, 2].Value = "$Company";
+            var template = new Template(_fixture.Configuration, _fixture.Client)
+            {
+                Name = "Kunde " + _tag, OwnerType = OwnerType.Customer, TemplateType = TemplateType.Single, RtfFile = new Document { File = xlsx.GetAsByteArray() },
+            };
+            var file = Path.Combine(NewFolder(), "customer.csv");
+
+            // The CSV exporter with the Excel template reader it offers.
+            var exporter = new TemplatedCSVExporter();
+            exporter.SetTemplate(template);
+            exporter.SetTemplateSourceReader(new ExcelTemplateSourceReader());
+            exporter.SetTargetFile(file);
+            exporter.SetExportables(new object[] { new Customer { Company = "Zeltverleih Berger" } }, _fixture.DataCollection.ExportableProperties.Where(p => p.OwnerType == OwnerType.Customer));
+            try
+            {
+                exporter.Export();
+            }
+            catch (System.ComponentModel.Win32Exception)
+            {
+                // Export then opens the written file with its program, which this machine has not.
+            }
+
+            Assert.Equal("\"Kunde\",\"Zeltverleih Berger\"", File.ReadAllText(file).Trim());
+        }
+
+        [Fact]
         public void NetSkontoOfAPrintedOfferLeavesOutAPositionNotCountedInTheTotals()
         {
             var tax = new Tax { Name = "MwSt", Value = 19m };

@@ -90,9 +90,17 @@ namespace IxriNo.DataWarehouse.Controller.Export
                 CSVTemplateSourceReader csvTemplateSource = TemplateSourceReader as CSVTemplateSourceReader;
                 if (csvTemplateSource != null && csvTemplateSource.Data != null)
                 {
-                    // Only a CSV template provides table data. An Excel template is read, but Data
-                    // is left unchanged.
                     Data = csvTemplateSource.Data;
+                }
+                // An Excel template provides the cells of its first worksheet, as shown.
+                var worksheet = (TemplateSourceReader as ExcelTemplateSourceReader)?.ExcelPackage.Workbook.Worksheets.FirstOrDefault();
+                if (worksheet?.Dimension != null)
+                {
+                    Data = new DataTable();
+                    for (int column = 1; column <= worksheet.Dimension.End.Column; column++)
+                        Data.Columns.Add(new DataColumn { DataType = typeof(DataCell) });
+                    for (int row = 1; row <= worksheet.Dimension.End.Row; row++)
+                        Data.Rows.Add(Enumerable.Range(1, worksheet.Dimension.End.Column).Select(column => (object)new DataCell(worksheet.Cells[row, column].Text)).ToArray());
                 }
             }
             #endregion
