@@ -198,6 +198,28 @@ namespace CyraRex.Tests
         }
 
         [Fact]
+        public void MinimalCarryOverTableAtAWrapTakesOffTheProcessDiscount()
+        {
+            var tax = new Tax { Name = "MwSt", Value = 19m };
+            var template = StoredProcessTemplate(OfferRtf);
+            // The print dialog's carry-over table, minimal, at the end of each page.
+            template.CarryOverTableType = ProcessCarryOverTablePrintType.Minimal;
+            template.CarryOverTablePosition = ProcessCarryOverTablePrintPosition.PageEnd;
+            var process = NewOffer(NewPosition(1, "Festzelt", 1, 100m, tax), new Position { PositionType = PositionType.Wrap, Pos = 2, Name = "Umbruch" }, NewPosition(3, "Bühne", 1, 50m, tax));
+            process.ProcessDiscount = 10m;
+            var file = Path.Combine(NewFolder(), "carryover.rtf");
+
+            new IxriNoRtfPlaceholderExporter(_fixture.Configuration, template, new List<IExportable> { process }, template.TemplateColumns, file)
+            {
+                AllExportableProperties = _fixture.DataCollection.ExportableProperties.ToList(),
+            }.Export();
+
+            // 100.00 on the first page less the 10 % process discount, as the other layouts and the totals take it.
+            var rtf = File.ReadAllText(file);
+            Assert.Contains(" 90.00", rtf.Substring(0, rtf.IndexOf(RtfController.RtfPageBreak, StringComparison.Ordinal)));
+        }
+
+        [Fact]
         public void CsvExportOfAnExcelTemplateFillsItsCells()
         {
             using var xlsx = new OfficeOpenXml.ExcelPackage();

@@ -35,9 +35,9 @@ namespace IxriNo.DataWarehouse.Controller.Export.RTF.ExportTypes
             // hodnoty pre prveho bunku
             var name = table.GetCell(0, 0).addParagraph();
             name.HorizontalAlignment = HorizontalAlignment.Right;
-            // The label and the net total share one paragraph separated by a space; the process
-            // discount is not applied and no currency is shown.
-            name.SetText($"{Property.CurrentTranslationCollection.GetTranslation("CarryOverTableTotalNet")} {Process.CalculateSubtotalDiscounted(positions).ToString("N2")}");
+            // The label and the net total share one paragraph separated by a space; no currency
+            // is shown.
+            name.SetText($"{Property.CurrentTranslationCollection.GetTranslation("CarryOverTableTotalNet")} {Process.CalculateSubtotalDiscounted(positions, process.ProcessDiscount).ToString("N2")}");
             return table;
         }
     }

@@ -37,8 +37,8 @@ namespace IxriNo.DataWarehouse.Controller.Export.RTF.ExportTypes
             var name = table.GetCell(6, 0).addParagraph();
             name.SetText(Property.CurrentTranslationCollection.GetTranslation("FormTotalNet"));
             name = table.GetCell(6, 1).addParagraph();
-            // The discount is not passed here, and the currency display name follows the amount.
-            name.SetText($"{Process.CalculateSubtotalDiscounted(positions).ToString("N2")} {process.Currency.DisplayName}");
+            // The currency display name follows the amount.
+            name.SetText($"{Process.CalculateSubtotalDiscounted(positions, process.ProcessDiscount).ToString("N2")} {process.Currency.DisplayName}");
             // project
             name = table.GetCell(0, 0).addParagraph();
             name.SetText(Property.CurrentTranslationCollection.GetTranslation("FormProject"));
