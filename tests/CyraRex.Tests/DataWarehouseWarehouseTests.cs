@@ -307,6 +307,34 @@ namespace CyraRex.Tests
         }
 
         [Fact]
+        public void OrdersChangedFromAConfirmationAreEachNotifiedOnce()
+        {
+            var dc = _fixture.DataCollection;
+            using var signedIn = DataWarehouseInvoices.SignIn(dc);
+            var setting = dc.SettingsReminderSettings.Single(s => s.SettingName == SettingsReminderSettingName.OrderChanged);
+            var wasActive = setting.IsActive;
+            setting.IsActive = true;
+            try
+            {
+                var confirmation = DataWarehouseInvoices.NewSource(dc, ProcessType.SellingProcess, ProcessVariation.Confirmation, DataWarehouseInvoices.NewCustomer(dc), 14, false, 100m);
+                var orders = new List<Process>
+                {
+                    DataWarehouseInvoices.NewSource(dc, ProcessType.PurchaseProcess, ProcessVariation.Undefined, DataWarehouseInvoices.NewSupplier(dc), 14, false, 40m),
+                    DataWarehouseInvoices.NewSource(dc, ProcessType.PurchaseProcess, ProcessVariation.Undefined, DataWarehouseInvoices.NewSupplier(dc), 14, false, 60m),
+                };
+
+                // OrderPreviewHandler with order change on, for the two purchase processes it made.
+                ProcessController.ManageInquiryChange(dc, confirmation, orders);
+
+                Assert.All(orders, o => Assert.Single(dc.Reminders, r => r.Process == o));
+            }
+            finally
+            {
+                setting.IsActive = wasActive;
+            }
+        }
+
+        [Fact]
         public void OrderWorkingDaysOfPositionsAtOtherHoursOfOneDayAreMerged()
         {
             var dc = _fixture.DataCollection;

@@ -116,18 +116,18 @@ namespace IxriNo.DataWarehouse.Controller
                     process.HasChanged = true;
                     StoringProcessor.HandleStorable(process);
                 }
+            }
 
-                // This runs inside the outer loop, so every process in the list gets a notice once
-                // per outer pass. Processes appended earlier are notified again on later passes.
-                foreach(Process createdProcess in allCreatedProcesses)
-                {
-                    var settingsReminderName = SettingsReminderSettingName.OrderChanged;
-                    string subject = string.Format(dataCollection.Configuration.TranslationCollection.GetTranslation("NotificationOrderChangedSubject"), createdProcess.Identifier);
-                    string details = string.Format(dataCollection.Configuration.TranslationCollection.GetTranslation("NotificationOrderChangedDetails"), createdProcess.Identifier);
-                    // The person is looked up by the creator's source hashcode. The
-                    // null-conditionals pass null when the process has no person.
-                    ReminderController.CreateAndStoreReminderForReminderSettings(DataCollection.CurrentInstance, ReminderType.Notification, subject, null, details, settingsReminderName, person: DataCollection.CurrentInstance.GetPerson(createdProcess?.Person?.SourceHashcode, true), process: createdProcess);
-                }
+            // Runs once after all passes, so every process in the list, including the archived
+            // predecessors appended above, gets one notice.
+            foreach(Process createdProcess in allCreatedProcesses)
+            {
+                var settingsReminderName = SettingsReminderSettingName.OrderChanged;
+                string subject = string.Format(dataCollection.Configuration.TranslationCollection.GetTranslation("NotificationOrderChangedSubject"), createdProcess.Identifier);
+                string details = string.Format(dataCollection.Configuration.TranslationCollection.GetTranslation("NotificationOrderChangedDetails"), createdProcess.Identifier);
+                // The person is looked up by the creator's source hashcode. The
+                // null-conditionals pass null when the process has no person.
+                ReminderController.CreateAndStoreReminderForReminderSettings(DataCollection.CurrentInstance, ReminderType.Notification, subject, null, details, settingsReminderName, person: DataCollection.CurrentInstance.GetPerson(createdProcess?.Person?.SourceHashcode, true), process: createdProcess);
             }
         }
 
