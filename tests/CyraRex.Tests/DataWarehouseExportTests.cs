@@ -405,5 +405,21 @@ namespace CyraRex.Tests
             var row = lines.Single(l => l.Contains("RE-" + _tag)).Split('\t');
             Assert.Equal(("RE-" + _tag, "K" + _tag, "357.00", "Kunde " + _tag, "Augsburg"), (row[2], row[4], row[5], row[13], row[17]));
         }
+
+        [Fact]
+        public void OrderExportWritesTheProjectNumberOfAnOrder()
+        {
+            // The confirmation is the project's root; the order placed for it shares that root.
+            var confirmation = new Process { IsLoaded = true, Identifier = "AB-" + _tag, ProcessType = ProcessType.SellingProcess, ProcessVariation = ProcessVariation.Confirmation, Date = DateTime.Today };
+            Assert.True(StoringProcessor.HandleStorable(confirmation));
+            var order = new Process { IsLoaded = true, Identifier = "BE-" + _tag, ProcessType = ProcessType.PurchaseProcess, ProcessVariation = ProcessVariation.Order, Date = DateTime.Today, RootProcessHashcode = confirmation.Hashcode };
+            Assert.True(StoringProcessor.HandleStorable(order));
+            var folder = NewFolder();
+
+            new OrderExportTask { ExportPath = folder, CsvDelimiter = ";" }.Run();
+
+            var row = File.ReadAllLines(Directory.GetFiles(folder, "*_Orders.csv").Single()).Single(l => l.Contains("BE-" + _tag)).Split(';');
+            Assert.Equal("\"AB-" + _tag + "\"", row[10]);
+        }
     }
 }

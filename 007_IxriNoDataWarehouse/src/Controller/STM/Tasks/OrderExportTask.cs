@@ -189,6 +189,8 @@ namespace IxriNo.DataWarehouse.Controller.STM.Tasks
                     // incoming-invoice query below can find them in memory; the count result goes
                     // unused.
                     ProcessSqlFilter.Filter(DataCollection.CurrentInstance, null, false, false, false, false, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, 0, null, null, null, null, new List<string> { order.RootProcessHashcode }, null, null, null, out projectCount);
+                    // The project's root process gives the order its project number.
+                    exportProcess.ProjectProcess = DataCollection.CurrentInstance.Processes[order.RootProcessHashcode];
                 }
 
                 // Incoming invoices are matched by sharing the order's RootProcessHashcode. An
@@ -290,8 +292,8 @@ namespace IxriNo.DataWarehouse.Controller.STM.Tasks
                     else if (key.StartsWith("ProjectProcess."))
                     {
                         var propertyKey = key.Substring(key.IndexOf(".") + 1);
-                        // ProjectProcess is never set in this task, so "ProjectProcess." columns
-                        // export as null.
+                        // ProjectProcess is the root of the order's project; an order without a
+                        // root hashcode has none, so its "ProjectProcess." columns export as null.
                         value = ProjectProcess?.GetProperty(propertyKey);
                     }
                     else if (string.Equals(key, "ConcatedIncomingInvoiceIdentifiers"))
