@@ -216,7 +216,8 @@ namespace IxriNo.DataWarehouse.Controller
         /// propertyName must contain Translated, Translation or Language, otherwise this throws.
         /// The property used is the first property of T whose name appears inside propertyName, so
         /// the result depends on the order of GetProperties. If the identifier built from that
-        /// property does not equal propertyName for any language, null is returned.
+        /// property does not equal propertyName for any language, or that language has no text,
+        /// null is returned.
         /// </summary>
         public static object GetTranslatedPropertyValue<T>(IEnumerable<T> translations, string propertyName) where T : class, IObjectTranslation
         {
@@ -238,7 +239,7 @@ namespace IxriNo.DataWarehouse.Controller
                     // rather than a value read from a translation object.
                     if (propertyName.StartsWith("TranslationCollectionHashcode"))
                         return translationCollection.Hashcode;
-                    else return property.GetValue(GetTranslation(translations, translationCollection));
+                    else return GetTranslation(translations, translationCollection) is T translation ? property.GetValue(translation) : null;
                 }
             }
             return null;
