@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
@@ -13,10 +14,10 @@ namespace IxriNo.DataWarehouse.Controller
         /// <summary>
         /// Process-wide cache keyed by container value and right value. A lookup that fails is
         /// stored as null too, so a failed lookup is also cached. A later check with the same key
-        /// returns false without searching again. The dictionary is static and is read and written
-        /// without a lock.
+        /// returns false without searching again. The dictionary is static and safe to read and
+        /// write from several threads at once.
         /// </summary>
-        private static Dictionary<string, UserRight> RightsCache = new Dictionary<string, UserRight>();
+        private static ConcurrentDictionary<string, UserRight> RightsCache = new ConcurrentDictionary<string, UserRight>();
         #region Prove methods
         public static bool ProoveUserRight(Configuration configuration, String userRightBitMask, string userRightContainerValue, string userRightValue)
         {
