@@ -435,9 +435,18 @@ namespace IxriNo.DataWarehouse.Models.Storable
             path = ExportableController.ReplacePlaceholders(DataCollection.CurrentInstance, exportable, path);
             if (!string.IsNullOrEmpty(path))
             {
-                // CreateDirectory returns the directory info, or throws on failure. A failure
-                // therefore surfaces as an exception, not through the else branch.
-                if (Directory.Exists(path) || Directory.CreateDirectory(path) != null)
+                // CreateDirectory returns the directory info, or throws on failure. A directory
+                // that cannot be made (missing drive, no rights) leads to the else branch.
+                bool pathCreated;
+                try
+                {
+                    pathCreated = Directory.Exists(path) || Directory.CreateDirectory(path) != null;
+                }
+                catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException)
+                {
+                    pathCreated = false;
+                }
+                if (pathCreated)
                 {
                     filePath = Path.Combine(path, string.Format("{0}.pdf", GetFileNameForExportable(dataCollection, settings, exportable)));
                     pathExists = true;
