@@ -191,7 +191,7 @@ namespace IxriNo.DataWarehouse.Models.Config
             // the owner type passed in.
             GenerateGenericPropertyColumns(result, OwnerType.ArticleSummary, bindingPrefix: "Content.Summary", version: 2, folderTranslationCode: "GridGenericProperties");
 
-            result.Add(new GridColumnRepresentative(binding: "Content.InsuranceValueColumn", translationCode: "GridInsuranceValue", format: numberFormat, isVisible: false, version: 2, sortMemberPath: "InsuranceValue"));
+            result.Add(new GridColumnRepresentative(binding: "Content.InsuranceValueColumn", translationCode: "GridInsuranceValue", format: numberFormat, isVisible: false, version: 2, sortMemberPath: "Content.InsuranceValue"));
 
             result.Add(new GridColumnRepresentative(binding: "Content.NotEffectsExistingProjectCalculations", translationCode: "GridNotEffectsExistingProjectCalculations", isVisible: true));
             result.Add(new GridColumnRepresentative(binding: "Content.IsRestrictedDisposable", translationCode: "GridIsRestrictedDisposable", isVisible: true));
