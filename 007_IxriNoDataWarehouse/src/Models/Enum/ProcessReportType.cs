@@ -482,7 +482,7 @@ namespace IxriNo.DataWarehouse.Models.Enum
         public static ProcessReportType LiquiditiyForecast = new ProcessReportType()
         {
             _value = LIQUIDITY_FORECAST,
-            NumericValue = 15,
+            NumericValue = 31,
             Order = 504,
             DisplayName = DataCollection.CurrentInstance.Configuration.TranslationCollection.GetTranslation("LiquidityForecast"),
             DisplayNameAddition = "5",
