@@ -95,8 +95,9 @@ namespace IxriNo.DataWarehouse.Models.Enum
                 // The list is cached on the first call using that call's configuration, and later
                 // calls return it without translating again. The null check is not synchronized.
                 _types.Add(new ValidationErrorType() { _value = Models.Enum.ValidationErrorType.UNDEFINED, _numericValue = 0, _displayName = configuration.TranslationCollection.GetTranslation("Undefined") });
-                // The numbers follow insertion order, not the order of the constants above. For
-                // example, PAYMENT_IN_ADVANCE is 19 and DEVICE_CHECK_DURING_PROCESS_RUNTIME is 27.
+                // The numbers follow insertion order (except PERSONUSER_LIMIT, 30), not the order
+                // of the constants above. For example, PAYMENT_IN_ADVANCE is 19 and
+                // DEVICE_CHECK_DURING_PROCESS_RUNTIME is 27.
                 _types.Add(new ValidationErrorType() { _value = OVERBOOKING, _numericValue = 1, _displayName = configuration.TranslationCollection.GetTranslation("Overbooking") });
                 _types.Add(new ValidationErrorType() { _value = UNDERBOOKING, _numericValue = 2, _displayName = configuration.TranslationCollection.GetTranslation("Underbooking") });
                 _types.Add(new ValidationErrorType() { _value = MINIMUM_ORDER, _numericValue = 3, _displayName = configuration.TranslationCollection.GetTranslation("MinimumOrder") });
@@ -118,10 +119,7 @@ namespace IxriNo.DataWarehouse.Models.Enum
                 _types.Add(new ValidationErrorType() { _value = PAYMENT_IN_ADVANCE, _numericValue = 19, _displayName = configuration.TranslationCollection.GetTranslation("PaymentInAdvance") });
                 _types.Add(new ValidationErrorType() { _value = ARCHIVED_ARTICLE, _numericValue = 20, _displayName = configuration.TranslationCollection.GetTranslation("ArchivedArticle") });
                 _types.Add(new ValidationErrorType() { _value = REMINDER3, _numericValue = 21, _displayName = configuration.TranslationCollection.GetTranslation("Reminder3") });
-                // Numeric value 21 is shared here, so looking up 21 by number always returns
-                // REMINDER3 because it comes first. PERSONUSER_LIMIT can only be found by its
-                // string value.
-                _types.Add(new ValidationErrorType() { _value = PERSONUSER_LIMIT, _numericValue = 21, _displayName = configuration.TranslationCollection.GetTranslation("PersonUserLimit") });
+                _types.Add(new ValidationErrorType() { _value = PERSONUSER_LIMIT, _numericValue = 30, _displayName = configuration.TranslationCollection.GetTranslation("PersonUserLimit") });
                 _types.Add(new ValidationErrorType() { _value = MINIMUM_MARGIN, _numericValue = 22, _displayName = configuration.TranslationCollection.GetTranslation("MinimumMargin") });
                 _types.Add(new ValidationErrorType() { _value = ARTICLE_TRANSLATION, _numericValue = 23, _displayName = configuration.TranslationCollection.GetTranslation("ArticleTranslation") });
                 _types.Add(new ValidationErrorType() { _value = MISSING_REQUIREDDOCUMENT, _numericValue = 24, _displayName = configuration.TranslationCollection.GetTranslation("MissingRequiredDocument") });
