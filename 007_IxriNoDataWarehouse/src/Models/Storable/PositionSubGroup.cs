@@ -437,9 +437,10 @@ namespace IxriNo.DataWarehouse.Models.Storable
             clonedPositionSubGroup.ParentPositionSubGroupHashcode =
                 ParentPositionSubGroupHashcode;
             clonedPositionSubGroup.Order = Order;
-            clonedPositionSubGroup.ParentPositionSubGroupHashcode = ParentPositionSubGroupHashcode;
             // The clone refers to the same parent instance as the source, not to a copy of it.
+            // The hashcode is set after it, so a parent known only by its hashcode keeps it.
             clonedPositionSubGroup.ParentPositionSubGroup = ParentPositionSubGroup;
+            clonedPositionSubGroup.ParentPositionSubGroupHashcode = ParentPositionSubGroupHashcode;
             clonedPositionSubGroup.DeliveryDate = DeliveryDate;
             clonedPositionSubGroup.PlannedInstallationDate = PlannedInstallationDate;
             clonedPositionSubGroup.DefaultDiscountForFlatRates = DefaultDiscountForFlatRates;

@@ -41,10 +41,10 @@ namespace IxriNo.DataWarehouse.Models.Storable
             clonedPositionSubGroup.HideInEmploymentOverview = HideInEmploymentOverview;
             clonedPositionSubGroup.SummarizeInDeploymentCustomerExport = SummarizeInDeploymentCustomerExport;
 
-            clonedPositionSubGroup.ParentPositionSubGroupHashcode = this.ParentPositionSubGroupHashcode;
-            // The parent reference is assigned after the hashcode, so the setter re-derives the
-            // hashcode. A null parent object clears the hashcode copied just above.
+            // The parent reference is assigned before the hashcode, so a parent known only by its
+            // hashcode keeps it.
             clonedPositionSubGroup.ParentPositionSubGroup = this.ParentPositionSubGroup;
+            clonedPositionSubGroup.ParentPositionSubGroupHashcode = this.ParentPositionSubGroupHashcode;
         }
 
         /// <summary>
