@@ -123,6 +123,21 @@ namespace CyraRex.Tests
         }
 
         [Fact]
+        public void TemplateIsStoredWithItsBorders()
+        {
+            var template = new Template(_fixture.Configuration, _fixture.Client)
+            {
+                Name = "Rahmen " + _tag, OwnerType = OwnerType.Process, TemplateType = TemplateType.Single, DefaultLanguage = _fixture.Configuration.TranslationCollection,
+                InnerBorderStyle = BorderStyle.Dashed, InnerBorderWidth = 0.5f, OuterBorderStyle = BorderStyle.Double, OuterBorderWidth = 1.5f,
+            };
+            Assert.True(StoringProcessor.HandleStorable(template));
+
+            var loaded = new Template(_fixture.Configuration, _fixture.Client) { Hashcode = template.Hashcode };
+            loaded.Load(true, false);
+            Assert.Equal((BorderStyle.Dashed, 0.5f, BorderStyle.Double, 1.5f), (loaded.InnerBorderStyle, loaded.InnerBorderWidth, loaded.OuterBorderStyle, loaded.OuterBorderWidth));
+        }
+
+        [Fact]
         public void PositionTableLeavesOutHiddenPositionsAndBreaksThePageAtAWrap()
         {
             var tax = new Tax { Name = "MwSt", Value = 19m };

@@ -796,10 +796,10 @@ namespace IxriNo.DataWarehouse.Models.Storable
                         command.Parameters.Add(_dbClient.CreateParameter("@tableType", TableType?.NumericValue ?? 0));
 
 
-                        command.Parameters.Add(_dbClient.CreateParameter("@innerBorderStyle", 0));
-                        command.Parameters.Add(_dbClient.CreateParameter("@innerBorderWidth", 0));
-                        command.Parameters.Add(_dbClient.CreateParameter("@outerBorderStyle", 0));
-                        command.Parameters.Add(_dbClient.CreateParameter("@outerBorderWidth", 0));
+                        command.Parameters.Add(_dbClient.CreateParameter("@innerBorderStyle", InnerBorderStyle?.NumericValue ?? 0));
+                        command.Parameters.Add(_dbClient.CreateParameter("@innerBorderWidth", InnerBorderWidth));
+                        command.Parameters.Add(_dbClient.CreateParameter("@outerBorderStyle", OuterBorderStyle?.NumericValue ?? 0));
+                        command.Parameters.Add(_dbClient.CreateParameter("@outerBorderWidth", OuterBorderWidth));
                         command.Parameters.Add(_dbClient.CreateParameter("@cellPadding", CellPadding));
                         
 
@@ -923,10 +923,10 @@ namespace IxriNo.DataWarehouse.Models.Storable
                         command.Parameters.Add(_dbClient.CreateParameter("@tableHeaderType", TableHeaderType?.NumericValue ?? 0));
                         command.Parameters.Add(_dbClient.CreateParameter("@tableType", TableType?.NumericValue ?? 0));
                        
-                        command.Parameters.Add(_dbClient.CreateParameter("@innerBorderStyle", 0));
-                        command.Parameters.Add(_dbClient.CreateParameter("@innerBorderWidth", 0));
-                        command.Parameters.Add(_dbClient.CreateParameter("@outerBorderStyle", 0));
-                        command.Parameters.Add(_dbClient.CreateParameter("@outerBorderWidth", 0));
+                        command.Parameters.Add(_dbClient.CreateParameter("@innerBorderStyle", InnerBorderStyle?.NumericValue ?? 0));
+                        command.Parameters.Add(_dbClient.CreateParameter("@innerBorderWidth", InnerBorderWidth));
+                        command.Parameters.Add(_dbClient.CreateParameter("@outerBorderStyle", OuterBorderStyle?.NumericValue ?? 0));
+                        command.Parameters.Add(_dbClient.CreateParameter("@outerBorderWidth", OuterBorderWidth));
                         command.Parameters.Add(_dbClient.CreateParameter("@cellPadding", CellPadding));
                        
                         command.Parameters.Add(_dbClient.CreateParameter("@positionFormattingStyle", (int)PositionFormattingStyle));
