@@ -475,8 +475,8 @@ namespace IxriNo.Visuals.Handler
 
                     StoringProcessor.HandleStorable(_assignment);
 
-                    // Both branches create a "created" history entry. Only the new branch matches
-                    // that intent by name.
+                    // A new assignment gets a "created" history entry, an edited one a "changed"
+                    // entry.
                     if (firstInsert)
                     {
                         HistoryHandlerController.CreateHistoryCreated(
@@ -485,7 +485,7 @@ namespace IxriNo.Visuals.Handler
                             _assignment);
                     }
                     else if (this._editMode != EditMode.New)
-                        HistoryHandlerController.CreateHistoryCreated(_dataCollection,                            HistoryParticipatorType.Assignment,                            _assignment);
+                        HistoryHandlerController.CreateHistoryEdited(_dataCollection,                            HistoryParticipatorType.Assignment,                            _assignment);
 
                     this._inserted = true;
                     saved = true;
