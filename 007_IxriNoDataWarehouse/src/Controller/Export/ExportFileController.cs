@@ -334,6 +334,7 @@ namespace IxriNo.DataWarehouse.Controller.Export
                     var clone = new Document();
                     copyDocument.Clone(ref clone, true);
                     clone.OwnerHashcode = processProjectProcessesGroup.Hashcode;
+                    clone.DocumentReferenceOwnerHashcode = processProjectProcessesGroup.Hashcode;
                     clone.OwnerType = OwnerType.ProcessProjectProcessesGroup;
                     clone.IsLoadedFromDocumentReference = true;
                     clone.IsStored = true;
@@ -349,6 +350,7 @@ namespace IxriNo.DataWarehouse.Controller.Export
                     clone = new Document();
                     copyDocument.Clone(ref clone, true);
                     clone.OwnerHashcode = processProjectProcessesGroup.ProcessProject.Hashcode;
+                    clone.DocumentReferenceOwnerHashcode = processProjectProcessesGroup.ProcessProject.Hashcode;
                     clone.OwnerType = OwnerType.ProcessProject;
                     clone.IsLoadedFromDocumentReference = true;
                     clone.IsStored = true;
@@ -372,6 +374,7 @@ namespace IxriNo.DataWarehouse.Controller.Export
                             clone = new Document();
                             copyDocument.Clone(ref clone, true);
                             clone.OwnerHashcode = processProjectProcessesGroupProcess.Process.Hashcode;
+                            clone.DocumentReferenceOwnerHashcode = processProjectProcessesGroupProcess.Process.Hashcode;
                             clone.OwnerType = OwnerType.Process;
                             clone.IsLoadedFromDocumentReference = true;
                             clone.IsStored = true;

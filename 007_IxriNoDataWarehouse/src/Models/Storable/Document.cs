@@ -1007,11 +1007,11 @@ namespace IxriNo.DataWarehouse.Models.Storable
                 List<DocumentReference> references = null;
                 if (IsLoadedFromDocumentReference)
                 {
-                    references = DataCollection.CurrentInstance.GetDocumentReferences(Hashcode, OwnerHashcode);
+                    references = DataCollection.CurrentInstance.GetDocumentReferences(Hashcode, DocumentReferenceOwnerHashcode);
                 }
                 else
                 {
-                    references = DataCollection.CurrentInstance.GetDocumentReferences(Hashcode, DocumentReferenceOwnerHashcode);
+                    references = DataCollection.CurrentInstance.GetDocumentReferences(Hashcode, OwnerHashcode);
                 }
                 foreach (var reference in references)
                 {
