@@ -290,9 +290,9 @@ namespace IxriNo.DataWarehouse.Models
                 InventoryArticle.DetectedQuantity += amount;
                 return;
             }
-            // Marks the first undetected entries until (int)amount are marked, so 2.7 marks 2. If
-            // fewer remain, all remaining entries are marked.
-            for (int i = 0; i < InventoryArticles.Count; i++)
+            // Marks the first undetected entries until (int)amount are marked, so 2.7 marks 2 and
+            // 0.5 marks none. If fewer remain, all remaining entries are marked.
+            for (int i = 0; i < InventoryArticles.Count && found < (int)amount; i++)
             {
                 if (!InventoryArticles[i].IsDetected)
                 {
