@@ -251,8 +251,8 @@ namespace IxriNo.DataWarehouse.Models.Storable {
             clonedGroup.CostCenter = CostCenter;
             clonedGroup.CounterCostCenter = CounterCostCenter;
 
-            // An empty source list leaves both lists on the target untouched, including the
-            // generic property groups.
+            // An empty source list leaves the target's required document definition group links
+            // untouched.
             if (ArticleGroupRequiredDocumentDefinitionGroups.Count > 0)
             {
                 List<ArticleGroupRequiredDocumentDefinitionGroup> list = new List<ArticleGroupRequiredDocumentDefinitionGroup>();
@@ -280,10 +280,10 @@ namespace IxriNo.DataWarehouse.Models.Storable {
                 }
 
                 clonedGroup.ArticleGroupRequiredDocumentDefinitionGroups = list;
-                // The same list instance is assigned, so the clone and this group share one list
-                // of property groups.
-                clonedGroup.AssignedGenericPropertyGroups = AssignedGenericPropertyGroups;
             }
+            // The same list instance is assigned, so the clone and this group share one list
+            // of property groups.
+            clonedGroup.AssignedGenericPropertyGroups = AssignedGenericPropertyGroups;
         }
 
         override public string ToString() {
