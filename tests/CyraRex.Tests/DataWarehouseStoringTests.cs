@@ -82,6 +82,22 @@ namespace CyraRex.Tests
         }
 
         [Fact]
+        public void ABlacklistEntryIsLoadedWithItsLastChange()
+        {
+            // NewsletterBlacklistHandler: an entry stored yesterday and edited today.
+            var entry = new NewsletterBlacklistEntry(_fixture.Configuration, _fixture.Client) { Email = "abmeldung@example.org", Reason = "Abgemeldet" };
+            Assert.True(StoringProcessor.HandleStorable(entry));
+            _fixture.Scalar($"UPDATE newsletterblacklist SET Created = Created - INTERVAL 1 DAY WHERE Hashcode = '{entry.Hashcode}'");
+            entry.Reason = "Beschwerde";
+            entry.HasChanged = true;
+            Assert.True(StoringProcessor.HandleStorable(entry));
+
+            var loaded = new NewsletterBlacklistEntry(_fixture.Configuration, _fixture.Client) { Hashcode = entry.Hashcode };
+            loaded.Load();
+            Assert.True(loaded.Changed > loaded.Created, loaded.Created + " / " + loaded.Changed);
+        }
+
+        [Fact]
         public void AShippingAddressStoredBeforeItsProcessIsStoredOnce()
         {
             var dc = _fixture.DataCollection;

@@ -159,9 +159,7 @@ namespace IxriNo.DataWarehouse.Models.Storable
             newsletterBlacklistEntry.CreatedByHashcode = reader.ToString("CreatedByHashcode");
             newsletterBlacklistEntry.LastModifiedByHashcode = reader.ToString("LastModifiedByHashcode");
             newsletterBlacklistEntry.Created = reader.ToDateTime("Created");
-            // Changed is filled from the "Created" column, so after a load it always equals
-            // Created.
-            newsletterBlacklistEntry.Changed = reader.ToDateTime("Created");
+            newsletterBlacklistEntry.Changed = reader.ToDateTime("Changed");
         }
 
         #endregion
