@@ -99,7 +99,7 @@ namespace IxriNo.DataWarehouse.Models
       InvalidateIndizes();
     }
 
-    private void AddedObject_PropertyChanged(object sender, PropertyChangedEventArgs e)
+    internal void AddedObject_PropertyChanged(object sender, PropertyChangedEventArgs e)
     {
       // Only the index for the changed property is marked dirty; indexes on nested paths such as
       // "A.B" are only matched if the event reports that full name.
@@ -261,12 +261,14 @@ namespace IxriNo.DataWarehouse.Models
     }
 
     /// <summary>
-    /// Default Add doesnt call the CollectionChangedEvent so we need to invalidate indizes 
+    /// Default Add doesnt call the CollectionChangedEvent so we need to watch the item and invalidate indizes 
     /// ex: collection.Add("A",a1);
     /// </summary>
     public void Add(T item)
     {
       base.Add(item);
+      item.PropertyChanged -= Index.AddedObject_PropertyChanged;
+      item.PropertyChanged += Index.AddedObject_PropertyChanged;
       Index.InvalidateIndizes();
     }
   }
@@ -286,12 +288,14 @@ namespace IxriNo.DataWarehouse.Models
     }
 
     /// <summary>
-    /// Default Add doesnt call the CollectionChangedEvent so we need to invalidate indizes 
+    /// Default Add doesnt call the CollectionChangedEvent so we need to watch the item and invalidate indizes 
     /// ex: collection.Add("A",a1);
     /// </summary>
     public new void Add(T item)
     {
       base.Add(item);
+      item.PropertyChanged -= Index.AddedObject_PropertyChanged;
+      item.PropertyChanged += Index.AddedObject_PropertyChanged;
       Index.InvalidateIndizes();
     }
   }
