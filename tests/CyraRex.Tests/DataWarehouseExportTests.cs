@@ -123,6 +123,21 @@ namespace CyraRex.Tests
         }
 
         [Fact]
+        public void TemplateIsStoredWithItsBorders()
+        {
+            var template = new Template(_fixture.Configuration, _fixture.Client)
+            {
+                Name = "Rahmen " + _tag, OwnerType = OwnerType.Process, TemplateType = TemplateType.Single, DefaultLanguage = _fixture.Configuration.TranslationCollection,
+                InnerBorderStyle = BorderStyle.Dashed, InnerBorderWidth = 0.5f, OuterBorderStyle = BorderStyle.Double, OuterBorderWidth = 1.5f,
+            };
+            Assert.True(StoringProcessor.HandleStorable(template));
+
+            var loaded = new Template(_fixture.Configuration, _fixture.Client) { Hashcode = template.Hashcode };
+            loaded.Load(true, false);
+            Assert.Equal((BorderStyle.Dashed, 0.5f, BorderStyle.Double, 1.5f), (loaded.InnerBorderStyle, loaded.InnerBorderWidth, loaded.OuterBorderStyle, loaded.OuterBorderWidth));
+        }
+
+        [Fact]
         public void PositionTableLeavesOutHiddenPositionsAndBreaksThePageAtAWrap()
         {
             var tax = new Tax { Name = "MwSt", Value = 19m };
@@ -195,6 +210,59 @@ namespace CyraRex.Tests
             Assert.Contains(@"Stuhl 90\cell", parts[1]);
             Assert.All(parts, p => Assert.Contains(@"ChargedAmount\cell", p));
             Assert.Equal(90, Enumerable.Range(1, 90).Count(i => rtf.Contains("Stuhl " + i + @"\cell")));
+        }
+
+        [Fact]
+        public void MinimalCarryOverTableAtAWrapTakesOffTheProcessDiscount()
+        {
+            var tax = new Tax { Name = "MwSt", Value = 19m };
+            var template = StoredProcessTemplate(OfferRtf);
+            // The print dialog's carry-over table, minimal, at the end of each page.
+            template.CarryOverTableType = ProcessCarryOverTablePrintType.Minimal;
+            template.CarryOverTablePosition = ProcessCarryOverTablePrintPosition.PageEnd;
+            var process = NewOffer(NewPosition(1, "Festzelt", 1, 100m, tax), new Position { PositionType = PositionType.Wrap, Pos = 2, Name = "Umbruch" }, NewPosition(3, "Bühne", 1, 50m, tax));
+            process.ProcessDiscount = 10m;
+            var file = Path.Combine(NewFolder(), "carryover.rtf");
+
+            new IxriNoRtfPlaceholderExporter(_fixture.Configuration, template, new List<IExportable> { process }, template.TemplateColumns, file)
+            {
+                AllExportableProperties = _fixture.DataCollection.ExportableProperties.ToList(),
+            }.Export();
+
+            // 100.00 on the first page less the 10 % process discount, as the other layouts and the totals take it.
+            var rtf = File.ReadAllText(file);
+            Assert.Contains(" 90.00", rtf.Substring(0, rtf.IndexOf(RtfController.RtfPageBreak, StringComparison.Ordinal)));
+        }
+
+        [Fact]
+        public void CsvExportOfAnExcelTemplateFillsItsCells()
+        {
+            using var xlsx = new OfficeOpenXml.ExcelPackage();
+            var sheet = xlsx.Workbook.Worksheets.Add("Vorlage");
+            sheet.Cells[1, 1].Value = "Kunde";
+            sheet.Cells[1, 2].Value = "$Company";
+            var template = new Template(_fixture.Configuration, _fixture.Client)
+            {
+                Name = "Kunde " + _tag, OwnerType = OwnerType.Customer, TemplateType = TemplateType.Single, RtfFile = new Document { File = xlsx.GetAsByteArray() },
+            };
+            var file = Path.Combine(NewFolder(), "customer.csv");
+
+            // The CSV exporter with the Excel template reader it offers.
+            var exporter = new TemplatedCSVExporter();
+            exporter.SetTemplate(template);
+            exporter.SetTemplateSourceReader(new ExcelTemplateSourceReader());
+            exporter.SetTargetFile(file);
+            exporter.SetExportables(new object[] { new Customer { Company = "Zeltverleih Berger" } }, _fixture.DataCollection.ExportableProperties.Where(p => p.OwnerType == OwnerType.Customer));
+            try
+            {
+                exporter.Export();
+            }
+            catch (System.ComponentModel.Win32Exception)
+            {
+                // Export then opens the written file with its program, which this machine has not.
+            }
+
+            Assert.Equal("\"Kunde\",\"Zeltverleih Berger\"", File.ReadAllText(file).Trim());
         }
 
         [Fact]
@@ -351,6 +419,22 @@ namespace CyraRex.Tests
             Assert.StartsWith("GridProcessType\tGridRootIdentifier\tGridIdentifier\tGridDate\tGridCustomerNumber\tGridTotal", lines[0]);
             var row = lines.Single(l => l.Contains("RE-" + _tag)).Split('\t');
             Assert.Equal(("RE-" + _tag, "K" + _tag, "357.00", "Kunde " + _tag, "Augsburg"), (row[2], row[4], row[5], row[13], row[17]));
+        }
+
+        [Fact]
+        public void OrderExportWritesTheProjectNumberOfAnOrder()
+        {
+            // The confirmation is the project's root; the order placed for it shares that root.
+            var confirmation = new Process { IsLoaded = true, Identifier = "AB-" + _tag, ProcessType = ProcessType.SellingProcess, ProcessVariation = ProcessVariation.Confirmation, Date = DateTime.Today };
+            Assert.True(StoringProcessor.HandleStorable(confirmation));
+            var order = new Process { IsLoaded = true, Identifier = "BE-" + _tag, ProcessType = ProcessType.PurchaseProcess, ProcessVariation = ProcessVariation.Order, Date = DateTime.Today, RootProcessHashcode = confirmation.Hashcode };
+            Assert.True(StoringProcessor.HandleStorable(order));
+            var folder = NewFolder();
+
+            new OrderExportTask { ExportPath = folder, CsvDelimiter = ";" }.Run();
+
+            var row = File.ReadAllLines(Directory.GetFiles(folder, "*_Orders.csv").Single()).Single(l => l.Contains("BE-" + _tag)).Split(';');
+            Assert.Equal("\"AB-" + _tag + "\"", row[10]);
         }
     }
 }
