@@ -87,20 +87,11 @@ namespace IxriNo.DataWarehouse.Controller.Export
                 TemplateSourceReader.SourceFilePath = templatePath;
                 TemplateSourceReader.ReadSourceFile();
 
-                CSVTemplateSourceReader csvTemplateSource = TemplateSourceReader as CSVTemplateSourceReader;
-                if (csvTemplateSource != null && csvTemplateSource.Data != null)
+                // The CSV and the Excel reader both provide the template's cells as table data.
+                TemplateSourceReaderBase templateSource = TemplateSourceReader as TemplateSourceReaderBase;
+                if (templateSource != null && templateSource.Data != null)
                 {
-                    Data = csvTemplateSource.Data;
-                }
-                // An Excel template provides the cells of its first worksheet, as shown.
-                var worksheet = (TemplateSourceReader as ExcelTemplateSourceReader)?.ExcelPackage.Workbook.Worksheets.FirstOrDefault();
-                if (worksheet?.Dimension != null)
-                {
-                    Data = new DataTable();
-                    for (int column = 1; column <= worksheet.Dimension.End.Column; column++)
-                        Data.Columns.Add(new DataColumn { DataType = typeof(DataCell) });
-                    for (int row = 1; row <= worksheet.Dimension.End.Row; row++)
-                        Data.Rows.Add(Enumerable.Range(1, worksheet.Dimension.End.Column).Select(column => (object)new DataCell(worksheet.Cells[row, column].Text)).ToArray());
+                    Data = templateSource.Data;
                 }
             }
             #endregion
