@@ -90,13 +90,13 @@ namespace IxriNo.Visuals.Handler
             // editing anything.
             ExaminationDate.HasChanged = true;
 
-            // The selection is set before AugmentForm assigns ItemsSource, so the combo box shows
-            // the group only if it is among the filtered groups that AugmentForm later supplies.
+            AugmentForm();
+
+            // The selection is set after AugmentForm has assigned ItemsSource, so the combo box
+            // shows the group when it is among the filtered groups.
             ComboBoxExaminationDateGroup.SelectedItem = examinationDate.ExaminationDateGroup;
             DateLastExamination.SelectedDate = examinationDate.LastExaminationDate;
             DateNextExamination.SelectedDate = examinationDate.NextExaminationDate;
-
-            AugmentForm();
         }
 
         /// <summary>
