@@ -83,8 +83,8 @@ namespace IxriNo.Visuals.Handler
         }
 
         /// <summary>
-        /// The flag is set before the cast; if NumValue cannot be converted, Saved still reads true
-        /// while Value keeps its previous content.
+        /// NumValue is a whole number and reading it does not fail; an empty field gives the last
+        /// number the field held.
         /// </summary>
         private void ButtonSave_Click(object sender, RoutedEventArgs e)
         {
