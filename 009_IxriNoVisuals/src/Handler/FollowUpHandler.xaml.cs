@@ -113,12 +113,13 @@ namespace IxriNo.Visuals.Handler
 
                 // Pieces and their hashcodes are kept in two parallel lists; both are changed
                 // together so the selection shown (which reads the hashcodes) matches the pieces
-                // stored.
+                // stored. The link is marked changed, so Save copies the piece to the target line.
                 if (!connection.Articles.Contains(selectionHelper.Content))
                 {
                     connection.Articles.Add(selectionHelper.Content);
                     connection.ArticleHashcodes.Add(selectionHelper.Content.Hashcode);
                 }
+                connection.HasChanged = true;
             }
             else
             {
@@ -168,6 +169,7 @@ namespace IxriNo.Visuals.Handler
 
                 var nc = new BasicNodeNetworkController<Position, PositionFollowUpNodeConnection>().ConnectNodes(_networkStorer.NodeNetwork, _lastSelectedSourcePosition, targetPosition);
                 nc.Quantity = sourceQuantity;
+                nc.HasChanged = true;
             }
         }
 
@@ -396,9 +398,8 @@ namespace IxriNo.Visuals.Handler
                     }
 
                     // Only links edited in this session get their pieces copied onto the target
-                    // line; links that were just loaded and left untouched are skipped. A link
-                    // created through ConnectNodes here is never given HasChanged in this class,
-                    // so it is copied only if ConnectNodes or the link type sets that flag itself.
+                    // line; links that were just loaded and left untouched are skipped. The amount
+                    // box and the piece check box mark the links they create or change.
                     foreach (var c in _networkStorer.NodeNetwork.NodeConnections.Where(nc => !nc.IsDeleted && nc.HasChanged && nc.Node1 != null && nc.Node2 != null))
                     {
                         FollowUpController.CheckFollowUpWorkingDays(_dataCollection, c.Node1, c.Node2);
