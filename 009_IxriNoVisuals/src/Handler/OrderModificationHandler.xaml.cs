@@ -243,6 +243,7 @@ namespace IxriNo.Visuals.Handler
                 {
                     // Rows for one customer line appear cheapest order line first.
                     var orderedConnections = connectedPositions.OrderBy(p => p.SinglePrice);
+                    var remainingDifference = position.ChargedAmount - totalChargedAmount;
 
                     foreach (var connectedPosition in orderedConnections)
                     {
@@ -257,11 +258,13 @@ namespace IxriNo.Visuals.Handler
                         selectionHelper.Content.OrderPosition = connectedPosition;
                         selectionHelper.Content.OrderProcess = connectedPosition.Process;
                         selectionHelper.Content.ChargedAmountBefore = connectedPosition.ChargedAmount;
-                        // Spreads the whole mismatch onto every linked order line. Example:
-                        // customer line 10, linked order lines 4 and 8 (total 12); each line gets
-                        // its own amount minus 2, so 4 becomes 2 and 8 becomes 6. With several
-                        // lines selected the combined correction exceeds the mismatch.
-                        selectionHelper.Content.ChargedAmountAfter = connectedPosition.ChargedAmount + position.ChargedAmount - totalChargedAmount;
+                        // Spreads the mismatch over the linked order lines in row order: each line
+                        // takes what is left of it, but is not cut below zero. Example: customer
+                        // line 10, linked order lines 4 (cheaper) and 8 (total 12); 4 becomes 2
+                        // and 8 stays 8, so the rows together correct exactly the mismatch.
+                        var correction = Math.Max(remainingDifference, -connectedPosition.ChargedAmount);
+                        selectionHelper.Content.ChargedAmountAfter = connectedPosition.ChargedAmount + correction;
+                        remainingDifference -= correction;
 
                         OrderModifications.Add(selectionHelper);
                     }
