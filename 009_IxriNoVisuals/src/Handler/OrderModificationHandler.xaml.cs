@@ -337,7 +337,7 @@ namespace IxriNo.Visuals.Handler
                         // it to the new order.
                         newPosition.SourcePositionHashcode = currentPosition.Hashcode;
                         newPosition.ProcessHashcode = newOrder.Hashcode;
-                        newPosition.ChargedAmount = orderModification.SelectedQuantity;
+                        newPosition.ChargedAmount = orderModification.Content.ChargedAmountAfter;
                         // Records the amount the order line had before the change.
                         newPosition.ChargedAmountBefore = orderModification.Content.ChargedAmountBefore;
 
