@@ -375,7 +375,7 @@ namespace IxriNo.Visuals.Handler
                 }
                 else
                 {
-                    HistoryHandlerController.CreateHistoryCreated(_dataCollection,
+                    HistoryHandlerController.CreateHistoryEdited(_dataCollection,
                         HistoryParticipatorType.Payment, _payment);
                 }
 
