@@ -336,7 +336,7 @@ namespace IxriNo.Visuals.Handler
                 if (this._editMode == EditMode.Create)
                     HistoryHandlerController.CreateHistoryCreated(_dataCollection, HistoryParticipatorType.Terms, _terms);
                 else
-                    HistoryHandlerController.CreateHistoryCreated(_dataCollection, HistoryParticipatorType.Terms, _terms);
+                    HistoryHandlerController.CreateHistoryEdited(_dataCollection, HistoryParticipatorType.Terms, _terms);
 
                 isSaved = true;
             }
