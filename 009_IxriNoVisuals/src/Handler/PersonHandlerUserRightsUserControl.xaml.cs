@@ -255,11 +255,10 @@ namespace IxriNo.Visuals.Handler
                     var usernameIsInvalid = false;
                     foreach (PersonUser user in _dataCollection.PersonUser)
                     {
-                        // A clash is reported only in New mode, and only when it matches another
+                        // A clash is reported in both modes, but only when it matches another
                         // record. Usernames are compared case-insensitively, so "Admin" and
                         // "admin" clash. The record's own hashcode is excluded from the match.
                         if (string.Compare(user.Username, TextBoxUsername.Text, true) == 0 &&
-                            _editMode == EditMode.New &&
                             string.Compare(user.Hashcode, CurrentPerson.Hashcode, true) != 0)
                         {
                             usernameIsInvalid = true;
