@@ -144,7 +144,7 @@ namespace IxriNo.Visuals.Handler
             ButtonCalculateRecipients.Command = CommandCalculateRecipients;
 
             // Register Save Form
-            commandBinding = new CommandBinding(CommandSave, ButtonSave_Click);
+            commandBinding = new CommandBinding(CommandSave, ButtonSave_Click, CanSave);
             this.CommandBindings.Add(commandBinding);
             ButtonSave.Command = CommandSave;
 
@@ -191,6 +191,11 @@ namespace IxriNo.Visuals.Handler
         private void CanApply(object sender, CanExecuteRoutedEventArgs e)
         {
             e.CanExecute = this.ApplyButton.IsEnabled;
+        }
+
+        private void CanSave(object sender, CanExecuteRoutedEventArgs e)
+        {
+            e.CanExecute = !this.IsReadOnly;
         }
 
         private void TranslateControls()
