@@ -311,7 +311,7 @@ namespace IxriNo.Visuals.Handler
             }
             // When other positions share the article, the user first chooses whether to extend the
             // swap: none, all, or a hand-picked subset.
-            if (unselectedReplaceablePositions.Count() > 0)
+            if (this.selectedReplaceablePositions.Count > 0 && unselectedReplaceablePositions.Count() > 0)
             {
                 ShowButtons();
             }
