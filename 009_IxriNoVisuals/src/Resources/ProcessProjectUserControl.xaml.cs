@@ -631,9 +631,7 @@ namespace IxriNo.Visuals.Resources
                 processProject.LastModifiedByHashcode = DataCollection.CurrentInstance.CurrentUser.Hashcode;
                 StoringProcessor.HandleStorable(processProject);
                 _dataCollection.ProcessProjects.AddUnique(processProject);
-                // The history entry is written with CreateHistoryUnarchived, the same call the
-                // restore path uses.
-                HistoryHandlerController.CreateHistoryUnarchived(DataCollection.CurrentInstance, HistoryParticipatorType.ProcessProject, processProject);
+                HistoryHandlerController.CreateHistoryArchived(DataCollection.CurrentInstance, HistoryParticipatorType.ProcessProject, processProject);
             }
         }
 
