@@ -133,7 +133,10 @@ namespace IxriNo.Visuals.Resources
         {
             try
             {
-                AcceptInput();
+                if (ListBoxSuggestion.SelectedIndex >= 0)
+                {
+                    AcceptInput();
+                }
             }
             catch (Exception ex)
             {
