@@ -306,7 +306,7 @@ namespace IxriNo.Visuals.Resources.Reporting
             result.ReportFilter.Add(new ReportFilter()
             {
                 TranslationCode = "FormBarcode",
-                Query = "( asum.ArticleNumber LIKE '%{0}%' )",
+                Query = "( asum.Barcode LIKE '%{0}%' )",
                 IsEnabled = true,
                 UserEditable = true,
                 Modifier = new ReportTextFilterUserControl(DataWarehouse.DataCollection.CurrentInstance.Configuration.TranslationCollection.GetTranslation("FormArticleNumber"))

@@ -324,7 +324,7 @@ namespace IxriNo.Visuals.Resources.Reporting
                                     new ReportTextFilterUserControl(DataCollection.CurrentInstance.Configuration.TranslationCollection.GetTranslation("FormArticleName"))
                     },
                     new ReportFilter
-                    { TranslationCode = "FormBarcode",Query = "( a.Barcode LIKE '%{0}%' )", IsEnabled = true,
+                    { TranslationCode = "FormBarcode",Query = "( asum.Barcode LIKE '%{0}%' )", IsEnabled = true,
                                 UserEditable =
                                     true,Modifier =
                                     new ReportTextFilterUserControl(DataCollection.CurrentInstance.Configuration.TranslationCollection.GetTranslation("FormArticleNumber"))
