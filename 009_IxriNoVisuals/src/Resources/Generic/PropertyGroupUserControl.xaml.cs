@@ -158,7 +158,6 @@ namespace IxriNo.Visuals.Resources.Generic
     {
       if (this._dataCollection != null)
       {
-        DataGridControls.AssignDataToDataGrid(this.DataGrid, this._dataCollection.PropertyGroups);
         // The sort column and direction are captured before the data is reassigned and filtered,
         // because rebinding ItemsSource loses the grid's sort. They are reapplied at the end.
         String sortColumn = DataGridFactory.GetDataGridSortColumn(this.DataGrid);
@@ -167,6 +166,7 @@ namespace IxriNo.Visuals.Resources.Generic
         // still among the filtered items. A selected group that the current search text hides ends
         // up with no selection.
         this._selected = DataGrid.SelectedItem;
+        DataGridControls.AssignDataToDataGrid(this.DataGrid, this._dataCollection.PropertyGroups);
         FilterDataGrid(Ribbon.TextBoxSearchUserControl.TextBoxSearch.Text);
         if (this._selected != null && this.DataGrid.Items.Contains(this._selected))
         {
