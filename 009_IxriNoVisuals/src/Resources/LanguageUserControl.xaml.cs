@@ -390,10 +390,10 @@ namespace IxriNo.Visuals.Resources
         {
             if(_dataCollection != null)
             {
-                DataGridControls.AssignDataToDataGrid(DataGrid, _dataCollection.Languages);
                 string sortPath = DataGridFactory.GetDataGridSortColumn(DataGrid);
                 ListSortDirection sortDirection = DataGridFactory.GetDataGridSortDirection(DataGrid);
                 this._selected = this.DataGrid.SelectedItem;
+                DataGridControls.AssignDataToDataGrid(DataGrid, _dataCollection.Languages);
                 FilterDataGrid(Ribbon.TextBoxSearchUserControl.TextBoxSearch.Text);
 
                 // Selection is restored only when the previously selected item survived the
