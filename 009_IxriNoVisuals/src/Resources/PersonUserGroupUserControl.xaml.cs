@@ -482,10 +482,10 @@ namespace IxriNo.Visuals.Resources
             // filter replaces ItemsSource, then restored afterwards.
             if (_dataCollection != null)
             {
-                DataGridControls.AssignDataToDataGrid(DataGrid, _dataCollection.PersonUserGroups);
                 var sortColumn = DataGridFactory.GetDataGridSortColumn(DataGrid);
                 var sortColumnDirection = DataGridFactory.GetDataGridSortDirection(DataGrid);
                 _selected = DataGrid.SelectedItem;
+                DataGridControls.AssignDataToDataGrid(DataGrid, _dataCollection.PersonUserGroups);
                 FilterDataGrid(Ribbon.TextBoxSearchUserControl.TextBoxSearch.Text);
 
                 // Restored only when the item survived the filter, otherwise the grid ends with no
