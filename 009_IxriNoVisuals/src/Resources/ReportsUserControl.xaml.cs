@@ -400,13 +400,13 @@ namespace IxriNo.Visuals.Resources
             if (_dataCollection != null)
             {
 
-                DataGridControls.AssignDataToDataGrid(DataGrid, _dataCollection.Reports);
                 // Sort column and direction are read before the filter replaces ItemsSource, which
                 // would otherwise lose them.
                 string column = DataGridFactory.GetDataGridSortColumn(DataGrid);
                 ListSortDirection direction = DataGridFactory.GetDataGridSortDirection(DataGrid);
 
                 _selected = DataGrid.SelectedItem;
+                DataGridControls.AssignDataToDataGrid(DataGrid, _dataCollection.Reports);
 
                 FilterDataGrid(Ribbon.TextBoxSearchUserControl.TextBoxSearch.Text);
                 // Restores the selection only if the item is still in the filtered results;
