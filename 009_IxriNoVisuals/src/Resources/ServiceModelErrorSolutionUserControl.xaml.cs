@@ -427,7 +427,6 @@ namespace IxriNo.Visuals.Resources
         {
             if (_dataCollection != null)
             {
-                DataGridControls.AssignDataToDataGrid(this.DataGrid, _dataCollection.ServiceModelErrorSolutions);
                 // The sort column and direction are read before filtering, because a new
                 // ItemsSource drops the grid's sort, and they are applied again at the end.
                 string sortName = DataGridFactory.GetDataGridSortColumn(DataGrid);
@@ -435,6 +434,7 @@ namespace IxriNo.Visuals.Resources
                 // The selection is kept before filtering because replacing ItemsSource clears it;
                 // it is restored only if the entry still passes the filter.
                 this._selected = DataGrid.SelectedItem;
+                DataGridControls.AssignDataToDataGrid(this.DataGrid, _dataCollection.ServiceModelErrorSolutions);
 
                 FilterDataGrid(Ribbon.TextBoxSearchUserControl.TextBoxSearch.Text);
                 if (_selected != null)
