@@ -414,7 +414,6 @@ namespace IxriNo.Visuals.Resources
             // Does nothing until Initialize has run.
             if (_dataCollection != null)
             {
-                DataGridControls.AssignDataToDataGrid(DataGrid, _dataCollection.TaxCollection);
                 // Read the current sort column and direction before FilterDataGrid replaces
                 // ItemsSource, because rebinding discards the grid's sort state.
                 string sortColumn = DataGridFactory.GetDataGridSortColumn(DataGrid);
@@ -423,6 +422,7 @@ namespace IxriNo.Visuals.Resources
                 // is still in the filtered result, so a filtered-out record is not selected
                 // invisibly.
                 _selected = DataGrid.SelectedItem;
+                DataGridControls.AssignDataToDataGrid(DataGrid, _dataCollection.TaxCollection);
                 FilterDataGrid(Ribbon.TextBoxSearchUserControl.TextBoxSearch.Text);
 
                 if (_selected != null)
