@@ -408,12 +408,12 @@ namespace IxriNo.Visuals.Resources
         {
             if (_dataCollection != null)
             {
-                DataGridControls.AssignDataToDataGrid(DataGrid, _dataCollection.TextBlocks);
                 string sortColumn = DataGridFactory.GetDataGridSortColumn(DataGrid);
                 ListSortDirection sortDirection = DataGridFactory.GetDataGridSortDirection(DataGrid);
                 // Sort column, direction and selection are read before FilterDataGrid replaces the
                 // items source, because replacing the source drops the grid's sort and selection.
                 _selected = DataGrid.SelectedItem;
+                DataGridControls.AssignDataToDataGrid(DataGrid, _dataCollection.TextBlocks);
                 FilterDataGrid(Ribbon.TextBoxSearchUserControl.TextBoxSearch.Text);
 
                 // The previous selection is restored only if it survived the filter; a row
