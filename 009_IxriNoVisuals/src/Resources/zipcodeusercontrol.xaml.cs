@@ -590,15 +590,15 @@ namespace IxriNo.Visuals.Resources
         {
             if (_dataCollection != null)
             {               
-                // The sort column and direction are read after the data is assigned and before
-                // filtering. Filtering replaces ItemsSource, which drops the grid's sort, so it is
+                // The sort column and direction are read before the data is assigned and
+                // filtered. Both replace ItemsSource, which drops the grid's sort, so it is
                 // reapplied at the end.
-                this.DataGrid.AssignDataToDataGrid(_dataCollection.ZipCodes);
                 string sortColumn = this.DataGrid.GetDataGridSortColumn();
                 ListSortDirection sortDirection = this.DataGrid.GetDataGridSortDirection();
                 // The selection is saved before filtering because resetting ItemsSource clears it.
                 // It is restored only if the item is still among the filtered rows.
                 _selected = DataGrid.SelectedItem;
+                this.DataGrid.AssignDataToDataGrid(_dataCollection.ZipCodes);
                 FilterDataGrid(Ribbon.TextBoxSearchUserControl.TextBoxSearch.Text);
                 if (_selected != null && DataGrid.Items.Contains(_selected))
                 {
