@@ -1175,9 +1175,9 @@ namespace CyraRex.Resources
         }
         
         /// <summary>
-        /// Builds the rental price calculator from the article's instances. Across several
-        /// instances it averages depreciation years, purchase price, working days and profit
-        /// factor. Integer values are averaged by integer division, so 3 and 4 years give 7 / 2 =
+        /// Builds the rental price calculator from the article's instances. Across its instances
+        /// (a container needs more than one) it averages depreciation years, purchase price,
+        /// working days and profit factor. Integer values are averaged by integer division, so 3 and 4 years give 7 / 2 =
         /// 3. For a container variation it uses the rental pieces chosen in the pieces tab plus the
         /// mass article price sum. In any other case every input stays zero and depreciation stays
         /// null.
@@ -1192,9 +1192,9 @@ namespace CyraRex.Resources
             decimal massPrice = 0;
             Depreciation depreciation = null;
 
-            // A single stored instance does not enter this branch and falls through to the
-            // container check.
-            if(this._currentArticleSummary != null && this._currentArticleSummary.ArticleInstances.Count > 1)
+            // A container with a single stored instance does not enter this branch and falls
+            // through to the container check.
+            if(this._currentArticleSummary != null && this._currentArticleSummary.ArticleInstances.Count > (this._currentArticleSummary.ArticleVariation?.Value == "CONTAINER" ? 1 : 0))
             {
                 foreach (ArticleInstance a in this._currentArticleSummary.ArticleInstances)
                 {
