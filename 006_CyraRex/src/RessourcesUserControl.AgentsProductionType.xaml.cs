@@ -605,10 +605,10 @@ namespace CyraRex
 		private void CommandEditAgentsHierarchyExecuted(object sender, ExecutedRoutedEventArgs e)
 		{
 			// The selected tree item's Uid is looked up as a person user; with no selected item
-			// the cast throws before the try and before the splash screen is stopped.
+			// the user is null and nothing is opened.
 			SplashScreenFactory.ShowSplashScreen(SplashScreenFactory.SplashScreenType.WaitScreen);
 			// Fetch selection and check for null
-			PersonUser user = _dataCollection.GetPersonUser(((TreeViewItem) TreeViewAgentsHierarchy.SelectedItem).Uid);
+			PersonUser user = _dataCollection.GetPersonUser(((TreeViewItem) TreeViewAgentsHierarchy.SelectedItem)?.Uid);
 			// Declared before the try so the finally block can see whether a lock has to be
 			// released.
 			bool personIsLockedByUser = false;
