@@ -244,6 +244,8 @@ namespace CyraRex
         private void CommandSlipRuntimeExecuted(object sender, ExecutedRoutedEventArgs e)
         {
             Process process = _selectedItem as Process;
+            // Set only after the lock is taken; the finally block then releases it.
+            bool locked = false;
 
             try
             {
@@ -256,6 +258,7 @@ namespace CyraRex
                         // sees it as locked and gets the error dialog below instead of opening it
                         // at the same time.
                         _slDAO.LockObject(process);
+                        locked = true;
 
                         SplashScreenFactory.ShowSplashScreen(SplashScreenFactory.SplashScreenType.WaitScreen);
                         // Loads the process with the first three flags and the last flag set
@@ -272,9 +275,6 @@ namespace CyraRex
                         {
                             ReRenderDataGrid();
                         }
-                        // The lock is released only after the dialog has closed, so it is held for
-                        // the whole time the user can change the schedule.
-                        _slDAO.ReleaseObject(process);
                     }
                     else
                     {
@@ -289,6 +289,9 @@ namespace CyraRex
             }
             finally
             {
+                // The lock is released only after the dialog has closed, so it is held for
+                // the whole time the user can change the schedule.
+                if (locked) SynchronizingLogDataAccessObject.ReleaseObject(_dataCollection, process);
                 SplashScreenFactory.StopSplashScreen();
             }
         }
