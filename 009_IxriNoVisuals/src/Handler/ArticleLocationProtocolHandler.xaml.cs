@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
+using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
@@ -283,7 +284,7 @@ namespace IxriNo.Visuals.Handler
             }
         }
 
-        private void ButtonSave_Click(object sender, RoutedEventArgs e)
+        private async void ButtonSave_Click(object sender, RoutedEventArgs e)
         {
             try
             {
@@ -291,10 +292,13 @@ namespace IxriNo.Visuals.Handler
 
                 if (IsValid(ref errorMessage) == true)
                 {
-                    Save();
-                    // Saved is set before Close so that Window_Closing does not ask again.
-                    Saved = true;
-                    Close();
+                    // The window closes only after a successful save and stays open otherwise.
+                    if (await Save())
+                    {
+                        // Saved is set before Close so that Window_Closing does not ask again.
+                        Saved = true;
+                        Close();
+                    }
                 }
                 else
                 {
@@ -322,7 +326,7 @@ namespace IxriNo.Visuals.Handler
         /// <summary>
         /// Same as Save but without closing, so the user can keep editing after a successful apply.
         /// </summary>
-        private void CommandApply_Executed(object sender, RoutedEventArgs e)
+        private async void CommandApply_Executed(object sender, RoutedEventArgs e)
         {
             try
             {
@@ -330,8 +334,10 @@ namespace IxriNo.Visuals.Handler
 
                 if (IsValid(ref errorMessage) == true)
                 {
-                    Save();
-                    Saved = true;
+                    if (await Save())
+                    {
+                        Saved = true;
+                    }
                 }
                 else
                 {
@@ -375,10 +381,10 @@ namespace IxriNo.Visuals.Handler
         /// <summary>
         /// Asks before closing only when saving is enabled, the user has the save question turned
         /// on, and nothing was saved yet. Yes saves if the data is valid; if it is not, the close
-        /// is cancelled so the errors can be fixed. Cancel keeps the window open, and No closes
-        /// without saving.
+        /// is cancelled so the errors can be fixed. The close waits for the save and is done again
+        /// only when it succeeded. Cancel keeps the window open, and No closes without saving.
         /// </summary>
-        private void Window_Closing(object sender, System.ComponentModel.CancelEventArgs e)
+        private async void Window_Closing(object sender, System.ComponentModel.CancelEventArgs e)
         {
             try
             {
@@ -391,8 +397,14 @@ namespace IxriNo.Visuals.Handler
                         string errorMessage = null;
                         if (IsValid(ref errorMessage) == true)
                         {
-                            Save();
-                            Saved = true;
+                            // The close is cancelled before the await and done again once the save
+                            // succeeded; it is queued, since Save may finish while this handler runs.
+                            e.Cancel = true;
+                            if (await Save())
+                            {
+                                Saved = true;
+                                this.Dispatcher.BeginInvoke(new Action(this.Close));
+                            }
                         }
                         else
                         {
@@ -416,7 +428,10 @@ namespace IxriNo.Visuals.Handler
 
         #region MYMETHODS
 
-        private async void Save()
+        /// <summary>
+        /// True once the protocol is created or updated and its images stored; a failure is logged.
+        /// </summary>
+        private async Task<bool> Save()
         {
             try
             {
@@ -474,12 +489,13 @@ namespace IxriNo.Visuals.Handler
                 // Images of all entries are stored after the protocol create or update call,
                 // whichever mode is active.
                 StoringProcessor.HandleStorable(CurrentProtocol.LocationProtocolEntries.SelectMany(entry => entry.Images));
-
+                return true;
             }
             catch (Exception ex)
             {
                 ex.Log();
             }
+            return false;
         }
 
         /// <summary>
