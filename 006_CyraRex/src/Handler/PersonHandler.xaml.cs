@@ -1537,7 +1537,8 @@ namespace CyraRex.Handler
             if (_personType.Value == "CUSTOMER" || _personType.Value == "SUPPLIER")
             {
                 DetailsPopupUserControl.Save(person);
-                ProcessTemplatesUserControl.Save();
+                // A failed template save stops the save, so the window stays open.
+                if (!ProcessTemplatesUserControl.Save()) return false;
                 PersonHandlerPersonWarehousesUserControl.Save();
             }
             else if (_personType.Value == "AGENT")

@@ -602,8 +602,7 @@ namespace CyraRex.Handler
 
         private bool SaveProcessTemplates(IxriNo.DataWarehouse.Models.Storable.Process process)
         {
-            ProcessTemplatesUserControl.Save();
-            return true;
+            return ProcessTemplatesUserControl.Save();
         }
 
         private bool SaveProcessUser(IxriNo.DataWarehouse.Models.Storable.Process process)

@@ -500,8 +500,7 @@ namespace CyraRex.Handler
 
         private Boolean SaveProcessTemplates(Process process)
         {
-            ProcessTemplatesUserControl.Save();
-            return true;
+            return ProcessTemplatesUserControl.Save();
         }
 
         #endregion

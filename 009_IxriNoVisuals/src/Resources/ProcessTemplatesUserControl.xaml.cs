@@ -59,7 +59,7 @@ namespace IxriNo.Visuals.Resources
             return true;
         }
 
-        public void Save()
+        public bool Save()
         {
             try
             {
@@ -109,14 +109,15 @@ namespace IxriNo.Visuals.Resources
                     IxriNo.DataWarehouse.Controller.StoringProcessor.HandleStorable(processTemplate);
 
                 }
+                return true;
             }
             catch (Exception ex)
             {
-                // Failures are only logged, so a partial save can leave the owner's list and the
-                // shared collection out of step without the caller knowing.
+                // A failure is logged and reported as false; links removed or stored before it
+                // stay so.
                 ex.Log();
             }
-
+            return false;
         }
 
         public bool Validate(ref string errorMessage)
