@@ -33,10 +33,14 @@ namespace IxriNo.Visuals.Handler
         EditMode _editMode;
         ControlTranslator _controlTranslator;
         /// <summary>
-        /// Set only after a save succeeds, so Window_Closing skips the unsaved-changes prompt once
-        /// the group is stored.
+        /// Set after a save or apply succeeds; callers read it through Saved to refresh.
         /// </summary>
         bool _saved;
+        /// <summary>
+        /// Set only by the save button before it closes, so Window_Closing skips the
+        /// unsaved-changes prompt then, but still asks after an Apply.
+        /// </summary>
+        bool _closingAfterSave;
         #endregion members
 
         #region properties
@@ -323,9 +327,10 @@ namespace IxriNo.Visuals.Handler
                 if (IsValid(ref errorMessage))
                 {
                     Save();
-                    // Must be set before Close, or Window_Closing would ask again about unsaved
-                    // changes.
+                    // _closingAfterSave must be set before Close, or Window_Closing would ask
+                    // again about unsaved changes.
                     _saved = true;
+                    _closingAfterSave = true;
 
                     this.Close();
                 }
@@ -370,8 +375,7 @@ namespace IxriNo.Visuals.Handler
                 if (IsValid(ref errorMessage))
                 {
                     Save();
-                    // The window stays open. Later edits in the same session do not reset this
-                    // flag, so closing afterwards asks nothing.
+                    // The window stays open; closing afterwards still asks about unsaved changes.
                     _saved = true;
                 }
                 else
@@ -429,9 +433,9 @@ namespace IxriNo.Visuals.Handler
         {
             try
             {
-                // Asks only when saving is allowed, the current user wants the question, and
-                // nothing has been saved yet.
-                if (ButtonSave.IsEnabled && DataCollection.CurrentInstance.CurrentUser.ShowSaveQuestionOnClosing && !Saved)
+                // Asks only when saving is allowed, the current user wants the question, and the
+                // window is not closing right after the save button; after Apply it still asks.
+                if (ButtonSave.IsEnabled && DataCollection.CurrentInstance.CurrentUser.ShowSaveQuestionOnClosing && !_closingAfterSave)
                 {
                     MessageBoxResult result = PopupControls.YesNoCancelDialogue(this,
                         _dataCollection.Configuration,
