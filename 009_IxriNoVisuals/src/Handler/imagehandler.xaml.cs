@@ -26,6 +26,10 @@ namespace IxriNo.Visuals.Handler
         private bool _saved;
         public bool Saved => _saved;
 
+        // Set only by the save button before it closes; Apply leaves it false, so the close
+        // question still guards edits made after an Apply.
+        private bool _closingAfterSave;
+
         private Image _image;
         public Image Image { get { return _image; } }
 
@@ -200,8 +204,9 @@ namespace IxriNo.Visuals.Handler
                 if (Save())
                 {
                     _saved = true;
-                    // _saved is set before Close so that Window_Closing skips the unsaved-changes
-                    // question.
+                    _closingAfterSave = true;
+                    // _closingAfterSave is set before Close so that Window_Closing skips the
+                    // unsaved-changes question.
                     Close();
                 }
             }
@@ -339,9 +344,9 @@ namespace IxriNo.Visuals.Handler
             try
             {
                 // The question appears only when Save is enabled (not read-only), the user's
-                // preference asks for it, and nothing has been saved yet. Choosing No closes
-                // without saving.
-                if (this.SaveButton.IsEnabled && DataCollection.CurrentInstance.CurrentUser.ShowSaveQuestionOnClosing && !this.Saved)
+                // preference asks for it, and the dialog is not closing right after the save
+                // button; after Apply it still appears. Choosing No closes without saving.
+                if (this.SaveButton.IsEnabled && DataCollection.CurrentInstance.CurrentUser.ShowSaveQuestionOnClosing && !_closingAfterSave)
                 {
                     MessageBoxResult result = PopupControls.YesNoCancelDialogue(this,
                         _dataCollection.Configuration,
