@@ -7,6 +7,7 @@ using IxriNo.Visuals.Controller;
 using IxriNo.Visuals.Models;
 using IxriNo.Visuals.Resources;
 using System.Collections.Generic;
+using System.Linq;
 using System.Windows;
 using System.Windows.Input;
 
@@ -203,8 +204,10 @@ namespace IxriNo.Visuals.Handler
         }
 
         /// <summary>
-        /// Only the override text is copied back, and HasChanged is forced to true so the storing
-        /// step always treats the item as modified. Returns false only when validation fails.
+        /// The override text, the notification code and the language named in the language field
+        /// are copied back; a name that matches no language keeps the item's language. HasChanged
+        /// is forced to true so the storing step always treats the item as modified. Returns false
+        /// only when validation fails.
         /// </summary>
         public bool Save()
         {
@@ -214,6 +217,12 @@ namespace IxriNo.Visuals.Handler
             if (FormIsValid(ref error))
             {
                 _languageItem.Content = TextBoxTextOverride.Text;
+                _languageItem.Code = TextBoxNotificationCode.Text;
+                var language = _dataCollection.Languages.FirstOrDefault(l => l.Name == ComboBoxLanguage.Text);
+                if (language != null)
+                {
+                    _languageItem.LanguageID = language.NumericValue;
+                }
                 _languageItem.HasChanged = true;
                 StoringProcessor.HandleStorable(_languageItem);
                 returnValue = true;
