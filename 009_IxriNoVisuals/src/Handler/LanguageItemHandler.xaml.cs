@@ -21,6 +21,9 @@ namespace IxriNo.Visuals.Handler
         private DataCollection _dataCollection;
         private LanguageItem _languageItem;
         private bool _saved;
+        // Set only by the save button before it closes; Apply leaves it false, so the close
+        // question still guards edits made after an Apply.
+        private bool _closingAfterSave;
         private EditMode _editMode;
         private ControlTranslator _controlTranslator;
         private List<SelectionHelper<County>> _selectionHelper;
@@ -183,8 +186,8 @@ namespace IxriNo.Visuals.Handler
 
         /// <summary>
         /// After a successful save the user is told to restart, because the override is only stored
-        /// here and not applied to the running interface. The window then closes, and since _saved
-        /// is already true, Closing asks nothing more.
+        /// here and not applied to the running interface. The window then closes, and since
+        /// _closingAfterSave is already true, Closing asks nothing more.
         /// </summary>
         private void ButtonSave_Click(object sender, RoutedEventArgs e)
         {
@@ -193,6 +196,7 @@ namespace IxriNo.Visuals.Handler
                 if (Save())
                 {
                     _saved = true;
+                    _closingAfterSave = true;
                     PopupControls.InformationDialogue(this, _dataCollection.Configuration, _dataCollection.Configuration.TranslationCollection.GetTranslation("InfoMessageRestartApplication"), _dataCollection.Configuration.TranslationCollection.GetTranslation("CaptureRestartApplication"));
                     Close();
                 }
@@ -304,8 +308,9 @@ namespace IxriNo.Visuals.Handler
 
         /// <summary>
         /// Asks about unsaved changes only when saving is allowed, the current user wants the
-        /// question and nothing has been saved yet. Yes with a failed save, or Cancel, keeps the
-        /// window open; No closes without saving.
+        /// question and the window is not closing right after the save button; after Apply it
+        /// still asks. Yes with a failed save, or Cancel, keeps the window open; No closes without
+        /// saving.
         /// </summary>
         private void Window_Closing(object sender, System.ComponentModel.CancelEventArgs e)
         {
@@ -313,7 +318,7 @@ namespace IxriNo.Visuals.Handler
             {
                 if (ButtonSave.IsEnabled &&
                     DataCollection.CurrentInstance.CurrentUser.ShowSaveQuestionOnClosing &&
-                    !Saved)
+                    !_closingAfterSave)
                 {
                     var result = PopupControls.YesNoCancelDialogue(
                         this,
