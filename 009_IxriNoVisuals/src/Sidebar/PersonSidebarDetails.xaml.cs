@@ -39,8 +39,10 @@ namespace IxriNo.Visuals.Sidebar
             this._owner = owner;
 
 
-            // Per-type label text and collapsed rows are set here, before the phone, e-mail, web
-            // and file controls are initialized and before the general translations run.
+            // The general translations run first, so the per-type label text and collapsed rows
+            // set next are not overwritten. Both run before the phone, e-mail, web and file
+            // controls are initialized.
+            this.TranslateControls();
             this.AugmentSidebarForPersonType(personType);
 
             
@@ -51,11 +53,6 @@ namespace IxriNo.Visuals.Sidebar
             this.TextBoxWebAddressUserControl.Initialize(this._dataCollection, true);
             this.FileInformationUserControl.Initialize(this._dataCollection);
             
-            // This runs after AugmentSidebarForPersonType and sets LabelCustomerNumber to
-            // "FormCustomerNumber" again. The Crew or Supplier key chosen earlier for that label
-            // only lasts until this call. LabelInternalAccount is not translated here, so its
-            // per-type key stays.
-            this.TranslateControls();
         }
 
         /// <summary>
