@@ -7,7 +7,7 @@ using IxriNo.DataWarehouse.Models.Storable;
 
 namespace IxriNo.Visuals.Resources.Reporting
 {
-    public partial class ReportAccountFilterUserControl : UserControl, IReportFilterModifier
+    public partial class ReportAccountFilterUserControl : UserControl, IReportFilterModifier, IReportFilterDataHolder
     {
         private DataCollection _dataCollection;
 

@@ -8,7 +8,7 @@ using IxriNo.DataWarehouse.Models.Storable;
 
 namespace IxriNo.Visuals.Resources.Reporting
 {
-    public partial class ReportPersonGroupFilterUserControl : UserControl, IReportFilterModifier
+    public partial class ReportPersonGroupFilterUserControl : UserControl, IReportFilterModifier, IReportFilterDataHolder
     {
         private DataCollection _dataCollection;
 
