@@ -271,7 +271,7 @@ namespace IxriNo.Visuals.Resources
                 filterData.FilterIndex = reportToAugment.ReportQuery.ReportFilter.IndexOf(item.CurrentFilter);
                 filterData.FilterUserEditable = item.CurrentFilter.UserEditable;
                 filterData.ReportHashcode = reportToAugment.Hashcode;
-                IReportFilterDataHolder modif = (IReportFilterDataHolder)item.CurrentFilter.Modifier;
+                IReportFilterDataHolder modif = item.CurrentFilter.Modifier as IReportFilterDataHolder;
                 if (modif != null)
                 {
                     modif.GetData(filterData);
