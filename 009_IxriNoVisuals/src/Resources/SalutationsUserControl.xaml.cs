@@ -149,18 +149,17 @@ namespace IxriNo.Visuals.Resources
             #region *** Remember possible sorting ***
             if (_dataCollection != null)
             {
-                // The full list is assigned before the sort column and direction are read, so they
-                // are taken from the grid in its current state; they are reapplied after
-                // filtering.
-                DataGridControls.AssignDataToDataGrid(DataGrid, _dataCollection.Salutation);
+                // The sort column and direction are read before the full list is assigned,
+                // because replacing ItemsSource clears them; they are reapplied after filtering.
                 var sortPath = DataGridFactory.GetDataGridSortColumn(DataGrid);
                 var sortDir = DataGridFactory.GetDataGridSortDirection(DataGrid);
                 #endregion *** Remember possible sorting ***
 
-                // The selection is saved before filtering replaces ItemsSource, because replacing
-                // the source clears it. It is restored only if the same object is still among the
-                // filtered items.
+                // The selection is saved before the list is assigned and filtering replaces
+                // ItemsSource, because replacing the source clears it. It is restored only if the
+                // same object is still among the filtered items.
                 _selected = DataGrid.SelectedItem;
+                DataGridControls.AssignDataToDataGrid(DataGrid, _dataCollection.Salutation);
                 FilterDataGrid(Ribbon.TextBoxSearchUserControl.TextBoxSearch.Text);
                 if (_selected != null)
                 {
