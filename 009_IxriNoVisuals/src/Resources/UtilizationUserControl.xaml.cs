@@ -407,12 +407,13 @@ namespace IxriNo.Visuals.Resources
         {
             if (_dataCollection != null)
             {
-                DataGridControls.AssignDataToDataGrid(DataGrid, _dataCollection.Utilizations);
                 string sortBy = DataGridFactory.GetDataGridSortColumn(DataGrid);
                 ListSortDirection sortDirection = DataGridFactory.GetDataGridSortDirection(DataGrid);
-                // Sort column, direction and selection are captured before FilterDataGrid replaces
-                // ItemsSource. Swapping the source discards the grid's sort state and selection.
+                // Sort column, direction and selection are captured before the full list is
+                // assigned and FilterDataGrid replaces ItemsSource. Swapping the source discards
+                // the grid's sort state and selection.
                 _selected = DataGrid.SelectedItem;
+                DataGridControls.AssignDataToDataGrid(DataGrid, _dataCollection.Utilizations);
                 FilterDataGrid(Ribbon.TextBoxSearchUserControl.TextBoxSearch.Text);
                 // Selection is restored only if the entry survived the current filter. An entry
                 // that was filtered out stays unselected.
