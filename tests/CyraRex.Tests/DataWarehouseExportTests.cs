@@ -436,5 +436,27 @@ namespace CyraRex.Tests
             var row = File.ReadAllLines(Directory.GetFiles(folder, "*_Orders.csv").Single()).Single(l => l.Contains("BE-" + _tag)).Split(';');
             Assert.Equal("\"AB-" + _tag + "\"", row[10]);
         }
+
+        [Fact]
+        public void ProcessExportToTargetReportsAnActiveConfigurationOfNoKnownMethod()
+        {
+            var offer = new Process { IsLoaded = true, Identifier = "AN-" + _tag, ProcessType = ProcessType.RentalProcess, ProcessVariation = ProcessVariation.Offer, Date = DateTime.Today };
+            var positionBased = new ProcessExportConfiguration { IsActive = true, ApiMethod = ProcessExportType.JsonPositionBased };
+            var unknown = new ProcessExportConfiguration { IsActive = true, ApiMethod = ProcessExportType.Undefined };
+            var configurations = _fixture.DataCollection.ProcessExportConfigurations;
+            try
+            {
+                // A position-based configuration sends on a conversion only; a save without one is no failure.
+                configurations.Add(positionBased);
+                Assert.True(ProcessController.ExportProcessToTarget(_fixture.DataCollection, offer));
+                configurations.Add(unknown);
+                Assert.False(ProcessController.ExportProcessToTarget(_fixture.DataCollection, offer));
+            }
+            finally
+            {
+                configurations.Remove(positionBased.Hashcode);
+                configurations.Remove(unknown.Hashcode);
+            }
+        }
     }
 }

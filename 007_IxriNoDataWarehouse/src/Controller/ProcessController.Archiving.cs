@@ -609,8 +609,8 @@ namespace IxriNo.DataWarehouse.Controller
         }
 
         /// <summary>
-        /// Unarchiving exports the process to its calendars again in the background, matching the
-        /// calendar deletion done on archive.
+        /// Unarchiving exports the process to its calendars again, matching the calendar deletion
+        /// done on archive.
         /// </summary>
         public static void UnarchiveProcess(DataCollection dataCollection, Process process)
         {
@@ -632,8 +632,8 @@ namespace IxriNo.DataWarehouse.Controller
         {
             bool returnValue = true;
 
-            // Export runs on a separate thread so the caller is not blocked; the thread reads the
-            // process while other code may still be changing it.
+            // Export runs on a separate thread, which the caller waits for below, so that what the
+            // thread sets reaches the return value.
             Thread exportThread = new Thread(new ThreadStart(delegate
             {
                 // Marked as background so a running export does not keep the application alive on
@@ -681,10 +681,11 @@ namespace IxriNo.DataWarehouse.Controller
                             {
                                 ProcessExportController.ExportJsonPositionBased(dataCollection, process, configuration);
                             }
-                            else
+                            else if (configuration.ApiMethod != ProcessExportType.JsonPositionBased)
                             {
                                 // Any active configuration that matches but has no handled API
-                                // method counts as a failure.
+                                // method counts as a failure; a position-based one sends on a
+                                // conversion only.
                                 returnValue = false;
                             }
                         }
@@ -693,9 +694,8 @@ namespace IxriNo.DataWarehouse.Controller
             }));
 
             exportThread.Start();
+            exportThread.Join();
 
-            // Returns immediately after the thread starts, so this is always true; assignments
-            // made inside the thread never reach the caller.
             return returnValue;
         }
     }
