@@ -161,6 +161,35 @@ namespace CyraRex.Tests
             Assert.StartsWith("AN-" + _tag, process.Identifier);
         }
 
+        [Fact]
+        public void ArticleTextRowsLeaveOutARowWithoutItsOwnerColumn()
+        {
+            // A language of the user's, as the language dialog adds it.
+            var language = new IxriNo.DataWarehouse.Models.Translation.TranslationCollection { DisplayName = "Sprache " + _tag };
+            var info = new ImportableProperty
+            {
+                Property = TranslationController.GenerateTranslatedPropertyIdentifier(nameof(PositionText.Info), language.Name),
+                Name = TranslationController.GenerateTranslateablePropertyDisplayName(_fixture.DataCollection, nameof(PositionText.Info), language.Name),
+                ConversionType = ImportConversionType.String,
+            };
+            var owner = new ImportableProperty { Property = nameof(PositionText.OwnerHashcode), Name = nameof(PositionText.OwnerHashcode), ConversionType = ImportConversionType.String };
+            var withoutOwner = new DataRow { Content = { new DataRowContent { Value = "Ohne " + _tag, TargetProperty = info } } };
+            var withOwner = new DataRow { Content = { new DataRowContent { Value = "A" + _tag, TargetProperty = owner }, new DataRowContent { Value = "Mit " + _tag, TargetProperty = info } } };
+            _fixture.DataCollection.Languages.Add(language);
+            try
+            {
+                var rows = TranslationController.GetArticleSummaryTextRows(new List<DataRow> { withoutOwner, withOwner });
+
+                // Only the row with its owner becomes a row of the column's language.
+                var row = Assert.Single(rows);
+                Assert.Equal(("A" + _tag, "Mit " + _tag, language.Hashcode), (row.Content[0].Value, row.Content[1].Value, row.Content[2].Value));
+            }
+            finally
+            {
+                _fixture.DataCollection.Languages.Remove(language.Hashcode);
+            }
+        }
+
         /// <summary>A supplier's XRechnung invoice (CII, as other invoicing software writes it).</summary>
         private string SupplierInvoiceXml() => $@"<?xml version=""1.0"" encoding=""UTF-8""?>
 <rsm:CrossIndustryInvoice xmlns:rsm=""urn:un:unece:uncefact:data:standard:CrossIndustryInvoice:100"" xmlns:ram=""urn:un:unece:uncefact:data:standard:ReusableAggregateBusinessInformationEntity:100"" xmlns:udt=""urn:un:unece:uncefact:data:standard:UnqualifiedDataType:100"">

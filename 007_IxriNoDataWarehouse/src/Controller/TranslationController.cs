@@ -264,6 +264,10 @@ namespace IxriNo.DataWarehouse.Controller
 
                     List<DataRowContent> newContent = new List<DataRowContent>();
                     DataRowContent originalLanguageContent = rows[i].Content.FirstOrDefault(c => c.TargetProperty != null && c.TargetProperty.Property.StartsWith(nameof(PositionText.OwnerHashcode)));
+                    // A row without an owner hashcode column is left out, like one with an empty
+                    // owner hashcode below.
+                    if (originalLanguageContent == null)
+                        continue;
                     newContent.Add(new DataRowContent { Value = originalLanguageContent.Value, TargetProperty = originalLanguageContent.TargetProperty, AlreadyUsed = false });
 
                     // A column belongs to a language when its display name ends with
