@@ -1,5 +1,8 @@
+using System;
+using System.IO;
 using IxriNo.DataWarehouse.Controller;
 using Xunit;
+using Config = CyraRex.DataWarehouse.Config;
 
 namespace CyraRex.Tests
 {
@@ -28,6 +31,24 @@ namespace CyraRex.Tests
             var administrator = _fixture.DataCollection.CurrentUser;
             Assert.Equal("Administrator", administrator.Lastname);
             Assert.True(UserRightsController.ProoveUserRight(_fixture.Configuration, administrator.CombinedRightsBitMask, "ADMINISTRATION", "ADMINISTRATE"));
+        }
+
+        [Fact]
+        public void LanguageChosenAgainReplacesTheOneInTheLanguageFile()
+        {
+            var languageFile = Config.AppDataFiles.LANGUAGE_FILEPATH;
+            Config.AppDataFiles.LANGUAGE_FILEPATH = Path.Combine(Path.GetTempPath(), "lang-" + Guid.NewGuid().ToString("N"));
+            try
+            {
+                Config.ConfigurationHandler.WriteLanguageFile("EN");
+                Config.ConfigurationHandler.WriteLanguageFile("DE");
+                Assert.Equal("DE", Config.ConfigurationHandler.ReadLanguageFile());
+            }
+            finally
+            {
+                File.Delete(Config.AppDataFiles.LANGUAGE_FILEPATH);
+                Config.AppDataFiles.LANGUAGE_FILEPATH = languageFile;
+            }
         }
     }
 }

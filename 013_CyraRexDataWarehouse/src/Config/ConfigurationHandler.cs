@@ -131,9 +131,8 @@ namespace CyraRex.DataWarehouse.Config
         }
 
         /// <summary>
-        /// Returns the whole file content unchanged, including any trailing line break or text
-        /// appended by earlier writes. A missing file throws, so callers check LanguageFileExists
-        /// first.
+        /// Returns the whole file content unchanged, including any trailing line break. A missing
+        /// file throws, so callers check LanguageFileExists first.
         /// </summary>
         public static string ReadLanguageFile()
         {
@@ -149,10 +148,7 @@ namespace CyraRex.DataWarehouse.Config
 
         public static void WriteLanguageFile(string language)
         {
-            // The writer opens in append mode, so a second call adds to the existing text instead
-            // of replacing it; writing "DE" after "EN" leaves "ENDE" in the file, which
-            // ReadLanguageFile then returns whole.
-            using (StreamWriter sw = new StreamWriter(AppDataFiles.LANGUAGE_FILEPATH, true))
+            using (StreamWriter sw = new StreamWriter(AppDataFiles.LANGUAGE_FILEPATH, false))
             {
                 sw.Write(language);
                 sw.Close();
