@@ -98,6 +98,22 @@ namespace CyraRex.Tests
         }
 
         [Fact]
+        public void APropertyGroupIsLoadedWithItsLastChange()
+        {
+            // PropertyGroupHandler: a group stored yesterday and renamed today.
+            var group = new IxriNo.DataWarehouse.Models.Storable.Generic.PropertyGroup(_fixture.Configuration, _fixture.Client) { Name = "Technik" };
+            Assert.True(StoringProcessor.HandleStorable(group));
+            _fixture.Scalar($"UPDATE sys_propertygroups SET Created = Created - INTERVAL 1 DAY WHERE Hashcode = '{group.Hashcode}'");
+            group.Name = "Bühnentechnik";
+            group.HasChanged = true;
+            Assert.True(StoringProcessor.HandleStorable(group));
+
+            var loaded = new IxriNo.DataWarehouse.Models.Storable.Generic.PropertyGroup(_fixture.Configuration, _fixture.Client) { Hashcode = group.Hashcode };
+            loaded.Load();
+            Assert.True(loaded.Changed > loaded.Created, loaded.Created + " / " + loaded.Changed);
+        }
+
+        [Fact]
         public void AShippingAddressStoredBeforeItsProcessIsStoredOnce()
         {
             var dc = _fixture.DataCollection;

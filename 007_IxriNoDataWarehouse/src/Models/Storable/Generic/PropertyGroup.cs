@@ -135,9 +135,7 @@ namespace IxriNo.DataWarehouse.Models.Storable.Generic
             propertyGroup.CreatedByHashcode = reader.ToString("CreatedByHashcode");
             propertyGroup.LastModifiedByHashcode = reader.ToString("LastModifiedByHashcode");
             propertyGroup.Created = reader.ToDateTime("Created");
-            // Changed is filled from the "Created" column, so after a load both timestamps hold
-            // the creation time.
-            propertyGroup.Changed = reader.ToDateTime("Created");
+            propertyGroup.Changed = reader.ToDateTime("Changed");
         }
 
         /// <summary>
