@@ -114,6 +114,23 @@ namespace CyraRex.Tests
         }
 
         [Fact]
+        public void AConfirmationOfABulkArticleStoresItsBookedQuantity()
+        {
+            var summary = new ArticleSummary { Name = "Bierbank " + System.Guid.NewGuid().ToString("N").Substring(0, 8), ManagementType = ArticleManagementType.MassArticle, IsLoaded = true };
+            Assert.True(StoringProcessor.HandleStorable(summary));
+            var customer = new Customer { Company = "Festwirt Maier", Lastname = "Maier" };
+            Assert.True(StoringProcessor.HandleStorable(customer));
+            var process = new Process { IsLoaded = true, Identifier = "AB-" + System.Guid.NewGuid().ToString("N").Substring(0, 8), ProcessType = ProcessType.SellingProcess, ProcessVariation = ProcessVariation.Confirmation, Date = System.DateTime.Today };
+            process.SetPerson(customer);
+            var position = new Position { PositionType = PositionType.Article, Pos = 1, Name = summary.Name, ArticleSummary = summary, ChargedAmount = 3, SinglePrice = 5m, IsCharged = true };
+            position.SetTax(new Tax { Name = "MwSt", Value = 19m });
+            process.Positions.Add(position);
+            Assert.True(StoringProcessor.HandleStorable(process));
+
+            Assert.Equal(3m, System.Convert.ToDecimal(_fixture.Scalar($"SELECT BookedQuantity FROM articlesummaries WHERE Hashcode = '{summary.Hashcode}'")));
+        }
+
+        [Fact]
         public void AShippingAddressStoredBeforeItsProcessIsStoredOnce()
         {
             var dc = _fixture.DataCollection;

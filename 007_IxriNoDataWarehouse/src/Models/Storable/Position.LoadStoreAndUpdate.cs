@@ -586,9 +586,10 @@ namespace IxriNo.DataWarehouse.Models.Storable
                     _process.ProcessVariation.Value == "CONFIRMATION")
                 {
                     // The cast truncates any fractional amount. For example, 2.7 books 2.
-                    // Confirmations raise the booked count but, unlike the other branches, do not
-                    // set HasChanged or save the summary here.
                     ArticleSummary.BookedQuantity = ArticleSummary.BookedQuantity + (int) ChargedAmount;
+                    ArticleSummary.HasChanged = true;
+                    if (mainQuery == null)
+                        StoringProcessor.HandleStorable(ArticleSummary);
                     ReservedQuantity = (int)ChargedAmount;
                 }
 
