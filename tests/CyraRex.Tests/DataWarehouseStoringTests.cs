@@ -114,6 +114,20 @@ namespace CyraRex.Tests
         }
 
         [Fact]
+        public void ADuplicatedZipCodeIsStoredWithItsCounty()
+        {
+            var county = new County { Name = "Nordfriesland" };
+            var original = new ZipCode { Code = "25813", Location = "Husum", County = county, IsLoaded = true };
+            Assert.True(StoringProcessor.HandleStorable(new IxriNo.DataWarehouse.Models.IStorableBase[] { county, original }));
+
+            // ZipCodeUserControl.DuplicateExecuted: a new zip code filled by Clone.
+            var copy = new ZipCode { IsLoaded = true };
+            original.Clone(ref copy);
+            Assert.True(StoringProcessor.HandleStorable(copy));
+            Assert.Equal(county.Hashcode, _fixture.Scalar($"SELECT CountyHashcode FROM zipcode WHERE Hashcode = '{copy.Hashcode}'"));
+        }
+
+        [Fact]
         public void AConfirmationOfABulkArticleStoresItsBookedQuantity()
         {
             var summary = new ArticleSummary { Name = "Bierbank " + System.Guid.NewGuid().ToString("N").Substring(0, 8), ManagementType = ArticleManagementType.MassArticle, IsLoaded = true };

@@ -119,13 +119,11 @@ namespace IxriNo.DataWarehouse.Models.Storable
 
         #region Methods
 
-        /// <summary>
-        /// County is not copied, so the target keeps its own county.
-        /// </summary>
         public void Clone(ref ZipCode zipCode)
 		{
 			zipCode.Location = this.Location;
 			zipCode.Code = this.Code;
+			zipCode.County = this.County;
 			zipCode.Assignment = this.Assignment;
 		}
 		#endregion
