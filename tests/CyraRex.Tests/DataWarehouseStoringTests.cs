@@ -114,6 +114,22 @@ namespace CyraRex.Tests
         }
 
         [Fact]
+        public void APropertyIsLoadedWithItsLastChange()
+        {
+            // PropertyHandler: a property stored yesterday and renamed today.
+            var property = new IxriNo.DataWarehouse.Models.Storable.Generic.Property(_fixture.Configuration, _fixture.Client) { Name = "Breite", IsOwnerTypeExtension = false };
+            Assert.True(StoringProcessor.HandleStorable(property));
+            _fixture.Scalar($"UPDATE sys_properties SET Created = Created - INTERVAL 1 DAY WHERE Hashcode = '{property.Hashcode}'");
+            property.Name = "Zeltbreite";
+            property.HasChanged = true;
+            Assert.True(StoringProcessor.HandleStorable(property));
+
+            var loaded = new IxriNo.DataWarehouse.Models.Storable.Generic.Property(_fixture.Configuration, _fixture.Client) { Hashcode = property.Hashcode };
+            loaded.Load();
+            Assert.True(loaded.Changed > loaded.Created, loaded.Created + " / " + loaded.Changed);
+        }
+
+        [Fact]
         public void ADuplicatedZipCodeIsStoredWithItsCounty()
         {
             var county = new County { Name = "Nordfriesland" };

@@ -204,9 +204,7 @@ namespace IxriNo.DataWarehouse.Models.Storable.Generic {
             property.LastModifiedByHashcode = Core.Storing.Controller.ReaderConversion.ToString(reader, "LastModifiedByHashcode");
 
             property.Created = Core.Storing.Controller.ReaderConversion.ToDateTime(reader, "Created");
-            // Changed is filled from the "Created" column, so after a load Changed always equals
-            // Created, whatever the stored row holds.
-            property.Changed = Core.Storing.Controller.ReaderConversion.ToDateTime(reader, "Created");
+            property.Changed = Core.Storing.Controller.ReaderConversion.ToDateTime(reader, "Changed");
             property.VisibleInWebshop = Core.Storing.Controller.ReaderConversion.ToInt32(reader, "VisibleInWebshop") == 1;
             property.UseInTentConfigurator = Core.Storing.Controller.ReaderConversion.ToInt32(reader, "UseInTentConfigurator") == 1;
         }
