@@ -98,35 +98,25 @@ namespace CyraRex.Tests
         }
 
         [Fact]
-        public void APropertyGroupIsLoadedWithItsLastChange()
+        public void PropertiesAndTheirGroupsAreLoadedWithTheirLastChange()
         {
-            // PropertyGroupHandler: a group stored yesterday and renamed today.
+            // PropertyGroupHandler and PropertyHandler: stored yesterday and renamed today.
             var group = new IxriNo.DataWarehouse.Models.Storable.Generic.PropertyGroup(_fixture.Configuration, _fixture.Client) { Name = "Technik" };
-            Assert.True(StoringProcessor.HandleStorable(group));
-            _fixture.Scalar($"UPDATE sys_propertygroups SET Created = Created - INTERVAL 1 DAY WHERE Hashcode = '{group.Hashcode}'");
-            group.Name = "Bühnentechnik";
-            group.HasChanged = true;
-            Assert.True(StoringProcessor.HandleStorable(group));
-
-            var loaded = new IxriNo.DataWarehouse.Models.Storable.Generic.PropertyGroup(_fixture.Configuration, _fixture.Client) { Hashcode = group.Hashcode };
-            loaded.Load();
-            Assert.True(loaded.Changed > loaded.Created, loaded.Created + " / " + loaded.Changed);
-        }
-
-        [Fact]
-        public void APropertyIsLoadedWithItsLastChange()
-        {
-            // PropertyHandler: a property stored yesterday and renamed today.
             var property = new IxriNo.DataWarehouse.Models.Storable.Generic.Property(_fixture.Configuration, _fixture.Client) { Name = "Breite", IsOwnerTypeExtension = false };
-            Assert.True(StoringProcessor.HandleStorable(property));
+            Assert.True(StoringProcessor.HandleStorable(new IxriNo.DataWarehouse.Models.IStorableBase[] { group, property }));
+            _fixture.Scalar($"UPDATE sys_propertygroups SET Created = Created - INTERVAL 1 DAY WHERE Hashcode = '{group.Hashcode}'");
             _fixture.Scalar($"UPDATE sys_properties SET Created = Created - INTERVAL 1 DAY WHERE Hashcode = '{property.Hashcode}'");
+            group.Name = "Bühnentechnik";
             property.Name = "Zeltbreite";
-            property.HasChanged = true;
-            Assert.True(StoringProcessor.HandleStorable(property));
+            group.HasChanged = property.HasChanged = true;
+            Assert.True(StoringProcessor.HandleStorable(new IxriNo.DataWarehouse.Models.IStorableBase[] { group, property }));
 
-            var loaded = new IxriNo.DataWarehouse.Models.Storable.Generic.Property(_fixture.Configuration, _fixture.Client) { Hashcode = property.Hashcode };
-            loaded.Load();
-            Assert.True(loaded.Changed > loaded.Created, loaded.Created + " / " + loaded.Changed);
+            var loadedGroup = new IxriNo.DataWarehouse.Models.Storable.Generic.PropertyGroup(_fixture.Configuration, _fixture.Client) { Hashcode = group.Hashcode };
+            var loadedProperty = new IxriNo.DataWarehouse.Models.Storable.Generic.Property(_fixture.Configuration, _fixture.Client) { Hashcode = property.Hashcode };
+            loadedGroup.Load();
+            loadedProperty.Load();
+            Assert.True(loadedGroup.Changed > loadedGroup.Created, loadedGroup.Created + " / " + loadedGroup.Changed);
+            Assert.True(loadedProperty.Changed > loadedProperty.Created, loadedProperty.Created + " / " + loadedProperty.Changed);
         }
 
         [Fact]
