@@ -98,6 +98,59 @@ namespace CyraRex.Tests
         }
 
         [Fact]
+        public void PropertiesAndTheirGroupsAreLoadedWithTheirLastChange()
+        {
+            // PropertyGroupHandler and PropertyHandler: stored yesterday and renamed today.
+            var group = new IxriNo.DataWarehouse.Models.Storable.Generic.PropertyGroup(_fixture.Configuration, _fixture.Client) { Name = "Technik" };
+            var property = new IxriNo.DataWarehouse.Models.Storable.Generic.Property(_fixture.Configuration, _fixture.Client) { Name = "Breite", IsOwnerTypeExtension = false };
+            Assert.True(StoringProcessor.HandleStorable(new IxriNo.DataWarehouse.Models.IStorableBase[] { group, property }));
+            _fixture.Scalar($"UPDATE sys_propertygroups SET Created = Created - INTERVAL 1 DAY WHERE Hashcode = '{group.Hashcode}'");
+            _fixture.Scalar($"UPDATE sys_properties SET Created = Created - INTERVAL 1 DAY WHERE Hashcode = '{property.Hashcode}'");
+            group.Name = "Bühnentechnik";
+            property.Name = "Zeltbreite";
+            group.HasChanged = property.HasChanged = true;
+            Assert.True(StoringProcessor.HandleStorable(new IxriNo.DataWarehouse.Models.IStorableBase[] { group, property }));
+
+            var loadedGroup = new IxriNo.DataWarehouse.Models.Storable.Generic.PropertyGroup(_fixture.Configuration, _fixture.Client) { Hashcode = group.Hashcode };
+            var loadedProperty = new IxriNo.DataWarehouse.Models.Storable.Generic.Property(_fixture.Configuration, _fixture.Client) { Hashcode = property.Hashcode };
+            loadedGroup.Load();
+            loadedProperty.Load();
+            Assert.True(loadedGroup.Changed > loadedGroup.Created, loadedGroup.Created + " / " + loadedGroup.Changed);
+            Assert.True(loadedProperty.Changed > loadedProperty.Created, loadedProperty.Created + " / " + loadedProperty.Changed);
+        }
+
+        [Fact]
+        public void ADuplicatedZipCodeIsStoredWithItsCounty()
+        {
+            var county = new County { Name = "Nordfriesland" };
+            var original = new ZipCode { Code = "25813", Location = "Husum", County = county, IsLoaded = true };
+            Assert.True(StoringProcessor.HandleStorable(new IxriNo.DataWarehouse.Models.IStorableBase[] { county, original }));
+
+            // ZipCodeUserControl.DuplicateExecuted: a new zip code filled by Clone.
+            var copy = new ZipCode { IsLoaded = true };
+            original.Clone(ref copy);
+            Assert.True(StoringProcessor.HandleStorable(copy));
+            Assert.Equal(county.Hashcode, _fixture.Scalar($"SELECT CountyHashcode FROM zipcode WHERE Hashcode = '{copy.Hashcode}'"));
+        }
+
+        [Fact]
+        public void AConfirmationOfABulkArticleStoresItsBookedQuantity()
+        {
+            var summary = new ArticleSummary { Name = "Bierbank " + System.Guid.NewGuid().ToString("N").Substring(0, 8), ManagementType = ArticleManagementType.MassArticle, IsLoaded = true };
+            Assert.True(StoringProcessor.HandleStorable(summary));
+            var customer = new Customer { Company = "Festwirt Maier", Lastname = "Maier" };
+            Assert.True(StoringProcessor.HandleStorable(customer));
+            var process = new Process { IsLoaded = true, Identifier = "AB-" + System.Guid.NewGuid().ToString("N").Substring(0, 8), ProcessType = ProcessType.SellingProcess, ProcessVariation = ProcessVariation.Confirmation, Date = System.DateTime.Today };
+            process.SetPerson(customer);
+            var position = new Position { PositionType = PositionType.Article, Pos = 1, Name = summary.Name, ArticleSummary = summary, ChargedAmount = 3, SinglePrice = 5m, IsCharged = true };
+            position.SetTax(new Tax { Name = "MwSt", Value = 19m });
+            process.Positions.Add(position);
+            Assert.True(StoringProcessor.HandleStorable(process));
+
+            Assert.Equal(3m, System.Convert.ToDecimal(_fixture.Scalar($"SELECT BookedQuantity FROM articlesummaries WHERE Hashcode = '{summary.Hashcode}'")));
+        }
+
+        [Fact]
         public void AShippingAddressStoredBeforeItsProcessIsStoredOnce()
         {
             var dc = _fixture.DataCollection;

@@ -7,6 +7,7 @@ using IxriNo.Visuals.Controller;
 using IxriNo.Visuals.Models;
 using IxriNo.Visuals.Resources;
 using System.Collections.Generic;
+using System.Linq;
 using System.Windows;
 using System.Windows.Input;
 
@@ -20,6 +21,9 @@ namespace IxriNo.Visuals.Handler
         private DataCollection _dataCollection;
         private LanguageItem _languageItem;
         private bool _saved;
+        // Set only by the save button before it closes; Apply leaves it false, so the close
+        // question still guards edits made after an Apply.
+        private bool _closingAfterSave;
         private EditMode _editMode;
         private ControlTranslator _controlTranslator;
         private List<SelectionHelper<County>> _selectionHelper;
@@ -182,8 +186,8 @@ namespace IxriNo.Visuals.Handler
 
         /// <summary>
         /// After a successful save the user is told to restart, because the override is only stored
-        /// here and not applied to the running interface. The window then closes, and since _saved
-        /// is already true, Closing asks nothing more.
+        /// here and not applied to the running interface. The window then closes, and since
+        /// _closingAfterSave is already true, Closing asks nothing more.
         /// </summary>
         private void ButtonSave_Click(object sender, RoutedEventArgs e)
         {
@@ -192,6 +196,7 @@ namespace IxriNo.Visuals.Handler
                 if (Save())
                 {
                     _saved = true;
+                    _closingAfterSave = true;
                     PopupControls.InformationDialogue(this, _dataCollection.Configuration, _dataCollection.Configuration.TranslationCollection.GetTranslation("InfoMessageRestartApplication"), _dataCollection.Configuration.TranslationCollection.GetTranslation("CaptureRestartApplication"));
                     Close();
                 }
@@ -203,8 +208,10 @@ namespace IxriNo.Visuals.Handler
         }
 
         /// <summary>
-        /// Only the override text is copied back, and HasChanged is forced to true so the storing
-        /// step always treats the item as modified. Returns false only when validation fails.
+        /// The override text, the notification code and the language named in the language field
+        /// are copied back; a name that matches no language keeps the item's language. HasChanged
+        /// is forced to true so the storing step always treats the item as modified. Returns false
+        /// only when validation fails.
         /// </summary>
         public bool Save()
         {
@@ -214,6 +221,12 @@ namespace IxriNo.Visuals.Handler
             if (FormIsValid(ref error))
             {
                 _languageItem.Content = TextBoxTextOverride.Text;
+                _languageItem.Code = TextBoxNotificationCode.Text;
+                var language = _dataCollection.Languages.FirstOrDefault(l => l.Name == ComboBoxLanguage.Text);
+                if (language != null)
+                {
+                    _languageItem.LanguageID = language.NumericValue;
+                }
                 _languageItem.HasChanged = true;
                 StoringProcessor.HandleStorable(_languageItem);
                 returnValue = true;
@@ -295,8 +308,9 @@ namespace IxriNo.Visuals.Handler
 
         /// <summary>
         /// Asks about unsaved changes only when saving is allowed, the current user wants the
-        /// question and nothing has been saved yet. Yes with a failed save, or Cancel, keeps the
-        /// window open; No closes without saving.
+        /// question and the window is not closing right after the save button; after Apply it
+        /// still asks. Yes with a failed save, or Cancel, keeps the window open; No closes without
+        /// saving.
         /// </summary>
         private void Window_Closing(object sender, System.ComponentModel.CancelEventArgs e)
         {
@@ -304,7 +318,7 @@ namespace IxriNo.Visuals.Handler
             {
                 if (ButtonSave.IsEnabled &&
                     DataCollection.CurrentInstance.CurrentUser.ShowSaveQuestionOnClosing &&
-                    !Saved)
+                    !_closingAfterSave)
                 {
                     var result = PopupControls.YesNoCancelDialogue(
                         this,
