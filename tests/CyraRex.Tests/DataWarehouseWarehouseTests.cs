@@ -199,7 +199,8 @@ namespace CyraRex.Tests
 
             DeviceMovementController.Book(dc, Placeholders(customer, radios, group, -2, new DateTime(2024, 3, 10, 15, 0, 0)));
 
-            var issues = dc.GetDeviceMovementsForPerson(customer.Hashcode).Where(m => m.Amount > 0).OrderBy(m => m.BookingDate).ToList();
+            var issues = dc.GetDeviceMovementsForPerson(customer.Hashcode).Where(m => m.Amount > 0).OrderBy(m => m.BookingDate).ThenBy(m => m.ReleasedDate == null).ToList();
+            // The two single issues split from one booking share their date; either may be the one released.
             Assert.Equal(new DateTime?[] { null, new DateTime(2024, 2, 29), new DateTime(2024, 3, 10), new DateTime(2024, 3, 10), null }, issues.Select(m => m.ReleasedDate));
             Assert.Equal(new DateTime(2024, 3, 14), issues[2].RentFreeUntil);
             Assert.Equal(2, DeviceMovementController.GroupByReleaseGroup(dc, customer.Hashcode).Single().Amount);
